@@ -1,0 +1,7 @@
+namespace DalleZo.Avalanche
+{
+    /// <summary>
+    /// Raised with the unit-of-measure record that was disposed.
+    /// </summary>
+    public delegate void DisposedUoMDelegate(RecordUoM record);
+}

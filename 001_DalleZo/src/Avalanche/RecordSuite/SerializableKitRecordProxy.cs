@@ -1,0 +1,9 @@
+using DalleZo.Utility;
+
+using CommonUtility;
+
+using DalleZo.Avalanche.KitSupport;
+
+namespace DalleZo.Avalanche.RecordSuite
+{
+}

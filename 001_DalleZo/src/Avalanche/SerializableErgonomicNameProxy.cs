@@ -1,0 +1,79 @@
+using System;
+using DalleZo.Avalanche.KitSupport;
+using DalleZo.Avalanche.Utility;
+
+namespace DalleZo.Avalanche
+{
+   [Serializable]
+   public class SerializableErgonomicNameProxy : ErgonomicNamePlaceholder,
+      System.Runtime.Serialization.ISerializable, System.Runtime.Serialization.IDeserializationCallback
+   {
+      public SerializableErgonomicNameProxy(SymbolName symbol, Kit kit)
+      {
+         this.mySymbolName = symbol;
+         SymbolInfoFacet symbolProvider = (SymbolInfoFacet) (object) kit;
+         ErgonomicName ergonomicName = symbolProvider.GetErgonomicNameFor(symbol);
+         this.SetErgonomicName(ergonomicName);
+         // The getter's reference is released once SetErgonomicName holds it, so the proxy does
+         // not keep an extra count.
+         ergonomicName.DecrementRefCount();
+      }
+
+      public SerializableErgonomicNameProxy(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+         :
+            base(0)
+      {
+         this.mySymbolName = (SymbolName) info.GetValue("mySymbolName", typeof (object));
+
+         // The streaming context must carry a dictionary mapping typeof(Kit) to a
+         // SerializableKitInterface. Otherwise the cast or lookup fails.
+         System.Collections.IDictionary idict = (System.Collections.IDictionary) context.Context;
+         Kit realKit = ((SerializableKitInterface) (idict[typeof (Kit)])).UnderlyingKit;
+         SymbolInfoFacet symbolProvider = (SymbolInfoFacet) (object) realKit;
+         ErgonomicName ergonomicName = symbolProvider.GetErgonomicNameFor(this.mySymbolName);
+         this.SetErgonomicName(ergonomicName);
+         ergonomicName.DecrementRefCount();
+      }
+
+      protected override void OnDeserialization()
+      {
+         this.SubscribeToEventsOnDeserialization();
+      }
+
+      protected override void SubscribeToEventsOnDeserialization()
+      {
+      }
+
+      void System.Runtime.Serialization.IDeserializationCallback.OnDeserialization(object sender)
+      {
+         this.OnDeserialization();
+      }
+
+      public void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+      {
+         info.AddValue("mySymbolName", (object) this.mySymbolName);
+      }
+
+      private SymbolName mySymbolName;
+
+      public static void Init()
+      {
+         // Routes GetErgonomicNameFor calls on a proxied kit to a method that returns this
+         // serializable proxy.
+         SerializableKitProxyMethodRegistry.AddMethod(
+            typeof (SymbolInfoFacet).GetMethod("GetErgonomicNameFor",
+                                               new System.Type[] {typeof (SymbolName)}),
+            new DalleZo.Utility.HijackedMethodImplementation(MyHijackedMethodImplementation));
+      }
+
+      private static object MyHijackedMethodImplementation(object realObject, object proxy, object[] parameters)
+      {
+         CommonUtility.Param.NotNull(realObject, proxy);
+         CommonUtility.Param.ArrayNotNull(parameters);
+         // parameters[0] must be the SymbolName, matching the registered signature.
+         SymbolName symbol = (SymbolName) (parameters[0]);
+         Kit kit = (Kit) (realObject);
+         return new SerializableErgonomicNameProxy(symbol, kit);
+      }
+   } //End Of Class: SerializableErgonomicNameProxy
+} //End Of Namespace: DalleZo.Avalanche

@@ -1,0 +1,22 @@
+using System;
+
+
+namespace DalleZo.Avalanche.TimeSeriesSuite
+{
+	public class SinglePointIntradayAlignment : IntradayAlignment
+	{
+		private TimeOfDay myReferencePoint;
+
+		public SinglePointIntradayAlignment(TimeOfDay referencePoint)
+		{
+			myReferencePoint = referencePoint;
+		}
+
+        public System.DateTime GetAligmentFloor(DateTime value)
+        {
+			// Every value maps to the reference time on its own date, even when the value's time
+			// is earlier than that reference time.
+			return value.Date.AddMinutes(myReferencePoint.TotalMinutes);
+		}
+    }
+}

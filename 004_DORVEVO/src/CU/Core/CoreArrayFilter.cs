@@ -1,0 +1,12 @@
+namespace CU.Core;
+
+public static class CoreArrayFilter
+{
+  /// <summary>
+  /// Always returns true.
+  /// </summary>
+  public static bool UnitTest()
+  {
+    return true;
+  }
+}

@@ -1,0 +1,47 @@
+using System;
+
+namespace CU.Core
+{
+	/// <summary> Reference counted implementation. </summary>
+	/// <remarks>
+	/// To initialize as disposed, pass zero in the constructor.
+	/// </remarks>
+	public interface ICoreRefCounted
+	{
+		void AddRef();
+
+		void Release();
+
+		int RefCount { get; }
+	}
+
+	/// <summary> Allows embedding non-ref-counted objects IN ref counted constructs. </summary>
+	public class CoreNotRefCounted : ICoreRefCounted, IDisposable
+	{
+		/// <summary>
+		/// A null-object for ref-counted slots. AddRef and Release do nothing, and RefCount is
+		/// always 0.
+		/// </summary>
+		public void Dispose() { } // DON'T Release to avoid recursion
+		public void AddRef() { }
+		public void Release() { }
+
+		public int RefCount
+		{ 
+			get { return 0; }
+		}
+
+		public static T SafeAddRef<T>(T shared)
+		{
+			return shared;
+		}
+
+		/// <summary>
+		/// Only clears the reference and never calls Release on the value.
+		/// </summary>
+		public static void SafeRelease<T>(ref T shared)
+		{
+			shared = default;
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+
+namespace DORVEVO.Core {
+	/// <summary>
+	/// The base iterator walks a sorted copy of the view, so indexes refer to the sorted order
+	/// rather than the source order.
+	/// </summary>
+	public class CoreSortedIterator<T>
+		: CoreIterator<T>,
+		  ICoreSortedIteratorT<T>,
+		  ICoreSortedIterator {
+
+		public CoreSortedIterator(
+			ICoreArrayViewT<T> view, int index = -1,
+			IComparer<T> comparer = null)
+			: base(CoreArrayView.GetSorted(view, comparer), index) {
+			myComparer = comparer;
+		}
+
+		public bool Find(
+			T value,
+			ECoreCompare cc = ECoreCompare.EQ) {
+			// The comparer is not passed here, so the search relies on the default ordering
+			// matching the sort.
+			int index = CoreArrayView.SortedIndexOf(myView, value, cc);
+			return MoveTo(index);
+		}
+
+		public bool Find(Object objValue, ECoreCompare cc = ECoreCompare.EQ) {
+			int index = CoreArrayView.SortedIndexOf(
+				myView as ICoreArrayView, objValue, cc);
+			return MoveTo(index);
+		}
+
+		public ICoreSortedIteratorT<T> Clone() {
+			// The already sorted view is passed back in and sorted again with the same comparer.
+			return new CoreSortedIterator<T>(myView, myIndex, myComparer);
+		}
+
+		ICoreSortedIterator ICoreSortedIterator.Clone() {
+			return Clone();
+		}
+
+		private IComparer<T> myComparer;
+	}
+}

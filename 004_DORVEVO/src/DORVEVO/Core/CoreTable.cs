@@ -1,0 +1,8 @@
+using DORVEVO.Core.Utility;
+
+namespace DORVEVO.Core {
+
+    #region (*) ICoreDataTableWriter
+
+    #endregion
+}

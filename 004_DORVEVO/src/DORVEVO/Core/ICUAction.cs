@@ -1,0 +1,12 @@
+namespace DORVEVO.Core
+{
+	public interface ICUAction
+	{
+		#region public methods
+		/// <summary>
+		/// Runs the action.
+		/// </summary>
+		void Execute();
+		#endregion
+	}
+}

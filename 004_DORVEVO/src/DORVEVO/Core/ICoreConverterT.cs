@@ -1,0 +1,17 @@
+using System;
+
+namespace DORVEVO.Core
+{
+	/// <summary>
+	/// Converter interface.
+	/// </summary>
+	public interface	ICoreConverterT<TDst>	: ICoreConverter
+	{
+		#region public methods
+		/// <summary>
+		/// Returns the result typed as TDst while the source stays untyped.
+		/// </summary>
+		TDst GetValue(object srcValue);
+		#endregion
+	}
+}

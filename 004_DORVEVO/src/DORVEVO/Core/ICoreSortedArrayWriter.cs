@@ -1,0 +1,15 @@
+using System;
+
+namespace DORVEVO.Core
+{
+	/// <summary>
+	/// Array of sorted values.
+	/// </summary>
+	public interface ICoreSortedArrayWriter	: ICoreSortedArrayView
+	{
+		#region public methods
+		int	Insert(object objValue);
+		int Remove(object objValue);
+		#endregion
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using DORVEVO.Core.Language;
+using static DORVEVO.Core.Language.Grammar;
+
+namespace DORVEVO.Core.Test
+{
+    /// <summary>
+    /// A summary of a run of test cases, with times in both UTC and local form.
+    /// </summary>
+    public interface ITestReport
+    {
+        IList<ITestCaseRecord>   TestCases     { get; }
+
+        string    Name              { get; }
+        string    Text              { get; }
+        DateTime  UtcStartTime      { get; }
+        DateTime  LocalStartTime    { get; }
+        DateTime  UtcEndTime        { get; }
+        DateTime  LocalEndTime      { get; }
+        TimeSpan  Duration          { get; }
+        /// <summary>
+        /// TotalCount is expected to be the sum of the success, failed, FBE and not-run counts.
+        /// </summary>
+        int       TotalCount        { get; }
+        int       SuccessCount      { get; }
+        int       FailedCount       { get; }
+        int       FBECount          { get; }
+        int       NotRunCount       { get; }
+    }
+
+} // end of namespace DORVEVO.Core.Test

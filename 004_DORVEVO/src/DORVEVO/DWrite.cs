@@ -1,0 +1,9 @@
+using System.Text;
+
+namespace DORVEVO
+{
+    /// <summary>
+    /// Appends the text form of a value to the given StringBuilder.
+    /// </summary>
+    public delegate void DWrite<T>(StringBuilder sb, T value);
+}

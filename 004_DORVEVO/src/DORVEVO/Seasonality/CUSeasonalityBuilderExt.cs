@@ -1,0 +1,20 @@
+using DORVEVO.Core;
+using DORVEVO.Seasonality;
+using System;
+
+namespace DORVEVO.Seasonality
+{
+ public static class CUSeasonalityBuilderExt
+    {
+       
+        /// <summary>
+        /// Wraps the array in a view so it can use the view-based SetTimeline.
+        /// </summary>
+        public static void SetTimeline(this ICUSeasonalityBuilder builder, DateTime[] timeline)
+        {
+            ICoreArrayViewT<DateTime> sourceTList= CoreArrayView.Construct(timeline);
+            builder.SetTimeline(sourceTList);
+        }
+             
+    }
+}

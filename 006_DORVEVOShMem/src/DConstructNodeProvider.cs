@@ -1,0 +1,7 @@
+namespace DORVEVO.ShMem
+{
+    /// <summary>
+    /// Factory that the node settings call to build a provider.
+    /// </summary>
+    public delegate INodeProvider DConstructNodeProvider();
+}

@@ -1,0 +1,7 @@
+namespace DORVEVO.ShMem
+{
+    /// <summary>
+    /// Callback that receives a raw pointer to a flat block.
+    /// </summary>
+    public unsafe delegate void DFlatBlock(FlatBlock* blk);
+}

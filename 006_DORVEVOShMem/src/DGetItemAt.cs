@@ -1,0 +1,7 @@
+namespace DORVEVO.ShMem
+{
+    /// <summary>
+    /// Gets the item at an unsigned index.
+    /// </summary>
+    public delegate T DGetItemAt<T>(uint index);
+}

@@ -1,0 +1,7 @@
+namespace DORVEVO.ShMem
+{
+    /// <summary>
+    /// Handler for an incoming node message.
+    /// </summary>
+    internal delegate void DNodeMsgDispatch(NodeMsg msg);
+}

@@ -1,0 +1,13 @@
+namespace DORVEVO.ShMem
+{
+    /// <summary>
+    /// Says how the key sets of merged tables combine.
+    /// </summary>
+    public enum EKeyMerge
+    {
+        External,
+        Leftmost,
+        Union,
+        Intersection
+    }
+}

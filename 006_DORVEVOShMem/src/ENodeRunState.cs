@@ -1,0 +1,14 @@
+namespace DORVEVO.ShMem
+{
+    /// <summary>
+    /// Life cycle states of a node runner.
+    /// </summary>
+    public enum ENodeRunState
+    {
+        Idle,
+        Starting,
+        Running,
+        Stopping,
+        Error
+    }
+}

@@ -1,0 +1,13 @@
+namespace DORVEVO.ShMem
+{
+    /// <summary>
+    /// Byte-sized service request status.
+    /// </summary>
+    public enum ESvcStatusID : byte
+    {
+        Inactive,
+        Pending,
+        Fulfilled,
+        Rejected
+    }
+} 

@@ -1,0 +1,12 @@
+using System;
+
+namespace DORVEVO.ShMem
+{
+	/// <summary>
+	/// Column definition, which adds the value type to the index definition.
+	/// </summary>
+	public interface IDataColumnDef : IDataIndexDef
+    {
+        TScalarView<FlatType> ValueType { get; }
+    }
+}

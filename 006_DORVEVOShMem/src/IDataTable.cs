@@ -1,0 +1,14 @@
+using DORVEVO.ShMem;
+
+namespace DORVEVO.ShMem
+{
+    /// <summary>
+    /// Named table stored as a flat object.
+    /// </summary>
+    public interface IDataTable : IFlatObject
+    {
+        TStringView NameView { get; }
+
+        string Name { get; } /* name of the table */
+    }
+}

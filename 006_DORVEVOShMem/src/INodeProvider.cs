@@ -1,0 +1,17 @@
+using System;
+using System.Net.Configuration;
+using DORVEVO.Core;
+using DORVEVO.Logger;
+
+namespace DORVEVO.ShMem
+{
+    /// <summary>
+    /// Provider that a node starts and stops. It also receives service link events.
+    /// </summary>
+    public interface INodeProvider : IDisposable, INodeSvcLinkManagerListener
+	{
+        bool Start();
+        void Stop();
+        bool IsRunning { get; }
+    }
+}  

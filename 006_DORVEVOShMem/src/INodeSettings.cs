@@ -1,0 +1,15 @@
+using DORVEVO.Logger;
+
+namespace DORVEVO.ShMem
+{
+    public interface INodeSettings
+    {
+        bool IsClient { get; }
+        bool IsProvider { get; }
+        bool IsGUI { get; }
+
+        INodeProvider ConstructProvider();
+
+        uint GlobalQueueSize { get; }
+    }
+}

@@ -1,0 +1,3 @@
+namespace DORVEVO.ShMem {
+
+} // namespace

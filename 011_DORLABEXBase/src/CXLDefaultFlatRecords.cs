@@ -1,0 +1,44 @@
+using CU.ShMem;
+using System.Collections.Generic;
+
+namespace DORLABEX.Base {
+  /// <summary>
+  /// Reuses the struct code of the default screener field list but sets no file name, so the caller
+  /// must set Name.
+  /// </summary>
+  public class XLReadDefault : XLReadFile {
+    public XLReadDefault() : base((ushort)FlatStructCode.XL_READ_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {}
+  }
+
+  public class XLCreateDefault : XLCreateFile {
+    public XLCreateDefault() : base((ushort)FlatStructCode.XL_CREATE_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {
+    }
+
+    /// <summary>
+    /// Items are numbered from count plus one, so with 2 items held, new items get 3, 4 and so on.
+    /// </summary>
+    public void AddRange(IList<string> items) {
+      uint i = Content.Count;
+      foreach (string item in items) {
+        Content.Set(item, ++i);
+      }
+    }
+  }
+  
+  public class XLDeleteDefault : XLDeleteFile {
+    public XLDeleteDefault() : base((ushort)FlatStructCode.XL_DELETE_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {
+    }
+
+    public void Remove(params string[] items) {
+      Delete.AppendRange(items);
+    }
+  }
+
+  /// <summary>
+  /// Derives from XLDeleteFile while using the exists struct code.
+  /// </summary>
+  public class XLExistsDefault : XLDeleteFile {
+    public XLExistsDefault() : base((ushort)FlatStructCode.XL_EXISTS_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {
+    }
+  }
+}

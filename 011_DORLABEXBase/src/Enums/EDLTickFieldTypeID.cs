@@ -1,0 +1,12 @@
+namespace DORLABEX.Base.Enums
+{
+    /// <summary>
+    /// Positional values starting with None at zero, so keep new members at the end.
+    /// </summary>
+    public enum EDLTickFieldTypeID : int
+    {
+        None,
+        Tick,
+        TimeAndSales
+    }
+}

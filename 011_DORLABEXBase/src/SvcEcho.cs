@@ -1,0 +1,15 @@
+namespace DORLABEX.Base
+{
+    using CU.Utilities;
+    using CU.ShMem;
+
+    /// <summary>
+    /// Empty placeholder with no members.
+    /// </summary>
+    class SvcEcho
+    {
+        public SvcEcho()
+        {
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using CU.ShMem;
+
+namespace DORLABEX.Base {
+  public class XLIdentifierFFRListParams {
+    public const string FAVORITE_IDENTIFIER_LIST_FILE = "FavoriteIdentifiers";
+    public const string FREQUENT_IDENTIFIER_LIST_FILE = "FrequentIdentifiers";
+    public const string RECENT_IDENTIFIER_LIST_FILE = "RecentIdentifiers";
+  }
+
+  public class XLReadFavoriteIdentifierListParams : XLReadFile {
+    public XLReadFavoriteIdentifierListParams()
+      : base(XLCmdType.READ_FAVORITE_IDENTIFIER) {
+      this.Name.Set(XLIdentifierFFRListParams.FAVORITE_IDENTIFIER_LIST_FILE);
+    }
+  }
+
+  public class XLUpdateFavoriteIdentifierListParams : XLUpdateFile {
+    public XLUpdateFavoriteIdentifierListParams()
+      : base(XLCmdType.UPDATE_FAVORITE_IDENTIFIER) {
+      this.Name.Set(XLIdentifierFFRListParams.FAVORITE_IDENTIFIER_LIST_FILE);
+    }
+
+    /// <summary>
+    /// Every favorite has a null score, so only membership counts and not order.
+    /// </summary>
+    public void Add(params string[] items) {
+      foreach (var item in items) {
+        this.Content.Set(item, FlatHandle.Null);
+      }
+    }
+  }
+
+  public class XLDeleteFavoriteIdentifierListParams : XLDeleteFile {
+    public XLDeleteFavoriteIdentifierListParams()
+      : base(XLCmdType.DELETE_FAVORITE_IDENTIFIER) {
+      this.Name.Set(XLIdentifierFFRListParams.FAVORITE_IDENTIFIER_LIST_FILE);
+    }
+
+    public void Remove(params string[] items) {
+      Delete.AppendRange(items);
+    }
+  }
+
+  public class XLReadFrequentIdentifierListParams : XLReadFile {
+    public XLReadFrequentIdentifierListParams()
+      : base(XLCmdType.READ_FREQUENT_IDENTIFIER) {
+      this.Name.Set(XLIdentifierFFRListParams.FREQUENT_IDENTIFIER_LIST_FILE);
+    }
+  }
+
+  public class XLUpdateFrequentIdentifierListParams : XLUpdateFile {
+    public XLUpdateFrequentIdentifierListParams()
+      : base(XLCmdType.UPDATE_FREQUENT_IDENTIFIER) {
+      this.Name.Set(XLIdentifierFFRListParams.FREQUENT_IDENTIFIER_LIST_FILE);
+    }
+
+    public void Add(params string[] items) {
+      // Scores start at the current count and go up by one for each item, so later items rank
+      // higher.
+      double score = this.Content.Count;
+      foreach (var item in items) {
+        this.Content.Set(item, score++);
+      }
+    }
+  }
+
+  public class XLReadRecentIdentifierListParams : XLReadFile {
+    public XLReadRecentIdentifierListParams()
+      : base(XLCmdType.READ_RECENT_IDENTIFIER) {
+      this.Name.Set(XLIdentifierFFRListParams.RECENT_IDENTIFIER_LIST_FILE);
+    }
+  }
+
+  public class XLUpdateRecentIdentifierListParams : XLUpdateFile {
+    public XLUpdateRecentIdentifierListParams()
+      : base(XLCmdType.UPDATE_RECENT_IDENTIFIER) {
+      this.Name.Set(XLIdentifierFFRListParams.RECENT_IDENTIFIER_LIST_FILE);
+    }
+
+    //ensure LIFO ording
+    public void Add(params string[] items) {
+      // Scores are 1-based above the current count, so 2 existing items give the next ones 3 and
+      // 4. This sets the newest-first order.
+      var score = (long)this.Content.Count;
+      foreach (var item in items) {
+        this.Content.Set(item, ++score);
+      }
+    }
+  }
+}

@@ -1,0 +1,16 @@
+using DORLABEX.Base.Enums;
+using CU.ShMem;
+
+namespace DORLABEX.Base
+{
+	public class XLReadFrequentTimeSeriesFieldListParams : XLReadFile
+	{
+		/// <summary>
+		/// Reads the list that the frequent update writes.
+		/// </summary>
+		public XLReadFrequentTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.ReadFrequentTimeSeriesFieldListParams)
+		{
+			Name.Set(string.Format("FrequentTimeSeries{0}Fields", fieldType));
+		}
+	}
+}

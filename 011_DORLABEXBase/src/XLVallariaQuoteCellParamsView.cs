@@ -1,0 +1,44 @@
+using CU.ShMem;
+
+namespace DORLABEX.Base
+{
+    /// <summary>
+    /// View over an alternate quote-cell record. It exposes no fields.
+    /// </summary>
+    public struct XLVallariaQuoteCellParamsView
+    {
+        FlatHandle myHandle;
+        static readonly XLVallariaQuoteCellParams ourRecord;
+
+        public XLVallariaQuoteCellParamsView(FlatHandle flatHandle)
+        {
+            myHandle = flatHandle;
+        }
+    }
+
+    /// <summary>
+    /// Alternate quote-cell record: symbol, field and snapshot flag, with its own type number.
+    /// </summary>
+    public class XLVallariaQuoteCellParams : TFlatRecordT<XLVallariaQuoteCellParamsView>
+    {
+        public TString Symbol;
+        public TString Field;
+        public TScalar<bool> IsSnapshot;
+
+        public XLVallariaQuoteCellParams() : base(101)
+        {
+            // Creates Symbol, Field and IsSnapshot, with no defaults set afterwards.
+            AutoInit();
+        }
+
+        public override XLVallariaQuoteCellParamsView ConstructView(FlatHandle flatHandle)
+        {
+            return new XLVallariaQuoteCellParamsView(flatHandle);
+        }
+
+        public override XLVallariaQuoteCellParamsView GetView()
+        {
+            return new XLVallariaQuoteCellParamsView(base.GetHandle(false));
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using DORLABEX.ConnectionManager.Factory.Common;
+using DORLABEX.IPA;
+using System;
+
+namespace DORLABEX.ConnectionManager.Factory.IPA
+{
+    /// <summary>
+    /// Connector exposing the IPA session manager and data provider.
+    /// </summary>
+    public interface IIPAConnector : IConnector, IDisposable
+    {
+        SessionManager GetSessionManager();
+        DataProvider GetDataProvider();
+    }
+}

@@ -1,0 +1,26 @@
+using CU.ShMem;
+using DORLABEX.Clients.CScreen.Requests;
+using DORLABEX.Common.Schemas;
+using DORLABEX.Common;
+using DORLABEX.ConnectionManager.Factory.CScreen;
+using DORLABEX.Providers.Common.Services;
+
+namespace DORLABEX.Providers.CScreenProvider.Services
+{
+    /// <summary>
+    /// The CScreenCell service
+    /// </summary>
+    internal class CScreenCellSvc : Service
+    {
+        /// <summary>
+        /// Construct a new CScreenCell service
+        /// </summary>
+        /// <param name="request">The request object</param>
+        /// <param name="service">The service link</param>
+        /// <param name="provider">The provider</param>
+        internal CScreenCellSvc(CScreenCellRequest request, NodeSvcLink service, Clients.Common.Interfaces.IClient<ICScreenConnector> provider)
+            : base(request, service, provider)
+        {
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using CU.ShMem;
+using DORLABEX.Clients.CScreen.Requests;
+using DORLABEX.ConnectionManager.Factory.CScreen;
+using DORLABEX.Common.Schemas;
+using Services = DORLABEX.Providers.Common.Services;
+using DORLABEX.Providers.Common.Services;
+
+namespace DORLABEX.Providers.CScreenProvider.Services
+{
+    /// <summary>
+    /// The CScreenFieldAutoSuggest service
+    /// </summary>
+    internal class CScreenFieldAutoSuggestSvc : SnapshotService
+    {
+        /// <summary>
+        /// Construct a new CScreenFieldAutoSuggest service
+        /// </summary>
+        /// <param name="request">The request object</param>
+        /// <param name="service">The service link</param>
+        /// <param name="provider">The provider</param>
+        internal CScreenFieldAutoSuggestSvc(CScreenFieldListRequest request, NodeSvcLink service, Clients.Common.Interfaces.IClient<ICScreenConnector> provider)
+            : base(request, service, provider)
+        {
+        }
+    }
+}

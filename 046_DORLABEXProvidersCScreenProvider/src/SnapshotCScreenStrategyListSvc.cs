@@ -1,0 +1,24 @@
+using CU.ShMem;
+using DORLABEX.Clients.CScreen.Requests;
+using DORLABEX.ConnectionManager.Factory.CScreen;
+using DORLABEX.Providers.Common.Services;
+
+namespace DORLABEX.Providers.CScreenProvider.Services
+{
+    /// <summary>
+    /// The snapshot CScreenStrategyList service
+    /// </summary>
+    internal class SnapshotCScreenStrategyListSvc : SnapshotService
+    {
+        /// <summary>
+        /// Construct a new CScreenStrategyList service
+        /// </summary>
+        /// <param name="request">The request object</param>
+        /// <param name="service">The service link</param>
+        /// <param name="provider">The provider</param>
+        internal SnapshotCScreenStrategyListSvc(CScreenStrategyListRequest request, NodeSvcLink service, Clients.Common.Interfaces.IClient<ICScreenConnector> provider)
+            : base(request, service, provider)
+        {
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using com.dallezo.jmaf.activetable;
+using com.dallezo.jmaf.collections;
+using com.dallezo.jmaf.tuple;
+using CU;
+using CU.ShMem;
+using DORLABEX.Base;
+using DORLABEX.Clients.Common.Interfaces;
+using DORLABEX.Clients.Common.Responses;
+using DORLABEX.Clients.Common.Schema;
+using DORLABEX.Clients.MELVORIX.Requests;
+using DORLABEX.Common;
+using DORLABEX.ConnectionManager.Factory.Common;
+using DORLABEX.ConnectionManager.Factory.ELJ;
+using DORLABEX.Core;
+using DORLABEX.Providers.Common.Responses;
+using DORLABEX.Providers.Common.Services;
+
+namespace DORLABEX.Providers.ELJProvider.Services
+{
+	/// <summary>
+	/// Snapshot service with no overrides; the reply comes entirely from SnapshotService for the
+	/// given request.
+	/// </summary>
+	internal class TimeSeriesFieldAutoSuggestSvc : SnapshotService
+	{
+		internal TimeSeriesFieldAutoSuggestSvc(Clients.Common.Requests.Request<IELJConnector> request, NodeSvcLink service, IClient<IELJConnector> provider) : base(request, service, provider)
+		{
+
+		}
+	}
+}

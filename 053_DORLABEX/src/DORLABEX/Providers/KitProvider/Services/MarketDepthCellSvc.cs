@@ -1,0 +1,23 @@
+using DORLABEX.Clients.Kit.Requests;
+using DORLABEX.ConnectionManager.Factory.Kit;
+using DORLABEX.Providers.Common.Services;
+
+using DORLABEX.Clients.Common.Interfaces;
+using CU.ShMem;
+
+
+namespace DORLABEX.Providers.KitProvider.Services
+{
+    /// <summary>
+    /// Service to retrieve Market Depth values for the MarketDepthCellLink.
+    /// </summary>
+    internal class MarketDepthCellSvc : Service
+    {
+        /// <summary> Constructor </summary>
+        /// <exception cref="System.ArgumentNullException">Thrown if either request, service or 
+        /// provider is null. </exception>
+        internal MarketDepthCellSvc (MarketDepthCellRequest request, NodeSvcLink service,
+            IClient<IKitConnector> provider) : base(request, service, provider) 
+        { }
+    }
+}

@@ -1,0 +1,125 @@
+using DalleZo.Avalanche;
+using DalleZo.Avalanche.Utility;
+using DalleZo.Avalanche.TimeSeriesSuite;
+using System;
+using System.Collections.Generic;
+using DORLABEX.Recognition.Data;
+using DORLABEX.ConnectionManager.Factory.Recognition;
+
+namespace DORLABEX.Providers.KitProvider
+{
+    /// <summary>
+    /// Trade-by-trade series for a symbol and time range from the recognition connector; all ticks
+    /// are reported as historical and none as real-time.
+    /// </summary>
+    public class VallariaTimeAndSales : RefCountedStatusSource, TimeAndSalesSeries
+    {
+        private DORLABEX.Recognition.TimeAndSales.TimeAndSalesSeries myTimeAndSales;
+        internal Dictionary<string, RecognitionRecordField> Fields;
+        private IRecognitionConnector myConnector;
+
+        private string mySymbol;
+        private DateTime myStartTime;
+        private DateTime myEndTime;
+        private int myRequestedCount;
+
+        public VallariaTimeAndSales(IRecognitionConnector connector, string symbol, DateTime startTime, DateTime endTime, int tickCount)
+        {
+            myConnector = connector;
+            mySymbol = symbol;
+            myStartTime = startTime;
+            myEndTime = endTime;
+            myRequestedCount = tickCount;
+
+            // Unlike VallariaRecord, the connector itself is not null-checked, so a null connector
+            // throws here.
+            myTimeAndSales = connector.GetTimeAndSalesFacet()?.GetTimeAndSalesFor(symbol, startTime, endTime, true, true, tickCount);
+            if (myTimeAndSales == null)
+            {
+                SetStatus(StatusCode.Bad, new SimpleStatusDescription("Disconnected")); // disconnected
+                return;
+            }
+
+            myTimeAndSales.TimeAndSalesContentChanged += onTimeAndSalesContentChanged;
+            myTimeAndSales.TimeAndSalesContentInvalidated += onTimeAndSalesContentInvalidated;
+        }
+        private void onTimeAndSalesContentInvalidated()
+        {
+            if (TimeAndSalesContentInvalidated != null)
+                TimeAndSalesContentInvalidated(this);
+        }
+        /// <summary>
+        /// The completeness flag is dropped and -1 is passed as the third argument.
+        /// </summary>
+        private void onTimeAndSalesContentChanged(int count, bool complete)
+        {
+            if (TimeAndSalesContentChanged != null)
+                TimeAndSalesContentChanged(this, count, -1);
+        }
+        protected override void dispose()
+        {
+            if (myTimeAndSales != null)
+            {
+                myTimeAndSales.TimeAndSalesContentChanged -= onTimeAndSalesContentChanged;
+                myTimeAndSales.TimeAndSalesContentInvalidated -= onTimeAndSalesContentInvalidated;
+                myTimeAndSales.Dispose();
+                myTimeAndSales = null;
+            }
+        }
+
+        /// <summary>
+        /// The indexer and counts read myTimeAndSales directly, which is null after a failed
+        /// construction or disposal.
+        /// </summary>
+        public TimeAndSalesInfo this[int index]
+        {
+            get
+            {
+                return new VallariaTimeAndSalesInfo(myTimeAndSales[index]);
+            }
+        }
+        public int Count
+        {
+            get
+            {
+                return myTimeAndSales.Count;
+            }
+        }
+        public int UnfilteredCount
+        {
+            get
+            {
+                return myTimeAndSales.Count;
+            }
+        }
+        public int RealTimeCount
+        {
+            get
+            {
+                return 0;
+            }
+        }
+        public int HistoricalCount
+        {
+            get
+            {
+                return myTimeAndSales.Count;
+            }
+        }
+        public bool HistoricalDataComplete
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+        public event Action<TimeAndSalesSeries, int, int> TimeAndSalesContentChanged;
+        public event Action<TimeAndSalesSeries> TimeAndSalesContentInvalidated;
+        
+        public int FindIndexOf(DateTime t)
+        {
+            return 0;
+        }
+    }
+}

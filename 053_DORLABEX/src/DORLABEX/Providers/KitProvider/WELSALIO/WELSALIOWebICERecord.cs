@@ -1,0 +1,12 @@
+namespace DORLABEX.Providers.KitProvider.WELSALIO
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    class WELSALIOWebICERecord
+    {
+        public WELSALIOWebICERecord() 
+        {
+        }
+    }
+}

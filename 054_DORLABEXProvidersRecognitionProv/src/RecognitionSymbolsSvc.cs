@@ -1,0 +1,20 @@
+using DORLABEX.Base;
+using CU.ShMem;
+using DORLABEX.Clients.Common;
+using DORLABEX.Clients.Recognition;
+using DORLABEX.Providers.Common.Services;
+using DORLABEX.Clients.Recognition.Requests;
+using DORLABEX.ConnectionManager.Factory.Recognition;
+
+
+namespace DORLABEX.Providers.RecognitionProvider.Services;
+/// <summary>
+/// Live-updating symbol list for the given patterns; all of the work is done by the base class.
+/// </summary>
+internal class RecognitionSymbolsSvc : Service
+{
+	internal RecognitionSymbolsSvc(RecognitionSymbolsRequest request, NodeSvcLink service, global::DORLABEX.Clients.Common.Interfaces.IClient<IRecognitionConnector> provider)
+		: base(request, service, provider)
+	{ }
+
+}

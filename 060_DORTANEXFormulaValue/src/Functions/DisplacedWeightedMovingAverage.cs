@@ -1,0 +1,29 @@
+using DORTANEX.FormulaValue.Functions.Common;
+using ExpressionEngine;
+using ExpressionEngine.Functions;
+using ExpressionEngine.Interfaces;
+
+namespace DORTANEX.FormulaValue.Functions
+{
+    /// <summary>
+    /// DWMA: a weighted moving average of the series over the period, with displacement handled by
+    /// DisplacedStudy.
+    /// </summary>
+    class DisplacedWeightedMovingAverage : DisplacedStudy
+    {
+        public const string ID = "DWMA";
+        public override string Name { get { return ID; } }
+
+        public DisplacedWeightedMovingAverage(ExpressionEngine.ExpressionEngine engine) : base(engine) { }
+
+        public new static INode Invoke(IExpressionEngine eng, params INode[] parameters)
+        {
+            return Function.Invoke(eng, ID, parameters);
+        }
+
+        protected override INode CreateTSNodes(IExpressionEngine e, INode ts, INode period)
+        {
+            return WeightedMovingAverage.Invoke(e, ts, period.Clone());
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using DORTANEX.FormulaValue.Functions.Common;
+using DORTANEX.FormulaValue.Parameters;
+using DORTANEX.FormulaValue.Records;
+using ExpressionEngine;
+using ExpressionEngine.Functions;
+using ExpressionEngine.Interfaces;
+using ExpressionEngine.Parameters;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace DORTANEX.FormulaValue.Functions
+{
+    /// <summary>
+    /// Min Function Class 
+    /// MIN(Symbol.FieldName, Period)
+    /// </summary>
+    class Min : Study
+    {
+        public const string ID = "MIN";
+
+        public Min(ExpressionEngine engine)
+        : base(engine)
+        {
+        }
+
+        public static INode Invoke(IExpressionEngine eng, params INode[] parameters)
+        {
+            return Function.Invoke(eng, ID, parameters);
+        }
+
+        public override string Name
+        {
+            get { return ID; }
+        }
+
+        /// <summary>
+        /// Rolling minimum over a window of `period` valid points, starting at ix and looking
+        /// forward. The sorted multiset keeps a count for each value so duplicates are removed one
+        /// at a time.
+        /// </summary>
+        protected override TimeSeriesColumnParameter Calculate(TimeSeriesColumnParameter timeSeries, int period, IList<IParameter> parameters)
+        {
+            var result = timeSeries.Clone();
+            int totalCount = result.TotalCount();
+            SortedDictionary<double, int> data = new SortedDictionary<double, int>();
+
+            //Set period data.
+            int cnt = 0;
+            int index = 0;
+            // Preloads the first window. If there are fewer than `period` valid points, every
+            // numeric output becomes NULL.
+            while (cnt < period && index < totalCount)
+            {
+                double val = 0.0;
+                if (!(result.Get(index++).Value?.TryGetDoubleValue(out val) ?? false))
+                {
+                    continue;
+                }
+                ++cnt;
+                int val2 = data.ContainsKey(val) ? 1 + data[val] : 1;
+                data[val] = val2;
+            }
+
+            for (int ix = 0; ix < totalCount; ++ix)
+            {
+                double val = 0.0;
+                if (!(result.Get(ix).Value?.TryGetDoubleValue(out val) ?? false))
+                {
+                    continue;
+                }
+
+                //When getting data.
+                if (cnt == period)
+                {
+                    // The smallest key is the window minimum.
+                    result.Set(ix, new global::ExpressionEngine.Parameters.Double(data.First().Key));
+                    // The current value is always in the window, because it was the oldest valid
+                    // entry added.
+                    if (--data[val] == 0)
+                    {
+                        data.Remove(val);
+                    }
+                    --cnt;
+
+                    //Set next value
+                    while (index < totalCount)
+                    {
+                        var ts = result.Get(index++);
+                        double val2 = 0.0;
+                        if (!(ts.Value?.TryGetDoubleValue(out val2) ?? false))
+                        {
+                            continue;
+                        }
+
+                        ++cnt;
+                        int val3 = data.ContainsKey(val2) ? 1 + data[val2] : 1;
+                        data[val2] = val3;
+                        break;
+                    }
+                }
+                else
+                {
+                    result.Set(ix, global::ExpressionEngine.Parameters.NULL.Instance);
+                }
+            }
+            return result;
+        }
+    }
+}

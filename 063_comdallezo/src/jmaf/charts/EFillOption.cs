@@ -1,0 +1,12 @@
+namespace com.dallezo.jmaf.charts {
+
+    /// <summary>
+    /// How missing bars are filled.
+    /// </summary>
+    public enum EFillOption {
+        None,
+        Forward,
+        Backward,
+        Interpolate
+    }
+}

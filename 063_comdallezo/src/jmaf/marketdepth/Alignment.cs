@@ -1,0 +1,7 @@
+namespace com.dallezo.jmaf.marketdepth {
+
+    /// <summary>
+    /// Alignment options for display.
+    /// </summary>
+    public enum Alignment { NONE, LEFT, RIGHT, CENTER };
+}

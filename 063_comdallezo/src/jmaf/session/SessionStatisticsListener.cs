@@ -1,0 +1,9 @@
+namespace com.dallezo.jmaf.session {
+
+    /// <summary>
+    /// Receives each statistics sample.
+    /// </summary>
+    public interface SessionStatisticsListener {
+        void OnSessionStatisticsChaged(SessionStatisticsInfo info);
+    }
+}

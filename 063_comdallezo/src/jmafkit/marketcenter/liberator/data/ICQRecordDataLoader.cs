@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using com.dallezo.jmaf.charts;
+
+namespace com.dallezo.jmafkit.marketcenter.liberator.data
+{
+  /// <summary>
+  /// Base for record-data loaders; also issues the client data ids used to tag requests.
+  /// </summary>
+  public abstract class AICQRecordDataLoader : ICQRecordDataLoader, ICQCommunicationEventSource
+  {
+    /// <summary>
+    /// Pre-increment, so the first id is 1 and 0 is never issued; ++ on a static long is not
+    /// atomic, so concurrent calls can return the same id.
+    /// </summary>
+    public static long GenerateClientDataId()
+    {
+      return ++ICQRecordDataLoader_ClientDataId.sClientDataId;
+    }
+
+    public abstract void AddCommunicationEventListener(ICQCommunicationEventSource_ICommunicationEventListener listener);
+    public abstract void Dispose();
+    public abstract void RemoveCommunicationEventListener(ICQCommunicationEventSource_ICommunicationEventListener listener);
+    public abstract ICQRecordDataLoader_RecordDataLoaderContext RequestRecordData(long clientDataId, string symbol, string dataSetName);
+    public abstract ICQRecordDataLoader_RecordDataLoaderContext RequestRecordDatasets(long clientDataId, string symbol);
+    public abstract ICQRecordDataLoader_RecordDataLoaderContext RequestSeriesData(long clientDataId, string symbol, string datasetName,
+                                                                                  Aggregation aggregation, int interval, DateTime fromDate, int numBars, HashSet<TimeSeriesField> tickFields);
+  }
+
+  /// <summary>
+  /// Holds the counter shared by every loader, so ids are unique across loaders rather than per
+  /// instance.
+  /// </summary>
+  public class ICQRecordDataLoader_ClientDataId
+  {
+    internal static long sClientDataId = 0;
+  }
+}

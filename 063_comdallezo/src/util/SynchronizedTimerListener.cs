@@ -1,0 +1,10 @@
+namespace com.dallezo.util
+{
+    public interface SynchronizedTimerListener
+    {
+        /// <summary>
+        /// Called on each tick of a shared timer.
+        /// </summary>
+        void OnTimerTick();
+    }
+}

@@ -1,0 +1,26 @@
+namespace DalleZo.Avalanche.SymbolSearch
+{
+	#region Public delegates
+
+	/// <summary>
+	/// Used to return results for Symbol Lookup queries
+	/// </summary>
+	public delegate void LookupCompleteDelegate( SLReply reply, bool isInital);
+	/// <summary>
+	/// Raised with no arguments; the handler reads the result from the query object.
+	/// </summary>
+	internal delegate void LookupCompleteDelegateInternal();
+
+	/// <summary>
+	/// OnData may arrive on a worker thread, while OnError from a load is posted through the
+	/// message queue.
+	/// </summary>
+	public interface TaxonomyDownloadCallback
+    {
+		void OnData(Taxonomy taxonomy, string path, TaxonomyItem taxonomyItem);
+		void OnError(Taxonomy taxonomy, string path, int errorCode, string errorMessage);
+    }
+	#endregion
+
+
+}

@@ -1,0 +1,7 @@
+namespace DalleZo.Avalanche.Expressions
+{
+	/// <summary>
+	/// Raised with the collection that changed.
+	/// </summary>
+	public delegate void MacroCollectionEvent(MacroCollection source);
+}

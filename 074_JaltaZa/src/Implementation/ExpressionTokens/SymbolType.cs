@@ -1,0 +1,12 @@
+namespace JaltaZa.Implementation.ExpressionTokens
+{
+    /// <summary>
+    /// Kinds of tradable instrument a symbol name can denote.
+    /// </summary>
+    public enum SymbolType
+    {
+        Future,
+        FutureOption,
+        Spread,
+    }
+}

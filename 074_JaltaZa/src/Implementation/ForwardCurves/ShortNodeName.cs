@@ -1,0 +1,10 @@
+namespace JaltaZa.Implementation.ForwardCurves
+{
+    /// <summary>
+    /// Plain name node.
+    /// </summary>
+    public class ShortNodeName : ShortNode
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+
+namespace JaltaZa.Interfaces
+{
+    public enum ExpressionValueType
+    {
+        /// <summary>
+        /// a null
+        /// </summary>
+        None,
+        /// <summary>
+        /// an int64 value
+        /// </summary>
+        LongInteger,
+        /// <summary>
+        /// a double
+        /// </summary>
+        Double,
+        /// <summary>
+        /// a string
+        /// </summary>
+        String,
+        /// <summary>
+        /// a bool
+        /// </summary>
+        Bool,
+        /// <summary>
+        /// an array of Values
+        /// </summary>
+        Array,
+        /// <summary>
+        /// an error state value
+        /// </summary>
+        Error,
+
+        /// <summary>
+        /// Value is probably not calculated yet
+        /// </summary>
+        NotCalculated,
+    }
+}

@@ -1,0 +1,7 @@
+namespace JaltaZa.Interfaces
+{
+    /// <summary>
+    /// Raised before the node value changes.
+    /// </summary>
+    public delegate void ValueChangingEventHandler(IExpNode node);
+}

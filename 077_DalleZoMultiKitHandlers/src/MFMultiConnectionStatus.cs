@@ -1,0 +1,146 @@
+using System.Text;
+using CommonUtility;
+using DalleZo.Avalanche;
+using DalleZo.Avalanche.KitSupport;
+using DalleZo.Avalanche.TimeSeriesSuite;
+using DalleZo.Utility;
+
+
+namespace DalleZo.MultiKitHandlers
+{
+    /// <summary>
+    /// Merges the connection states of several kits into one. Every kit passed in must implement
+    /// IConnectionStatus, or the casts in the constructor and the loops throw.
+    /// </summary>
+    internal class MFMultiConnectionStatus : IConnectionStatus
+    {
+        private Kit[] myKits;
+
+        public MFMultiConnectionStatus(Kit[] kits)
+        {
+            // The array is held, not copied, so the merged state follows whatever the caller's
+            // array holds at the time of each query.
+            myKits = kits;
+            // register to receive events from the component kits
+            foreach(Kit kit in myKits)
+            {
+                ((IConnectionStatus)kit).ConnectionStatusChanged += OnKitConnectionStatusChanged;
+            }
+        }
+
+        #region IConnectionStatus Members
+
+        public string ConnectionStatusString
+        {
+            get
+            {
+                StringBuilder sb = new StringBuilder();
+                // Gives one line per kit, "prefix: status", each ending in "\n", so the result has
+                // a trailing newline and is empty when there are no kits.
+                foreach(IConnectionStatus kit in myKits)
+                {
+                    sb.Append(((Kit)kit).KitPrefix + ": ");
+                    sb.Append(kit.ConnectionStatusString);
+                    sb.Append("\n");
+                }
+                return sb.ToString();
+            }
+        }
+
+        public string ConnectionStatusDescription
+        {
+            get
+            {
+                StringBuilder sb = new StringBuilder();
+                foreach(IConnectionStatus kit in myKits)
+                {
+                    sb.Append(((Kit)kit).KitPrefix + ": ");
+                    sb.Append(kit.ConnectionStatusDescription);
+                    sb.Append("\n");
+                }
+                return sb.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Precedence: any Downloading kit gives Downloading; otherwise any disconnected kit gives
+        /// PartlyDisconnected if some kit is connected, else FeedDisconnected. For example, a
+        /// connected kit and a Bypassed kit give PartlyDisconnected, while two Implied kits give
+        /// Implied.
+        /// </summary>
+        public EConnectionStatus ConnectionStatus
+        {
+            get
+            {
+                bool    foundGood = false;
+                bool    foundBad = false;
+                
+                // The first pass only records whether any kit is connected or downloading; the
+                // second pass needs foundGood to choose between a partial and a full disconnect.
+                foreach (IConnectionStatus kit in myKits)
+                {
+                    if (kit.ConnectionStatus == EConnectionStatus.FeedConnected)
+                    {
+                        foundGood = true;
+                    }
+                    else if (kit.ConnectionStatus == EConnectionStatus.Downloading)
+                    {
+                        foundBad = true;
+                    }
+                }
+
+                // With no kits, neither loop runs and the result is FeedConnected.
+                EConnectionStatus   ret = EConnectionStatus.FeedConnected;
+                foreach(IConnectionStatus kit in myKits)
+                {
+                    if (kit.ConnectionStatus == EConnectionStatus.FeedDisconnected)
+                    {
+                        if (foundGood)
+                        {
+                            // This early return comes before the foundBad check, so a disconnected
+                            // kit hides a downloading kit listed after it.
+                            return EConnectionStatus.PartlyDisconnected;
+                        }
+                        else
+                        {
+                            return EConnectionStatus.FeedDisconnected;
+                        }
+                    }
+                    else if (kit.ConnectionStatus == EConnectionStatus.Implied
+                             || kit.ConnectionStatus == EConnectionStatus.Downloading
+                             || kit.ConnectionStatus == EConnectionStatus.Bypassed)
+                    {
+                        ret = EConnectionStatus.Implied;
+                    }
+                }
+
+                if (foundBad)
+                {
+                    return EConnectionStatus.Downloading;
+                }
+
+                if (foundGood && (ret != EConnectionStatus.FeedConnected))
+                {
+                    return EConnectionStatus.PartlyDisconnected;
+                }
+
+                return ret;
+            }
+        }
+
+        public event ConnectionStatusChangedEvent ConnectionStatusChanged;
+        /// <summary>
+        /// The status passed in is ignored; the merged status is worked out again over all kits
+        /// every time.
+        /// </summary>
+        private void OnKitConnectionStatusChanged(IConnectionStatus source, EConnectionStatus status)
+        {
+            if (ConnectionStatusChanged != null)
+            {
+                ConnectionStatusChanged(this, ConnectionStatus);
+            }
+        }
+
+        #endregion
+    }
+}

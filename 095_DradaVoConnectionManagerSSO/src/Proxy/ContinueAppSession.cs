@@ -1,0 +1,7 @@
+namespace DradaVo.ConnectionManager.SSO.Proxy
+{
+    // same result structure
+    public class ContinueAppSession : StartedAppSession
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using UI.Common.Data.Interfaces;
+
+namespace UI.Common.Data
+{
+	/// <summary>
+	/// Creates a new calculator each time.
+	/// </summary>
+	public class ArrayParserCalculatorFactory : IFunctionValueCalculatorFactory
+	{
+		public IFunctionValueCalculator Create()
+		{
+			return new ArrayParserCalculator();
+		}
+	}
+}

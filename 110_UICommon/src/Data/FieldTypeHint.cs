@@ -1,0 +1,5 @@
+namespace UI.Common.Data
+{
+    //FieldTypeHint
+    public enum FieldTypeHint { AutoDetect, TimeSeries, Quotes, Studies, };
+}
