@@ -1,10 +1,10 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 using System.Collections.Generic;
 using System.Runtime;
 using System.Threading;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
     /// <summary>
     /// Static front end for allocation and reference counting; each thread uses its own
     /// TMultiFileAlloc, and blocks owned by another node are forwarded through Node instead of

@@ -1,7 +1,7 @@
 using System.Linq;
 
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Binary comparisons across views, managed arrays and handles. Handles are wrapped in TBlobView

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Predicate used to accept or reject one item.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Same as DNodeInfo, except that setting cancel asks the caller to stop iterating.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Compares a value against a key of another type.

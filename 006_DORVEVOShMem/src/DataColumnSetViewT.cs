@@ -1,7 +1,7 @@
 using System;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
   /// <summary>
   /// Read-only view over a column set stored as a two-slot var array: slot 0 holds the indexed

@@ -1,21 +1,21 @@
-using DORVEVO.Logger;
+using CU.Logger;
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// A provider that raises a counter every second and pushes it to every link as a pair of
     /// values: the number and the same number as text.
     /// </summary>
-    public class DemoProvider_ActiveCounter : DORVEVO.ShMem.INodeProvider, System.IDisposable, DORVEVO.ShMem.INodeSvcLinkManagerListener
+    public class DemoProvider_ActiveCounter : CU.ShMem.INodeProvider, System.IDisposable, CU.ShMem.INodeSvcLinkManagerListener
     {
         NodeTimer myTimer = null;
-        DORVEVO.ShMem.TScalar<int> myCounter = null;
-        DORVEVO.ShMem.TString myCounterAsString = null;
-        DORVEVO.ShMem.TString myInfoString = null;
-        DORVEVO.ShMem.TVarArray myReply = null;
+        CU.ShMem.TScalar<int> myCounter = null;
+        CU.ShMem.TString myCounterAsString = null;
+        CU.ShMem.TString myInfoString = null;
+        CU.ShMem.TVarArray myReply = null;
 
-        public static DORVEVO.ShMem.INodeProvider Construct()
+        public static CU.ShMem.INodeProvider Construct()
         {
             return new DemoProvider_ActiveCounter();
         }
@@ -24,11 +24,11 @@ namespace DORVEVO.ShMem
         {
             // The timer starts in the constructor, so the counter ticks whatever Start or Stop
             // have done.
-            myTimer = DORVEVO.ShMem.NodeTimer.StartAutoReset(OnTimer, 1000, false);
-            myCounter = new DORVEVO.ShMem.TScalar<int>();
-            myCounterAsString = new DORVEVO.ShMem.TString();
-            myInfoString = new DORVEVO.ShMem.TString("Dummy Info String");
-            myReply = new DORVEVO.ShMem.TVarArray();
+            myTimer = CU.ShMem.NodeTimer.StartAutoReset(OnTimer, 1000, false);
+            myCounter = new CU.ShMem.TScalar<int>();
+            myCounterAsString = new CU.ShMem.TString();
+            myInfoString = new CU.ShMem.TString("Dummy Info String");
+            myReply = new CU.ShMem.TVarArray();
         }
 
         public void Dispose()
@@ -53,7 +53,7 @@ namespace DORVEVO.ShMem
 
         public bool IsRunning { get; private set; }
 
-        public void OnAdded(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnAdded(CU.ShMem.NodeSvcLink link)
         {
             Log.Write(string.Format("NodeSvcLink[{0}] added",link.ID));
             // A new link sees the bare counter until the next tick replaces its reply with the
@@ -62,17 +62,17 @@ namespace DORVEVO.ShMem
             link.SetInfo(myInfoString.GetHandle());
         }
 
-        public void OnRemoving(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnRemoving(CU.ShMem.NodeSvcLink link)
         {
             Log.Write(string.Format("NodeSvcLink[{0}] removing", link.ID));
         }
 
-        public void OnRefresh(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnRefresh(CU.ShMem.NodeSvcLink link)
         {
             Log.Write(string.Format("NodeSvcLink[{0}] refresh", link.ID));
         }
 
-        private void OnTimer(DORVEVO.ShMem.NodeTimer srcTimer)
+        private void OnTimer(CU.ShMem.NodeTimer srcTimer)
         {
             // Send current timer value
             myCounter.Set(myCounter.Get() + 1);
@@ -80,7 +80,7 @@ namespace DORVEVO.ShMem
             // same tick.
             myCounterAsString.Value = myCounter.Value.ToString();
             
-            foreach (var svcLink in DORVEVO.ShMem.NodeSvcLinkManager.Instance)
+            foreach (var svcLink in CU.ShMem.NodeSvcLinkManager.Instance)
             {
                 FlatHandle h0 = myCounter.GetHandle();
                 FlatHandle h1 = myCounterAsString.GetHandle();

@@ -1,13 +1,13 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// A provider that accepts links but never sets a reply or info on them.
     /// </summary>
-    public class DemoProvider_Empty : DORVEVO.ShMem.INodeProvider, System.IDisposable, DORVEVO.ShMem.INodeSvcLinkManagerListener
+    public class DemoProvider_Empty : CU.ShMem.INodeProvider, System.IDisposable, CU.ShMem.INodeSvcLinkManagerListener
     {
-        public static DORVEVO.ShMem.INodeProvider Construct()
+        public static CU.ShMem.INodeProvider Construct()
         {
             return new DemoProvider_Empty();
         }
@@ -30,15 +30,15 @@ namespace DORVEVO.ShMem
 
         public bool IsRunning { get; private set; }
 
-        public void OnAdded(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnAdded(CU.ShMem.NodeSvcLink link)
         {
         }
 
-        public void OnRemoving(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnRemoving(CU.ShMem.NodeSvcLink link)
         {
         }
 
-        public void OnRefresh(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnRefresh(CU.ShMem.NodeSvcLink link)
         {
         }
     }

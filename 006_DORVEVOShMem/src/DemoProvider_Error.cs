@@ -1,16 +1,16 @@
 using System;
 using System.Linq;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// A provider that answers every new link with the same error object as its reply.
     /// </summary>
-    public class DemoProvider_Error : DORVEVO.ShMem.INodeProvider, System.IDisposable, DORVEVO.ShMem.INodeSvcLinkManagerListener
+    public class DemoProvider_Error : CU.ShMem.INodeProvider, System.IDisposable, CU.ShMem.INodeSvcLinkManagerListener
     {
-        private DORVEVO.ShMem.TError err = new TError("Error from Error Provider");
+        private CU.ShMem.TError err = new TError("Error from Error Provider");
 
-        public static DORVEVO.ShMem.INodeProvider Construct()
+        public static CU.ShMem.INodeProvider Construct()
         {
             return new DemoProvider_Error();
         }
@@ -38,17 +38,17 @@ namespace DORVEVO.ShMem
 
         public bool IsRunning { get; private set; }
 
-        public void OnAdded(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnAdded(CU.ShMem.NodeSvcLink link)
         {
             // Every link gets the handle of the one shared error object.
             link.SetReply(err.GetHandle());
         }
 
-        public void OnRemoving(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnRemoving(CU.ShMem.NodeSvcLink link)
         {
         }
 
-        public void OnRefresh(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnRefresh(CU.ShMem.NodeSvcLink link)
         {
         }
     }

@@ -1,16 +1,16 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Each link added or refreshed raises a shared counter and gets its current value. For
     /// example, the third link added sees 3, and refreshing it then gives 4.
     /// </summary>
-    public class DemoProvider_SnapshotCounter : DORVEVO.ShMem.INodeProvider, System.IDisposable, DORVEVO.ShMem.INodeSvcLinkManagerListener
+    public class DemoProvider_SnapshotCounter : CU.ShMem.INodeProvider, System.IDisposable, CU.ShMem.INodeSvcLinkManagerListener
     {
-        private DORVEVO.ShMem.TScalar<int> myCounter = new DORVEVO.ShMem.TScalar<int>();
+        private CU.ShMem.TScalar<int> myCounter = new CU.ShMem.TScalar<int>();
 
-        public static DORVEVO.ShMem.INodeProvider Construct()
+        public static CU.ShMem.INodeProvider Construct()
         {
             return new DemoProvider_SnapshotCounter();
         }
@@ -39,18 +39,18 @@ namespace DORVEVO.ShMem
 
         public bool IsRunning { get; private set; }
 
-        public void OnAdded(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnAdded(CU.ShMem.NodeSvcLink link)
         {
             // The counter is one value shared by all links, not a count per link.
             myCounter.Set(myCounter.Get() + 1);
             link.SetReply(myCounter.GetHandle());
         }
 
-        public void OnRemoving(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnRemoving(CU.ShMem.NodeSvcLink link)
         {
         }
 
-        public void OnRefresh(DORVEVO.ShMem.NodeSvcLink link)
+        public void OnRefresh(CU.ShMem.NodeSvcLink link)
         {
             OnAdded(link);
         }

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Says how the key sets of merged tables combine.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Byte-sized wire codes. The numbers are fixed, so a new member needs a new value and an

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Members after None count up from 1. Var is pinned at 15, so members added before it must not

@@ -1,8 +1,8 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 using System.Threading;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     public class FileByID
     {

@@ -1,7 +1,7 @@
 using System;
 using System.IO.MemoryMappedFiles;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 
 /// <summary>

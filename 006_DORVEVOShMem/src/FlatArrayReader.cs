@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Walks an array's items by byte pointer; the array must stay allocated while linked.

@@ -1,10 +1,10 @@
 using System;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 	/// <summary>
 	/// Untyped view over an array block; it holds no reference of its own.
 	/// </summary>
-	public readonly unsafe struct FlatArrayView: DORVEVO.Core.ICoreArrayView {
+	public readonly unsafe struct FlatArrayView: CU.Core.ICoreArrayView {
 		private readonly FlatPtr myPtr;
 		public FlatArrayView(FlatPtr ptr) {
 			myPtr = ptr;
@@ -27,12 +27,12 @@ namespace DORVEVO.ShMem {
 		public TVarView GetVarViewAt(uint index) => TVarView.FromArrayItem(myPtr.ArrayPtr, index);
 		public object   GetObjAt(uint index)     => GetVarViewAt(index).ToValueObject();
 
-		int DORVEVO.Core.ICoreArrayView.Count => (int)Count;
-		Type DORVEVO.Core.ICoreArrayView.GetItemType() => typeof(object);
-		object DORVEVO.Core.ICoreArrayView.GetObjAt(int index) => GetObjAt((uint)index);
+		int CU.Core.ICoreArrayView.Count => (int)Count;
+		Type CU.Core.ICoreArrayView.GetItemType() => typeof(object);
+		object CU.Core.ICoreArrayView.GetObjAt(int index) => GetObjAt((uint)index);
 	}
 	
-	public readonly unsafe struct TFlatArrayView<TItem, TItemView, TXItem>: System.Collections.Generic.IEnumerable<TItem>, DORVEVO.Core.ICoreArrayViewT<TXItem>, DORVEVO.Core.ICoreArrayView
+	public readonly unsafe struct TFlatArrayView<TItem, TItemView, TXItem>: System.Collections.Generic.IEnumerable<TItem>, CU.Core.ICoreArrayViewT<TXItem>, CU.Core.ICoreArrayView
 		where TItem: unmanaged 
 		where TItemView: unmanaged {
 		private readonly FlatPtr myPtr;
@@ -103,9 +103,9 @@ namespace DORVEVO.ShMem {
 		public TItem[] Value => GetArray();
 
 
-		int DORVEVO.Core.ICoreArrayView.Count => (int)Count;
-		Type DORVEVO.Core.ICoreArrayView.GetItemType() => typeof(TXItem);
-		object DORVEVO.Core.ICoreArrayView.GetObjAt(int index) => GetObjAt((uint)index);
-		TXItem DORVEVO.Core.ICoreArrayViewT<TXItem>.GetAt(int index) => GetXAt((uint)index);
+		int CU.Core.ICoreArrayView.Count => (int)Count;
+		Type CU.Core.ICoreArrayView.GetItemType() => typeof(TXItem);
+		object CU.Core.ICoreArrayView.GetObjAt(int index) => GetObjAt((uint)index);
+		TXItem CU.Core.ICoreArrayViewT<TXItem>.GetAt(int index) => GetXAt((uint)index);
 	}
 }

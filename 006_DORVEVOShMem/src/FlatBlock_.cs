@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 
 public unsafe partial struct FlatBlock

@@ -1,6 +1,6 @@
 using System.Diagnostics.Contracts;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	public struct FlatCast
 	{

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core;
-using DORVEVO;
+using CU.Core;
+using CU;
 using System.Runtime.CompilerServices;
 using System.Security.AccessControl;
 using System.IO.MemoryMappedFiles;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/*
 	Handle to a flat memory block within a FileID

@@ -1,7 +1,7 @@
 using System;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
     /// <summary>
     /// Per-file reference map for handles shared from one owned file; the block itself gets a
     /// single reference however many times the handle is sent.

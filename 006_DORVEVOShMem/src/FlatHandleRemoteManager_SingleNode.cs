@@ -1,7 +1,7 @@
 using System;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
     /// <summary>
     /// Tracks handles sent to one remote node; each distinct sent handle holds one local reference
     /// until the node reports it released.

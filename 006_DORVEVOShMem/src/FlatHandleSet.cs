@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Represents a set of FlatHandles, grouped by ShFile. Used to track refcounted objects.

@@ -1,7 +1,7 @@
-using DORVEVO.Core;
-using DORVEVO.Logger;
+using CU.Core;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	public class FlatHandleThrottler
 	{

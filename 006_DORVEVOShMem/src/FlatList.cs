@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 	/// <summary>
 	/// List of nested flat objects stored as handles in a TVarArray.
 	/// </summary>

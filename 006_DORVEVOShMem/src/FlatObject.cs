@@ -1,7 +1,7 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 	public class TFlatChild: IFlatChild {
 		private bool myIsChanged, myIsChangeThrottle;
 		protected bool IsDisposed;

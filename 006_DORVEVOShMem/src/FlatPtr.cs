@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	public unsafe partial struct FlatPtr: Core.ICoreRefCounted, System.IDisposable
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 
     /// <summary>
     /// Идентификатор типа хранения (на уровне флата). Целое от 0 до 255. Адресует тип в 

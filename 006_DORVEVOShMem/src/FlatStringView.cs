@@ -1,8 +1,8 @@
 using System;
 using System.Text;
-using DORVEVO.Utf;
+using CU.Utf;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 
     /// <summary>
     /// These wrappers pass raw begin and end pointers from ranges to UtfUtil. The memory behind

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Diagnostics.Contracts;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
     /// <summary>
     /// Int-wrapper by purpose exposing a type ID: It enumerates all
     /// information in respect to a type in the related <see cref="FlatStorage"></see>.

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Caches per-type facts once per closed generic type, so repeated lookups for the same T cost a

@@ -1,7 +1,7 @@
 using System;
 using Tools;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Container of messages within shared memory, to allow sending batches of messages.

@@ -2,9 +2,9 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     public partial class GlobalStore
     {
@@ -169,7 +169,7 @@ namespace DORVEVO.ShMem
         {
             using(new GlobalLocker())
             {
-                DORVEVO.Logger.Log.Write($"GlobalStore.AddNode({nodeInfo.ID})");
+                CU.Logger.Log.Write($"GlobalStore.AddNode({nodeInfo.ID})");
                 return UnlockedAddNode(nodeInfo);
             }
         }
@@ -178,7 +178,7 @@ namespace DORVEVO.ShMem
         {
             using(new GlobalLocker())
             {
-                DORVEVO.Logger.Log.Write($"GlobalStore.RemoveNode({nodeID})");
+                CU.Logger.Log.Write($"GlobalStore.RemoveNode({nodeID})");
                 return NodeInfoList.Remove(getNodeListPtr(), nodeID);
             }
         }
@@ -219,7 +219,7 @@ namespace DORVEVO.ShMem
                 }
                 sb.Append(']');
 
-                DORVEVO.Logger.Log.Write(sb.ToString());
+                CU.Logger.Log.Write(sb.ToString());
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.ConstrainedExecution;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Sorted key index. Replace returns an int index instead of a bool.

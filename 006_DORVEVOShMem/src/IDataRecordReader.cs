@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Cursor over records keyed by TXKey. Values can be read as var views or as boxed objects.

@@ -1,6 +1,6 @@
-using DORVEVO.ShMem;
+using CU.ShMem;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Named table stored as a flat object.

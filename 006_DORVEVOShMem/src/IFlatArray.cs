@@ -1,8 +1,8 @@
 using System;
 
-using DORVEVO.ShMem;
+using CU.ShMem;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Untyped array of items of one flat type.

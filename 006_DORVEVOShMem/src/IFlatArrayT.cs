@@ -1,8 +1,8 @@
 using System;
 
-using DORVEVO.ShMem;
+using CU.ShMem;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Array that has typed items and a typed view of the whole array.

@@ -1,8 +1,8 @@
 using System;
 
-using DORVEVO.ShMem;
+using CU.ShMem;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Flat object held inside a parent. It resolves its handle through the top parent.

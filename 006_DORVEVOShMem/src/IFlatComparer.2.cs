@@ -1,6 +1,6 @@
 using System.Diagnostics.Eventing.Reader;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Typed comparer for two possibly different flat types.

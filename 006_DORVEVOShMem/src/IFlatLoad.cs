@@ -1,6 +1,6 @@
 using System.Diagnostics.Eventing.Reader;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Loads the object's state from a flat handle. Returns false when loading fails.

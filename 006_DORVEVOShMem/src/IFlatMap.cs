@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Sorted key to value map. V members use variant views and T members convert generic keys and

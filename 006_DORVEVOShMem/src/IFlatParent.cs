@@ -1,8 +1,8 @@
 using System;
 
-using DORVEVO.ShMem;
+using CU.ShMem;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Container of flat children. Children report changes through OnChildChanged.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// The ID identifies the comparer.

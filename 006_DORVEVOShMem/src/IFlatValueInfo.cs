@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Type metadata for one flat value kind, linking the CLR type, view type and FlatType.

@@ -1,9 +1,9 @@
 using System;
 using System.Net.Configuration;
-using DORVEVO.Core;
-using DORVEVO.Logger;
+using CU.Core;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Provider that a node starts and stops. It also receives service link events.

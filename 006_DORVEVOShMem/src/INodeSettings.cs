@@ -1,6 +1,6 @@
-using DORVEVO.Logger;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     public interface INodeSettings
     {

@@ -1,9 +1,9 @@
 using System;
 
-using DORVEVO.Core;
-using DORVEVO.ShMem;
+using CU.Core;
+using CU.ShMem;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Reference-counted service that holds request, reply and info handles and their var views.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Has no access modifier, so it is visible only inside this assembly; it gets per-client

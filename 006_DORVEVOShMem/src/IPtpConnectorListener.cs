@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Connect and disconnect events carry the sender for the affected link.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Fields are reached by position or by name; HeaderCount is reported separately from Count.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// A cursor over records: GoNext returns a bool, and Current exposes a record reader.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Cells are addressed by row plus either a column index or a column name; HeaderColumnCount is

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 	/// <summary>
 	/// Keeps values in insertion order alongside a sorted copy. ExternalIndices[i] holds the
 	/// insertion position of the i-th sorted value.

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 
-using Log = DORVEVO.Logger.Log;
-using static DORVEVO.Core.TProfiler;
+using Log = CU.Logger.Log;
+using static CU.Core.TProfiler;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// One node per thread: the instance and last error are thread-static, so every static member
@@ -20,7 +20,7 @@ namespace DORVEVO.ShMem
         /// </summary>
         private class CommonTicker
         {
-            private readonly DORVEVO.Core.TCountdown myCountdown;
+            private readonly CU.Core.TCountdown myCountdown;
             private readonly Action myOnTick;
 
             private int myTickCounter;
@@ -28,7 +28,7 @@ namespace DORVEVO.ShMem
 
             public CommonTicker(int periodMS = 1000, Action onTick = null)
             {
-                myCountdown = new DORVEVO.Core.TCountdown(periodMS);
+                myCountdown = new CU.Core.TCountdown(periodMS);
                 myOnTick = onTick;
                 myTickCounter = 0;
                 myTickPeriod = periodMS;

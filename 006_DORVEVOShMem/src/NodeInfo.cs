@@ -1,8 +1,8 @@
-using DORVEVO.Bits;
+using CU.Bits;
 
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Stored in shared memory that other processes read, so the field layout has to match the

@@ -1,7 +1,7 @@
 using System;
 using Tools;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// A message that is queued for processing on the destination node.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   static class StdName
     {
@@ -23,7 +23,7 @@ namespace DORVEVO.ShMem
   /// <summary>
   /// Locks the mutex shared by every process that uses StdName.GlobalMutex.
   /// </summary>
-  public class GlobalLocker: DORVEVO.Core.NamedMutexLocker
+  public class GlobalLocker: CU.Core.NamedMutexLocker
     {
     public GlobalLocker(): base(StdName.GlobalMutex) {}
     }

@@ -1,15 +1,15 @@
-using DORVEVO.Core;
-using DORVEVO.Core.Test;
-using DORVEVO.Logger;
+using CU.Core;
+using CU.Core.Test;
+using CU.Logger;
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     //
     // A specific type of a service.
     //
-    public class NodeSvc : DORVEVO.Core.CoreRefCountedBaseST, INodeSvc
+    public class NodeSvc : CU.Core.CoreRefCountedBaseST, INodeSvc
     {
         // Client
         private FlatHandle myRqHandle;

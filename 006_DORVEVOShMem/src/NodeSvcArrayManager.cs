@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     // Manager is a thread singleton with a dictionary of TNodeSvcArray, 
 

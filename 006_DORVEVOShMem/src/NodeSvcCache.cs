@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// A cache for NodeSvcs.

@@ -1,6 +1,6 @@
-using DORVEVO.Logger;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     // This time node svc link does not use IRefObj. Source is delegated by svc manager,
     // and life time is controlled through explicit Deinit() call by owner.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core;
-using DORVEVO.Logger;
+using CU.Core;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Singleton to manage a collection of active NodeSvcLinks on both, client and server side.

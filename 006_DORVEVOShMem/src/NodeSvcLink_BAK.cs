@@ -1,6 +1,6 @@
-using DORVEVO.Logger;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     // Variant of NodeSvcLink that throttles replies and flushes the pending one on the common node timer.
     public class NodeSvcLink_BAK

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Logger;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Represents a list of child services.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   //! Listen for new response and info messages
   public class NodeSvcListener<TNodeSvc> : INodeSvcListener, System.IDisposable
     where TNodeSvc : INodeSvc

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   internal class NodeSvcManagerListeners {
     public bool Add(INodeSvcManagerListener listener) {
       return myListeners.Add(listener);
@@ -35,7 +35,7 @@ namespace DORVEVO.ShMem {
   }
 }
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   //! Core object of Shmem-NodeSvc graph.
   public class NodeSvcManager : System.Collections.Generic.IEnumerable<NodeSvc>
   {

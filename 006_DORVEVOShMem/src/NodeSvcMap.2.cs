@@ -1,6 +1,6 @@
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   //! Map-like service container. Child services accessed by string key.
   public class NodeSvcMap : CoreRefCountedBaseST, INodeSvcParent, INodeSvc
   {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// A generic map from any key to any child service. Maintains stable order and thus allows an enumerator.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core;
-using DORVEVO.Logger;
+using CU.Core;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// A generic map from one or two keys to any child service. Maintains stable order and allows an enumerator.

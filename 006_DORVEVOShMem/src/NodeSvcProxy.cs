@@ -1,6 +1,6 @@
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   //! Service duplicator; all methods delegate to the inner service, ref-counted.
   public class NodeSvcProxy : CoreRefCountedBaseST, INodeSvc, INodeSvcListener
   {

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   //! Core object of Shmem-NodeSvcProxy relationship.
   public class NodeSvcProxyManager {
     ////

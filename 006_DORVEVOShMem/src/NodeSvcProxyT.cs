@@ -1,6 +1,6 @@
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   //! Typed service duplicator; all methods delegate to the inner service.
   public class NodeSvcProxyT<TRq, TRqView, TRpView>
     : NodeSvcProxy, INodeSvcT<TRqView, TRpView>

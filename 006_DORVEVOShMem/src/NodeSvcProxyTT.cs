@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   //! Typed Typed service duplicator; all methods delegate to the inner service.
   public class NodeSvcProxyTT<TThis, TRq, TRqView, TRpView, TInfoView>
     : NodeSvcProxy, INodeSvcT<TRqView, TRpView>

@@ -1,15 +1,15 @@
-using DORVEVO.Core;
-using DORVEVO.Core.Test;
+using CU.Core;
+using CU.Core.Test;
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// A typed wrapper over one inner NodeSvc. It forwards the inner change and info events to
     /// typed callbacks.
     /// </summary>
-    public class NodeSvcT<TRq, TRqView, TRpView> : DORVEVO.Core.CoreRefCountedBaseST, INodeSvcT<TRqView, TRpView>
-        where TRq : DORVEVO.ShMem.IFlatObject, IStrLoadSave
+    public class NodeSvcT<TRq, TRqView, TRpView> : CU.Core.CoreRefCountedBaseST, INodeSvcT<TRqView, TRpView>
+        where TRq : CU.ShMem.IFlatObject, IStrLoadSave
     {
         public DOptionalParamAction<INodeSvcT<TRqView, TRpView>> OnChanged;
         public DOptionalParamAction<INodeSvcT<TRqView, TRpView>> OnInfo;

@@ -1,8 +1,8 @@
 using System;
-using DORVEVO.Core;
-using DORVEVO.Core.Test;
+using CU.Core;
+using CU.Core.Test;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Wraps a NodeSvc so callers get typed request, reply and info views and callbacks that

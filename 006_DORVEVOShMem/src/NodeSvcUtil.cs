@@ -1,8 +1,8 @@
 using System;
 using System.Threading;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   public class NodeSvcUtil
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
    /// <summary>
    /// A timer on the calling thread's NodeTimerList. It fires only when that thread runs the list's

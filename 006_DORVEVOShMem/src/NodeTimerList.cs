@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem;
+namespace CU.ShMem;
 
 /// <summary>
 /// Holds parallel lists in which index i of the ID, expiry and callback lists describes one timer.

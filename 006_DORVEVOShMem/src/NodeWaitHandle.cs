@@ -1,8 +1,8 @@
-using DORVEVO;
+using CU;
 using System;
 using System.Threading;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
    /// <summary>
    /// Lives in shared memory as two 4-byte ints, which gives Size 8. Changing the fields changes

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem;
+namespace CU.ShMem;
 
 class NormalizedTickCounter
 {

@@ -1,6 +1,6 @@
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 
 /// <summary>
 /// Holds the named mutex for one process id, so every ProcStore for that id serializes its

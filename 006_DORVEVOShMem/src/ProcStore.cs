@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
-using DORVEVO.Core;
-using DORVEVO.Core.Mem;
-using DORVEVO.Utf;
+using CU.Core;
+using CU.Core.Mem;
+using CU.Utf;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 
 public partial class ProcStore : IDisposable {
 

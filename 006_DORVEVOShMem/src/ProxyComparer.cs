@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Wraps a pair of delegates and registers them under the ID of their own context and value

@@ -1,8 +1,8 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
     internal unsafe class RawAllocator {
         public static void* Alloc(Int32 nBytes) {
             // Adds 8 bytes for the block header, then picks the smallest size class that holds it;

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Null-aware scalar comparisons. A null view sorts before every non-null value, and two nulls

@@ -4,12 +4,12 @@ using System.Runtime.CompilerServices;
 using System.Security.AccessControl;
 using System.Runtime.Remoting.Messaging;
 using System.Collections.Generic;
-using DORVEVO.Core;
-using DORVEVO;
+using CU.Core;
+using CU;
 
-using ACL = System.Action<DORVEVO.Logger.ITreeWriter>;
+using ACL = System.Action<CU.Logger.ITreeWriter>;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
   /// <summary>
   /// Shared handles are idiomatically collaboration-friendly, as they call Upd/Release in a proper way

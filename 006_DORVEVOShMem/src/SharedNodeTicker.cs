@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 
 /// <summary>
 /// Auto-reset timer on a shared node that is recreated whenever the node changes. Pausing only

@@ -1,8 +1,8 @@
 using System;
-using DORVEVO.Core;
-using DORVEVO.Logger;
+using CU.Core;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Represents one reference to a FlatObject in shared memory.

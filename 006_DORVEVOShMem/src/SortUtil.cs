@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Static helpers over sorted ranges of unmanaged items given as [begin, end[ pointers or as

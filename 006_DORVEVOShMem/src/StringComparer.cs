@@ -1,9 +1,9 @@
 using System;
 
 
-using TStringView = DORVEVO.ShMem.TStringView;
+using TStringView = CU.ShMem.TStringView;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Case-aware string comparisons across views, managed strings and handles. Handles are read

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Fixes ignoreCase to true for every representation pair. Overload resolution picks the matching

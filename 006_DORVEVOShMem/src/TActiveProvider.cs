@@ -1,8 +1,8 @@
-using DORVEVO.Core;
-using DORVEVO.Logger;
+using CU.Core;
+using CU.Logger;
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     //
     // TActiveProvider is handling active node, while all the other nodes are inactive
@@ -43,7 +43,7 @@ namespace DORVEVO.ShMem
         /// Limits UpdateHeartBeatIfNeeded to one store heartbeat per 1000 countdown period;
         /// updateHeartBeat restarts it.
         /// </summary>
-        DORVEVO.Core.TCountdown myHeartBeatCountdown = new DORVEVO.Core.TCountdown(1000);
+        CU.Core.TCountdown myHeartBeatCountdown = new CU.Core.TCountdown(1000);
         ushort myThisNodeID = 0;
 
         // Ctor/Dtor
@@ -109,7 +109,7 @@ namespace DORVEVO.ShMem
                 NodeSvcLinkManager.Instance.SetProvider(myProvider);
                 // SetProvider does not start the provider. The first timer tick, and every tick
                 // after it at 1000 ms, does that through updateActivationStatus.
-                myTimer = DORVEVO.ShMem.NodeTimer.StartAutoReset(onTimer, 1000, false);
+                myTimer = CU.ShMem.NodeTimer.StartAutoReset(onTimer, 1000, false);
             }
         }
 

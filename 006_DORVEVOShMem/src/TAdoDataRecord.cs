@@ -1,9 +1,9 @@
 using System;
 using System.Data;
 using System.Linq;
-using DORVEVO.Logger;
+using CU.Logger;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     class TAdoDataRecord : IDataRecord
     {

@@ -1,8 +1,8 @@
-using DORVEVO.Logger;
+using CU.Logger;
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
     /// <summary>
     /// Debug monitor for block lifetime events; one instance per thread through the thread-static
     /// field, but Instance currently returns null, so every "Instance?." call site skips it.

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem{
+namespace CU.ShMem{
   /// <summary>Базовый аккссессор для упакованных в FlatVar единичных значений</summary>
   public class TAnyScalar: TFlatObject{
     #region .ctor

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>A service that can handle asynchronous waiting</summary>
     public class TWaitableCallback : ICallback

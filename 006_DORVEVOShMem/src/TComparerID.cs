@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Packs the context ID in bits 16 to 23 above the 16-bit value pair ID.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   internal class TContextID
     {

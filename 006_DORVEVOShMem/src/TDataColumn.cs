@@ -1,8 +1,8 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 using System.Data;
 
-namespace DORVEVO.ShMem 
+namespace CU.ShMem 
 {
 /// <summary>
 /// A column is stored as one flat parent with four children in a fixed order: name, key type, value

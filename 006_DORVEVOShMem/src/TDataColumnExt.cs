@@ -1,7 +1,7 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
     /// <summary>
     /// Type tests and casts for columns keyed by DateTime; each "As" method returns null when the
     /// column has a different value type.

@@ -1,6 +1,6 @@
 using System.Text;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
   /// <summary>
   /// Named, sorted key index stored as a flat parent with three children in a fixed order: name,

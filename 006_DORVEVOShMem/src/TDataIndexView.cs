@@ -1,7 +1,7 @@
-using DORVEVO.Core;
+using CU.Core;
 using System.Text;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
   /// <summary>
   /// Read-only view matching TDataIndex: slot 0 name, slot 1 key type, slot 2 sorted keys.

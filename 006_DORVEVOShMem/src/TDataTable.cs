@@ -1,9 +1,9 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 using System.Linq;
 using System.Text;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
   /// <summary>
   /// Keyed table stored as a flat parent with four children in this order: name, row keys, columns,

@@ -1,7 +1,7 @@
     using System.Collections; 
     using System.Collections.Generic; 
     //--------------------------------------------------------------------------
-    namespace DORVEVO.ShMem {
+    namespace CU.ShMem {
     //--------------------------------------------------------------------------
     public class TDataTableSetReader<TKey, TKeyView, TXKey> :
         IEnumerable<IDataRecordReader<TKey, TKeyView, TXKey>>,

@@ -1,8 +1,8 @@
 using System;
-using DORVEVO.Core;
+using CU.Core;
 
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Flat view implementation for the flat table set <see cref="TDataTableSet{TKey,TKeyView,TXKey}"/> .

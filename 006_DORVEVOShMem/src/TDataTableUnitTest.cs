@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
   /// <summary>
   /// Builds a small int-keyed table with three typed columns, fills rows 1 to 9, overwrites one
@@ -30,8 +30,8 @@ namespace DORVEVO.ShMem
 
       var fp = TVarView.FromHandle(t0.GetHandle(false));
 
-      DORVEVO.Logger.Log.Write("Test data table:");
-      DORVEVO.Logger.Log.Write(fp.ToString());
+      CU.Logger.Log.Write("Test data table:");
+      CU.Logger.Log.Write(fp.ToString());
 
     }
 

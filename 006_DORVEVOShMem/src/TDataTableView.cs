@@ -1,7 +1,7 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
   /// <summary>
   /// Read-only table view: slots 0 to 3 hold name, row keys, columns and error columns, in the

@@ -1,11 +1,11 @@
 using System;
 using System.Runtime.CompilerServices;
-using DORVEVO.Core;
-using DORVEVO;
+using CU.Core;
+using CU;
 
-using ACL = System.Action<DORVEVO.Logger.ITreeWriter>;
+using ACL = System.Action<CU.Logger.ITreeWriter>;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	// FT_ErrView - alias to string - as argument, so you can pass metadata to functions and return it as well
 	class TErrorViewConverter : TFlatConverterBase<TErrorView>

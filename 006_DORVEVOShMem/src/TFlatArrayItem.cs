@@ -1,5 +1,5 @@
     //--------------------------------------------------------------------------
-    namespace DORVEVO.ShMem {
+    namespace CU.ShMem {
     //--------------------------------------------------------------------------
     public struct TFlatArrayItem<T, TView, TX>
         where T : unmanaged

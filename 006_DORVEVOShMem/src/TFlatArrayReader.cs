@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 	/// <summary>
 	/// Reader that is its own enumerator and item: Current returns this, so the item properties
 	/// always reflect the present index.

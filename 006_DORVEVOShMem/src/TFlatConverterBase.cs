@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	internal abstract class TFlatConverterBase<T> : IFlatConverter<T>
 	{

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Linq;
-using DORVEVO.Core;
-using DORVEVO;
+using CU.Core;
+using CU;
 
-using ACL = System.Action<DORVEVO.Logger.ITreeWriter>;
+using ACL = System.Action<CU.Logger.ITreeWriter>;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	// retrieves copies, no check
 	// use only if safe

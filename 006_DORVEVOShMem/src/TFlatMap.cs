@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 	/// <summary>
 	/// Shorthand for a map whose stored key and value types are the same as their view types.
 	/// </summary>

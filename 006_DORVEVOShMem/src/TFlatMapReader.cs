@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
   /// <summary>
   /// Untyped cursor over a flat map. It starts before the first entry (index -1), so MoveNext must

@@ -1,7 +1,7 @@
     //--------------------------------------------------------------------------
     using System;
     //--------------------------------------------------------------------------
-    namespace DORVEVO.ShMem {
+    namespace CU.ShMem {
     //--------------------------------------------------------------------------
     [System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper", "InconsistentNaming")]
     [Serializable]

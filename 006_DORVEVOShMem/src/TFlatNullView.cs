@@ -1,4 +1,4 @@
-    namespace DORVEVO.ShMem {
+    namespace CU.ShMem {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper", "InconsistentNaming")]
     public struct TFlatNullView { 
         /// <summary>

@@ -2,7 +2,7 @@
     using System;
     using System.Collections.Generic;
     //--------------------------------------------------------------------------
-    namespace DORVEVO.ShMem {
+    namespace CU.ShMem {
     //--------------------------------------------------------------------------
     [System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper", "InconsistentNaming")]
     [Serializable]

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
   /// <summary>
   /// To wrap external data with xfil interface.

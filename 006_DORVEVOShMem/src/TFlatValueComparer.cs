@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Resolves the comparer once per combination of context, view and value types. Instance stays

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 
 /// <summary>
 /// Keeps strings in insertion order alongside a sorted copy, so lookups are by sort order while

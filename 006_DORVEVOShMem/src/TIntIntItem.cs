@@ -1,7 +1,7 @@
-using DORVEVO.Core;
+using CU.Core;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Packs an int key and an int value into one long, key in the high half. Items sort by key

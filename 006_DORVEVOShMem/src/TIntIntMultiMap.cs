@@ -1,8 +1,8 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Multimap of int keys to int values, stored as packed longs in a sorted array. An exact

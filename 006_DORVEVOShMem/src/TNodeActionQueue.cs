@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Logger;
+using CU.Logger;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 
 internal class TNodeActionQueue {
     public void Add(ICallback cb) { myQueue.Enqueue(cb); }

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	internal class TNumberXComparer<TX, TY> : IFlatComparer<TX, TY> where TX : unmanaged where TY : unmanaged
 	{

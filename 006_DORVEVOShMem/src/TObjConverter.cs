@@ -2,12 +2,12 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Linq;
 using System.Text;
-using DORVEVO.Core;
-using DORVEVO;
+using CU.Core;
+using CU;
 
-using ACL = System.Action<DORVEVO.Logger.ITreeWriter>;
+using ACL = System.Action<CU.Logger.ITreeWriter>;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	// FT_Obj datatype is converted to/from C# object (boxed)
 	class TObjConverter : TFlatConverterBase<object>

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Holds any object value and converts it through the converter resolved for its runtime type.

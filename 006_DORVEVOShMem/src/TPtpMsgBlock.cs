@@ -1,7 +1,7 @@
 using System.Threading;
 
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     // Shared memory block holding a chain segment of point-to-point msgs
 

@@ -1,8 +1,8 @@
-using DORVEVO;
+using CU;
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
    /// <summary>
    /// A non-owning view of count items of T at a raw pointer. No access is bounds-checked, and the

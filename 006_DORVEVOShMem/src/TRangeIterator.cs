@@ -2,9 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Pointer-based iterator over a sorted range of unmanaged items. The position may sit one

@@ -1,7 +1,7 @@
 using System;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
     /// <summary>
     /// Per-thread table that swaps long strings for encoded handles into a shared string array, so
     /// the same text is stored once.

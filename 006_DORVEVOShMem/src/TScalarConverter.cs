@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Text;
-using DORVEVO.Core;
-using DORVEVO;
+using CU.Core;
+using CU;
 
-using ACL = System.Action<DORVEVO.Logger.ITreeWriter>;
+using ACL = System.Action<CU.Logger.ITreeWriter>;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	// BUILT-IN SCALAR TYPE GENERIC CONVERTER (AllocPtr etc.)
 	class TScalarConverter<T> : TFlatConverterBase<T> where T : unmanaged

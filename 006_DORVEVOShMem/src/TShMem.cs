@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   //! Service status.
   public struct TSvcStatus {
     /// <summary>

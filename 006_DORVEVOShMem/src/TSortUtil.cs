@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Typed front end over SortUtil for TRange ranges. A null comparer falls back to the

@@ -1,3 +1,3 @@
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
 
 } // namespace

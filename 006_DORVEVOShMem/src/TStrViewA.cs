@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
-using DORVEVO.Utf;
+using CU.Utf;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Packed wrapper around a byte range that is read as a narrow string.

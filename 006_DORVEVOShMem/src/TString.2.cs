@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/*****************************************************************************\
 	|* StringView                                                                *|

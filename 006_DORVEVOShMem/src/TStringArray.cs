@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Growable list of strings stored as a flat array of handles, one handle per string, in the

@@ -1,14 +1,14 @@
 using System;
-using DORVEVO.Core;
-using DORVEVO;
+using CU.Core;
+using CU;
 
-using ACL = System.Action<DORVEVO.Logger.ITreeWriter>;
+using ACL = System.Action<CU.Logger.ITreeWriter>;
 using System.IO.MemoryMappedFiles;
 using System.Security.AccessControl;
 using System.Security.Principal;
 
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	// serializable array of strings
 	class TStringArrayConverter : TFlatConverterBase<string[]>

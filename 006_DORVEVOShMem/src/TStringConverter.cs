@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Text;
-using DORVEVO.Core;
-using DORVEVO;
+using CU.Core;
+using CU;
 
-using ACL = System.Action<DORVEVO.Logger.ITreeWriter>;
+using ACL = System.Action<CU.Logger.ITreeWriter>;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	// StringConveter handles character strings with zero-termination
 	// Unsafe for serialized naked strings

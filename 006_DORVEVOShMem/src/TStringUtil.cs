@@ -1,9 +1,9 @@
 using System;
 using System.Text;
 
-using DORVEVO.Utf;
+using CU.Utf;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Helpers that compare and convert ranges of string code units held in flat memory.

@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary> 2-byte ID to designate service categories (MIN, Analytical, RealTime, etc)
     ///           Contract: RqTopic's UserID identifies the service, while the Key should be ignored. </summary>

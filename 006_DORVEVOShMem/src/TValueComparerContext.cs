@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Binds registrations to one comparer context so each delegate pair is stored under the right

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Maps each packed comparer ID to its comparer. Registration order only matters for duplicates:

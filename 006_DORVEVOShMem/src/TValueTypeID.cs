@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Numbers every registered value type from 1 upward in registration order. Zero is kept to mean

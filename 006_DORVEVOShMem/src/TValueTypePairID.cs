@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Packs two type IDs into 16 bits, the first type in the high byte, so (T1, T2) and (T2, T1)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem{
+namespace CU.ShMem{
   /// <summary>"Аккесcор" для FlatVar - в целом универсальный тип, аллоцированный в разделяемом ресурсе.
   /// Размещение данных в TVar начинается с вызова одного из методов Set, в частности SetString, SetBlock, SetArray...
   /// <para>После того, как FlatVar получит значение, операция set будет выполняться, только в случае, если изменяется хранимый в FlatVar тип (например string на Blob или double)</para>

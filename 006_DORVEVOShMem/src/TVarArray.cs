@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Array of mixed items, where each slot holds a handle to a scalar, string, blob, nested array

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	/// <summary>
 	/// Forward reader over a mixed array that reports a fixed shape: VarArray, with no single item

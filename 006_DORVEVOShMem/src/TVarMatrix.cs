@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 	////////////////////////////////////////////////////////
 	// TVarMatrix

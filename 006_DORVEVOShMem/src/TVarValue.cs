@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   // ==================== TVarValue ====================
   public class TVarValue : TFlatObjectT<TVarValueView> {
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem{
+namespace CU.ShMem{
   /// <summary>
   /// Picks an allocation routine for TValue once per closed generic type, so SetValue&lt;T&gt; does
   /// no type checks per call.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   // ==================== TVarValueRecordView ====================
   public struct TVarValueRecordView {
     private TVarRecordView myInner;

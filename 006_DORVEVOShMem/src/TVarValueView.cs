@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem {
+namespace CU.ShMem {
   // ==================== TVarValueView ====================
   /// <summary>
   /// Flat var type view, aggregating stuff from TBoolView, TByteView, etc.

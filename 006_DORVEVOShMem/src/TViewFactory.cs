@@ -1,6 +1,6 @@
 using System.Reflection;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
   {
   /// <summary>
   /// Finds the view constructors by reflection once per view type; a missing constructor makes the

@@ -1,9 +1,9 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 using System.Collections.Generic;
 using System.IO;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Per-thread view layered on ProcFileManager. Each thread holds at most one process-level

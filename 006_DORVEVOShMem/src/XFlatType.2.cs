@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     /// <summary>
     /// Caches the flat type of T once per closed generic type. A T with no mapping caches None.

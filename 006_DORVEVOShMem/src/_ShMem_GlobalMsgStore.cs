@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     // -----------------------------------------------------------------------
     // Receiver on global message block -----------------------------------

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-using DORVEVO.Logger;
+using CU.Logger;
 
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
     // Facade
 

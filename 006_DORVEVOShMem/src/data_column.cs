@@ -1,6 +1,6 @@
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.ShMem
+namespace CU.ShMem
 {
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using DORVEVO.ShMem;
+using CU.ShMem;
 namespace DORLABEX.Base
 {
     /// <summary>
@@ -150,7 +150,7 @@ namespace DORLABEX.Base
         public XLBaseParamsView Base => ourRecord.Base.GetRecordItemView(myHandle);
 
         /// <inheritdoc />
-        public DORVEVO.ShMem.TScalarView<bool> IsSnapshot => Base.IsSnapshot;
+        public CU.ShMem.TScalarView<bool> IsSnapshot => Base.IsSnapshot;
 
         public TEnumView<Enums.EFill> Fill => ourRecord.Fill.GetRecordItemView(myHandle);
 

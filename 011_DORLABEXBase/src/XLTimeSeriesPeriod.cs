@@ -1,6 +1,6 @@
 using System;
 
-using DORVEVO.ShMem;
+using CU.ShMem;
 namespace DORLABEX.Base
 {
     /// <summary>

@@ -1,4 +1,4 @@
-using DORVEVO.ShMem;
+using CU.ShMem;
 namespace DORLABEX.Base
 {
     /// <summary>

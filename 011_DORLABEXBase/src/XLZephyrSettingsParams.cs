@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-using DORVEVO.ShMem;
+using CU.ShMem;
 namespace DORLABEX.Base
 {
     /// <summary>

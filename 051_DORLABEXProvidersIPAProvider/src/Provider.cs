@@ -1,6 +1,6 @@
 using System;
 
-using DORVEVO.ShMem;
+using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.IPA;

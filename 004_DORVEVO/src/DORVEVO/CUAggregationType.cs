@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace DORVEVO
+namespace CU
 {
   /**
    * Time aggregation type, one of: Std/Undefined, Tick, TickShort, TickLong, Seconds, 

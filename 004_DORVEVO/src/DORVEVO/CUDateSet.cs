@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DORVEVO {
+namespace CU {
     /// <summary>
     /// Immutable set of dates used as a holiday list; the only operation is membership testing.
     /// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DORVEVO {
+namespace CU {
 
     /// <summary>
     /// Convenience operations built only on the ICUDateTraverser search primitives, so every

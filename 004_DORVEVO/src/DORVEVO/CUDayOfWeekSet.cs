@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>Represents a set of weekdays compressed to a 1-byte bitmask value</summary>
 	public struct CUDayOfWeekSet

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO {
+namespace CU {
     /// <summary>
     /// A day-of-year span that may wrap past year end. An invalid First means empty. An invalid
     /// Last means a single day. First == Last means the whole year, starting at First.

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO
+namespace CU
 {
     public struct CUIsSnapshot : IEquatable<CUIsSnapshot>
     {

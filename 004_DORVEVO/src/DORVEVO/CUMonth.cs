@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-namespace DORVEVO
+namespace CU
 {
   /// <summary>
   /// Articulates a commodity contract's "inner" (non-rollover) delivery month.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 
 
-namespace DORVEVO
+namespace CU
 {
   /// <summary>
   /// Represents a set of months of the year, where each month is

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>Various implementations of series borders</summary>
 	public struct CUSeriesBorderDef
@@ -370,11 +370,11 @@ namespace DORVEVO
 			? GetVolatileTime()
 			: DateTime.MinValue;
 
-        /// <summary>Checks if the time equals the minimum value 'DORVEVO.CUSeriesBorderDef.MinTime'</summary>
+        /// <summary>Checks if the time equals the minimum value 'CU.CUSeriesBorderDef.MinTime'</summary>
         public bool IsMinTime
 			=> IsFixedTime && AsFixed(myData).IsMinTime;
 
-        /// <summary>Checks if the times equals the maximum value 'DORVEVO.CUSeriesBorderDef.MaxTime'</summary>
+        /// <summary>Checks if the times equals the maximum value 'CU.CUSeriesBorderDef.MaxTime'</summary>
         public bool IsMaxTime
 			=> IsFixedTime && AsFixed(myData).IsMaxTime;
 

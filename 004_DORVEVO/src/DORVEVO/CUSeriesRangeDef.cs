@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>Defines a range of a series</summary>
 	public struct CUSeriesRangeDef

@@ -1,7 +1,7 @@
 using System;
-using DORVEVO.API;
+using CU.API;
 
-namespace DORVEVO {
+namespace CU {
   public partial struct CUTimeOfDay {
     private const int HoursPerDay = 24;
     private const int MinutesPerHour = 60;

@@ -1,7 +1,7 @@
 using System;
-using DORVEVO.API;
+using CU.API;
 
-namespace DORVEVO {
+namespace CU {
   public partial struct CUTimeOfDay: IComparable<CUTimeOfDay> {
     /// <summary>
     /// Only the time of day of dt is used; the date is dropped.

@@ -1,4 +1,4 @@
-using DORVEVO.Core;
+using CU.Core;
 using System;
 using System.Collections.Concurrent;
 using System.IO.Compression;
@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 
-namespace DORVEVO {
+namespace CU {
 	/// <summary>
 	/// A daily window given by a start time and a length in milliseconds, so it may run past
 	/// midnight; a length of zero is empty and a length of a full day is complete.

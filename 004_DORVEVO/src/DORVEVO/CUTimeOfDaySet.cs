@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO {
+namespace CU {
     /// <summary>
     /// Times of day kept unique and sorted in ascending order; DateTime inputs are reduced to their
     /// time-of-day part through CUTimeOfDay.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO
+namespace CU
 {
     /// <summary>
     /// Value type for a time range read as [Begin, End); nothing orders Begin and End, so a

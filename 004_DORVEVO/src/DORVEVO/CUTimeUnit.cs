@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO
+namespace CU
 {
     /// <summary>
     /// Calendar unit from Tick up to Year; the ordering of EID values is what the IsIntraday and

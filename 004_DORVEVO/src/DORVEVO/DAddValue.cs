@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
     /// <summary>
     /// Callback that receives one item at a time, for example while a collection is filled.

@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
     /// <summary>
     /// Character test used to decide whether a character belongs to a run of accepted characters.

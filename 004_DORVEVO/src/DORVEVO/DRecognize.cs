@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
     /// <summary>
     /// Returns the length of the recognised prefix of s, and 0 when nothing matches.

@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
     /// <summary>
     /// Formats a single value as a string, used as a pluggable conversion.

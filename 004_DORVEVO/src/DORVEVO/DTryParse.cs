@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
     /// <summary>
     /// Try-parse callbacks in the usual bool-plus-out form, taking either a string or a StrView.

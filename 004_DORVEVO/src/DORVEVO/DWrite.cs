@@ -1,6 +1,6 @@
 using System.Text;
 
-namespace DORVEVO
+namespace CU
 {
     /// <summary>
     /// Appends the text form of a value to the given StringBuilder.

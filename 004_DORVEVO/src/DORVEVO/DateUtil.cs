@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO {
+namespace CU {
 	public class DateUtil {
 
 		/// <summary>

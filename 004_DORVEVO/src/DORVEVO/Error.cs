@@ -1,6 +1,6 @@
-using DORVEVO;
+using CU;
 
-namespace DORVEVO {
+namespace CU {
 	/// <summary>
 	/// Carries only a message; default(Error) has a null Text.
 	/// </summary>

@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Représentation textuelle d'un objet

@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Chargable à partir d'un texte

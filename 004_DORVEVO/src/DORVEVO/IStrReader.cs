@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Lecture d'objets textuels.

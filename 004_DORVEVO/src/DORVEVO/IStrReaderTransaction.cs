@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Transaction de lecture d'objets textuels.

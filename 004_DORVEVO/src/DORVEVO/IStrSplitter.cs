@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Décompose une chaîne en sous-chaînes séparées.

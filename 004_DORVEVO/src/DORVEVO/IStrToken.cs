@@ -1,6 +1,6 @@
 using System.Text;
 
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Reconnait un token

@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Lecteur de tokens

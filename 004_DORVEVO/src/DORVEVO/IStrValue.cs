@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Interface de conversion d'un token en valeur d'un type donné.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Lecteur de valeurs

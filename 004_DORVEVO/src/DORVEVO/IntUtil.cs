@@ -7,7 +7,7 @@ using UInt   = System.UInt32;   // 32 bit
 using Long   = System.Int64;    // 64 bit
 using ULong  = System.UInt64;   // 64 bit
 
-namespace DORVEVO {
+namespace CU {
 	public class IntUtil {
 		/// <summary>
 		/// Also true for zero, since 0 &amp; (0-1) is 0.

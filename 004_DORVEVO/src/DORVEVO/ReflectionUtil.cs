@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO
+namespace CU
 {
 	public static class ReflectionUtil<T> {
 		public static readonly Type SystemType;

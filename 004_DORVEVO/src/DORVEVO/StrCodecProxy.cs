@@ -1,4 +1,4 @@
-namespace DORVEVO
+namespace CU
 {
   public class StrCodecProxy<TValue> : IStrCodec<TValue>
   {

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Text;
 using System.Diagnostics.Contracts;
 
-namespace DORVEVO
+namespace CU
 {
 	#region StrNamedValueCodec
 

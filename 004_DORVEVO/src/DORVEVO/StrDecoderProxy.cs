@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace DORVEVO
+namespace CU
 {
   public static class IStrDecoderExt
   {

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace DORVEVO
+namespace CU
 {
   public static class IStrEncoderExt
   {

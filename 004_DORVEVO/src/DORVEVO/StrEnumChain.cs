@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO
+namespace CU
 {
   /// <summary>
   /// Decodes a single enum constant in a sequentialy-checked

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO {
+namespace CU {
 
 public partial class StrLoadSave {
     readonly static CultureInfo ourCulture = CultureInfo.InvariantCulture;
@@ -40,7 +40,7 @@ public partial class StrLoadSave {
     public static bool RoundTripTest<T>(T item) where T : IStrLoadSave {
         var wr = new StrWriter();
         item.Save(wr);
-        var rd = new DORVEVO.StrReader(wr.ToString());
+        var rd = new CU.StrReader(wr.ToString());
         return TryConstructItem<T>(out var newItem, rd);
     }
 

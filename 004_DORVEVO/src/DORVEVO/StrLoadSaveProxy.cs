@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Per-type cache of the string load and save delegates.

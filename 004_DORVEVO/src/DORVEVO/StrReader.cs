@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DORVEVO {
+namespace CU {
   public class StrReader : IStrReader {
 
     private StrView myView;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DORVEVO {
+namespace CU {
 	/// <summary>
 	/// Compound splitter: a sequence of child splitters, each either kept (writes its SplitCount
 	/// slots into the result) or skipped (only consumes input), and either required or optional.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 
 
-namespace DORVEVO
+namespace CU
   {
   //────────────────────────────────────────────────────────────────
 

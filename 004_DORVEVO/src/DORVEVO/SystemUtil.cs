@@ -9,7 +9,7 @@ using Long   = System.Int64;    // 64 bit
 using ULong  = System.UInt64;   // 64 bit
 
 
-namespace DORVEVO {
+namespace CU {
 	public class SystemUtil {
 
 		#region GetTickCount64

@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO
+namespace CU
 {
 	/// <summary>
 	/// Finds the public parameterless constructor of T once per closed type, in the static

@@ -1,7 +1,7 @@
 using System.Text;
 using System.Collections.Generic;
 
-namespace DORVEVO {
+namespace CU {
     public partial struct StrRecognizer {
         /// <summary>
         /// Matches up to myMaxLength copies of one char; 0 means no match.

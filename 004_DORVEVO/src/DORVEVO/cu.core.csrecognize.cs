@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-namespace DORVEVO {
+namespace CU {
     public partial struct StrRecognizer {
 
         public struct TBeginEnd : IStrRecognizer {

@@ -1,5 +1,5 @@
 using System;
-namespace DORVEVO {
+namespace CU {
     public partial struct StrRecognizer {
         /// <summary>
         /// These presets reference each other, so a preset must be declared after those it uses;

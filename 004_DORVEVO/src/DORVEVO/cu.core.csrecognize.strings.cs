@@ -1,4 +1,4 @@
-namespace DORVEVO {
+namespace CU {
     public partial struct StrRecognizer {
         /// <summary>
         /// Finds the first end match and returns the length up to and including it, or 0 when no

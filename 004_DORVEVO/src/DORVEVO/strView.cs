@@ -4,7 +4,7 @@ using System.Text;
 using System.Diagnostics;
 using System.Globalization;
 
-namespace DORVEVO
+namespace CU
 {
   //=====================================================================================================================
   // StrView

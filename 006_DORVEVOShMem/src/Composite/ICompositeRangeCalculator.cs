@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem.Composite
+namespace CU.ShMem.Composite
 {
     /// <summary>
     /// Computes range bounds for a value at each level; T must be comparable.

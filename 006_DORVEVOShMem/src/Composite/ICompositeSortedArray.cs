@@ -1,4 +1,4 @@
-namespace DORVEVO.ShMem.Composite
+namespace CU.ShMem.Composite
 {
     /// <summary>
     /// Public contract; unlike the node interface, T has no IComparable constraint.

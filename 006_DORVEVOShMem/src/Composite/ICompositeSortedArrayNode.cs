@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem.Composite
+namespace CU.ShMem.Composite
 {
     /// <summary>
     /// Has no access modifier, so it is internal; each node holds one level and its range.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.ShMem.Composite
+namespace CU.ShMem.Composite
 {
     /// <summary>
     /// Bottom bucket that holds the values of one range in a sorted array. Level is -1, so no

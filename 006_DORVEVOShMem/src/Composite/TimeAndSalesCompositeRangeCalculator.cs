@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.ShMem.Composite
+namespace CU.ShMem.Composite
 {
     /// <summary>
     /// Splits timestamps into two bucket levels: level 0 is a one-second bucket, level 1 a

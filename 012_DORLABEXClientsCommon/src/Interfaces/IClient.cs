@@ -1,4 +1,4 @@
-using DORVEVO.ShMem;
+using CU.ShMem;
 using DORLABEX.Core;
 using DORLABEX.ConnectionManager.Factory.Common;
 

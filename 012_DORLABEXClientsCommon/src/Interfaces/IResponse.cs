@@ -1,5 +1,5 @@
 using System;
-using DORVEVO.ShMem;
+using CU.ShMem;
 using DORLABEX.Core;
 using DORLABEX.ConnectionManager.Factory.Common;
 

@@ -1,4 +1,4 @@
-using DORVEVO.ShMem;
+using CU.ShMem;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.Common.Requests;
 using DORLABEX.Clients.Common.Statuses;

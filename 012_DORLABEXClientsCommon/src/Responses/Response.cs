@@ -1,5 +1,5 @@
 using System;
-using DORVEVO.ShMem;
+using CU.ShMem;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.Common.Statuses;
 using DORLABEX.Common;

@@ -1,4 +1,4 @@
-using DORVEVO.ShMem;
+using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.IPA;

@@ -1,4 +1,4 @@
-using DORVEVO;
+using CU;
 using Xunit;
 
 namespace BackEnd.Tests.Core

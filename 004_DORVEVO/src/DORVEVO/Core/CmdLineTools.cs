@@ -1,7 +1,7 @@
-using DORVEVO.Logger;
+using CU.Logger;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	//============================================================
 
 	public class CmdLineSplitter {

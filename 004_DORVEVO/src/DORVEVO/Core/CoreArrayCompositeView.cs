@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     //==============================================================
     // CoreArrayCompositeView

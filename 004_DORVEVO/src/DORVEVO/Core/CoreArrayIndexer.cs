@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DORVEVO.Core;
+namespace CU.Core;
 
 /// <summary>
 /// Keeps a permutation of source indices (mySortOrder) ordered by value, so the source array itself

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Keeps a sorted destination containing the accepted source values. Source positions mean

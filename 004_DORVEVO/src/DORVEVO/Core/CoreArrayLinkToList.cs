@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Mirrors the source into a plain IList. Between BeginWrite and EndWrite, edits go to a

@@ -1,6 +1,6 @@
-using DORVEVO.Persist;
+using CU.Persist;
 
-namespace DORVEVO.Core;
+namespace CU.Core;
 
 public class CoreArrayListenerBase<T> : ICoreArrayListenerT<T>
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DORVEVO.Core;
+namespace CU.Core;
 
 public static class CoreArrayRange
 {

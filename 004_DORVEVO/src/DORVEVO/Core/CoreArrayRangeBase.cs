@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO.Core;
+namespace CU.Core;
 
 public abstract class CoreArrayRangeBase<T> : CoreArrayViewBase<T>, ICoreArrayRangeT<T>
 {

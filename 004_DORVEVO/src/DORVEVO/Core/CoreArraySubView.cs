@@ -1,8 +1,8 @@
-using DORVEVO.Persist;
+using CU.Persist;
 using System;
 using System.Linq;
 
-namespace DORVEVO.Core;
+namespace CU.Core;
 
 public class CoreArraySubView : CoreNotRefCounted, ICoreArrayView
 {

@@ -4,7 +4,7 @@ using System.Text;
 using System.IO.Compression;
 using ICSharpCode.SharpZipLib.Zip;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     //==============================================================
     // CoreCompress

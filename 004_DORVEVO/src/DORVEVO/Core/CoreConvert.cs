@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     //==============================================================
     // CoreConvert

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	/// <summary>
 	/// Base for a named column of values keyed by TKey; it turns the object-typed builder calls
@@ -201,8 +201,8 @@ namespace DORVEVO.Core {
 		/// it.
 		/// </summary>
 		public override ICoreDataColumnViewTT<TKey, TValue> GetView() {
-			DORVEVO.Core.ICoreMapViewTT<TKey, TValue> mapView = myMap.GetView();
-			DORVEVO.Core.ICoreDataColumnViewTT<TKey, TValue> colView
+			CU.Core.ICoreMapViewTT<TKey, TValue> mapView = myMap.GetView();
+			CU.Core.ICoreDataColumnViewTT<TKey, TValue> colView
 				= new CoreDataColumnView<TKey, TValue>(Name, mapView);
 			return colView;
 		}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	/// <summary>
 	/// Base for an ordered set of columns sharing one key type; a name may appear only once, and

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	/// <summary>
 	/// Read-only view over a column set; names and lookups go through the index, so a missing
 	/// column gives null.

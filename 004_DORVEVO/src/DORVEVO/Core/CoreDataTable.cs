@@ -1,3 +1,3 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	// Class providing Enumerator for an CoreArrayView.
 	public class CoreEnumerable<T> : IEnumerable<T> {

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Looks up a value for a key in a keyed series. The fill mode decides what comes back when the

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	/// <summary>
 	/// Cursor over an array view. The index may sit at -1 (before first) or at Count (after last);
 	/// Current is the default value there.

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Typed key with an untyped value. ObjKey boxes the key on every access when TKey is a value

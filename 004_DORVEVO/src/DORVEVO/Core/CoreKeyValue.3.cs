@@ -1,4 +1,4 @@
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// A fully typed immutable pair. The Obj accessors box value-type members each time they are

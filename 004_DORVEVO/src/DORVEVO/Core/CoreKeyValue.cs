@@ -1,4 +1,4 @@
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// An immutable, untyped key/value pair. It is a struct, so copies are independent and the

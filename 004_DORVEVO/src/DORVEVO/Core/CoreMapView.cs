@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
     /// <summary>
     /// Static helpers that build and slice map views. A map view pairs a sorted key view with a
     /// value view of the same length, and the key at index i belongs to the value at index i.

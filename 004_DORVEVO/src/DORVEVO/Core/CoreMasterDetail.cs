@@ -1,4 +1,4 @@
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Layout: each detail covers LegsPerDetail legs. MasterEnds[m] is the leg index just past

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     /// <summary>
     /// Sparse editable grid that stores only cells that were set. Each cell is keyed by its row and

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     /// <summary>
     /// Base for read-only views. Subclasses supply only size and values. getValue is reached only

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     /// <summary>
     /// Presents one row of a shared two-dimensional array as a list. IsReadOnly reports true, but

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 	/// <summary>
 	/// Wraps a 2D array whose lower bounds may not be zero. Callers always index from zero.
 	/// </summary>
@@ -37,4 +37,4 @@ namespace DORVEVO.Core {
 		#endregion // Implementation
 	} // CoreMatrixView_2DArray
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

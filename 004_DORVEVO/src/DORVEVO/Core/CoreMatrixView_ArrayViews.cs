@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	/// <summary>
 	/// Count is read from the matrix on every call, so it follows later changes to NCols.
@@ -102,4 +102,4 @@ namespace DORVEVO.Core {
 		#endregion // ICoreArrayView Members
 	} // CoreMatrixObjColumnView
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	internal class CoreMatrixView_Cast<T> : CoreMatrixViewBase<T> {
 		#region Private

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	
 	/// <summary>
 	/// Joins segments placed at row and column offsets. Where segments overlap, the one added last
@@ -110,4 +110,4 @@ namespace DORVEVO.Core {
 		#endregion // ICoreMatrixView Members
 	} // CoreMatrixView_Composite
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	/// <summary>
 	/// An nRows x nCols matrix holding one value. Nothing is stored per cell, so any size costs the
@@ -27,4 +27,4 @@ namespace DORVEVO.Core {
 		#endregion // ICoreMatrixView Members
 	}
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

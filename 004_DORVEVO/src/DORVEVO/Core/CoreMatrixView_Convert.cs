@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	internal partial class CoreMatrixView_Convert<TDst, TSrc> : CoreMatrixViewBase<TDst> {
 		#region Private

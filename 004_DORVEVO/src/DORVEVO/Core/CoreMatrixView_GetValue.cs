@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
     /// <summary>
     /// Fixed-size view whose cells are computed by a delegate.
     /// </summary>

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	/// <summary>
 	/// Shows an array view as a 1xN matrix. The row index is ignored.
@@ -22,4 +22,4 @@ namespace DORVEVO.Core {
 		#endregion // ICoreMatrixView Members
 	} // CoreMatrixView_HorizontalArray
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	internal class CoreMatrixView_ListOfLists<T> : CoreMatrixViewBase<T> {
 		#region Private
@@ -49,4 +49,4 @@ namespace DORVEVO.Core {
 		#endregion // Implementation
 	} // CoreMatrixView_ListOfLists
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

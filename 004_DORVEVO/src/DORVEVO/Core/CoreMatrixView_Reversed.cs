@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	internal class CoreMatrixView_ReversedVertical<T> : CoreMatrixViewBase<T> {
 		#region Private
@@ -72,4 +72,4 @@ namespace DORVEVO.Core {
 		#endregion // Implementation
 	} // CoreMatrixView_ReversedHorizontal
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	/// <summary>
 	/// A rectangular window onto a source matrix. Window cell (r,c) reads source cell (fromRow+r,
@@ -94,4 +94,4 @@ namespace DORVEVO.Core {
 		#endregion // ICoreMatrixView Members
 	} // CoreMatrixView_Select
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

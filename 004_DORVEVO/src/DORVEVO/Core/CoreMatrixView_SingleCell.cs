@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	/// <summary>
 	/// A 1x1 matrix that returns the same value for any index.
@@ -22,4 +22,4 @@ namespace DORVEVO.Core {
 		#endregion // ICoreMatrixView Members
 	} // CoreMatrixView_SingleCell
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

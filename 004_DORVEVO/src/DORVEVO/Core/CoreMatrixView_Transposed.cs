@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	internal class CoreMatrixView_Transposed<T> : CoreMatrixViewBase<T> {
 		#region Private
@@ -31,4 +31,4 @@ namespace DORVEVO.Core {
 		#endregion // ICoreMatrixView Members
 	} // CoreMatrixView_Transposed
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 
 	/// <summary>
 	/// Shows an array view as an Nx1 matrix. The column index is ignored.
@@ -22,4 +22,4 @@ namespace DORVEVO.Core {
 		#endregion // ICoreMatrixView Members
 	} // CoreMatrixView_VerticalArray
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	/// <summary>
 	/// A modifiable matrix using offset initialisation to representate indexing that does not start at 0.
 	/// I.e. matrix[1, 7] uses tight boundaries offset by one to reference matrix[0, 6]
@@ -68,4 +68,4 @@ namespace DORVEVO.Core {
 		#endregion // Implementation
 	} // CoreMatrixXL
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Named setting holding one value of type T plus a set flag. It is stored as "name=value;"

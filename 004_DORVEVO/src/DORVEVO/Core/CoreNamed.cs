@@ -1,7 +1,7 @@
 using System.IO.Compression;
 using System.Linq;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	/// <summary>
 	/// Base class for named items that can be loaded from and saved to text
 	/// </summary>
@@ -33,4 +33,4 @@ namespace DORVEVO.Core {
 		#endregion // IStrLoadSaveExt
 	} // CoreNamed
 
-} // DORVEVO.Core
+} // CU.Core

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 
     #region (*) ICoreRecordDefView
 

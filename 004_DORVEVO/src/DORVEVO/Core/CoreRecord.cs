@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	/// <summary>
 	/// Record of named values, saved and loaded as text between "{" and "}". Names are unique and
 	/// map to their position in the item list.

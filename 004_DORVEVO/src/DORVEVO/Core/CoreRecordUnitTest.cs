@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 	public class CoreRecordUnitTest {
 		public static bool Execute() {
 			// Round trip: set the values, save them to text, then load the text into a second

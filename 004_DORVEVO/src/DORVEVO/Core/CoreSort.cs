@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	//--------------------------------------------------------------------------
 	// CoreSort

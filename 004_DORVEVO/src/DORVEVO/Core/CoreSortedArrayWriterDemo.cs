@@ -1,6 +1,6 @@
-using DORVEVO.Core.Utility;
+using CU.Core.Utility;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 
     #region (*) CoreSortedArrayWriterDemo
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	/// <summary>
 	/// The base iterator walks a sorted copy of the view, so indexes refer to the sorted order
 	/// rather than the source order.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     /// <summary>
     /// Static helpers for comparers, casts, sorted searches, sorted set operations, gap filling and

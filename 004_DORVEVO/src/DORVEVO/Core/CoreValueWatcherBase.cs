@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     /// <summary>
     /// Holds a value and raises Changed on every set, including when the new value equals the old

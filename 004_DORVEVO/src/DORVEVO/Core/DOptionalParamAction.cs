@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     /// <summary>
     /// Holds either an action with a parameter or one without, so callers can pass either. The

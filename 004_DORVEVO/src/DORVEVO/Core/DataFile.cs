@@ -1,4 +1,4 @@
-namespace DORVEVO.Core
+namespace CU.Core
 {
     /// <summary>
     /// A data file under AppDataFolder that a crash cannot leave half-written. Each write goes

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     /// <summary>
     /// Debug helpers. Info boxes appear only after a display delegate has been assigned to

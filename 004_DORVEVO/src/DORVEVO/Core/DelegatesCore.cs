@@ -1,4 +1,4 @@
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Converts a source value to a destination value.

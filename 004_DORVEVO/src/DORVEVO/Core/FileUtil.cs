@@ -1,11 +1,11 @@
-using DORVEVO.Logger;
+using CU.Logger;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
     /// <summary>
     /// File and folder helpers that return false or null on failure rather than throwing.

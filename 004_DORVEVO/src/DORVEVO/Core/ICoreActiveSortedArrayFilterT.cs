@@ -1,4 +1,4 @@
-namespace DORVEVO.Core 
+namespace CU.Core 
 {
 	/// <summary>
 	/// Active filter following a source array into a sorted view.

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Column builder of a key-value table.

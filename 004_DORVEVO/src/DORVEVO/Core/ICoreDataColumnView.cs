@@ -1,4 +1,4 @@
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Column of a key-value table.

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Iterator.

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	public interface ICoreShared<TShared> : IDisposable
 	{

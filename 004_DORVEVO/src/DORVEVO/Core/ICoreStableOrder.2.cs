@@ -1,4 +1,4 @@
-namespace DORVEVO.Core
+namespace CU.Core
 {
 	/// <summary>
 	/// Collection of sorted values in inverted order on 2 citeria values.

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core {
+namespace CU.Core {
 	/// <summary>
 	/// A list of LockFreeQueueChunks acting as a FIFO Queue list element. Each chunk can be immediately extended by one
 	/// other chunk. If that other chunk is full, a new chunk is created and placed at the end of the chunk list.
@@ -91,4 +91,4 @@ namespace DORVEVO.Core {
 		#endregion // impl
 	} // LockFreeQueue
 
-} // DORVEVO.Core
+} // CU.Core

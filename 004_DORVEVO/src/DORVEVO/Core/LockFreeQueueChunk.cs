@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	internal class LockFreeQueueChunk<T> {
 		#region Private
 		private const int				MinCapacity = 1024;		// Is used to align array capacity
@@ -103,4 +103,4 @@ namespace DORVEVO.Core {
 		#endregion // Chunk access
 	} // LockFreeQueueChunk
 
-} // namespace DORVEVO.Core
+} // namespace CU.Core

@@ -1,8 +1,8 @@
 using System;
-using DORVEVO.Core.Mem;
+using CU.Core.Mem;
 using System.Text;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
     // NOTE: synchronization is not done here
     internal class MemFile : IDisposable {
         public MemFile(string name, int capacity, Func<string> cbGetText) {

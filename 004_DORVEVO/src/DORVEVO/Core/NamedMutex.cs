@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
     /// <summary>
     /// A wrapper around a named OS mutex with a lock count that allows re-entry. Only the first
     /// TryLock waits on the mutex, and only the last Release releases it.

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
     // string is readable only between processes, process restart wipes it out
     public class SharedTextBlock : IDisposable {
         public SharedTextBlock(string name, int capacity, bool inProc) {

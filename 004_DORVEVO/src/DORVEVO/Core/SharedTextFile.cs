@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
     // text file; readable between processes and persists a process restart
     public class SharedTextFile : IDisposable {
         /// <summary>

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
 	/// <summary>
 	/// Base class for fixed format Load/Save data. The Load methods assumes that the items are recorded in the same exact order
 	/// </summary>
@@ -167,4 +167,4 @@ namespace DORVEVO.Core {
 		#endregion // Implementation
 	} // StrLoadSaveExtList
 
-} // DORVEVO.Core
+} // CU.Core

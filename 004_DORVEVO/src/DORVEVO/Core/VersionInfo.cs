@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace DORVEVO.Core {
+namespace CU.Core {
     /// <summary>
     /// A four-part version stamp of the form Major.Minor.Revision.BuildNumber, kept as strings.
     /// </summary>

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.Seasonality
+namespace CU.Seasonality
 {
 	/// <summary>
 	/// Facade that picks the daily or intraday builder and keeps flat, legacy-shaped results for

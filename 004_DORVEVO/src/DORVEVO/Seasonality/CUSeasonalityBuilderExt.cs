@@ -1,8 +1,8 @@
-using DORVEVO.Core;
-using DORVEVO.Seasonality;
+using CU.Core;
+using CU.Seasonality;
 using System;
 
-namespace DORVEVO.Seasonality
+namespace CU.Seasonality
 {
  public static class CUSeasonalityBuilderExt
     {

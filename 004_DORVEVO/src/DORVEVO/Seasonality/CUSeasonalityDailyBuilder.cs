@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.Seasonality
+namespace CU.Seasonality
 {
     /// <summary>
     /// Daily layout: rows are days of year and columns are years, with one block of years per data
@@ -12,7 +12,7 @@ namespace DORVEVO.Seasonality
     {
         CUSeasonalityYearHeadersList myYearHeaders = new CUSeasonalityYearHeadersList(false, 0);
         CUSeasonalityYearDetails myYearDetails = new CUSeasonalityYearDetails();
-        List<DORVEVO.Core.ICoreMapViewT<Date>> myDataSources = new List<ICoreMapViewT<Date>>();
+        List<CU.Core.ICoreMapViewT<Date>> myDataSources = new List<ICoreMapViewT<Date>>();
 
         #region "Timeline"
         public CUDayOfYear TopDayOfYear 
@@ -73,8 +73,8 @@ namespace DORVEVO.Seasonality
         #endregion
         #region "Data Sources"
         public void ClearDataSources() { myDataSources.Clear(); myYearHeaders.DataSourceCount = 0; }
-        public void AddDataSource(DORVEVO.Core.ICoreMapViewT<Date> src) { myDataSources.Add(src); myYearHeaders.IncrementDataSourceCount();}
-        public void AddDataSources(IEnumerable< DORVEVO.Core.ICoreMapViewT< Date>> srcList) { foreach(var src in srcList) AddDataSource(src); }
+        public void AddDataSource(CU.Core.ICoreMapViewT<Date> src) { myDataSources.Add(src); myYearHeaders.IncrementDataSourceCount();}
+        public void AddDataSources(IEnumerable< CU.Core.ICoreMapViewT< Date>> srcList) { foreach(var src in srcList) AddDataSource(src); }
         /// <summary>
         /// Keys sorted in descending order are detected from the first two entries and passed on as
         /// reversed.
@@ -86,7 +86,7 @@ namespace DORVEVO.Seasonality
             Date[] dateKeys = new Date[keys.Length];
             for (int k = 0; k < dateKeys.Length; ++k) dateKeys[k] = Date.From(keys[k]);
             var arrayMap = CoreMapView.ConstructAll<Date, object>(dateKeys, values, isRevKey);
-            AddDataSources((IEnumerable<DORVEVO.Core.ICoreMapViewT<Date>>)arrayMap);
+            AddDataSources((IEnumerable<CU.Core.ICoreMapViewT<Date>>)arrayMap);
         }
 
         #endregion
@@ -107,7 +107,7 @@ namespace DORVEVO.Seasonality
             return doy.GetDate(yy);
         }
 
-        public DORVEVO.Core.ICoreMapViewT<Date> GetDataSourceAt(int colIndex)
+        public CU.Core.ICoreMapViewT<Date> GetDataSourceAt(int colIndex)
         {
             // Dividing by the year count picks which data source's block the column belongs to,
             // for example 4 years make column 9 belong to source 2.

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.Seasonality
+namespace CU.Seasonality
 {
     /// <summary>
     /// Intraday layout: rows are times of day (details) and columns are dates (masters), repeated
@@ -368,8 +368,8 @@ namespace DORVEVO.Seasonality
         CUMonthSet? myTimelineMonthFilter;
 
 
-        DORVEVO.Core.ICoreArrayViewT<string> myDetailHeadersView; // Reversed for report
-        DORVEVO.Core.ICoreArrayViewT<string> myMasterHeadersView; // Reversed for report
+        CU.Core.ICoreArrayViewT<string> myDetailHeadersView; // Reversed for report
+        CU.Core.ICoreArrayViewT<string> myMasterHeadersView; // Reversed for report
 
         CUSeasonalityDateHeaders myMasters = new CUSeasonalityDateHeaders(false, 0);
         CUSeasonalityDateDetails myDetails = new CUSeasonalityDateDetails();

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.Seasonality
+namespace CU.Seasonality
 {
 	/// <summary>
 	/// Holds the distinct times of day shown as rows, ordered downward from the top time and then

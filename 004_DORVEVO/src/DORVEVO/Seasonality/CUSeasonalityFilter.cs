@@ -1,4 +1,4 @@
-namespace DORVEVO.Seasonality
+namespace CU.Seasonality
 {
     /// <summary>
     /// Defaults accept everything: the full day, all weekdays, all months and the full time range.

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.Seasonality
+namespace CU.Seasonality
 {
 	/// <summary>
 	/// Represents a sorted list of useful unique years and their headers

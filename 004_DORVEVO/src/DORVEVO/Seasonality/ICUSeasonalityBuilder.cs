@@ -1,7 +1,7 @@
 using System;
-using DORVEVO.Core;
+using CU.Core;
 
-namespace DORVEVO.Seasonality
+namespace CU.Seasonality
 {
     /// <summary>
     /// Builds a grid of times with detail rows and master columns, one master for each season.
@@ -47,4 +47,4 @@ namespace DORVEVO.Seasonality
         bool     TryGetTimeAt(int detailIndex, int masterIndex, out DateTime dt);
     } // end of interface ICUSeasonalityBuilder {
 
-} // end of namespace DORVEVO.Seasonality
+} // end of namespace CU.Seasonality

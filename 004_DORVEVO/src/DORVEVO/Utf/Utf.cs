@@ -3,7 +3,7 @@ using System.Text;
 
 
 
-namespace DORVEVO.Utf
+namespace CU.Utf
   {
   //────────────────────────────────
   public struct Utf8

@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO.Utf
+namespace CU.Utf
 {
     /// <summary>
     /// Reads code points from a linked range of T units.
@@ -41,4 +41,4 @@ namespace DORVEVO.Utf
 
     } // end of interface IUtfCodePointWriter
 
-} // end of namespace DORVEVO.Utf
+} // end of namespace CU.Utf

@@ -1,4 +1,4 @@
-namespace DORVEVO.Utf
+namespace CU.Utf
 {
     /// <summary>
     /// Helpers that compare and copy text held as UTF-8 bytes, UTF-16 chars or 32-bit code points,

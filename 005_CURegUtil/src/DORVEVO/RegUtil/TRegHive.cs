@@ -3,7 +3,7 @@ using System.Text;
 using System.Collections.Generic;
 using Microsoft.Win32;
 
-namespace DORVEVO.RegUtil
+namespace CU.RegUtil
 {
   /// <summary>
   /// Registry Root. Enum-like struct, has known possible values.

@@ -1,9 +1,9 @@
 using Microsoft.Win32;
 using System.Collections.Generic;
-using DORVEVO.Logger;
+using CU.Logger;
 
 
-namespace DORVEVO.RegUtil
+namespace CU.RegUtil
 {
   /// <summary>
   /// Represents a registry node (maybe multi-level), with all values.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace DORVEVO.RegUtil
+namespace CU.RegUtil
 {
   /// <summary>
   /// This class auto-passes the Backup and Restore privileges to the current process.

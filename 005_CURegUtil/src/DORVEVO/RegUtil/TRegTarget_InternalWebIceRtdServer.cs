@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.RegUtil
+namespace CU.RegUtil
 {
     public class TRegTarget_InternalWebIceRtdServer : TRegUnit_RtdServerCLR
     {

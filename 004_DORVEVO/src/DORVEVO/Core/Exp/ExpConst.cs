@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
   /// <summary>
   /// Decoder constructor parses text straight into the value; the return value of Decode is

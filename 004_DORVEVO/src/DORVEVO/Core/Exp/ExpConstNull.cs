@@ -1,7 +1,7 @@
-using DORVEVO.Logger;
+using CU.Logger;
 using System;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     /// <summary>
     /// Representation of constant NULL in expressions
@@ -28,7 +28,7 @@ namespace DORVEVO.Core.Exp
         public event Action<IExpValue> Changed;
 
         /// <summary>
-        /// Gets a type of the DORVEVO.Core.Exp value for implicit conversions and for final calling the DORVEVO.Core.Exp function
+        /// Gets a type of the CU.Core.Exp value for implicit conversions and for final calling the CU.Core.Exp function
         /// </summary>
         public Type ValueType => typeof(object);
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
   public class ExpDemo
   {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
   internal class ExpEnvironment
   {

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
   //
   // Turn something like "Fn (2,3 * 4, 1-2 , ln(5)+3 )" into

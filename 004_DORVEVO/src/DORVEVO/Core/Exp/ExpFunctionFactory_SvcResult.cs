@@ -1,7 +1,7 @@
 using System;
-using DORVEVO.Logger;
+using CU.Logger;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     /// <summary>
     /// Exposes the functions a rule can call on a service result. The result is either a matrix or

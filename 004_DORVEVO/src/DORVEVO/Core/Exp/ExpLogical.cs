@@ -1,7 +1,7 @@
-using DORVEVO;
+using CU;
 using System;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     /// <summary>
     /// Left-associative chain of relations joined by AND: "a AND b AND c" builds And(And(a, b), c).
@@ -52,9 +52,9 @@ namespace DORVEVO.Core.Exp
     }
 
 }
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
-    using DORVEVO;
+    using CU;
     /// <summary>
     /// XOR sits between AND and OR in precedence: "a OR b XOR c AND d" parses as a OR (b XOR (c AND
     /// d)).

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     internal abstract class ExpLogicalBaseP1 : ExpNodeBaseP1
     {

@@ -1,7 +1,7 @@
-using DORVEVO;
+using CU;
 using System;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     /// <summary>
     /// Parses an optional leading NOT keyword, which binds tighter than AND/XOR/OR but looser than

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     /// <summary>
     /// Logical not. Numbers are treated as truth values, so not(0) is true and not(2.5) is false.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
   //
   // Turn string into list of expression params: "(<Exp1>, <Exp2>, ..., <ExpN>)" -> {Exp1..ExpN} 

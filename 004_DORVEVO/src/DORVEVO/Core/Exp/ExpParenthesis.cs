@@ -1,6 +1,6 @@
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
-    using DORVEVO;
+    using CU;
     /// <summary>
     /// Parses "( expression )" with the full grammar inside, so brackets can override precedence.
     /// </summary>

@@ -1,7 +1,7 @@
-using DORVEVO;
+using CU;
 using System;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     /// <summary>
     /// Comparisons bind tighter than NOT and looser than + and -, and chain left to right: "a &lt;

@@ -1,7 +1,7 @@
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
-    using DORVEVO;
-    using DORVEVO.Core.Exp;
+    using CU;
+    using CU.Core.Exp;
     /// <summary>
     /// Top-level parse and evaluate entry points. FunctionFactory is static shared state that the
     /// overloads below swap in and out temporarily.

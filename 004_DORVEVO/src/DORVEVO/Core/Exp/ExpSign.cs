@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     /// <summary>
     /// Unary minus; only double operands are negated, and a string operand gives null.

@@ -1,6 +1,6 @@
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
-    using DORVEVO;
+    using CU;
     /// <summary>
     /// Left-associative + and - over products: "a-b-c" is (a-b)-c.
     /// </summary>

@@ -1,10 +1,10 @@
-using DORVEVO.Core.Futures.Symbol;
-using DORVEVO.Core.Stock.Symbol;
-using DORVEVO.Core.Utility;
+using CU.Core.Futures.Symbol;
+using CU.Core.Stock.Symbol;
+using CU.Core.Utility;
 using System;
 using System.Linq;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     /// <summary>
     /// Codec that reads and writes symbol names, wrapping in single quotes those that would
@@ -12,7 +12,7 @@ namespace DORVEVO.Core.Exp
     /// </summary>
     internal class ExpSymbolName
     {
-        private class TCodec : DORVEVO.IStrCodec<string>
+        private class TCodec : CU.IStrCodec<string>
         {
             private const char delimiter = '\'';
 
@@ -67,7 +67,7 @@ namespace DORVEVO.Core.Exp
                 return StrRecognizer.TLongest.Join(rList);
             }
 
-            private static IStrRecognizer RDelimited { get { return DORVEVO.StrUtil.RSimpleStringSQ; } }
+            private static IStrRecognizer RDelimited { get { return CU.StrUtil.RSimpleStringSQ; } }
             private static readonly IStrRecognizer RMonth = new StrRecognizerProxy(CUMonth.RecognizeLetter);
             private static IStrRecognizer RIdentifier { get { return StrRecognizer.Identifier; } }
             private static IStrRecognizer RRoot { get { return StrRecognizer.Identifier; } }
@@ -159,6 +159,6 @@ namespace DORVEVO.Core.Exp
             }
         }
 
-        public static readonly DORVEVO.IStrCodec<string> Codec = new TCodec();
+        public static readonly CU.IStrCodec<string> Codec = new TCodec();
     }
 }

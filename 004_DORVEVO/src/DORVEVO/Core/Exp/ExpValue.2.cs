@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
     /// <summary>
     /// A value that can be shared through reference counting; Changed reports the value that raised
@@ -21,4 +21,4 @@ namespace DORVEVO.Core.Exp
     {
         TValue Value { get; }
     }
-} // end of namespace DORVEVO.Core.Exp
+} // end of namespace CU.Core.Exp

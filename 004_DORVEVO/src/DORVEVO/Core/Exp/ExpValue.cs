@@ -1,6 +1,6 @@
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
-    using DORVEVO;
+    using CU;
     /// <summary>
     /// Primary values, tried in order: sign, bracket, constant, function. The first one that
     /// succeeds wins.

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
 	/// <summary>
 	/// Exp function creator.

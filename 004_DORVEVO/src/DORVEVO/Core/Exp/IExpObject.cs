@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Exp
+namespace CU.Core.Exp
 {
 	/// <summary>
 	/// Subclass of IVal that has an ID and a name.

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// Array types report their element type and keep a count apart from the reserved maximum
@@ -52,4 +52,4 @@ namespace DORVEVO.Core.Mem
         bool InsertAt(MemObject dst, int index, T value);
     } // end of interface IMemArrayType<T>
 
-} // end of namespace DORVEVO.Core.Mem
+} // end of namespace CU.Core.Mem

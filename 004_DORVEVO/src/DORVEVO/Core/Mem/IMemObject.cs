@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// A reference-counted handle to a MemPtr; Unlink hands back the pointer it held.
@@ -15,4 +15,4 @@ namespace DORVEVO.Core.Mem
 
     } // end of interface IMemObject
 
-} // end of namespace DORVEVO.Core.Mem
+} // end of namespace CU.Core.Mem

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// A single typed value that can be null; Clear makes it null.
@@ -25,4 +25,4 @@ namespace DORVEVO.Core.Mem
 
     } // end of interface IMemValue<T>
 
-} // end of namespace DORVEVO.Core.Mem
+} // end of namespace CU.Core.Mem

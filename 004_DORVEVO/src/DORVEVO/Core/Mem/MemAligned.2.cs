@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// A block placed at Offset inside a larger range; Offset should respect AlignTo.
@@ -38,4 +38,4 @@ namespace DORVEVO.Core.Mem
 
     } // end of interface IMemAlignedRecord
 
-} // end of namespace DORVEVO.Core.Mem
+} // end of namespace CU.Core.Mem

@@ -1,6 +1,6 @@
 #pragma warning disable 1591 // disable xml comment warning
 
-namespace DORVEVO.Core.Mem {
+namespace CU.Core.Mem {
   /// <summary>
   /// A typed view onto native memory placed at Offset within a base block. It is not usable until
   /// Link succeeds, and all access goes through the linked pointer.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DORVEVO.Core.Mem {
+namespace CU.Core.Mem {
   public class MemAligner {
     private int myEndOffset;
 

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// The callback receives a raw block pointer, so callers must be in an unsafe context.
@@ -16,4 +16,4 @@ namespace DORVEVO.Core.Mem
 
     } // end of interface IMemAlloc
 
-} // end of namespace DORVEVO.Core.Mem
+} // end of namespace CU.Core.Mem

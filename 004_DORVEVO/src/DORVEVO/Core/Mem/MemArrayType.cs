@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// 

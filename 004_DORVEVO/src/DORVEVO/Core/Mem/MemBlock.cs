@@ -1,6 +1,6 @@
 using System.Threading;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// Packed block flags. No atomicity

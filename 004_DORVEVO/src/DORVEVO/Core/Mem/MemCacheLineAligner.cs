@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Mem {
+namespace CU.Core.Mem {
 	unsafe class MemCacheLineAligner {
 
 		/// <summary>

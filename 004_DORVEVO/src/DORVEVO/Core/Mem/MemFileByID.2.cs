@@ -2,7 +2,7 @@ using System.IO.MemoryMappedFiles;
 using System.Security.AccessControl;
 using System;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
   /// <summary>
   /// Named shared memory file with support for reference counting. Natural size.

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
-using DORVEVO.ToolBelt;
+using CU.ToolBelt;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// Process-wide registry of open files by ID. Every access is under a lock on this instance.

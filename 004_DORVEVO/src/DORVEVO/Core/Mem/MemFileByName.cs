@@ -3,7 +3,7 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using System;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
   /// <summary>
   /// Common wrapper around MemoryViewAccessor for native and cross-platform usage of shared memory file.

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
   /// <summary>
   /// Utility class that maintains a shared memory registry file used to

@@ -1,6 +1,6 @@
 using System.Threading;
 
-namespace DORVEVO.Core.Mem {
+namespace CU.Core.Mem {
 	/// <summary>
 	/// Incapsulates shared memory layout and access
 	/// </summary>

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// Compact reference to shared data: file id plus byte offset, with a tag. A FileID of zero

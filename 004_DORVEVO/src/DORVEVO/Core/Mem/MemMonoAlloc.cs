@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Mem {
+namespace CU.Core.Mem {
 	unsafe class MemMonoAlloc {
 		public MemMonoAlloc(void* begin, void* end, ushort fileID) {
 			// Both ends are trimmed inward to line boundaries, so every block carved from myBegin

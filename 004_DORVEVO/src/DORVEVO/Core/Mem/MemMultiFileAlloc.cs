@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core.Mem {
+namespace CU.Core.Mem {
 	unsafe class MemMultiFileAlloc : IDisposable {
 		/// <summary>
 		/// Collection of allocator instances for a thread.

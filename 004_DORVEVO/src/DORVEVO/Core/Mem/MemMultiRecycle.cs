@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Mem {
+namespace CU.Core.Mem {
 	/// <summary>
 	/// MemMultiRecycle creates one instance of MemSingleRecycle for each block size.
 	/// </summary>

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// Owns one reference to a block and releases it on Dispose. Copies made through the

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// Typed view over [PtrBegin, PtrEnd). It owns no memory, and the Direct* members move the end

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using static System.Runtime.CompilerServices.RuntimeHelpers;
 
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
 	/// <summary>
 	/// 

@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
 	public struct MemScalarView<T> where T : unmanaged
 	{

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// The scope a shared block is visible in, from widest to narrowest.
@@ -22,4 +22,4 @@ namespace DORVEVO.Core.Mem
 
     } // end of interface IMemShare
 
-} // end of namespace DORVEVO.Core.Mem
+} // end of namespace CU.Core.Mem

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     public class MemShare : IMemShare, IDisposable
     {

@@ -1,8 +1,8 @@
 using System;
 
-using DORVEVO.Core.Mem;
+using CU.Core.Mem;
 
-namespace DORVEVO.Core.Mem {
+namespace CU.Core.Mem {
 	unsafe class MemSingleFileAlloc : IDisposable {
 		public MemSingleFileAlloc(uint minCapacity, DMemBlock cbDestructor) {
 			// Room for the GC header and queue is added on top of minCapacity, because the block

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Mem {
+namespace CU.Core.Mem {
 
   /// <summary>
   /// Free list of native blocks. Each free block stores the link to the next one in its own data

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// Sizes are powers of two starting at MinSize (16). Index i maps to 16 &lt;&lt; i, so index 26

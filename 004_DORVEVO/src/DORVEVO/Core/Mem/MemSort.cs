@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     public static class MemSort
     {

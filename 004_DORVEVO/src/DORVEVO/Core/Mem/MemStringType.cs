@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// Layout is a 4-byte byte count followed by the UTF-8 bytes. There is no terminator.

@@ -1,7 +1,7 @@
 using System;
 using System.CodeDom;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     /// <summary>
     /// ID is a MemTypeID value.
@@ -89,4 +89,4 @@ namespace DORVEVO.Core.Mem
 
     } // end of class MemTypeID
 
-} // end of namespace DORVEVO.Core.Mem
+} // end of namespace CU.Core.Mem

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     public interface IMemType
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Mem
+namespace CU.Core.Mem
 {
     public static class MemValueTypeExt
     {

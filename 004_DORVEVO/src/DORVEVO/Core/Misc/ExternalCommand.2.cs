@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Misc
+namespace CU.Core.Misc
 {
     /// <summary>
     /// Members after EECNone are numbered 1 to 4 in order, so reordering changes their values.
@@ -23,4 +23,4 @@ namespace DORVEVO.Core.Misc
 
     } // end of interface ExternalCommandReceiver
 
-} // end of namespace DORVEVO.Core.Misc
+} // end of namespace CU.Core.Misc

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Misc
+namespace CU.Core.Misc
 {
     /// <summary>
     /// The signed-on user, the token, and the services they are authorised for.
@@ -18,4 +18,4 @@ namespace DORVEVO.Core.Misc
         
     } // end of interface ISSOInfo
 
-} // end of namespace DORVEVO.Core.Misc
+} // end of namespace CU.Core.Misc

@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Misc
+namespace CU.Core.Misc
 {
     using System;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
   public class DummyTestReport : ITestReport
   {

@@ -1,8 +1,8 @@
 using System;
-using DORVEVO.Core.Language;
-using static DORVEVO.Core.Language.Grammar;
+using CU.Core.Language;
+using static CU.Core.Language.Grammar;
 
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
     /// <summary>
     /// One stored file for a test record, found by Key and SvcName.
@@ -29,4 +29,4 @@ namespace DORVEVO.Core.Test
         bool Read (ITestRecord record);
         bool Write(ITestRecord record);
     }
-} // end of namespace DORVEVO.Core.Test
+} // end of namespace CU.Core.Test

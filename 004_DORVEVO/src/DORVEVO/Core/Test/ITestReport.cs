@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using DORVEVO.Core.Language;
-using static DORVEVO.Core.Language.Grammar;
+using CU.Core.Language;
+using static CU.Core.Language.Grammar;
 
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
     /// <summary>
     /// A summary of a run of test cases, with times in both UTC and local form.
@@ -29,4 +29,4 @@ namespace DORVEVO.Core.Test
         int       NotRunCount       { get; }
     }
 
-} // end of namespace DORVEVO.Core.Test
+} // end of namespace CU.Core.Test

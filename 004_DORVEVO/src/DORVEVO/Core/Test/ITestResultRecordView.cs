@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
     /// <summary>
     /// A result record that can also be read as a matrix.
@@ -32,4 +32,4 @@ namespace DORVEVO.Core.Test
         bool   EvaluateRule();
     }
 
-} // end of namespace DORVEVO.Core.Test
+} // end of namespace CU.Core.Test

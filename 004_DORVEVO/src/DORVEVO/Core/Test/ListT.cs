@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Collections.ObjectModel;
 
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
   public class TestRecordList<TRecord> : CoreActiveSortedArrayT<TRecord>
   where TRecord : ITestRecord

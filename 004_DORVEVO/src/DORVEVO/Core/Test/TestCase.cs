@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel;
-using DORVEVO.Core.Language;
-using static DORVEVO.Core.Language.Grammar;
+using CU.Core.Language;
+using static CU.Core.Language.Grammar;
 
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
     /// <summary>
     /// A filter that decides which test case records to keep.
@@ -39,4 +39,4 @@ namespace DORVEVO.Core.Test
 
     } //// end of interface ITestCaseRecord
 
-} // end of namespace DORVEVO.Core.Test
+} // end of namespace CU.Core.Test

@@ -3,7 +3,7 @@ using System.Globalization;
 using System;
 using System.IO;
 
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
   class TestFileName
   {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
     /// <summary>
     /// The values are given explicitly so that stored type IDs keep their meaning.
@@ -50,4 +50,4 @@ namespace DORVEVO.Core.Test
         string AsString { get; set; }
     }
 
-} // end of namespace DORVEVO.Core.Test
+} // end of namespace CU.Core.Test

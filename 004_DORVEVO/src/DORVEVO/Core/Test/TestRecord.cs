@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace DORVEVO.Core.Test {
+namespace CU.Core.Test {
   public class TestRecord: CoreRecord, ITestRecord, IStrLoadSaveExt
   , INotifyPropertyChanged // ICoreRecord etc.
   {// contructor

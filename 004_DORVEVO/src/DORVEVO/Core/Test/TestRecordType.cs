@@ -1,4 +1,4 @@
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
   public struct TestRecordType
   {

@@ -6,7 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Security.Policy;
 
-namespace DORVEVO.Core.Test {
+namespace CU.Core.Test {
   /// <summary>
   /// Prints a Text Report and updates a log file.
   /// </summary>

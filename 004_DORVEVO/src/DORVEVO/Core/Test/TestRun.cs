@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Test
+namespace CU.Core.Test
 {
     /// <summary>
     /// Fail is 0, so a default ETestStatus reads as Fail.
@@ -39,4 +39,4 @@ namespace DORVEVO.Core.Test
         TimeSpan  Duration        { get; }
     }
 
-} // end of namespace DORVEVO.Core.Test
+} // end of namespace CU.Core.Test

@@ -1,6 +1,6 @@
 using System;
 
-namespace DORVEVO.Core.Test {
+namespace CU.Core.Test {
   /// <summary>
   /// With Properties: Value:DateTime, ToString:str
   /// </summary>
