@@ -2,19 +2,7 @@ using System;
 
 namespace CU.Core
 {
-	/// <summary> Reference counted implementation. </summary>
-	/// <remarks>
-	/// To initialize as disposed, pass zero in the constructor.
-	/// </remarks>
-	public interface ICoreRefCounted
-	{
-		void AddRef();
-
-		void Release();
-
-		int RefCount { get; }
-	}
-
+	// ICoreRefCounted itself stands in DORVEVO/Core/ICoreRefCounted.cs (the copy its implementors fit).
 	/// <summary> Allows embedding non-ref-counted objects IN ref counted constructs. </summary>
 	public class CoreNotRefCounted : ICoreRefCounted, IDisposable
 	{

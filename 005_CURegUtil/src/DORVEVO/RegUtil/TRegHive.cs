@@ -72,7 +72,7 @@ namespace CU.RegUtil
     public TRegHive[] ToSingleList() {
       var list = new List<TRegHive>();
       if (IsLM) list.Add(LM);
-      if (IsCU) list.Add(DORVEVO);
+      if (IsCU) list.Add(CU);
       if (IsAU) {
         foreach(var userSid in WindowsProfile.GetProfileKeys(true))
           list.Add(User(userSid));
@@ -85,11 +85,11 @@ namespace CU.RegUtil
       if (IsEmpty)  return "<empty>";
       if (IsSingle) {
         if (IsLM)   return "LM";
-        if (IsCU)   return "DORVEVO";
+        if (IsCU)   return "CU";
         if (IsUser) return @"HKU\" + UserProfile;
         return "?"; // should not happen
       }
-      // Multi roots are joined with '|', e.g. "LM|DORVEVO|HKU\<sid>".
+      // Multi roots are joined with '|', e.g. "LM|CU|HKU\<sid>".
       var sb = new StringBuilder();
       int key = 0;
       foreach(var single in ToSingleList()) { 
@@ -101,7 +101,7 @@ namespace CU.RegUtil
 
     static public TRegHive Empty { get { return new TRegHive(false, false, false); } }
     static public TRegHive All   { get { return new TRegHive(true, true, true); } }
-    static public TRegHive DORVEVO    { get { return new TRegHive(false, true, false); } }
+    static public TRegHive CU    { get { return new TRegHive(false, true, false); } }
     static public TRegHive LM    { get { return new TRegHive(true, false, false); } }
     static public TRegHive AU    { get { return new TRegHive(false, false, true); } }
     static public TRegHive User(string userSid) { return new TRegHive(userSid); }

@@ -4,16 +4,7 @@ using System.Collections.Generic;
 
 namespace CU.Core.Mem
 {
-    public interface IMemType
-    {
-        ushort ID { get; }
-        string Name { get; }
-        MemPtr Construct();
-
-        bool HasDestructor { get; }
-        void Destruct(MemPtr ptr);
-    }
-
+    // IMemType stands in MemType.2.cs.
     public abstract class MemTypeBase : IMemType
     {
         public ushort ID { get; private set; }
