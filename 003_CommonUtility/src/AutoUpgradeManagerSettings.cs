@@ -1,7 +1,7 @@
 using System;
 
 using System.Xml.Linq;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using System.IO;
 
 namespace CommonUtility

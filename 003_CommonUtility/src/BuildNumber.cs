@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 
 namespace CommonUtility
 {

@@ -5,6 +5,8 @@ using System.Xml.Linq;
 using System.Net;
 using System.IO;
 using System.Windows.Forms;
+using UI.Common.Data;
+using UI.Common.Data.Interfaces;
 
 namespace CommonUtility
 {

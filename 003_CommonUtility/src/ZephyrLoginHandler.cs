@@ -1,5 +1,5 @@
 using CommonUtility.SSOResponses;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using RenviRio;
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,7 @@ namespace CommonUtility
 
 		#region Fields
 
-		protected internal static readonly Logger logger = LoggerFactory.GetLogger( typeof( ZephyrLoginHandler ) );
+		protected internal static readonly RenviRio.Logger logger = LoggerFactory.GetLogger( typeof( ZephyrLoginHandler ) );
 
 		private HttpWebRequest myWebRequest;
 		private string myServerURL = "";

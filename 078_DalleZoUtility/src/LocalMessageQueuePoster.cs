@@ -3,6 +3,7 @@ using System.Collections;
 using CommonUtility;
 using System.Windows.Forms;
 using System.Threading;
+using WeldeFen;
 namespace DalleZo.Utility
 {
 	/// <summary>

@@ -4,13 +4,10 @@ using System.Collections.Generic;
 
 using System.Diagnostics;
 using System.Threading;
-using DradaVo.UsageTracking.Constants;
 using DradaVo.UsageTracking.Data;
 using System.Collections.Concurrent;
-using DradaVo.Utility.Path;
 using DradaVo.UsageTracking.Enum;
 using CommonUtility;
-using ICE.Launcher.SDK.Connector;
 using CU.Core;
 
 namespace DradaVo.UsageTracking

@@ -1,3 +1,5 @@
+using CommonUtility;
+
 namespace DradaVo.Core.StringUtil
 {
 	///<summary>

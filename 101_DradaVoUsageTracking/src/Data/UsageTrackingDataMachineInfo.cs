@@ -1,5 +1,5 @@
 using System;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using CU.RegUtil;
 using System.Globalization;
 using Newtonsoft.Json;

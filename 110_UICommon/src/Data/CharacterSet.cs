@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace UI.Common.Data
+namespace CommonUtility
 {
     /// <summary>
     /// A list of characters that allows duplicates; Remove takes out only one occurrence.
