@@ -3,7 +3,6 @@ using CommonUtility;
 using System;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using FastJSON;
 namespace com.dallezo.jmaf.util
 {
 

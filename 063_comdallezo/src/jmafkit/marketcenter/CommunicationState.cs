@@ -38,7 +38,6 @@ namespace com.dallezo.jmafkit.marketcenter {
                       FuturesChainSession, MappingSession, SymbolListSession, SymbolFundamentalsSession, 
                       WithAdditionalRecordFieldValuesProviderSupport, SymbolStatusRecordSession {
     partial class CommunicationState : ServerConnectionListener, SessionState {
-        internal readonly string[] ourAbbreviatedMonthNames = {"Jan", "Feb", "Mar", "Apr", "May", "Jun", "Jul", "Aug", "Sep", "Oct", "Nov", "Dec"};
 
         SymbolStatusData ParseStatus(byte[] packet) {
             try {

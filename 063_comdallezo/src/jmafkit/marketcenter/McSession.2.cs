@@ -18,7 +18,6 @@ using CommonUtility;
 using Com.DalleZo.Util;
 using com.dallezo.marketcenter.session;
 using LanriLia.UtilsEx;
-using FastJSON;
 using RenviRio;
 using Logger = RenviRio.Logger;
 using System.Collections.Generic;

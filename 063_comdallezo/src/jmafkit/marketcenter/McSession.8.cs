@@ -28,7 +28,7 @@ namespace com.dallezo.jmafkit.marketcenter
                                     SymbolListSession, SymbolFundamentalsSession, WithAdditionalRecordFieldValuesProviderSupport, SymbolStatusRecordSession
     {       
 
-        private class CommunicationState : ServerConnectionListener, SessionState
+        private partial class CommunicationState : ServerConnectionListener, SessionState
         {
             /// <summary>
             /// Turns one incremental update packet into a SnapshotData for a single symbol. The

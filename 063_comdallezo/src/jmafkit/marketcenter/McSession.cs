@@ -18,7 +18,7 @@ using com.dallezo.livecharts;
 using com.dallezo.marketcenter.factset;
 using com.dallezo.util;
 using CommonUtility;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -11,7 +11,6 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using System.IO;
 
-using FastJSON;
 using LanriLia.NetworkDataHandlers;
 using LanriLia.IOHelpers;
 using CommonUtility;

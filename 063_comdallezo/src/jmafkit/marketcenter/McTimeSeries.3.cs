@@ -9,7 +9,6 @@ using LanriLia.FCMClient;
 using LanriLia.FCMClient.ServerPush;
 using LanriLia.IOHelpers;
 using LanriLia.NetworkDataHandlers;
-using FastJSON;
 using RenviRio;
 using DalleZo.ContentReplicator;
 using DalleZo.GatewayPlatform;

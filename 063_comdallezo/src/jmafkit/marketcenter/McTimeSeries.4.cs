@@ -11,7 +11,6 @@ using com.dallezo.jmaf.objectmodel;
 using com.dallezo.jmaf.lists;
 using com.dallezo.jmaf.symbolinfo;
 using LanriLia.CommonUtils;
-using kdb;
 
 namespace com.dallezo.jmafkit.marketcenter {
 	public partial class McTimeSeries : RecordEventsAdapter, HistoryTimeSeries, TimeSeries, com.dallezo.jmaf.StatusSource, Schedule, IDisposable,

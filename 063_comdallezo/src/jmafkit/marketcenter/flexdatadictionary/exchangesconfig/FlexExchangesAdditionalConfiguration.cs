@@ -16,6 +16,13 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchangesconfig
 			public static FlexExchangesAdditionalConfiguration sInstance = new FlexExchangesAdditionalConfiguration();
 		}
 
+		/// <summary>
+		/// One exchange's parsed setting for one config key; each reader's Parse gives its own config type.
+		/// </summary>
+		public interface IConfigObject
+		{
+		}
+
 		public interface IConfigReader
 		{
 

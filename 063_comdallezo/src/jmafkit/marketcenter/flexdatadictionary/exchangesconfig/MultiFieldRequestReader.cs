@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using com.dallezo.jmaf.charts;
 using CommonUtility;
-using com.dallezo.jmafkit.marketcenter.flexdatadictionary.jmaf_adapter;
-using com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchange;
 
 namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchangesconfig
 {

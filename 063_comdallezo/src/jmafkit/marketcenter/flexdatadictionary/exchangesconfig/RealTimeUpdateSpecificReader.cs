@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
-using com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchange;
 using CommonUtility;
-using com.dallezo.jmafkit.marketcenter.flexdatadictionary.jmaf_adapter;
 
 namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchangesconfig
 {

@@ -1,4 +1,3 @@
-using com.dallezo.jmafkit.marketcenter.flexdatadictionary.jmaf_adapter;
 using CommonUtility;
 
 namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchangesconfig

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using com.dallezo.jmafkit.marketcenter.flexdatadictionary.jmaf_adapter;
 using CommonUtility;
 
 namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchangesconfig

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using com.dallezo.jmafkit.marketcenter.flexdatadictionary.jmaf_adapter;
 using CommonUtility;
 
 namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchangesconfig
