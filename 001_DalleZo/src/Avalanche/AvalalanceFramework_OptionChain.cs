@@ -24,17 +24,6 @@ namespace DalleZo.Avalanche
         ESLTWEATHER_SYMBOLS
     }
     //--------------------------------------------------------------------
-    /// <summary>Options chain item interface</summary>
-    public interface IOptionChainItem
-    {
-        string Symbol { get; }
-        DateTime ExpirationDate { get; }
-        SymbolType SymbolType { get; }
-        string OptionSymbolRoot { get; }
-        string OptionSymbolSuffix { get; }
-        string OptionsExpirationCode { get; }
-    }
-    //--------------------------------------------------------------------
     /// <summary>Option chain interface</summary>
     public interface IOptionChain : IDisposable
     {

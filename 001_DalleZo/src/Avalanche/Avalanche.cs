@@ -3,12 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using Microsoft.Win32;
 using System.Windows.Forms;
-using StudyLanguageRuntime;
-using StudyLanguage;
 
 using RenviRio;
 using DSType = System.Int32;
-using GWS.Messages;
 
 namespace DalleZo.Avalanche
 {
@@ -153,12 +150,12 @@ namespace DalleZo.Avalanche
    /// </summary>
    public interface IWorkdayChecker : IDisposable
    {    
-      bool IsWorkingDay(Utility.Date d);
+      bool IsWorkingDay(DalleZo.Utility.Date d);
       /// <summary>
       /// The order and inclusiveness of d1 and d2 are set by the implementation, so callers should
       /// not assume a sign for reversed dates.
       /// </summary>
-      int NumberOfWorkingDaysBetween(Utility.Date d1, Utility.Date d2);
+      int NumberOfWorkingDaysBetween(DalleZo.Utility.Date d1, DalleZo.Utility.Date d2);
    }
 
    public interface IWorkdayCheckerFacet
@@ -230,7 +227,7 @@ namespace DalleZo.Avalanche
    /// Search results are reference counted and report progress through StatusSource; Hits is
    /// meaningful once StatusCode is Ok.
    /// </summary>
-   public interface LiveEnablementInfoSearch : Avalanche.StatusSource, Utility.RefCounted
+   public interface LiveEnablementInfoSearch : Avalanche.StatusSource, DalleZo.Utility.RefCounted
    {
       void CancelSearch();
 
@@ -240,7 +237,7 @@ namespace DalleZo.Avalanche
    /// <summary>
    /// Info about forex
    /// </summary>
-   public interface LiveForexList : Avalanche.StatusSource, Utility.RefCounted
+   public interface LiveForexList : Avalanche.StatusSource, DalleZo.Utility.RefCounted
    {
       bool ExactMatch { get; }
 
@@ -251,7 +248,7 @@ namespace DalleZo.Avalanche
    /// Format definition for a symbol; when IsSnapshot is true the value is not kept live and
    /// Refresh must be called to re-fetch it.
    /// </summary>
-   public interface LiveFormatDef : Avalanche.StatusSource, Utility.RefCounted
+   public interface LiveFormatDef : Avalanche.StatusSource, DalleZo.Utility.RefCounted
    {
       FormatDefinition FormatDef { get; }
 
@@ -262,7 +259,7 @@ namespace DalleZo.Avalanche
       event FormatDefChanged FormatDefChanged;
    }
 
-   public interface LiveFuturesSearch : Avalanche.StatusSource, Utility.RefCounted
+   public interface LiveFuturesSearch : Avalanche.StatusSource, DalleZo.Utility.RefCounted
    {
       string Root { get; }
 
@@ -275,14 +272,14 @@ namespace DalleZo.Avalanche
    /// CancelSearch stops an outstanding request; Hits then holds whatever arrived before
    /// cancellation.
    /// </summary>
-   public interface LiveInstrumentSearch : Avalanche.StatusSource, Utility.RefCounted
+   public interface LiveInstrumentSearch : Avalanche.StatusSource, DalleZo.Utility.RefCounted
    {
       void CancelSearch();
 
       SearchedInstrument[] Hits { get; }
    }
 
-   public interface LiveOptionChainSearch : Avalanche.StatusSource, Utility.RefCounted
+   public interface LiveOptionChainSearch : Avalanche.StatusSource, DalleZo.Utility.RefCounted
    {
       void CancelSearch();
 
@@ -291,14 +288,14 @@ namespace DalleZo.Avalanche
       SearchedOption[] Hits { get; }
    }
 
-   public interface LiveSymbolList : Avalanche.StatusSource, Utility.RefCounted
+   public interface LiveSymbolList : Avalanche.StatusSource, DalleZo.Utility.RefCounted
    {
       bool ExactMatch { get; }
 
       SearchedSymbol[] Hits { get; }
    }
 
-   public interface LiveSymbolSearch : Avalanche.StatusSource, Utility.RefCounted
+   public interface LiveSymbolSearch : Avalanche.StatusSource, DalleZo.Utility.RefCounted
    {
       void CancelSearch();
 
@@ -539,7 +536,7 @@ namespace DalleZo.Avalanche
    /// <summary>
    /// If true, will be rechecked after a SSLR (portfolio refresh). Like snapshot, but SSLR counts as live.
    /// </summary>
-   public interface SymbolBelongsTo : Utility.RefCounted, StatusSource
+   public interface SymbolBelongsTo : DalleZo.Utility.RefCounted, StatusSource
    {
       void CancelQuery();
 
@@ -655,7 +652,7 @@ namespace DalleZo.Avalanche
 
    public delegate void TimeDisplayChanged();
 
-   public interface TimeZoneOffset : Utility.RefCounted, StatusSource
+   public interface TimeZoneOffset : DalleZo.Utility.RefCounted, StatusSource
    {
       /// <summary>
       /// The offset depends on t, so daylight-saving changes give different values for different

@@ -19,7 +19,6 @@ using DalleZo.Utility;
 using CU;
 using StatusChanged = DalleZo.Avalanche.StatusChanged;
 using System.Reflection;
-using DalleZo.Avalanche.StudyLanguageIntegration;
 
 namespace DalleZo.Avalanche
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DalleZo.Avalanche.Core.Symbology;
-using DalleZo.Avalanche.Core;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Avalanche.KitSupport;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.Utility;
+using DalleZo.Utility;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.Forex;
 using DalleZo.Avalanche.ProxyKitSupport;

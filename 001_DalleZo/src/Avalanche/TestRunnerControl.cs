@@ -1,4 +1,3 @@
-using DalleZo.Utility.Exceptions;
 using DalleZo.Utility.ReflectionCache;
 using System;
 using System.Collections.Generic;

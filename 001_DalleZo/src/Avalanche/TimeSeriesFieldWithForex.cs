@@ -1,5 +1,4 @@
 using DalleZo.Avalanche.Forex;
-using DalleZo.Avalanche.Core;
 using DalleZo.Avalanche.TimeSeriesSuite;
 
 namespace DalleZo.Avalanche

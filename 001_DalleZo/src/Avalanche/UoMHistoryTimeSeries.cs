@@ -1,8 +1,6 @@
 using System;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Utility;
-using DalleZo.Avalanche.Core;
-using DalleZo.Avalanche.Core.Symbology;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.ProxyKitSupport;
 using DalleZo.Avalanche.Forex;

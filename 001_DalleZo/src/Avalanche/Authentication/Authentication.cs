@@ -1,6 +1,4 @@
 using System;
-using StatusTextID = DalleZo.Utility.Text.StatusTextID;
-using StaticTextID = DalleZo.Utility.Text.StaticTextID;
 
 namespace DalleZo.Avalanche.Authentication
 {

@@ -33,7 +33,7 @@ namespace DalleZo.Avalanche.BooleanExpressions
    /// A live boolean signal; BooleanValueUpdated fires with the new value, and ReadCurrentValue is
    /// meaningful only while IsValid returns true.
    /// </summary>
-   public interface BooleanDataSource : Utility.RefCounted, Utility.DomObject, StatusSource
+   public interface BooleanDataSource : DalleZo.Utility.RefCounted, DalleZo.Utility.DomObject, StatusSource
    {
       bool IsValid();
 

@@ -5,15 +5,9 @@ using DalleZo.Avalanche;
 using DalleZo.Avalanche.Forex;
 
 using CommonUtility;
-using StatusText      = DalleZo.Utility.Text.StatusText;
-using StatusTextID    = DalleZo.Utility.Text.StatusTextID;
-using DomObject       = DalleZo.Utility.DomObject;
 using Aggregation      = DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
-using ChartFormatField = DalleZo.Avalanche.TimeSeriesSuite.ChartFormatField;
-using InvalidDataException   = DalleZo.Utility.InvalidDataException;
 using TimeSeriesField        = DalleZo.Avalanche.TimeSeriesSuite.TimeSeriesField;
 using TimeSeriesProperties   = DalleZo.Avalanche.TimeSeriesSuite.TimeSeriesProperties;
-using samIGetPriceSymbolAggregationResponseState = DalleZo.Avalanche.TimeSeriesSuite.samIGetPriceSymbolAggregationResponseState;
 
 namespace DalleZo.Avalanche.Charts
 {
@@ -45,7 +39,7 @@ namespace DalleZo.Avalanche.Charts
    /// Source of chart data; DependsOn lets callers detect a source that refers to another, so
    /// cycles can be avoided.
    /// </summary>
-   public interface ChartDataSource : TimeSeriesSuite.FieldCollection, Utility.RefCounted, Utility.DomObject
+   public interface ChartDataSource : TimeSeriesSuite.FieldCollection, DalleZo.Utility.RefCounted, DalleZo.Utility.DomObject
    {
      string              GetName(KindOfName kind);
      bool                IsAggregationSpecific();

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.Collections;
 
 using CommonUtility;
-using DalleZo.Avalanche.SF;
-using DalleZo.Avalanche.Support;
 
 namespace DalleZo.Avalanche.Charts {
 	/// <summary>

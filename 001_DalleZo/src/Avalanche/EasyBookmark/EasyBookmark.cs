@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using DalleZo.Avalanche.Serialization;
 using CommonUtility;
 
 namespace DalleZo.Avalanche.EasyBookmark {

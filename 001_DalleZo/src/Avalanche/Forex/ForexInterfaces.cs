@@ -121,7 +121,7 @@ namespace DalleZo.Avalanche.Forex
     /// <summary>
     /// Returns the currency symbol for the convertion mode and ExpDate rate.
     /// </summary>
-    string GetCurrencySymbol(string currencyCode, ECurrencyConversionMode cMode, Utility.Date expDate);
+    string GetCurrencySymbol(string currencyCode, ECurrencyConversionMode cMode, DalleZo.Utility.Date expDate);
   }
 
   /// <summary>

@@ -4,7 +4,6 @@ using DalleZo.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using StudyLanguageRuntime;
 
 namespace DalleZo.Avalanche.HistoricRecord
 {

@@ -1,12 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Collections.Generic;
-using Common.Utility;
-using Common.Implementation;
-using Common.Interface;
 using DalleZo.Utility;
 using DalleZo.Avalanche;
-using DalleZo.Avalanche.BrokerSupport;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.TimeSeriesSuite;

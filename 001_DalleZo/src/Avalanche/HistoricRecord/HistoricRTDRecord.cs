@@ -13,9 +13,6 @@ using CommonUtility;
 using System.Linq;
 using System.Text;
 using CommonUtility.Logger;
-using StatusSource = DalleZo.Avalanche.Utility.StatusSource;
-using StatusDescription = DalleZo.Avalanche.Utility.StatusDescription;
-using DalleZo.Avalanche.UtilitySuite;
 using System.Globalization;
 
 #endregion

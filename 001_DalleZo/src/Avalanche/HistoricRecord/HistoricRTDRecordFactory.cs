@@ -4,7 +4,6 @@ namespace DalleZo.Avalanche.HistoricRecord {
   using System.Globalization;
   using System.Linq;
   using CommonUtility;
-  using DORLABEX.Base.Properties;
   using DORLABEX.Base.TimeSeries;
   using DalleZo.Avalanche.KitSupport;
   using DalleZo.Avalanche.RecordSuite;

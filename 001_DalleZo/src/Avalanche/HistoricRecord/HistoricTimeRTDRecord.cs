@@ -11,7 +11,6 @@ using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Utility;
 using CommonUtility;
-using CU.Core.Diagnostics;
 using CommonUtility.Logger;
 
 namespace DalleZo.Avalanche.HistoricRecord

@@ -1,7 +1,4 @@
-using CoreUtils;
-using DataLayer;
 using System.Collections.Concurrent;
-using CoreUtility;
 
 namespace DalleZo.Avalanche.HistoricRecord
 {

@@ -6,8 +6,6 @@ using DalleZo.Avalanche;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.ProxyKitSupport;
-using DalleZo.Avalanche.Implementation;
-using DalleZo.Avalanche.Templates;
 
 namespace DalleZo.Avalanche.HistoricRecord
 {

@@ -1,16 +1,11 @@
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.ProxyKitSupport;
-using DalleZo.Avalanche.Velocity;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.RecordSuite;
 using TimeSeriesProperties = DalleZo.Avalanche.TimeSeriesSuite.TimeSeriesProperties;
 using DalleZo.Utility;
-using GWS.Messages;
-using StatusText = DalleZo.Utility.Text.StatusText;
-using StatusTextID = DalleZo.Utility.Text.StatusTextID;
 
 
-using CUTransport = CommonUtility.TransportLayer;
 
 namespace DalleZo.Avalanche.HistoricRecord
 {

@@ -9,8 +9,6 @@ namespace DalleZo.Avalanche.KitSupport
   using DalleZo.Avalanche.RecordSuite;
   using DalleZo.Utility.Serialization;
   using DalleZo.Avalanche.Utility;
-  using StatusChangedTracker=DalleZo.Avalanche.Utility.StatusChangedTracker;
-  using DalleZo.Avalanche.InstrumentSuite.ergonomic;
 
   public class SerializableKit
   {
@@ -73,7 +71,6 @@ namespace DalleZo.Avalanche.KitSupport
 
 namespace DalleZo.Avalanche.InstrumentSuite
 {
-  using DalleZo.Avalanche.ConfigurationSuite;
   using System.Collections;
   using DalleZo.Avalanche.KitSupport;
   using DalleZo.Avalanche.Utility;
@@ -83,7 +80,7 @@ namespace DalleZo.Avalanche.InstrumentSuite
   using System.Runtime.Serialization;
   using System.IO;
   using DalleZo.Utility.Serialization;
-  using StatusChangedEventHandler=DalleZo.Avalanche.Utility.StatusChanged;
+  using StatusChangedEventHandler=DalleZo.Avalanche.StatusChanged;
 using DalleZo.Avalanche.RecordSuite;
 
   /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using DalleZo.Utility;
-using StaticTextID = DalleZo.Utility.Text.StaticTextID;
 
 namespace DalleZo.Avalanche.KitSupport
 {

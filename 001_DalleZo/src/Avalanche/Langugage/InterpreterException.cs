@@ -1,6 +1,5 @@
 using System;
 using DalleZo.Avalanche.Utility;
-using RenviRio.Logging;
 
 namespace DalleZo.Avalanche.Langugage
 {

@@ -1,5 +1,4 @@
 using System;
-using RenviRio.Logging;
 using System.IO;
 
 namespace DalleZo.Avalanche.Langugage

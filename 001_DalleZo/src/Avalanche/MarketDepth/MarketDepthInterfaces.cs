@@ -2,8 +2,6 @@ using System;
 
 using DalleZo.Utility;
 using CommonUtility;
-using GWS.Messages;
-using MDData = GWS.Messages.MDData;
 namespace DalleZo.Avalanche.MarketDepth
 {
   /// <summary>
@@ -48,7 +46,7 @@ namespace DalleZo.Avalanche.MarketDepth
   /// Reference-counted market depth book; bid and ask indexes range from 0 to the matching count
   /// minus one.
   /// </summary>
-  public interface IMarketDepthData : Utility.RefCounted, StatusSource
+  public interface IMarketDepthData : DalleZo.Utility.RefCounted, StatusSource
   {
     int GetBidCount();
 
@@ -123,7 +121,7 @@ namespace DalleZo.Avalanche.MarketDepth
     }
   }
 
-  public interface IMarketDepthInfo : Utility.RefCounted, StatusSource
+  public interface IMarketDepthInfo : DalleZo.Utility.RefCounted, StatusSource
   {
     IMarketDepthSourceInfo[] SourceInfos { get; }
 

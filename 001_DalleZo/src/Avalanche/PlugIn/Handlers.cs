@@ -1,9 +1,7 @@
 using System;
 using DalleZo.Utility;
-using DalleZo.Utility.News;
 using DalleZo.Avalanche.Utility.News;
 using DalleZo.Avalanche.Utility;
-using DalleZo.Calendar;
 
 namespace DalleZo.Avalanche.PlugIn
 {

@@ -1,6 +1,5 @@
 using System;
 
-using FormReference    = DalleZo.Avalanche.FormReference;
 using GUID = System.Guid;
 using MenuForm = System.Windows.Forms.Menu;
 using MenuItem = System.Windows.Forms.MenuItem;

@@ -8,11 +8,8 @@ using DalleZo.Utility;
 using CommonUtility;
 using SRS = System.Runtime.Serialization;
 
-using DalleZo.Avalanche.Globalink;
 using DalleZo.Avalanche.KitSupport;
-using DalleZo.Avalanche.KitSupport.BoundRecordset;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.RecordSuite.BoundRecordSupport;
 
 namespace DalleZo.Avalanche.ProxyKitSupport
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 using DalleZo.Utility.CommonCollections;
-using DalleZo.Avalanche.CoreApplication;
-using DalleZo.Avalanche.TimeSeriesSuite.Aggregations;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.Forex;
 

@@ -5,22 +5,13 @@ using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.Langugage;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.ProxyKitSupport;
-using DalleZo.Avalanche.Velocity;
-using DalleZo.Transport;
 
 using DalleZo.Avalanche;
-using TTP               = DalleZo.Transport.TransportLayerPublic;
 using Record            = DalleZo.Avalanche.RecordSuite.Record;
-using RecordSourcePri   = DalleZo.Avalanche.RecordSuite.RecordSourcePri;
-using StatusText        = DalleZo.Utility.Text.StatusText;
-using StatusTextID      = DalleZo.Utility.Text.StatusTextID;
 
-using RELEASEASSERTS = DalleZo.Utility.ReleaseAssert;
 using DalleZo.Avalanche.Forex;
 
-using CUTransport = CommonUtility.TransportLayer;
 using DalleZo.Avalanche.Charts;
-using GWS.Messages;
 
 namespace DalleZo.Avalanche.RecordSuite
 {
@@ -32,7 +23,7 @@ namespace DalleZo.Avalanche.RecordSuite
   /// <summary>
   /// interface for structures of named values
   /// </summary>
-  public interface Record : Utility.RefCounted, StatusSource
+  public interface Record : DalleZo.Utility.RefCounted, StatusSource
   {
     /// <summary>
     /// ReadField returns an object whose type depends on the field; check Initialized before
@@ -63,7 +54,7 @@ namespace DalleZo.Avalanche.RecordSuite
     void Refresh();
   }
 
-  public interface RecordDataSource : Utility.RefCounted, Utility.DomObject
+  public interface RecordDataSource : DalleZo.Utility.RefCounted, DalleZo.Utility.DomObject
   {
     Record         GetRecord();
 

@@ -1,5 +1,4 @@
 using System;
-using SSLR = GWS.Messages.SharedSymbolListsResponse;
 
 namespace DalleZo.Avalanche.SharedSymbolsLists
 {

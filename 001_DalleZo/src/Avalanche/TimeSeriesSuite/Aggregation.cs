@@ -1,4 +1,3 @@
-using DalleZo.Avalanche.TimeSeriesSuite.Processor;
 using CommonUtility;
 using System;
 

@@ -1,6 +1,5 @@
 using System;
 using DalleZo.Utility.Marshaling;
-using DalleZo.Avalanche.RunTimeCommon;
 
 namespace DalleZo.Avalanche.TimeSeriesSuite
 {

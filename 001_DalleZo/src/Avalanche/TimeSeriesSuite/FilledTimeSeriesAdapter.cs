@@ -1,5 +1,6 @@
 namespace DalleZo.Avalanche.TimeSeriesSuite {
 	using CommonUtility;
+	using CommonUtility.Logger;
 	using DalleZo.Avalanche.Utility;
 	using DalleZo.Utility;
 	using System;

@@ -1,7 +1,5 @@
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.Primitives;
-using DalleZo.Avalanche.SchedulerSuite;
 using DalleZo.Utility;
 namespace DalleZo.Avalanche.TimeSeriesSuite {
   /// <summary>

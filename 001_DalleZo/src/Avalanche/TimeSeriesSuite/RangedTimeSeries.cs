@@ -2,7 +2,6 @@ using System;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Utility;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using DalleZo.Avalanche.Primitives;
 
 namespace DalleZo.Avalanche.TimeSeriesSuite {
   /// <summary>

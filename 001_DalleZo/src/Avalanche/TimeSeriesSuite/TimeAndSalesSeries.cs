@@ -1,7 +1,6 @@
 using System;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.SchedulerSuite;
 using DalleZo.Utility;
 
 namespace DalleZo.Avalanche.TimeSeriesSuite {

@@ -1,9 +1,7 @@
 using System;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.SchedulerSuite;
 using DalleZo.Avalanche.TimeSeriesSuite.Studies;
-using DalleZo.DL.Base;
 using DalleZo.Utility;
 namespace DalleZo.Avalanche.TimeSeriesSuite {
   // ReSharper disable once CheckNamespace

@@ -1,5 +1,4 @@
 using CommonUtility;
-using DataDistributionModel.Messaging;
 using DalleZo.Utility;
 using System;
 using System.Collections.Generic;

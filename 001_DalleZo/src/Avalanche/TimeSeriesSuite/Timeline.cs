@@ -1,6 +1,5 @@
 using System;
 using DalleZo.Avalanche.KitSupport;
-using DalleZo.Avalanche.SchedulerSuite;
 using DalleZo.Utility;
 
 namespace DalleZo.Avalanche.TimeSeriesSuite {

@@ -3,13 +3,10 @@ using System.Collections;
 using DalleZo.Avalanche.Charts;
 using DalleZo.Avalanche.TimeSeriesSuite.StudyLanguage;
 using DalleZo.Avalanche.Utility;
-using DalleZo.Strings;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Utility;
 using DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageCompilerSuite;
 using DalleZo.Utility.Marshaling;
-using DalleZo.Avalanche.TypesNoReference.ExpressionSupport;
-using DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageNameResolverSuite;
 using CommonUtility;
 
 namespace DalleZo.Avalanche.TimeSeriesSuite.Studies

@@ -3,12 +3,10 @@ using System.Text;
 using System.Globalization;
 
 using DalleZo.Avalanche.Utility;
-using DalleZo.Avalanche.Strings;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.ProxyKitSupport;
 using DalleZo.Avalanche.TimeSeriesSuite.Utilities;
 using DalleZo.Avalanche.Charts;
-using DalleZo.Avalanche.ErgonomicNameSupport;
 using DalleZo.Avalanche.TimeSeriesSuite.StudyLanguage;
 using DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageCompilerSuite;
 using DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageParserSuite;
@@ -19,7 +17,6 @@ using CommonUtility;
 using System.Runtime.Serialization;
 using System.Linq;
 using DalleZo.Avalanche.KitSupport;
-using DalleZo.Avalanche.ProxyKitSupport.TimeSeriesIterators;
 using DalleZo.Utility;
 using DalleZo.Utility.Marshaling;
 

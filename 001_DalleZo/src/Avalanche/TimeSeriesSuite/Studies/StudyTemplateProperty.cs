@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using DalleZo.Serialization.CleanXml;
-using DalleZo.Avalanche.Serialization.CleanXml;
 using DalleZo.Utility;
 namespace DalleZo.Avalanche.TimeSeriesSuite.Studies
 {

@@ -1,6 +1,5 @@
 using System;
 using DalleZo.Avalanche.Expressions;
-using DalleZo.Utility.News;
 using DalleZo.Utility;
 
 namespace DalleZo.Avalanche.Utility.News
