@@ -1,6 +1,5 @@
 namespace DORLABEX.Base
 {
-    using CU.Utilities;
     using CU.ShMem;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace DORLABEX.Base
 {
     using System;
 
-    using CU.Utilities;
     using CU.ShMem;
 
     /// <summary>

@@ -2,19 +2,7 @@ using CU.ShMem;
 
 namespace DORLABEX.Base
 {
-    /// <summary>
-    /// View over an alternate quote-cell record. It exposes no fields.
-    /// </summary>
-    public struct XLVallariaQuoteCellParamsView
-    {
-        FlatHandle myHandle;
-        static readonly XLVallariaQuoteCellParams ourRecord;
-
-        public XLVallariaQuoteCellParamsView(FlatHandle flatHandle)
-        {
-            myHandle = flatHandle;
-        }
-    }
+    // The view XLVallariaQuoteCellParamsView is built from XLVallariaQuoteCellParamsView.2.cs, the fuller copy.
 
     /// <summary>
     /// Alternate quote-cell record: symbol, field and snapshot flag, with its own type number.

@@ -86,6 +86,14 @@ namespace DORLABEX.Core
 
 	//--
 
+	/// <summary>
+	/// Named set of fields that reads as an array of fields too (DLFieldSet, TFieldSet).
+	/// </summary>
+	public interface IDLFieldSet: IDLSetOfNamed<IDLField>, IDLArrayT<IDLField>
+	{
+		new int Count { get; }
+	}
+
 	public interface IDLRecord
 	{
 		IDLFieldSet Fields { get; }
@@ -134,7 +142,7 @@ namespace DORLABEX.Core
 
 	//--
 
-	public interface IDLVarArray
+	public interface IDLVarArray: System.Collections.IEnumerable
 	{
 		int Count { get; }
 
@@ -199,14 +207,14 @@ namespace DORLABEX.Core
 		IDLVarArray ToArray();
 	}
 
-	public interface IDLArrayT<T>: IDLVarArray
+	public interface IDLArrayT<T>: IDLVarArray, IEnumerable<T>
 	{
 		T GetTypedValueAt(int index);
 
 		T[] GetTypedValues();
 	}
 
-	public interface IDLArrayBuilder<T>
+	public interface IDLArrayBuilder<T>: IDLArrayT<T>
 	{
 		int Count { get; }
 
