@@ -1,7 +1,6 @@
 using System;
 using DORLABEX.Recognition.Data;
 using ICE.Launcher.SDK.Data;
-using ICE.Launcher.SDK.Configuration;
 using DradaVo.ConnectionManager.Common.Interfaces;
 using ICE.Launcher.SDK;
 
