@@ -19,7 +19,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Controls;
 using System.ComponentModel;
 using System.Collections;
-using Microsoft.Xaml.Behaviors.Core;
 using UI.Common.Helpers;
 
 namespace UI.Common.Controls
