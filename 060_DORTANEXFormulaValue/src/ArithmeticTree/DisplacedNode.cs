@@ -13,9 +13,9 @@ namespace DORTANEX.FormulaValue.ArithmeticTree
         private TimeSpan _barSize;
         public TimeSpan BarSize => _barSize ?? (_barSize = GetBarSize());
 
-        protected override IEnumerable<ExpressionEngine.Interfaces.IParameter> Parameters => base.Parameters.Append(BarSize);
+        protected override IEnumerable<global::ExpressionEngine.Interfaces.IParameter> Parameters => base.Parameters.Append(BarSize);
 
-        public DisplacedNode(string creationString, ExpressionEngine.Interfaces.IFunction function, IEnumerable<INode> children, 
+        public DisplacedNode(string creationString, global::ExpressionEngine.Interfaces.IFunction function, IEnumerable<INode> children, 
             INode period, INode displacement, int defaultPeriod, int defaultDisplacement)
             : base(creationString, function, children)
         {

@@ -8,7 +8,7 @@ namespace DORTANEX.FormulaValue.ArithmeticTree
 {
     internal class StudyNode : Node, ITimeSeriesNode
     {
-        public StudyNode(string creationString, ExpressionEngine.Interfaces.IFunction function, IEnumerable<INode> children, int defaultPeriod)
+        public StudyNode(string creationString, global::ExpressionEngine.Interfaces.IFunction function, IEnumerable<INode> children, int defaultPeriod)
             : base(creationString, function, children)
         {
             Integer intParam = null;

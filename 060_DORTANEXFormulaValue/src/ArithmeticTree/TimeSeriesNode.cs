@@ -10,6 +10,7 @@ using System.Linq;
 using System.Threading;
 using IParameter = ExpressionEngine.Interfaces.IParameter;
 using Integer = ExpressionEngine.Parameters.Integer;
+using Node = ExpressionEngine.ArithmeticTree.Node;
 
 namespace DORTANEX.FormulaValue.ArithmeticTree
 {
@@ -57,7 +58,7 @@ namespace DORTANEX.FormulaValue.ArithmeticTree
             }
         }
 
-        public TimeSeriesNode(string creationString, ExpressionEngine.Interfaces.IFunction function, IEnumerable<INode> children)
+        public TimeSeriesNode(string creationString, global::ExpressionEngine.Interfaces.IFunction function, IEnumerable<INode> children)
             : base(creationString, function, children)
         {
             // The last child, when an integer, is the id of shared request settings held on the

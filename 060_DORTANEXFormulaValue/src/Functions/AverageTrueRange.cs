@@ -24,7 +24,7 @@ namespace DORTANEX.FormulaValue.Functions
         public AverageTrueRange(ExpressionEngine engine) : base(engine)
         {}
 
-        public static INode Invoke(IExpressionEngine eng, List<INode> parameters)
+        public static INode Invoke(IExpressionEngine eng, System.Collections.Generic.List<INode> parameters)
             => Function.Invoke(eng, ID, parameters); 
 
         protected override INode CreateRoot(string creationString, IList<INode> parameters)

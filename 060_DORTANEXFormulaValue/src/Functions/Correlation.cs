@@ -1,6 +1,5 @@
 using DORTANEX.FormulaValue.Functions.Common;
 using DORTANEX.FormulaValue.Parameters;
-using DORTANEX.FormulaValue.Values;
 using ExpressionEngine;
 using ExpressionEngine.Exceptions;
 using ExpressionEngine.Functions;
@@ -25,7 +24,7 @@ namespace DORTANEX.FormulaValue.Functions
         {
         }
 
-        public static INode Invoke(IExpressionEngine eng, List<INode> parameters)
+        public static INode Invoke(IExpressionEngine eng, System.Collections.Generic.List<INode> parameters)
         {
             return Function.Invoke(eng, ID, parameters);
         }

@@ -26,7 +26,7 @@ namespace DORTANEX.FormulaValue.Functions
         public override string Name { get { return ID; } }
         protected override bool OnlyFirstParamAsTimeSeries { get { return false; } }
 
-        public DirectionalIndex(ExpressionEngine.ExpressionEngine engine) : base(engine) { }
+        public DirectionalIndex(ExpressionEngine engine) : base(engine) { }
 
         public new static INode Invoke(IExpressionEngine eng, params INode[] parameters)
         {

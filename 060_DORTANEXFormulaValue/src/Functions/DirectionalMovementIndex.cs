@@ -19,7 +19,7 @@ namespace DORTANEX.FormulaValue.Functions
         public override string Name { get { return ID; } }
         protected override bool OnlyFirstParamAsTimeSeries { get { return false; } }
 
-        public DirectionalMovementIndex(ExpressionEngine.ExpressionEngine engine) : base(engine) { }
+        public DirectionalMovementIndex(ExpressionEngine engine) : base(engine) { }
 
         public new static INode Invoke(IExpressionEngine eng, params INode[] parameters)
         {
@@ -59,14 +59,14 @@ namespace DORTANEX.FormulaValue.Functions
             private volatile int _mDM14Index;
             private volatile TimeSeriesColumnParameter _mDM14;
 
-            private DirectionalIndex(ExpressionEngine.ExpressionEngine engine) : base(engine) { }
+            private DirectionalIndex(ExpressionEngine engine) : base(engine) { }
 
             /// <summary>
             /// The "_" prefix keeps this name apart from the public DX function.
             /// </summary>
             public override string Name { get { return "_" + base.Name; } }
 
-            public static INode Invoke(ExpressionEngine.ExpressionEngine eng, IList<INode> parameters)
+            public static INode Invoke(ExpressionEngine eng, IList<INode> parameters)
             {
                 return Function.Invoke(new DirectionalIndex(eng), parameters);
             }

@@ -14,7 +14,7 @@ namespace DORTANEX.FormulaValue.Functions
         public const string ID = "DMA";
         public override string Name { get { return ID; } }
 
-        public DisplacedMovingAverage(ExpressionEngine.ExpressionEngine engine) : base(engine) { }
+        public DisplacedMovingAverage(ExpressionEngine engine) : base(engine) { }
 
         public new static INode Invoke(IExpressionEngine eng, params INode[] parameters)
         {

@@ -14,7 +14,7 @@ namespace DORTANEX.FormulaValue.Functions
         public const string ID = "DWMA";
         public override string Name { get { return ID; } }
 
-        public DisplacedWeightedMovingAverage(ExpressionEngine.ExpressionEngine engine) : base(engine) { }
+        public DisplacedWeightedMovingAverage(ExpressionEngine engine) : base(engine) { }
 
         public new static INode Invoke(IExpressionEngine eng, params INode[] parameters)
         {

@@ -29,7 +29,7 @@ namespace DORTANEX.FormulaValue.Functions
         protected override int DefaultPeriod => DEFAULT_PERIOD;
         protected override bool OnlyFirstParamAsTimeSeries => false;
 
-        public Ichimoku(ExpressionEngine.ExpressionEngine engine) : base(engine) {}
+        public Ichimoku(ExpressionEngine engine) : base(engine) {}
 
         public static INode Invoke(IExpressionEngine eng, params INode[] parameters) => Function.Invoke(eng, ID, parameters);
 
@@ -185,7 +185,7 @@ namespace DORTANEX.FormulaValue.Functions
         protected override int DefaultPeriod => DEFAULT_PERIOD;
         protected override bool OnlyFirstParamAsTimeSeries => false;
 
-        public Ichimoku1(ExpressionEngine.ExpressionEngine engine) : base(engine) {}
+        public Ichimoku1(ExpressionEngine engine) : base(engine) {}
 
         public static INode Invoke(IExpressionEngine eng, params INode[] parameters) => Function.Invoke(eng, ID, parameters);
 
@@ -317,7 +317,7 @@ namespace DORTANEX.FormulaValue.Functions
         protected override int DefaultPeriod => DEFAULT_PERIOD;
         protected override bool OnlyFirstParamAsTimeSeries => false;
 
-        public Ichimoku2(ExpressionEngine.ExpressionEngine engine) : base(engine) {}
+        public Ichimoku2(ExpressionEngine engine) : base(engine) {}
 
         public static INode Invoke(IExpressionEngine eng, params INode[] parameters) => Function.Invoke(eng, ID, parameters);
 

@@ -15,12 +15,12 @@ namespace DORTANEX.FormulaValue.Functions
 
         public override string Name => ID;
 
-        public Ichimoku3(ExpressionEngine.ExpressionEngine engine)
+        public Ichimoku3(ExpressionEngine engine)
             : base(engine)
         {
         }
 
-        public static INode Invoke(IExpressionEngine eng, List<INode> parameters)
+        public static INode Invoke(IExpressionEngine eng, System.Collections.Generic.List<INode> parameters)
         {
             return Function.Invoke(eng, ID, parameters);
         }

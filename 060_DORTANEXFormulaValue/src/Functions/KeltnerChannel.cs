@@ -24,7 +24,7 @@ namespace DORTANEX.FormulaValue.Functions
 
         protected override bool OnlyFirstParamAsTimeSeries => false;
 
-        public KeltnerChannel(ExpressionEngine.ExpressionEngine engine)
+        public KeltnerChannel(ExpressionEngine engine)
             : base(engine)
         {
         }

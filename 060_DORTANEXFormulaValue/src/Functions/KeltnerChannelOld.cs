@@ -22,7 +22,7 @@ namespace DORTANEX.FormulaValue.Functions
 
         protected override bool OnlyFirstParamAsTimeSeries => false;
 
-        public KeltnerChannelOld(ExpressionEngine.ExpressionEngine engine)
+        public KeltnerChannelOld(ExpressionEngine engine)
             : base(engine)
         {
         }

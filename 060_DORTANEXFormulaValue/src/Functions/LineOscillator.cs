@@ -19,7 +19,7 @@ namespace DORTANEX.FormulaValue.Functions
 
         public override string Name => ID;
 
-        public LineOscillator(ExpressionEngine.ExpressionEngine engine)
+        public LineOscillator(ExpressionEngine engine)
             : base(engine)
         {
         }

@@ -1,6 +1,5 @@
 using DORTANEX.FormulaValue.Functions.Common;
 using DORTANEX.FormulaValue.Parameters;
-using DORTANEX.FormulaValue.Records;
 using ExpressionEngine;
 using ExpressionEngine.Functions;
 using ExpressionEngine.Interfaces;

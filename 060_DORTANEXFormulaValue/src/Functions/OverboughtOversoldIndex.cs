@@ -6,11 +6,9 @@ using ExpressionEngine;
 using ExpressionEngine.Exceptions;
 using ExpressionEngine.Functions;
 using ExpressionEngine.Parameters;
-using ExpressionEngine.Data;
 using ExpressionEngine.Interfaces;
 
 
-using ExpressionEngine.Cs;
 
 using DORTANEX.FormulaValue.Functions.Common;
 

@@ -1,4 +1,3 @@
-using DORTANEX.FormulaValue.Exceptions;
 using DORTANEX.FormulaValue.Functions.Common;
 using DORTANEX.FormulaValue.Parameters;
 using ExpressionEngine.Exceptions;

@@ -1,6 +1,5 @@
 using DORTANEX.FormulaValue.Functions.Common;
 using DORTANEX.FormulaValue.Parameters;
-using ExpressionEngine.Attributes;
 using ExpressionEngine.Functions;
 using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;

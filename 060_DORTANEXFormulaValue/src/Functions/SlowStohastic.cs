@@ -2,16 +2,16 @@ namespace DORTANEX.FormulaValue.Functions
 {
     using DORTANEX.FormulaValue.Functions.Common;
     using DORTANEX.FormulaValue.Parameters;
-    using ExpressionEngine;
-    using ExpressionEngine.Exceptions;
-    using ExpressionEngine.Functions;
-    using ExpressionEngine.Interfaces;
-    using ExpressionEngine.Parameters;
+    using global::ExpressionEngine;
+    using global::ExpressionEngine.Exceptions;
+    using global::ExpressionEngine.Functions;
+    using global::ExpressionEngine.Interfaces;
+    using global::ExpressionEngine.Parameters;
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using String = ExpressionEngine.Parameters.String;
-    using Double = ExpressionEngine.Parameters.Double;
+    using String = global::ExpressionEngine.Parameters.String;
+    using Double = global::ExpressionEngine.Parameters.Double;
 
     /// <summary>
     /// Builds a slow stochastic: the raw stochastic line is smoothed once into %K, and %K is

@@ -2,11 +2,11 @@ namespace DORTANEX.FormulaValue.Functions
 {
     using DORTANEX.FormulaValue.Functions.Common;
     using DORTANEX.FormulaValue.Parameters;
-    using ExpressionEngine;
-    using ExpressionEngine.Exceptions;
-    using ExpressionEngine.Functions;
-    using ExpressionEngine.Interfaces;
-    using ExpressionEngine.Parameters;
+    using global::ExpressionEngine;
+    using global::ExpressionEngine.Exceptions;
+    using global::ExpressionEngine.Functions;
+    using global::ExpressionEngine.Interfaces;
+    using global::ExpressionEngine.Parameters;
     using System.Collections.Generic;
 
     /// <summary>

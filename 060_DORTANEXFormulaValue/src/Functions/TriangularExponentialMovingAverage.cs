@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DORLABEX.Common.Enums;
 using DORTANEX.FormulaValue.Functions.Common;
 using DORTANEX.FormulaValue.Parameters;
 using ExpressionEngine;
@@ -25,7 +24,7 @@ namespace DORTANEX.FormulaValue.Functions
         public override string Name => ID;
         protected override int DefaultPeriod => DEFAULT_PERIOD;
 
-        public TEMA(ExpressionEngine.ExpressionEngine engine)
+        public TEMA(ExpressionEngine engine)
             : base(engine)
         {
         }
@@ -78,7 +77,7 @@ namespace DORTANEX.FormulaValue.Functions
 
         public override string Name => ID;
 
-        public TriangularMovingAverage(ExpressionEngine.ExpressionEngine engine)
+        public TriangularMovingAverage(ExpressionEngine engine)
             : base(engine)
         {
         }
@@ -171,7 +170,7 @@ namespace DORTANEX.FormulaValue.Functions
 
         public override string Name => ID;
 
-        public TripleMovingAverage(ExpressionEngine.ExpressionEngine engine)
+        public TripleMovingAverage(ExpressionEngine engine)
             : base(engine)
         {
         }
@@ -222,7 +221,7 @@ namespace DORTANEX.FormulaValue.Functions
         public const string ID = "TRIX";
         public override string Name => ID;
 
-        public TRIX(ExpressionEngine.ExpressionEngine engine)
+        public TRIX(ExpressionEngine engine)
             : base(engine)
         {
         }

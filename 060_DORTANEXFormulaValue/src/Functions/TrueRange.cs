@@ -2,14 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using DORLABEX.Common.Algorithms;
 using DORLABEX.Common.Cache.Objects;
 using DORLABEX.Common.Extensions;
-using DORLABEX.Common.Logging;
 using DORTANEX.FormulaValue.Functions.Common;
 using DORTANEX.FormulaValue.Parameters;
 using ExpressionEngine;
-using ExpressionEngine.Collections;
 using ExpressionEngine.Exceptions;
 using ExpressionEngine.Functions;
 using ExpressionEngine.Interfaces;
@@ -28,7 +25,7 @@ namespace DORTANEX.FormulaValue.Functions
         public override string Name => ID;
         protected override bool OnlyFirstParamAsTimeSeries => false;
 
-        public TrueRange(ExpressionEngine.ExpressionEngine engine)
+        public TrueRange(ExpressionEngine engine)
             : base(engine)
         {
         }

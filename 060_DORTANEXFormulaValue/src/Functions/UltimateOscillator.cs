@@ -24,7 +24,7 @@ namespace DORTANEX.FormulaValue.Functions
 
         #region Constructors
 
-        public UltimateOscillator(ExpressionEngine.ExpressionEngine engine) : base(engine)
+        public UltimateOscillator(ExpressionEngine engine) : base(engine)
         { }
 
         #endregion Constructors
@@ -320,14 +320,14 @@ namespace DORTANEX.FormulaValue.Functions
                     var valCloseMinusLow = c.HasValue && l.HasValue && p.HasValue ? c.Value - Math.Min(l.Value, p.Value) : (double?)null;
                     if (i < closeMinusLow.TotalCount())
                     {
-                        closeMinusLow.Set(i, valCloseMinusLow.HasValue ? new ExpressionEngine.Parameters.Double(valCloseMinusLow.Value) : (IParameter)NULL.Instance);
+                        closeMinusLow.Set(i, valCloseMinusLow.HasValue ? new global::ExpressionEngine.Parameters.Double(valCloseMinusLow.Value) : (IParameter)NULL.Instance);
                     }
                     // form H - High(day)
                     // form L - Min(Low(day),Close(day-1)
                     var valHighMinusLow = h.HasValue && p.HasValue && l.HasValue ? Math.Max(h.Value, p.Value) - Math.Min(l.Value, p.Value) : (double?)null;
                     if (i < highMinusLow.TotalCount())
                     {
-                        highMinusLow.Set(i, valHighMinusLow.HasValue ? new ExpressionEngine.Parameters.Double(valHighMinusLow.Value) : (IParameter)NULL.Instance);
+                        highMinusLow.Set(i, valHighMinusLow.HasValue ? new global::ExpressionEngine.Parameters.Double(valHighMinusLow.Value) : (IParameter)NULL.Instance);
                     }
                 }
                 else
@@ -399,7 +399,7 @@ namespace DORTANEX.FormulaValue.Functions
                     ret = 100.0 * ((param3.IntegerValue / (double)param1.IntegerValue * av1.Value) + (param2.IntegerValue / (double)param1.IntegerValue * av2.Value) + av3.Value) / (param3.IntegerValue / (double)param1.IntegerValue + param2.IntegerValue / (double)param1.IntegerValue + 1.0);
                 }
 
-                retTs.Set(i, ret.HasValue ? new ExpressionEngine.Parameters.Double(ret.Value) : (IParameter)NULL.Instance);
+                retTs.Set(i, ret.HasValue ? new global::ExpressionEngine.Parameters.Double(ret.Value) : (IParameter)NULL.Instance);
             }
             return retTs;
         }

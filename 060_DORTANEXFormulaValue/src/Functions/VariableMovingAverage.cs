@@ -30,7 +30,7 @@ namespace DORTANEX.FormulaValue.Functions
 
         #region Constructors
 
-        public VariableMovingAverage(ExpressionEngine.ExpressionEngine engine) : base(engine)
+        public VariableMovingAverage(ExpressionEngine engine) : base(engine)
         { }
 
         #endregion Constructors
@@ -89,7 +89,7 @@ namespace DORTANEX.FormulaValue.Functions
                 // Type strings are read into plain strings here, and their nodes are disposed
                 // because they do not become children. Constant nodes for them are added again in
                 // CreateMANodes.
-                if (parameters.Current.GetValue().TryCast(out ExpressionEngine.Parameters.String text1))
+                if (parameters.Current.GetValue().TryCast(out global::ExpressionEngine.Parameters.String text1))
                 {
                     type1 = (string)text1;
                     ((IDisposable)parameters.Current).Dispose();
@@ -99,7 +99,7 @@ namespace DORTANEX.FormulaValue.Functions
                     }
                 }
             }
-            else if (parameters.Current.GetValue().TryCast(out ExpressionEngine.Parameters.String text1))
+            else if (parameters.Current.GetValue().TryCast(out global::ExpressionEngine.Parameters.String text1))
             {
                 type1 = (string)text1;
                 ((IDisposable)parameters.Current).Dispose();
@@ -120,7 +120,7 @@ namespace DORTANEX.FormulaValue.Functions
                 {
                     return CreateMANodes(e, ts, period1, type1, period2, type2, period3, type3);
                 }
-                if (parameters.Current.GetValue().TryCast(out ExpressionEngine.Parameters.String text2))
+                if (parameters.Current.GetValue().TryCast(out global::ExpressionEngine.Parameters.String text2))
                 {
                     type2 = (string)text2;
                     ((IDisposable)parameters.Current).Dispose();
@@ -130,7 +130,7 @@ namespace DORTANEX.FormulaValue.Functions
                     }
                 }
             }
-            else if (parameters.Current.GetValue().TryCast(out ExpressionEngine.Parameters.String text2))
+            else if (parameters.Current.GetValue().TryCast(out global::ExpressionEngine.Parameters.String text2))
             {
                 type2 = (string)text2;
                 ((IDisposable)parameters.Current).Dispose();
@@ -153,13 +153,13 @@ namespace DORTANEX.FormulaValue.Functions
                 }
                 // In the third slot a value after the period that is not a string is left
                 // unconsumed, so the count check below rejects it.
-                if (parameters.Current.GetValue().TryCast(out ExpressionEngine.Parameters.String text3))
+                if (parameters.Current.GetValue().TryCast(out global::ExpressionEngine.Parameters.String text3))
                 {
                     type3 = (string)text3;
                     ((IDisposable)parameters.Current).Dispose();
                 }
             }
-            else if (parameters.Current.GetValue().TryCast(out ExpressionEngine.Parameters.String text3))
+            else if (parameters.Current.GetValue().TryCast(out global::ExpressionEngine.Parameters.String text3))
             {
                 type3 = (string)text3;
                 ((IDisposable)parameters.Current).Dispose();

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using String = ExpressionEngine.Parameters.String;
+using DateTime = System.DateTime;
 
 namespace DORTANEX.FormulaValue.Parameters
 {
@@ -13,7 +14,7 @@ namespace DORTANEX.FormulaValue.Parameters
 	/// A single dated series with an optional tail of projected extension values; both lists are
 	/// built lazily from their queries on first access.
 	/// </summary>
-	internal class TimeSeriesColumnParameter : Parameter<TimeSeriesColumnParameter>, IEnumerable<TimeSeriesRecord>
+	internal class TimeSeriesColumnParameter : Parameter<TimeSeriesColumnParameter>, IEnumerable<TimeSeriesRecord>, IParameter
 	{
 		private static readonly Lazy<TimeSeriesColumnParameter> _null = new Lazy<TimeSeriesColumnParameter>(() => new TimeSeriesColumnParameter(Enumerable.Empty<TimeSeriesRecord>()), true);
 		public static TimeSeriesColumnParameter Null => _null.Value;

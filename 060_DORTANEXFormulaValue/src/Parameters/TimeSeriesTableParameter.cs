@@ -1,4 +1,3 @@
-using DORLABEX.Common.Algorithms;
 using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using System;
@@ -15,7 +14,7 @@ namespace DORTANEX.FormulaValue.Parameters
     /// </summary>
     internal class TimeSeriesTableParameter :
         global::ExpressionEngine.Parameters.Parameter<TimeSeriesTableParameter>,
-        IEnumerable<TimeSeriesColumnParameter>
+        IEnumerable<TimeSeriesColumnParameter>, IParameter
     {
         private readonly IList<TimeSeriesColumnParameter> _values;
 

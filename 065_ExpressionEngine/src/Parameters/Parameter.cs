@@ -62,6 +62,17 @@ namespace ExpressionEngine.Parameters
             return false;
         }
 
+        bool IParameter.TryCast<T>(out T value)
+        {
+            if (this is T t)
+            {
+                value = t;
+                return true;
+            }
+            value = default(T);
+            return false;
+        }
+
         /// <summary>
         /// Tries the factory first and falls back to a public constructor taking this parameter.
         /// Any failure there becomes InvalidConversionEEException.

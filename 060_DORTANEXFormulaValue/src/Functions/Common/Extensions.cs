@@ -10,6 +10,7 @@ using DORTANEX.FormulaValue.Parameters;
 using DORTANEX.FormulaValue.ArithmeticTree;
 
 using String = ExpressionEngine.Parameters.String;
+using DateTime = System.DateTime;
 using Double = ExpressionEngine.Parameters.Double;
 
 namespace DORTANEX.FormulaValue.Functions.Common

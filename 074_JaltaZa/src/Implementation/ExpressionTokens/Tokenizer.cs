@@ -1,6 +1,4 @@
 using CommonUtility;
-using JaltaZa.Implementation.Cells;
-using JaltaZa.Implementation.Config;
 using JaltaZa.Interfaces;
 using System;
 using System.Collections.Generic;
