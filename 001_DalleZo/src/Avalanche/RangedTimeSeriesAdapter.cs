@@ -7,7 +7,7 @@ using DalleZo.Avalanche.Charts;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.ProxyKitSupport;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
+using static DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
 using DalleZo.Avalanche.TimeSeriesSuite.Utilities;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Utility;

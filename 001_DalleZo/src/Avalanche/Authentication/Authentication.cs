@@ -46,7 +46,7 @@ namespace DalleZo.Avalanche.Authentication
 		/// </summary>
 		/// <param name="callBack">method to call back</param>
 		/// <param name="fetchEnablements">second round trip to DM to fetch user enablements</param>
-		void AuthenticateAsync(Utility.VoidFunctionBool callBack, bool fetchEnablements, bool forceLogin, bool systemCleanupOnError);
+		void AuthenticateAsync(DalleZo.Utility.VoidFunctionBool callBack, bool fetchEnablements, bool forceLogin, bool systemCleanupOnError);
 
     // clean up after a failed connection attempt - to be called on reinit of receiver and ExcelRTP
     void AbortAsync();

@@ -5,7 +5,6 @@ namespace DalleZo.Avalanche.HistoricRecord
     using DalleZo.Avalanche.ProxyKitSupport;
     using DalleZo.Avalanche.RecordSuite;
     using DalleZo.Avalanche.TimeSeriesSuite;
-    using DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
     using DalleZo.Avalanche.Utility;
     using DalleZo.Utility;
     using System;

@@ -8,7 +8,6 @@ using DalleZo.Avalanche.TimeSeriesSuite;
 
 namespace DalleZo.Avalanche.SingleDayHistoricRecord
 {
-	using CustomExpression = DalleZo.Avalanche.StudyLanguageRuntime.CustomExpression;
 	using SnapshotSupport;
 	using DalleZo.Utility;
 

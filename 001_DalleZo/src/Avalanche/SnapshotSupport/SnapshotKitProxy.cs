@@ -147,6 +147,11 @@ namespace DalleZo.Avalanche.SnapshotSupport
 			return mySymbolInfoFacet.IsQuotesOnlySymbol(s);
 		}
 
+		public CurrencyCode GetCurrency(SymbolName s)
+		{
+			return mySymbolInfoFacet.GetCurrency(s);
+		}
+
 		public void RequestAliasesFor(System.Collections.Generic.IEnumerable<string> symbols, bool forRoots, System.Action<System.Collections.Generic.Dictionary<string, string>> callback)
         {
             mySymbolInfoFacet.RequestAliasesFor(symbols, forRoots, callback);

@@ -7,6 +7,6 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
     /// <summary>
     /// Opens the last numBars bars for a symbol; the listener is told of updates and chunks.
     /// </summary>
-    RandomAccessTimeSeries GetRandomAccessTimeSeriesTail(SymbolName symbol, KitSupport.Aggregation aggregation, int numBars, RandomAccessTimeSeriesListener listener);
+    RandomAccessTimeSeries GetRandomAccessTimeSeriesTail(SymbolName symbol, Aggregation aggregation, int numBars, RandomAccessTimeSeriesListener listener);
   }
 }

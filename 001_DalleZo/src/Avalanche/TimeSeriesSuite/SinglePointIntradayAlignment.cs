@@ -1,4 +1,5 @@
 using System;
+using DalleZo.Utility;
 
 
 namespace DalleZo.Avalanche.TimeSeriesSuite

@@ -13,7 +13,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
     // ReSharper disable once UnassignedGetOnlyAutoProperty
     SymbolName SymbolName { get; }
     // ReSharper disable once UnassignedGetOnlyAutoProperty
-    DalleZo.Avalanche.KitSupport.Aggregation Aggregation {
+    Aggregation Aggregation {
       get;
     }
     // ReSharper disable once UnassignedGetOnlyAutoProperty

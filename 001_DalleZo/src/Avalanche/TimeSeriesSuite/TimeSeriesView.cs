@@ -48,7 +48,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             FirstTime = firstTime;
             this.LastTime = DateTimeUtils.Min(DateTime.Now, lastTime);
             dataReady = false;
-            this.source.BarsInRangeChanged += new DataDistributionModel.Messaging.BarsInRangeChanged(source_BarsInRangeChanged);
+            this.source.BarsInRangeChanged += new BarsInRangeChanged(source_BarsInRangeChanged);
 
             // Starts at the current time and only moves earlier as bars arrive, so it tracks the
             // oldest bar seen so far.
@@ -76,7 +76,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             }
         }
 
-        public event DataDistributionModel.Messaging.BarsInRangeChanged BarsInRangeChanged;
+        public event BarsInRangeChanged BarsInRangeChanged;
 
         public DateTime FirstTime { get; private set; }
 
@@ -148,14 +148,14 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
         /// An OK status on a source whose history is exhausted means no more data will come, so the
         /// view is ready. Any other status asks the source for the range again.
         /// </summary>
-        void source_StatusChangedEvent(DataDistributionModel.Messaging.StatusSource source)
+        void source_StatusChangedEvent(StatusSource source)
         {
             if (this.source == null)
             {
                 return;
             }
 
-            if (source.StatusCode == DataDistributionModel.Messaging.EResponseStatus.ERSOK && this.source.GetDataInfo().IsExhausted)
+            if (source.StatusCode == StatusCode.Ok && this.source.GetDataInfo().IsExhausted)
             {
                 this.DataReady = true;
                 return;

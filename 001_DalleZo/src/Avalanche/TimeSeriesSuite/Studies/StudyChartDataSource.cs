@@ -12,6 +12,7 @@ using DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageCompilerSuite;
 using DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageParserSuite;
 
 using MyGuid=System.Guid;
+using Pair=System.Web.UI.Pair;
 
 using CommonUtility;
 using System.Runtime.Serialization;
