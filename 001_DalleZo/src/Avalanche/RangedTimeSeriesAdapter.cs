@@ -817,6 +817,50 @@ namespace DalleZo.Avalanche
             return iter.ReadField(field);
         }
 
+        /// <summary>
+        /// The bar at index (counted back from the requested end, as in GetFieldAt) with the
+        /// values of all Fields; null where GetFieldAt has no bar.
+        /// </summary>
+        public TimeSeriesRecord GetRecordAt(int index)
+        {
+            var iter = GetCurrentBarIterator(RequestedEndTime);
+            for (int i = 0; i < index; i++)
+                iter.Decrement();
+
+            if (iter.IsAtHead() || Value.IsUndefined(iter.Time))
+                return null;
+
+            var fields = Fields;
+            var values = new Dictionary<TimeSeriesField, object>();
+            foreach (var field in fields)
+                values[field] = iter.ReadField(field);
+            return new BarRecord(fields, mySeries.DefaultField, values);
+        }
+
+        /// <summary>
+        /// The values of one bar, read when GetRecordAt took it.
+        /// </summary>
+        private class BarRecord : TimeSeriesRecord
+        {
+            private readonly Dictionary<TimeSeriesField, object> myValues;
+
+            public BarRecord(TimeSeriesField[] fields, TimeSeriesField defaultField, Dictionary<TimeSeriesField, object> values)
+            {
+                Fields = fields;
+                DefaultField = defaultField;
+                myValues = values;
+            }
+
+            public TimeSeriesField[] Fields { get; private set; }
+            public TimeSeriesField DefaultField { get; private set; }
+
+            public object ReadField(TimeSeriesField field) { return myValues[field]; }
+            public double ReadDoubleField(TimeSeriesField field) { return Convert.ToDouble(myValues[field]); }
+            public int ReadIntField(TimeSeriesField field) { return Convert.ToInt32(myValues[field]); }
+            public string ReadStringField(TimeSeriesField field) { return Convert.ToString(myValues[field]); }
+            public DateTime ReadDateTimeField(TimeSeriesField field) { return Convert.ToDateTime(myValues[field]); }
+        }
+
         private TimeSeriesField getField(string fieldName)
         {
             if (fieldsByName.ContainsKey(fieldName))

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Reflection;
 
 using CU;
+using DalleZo.Avalanche.TimeSeriesSuite.Studies;
 
 namespace DalleZo.Avalanche.TimeSeriesSuite
 {
