@@ -144,5 +144,6 @@ namespace DORLABEX.Base
       /// No date type is stored, so a null-handle view is returned and readers must allow for it.
       /// </summary>
       TEnumView<Enums.ETimeRefType> IXLTimeSeriesParamsSvcView.DateType { get { return new TEnumView<Enums.ETimeRefType>(FlatHandle.Null); } }
+      XLTimeSeriesPeriodDecoder IXLTimeSeriesParamsSvcView.DecodePeriod() { return new XLTimeSeriesPeriodDecoder(this); }
    }
 }

@@ -1,4 +1,4 @@
-using DORLABEX.ConnectionManager.Factory.MELVORIX;
+using DORLABEX.ConnectionManager.Factory.ELJ;
 
 namespace DORLABEX.Clients.MELVORIX
 {

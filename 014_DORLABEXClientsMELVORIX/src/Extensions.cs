@@ -1,7 +1,7 @@
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.util;
 using com.dallezo.jmaf.tuple;
-using DORLABEX.ConnectionManager.Factory.MELVORIX;
+using DORLABEX.ConnectionManager.Factory.ELJ;
 using System;
 using CU.ShMem;
 

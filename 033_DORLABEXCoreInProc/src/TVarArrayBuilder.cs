@@ -42,6 +42,8 @@ namespace DORLABEX.Core.InProc
          return objs;
       }
       public bool TryGetTypedValueAt<T>(int index, out T value) { return myList[index].TryGet(out value); }
+      public IEnumerator<IDLValue> GetEnumerator() { return myList.GetEnumerator(); }
+      System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return myList.GetEnumerator(); }
 
 
       List<IDLValue> myList = new List<IDLValue>();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using CU;
-using CU.Json;
 using CU.ShMem;
 
 using DORLABEX.Base.Enums;

@@ -1,7 +1,6 @@
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.ProviderKit;
-using DORLABEX.Base.NameService;
 
 
 

@@ -1,7 +1,6 @@
 using System;
 
 using CU;
-using CU.Json;
 using CU.ShMem;
 
 

@@ -5,7 +5,6 @@ using CU.Core;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.ProviderKit;
-using DORLABEX.Base.NameService;
 
 
 

@@ -5,7 +5,7 @@ using com.dallezo.jmaf.charts;
 using DORLABEX.Clients.MELVORIX.Responses;
 using DORLABEX.ConnectionManager.Factory.ELJ;
 using DORLABEX.Clients.Common.Interfaces;
-using DORLABEX.Clients.Common.Requests.TimeSeries;
+using DORLABEX.Clients.Common.Requests;
 using com.dallezo.jmafkit.marketcenter;
 
 namespace DORLABEX.Clients.MELVORIX.Requests {

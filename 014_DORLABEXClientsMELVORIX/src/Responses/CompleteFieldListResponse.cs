@@ -3,7 +3,7 @@ using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Clients.Common.Responses;
 using DORLABEX.Common.DLValues;
-using DORLABEX.ConnectionManager.Factory.MELVORIX;
+using DORLABEX.ConnectionManager.Factory.ELJ;
 using DORLABEX.Clients.MELVORIX.Requests;
 using com.dallezo.jmaf.tuple;
 

@@ -4,7 +4,7 @@ using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Clients.Common.Responses;
 using DORLABEX.Common.DLValues;
-using DORLABEX.ConnectionManager.Factory.MELVORIX;
+using DORLABEX.ConnectionManager.Factory.ELJ;
 using com.dallezo.jmaf.charts;
 using DORLABEX.Clients.MELVORIX.Requests;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CU.ShMem;
 using com.dallezo.jmaf.mapping;
-using DORLABEX.ConnectionManager.Factory.MELVORIX;
+using DORLABEX.ConnectionManager.Factory.ELJ;
 using DORLABEX.Core;
 using DORLABEX.Common.DLValues;
 using DORLABEX.Clients.MELVORIX.Requests;

@@ -3,7 +3,7 @@ using com.dallezo.jmaf.futureschain;
 using DORLABEX.Base;
 using DORLABEX.Clients.MELVORIX.Requests;
 using DORLABEX.Clients.MELVORIX.Statuses;
-using DORLABEX.ConnectionManager.Factory.MELVORIX;
+using DORLABEX.ConnectionManager.Factory.ELJ;
 using DORLABEX.Core;
 using DORLABEX.Common.DLValues;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using CU.ShMem;
 using com.dallezo.jmaf;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.Common.Responses;
-using DORLABEX.ConnectionManager.Factory.MELVORIX;
+using DORLABEX.ConnectionManager.Factory.ELJ;
 
 namespace DORLABEX.Clients.MELVORIX.Responses
 {

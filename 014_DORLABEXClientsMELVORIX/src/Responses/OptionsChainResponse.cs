@@ -18,7 +18,7 @@ namespace DORLABEX.Clients.MELVORIX.Responses {
     /// status, and is not rebuilt after.
     /// </summary>
     public class OptionsChainResponse :
-        ELJResponse<OptionsChainRequest, TFlatList<TOptionsChain, TOptionsChainView>> {
+        MELVORIXResponse<OptionsChainRequest, TFlatList<TOptionsChain, TOptionsChainView>> {
         public enum OptionType { CALL = 1, PUT = 2 };
 
         private volatile OptionChain _chain;

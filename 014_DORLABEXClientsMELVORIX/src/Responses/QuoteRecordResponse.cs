@@ -6,7 +6,6 @@ using com.dallezo.jmaf.tuple;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.ConnectionManager.Factory.ELJ;
-using DORLABEX.Common.Exceptions;
 using DORLABEX.Clients.MELVORIX.Requests;
 using DORLABEX.Clients.MELVORIX.Statuses;
 using DORLABEX.Common.DLValues;
@@ -14,7 +13,7 @@ using DORLABEX.Core;
 
 namespace DORLABEX.Clients.MELVORIX.Responses {
     public partial class QuoteRecordResponse :
-        ELJResponse<QuoteRecordRequest, TVarRecord>, ActiveRecordListener {
+        MELVORIXResponse<QuoteRecordRequest, TVarRecord>, ActiveRecordListener {
         private volatile ActiveRecord _activeRecord;
         private volatile Lazy<IDictionary<string, int>> _fieldToActiveRecordIndex;
         private volatile HashSet<string> _pendingFields;

@@ -13,7 +13,7 @@ using DORLABEX.Core;
 
 namespace DORLABEX.Clients.MELVORIX.Responses {
     public partial class TimeSeriesColumnResponse :
-        ELJResponse<TimeSeriesColumnRequest, TFlatList<CU.ShMem.TVarRecord, TVarRecordView>>,
+        MELVORIXResponse<TimeSeriesColumnRequest, TFlatList<CU.ShMem.TVarRecord, TVarRecordView>>,
         TimeSeriesObserver {
         private volatile HashSet<string> _fields = null;
 

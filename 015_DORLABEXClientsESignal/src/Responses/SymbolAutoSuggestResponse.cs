@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CLStatuses = DORLABEX.Clients.Common.Statuses;
 using APICommon = DORLABEX.Clients.Common;
-using DORLABEX.Core.Common;
 
 namespace DORLABEX.Clients.ESignal.Responses
 {

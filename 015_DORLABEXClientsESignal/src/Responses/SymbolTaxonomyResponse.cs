@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using CLStatuses = DORLABEX.Clients.Common.Statuses;
 using APICommon = DORLABEX.Clients.Common;
 using DORLABEX.Clients.ESignal.Requests;
-using DORLABEX.Core.Common;
 
 namespace DORLABEX.Clients.ESignal.Responses
 {

@@ -1,10 +1,8 @@
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Clients.Common;
-using DORLABEX.Clients.Common.Exceptions;
 using DORLABEX.Clients.Common.Requests;
 using DORLABEX.Clients.Common.Responses;
-using DORLABEX.Clients.Common.DataSources;
 using DORLABEX.Clients.Common.Statuses;
 using DORLABEX.Common;
 using DORLABEX.Common.DLValues;

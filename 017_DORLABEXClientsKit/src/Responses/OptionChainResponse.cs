@@ -1,6 +1,4 @@
 using CU.ShMem;
-using DORLABEX.Base.Option;
-using DORLABEX.Clients.Common.Exceptions;
 using DORLABEX.Clients.Common.Responses;
 using DORLABEX.Clients.Kit.Requests;
 using DORLABEX.Common.DLValues;
@@ -8,7 +6,6 @@ using DORLABEX.Common.Helpers;
 using DORLABEX.ConnectionManager.Factory.Kit;
 using System.Collections.Generic;
 using System.Linq;
-using EOBLinkType = DL.DLCMLinkage.Kit.EOBLinkType;
 
 namespace DORLABEX.Clients.Kit.Responses
 {

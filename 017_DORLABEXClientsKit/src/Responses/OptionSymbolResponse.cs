@@ -1,12 +1,9 @@
 using System;
 using CU.ShMem;
-using DORLABEX.Base.Option;
-using DORLABEX.Clients.Common.Exceptions;
 using DORLABEX.Clients.Common.Responses;
 using DORLABEX.Clients.Kit.Requests;
 using DORLABEX.Common.DLValues;
 using DORLABEX.ConnectionManager.Factory.Kit;
-using EOBLinkType = DL.DLCMLinkage.Kit.EOBLinkType;
 
 namespace DORLABEX.Clients.Kit.Responses
 {
