@@ -1,6 +1,5 @@
 using System;
 using CU.ShMem;
-using static CU.ShMem.ViewTraits;
 
 namespace DORLABEX.Base.TimeSeries
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using CU.Core;
 using CU.ShMem;
-using static CU.ShMem.ViewTraits;
 
 namespace DORLABEX.Base.TimeSeries
 {

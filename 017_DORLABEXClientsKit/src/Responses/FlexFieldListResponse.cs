@@ -10,7 +10,6 @@ using DORLABEX.Clients.Kit.Requests;
 using DORLABEX.ConnectionManager.Factory;
 using DORLABEX.ConnectionManager.Factory.Kit;
 using DORLABEX.Common.DLValues;
-using DalleZo.Avalanche.DataAccess;
 
 namespace DORLABEX.Clients.Kit.Responses
 {
@@ -19,9 +18,7 @@ namespace DORLABEX.Clients.Kit.Responses
 	using DORLABEX.Clients.Common.Requests;
 	using DORLABEX.Common.DLValues;
 	using DalleZo.Avalanche;
-	using DalleZo.Avalanche.RTDConnection2;
 	using DalleZo.Avalanche.TimeSeriesSuite;
-	using DalleZo.Avalanche.DataAccess;
 
 
 	public class FlexFieldListResponse : ConnectionlessResponse<FlexFieldListRequest, IKitConnector, TFlatList<TField, TFieldView>>

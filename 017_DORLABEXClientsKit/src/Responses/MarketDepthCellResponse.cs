@@ -20,7 +20,6 @@ using DORLABEX.ConnectionManager.Factory.Kit;
 using DORLABEX.Clients.Kit.Requests;
 using DORLABEX.Clients.Kit.Statuses;
 using DORLABEX.Clients.Common.Responses;
-using DalleZo.Avalanche.MarketOnceLooperSuite;
 
 namespace DORLABEX.Clients.Kit.Responses
 {

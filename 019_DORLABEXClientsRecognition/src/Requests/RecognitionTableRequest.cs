@@ -8,7 +8,6 @@ using DORLABEX.Recognition.Context;
 using DORLABEX.Recognition.Context.Entities;
 using DORLABEX.Recognition.Context.Interfaces;
 using DORLABEX.Common;
-using Connection;
 using DORLABEX.Clients.Common.Responses;
 using DORLABEX.Clients.Common;
 using DORLABEX.Clients.Common.Statuses;

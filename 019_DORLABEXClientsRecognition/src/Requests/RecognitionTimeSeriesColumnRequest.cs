@@ -5,7 +5,6 @@ using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.Common.Requests;
 using DORLABEX.ConnectionManager.Factory.Recognition;
 using DORLABEX.Recognition.TimeSeries;
-using DORLABEX.Recognition.TimeSeries.Iterators;
 using DORLABEX.Common;
 using DORLABEX.Clients.Common;
 using DORLABEX.Clients.Common.Statuses;
