@@ -1,8 +1,6 @@
 using System;
 
 using com.dallezo.jmaf.util;
-using com.dallezo.jmaf.timezone;
-using com.dallezo.format;
 
 namespace com.dallezo.jmaf.marketdepth
 {

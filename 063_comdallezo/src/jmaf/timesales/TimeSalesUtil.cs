@@ -2,9 +2,7 @@ using System;
 using System.Globalization;
 
 using com.dallezo.jmafkit.marketcenter;
-using com.dallezo.jmaf.bean;
 using com.dallezo.jmaf.util;
-using com.dallezo.jmaf.metadata;
 
 namespace com.dallezo.jmaf.timesales
 {

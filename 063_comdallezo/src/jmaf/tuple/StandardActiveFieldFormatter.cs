@@ -9,11 +9,8 @@ using IValueByteArray = com.dallezo.jmaf.tuple.avalanche.value.IValueByteArray;
 using FieldFormatter = com.dallezo.util.FieldFormatter;
 using FormatDefinition = com.dallezo.jmaf.util.FormatDefinition;
 using Price = com.dallezo.jmaf.util.Price;
-using com.dallezo.jmaf.tuple.avalanche.value;
-using com.dallezo.jmaf.save.avalanche;
 using TimeZoneOffset = com.dallezo.util.clock.TimeZoneOffset;
 using com.dallezo.jmaf.util;
-using com.dallezo.jmaf.tuple.avalanche;
 using FSCalendar = com.dallezo.jmaf.Calendar;
 
 namespace com.dallezo.jmaf.tuple

@@ -4,7 +4,6 @@ using System.Linq;
 
 using RenviRio;
 using DalleZo.Utility;
-using com.dallezo.jmaf.interfaces;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.util;
 using CommonUtility;

@@ -1,13 +1,9 @@
 using com.dallezo.jmaf;
-using com.dallezo.jmaf.OrderHistory;
-using com.dallezo.jmaf.inacbridge.converter;
-using com.dallezo.jmaf.threading;
 using com.dallezo.jmaf.util;
 using LanriLia.NetworkDataHandlers;
 using LanriLia.IOHelpers;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.serverstatus;
-using com.dallezo.jmaf.exceptions;
 using com.dallezo.jmaf.timesales;
 using com.dallezo.jmaf.marketdepth;
 using com.dallezo.jmaf.symbolinfo;

@@ -10,7 +10,6 @@ using com.dallezo.livecharts.runtime;
 using com.dallezo.jmaf.tuple;
 using LanriLia.IOHelpers;
 using com.dallezo.jmafkit;
-using Mdt.PushDown;
 using LanriLia.NetworkDataHandlers;
 
 namespace com.dallezo.jmafkit.marketcenter

@@ -1,6 +1,5 @@
 using System;
 using com.dallezo.jmaf;
-using com.dallezo.jmaf.defs;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using DalleZo.Utility;

@@ -8,8 +8,6 @@ using DalleZo.Utility;
 using CommonUtility;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.futureschain;
-using com.dallezo.jmaf.guids;
-using com.dallezo.jmaf.request;
 using com.dallezo.jmaf.symbollists;
 using com.dallezo.jmaf.util;
 using System.Net;
@@ -17,7 +15,6 @@ using System.Text;
 using System.Web;
 using LanriLia.CommonUtils;
 using System.Xml.Linq;
-using com.dallezo.jmafkit.data;
 
 namespace com.dallezo.jmafkit.marketcenter
 {

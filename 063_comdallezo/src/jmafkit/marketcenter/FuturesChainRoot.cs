@@ -1,5 +1,4 @@
 using System;
-using com.dallezo.jmaf.defs;
 
 namespace com.dallezo.jmafkit.marketcenter
 {

@@ -8,7 +8,6 @@ using com.dallezo.jmaf;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.livecharts;
-using com.dallezo.miscellaneous;
 using com.dallezo.util;
 using CommonUtility;
 using LanriLia.IOHelpers;

@@ -1,4 +1,3 @@
-using com.dallezo.jmaf.callbacks;
 using com.dallezo.jmaf.util;
 using CommonUtility;
 using System;

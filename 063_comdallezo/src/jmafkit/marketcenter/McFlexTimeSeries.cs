@@ -24,6 +24,7 @@ using System.Text;
 using com.dallezo.jmafkit.marketcenter.defaultseriesiterator;
 using LanriLia.CommonUtils;
 using Tuple = System.Tuple;
+using SimpleStatusDescription = com.dallezo.jmaf.util.SimpleStatusDescription;
 
 namespace com.dallezo.jmafkit.marketcenter
 {

@@ -10,7 +10,6 @@ using CommonUtility;
 using LanriLia.IOHelpers;
 using LanriLia.NetworkDataHandlers;
 using LanriLia.Runnnable;
-using ELJWebSockets.Client;
 using RenviRio;
 using DalleZo.Utility;
 using fastJSON;

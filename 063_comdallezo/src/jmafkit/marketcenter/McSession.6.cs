@@ -10,23 +10,17 @@ using System.Text;
 using System.Web;
 using CommonUtility;
 using LanriLia.CommonUtils;
-using LanriLia.FeedStructures;
 using LanriLia.IOHelpers;
 using LanriLia.NetworkDataHandlers;
-using LanriLia.SessionSpecificUtils;
-using LanriLia.SubscribeOptions;
-using LanriLia.TradingHours;
 using Avalanche.OneMarketData;
 using Avalanche.Quote;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
-using com.dallezo.jmaf.esignal;
 using com.dallezo.jmaf.futureschain;
 using com.dallezo.jmaf.mapping;
 using com.dallezo.jmaf.marketdepth;
 using com.dallezo.jmaf.serverstatus;
 using com.dallezo.jmaf.session;
-using com.dallezo.jmaf.subscribe;
 using com.dallezo.jmaf.symbolfundamentals;
 using com.dallezo.jmaf.symbolinfo;
 using com.dallezo.jmaf.symbollists;
@@ -35,13 +29,10 @@ using com.dallezo.jmaf.timesales;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
-using com.dallezo.jmafkit.tradecenter.tuplerecords;
 using com.dallezo.jmafkit.util;
 using com.dallezo.util;
 using RenviRio;
 using DalleZo.Utility;
-using GlobalUtilities;
-using Liberator.Utils;
 
 namespace com.dallezo.jmafkit.marketcenter {
     public partial class McSession : ChartFacetBase, Session, ServerStatusSession, SessionFacet,

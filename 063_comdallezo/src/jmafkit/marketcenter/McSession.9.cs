@@ -17,7 +17,6 @@ using com.dallezo.jmaf.symbolfundamentals;
 using com.dallezo.jmaf.util;
 using com.dallezo.util;
 using com.dallezo.jmafkit.util;
-using Liberator;
 using LanriLia.NetworkDataHandlers;
 using IOHelpers = LanriLia.IOHelpers;
 

@@ -2,8 +2,6 @@ namespace com.dallezo.jmafkit.marketcenter
 {
 	using System;
 	using System.Collections.Generic;
-	using Liberator;
-	using CommandCenter;
 	using com.dallezo.jmaf;
 	using com.dallezo.jmaf.symbolinfo;
 	using CommonUtility;

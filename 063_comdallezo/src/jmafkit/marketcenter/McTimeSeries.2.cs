@@ -11,12 +11,9 @@ using com.dallezo.livecharts.chart;
 using RenviRio;
 using DalleZo.Avalanche.Push;
 using DalleZo.Utility;
-using com.dallezo.jmafchart;
 using com.dallezo.jmaf;
-using com.dallezo.jmaf.trade;
 using com.dallezo.jmaf.symbolinfo;
 using LanriLia.CommonUtils;
-using QFCAdapter.Push;
 using System.Linq;
 
 #endregion

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using LanriLia;
 using LanriLia.CommonUtils;
-using LanriLia.FCMClient;
-using LanriLia.FCMClient.ServerPush;
 using LanriLia.IOHelpers;
 using LanriLia.NetworkDataHandlers;
 using RenviRio;
@@ -18,16 +16,11 @@ using DalleZo.Utility.SessionRules;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.charts.util;
-using com.dallezo.jmaf.exchangecalendar;
 using com.dallezo.jmaf.symbolinfo;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
-using com.dallezo.jmaf.watchlist.filter;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
-using com.dallezo.jmafkit.marketcenter.protocol;
 using com.dallezo.livecharts.chart;
-using Order.JOrder;
-using Session3.SessionMgr;
 using Microsoft.Win32;
 
 namespace com.dallezo.jmafkit.marketcenter {

@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.charts.util;
-using com.dallezo.jmaf.pkttypes;
-using com.dallezo.jmaf.transport;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
-using com.dallezo.jmaf.marketcenter;
-using com.dallezo.jmaf.objectmodel;
-using com.dallezo.jmaf.lists;
 using com.dallezo.jmaf.symbolinfo;
 using LanriLia.CommonUtils;
 

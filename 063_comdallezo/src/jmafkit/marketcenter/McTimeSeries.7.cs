@@ -4,10 +4,8 @@ namespace com.dallezo.jmafkit.marketcenter
     using System;
     using System.Collections;
     using com.dallezo.jmaf.charts;
-    using LanriLia.MathUtils;
     using com.dallezo.jmaf.charts.util;
     using com.dallezo.jmaf.util;
-    using com.dallezo.jmafkit.services.medium.avalanche.json;
     using com.dallezo.jmaf.symbolinfo;
 
     using Direction = com.dallezo.jmaf.charts.util.Direction;
@@ -17,7 +15,6 @@ namespace com.dallezo.jmafkit.marketcenter
     using System.Collections.Generic;
     using com.dallezo.jmafkit.marketcenter.defaultseriesiterator;
     using System.Linq;
-    using MathUtility;
     using LanriLia.CommonUtils;
     using com.dallezo.util;
     using com.dallezo.livecharts.chart;

@@ -12,8 +12,6 @@ using RenviRio;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.charts.util;
-using com.dallezo.jmaf.help;
-using com.dallezo.jmaf.ids;
 using com.dallezo.jmaf.symbolinfo;
 using com.dallezo.jmaf.tuple;
 

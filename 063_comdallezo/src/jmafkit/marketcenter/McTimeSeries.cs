@@ -10,13 +10,8 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary.barupdate;
-using com.dallezo.jmafkit.marketcenter.messagebodies;
 using com.dallezo.livecharts.chart;
-using com.dallezo.thinclient.marketcenter.messagebodies;
-using com.dallezo.utility;
-using com.dallezo.utility.utility;
 using LanriLia.CommonUtils;
-using LanriLia.MarketCenter;
 
 namespace com.dallezo.jmafkit.marketcenter {
     /**

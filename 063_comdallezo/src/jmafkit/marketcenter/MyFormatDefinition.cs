@@ -1,5 +1,4 @@
 using com.dallezo.jmaf.util;
-using Liberator.Util;
 using System;
 
 namespace com.dallezo.jmafkit.marketcenter

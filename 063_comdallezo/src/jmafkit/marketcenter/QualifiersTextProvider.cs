@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
 using com.dallezo.jmaf;
-using com.dallezo.jmafkit.marketcenter.subjects;
 using com.dallezo.jmaf.mapping;
 using Logger = RenviRio.Logger;
 using LoggerFactory = RenviRio.LoggerFactory;

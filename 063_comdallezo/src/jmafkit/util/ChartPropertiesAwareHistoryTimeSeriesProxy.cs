@@ -6,8 +6,6 @@ using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.charts.timetemplate;
 using com.dallezo.jmaf.charts.util;
-using com.dallezo.jmaf.controllers;
-using com.dallezo.jmaf.services;
 using com.dallezo.jmaf.symbolfundamentals;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmafkit.marketcenter;

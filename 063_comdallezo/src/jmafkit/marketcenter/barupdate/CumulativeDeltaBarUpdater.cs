@@ -1,5 +1,4 @@
 using com.dallezo.jmaf.charts;
-using com.dallezo.jmafkit.marketcenter.exchange_connection;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
 using com.dallezo.jmaf.util;
 

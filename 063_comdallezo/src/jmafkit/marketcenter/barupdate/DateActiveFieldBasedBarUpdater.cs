@@ -2,7 +2,6 @@ using System;
 
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.tuple;
-using com.dallezo.jmafkit.marketcenter.exchange_connection;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
 
 namespace com.dallezo.jmafkit.marketcenter.barupdate

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using RenviRio;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.tuple;
-using com.dallezo.jmafkit.marketcenter.exchange_connection;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
 
 namespace com.dallezo.jmafkit.marketcenter.barupdate

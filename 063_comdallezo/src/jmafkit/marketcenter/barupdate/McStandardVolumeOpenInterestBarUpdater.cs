@@ -5,7 +5,6 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
 using LanriLia.CommonUtils;
-using Logger;
 
 namespace com.dallezo.jmafkit.marketcenter.barupdate {
     /// <summary>

@@ -9,7 +9,6 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.util;
 using DalleZo.Utility;
-using MarketCenter.TimeSeriesIterator;
 
 namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
 {

@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
 using com.dallezo.jmaf.charts;
-using com.dallezo.jmaf.marketcenter;
-using com.dallezo.jmaf.context;
 using com.dallezo.jmaf.util;
-using com.dallezo.utility.misc;
-using com.dallezo.jmaf.marketcenter.sessiondate;
-using com.dallezo.jmaf.localization.parsing;
-using com.dallezo.jmaf.localization;
 using System.Linq;
 using LanriLia.CommonUtils;
 

@@ -1,6 +1,5 @@
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmafkit.marketcenter.barupdate;
-using com.dallezo.jmafkit.marketcenter.exchange_connection;
 
 namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.barupdate
 {

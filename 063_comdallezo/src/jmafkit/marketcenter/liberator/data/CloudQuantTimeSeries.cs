@@ -1,11 +1,7 @@
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
-using com.dallezo.jmaf.@core.client.logic;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
-using com.dallezo.jmafkit.marketcenter.commonimplementationsetc.chartdata;
-using com.dallezo.jmafkit.marketcenter.objectmodel.marketobjects;
-using com.dallezo.jmafkit.marketcenter.objectmodel.marketobjects.eventbasedobjects;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -22,6 +18,7 @@ using com.dallezo.jmafkit.marketcenter.liberator.objects;
 using com.dallezo.jmafkit.marketcenter.liberator.data.pushnotiferevent;
 using com.dallezo.jmaf.charts.util;
 using static com.dallezo.jmafkit.marketcenter.liberator.data.LiberatorService;
+using com.dallezo.jmafkit.marketcenter.liberator;
 
 namespace com.dallezo.jmafkit.marketcenter.liberator.data
 {

@@ -2,6 +2,7 @@ using com.dallezo.jmaf.charts;
 
 using System;
 using System.Collections.Generic;
+using com.dallezo.jmafkit.marketcenter.requestscheduler;
 
 namespace com.dallezo.jmafkit.marketcenter.seriesrequestor.scheduler.implementations
 {

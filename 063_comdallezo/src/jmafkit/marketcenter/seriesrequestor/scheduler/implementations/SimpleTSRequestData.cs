@@ -1,6 +1,7 @@
 using com.dallezo.jmaf.charts;
 
 using System;
+using com.dallezo.jmafkit.marketcenter.requestscheduler;
 
 namespace com.dallezo.jmafkit.marketcenter.seriesrequestor.scheduler.implementations
 {
