@@ -35,6 +35,12 @@ namespace com.dallezo.jmaf.charts {
     }
 
     /// <summary>
+    /// What a TickConditionFilter is applied in; each filter casts it to its own context type.
+    /// </summary>
+    public interface TickConditionFilter_ConditionContext {
+    }
+
+    /// <summary>
     /// Gives bar times for a series, with lookup by the largest time not after a given one.
     /// </summary>
     public interface Schedule {

@@ -11,7 +11,6 @@ namespace com.dallezo.jmafkit.marketcenter
 	using TickTraverserDataSupplier = com.dallezo.jmaf.charts.util.TickTraverserDataSupplier;
 	using TimeSeriesField = com.dallezo.jmaf.charts.TimeSeriesField;
 	using TimeSeriesObserverManager = com.dallezo.jmaf.charts.TimeSeriesObserverManager;
-	using TimeTemplate = com.dallezo.jmaf.charts.timetemplate.TimeTemplate;
 	using ActiveRecord = com.dallezo.jmaf.tuple.ActiveRecord;
 	using ActiveRecordListener = com.dallezo.jmaf.tuple.ActiveRecordListener;
 	using StandardActiveFields = com.dallezo.jmaf.tuple.StandardActiveFields;
@@ -20,7 +19,6 @@ namespace com.dallezo.jmafkit.marketcenter
 	using StatusSource = com.dallezo.jmaf.StatusSource;
 	using StatusDescription = com.dallezo.jmaf.StatusDescription;
 	using TemplateRangeAndSessions = com.dallezo.jmaf.charts.timetemplate.TemplateRangeAndSessions;
-	using DefaultTradingSessions = com.dallezo.jmaf.charts.timetemplate.DefaultTradingSessions;
 	using TradingSessions = com.dallezo.jmaf.symbolinfo.TradingSessionsImpl;
 	using CanonicalSession = com.dallezo.jmaf.charts.util.CanonicalSession;
 	using ChartGlobalProperties = com.dallezo.livecharts.chart.ChartGlobalProperties;

@@ -195,6 +195,13 @@ namespace com.dallezo.jmafkit.marketcenter.seriesrequestor
             bool TryMatch(IRequestPrepParams @params);
         }
         //-----------------------------------------------------------------
+        /// <summary>
+        /// What a matcher looks at to pick a request preparator (see FlexRequestPrepParams).
+        /// </summary>
+        public interface IRequestPrepParams
+        {
+        }
+        //-----------------------------------------------------------------
         public abstract class DefaultRequestPrepParams : IRequestPrepParams
         {
             public readonly Aggregation myAggregation;
