@@ -1,5 +1,4 @@
 using System;
-using CU.Helpers;
 using DalleZo.Avalanche;
 
 using System.Text.RegularExpressions;

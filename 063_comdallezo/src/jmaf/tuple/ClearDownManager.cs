@@ -2,7 +2,6 @@ namespace com.dallezo.jmaf.tuple
 {
 	using SortedDictionary = System.Collections.Generic.SortedDictionary<object, object>;
 	using LDSProperties = CommonUtility.JavaPropertiesExtensions;
-	using Logger = com.dallezo.logger.util.Logger;
 	
 	public class ClearDownManager
 	{

@@ -1,7 +1,6 @@
 namespace com.dallezo.jmaf.tuple
 {
 	using System;
-	using Logger = com.dallezo.logger.util.Logger;
 	
 	public class ComputingFieldValueMap:FieldValueMap
 	{

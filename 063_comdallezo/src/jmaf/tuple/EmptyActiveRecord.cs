@@ -1,9 +1,6 @@
 namespace com.dallezo.jmaf.tuple
 {
 	using System;
-	using StatusSource = com.dallezo.jmaf.util.StatusSource;
-	using StatusDescription = com.dallezo.jmaf.util.StatusDescription;
-	using StatusListener = com.dallezo.jmaf.util.StatusListener;
 	using SimpleStatusSource = com.dallezo.jmaf.util.SimpleStatusSource;
 	using SimpleStatusDescription = com.dallezo.jmaf.util.SimpleStatusDescription;
 	

@@ -1,17 +1,8 @@
 using System;
 using System.Runtime.CompilerServices;
-using ActiveRecord = com.dallezo.jmaf.tuple.avalanche.ActiveRecord;
-using EntryLink = com.dallezo.jmaf.archive.tuple.BlockLink;
-using Field = com.dallezo.jmaf.tuple.avalanche.Field;
-using RecordLink = com.dallezo.jmaf.archive.tuple.TupleLink;
-using Repository = com.dallezo.jmaf.tuple.avalanche.Repository;
-using IValueByteArray = com.dallezo.jmaf.tuple.avalanche.value.IValueByteArray;
-using FieldFormatter = com.dallezo.util.FieldFormatter;
 using FormatDefinition = com.dallezo.jmaf.util.FormatDefinition;
 using Price = com.dallezo.jmaf.util.Price;
-using TimeZoneOffset = com.dallezo.util.clock.TimeZoneOffset;
 using com.dallezo.jmaf.util;
-using FSCalendar = com.dallezo.jmaf.Calendar;
 
 namespace com.dallezo.jmaf.tuple
 {

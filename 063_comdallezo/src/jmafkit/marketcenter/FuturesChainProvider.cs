@@ -15,6 +15,8 @@ using System.Text;
 using System.Web;
 using LanriLia.CommonUtils;
 using System.Xml.Linq;
+using StatusSource = com.dallezo.jmaf.StatusSource;
+using StatusDescription = com.dallezo.jmaf.StatusDescription;
 
 namespace com.dallezo.jmafkit.marketcenter
 {

@@ -25,6 +25,7 @@ using com.dallezo.jmafkit.marketcenter.defaultseriesiterator;
 using LanriLia.CommonUtils;
 using Tuple = System.Tuple;
 using SimpleStatusDescription = com.dallezo.jmaf.util.SimpleStatusDescription;
+using FindSmallerOrEqual = com.dallezo.util.FindSmallerOrEqual;
 
 namespace com.dallezo.jmafkit.marketcenter
 {

@@ -13,14 +13,11 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.livecharts;
 using com.dallezo.util;
 using CommonUtility;
-using Com.DalleZo.Util;
 using RenviRio;
 using Logger = RenviRio.Logger;
 using System.Collections.Generic;
 using System.Linq;
-using com.dallezo.fabrickit.v2;
 using DalleZo.Utility;
-using com.dallezo.jmafkit.fabric.v2;
 using com.dallezo.marketcenter.factset;
 using com.dallezo.jmaf.timesales;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
@@ -33,6 +30,7 @@ using com.dallezo.jmaf.symbolinfo;
 using com.dallezo.jmaf.timebeacon;
 using com.dallezo.jmaf.futureschain;
 using com.dallezo.jmaf.mapping;
+using com.dallezo.jmafkit.util;
 
 
 namespace com.dallezo.jmafkit.marketcenter

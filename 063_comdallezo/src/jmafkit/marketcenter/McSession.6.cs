@@ -12,8 +12,6 @@ using CommonUtility;
 using LanriLia.CommonUtils;
 using LanriLia.IOHelpers;
 using LanriLia.NetworkDataHandlers;
-using Avalanche.OneMarketData;
-using Avalanche.Quote;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.futureschain;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.futureschain;
-using com.dallezo.jmaf.layers21messenger.message.session;
 using com.dallezo.jmaf.mapping;
 using com.dallezo.jmaf.marketdepth;
 using com.dallezo.jmaf.serverstatus;

@@ -9,7 +9,6 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.livecharts.chart;
 using RenviRio;
-using DalleZo.Avalanche.Push;
 using DalleZo.Utility;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.symbolinfo;

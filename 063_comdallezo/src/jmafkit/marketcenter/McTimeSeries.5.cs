@@ -18,7 +18,7 @@ using SynchronizedTimer = com.dallezo.util.SynchronizedTimer;
 
 namespace com.dallezo.jmafkit.marketcenter
 {
-    public partial class McTimeSeries : com.dallezo.jmaf.tuple.RecordEventsAdapter, com.dallezo.jmaf.charts.HistoryTimeSeries, com.dallezo.jmaf.charts.TimeSeries, com.dallezo.jmaf.StatusSource, com.dallezo.jmaf.charts.Schedule, IDisposable, com.dallezo.jmaf.tuple.ActiveRecordListener, com.dallezo.jmaf.charts.util.TickTraverserDataSupplier, com.dallezo.jmaf.symbolinfo.SymbolInfoListener, com.dallezo.livecharts.chart.ChartGlobalProperties.Observer, CloneTestable, com.dallezo.jmaf.charts.SeriesSymbolType
+    public partial class McTimeSeries : RecordEventsAdapter, com.dallezo.jmaf.charts.HistoryTimeSeries, com.dallezo.jmaf.charts.TimeSeries, com.dallezo.jmaf.StatusSource, com.dallezo.jmaf.charts.Schedule, IDisposable, com.dallezo.jmaf.tuple.ActiveRecordListener, com.dallezo.jmaf.charts.util.TickTraverserDataSupplier, com.dallezo.jmaf.symbolinfo.SymbolInfoListener, com.dallezo.livecharts.chart.ChartGlobalProperties.Observer, CloneTestable, com.dallezo.jmaf.charts.SeriesSymbolType
     {
         /// <summary>
         /// Gives the bar date for the periodicity. Weekly moves forward to Friday, monthly goes to

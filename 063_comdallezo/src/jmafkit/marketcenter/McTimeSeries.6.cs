@@ -10,7 +10,6 @@ namespace com.dallezo.jmafkit.marketcenter
 	using HistoryTimeSeries = com.dallezo.jmaf.charts.HistoryTimeSeries;
 	using TickTraverserDataSupplier = com.dallezo.jmaf.charts.util.TickTraverserDataSupplier;
 	using TimeSeriesField = com.dallezo.jmaf.charts.TimeSeriesField;
-	using TimeSeriesObserverManager = com.dallezo.jmaf.charts.TimeSeriesObserverManager;
 	using ActiveRecord = com.dallezo.jmaf.tuple.ActiveRecord;
 	using ActiveRecordListener = com.dallezo.jmaf.tuple.ActiveRecordListener;
 	using StandardActiveFields = com.dallezo.jmaf.tuple.StandardActiveFields;
@@ -19,13 +18,10 @@ namespace com.dallezo.jmafkit.marketcenter
 	using StatusSource = com.dallezo.jmaf.StatusSource;
 	using StatusDescription = com.dallezo.jmaf.StatusDescription;
 	using TemplateRangeAndSessions = com.dallezo.jmaf.charts.timetemplate.TemplateRangeAndSessions;
-	using TradingSessions = com.dallezo.jmaf.symbolinfo.TradingSessionsImpl;
 	using CanonicalSession = com.dallezo.jmaf.charts.util.CanonicalSession;
 	using ChartGlobalProperties = com.dallezo.livecharts.chart.ChartGlobalProperties;
 	using HolidayCheckerImpl = com.dallezo.jmaf.charts.util.HolidayCheckerImpl;
 	using TradingSession = com.dallezo.jmaf.charts.util.TradingSession;
-	using Logger = com.dallezo.logger.Logger;
-	using LoggerManager = com.dallezo.logger.LoggerManager;
 	using Param = CommonUtility.Param;
 	
 	using SimpleStatusDescription = com.dallezo.jmaf.util.SimpleStatusDescription;

@@ -8,7 +8,6 @@ namespace com.dallezo.jmafkit.marketcenter
     using com.dallezo.jmaf.util;
     using com.dallezo.jmaf.symbolinfo;
 
-    using Direction = com.dallezo.jmaf.charts.util.Direction;
     using com.dallezo.jmaf.tuple;
     using static com.dallezo.jmaf.charts.util.PrimarySessionTimeSeriesHelper;
     using DalleZo;

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 using LanriLia.CommonUtils;
 
-using CU.Core.Dates;
-using CU.Optional.Ext;
 
 using RenviRio;
 

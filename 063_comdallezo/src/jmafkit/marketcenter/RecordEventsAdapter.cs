@@ -1,5 +1,4 @@
 using com.dallezo.jmaf.util;
-using EldestQuoteRecord = com.dallezo.jmafkit.marketcenter.subjects.EldestQuoteRecord;
 
 namespace com.dallezo.jmafkit.marketcenter
 {

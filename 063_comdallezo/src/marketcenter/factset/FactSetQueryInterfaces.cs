@@ -14,6 +14,14 @@ namespace com.dallezo.marketcenter.factset
 
     }
 
+    /// <summary>
+    /// An origin field and the derivative fields created from it.
+    /// </summary>
+    public interface FactSet_CompoundOrigin
+    {
+        List<object> Derivatives { get; }
+    }
+
     public interface FactSet_CompoundField
     {
         /// <summary>

@@ -9,6 +9,7 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.util;
 using DalleZo.Utility;
+using FindSmallerOrEqual = com.dallezo.util.FindSmallerOrEqual;
 
 namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
 {

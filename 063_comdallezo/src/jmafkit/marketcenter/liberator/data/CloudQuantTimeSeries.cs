@@ -17,7 +17,7 @@ using com.dallezo.jmafkit.marketcenter.liberator.data.@event;
 using com.dallezo.jmafkit.marketcenter.liberator.objects;
 using com.dallezo.jmafkit.marketcenter.liberator.data.pushnotiferevent;
 using com.dallezo.jmaf.charts.util;
-using static com.dallezo.jmafkit.marketcenter.liberator.data.LiberatorService;
+using static com.dallezo.jmafkit.marketcenter.liberator.LiberatorService;
 using com.dallezo.jmafkit.marketcenter.liberator;
 
 namespace com.dallezo.jmafkit.marketcenter.liberator.data
