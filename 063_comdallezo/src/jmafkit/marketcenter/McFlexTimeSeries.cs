@@ -30,7 +30,7 @@ using FindSmallerOrEqual = com.dallezo.util.FindSmallerOrEqual;
 namespace com.dallezo.jmafkit.marketcenter
 {
 
-    public class McFlexTimeSeries : CommunicationEventsAdapter, HistoryTimeSeries, util.TickTraverserDataSupplier, ActiveRecordListener, SynchronizedTimerListener, HistoricBarsAggregatorListener, SymbolNameProvider, SeriesSymbolType
+    public class McFlexTimeSeries : CommunicationEventsAdapter, HistoryTimeSeries, com.dallezo.jmaf.charts.util.TickTraverserDataSupplier, ActiveRecordListener, SynchronizedTimerListener, HistoricBarsAggregatorListener, SymbolNameProvider, SeriesSymbolType
     {
         private static readonly RenviRio.Logger logger = RenviRio.LoggerFactory.GetLogger(typeof(McFlexTimeSeries));
         protected static int ourDefaultRequestSize = 500;
