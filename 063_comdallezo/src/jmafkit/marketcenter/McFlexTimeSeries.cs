@@ -24,11 +24,13 @@ using System.Text;
 using com.dallezo.jmafkit.marketcenter.defaultseriesiterator;
 using LanriLia.CommonUtils;
 using Tuple = System.Tuple;
+using SimpleStatusDescription = com.dallezo.jmaf.util.SimpleStatusDescription;
+using FindSmallerOrEqual = com.dallezo.util.FindSmallerOrEqual;
 
 namespace com.dallezo.jmafkit.marketcenter
 {
 
-    public class McFlexTimeSeries : CommunicationEventsAdapter, HistoryTimeSeries, util.TickTraverserDataSupplier, ActiveRecordListener, SynchronizedTimerListener, HistoricBarsAggregatorListener, SymbolNameProvider, SeriesSymbolType
+    public class McFlexTimeSeries : CommunicationEventsAdapter, HistoryTimeSeries, com.dallezo.jmaf.charts.util.TickTraverserDataSupplier, ActiveRecordListener, SynchronizedTimerListener, HistoricBarsAggregatorListener, SymbolNameProvider, SeriesSymbolType
     {
         private static readonly RenviRio.Logger logger = RenviRio.LoggerFactory.GetLogger(typeof(McFlexTimeSeries));
         protected static int ourDefaultRequestSize = 500;

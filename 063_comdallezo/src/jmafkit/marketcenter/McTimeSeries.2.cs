@@ -9,14 +9,10 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.livecharts.chart;
 using RenviRio;
-using DalleZo.Avalanche.Push;
 using DalleZo.Utility;
-using com.dallezo.jmafchart;
 using com.dallezo.jmaf;
-using com.dallezo.jmaf.trade;
 using com.dallezo.jmaf.symbolinfo;
 using LanriLia.CommonUtils;
-using QFCAdapter.Push;
 using System.Linq;
 
 #endregion

@@ -5,16 +5,10 @@ using com.dallezo.jmaf.charts;
 using static com.dallezo.jmaf.charts.StretchPeriod;
 using com.dallezo.jmaf.charts.timetemplate;
 using com.dallezo.jmaf.charts.util;
-using com.dallezo.jmaf.exceptions;
-using com.dallezo.jmaf.marketdata;
-using com.dallezo.jmaf.marketdata.defaults;
-using com.dallezo.jmaf.quotes;
-using com.dallezo.jmaf.quotes.compressed;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.livecharts.chart;
 using LanriLia;
-using LanriLia.chart;
 using LanriLia.CommonUtils;
 using LanriLia.IOHelpers;
 using LanriLia.NetworkDataHandlers;
@@ -24,7 +18,7 @@ using SynchronizedTimer = com.dallezo.util.SynchronizedTimer;
 
 namespace com.dallezo.jmafkit.marketcenter
 {
-    public partial class McTimeSeries : com.dallezo.jmaf.tuple.RecordEventsAdapter, com.dallezo.jmaf.charts.HistoryTimeSeries, com.dallezo.jmaf.charts.TimeSeries, com.dallezo.jmaf.StatusSource, com.dallezo.jmaf.charts.Schedule, IDisposable, com.dallezo.jmaf.tuple.ActiveRecordListener, com.dallezo.jmaf.charts.util.TickTraverserDataSupplier, com.dallezo.jmaf.symbolinfo.SymbolInfoListener, com.dallezo.livecharts.chart.ChartGlobalProperties.Observer, CloneTestable, com.dallezo.jmaf.charts.SeriesSymbolType
+    public partial class McTimeSeries : RecordEventsAdapter, com.dallezo.jmaf.charts.HistoryTimeSeries, com.dallezo.jmaf.charts.TimeSeries, com.dallezo.jmaf.StatusSource, com.dallezo.jmaf.charts.Schedule, IDisposable, com.dallezo.jmaf.tuple.ActiveRecordListener, com.dallezo.jmaf.charts.util.TickTraverserDataSupplier, com.dallezo.jmaf.symbolinfo.SymbolInfoListener, com.dallezo.livecharts.chart.ChartGlobalProperties.Observer, CloneTestable, com.dallezo.jmaf.charts.SeriesSymbolType
     {
         /// <summary>
         /// Gives the bar date for the periodicity. Weekly moves forward to Friday, monthly goes to
