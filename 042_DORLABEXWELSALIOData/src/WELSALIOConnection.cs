@@ -10,7 +10,7 @@ using System.Timers;
 using Google.Protobuf;
 using System.Linq;
 using EvdaTia;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using DalleZo.Utility;
 using CommonUtility;
 using Timer = System.Timers.Timer;

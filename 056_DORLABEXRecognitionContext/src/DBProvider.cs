@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 
 namespace DORLABEX.Recognition.Context {
     /// <summary>

@@ -43,7 +43,7 @@ using System.Management;
 using System.IO;
 using DORLABEX.Base.TimeSeries;
 using DORLABEX.Base;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using DalleZo.Avalanche.ExpressionFunctions;
 using com.dallezo.jmaf.timebeacon;
 using com.dallezo.jmafkit.search;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Win32;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using CU.CommonConfig;
 using CU.ShMem;
 using System.Security.Principal;

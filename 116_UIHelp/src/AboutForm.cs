@@ -5,7 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using Image = System.Drawing.Image;
 using Size = System.Drawing.Size;
 

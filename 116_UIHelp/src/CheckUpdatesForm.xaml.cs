@@ -7,7 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using CommonUtility;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using CU.ShMem;
 using CU.Core.Misc;
 using DORLABEX.Base.AutoUpdate;

@@ -1,6 +1,6 @@
 using CrashReporting;
 using CU.Core;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using CU.Core.Misc;
 using CU.RegUtil;
 using CU.ShMem;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using DORLABEX.ConnectionManager.Common;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using IceXL2020.Common;
 using DORLABEX.ConnectionManager.Common.Loggers;
 

@@ -1,4 +1,4 @@
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using CU.WPF;
 using System.Diagnostics;
 using System.Windows;

@@ -8,7 +8,6 @@ using CU.Core;
 using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
 using DORLABEX.Common;
-using FastJSON;
 using RenviRio;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.TimeSeriesSuite;
