@@ -4,8 +4,6 @@ using System.Xml;
 using System.Linq;
 using System.Collections.Generic;
 
-using ELJ;
-
 using CommonUtility;
 
 using RenviRio;

@@ -1,5 +1,7 @@
 namespace DalleZo.Avalanche.BlackScholes
 {
+    using Utility = DalleZo.Utility;
+
     /// <summary>
     /// Groups the option's inputs so a change to any member marks the whole set changed.
     /// </summary>

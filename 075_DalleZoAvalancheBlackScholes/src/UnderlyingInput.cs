@@ -1,5 +1,7 @@
 namespace DalleZo.Avalanche.BlackScholes
 {
+    using Utility = DalleZo.Utility;
+
     /// <summary>
     /// Underlying prices used by the engine: Price or ImpVolPrice as the spot depending on the
     /// volatility mode, plus bid, ask and prior settlement.

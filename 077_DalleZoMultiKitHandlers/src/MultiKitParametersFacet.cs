@@ -1,4 +1,5 @@
 using System.Reflection;
+using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
 
 namespace DalleZo.MultiKitHandlers

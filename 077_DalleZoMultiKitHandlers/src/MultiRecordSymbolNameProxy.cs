@@ -1,5 +1,4 @@
 using DalleZo.Avalanche;
-using DalleZo.Avalanche.Session;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;

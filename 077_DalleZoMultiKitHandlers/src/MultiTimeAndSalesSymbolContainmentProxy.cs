@@ -1,7 +1,5 @@
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
-using DalleZo.Avalanche.StatsSuite;
-using DalleZo.Avalanche.StudyBlocks;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Utility;

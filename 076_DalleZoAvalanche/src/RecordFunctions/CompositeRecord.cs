@@ -1,7 +1,6 @@
 using System;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.ThreadHelpers;
 using DalleZo.Utility;
 using DalleZo.Avalanche.Utility;
 

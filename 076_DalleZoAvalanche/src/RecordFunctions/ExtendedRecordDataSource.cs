@@ -2,7 +2,6 @@ using System;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Utility;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.RecordViewers;
 using DalleZo.Avalanche.Utility;
 using System.Diagnostics.CodeAnalysis;
 using DalleZo.Avalanche.ExtendedFunctionsCommon;

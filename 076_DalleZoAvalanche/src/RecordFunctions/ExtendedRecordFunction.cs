@@ -6,7 +6,6 @@ using DalleZo.Utility;
 using CommonUtility;
 using System.Diagnostics.CodeAnalysis;
 using DalleZo.Avalanche.ExtendedFunctionsCommon;
-using DalleZo.Avalanche.ExtendedFunctionsCommon.Extended;
 using static DalleZo.Avalanche.ExtendedFunctionsCommon.EFCommon;
 
 namespace DalleZo.Avalanche.RecordFunctions

@@ -615,7 +615,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 		#region StatusSource Members
 
-		public DalleZo.Utility.StatusCode StatusCode
+		public DalleZo.Avalanche.StatusCode StatusCode
 		{
 			get 
 			{ 
@@ -647,7 +647,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 		// The events which need propagating
 		//
 		[ListensTo("myInnerObject", "StatusChangedEvent")]
-		public void OnInnerStatusChanged(DalleZo.Utility.StatusSource s)
+		public void OnInnerStatusChanged(DalleZo.Avalanche.StatusSource s)
 		{
 			if (StatusChangedEvent != null)
 				StatusChangedEvent(this);

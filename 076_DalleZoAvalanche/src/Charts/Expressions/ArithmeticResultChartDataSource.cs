@@ -15,7 +15,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
     /// A data source that results from arithmetic operations
     /// </summary>
     [Serializable]
-    public abstract class ArithmeticResultChartDataSource : RefCountedImpl, ChartDataSource
+    public abstract class ArithmeticResultChartDataSource : RefCountedImpl, ChartDataSource, System.Runtime.Serialization.IDeserializationCallback
     {
         /// <summary>
         /// Constructor

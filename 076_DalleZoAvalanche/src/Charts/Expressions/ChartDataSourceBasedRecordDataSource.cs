@@ -13,7 +13,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
     /// A record based on a chart data source
     /// </summary>
     [Serializable]
-    public class ChartDataSourceBasedRecordDataSource : RefCountedImpl, RecordDataSource
+    public class ChartDataSourceBasedRecordDataSource : RefCountedImpl, RecordDataSource, System.Runtime.Serialization.IDeserializationCallback
     {
         /// <summary>
         /// Constructor

@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using DalleZo.Utility;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.Expressions;
-using DalleZo.Avalanche.WorkSpaces;
 using DalleZo.Avalanche.TimeSeriesSuite;
 
 namespace DalleZo.Avalanche.Charts.Expressions

@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using DalleZo.Avalanche;
-using DalleZo.Avalanche.LibData;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using DalleZo.Avalanche.UniCollections;
 
 
 namespace DalleZo.Avalanche.Charts.Expressions

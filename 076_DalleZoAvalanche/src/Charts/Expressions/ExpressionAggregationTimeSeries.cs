@@ -4,9 +4,8 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using CommonUtility;
 using DalleZo.Avalanche;
-using DalleZo.Avalanche.LibData;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using DalleZo.Avalanche.UniCollections;
+using DalleZo.Avalanche.Utility;
 using Time=DalleZo.Utility.Time;
 
 namespace DalleZo.Avalanche.Charts.Expressions

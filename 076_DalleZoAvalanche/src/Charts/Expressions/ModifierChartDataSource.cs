@@ -3,10 +3,8 @@ using System.Security.Permissions;
 using System.Runtime.Serialization;
 
 using DalleZo.Avalanche.ExpressionFunctions;
-using DalleZo.Avalanche.Charts.Expressions.DataSourceFunctions;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.TimeSeriesSuite.Functions;
-using DalleZo.Avalanche.TimeSeriesSuite.DataSourceFunctions;
 using DalleZo.Avalanche.BooleanExpressions;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Utility;

@@ -1,6 +1,5 @@
 using DalleZo.Avalanche.ExpressionFunctions;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using DalleZo.Avalanche.TimeSeriesSuite.Structures;
 using DalleZo.Avalanche.Expressions;
 
 using DalleZo.Utility;

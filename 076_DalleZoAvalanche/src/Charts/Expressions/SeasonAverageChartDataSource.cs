@@ -3,7 +3,6 @@ using System.Globalization;
 using DalleZo.Avalanche.Expressions;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.StdLib;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Utility;
