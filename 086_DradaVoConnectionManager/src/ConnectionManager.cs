@@ -26,6 +26,7 @@ namespace DradaVo.ConnectionManager
     using EvbeRix;
     using LanriLia;
     using RenviRio;
+    using Logger = RenviRio.Logger;
     using DalleZo.Avalanche.Authentication;
     using DalleZo.Utility;
     using DalleZo.Utility.NetworkProxies;

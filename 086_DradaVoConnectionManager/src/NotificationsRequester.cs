@@ -7,7 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CommonUtility;
 using DalleZo.Utility;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using DradaVo.ConnectionManager.Zephyr.Entities;
 
 namespace DradaVo.ConnectionManager

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using DradaVo.ConnectionManager.Common.Loggers;
 using System.Linq;
 using DORLABEX.ConnectionManager.Factory.Common;
+using IConnector = DORLABEX.ConnectionManager.Factory.Common.IConnector;
 using DORLABEX.ConnectionManager.Factory.ESignal;
 using DORLABEX.ConnectionManager.Factory.Kit;
 using System.Diagnostics;

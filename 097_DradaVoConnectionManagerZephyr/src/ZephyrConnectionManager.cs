@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CommonUtility;
 using LanriLia;
 using RenviRio;
+using Logger = RenviRio.Logger;
 using DradaVo.ConnectionManager.Common;
 using DradaVo.ConnectionManager.Common.Interfaces;
 using DradaVo.ConnectionManager.Common.Loggers;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using IceXL2020.Common;
 
 namespace DORLABEX.ConnectionManager.Common.Loggers
 {

@@ -1,4 +1,4 @@
-using IceXL2020.Common;
+using DradaVo.Core.Logging;
 
 namespace DORLABEX.ConnectionManager.Common.Loggers
 {
@@ -20,17 +20,17 @@ namespace DORLABEX.ConnectionManager.Common.Loggers
 
         public void Append(string[] lines)
         {
-            if (XLLogger.DebugLoggingEnabled)
+            if (RFLogger.DebugLoggingEnabled)
             {
-                XLLogger.Debug(lines, LOG_MESSAGE_HEADER);
+                RFLogger.Debug(lines, LOG_MESSAGE_HEADER);
             }
         }
 
         public override void Append(string line)
         {
-            if (XLLogger.DebugLoggingEnabled)
+            if (RFLogger.DebugLoggingEnabled)
             {
-                XLLogger.Debug(line, LOG_MESSAGE_HEADER);
+                RFLogger.Debug(line, LOG_MESSAGE_HEADER);
             }
         }
     }

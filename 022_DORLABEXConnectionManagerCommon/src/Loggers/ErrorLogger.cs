@@ -1,5 +1,5 @@
 using System;
-using IceXL2020.Common;
+using DradaVo.Core.Logging;
 
 namespace DORLABEX.ConnectionManager.Common.Loggers
 {
@@ -26,20 +26,20 @@ namespace DORLABEX.ConnectionManager.Common.Loggers
         public void Append(string[] lines,
             string messageHeader = LOG_MESSAGE_HEADER)
         {
-            if (XLLogger.ErrorLoggingEnabled)
+            if (RFLogger.ErrorLoggingEnabled)
             {
                 System.Diagnostics.Trace.TraceError(CreateMessage(_LEVEL, lines));
-                XLLogger.Error(lines, messageHeader);
+                RFLogger.Error(lines, messageHeader);
             }
         }
 
         public void Append(string line,
             string messageHeader = LOG_MESSAGE_HEADER)
         {
-            if (XLLogger.ErrorLoggingEnabled)
+            if (RFLogger.ErrorLoggingEnabled)
             {
                 System.Diagnostics.Trace.TraceError(CreateMessage(_LEVEL, line));
-                XLLogger.Error(line, messageHeader);
+                RFLogger.Error(line, messageHeader);
             }
         }
 

@@ -1,4 +1,4 @@
-using IceXL2020.Common;
+using DradaVo.Core.Logging;
 
 namespace DORLABEX.ConnectionManager.Common.Loggers
 {
@@ -25,20 +25,20 @@ namespace DORLABEX.ConnectionManager.Common.Loggers
         public void Append(string[] lines,
             string messageHeader = LOG_MESSAGE_HEADER)
         {
-            if (XLLogger.InfoLoggingEnabled)
+            if (RFLogger.InfoLoggingEnabled)
             {
                 System.Diagnostics.Trace.TraceInformation(CreateMessage(_LEVEL, lines));
-                XLLogger.Info(lines, messageHeader);
+                RFLogger.Info(lines, messageHeader);
             }
         }
 
         public void Append(string line,
             string messageHeader = LOG_MESSAGE_HEADER)
         {
-            if (XLLogger.InfoLoggingEnabled)
+            if (RFLogger.InfoLoggingEnabled)
             {
                 System.Diagnostics.Trace.TraceInformation(CreateMessage(_LEVEL, line));
-                XLLogger.Info(line, messageHeader);
+                RFLogger.Info(line, messageHeader);
             }
         }
 

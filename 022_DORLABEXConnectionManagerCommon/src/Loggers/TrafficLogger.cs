@@ -5,8 +5,8 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using DORLABEX.ConnectionManager.Common;
-using CU.Core.Branding;
-using IceXL2020.Common;
+using static CU.Core.Branding;
+using DradaVo.Core.Logging;
 using DORLABEX.ConnectionManager.Common.Loggers;
 
 namespace DORLABEX.ConnectionManager.Common.Loggers
@@ -38,7 +38,7 @@ namespace DORLABEX.ConnectionManager.Common.Loggers
         /// A file target that keeps only lines carrying the traffic header and strips the header
         /// before writing.
         /// </summary>
-        private class LogTarget: XLLogTarget_File, ILogTarget
+        private class LogTarget: RFLogTarget_File, ILogTarget
         {
             public LogTarget(String filePath, bool autoRegister = true, bool ignoreClear = false)
                 : base(filePath, autoRegister, ignoreClear)
@@ -101,7 +101,7 @@ namespace DORLABEX.ConnectionManager.Common.Loggers
         {
             if (_logTarget != null)
             {
-                XLLogger.Instance.RemoveLogTarget(_logTarget);
+                RFLogger.Instance.RemoveLogTarget(_logTarget);
             }
 
             _creationDate = creationDate;
@@ -110,7 +110,7 @@ namespace DORLABEX.ConnectionManager.Common.Loggers
 
             _logTarget = new LogTarget(_currentLogFile, false, false);
 
-            XLLogger.Instance.AddLogTarget(ELogType.PRIVATE, _logTarget);
+            RFLogger.Instance.AddLogTarget(ELogType.Info, _logTarget);
         }
 
         public void AppendError(string message, bool globalLog = true)

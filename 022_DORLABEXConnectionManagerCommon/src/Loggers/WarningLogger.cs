@@ -1,4 +1,4 @@
-using IceXL2020.Common;
+using DradaVo.Core.Logging;
 
 namespace DORLABEX.ConnectionManager.Common.Loggers
 {
@@ -20,19 +20,19 @@ namespace DORLABEX.ConnectionManager.Common.Loggers
 
         public void Append(string[] lines)
         {
-            if (XLLogger.WarningLoggingEnabled)
+            if (RFLogger.WarningLoggingEnabled)
             {
                 System.Diagnostics.Trace.TraceWarning(CreateMessage(_LEVEL, lines));
-                XLLogger.Info(lines, LOG_MESSAGE_HEADER);
+                RFLogger.Info(lines, LOG_MESSAGE_HEADER);
             }
         }
         
         public override void Append(string line)
         {
-            if (XLLogger.WarningLoggingEnabled)
+            if (RFLogger.WarningLoggingEnabled)
             {
                 System.Diagnostics.Trace.TraceWarning(CreateMessage(_LEVEL, line));
-                XLLogger.Info(line, LOG_MESSAGE_HEADER);
+                RFLogger.Info(line, LOG_MESSAGE_HEADER);
             }
         }
     }

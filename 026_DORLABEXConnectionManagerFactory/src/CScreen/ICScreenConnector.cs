@@ -7,7 +7,7 @@ namespace DORLABEX.ConnectionManager.Factory.CScreen
     /// <summary>
     /// Connector exposing a session manager for the CScreen feed.
     /// </summary>
-    public interface ICScreenConnector : IConnector, IDisposable
+    public interface ICScreenConnector : Common.IConnector, IDisposable
     {
         SessionManager GetSessionManager();
     }

@@ -14,7 +14,7 @@ namespace DORLABEX.ConnectionManager.Factory.ELJ
     /// Connector for the com.dallezo.jmaf library: field lists, mapping providers, chains,
     /// records and time series.
     /// </summary>
-    public interface IELJConnector : IConnector, IDisposable
+    public interface IELJConnector : Common.IConnector, IDisposable
     {
         IEnumerable<ActiveField> GetAllFields();
         IEnumerable<TimeSeriesField> GetAllTimeSeriesFields();

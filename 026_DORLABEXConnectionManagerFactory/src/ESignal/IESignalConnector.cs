@@ -9,7 +9,7 @@ namespace DORLABEX.ConnectionManager.Factory.ESignal
     /// <summary>
     /// Connector for enablements, exchange groups, symbol search and taxonomy.
     /// </summary>
-    public interface IESignalConnector : IConnector, IDisposable
+    public interface IESignalConnector : Common.IConnector, IDisposable
     {
 
         EnablementsHandler GetEnablements();

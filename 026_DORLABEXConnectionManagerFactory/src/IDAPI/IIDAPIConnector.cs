@@ -7,7 +7,7 @@ namespace DORLABEX.ConnectionManager.Factory.IDAPI
     /// <summary>
     /// Connector exposing the IDAPI data source.
     /// </summary>
-    public interface IIDAPIConnector : IConnector, IDisposable
+    public interface IIDAPIConnector : Common.IConnector, IDisposable
     {
         IIDAPIDataSource GetDataSource();
     }

@@ -7,7 +7,7 @@ namespace DORLABEX.ConnectionManager.Factory.IPA
     /// <summary>
     /// Connector exposing the IPA session manager and data provider.
     /// </summary>
-    public interface IIPAConnector : IConnector, IDisposable
+    public interface IIPAConnector : Common.IConnector, IDisposable
     {
         SessionManager GetSessionManager();
         DataProvider GetDataProvider();

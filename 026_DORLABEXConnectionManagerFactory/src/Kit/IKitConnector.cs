@@ -11,7 +11,7 @@ namespace DORLABEX.ConnectionManager.Factory.Kit
     /// <summary>
     /// Connector wrapping an ELJKit instance for fields, chains, records and time series.
     /// </summary>
-    public interface IKitConnector : IConnector, IDisposable
+    public interface IKitConnector : Common.IConnector, IDisposable
     {
         IEnumerable<RecordField> GetAllFields();
         IEnumerable<TimeSeriesField> GetTimeSeriesFields(bool isIntraday);

@@ -9,7 +9,7 @@ namespace DORLABEX.ConnectionManager.Factory.Launcher
     /// <summary>
     /// Connector to an external launcher for quotes, market subscriptions, messages and sign-in.
     /// </summary>
-    public interface ILauncherConnector : IConnector, IDisposable
+    public interface ILauncherConnector : Common.IConnector, IDisposable
     {
         event QuotesReceivedDelegate OnQuotesReceived;
         event EventHandler<MessageEventArgs> OnSubscribedToMarkets;

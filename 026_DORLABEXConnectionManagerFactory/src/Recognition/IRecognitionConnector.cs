@@ -12,7 +12,7 @@ namespace DORLABEX.ConnectionManager.Factory.Recognition
     /// Recognition connector; the new members hide the base ones, so calls through the base
     /// interface may bind to other implementations.
     /// </summary>
-    public interface IRecognitionConnector : IConnector, IDisposable
+    public interface IRecognitionConnector : Common.IConnector, IDisposable
     {
         new event StatusChanged OnStatusChanged;
         new event StatusChanged OnConnected;

@@ -10,7 +10,7 @@ namespace DORLABEX.ConnectionManager.Factory.WELSALIO
     /// <summary>
     /// Connector for WELSALIO records, fields and data source.
     /// </summary>
-    public interface IITDSConnector : IConnector, IDisposable
+    public interface IITDSConnector : Common.IConnector, IDisposable
     {
         RecordFacet GetRecordFacet();
         IEnumerable<IITDSField> GetRecordFields();

@@ -8,7 +8,7 @@ namespace DORLABEX.ConnectionManager.Factory.Zephyr
     /// <summary>
     /// Connector for credential checks and init parameters.
     /// </summary>
-    public interface IZephyrConnector : IConnector, IDisposable
+    public interface IZephyrConnector : Common.IConnector, IDisposable
     {
         /// <summary>
         /// The result goes back through out values: SSO device ids, SSO token, numeric code and

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using DradaVo.ConnectionTestAndMonitor.Models;
+using ProbeContext = DradaVo.ConnectionDiagnostics.Models.ProbeContext;
 
 namespace DradaVo.ConnectionTestAndMonitor.Probes
 {

@@ -3,7 +3,6 @@ using DORLABEX.IPA;
 using DORLABEX.IPA.Data;
 using RenviRio;
 using DradaVo.ConnectionManager.Common;
-using DradaVo.ConnectionManager.Common.Extensions;
 using DradaVo.ConnectionManager.Common.Loggers;
 using System;
 

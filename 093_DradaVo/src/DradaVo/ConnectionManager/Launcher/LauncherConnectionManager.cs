@@ -9,7 +9,7 @@ using System.Globalization;
 
 using Newtonsoft.Json;
 
-using CU.Core.Branding;
+using static CU.Core.Branding;
 
 using ICE.Launcher.SDK;
 using ICE.Launcher.SDK.Interfaces;
