@@ -7,7 +7,6 @@ using DORLABEX.Base;
 using DORLABEX.Common.Attributes;
 using DORLABEX.Common.Processors;
 using DORLABEX.Common.Services;
-using DORLABEX.Common.Environments;
 using DORLABEX.ConnectionManager.Common;
 using DORLABEX.ConnectionManager.Common.Interfaces;
 using DORLABEX.ConnectionManager.SSO;

@@ -24,7 +24,7 @@ using XL.Core;
 using XlWindowState = Microsoft.Office.Interop.Excel.XlWindowState;
 
 namespace DORLABEX.ConnectionManager.Launcher {
-    public class LauncherConnectionManager : ConnectionManager.Common.ConnectionManager, Interfaces.ILauncherConnector, Factory.Launcher.ILauncherConnector {
+    public class LauncherConnectionManager : Common.ConnectionManager, Interfaces.ILauncherConnector, Factory.Launcher.ILauncherConnector {
 
         #region Constants
 

@@ -8,19 +8,19 @@ namespace DORLABEX.ConnectionManager.Interfaces
     /// <summary>
     /// Descibes main base ConnectionManager
     /// </summary>
-    public interface IConnector : ConnectionManager.Common.Interfaces.IConnector<Input, Output>
+    public interface IConnector : Common.Interfaces.IConnector<Input, Output>
     {
         /// <summary>
         /// Returns the registered connector of type T, which is marked as an interface type.
         /// </summary>
-        T Get<[IsInterfaceAttribute] T>() where T : ConnectionManager.Common.Interfaces.IConnector;
+        T Get<[IsInterfaceAttribute] T>() where T : Common.Interfaces.IConnector;
         /// <summary>
         /// Like Get, but reports through the return value whether a connector of type T was found.
         /// </summary>
-        bool TryGet<[IsInterfaceAttribute] T>(out T connectionManager) where T : ConnectionManager.Common.Interfaces.IConnector;
+        bool TryGet<[IsInterfaceAttribute] T>(out T connectionManager) where T : Common.Interfaces.IConnector;
         /// <summary>
         /// Enumerates every connector known to this one.
         /// </summary>
-        IEnumerable<ConnectionManager.Common.Interfaces.IConnector> GetAll();
+        IEnumerable<Common.Interfaces.IConnector> GetAll();
     }
 }

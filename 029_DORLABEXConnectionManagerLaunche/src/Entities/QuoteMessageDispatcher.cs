@@ -3,7 +3,7 @@ using DORLABEX.Recognition.Data;
 
 namespace DORLABEX.ConnectionManager.Launcher.Entities
 {
-	public class QuoteMessageDispatcher : Recognition.Data.QuoteMessageProvider
+	public class QuoteMessageDispatcher : QuoteMessageProvider
 	{
 		private readonly ILauncherConnector _launcher;
 

@@ -3,7 +3,6 @@ using DORLABEX.CScreen.Interfaces;
 using DORLABEX.IDAPI.Interfaces;
 using DORLABEX.IPA.Data;
 using DORLABEX.WELSALIO.Data;
-using DalleZo.Commons;
 using DradaVo.ConnectionManager.Interfaces;
 using DradaVo.ConnectionManager.SSO.Interfaces;
 using DradaVo.ConnectionManager.Zephyr.Interfaces;

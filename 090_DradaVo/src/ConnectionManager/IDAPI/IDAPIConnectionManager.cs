@@ -12,7 +12,7 @@ namespace DradaVo.ConnectionManager.IDAPI
     /// Wraps the shared SessionManager singleton; Input holds the connection arguments and Output
     /// holds the live status.
     /// </summary>
-    public class IDAPIConnectionManager : ConnectionManager.Common.ConnectionManager, IIDAPIConnectionManager, IDisposable
+    public class IDAPIConnectionManager : Common.ConnectionManager, IIDAPIConnectionManager, IDisposable
     {
         private readonly Input _input;
         private readonly Output _output;

@@ -31,7 +31,7 @@ namespace DradaVo.ConnectionManager.WELSALIO
             _input = new Input(url, token, includeSystemPrices, includeBlockSystemPrices);
             // The session holder is the process-wide singleton, so every manager instance shares
             // one data session.
-            _output = new Output(this) { SessionManager = DORLABEX.WELSALIO.SessionManager.Instance };
+            _output = new Output(this) { SessionManager = DradaVo.WELSALIO.SessionManager.Instance };
         }
 
         public override void Connect()
@@ -107,14 +107,14 @@ namespace DradaVo.ConnectionManager.WELSALIO
 
         #region IITDSConnector
 
-        public DORLABEX.WELSALIO.SessionManager GetSessionManager()
+        public DradaVo.WELSALIO.SessionManager GetSessionManager()
         {
-            return DORLABEX.WELSALIO.SessionManager.Instance;
+            return DradaVo.WELSALIO.SessionManager.Instance;
         }
 
         public IITDSDataSource GetDataSource()
         {
-            return DORLABEX.WELSALIO.SessionManager.Instance.DataSource;
+            return DradaVo.WELSALIO.SessionManager.Instance.DataSource;
         }
 
         public RecordFacet GetRecordFacet()

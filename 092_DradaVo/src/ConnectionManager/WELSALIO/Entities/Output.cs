@@ -35,7 +35,7 @@ namespace DradaVo.ConnectionManager.WELSALIO.Entities
 
         public IITDSDataSource DataSource => SessionManager.DataSource;
 
-        public DORLABEX.WELSALIO.SessionManager SessionManager { get; internal set; }
+        public DradaVo.WELSALIO.SessionManager SessionManager { get; internal set; }
 
         internal Output(WELSALIOConnectionManager connectionManager)
         {

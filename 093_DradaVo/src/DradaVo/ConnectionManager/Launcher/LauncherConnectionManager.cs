@@ -37,7 +37,7 @@ namespace DradaVo.ConnectionManager.Launcher
 
     public class LauncherConnectionManager
         : Common.ConnectionManager,
-          ILauncherConnectionManager
+          ILauncherConnectionManager, ILauncherConnector, IRecognitionConnector
     {
         public const string APP_KEY = "ICEXL";
         public const string CQ_APP_KEY = "CQL_ICEXL";
