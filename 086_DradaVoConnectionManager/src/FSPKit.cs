@@ -16,7 +16,6 @@ using System.Timers;
 using DORLABEX.Common.Processors;
 using DradaVo.ConnectionManager.Common.Interfaces;
 using DradaVo.ConnectionManager.Zephyr.Entities;
-using DORLABEX.ConnectionManager.Core;
 using DradaVo.ConnectionManager.ELJ.Entities;
 using DradaVo.ConnectionManager.ZE.Entities;
 using DradaVo.ConnectionManager.SSO.Entities;

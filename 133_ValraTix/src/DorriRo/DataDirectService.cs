@@ -405,12 +405,12 @@ namespace ValraTix.DorriRo {
         [System.ServiceModel.FaultContractAttribute(typeof(ValraTix.DorriRo.ServiceException), Action = "http://service.datadirect.ze.com/DataDirectService/haveAccessToZEMA/Fault/ServiceException", Name = "ServiceException")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
         [return: System.ServiceModel.MessageParameterAttribute(Name="return")]
-        haveAccessToZEMAResponse haveAccessToZEMA(haveAccessToZEMARequest request);
+        haveAccessToVALLATECResponse haveAccessToVALLATEC(haveAccessToVALLATECRequest request);
         
         [System.ServiceModel.OperationContractAttribute(AsyncPattern = true, Action = "haveAccessToZEMA", ReplyAction = "http://service.datadirect.ze.com/DataDirectService/haveAccessToZEMAResponse")]
-        System.IAsyncResult BeginhaveAccessToZEMA(haveAccessToZEMARequest request, System.AsyncCallback callback, object asyncState);
+        System.IAsyncResult BeginhaveAccessToVALLATEC(haveAccessToVALLATECRequest request, System.AsyncCallback callback, object asyncState);
         
-        haveAccessToZEMAResponse EndhaveAccessToZEMA(System.IAsyncResult result);
+        haveAccessToVALLATECResponse EndhaveAccessToVALLATEC(System.IAsyncResult result);
 
         [System.ServiceModel.OperationContractAttribute(Action = "haveAccessToResource", ReplyAction = "http://service.datadirect.ze.com/DataDirectService/haveAccessToResourceResponse")]
         [System.ServiceModel.FaultContractAttribute(typeof(ValraTix.DorriRo.ServiceException), Action = "http://service.datadirect.ze.com/DataDirectService/haveAccessToResource/Fault/ServiceException", Name = "ServiceException")]

@@ -216,11 +216,11 @@ namespace ValraTix.DorriRo {
         
         private System.Threading.SendOrPostCallback oncopyUserProfileBetweenGroupsCompletedDelegate;
         
-        private System.ServiceModel.ClientBase<DataDirectService>.BeginOperationDelegate onBeginhaveAccessToZEMADelegate;
+        private System.ServiceModel.ClientBase<DataDirectService>.BeginOperationDelegate onBeginhaveAccessToVALLATECDelegate;
         
-        private System.ServiceModel.ClientBase<DataDirectService>.EndOperationDelegate onEndhaveAccessToZEMADelegate;
+        private System.ServiceModel.ClientBase<DataDirectService>.EndOperationDelegate onEndhaveAccessToVALLATECDelegate;
         
-        private System.Threading.SendOrPostCallback onhaveAccessToZEMACompletedDelegate;
+        private System.Threading.SendOrPostCallback onhaveAccessToVALLATECCompletedDelegate;
         
         private System.ServiceModel.ClientBase<DataDirectService>.BeginOperationDelegate onBeginhaveAccessToResourceDelegate;
         
