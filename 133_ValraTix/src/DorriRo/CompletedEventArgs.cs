@@ -234,10 +234,10 @@ namespace ValraTix.DorriRo {
             this.results = results;
         }
 
-        public ValraTix.DataModelNS.userProfile[] Result {
+        public userProfile[] Result {
             get {
                 base.RaiseExceptionIfNecessary();
-                return ((ValraTix.DataModelNS.userProfile[])(this.results[0]));
+                return ((userProfile[])(this.results[0]));
             }
         }
     }

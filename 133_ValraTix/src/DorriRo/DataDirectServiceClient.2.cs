@@ -2,7 +2,6 @@ namespace ValraTix.DorriRo {
     using System;
     using System.Xml.Serialization;
     using System.ServiceModel;
-    using ValraTix.DataModelNS;
 
     public partial class DataDirectServiceClient : System.ServiceModel.ClientBase<ValraTix.DorriRo.DataDirectService>, ValraTix.DorriRo.DataDirectService {
         
@@ -629,7 +628,7 @@ namespace ValraTix.DorriRo {
         /// The array may be null or empty, depending on what the service returns. Callers should
         /// handle both.
         /// </summary>
-        public ValraTix.DataModelNS.userProfile[] getAllUsersForClientWithProfiles(string accessToken) {
+        public userProfile[] getAllUsersForClientWithProfiles(string accessToken) {
             ValraTix.DorriRo.getAllUsersForClientWithProfilesRequest inValue = new ValraTix.DorriRo.getAllUsersForClientWithProfilesRequest();
             inValue.accessToken = accessToken;
             ValraTix.DorriRo.getAllUsersForClientWithProfilesResponse retVal = ((ValraTix.DorriRo.DataDirectService)(this)).getAllUsersForClientWithProfiles(inValue);
@@ -654,7 +653,7 @@ namespace ValraTix.DorriRo {
         }
         
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
-        public ValraTix.DataModelNS.userProfile[] EndgetAllUsersForClientWithProfiles(System.IAsyncResult result) {
+        public userProfile[] EndgetAllUsersForClientWithProfiles(System.IAsyncResult result) {
             ValraTix.DorriRo.getAllUsersForClientWithProfilesResponse retVal = ((ValraTix.DorriRo.DataDirectService)(this)).EndgetAllUsersForClientWithProfiles(result);
             return retVal.@return;
         }
@@ -669,7 +668,7 @@ namespace ValraTix.DorriRo {
         /// read it back.
         /// </summary>
         private object[] OnEndgetAllUsersForClientWithProfiles(System.IAsyncResult result) {
-            ValraTix.DataModelNS.userProfile[] retVal = this.EndgetAllUsersForClientWithProfiles(result);
+            userProfile[] retVal = this.EndgetAllUsersForClientWithProfiles(result);
             return new object[] {
                     retVal};
         }

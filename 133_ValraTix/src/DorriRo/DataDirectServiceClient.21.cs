@@ -1,6 +1,4 @@
 namespace ValraTix.DorriRo {
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public partial class DataDirectServiceClient : System.ServiceModel.ClientBase<ValraTix.DorriRo.DataDirectService>, ValraTix.DorriRo.DataDirectService {
         private object[] OnEndgetCurves(System.IAsyncResult result) {
             string retVal = this.EndgetCurves(result);

@@ -1,24 +1,7 @@
 namespace ValraTix.DorriRo {
     using System;
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public partial class DataDirectServiceClient : System.ServiceModel.ClientBase<DataDirectService>, DataDirectService {
-        private System.ServiceModel.ClientBase<DataDirectService>.BeginOperationDelegate onBegingetRawDataForProfileTemplateInGroupDelegate;
-        private System.ServiceModel.ClientBase<DataDirectService>.EndOperationDelegate onEndgetRawDataForProfileTemplateInGroupDelegate;
-        private System.Threading.SendOrPostCallback ongetRawDataForProfileTemplateInGroupCompletedDelegate;
-        private System.ServiceModel.ClientBase<DataDirectService>.BeginOperationDelegate onBegingetRawDataForTemplateConfigInGroupDelegate;
-        private System.ServiceModel.ClientBase<DataDirectService>.EndOperationDelegate onEndgetRawDataForTemplateConfigInGroupDelegate;
-        private System.Threading.SendOrPostCallback ongetRawDataForTemplateConfigInGroupCompletedDelegate;
-        private System.ServiceModel.ClientBase<DataDirectService>.BeginOperationDelegate onBeginretrieveAttributeValuesWithStatusDelegate;
-        private System.ServiceModel.ClientBase<DataDirectService>.EndOperationDelegate onEndretrieveAttributeValuesWithStatusDelegate;
-        private System.Threading.SendOrPostCallback onretrieveAttributeValuesWithStatusCompletedDelegate;
-        private System.ServiceModel.ClientBase<DataDirectService>.BeginOperationDelegate onBeginsendDataRequestWithoutValidationDelegate;
-        private System.ServiceModel.ClientBase<DataDirectService>.EndOperationDelegate onEndsendDataRequestWithoutValidationDelegate;
-        private System.Threading.SendOrPostCallback onsendDataRequestWithoutValidationCompletedDelegate;
-        private System.ServiceModel.ClientBase<DataDirectService>.BeginOperationDelegate onBegingetDataRequestFromProfileTemplateDelegate;
-        private System.ServiceModel.ClientBase<DataDirectService>.EndOperationDelegate onEndgetDataRequestFromProfileTemplateDelegate;
-        private System.Threading.SendOrPostCallback ongetDataRequestFromProfileTemplateCompletedDelegate;
 
         [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
         getRawDataForProfileTemplateInGroupResponse DataDirectService.getRawDataForProfileTemplateInGroup(getRawDataForProfileTemplateInGroupRequest request) {

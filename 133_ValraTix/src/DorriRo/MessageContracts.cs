@@ -354,7 +354,7 @@ namespace ValraTix.DorriRo {
     public partial class getAllUsersForClientWithProfilesResponse {
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="", Order=0)]
         [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
-        public ValraTix.DataModelNS.userProfile[] @return;
+        public userProfile[] @return;
     }
 
     [System.ServiceModel.MessageContractAttribute(WrapperName="getAuthInformation", WrapperNamespace="http://service.datadirect.ze.com/", IsWrapped=true)]
