@@ -198,6 +198,9 @@ namespace ValraTix.DorriRo {
         public string dataSource1;
         public string dataReport;
         public reportAttribute[] attributes;
+        public string observation;
+        public aggregationType observationAggregation;
+        public bool observationAggregationSpecified;
     }
 
     public partial class advancedQueryObservation {
@@ -227,9 +230,54 @@ namespace ValraTix.DorriRo {
         Annual
     }
 
-    public partial class dataRequest { }
+    public partial class dataRequest {
+        public options options;
+        public weekStartDay weekStart;
+        public bool weekStartSpecified;
+    }
+
+    public partial class options {
+        public timelineOptions timelineOptions;
+        public dataOptions dataOptions;
+    }
+
+    public partial class timelineOptions {
+        public string startDate;
+        public string endDate;
+        public interval interval;
+        public bool intervalSpecified;
+    }
+
+    public partial class dataOptions {
+        public order1 sortOrder;
+        public bool sortOrderSpecified;
+        public bool suppressNulls;
+        public bool suppressNullsSpecified;
+        public int precision;
+        public bool precisionSpecified;
+        public int maxResults;
+        public bool maxResultsSpecified;
+    }
+
+    public enum order1 {
+        DESCENDING
+    }
+
+    public enum weekStartDay {
+        Friday
+    }
 
     public partial class contractRange { }
+
+    public partial class contractNear : contractRange {
+        public nearPeriod nearPeriod;
+        public bool nearPeriodSpecified;
+        public int nearPeriodOffset;
+    }
+
+    public enum nearPeriod {
+        Month
+    }
 
     public partial class curveBean {
         public string name;
@@ -272,7 +320,6 @@ namespace ValraTix.DorriRo {
     public partial class writeRequest { }
     public partial class writeResult { }
     public partial class weekEnd { }
-    public partial class options { }
     public partial class filterInterval { }
     public partial class filterItem { }
     public partial class curveFilterName { }
