@@ -8,7 +8,7 @@ namespace DradaVo.Utility
     /// </summary>
     public static class PluginHelper
     {
-        public static string GetEnumDescription(Enum value)
+        public static string GetEnumDescription(this Enum value)
         {
             return CommonUtility.Reflection.GetEnumDescription(value);
         }
