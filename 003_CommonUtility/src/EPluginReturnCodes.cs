@@ -1,0 +1,10 @@
+namespace CommonUtility
+{
+    /// <summary>
+    /// The return code a plug-in request's callback gets.
+    /// </summary>
+    public enum EPluginReturnCodes
+    {
+        Success = 0,
+    }
+}
