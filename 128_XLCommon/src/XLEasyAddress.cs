@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using CU;
 using DL;
-using C = Microsoft.Office.Interop.Excel.Constants;
 using Ex = Microsoft.Office.Interop.Excel;
 
 namespace XL.Common
