@@ -1,4 +1,4 @@
-using XL.Common.XLUdfInfo.System;
+using static XL.Common.XLUdfInfo.System;
 using ExcelDna.Integration;
 
 namespace RENNEZA {

@@ -1,6 +1,6 @@
 using CU;
 using CU.Core;
-using CU.StrUtil;
+using static CU.StrUtil;
 
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using CU.Core;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Common.Services;
-using XL.Common.XLUdfInfo;
+using static XL.Common.XLUdfInfo;
 using XL.Services;
 #pragma warning disable 612
 namespace XL.Rtd

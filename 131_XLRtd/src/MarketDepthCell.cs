@@ -2,7 +2,7 @@ using System;
 using CU;
 using CU.Core;
 using CU.ShMem;
-using XL.Common.XLUdfInfo;
+using static XL.Common.XLUdfInfo;
 using XL.Services;
 using DORLABEX.Common.Services;
 using DORLABEX.Base;

@@ -4,7 +4,7 @@ using CU.ShMem;
 using DORLABEX.Base.LocalDB;
 using DORLABEX.Base.WebIce;
 using XL.Common;
-using XL.Common.XLUdfInfo;
+using static XL.Common.XLUdfInfo;
 
 namespace XL.Rtd
 {

@@ -13,7 +13,7 @@ using XL.Common.Params;
 using XL.Core.Block;
 using XL.Core.Block.Components;
 using XL.Core.Block.Interfaces;
-using XL.Common.XLUdfInfo.TimeSeries;
+using static XL.Common.XLUdfInfo.TimeSeries;
 using DORLABEX.Base.Enums;
 using QuoteTableCell = XL.Common.XLUdfInfo.QuoteTable.FNCell;
 

@@ -19,8 +19,8 @@ namespace XL.Services
   using XL.Common.Interfaces;
   using XL.Common.Params;
   using XL.Common.Utilities;
-  using XL.Common.XLUdfInfo;
-  using XL.Common.XLUdfInfo.ExpressionBuilder;
+  using static XL.Common.XLUdfInfo;
+  using static XL.Common.XLUdfInfo.ExpressionBuilder;
   using XL.Core;
   using XL.Core.Block;
   using XL.Core.Block.Components;

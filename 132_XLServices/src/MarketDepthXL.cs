@@ -5,7 +5,7 @@ using XL.Common;
 using XL.Common.Enums;
 using XL.Common.Interfaces;
 using XL.Common.Params;
-using XL.Common.XLUdfInfo;
+using static XL.Common.XLUdfInfo;
 using XL.Core;
 using XL.Core.Block;
 using XL.Core.Block.Components;

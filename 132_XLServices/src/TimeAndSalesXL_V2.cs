@@ -9,7 +9,7 @@ using XL.Common;
 using XL.Common.Enums;
 using XL.Common.Interfaces;
 using XL.Common.Params;
-using XL.Common.ZeroFields;
+using static XL.Common.ZeroFields;
 using XL.Core;
 using XL.Core.Block;
 using XL.Core.Block.Components;

@@ -9,7 +9,7 @@ using XL.Common;
 using XL.Common.Enums;
 using XL.Common.Interfaces;
 using XL.Common.Params;
-using XL.Common.XLUdfInfo.TimeSeries;
+using static XL.Common.XLUdfInfo.TimeSeries;
 using XL.Core;
 using XL.Core.Block;
 using XL.Core.Block.Components;
