@@ -32,7 +32,6 @@ using CU.Core;
 using System.Windows.Interop;
 using CU.ShMem;
 using CU.WPF;
-using UI.Common.Providers;
 using DORLABEX.Providers.CompositeProvider;
 using DORLABEX.Base.Misc;
 using CUPublisher;

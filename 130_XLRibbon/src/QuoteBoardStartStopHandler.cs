@@ -1,0 +1,37 @@
+using System;
+using UI.QuoteBoard;
+
+namespace XL.Ribbon
+{
+    /// <summary>
+    /// The quote board's Stop/Continue menu item: stops and resumes the live updates of the quote
+    /// boards (QuoteBoardRefresher) and shows the action the next click takes.
+    /// </summary>
+    internal class QuoteBoardStartStopHandler : IDisposable
+    {
+        private Ribbon myRibbon;
+
+        public QuoteBoardStartStopHandler(Ribbon ribbon)
+        {
+            myRibbon = ribbon;
+            updateLabel();
+        }
+
+        public void Switch()
+        {
+            QuoteBoardRefresher.Instance.IsStoped = !QuoteBoardRefresher.Instance.IsStoped;
+            updateLabel();
+        }
+
+        private void updateLabel()
+        {
+            if (myRibbon != null)
+                myRibbon.miQuoteBoardStopContinue.Label = QuoteBoardRefresher.Instance.IsStoped ? "Continue" : "Stop";
+        }
+
+        public void Dispose()
+        {
+            myRibbon = null;
+        }
+    }
+}
