@@ -3,7 +3,6 @@ using DL;
 using CU;
 using CU.Core;
 using CU.ShMem;
-using CU.Idiomatic;
 using Microsoft.Office.Interop.Excel;
 #if _USE_XL_IPA_
 using XL.API;

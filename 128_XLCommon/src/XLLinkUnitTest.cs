@@ -1,6 +1,5 @@
 using CU.Core.Test;
 using DORLABEX.Base;
-using XL.Common.Application;
 
 namespace XL.Common
 {

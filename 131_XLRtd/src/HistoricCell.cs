@@ -2,7 +2,6 @@ using DORLABEX.Base;
 using CU.Core;
 using CU.ShMem;
 using DORLABEX.Base.DataPoint;
-using XL.Services.ErrorMessages;
 using DORLABEX.Common;
 
 namespace XL.Rtd

@@ -1,10 +1,6 @@
 using CU;
-using CU.Info;
 using DORLABEX.Base;
-using DORLABEX.Base.Requests;
 using XL.Common;
-using XL.Common.API.Rtd;
-using XL.Common.Debugging;
 
 namespace XL.Rtd
 {

@@ -1,8 +1,6 @@
 using CU;
 using DORLABEX.Base;
 using System;
-using XL.Common.API.Rtd;
-using XL.Common.Debugging;
 
 namespace XL.Rtd
 {

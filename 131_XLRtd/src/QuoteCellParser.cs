@@ -3,8 +3,6 @@ using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
 using System.Linq;
 using XL.Common;
-using XL.Common.API.Rtd;
-using XL.Common.Debugging;
 
 namespace XL.Rtd
 {

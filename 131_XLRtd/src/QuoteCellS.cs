@@ -3,7 +3,6 @@ using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
 using XL.Common;
-using XL.Common.API.Rtd;
 
 namespace XL.Rtd
 {

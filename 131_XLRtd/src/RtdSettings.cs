@@ -7,12 +7,7 @@ using DORLABEX.Base;
 using XL.Common;
 
 using CU;
-using CU.OverlayedStubs;
-using DORLABEX.Base.LiveQuotes;
-using CU.TimeSeries;
-using DORLABEX.Base.LiveQuotes.Common;
 using DORLABEX.Base.FixedIncome;
-using DORLABEX.Base.Chart;
 
 
 namespace XL.Rtd

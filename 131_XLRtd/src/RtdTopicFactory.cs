@@ -3,24 +3,8 @@ using DORLABEX.Base;
 using XL.Common;
 using System;
 using XL.Core;
-using XL.Services.ErrorMessages;
-using DORLABEX.Base.FileReader;
-using DORLABEX.Base.History;
-using DORLABEX.Base.LocalSymbols;
-using DORLABEX.Base.BondAnalytics;
-using DORLABEX.Base.MarketData;
-using DORLABEX.Base.Expression;
-using DORLABEX.Base.Formulas;
-using DORLABEX.Base.CorporateActions;
 using DORLABEX.Common;
-using DORLABEX.Base.Quote;
 using DORLABEX.Base.ForwardCurves;
-using DORLABEX.Base.QuoteBoard;
-using DORLABEX.Base.History.PreProc;
-using DORLABEX.Base.History.Naive;
-using DORLABEX.Base.Publisher;
-using DORLABEX.Base.XRef;
-using XL.Core.Utils.FixedIncome;
 
 
 namespace XL.Rtd

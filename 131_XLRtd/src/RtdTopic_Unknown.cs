@@ -1,5 +1,4 @@
 using CU.ShMem;
-using XL.Common.API.Rtd;
 
 namespace XL.Rtd
 {

@@ -2,8 +2,6 @@ using CU;
 using CU.ShMem;
 using System;
 using XL.Common;
-using XL.Common.API.Rtd;
-using XL.Common.Debugging;
 
 namespace XL.Rtd
 {

@@ -1,6 +1,5 @@
 using CU;
 using System;
-using XL.Common.API.Rtd;
 
 namespace XL.Rtd
 {

@@ -1,14 +1,10 @@
 using CU;
-using CU.Info;
 using CU.ShMem;
 using DORLABEX.Base;
-using DORLABEX.Base.Historic;
 using DORLABEX.Base.TimeSeries;
 using DORLABEX.Common.Services;
 using UI.Common;
 using XL.Common;
-using XL.Common.API.Rtd;
-using XL.Common.Debugging;
 
 namespace XL.Rtd
 {

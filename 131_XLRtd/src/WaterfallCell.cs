@@ -1,10 +1,7 @@
 using CU.ShMem;
-using CU.ShMem.XLApi;
 using DORLABEX.Base;
 using DORLABEX.Common.Services;
 using XL.Common;
-using XL.Common.API.Rtd;
-using XL.Common.Debugging;
 
 namespace XL.Rtd
 {

@@ -1,11 +1,7 @@
 using CU;
 using CU.ShMem;
-using CU.ShMem.XLApi;
 using DORLABEX.Base;
-using DORLABEX.Base.XLApi;
 using System;
-using XL.Common.API.Rtd;
-using XL.Common.Debugging;
 
 namespace XL.Rtd
 {

@@ -1,12 +1,9 @@
 using CU.ShMem;
 using DORLABEX.Base;
-using DORLABEX.Base.XLApi;
 using System;
 using System.Linq;
 using UI.Common.Data;
 using XL.Common;
-using XL.Common.API.Rtd;
-using XL.Common.Debugging;
 
 namespace XL.Rtd
 {

@@ -1,7 +1,6 @@
 using System;
 using CU.Core;
 using CU.ShMem;
-using DORLABEX.Base.LocalDB;
 using DORLABEX.Base.WebIce;
 using XL.Common;
 using static XL.Common.XLUdfInfo;

@@ -6,10 +6,8 @@ using CU.Core;
 using CU.ShMem;
 using XL.Common;
 using XL.Common.Interfaces;
-using XL.Core.Commands;
 using DORLABEX.Base;
 using DORLABEX.Base.Enums;
-using DORLABEX.Base.Parser;
 using DORLABEX.Common;
 
 namespace XL.Services

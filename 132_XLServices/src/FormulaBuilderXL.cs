@@ -12,9 +12,7 @@ namespace XL.Services
     using DORLABEX.Base;
     using DORLABEX.Base.DataPoint;
     using DORLABEX.Base.Enums;
-    using DORLABEX.Base.Protocol.Helpers;
     using DORLABEX.Common;
-    using DORLABEX.IPA.Protocol.ProtocolCom;
     using XL.Common;
     using XL.Common.Enums;
     using XL.Common.Interfaces;

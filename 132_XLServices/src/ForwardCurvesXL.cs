@@ -12,13 +12,11 @@ namespace XL.Services
   using DORLABEX.Base.DataPoint;
   using DORLABEX.Base.Enums;
   using DORLABEX.Common;
-  using DORLABEX.Common.DataStructures.TimeSeries.Union;
   using UI.Common.Utility;
   using XL.Common;
   using XL.Common.Enums;
   using XL.Common.Interfaces;
   using XL.Common.Params;
-  using XL.Common.Utilities;
   using static XL.Common.XLUdfInfo;
   using static XL.Common.XLUdfInfo.ExpressionBuilder;
   using XL.Core;

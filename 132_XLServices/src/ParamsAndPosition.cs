@@ -1,8 +1,6 @@
 using DORLABEX.Base;
 using XL.Common;
-using XL.Common.IParamParser;
 using XL.Common.Params;
-using XL.Common.Utils;
 
 namespace XL.Services;
 

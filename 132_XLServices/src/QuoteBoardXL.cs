@@ -6,8 +6,6 @@ using XL.Common;
 using XL.Common.Enums;
 using XL.Common.Interfaces;
 using XL.Common.Params;
-using XL.Common.PosParser;
-using XL.Common.Utils;
 using XL.Core;
 using XL.Core.Block.Components;
 using XL.Core.Block.Interfaces;

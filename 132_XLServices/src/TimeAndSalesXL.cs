@@ -3,7 +3,6 @@ using XL.Common.Interfaces;
 using XL.Core.Block.Interfaces;
 using XL.Core.Block.Components;
 using XL.Core;
-using XL.Common.Fields;
 
 namespace XL.Services
 {

@@ -10,7 +10,6 @@ using XL.Core.Block.Components;
 using XL.Core.Block.Interfaces;
 using CU.ShMem;
 
-using DateTime = CU.DateTime.DateTime;
 
 namespace XL.Services
 {
