@@ -29,6 +29,7 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>Excel's XlWindowState (declared in the back end).</summary>
         dynamic WindowState { get; set; }
         object Selection { get; }
+        object ActiveSheet { get; }
         IndexedProperty<Range> Range { get; }
         Range get_Range(object Cell1, object Cell2 = null);
         IndexedProperty<object> International { get; }
@@ -43,6 +44,7 @@ namespace Microsoft.Office.Interop.Excel
         int Hwnd { get; }
         void Calculate();
         object Evaluate(object Name);
+        object InputBox(string Prompt, object Title, object Default, object Left, object Top, object HelpFile, object HelpContextID, object Type);
     }
 
     [ComImport, Guid("000208DA-0000-0000-C000-000000000046")]
@@ -59,6 +61,7 @@ namespace Microsoft.Office.Interop.Excel
     {
         string Name { get; }
         Range UsedRange { get; }
+        Range get_Range(object Cell1, object Cell2 = null);
         object Evaluate(object Name);
     }
 
@@ -84,6 +87,8 @@ namespace Microsoft.Office.Interop.Excel
         Range Rows { get; }
         Range Columns { get; }
         Areas Areas { get; }
+        Range MergeArea { get; }
+        object MergeCells { get; set; }
         Font Font { get; }
         object Formula { get; set; }
         object FormulaArray { get; set; }
@@ -103,6 +108,8 @@ namespace Microsoft.Office.Interop.Excel
         object ClearFormats();
         void Merge(object Across = null);
         void UnMerge();
+        Range Find(object What, object After, object LookIn, object LookAt, object SearchOrder, XlSearchDirection SearchDirection, object MatchCase, object MatchByte, object SearchFormat);
+        Range FindNext(object After);
     }
 
     [ComImport, Guid("00024430-0000-0000-C000-000000000046")]
@@ -114,6 +121,8 @@ namespace Microsoft.Office.Interop.Excel
     public interface Font
     {
         object Bold { get; set; }
+        object Italic { get; set; }
+        object Underline { get; set; }
     }
 
     [ComImport, Guid("000244A5-0000-0000-C000-000000000046")]
