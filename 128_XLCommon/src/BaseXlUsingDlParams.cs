@@ -13,6 +13,7 @@ using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using System.Reflection;
+using FieldInfo = System.Reflection.FieldInfo;
 using XL.Common.Interfaces;
 using XL.Common.Params;
 using DORLABEX.Base;

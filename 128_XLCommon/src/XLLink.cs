@@ -4,7 +4,6 @@ using CU.Core;
 using CU.Core.Test;
 using XL.Core;
 
-using XL.Common.Application;
 using XL.Common.Interfaces;
 using XL.Common.Params;
 

@@ -14,6 +14,7 @@ using XL.Core.Block;
 using XL.Core.Block.Components;
 using XL.Core.Block.Interfaces;
 using ListNode = XL.Common.ListNode;
+using Enums = XL.Common.Enums;
 
 namespace XL.Services
 {

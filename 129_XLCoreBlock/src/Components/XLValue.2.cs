@@ -4,7 +4,7 @@ using XL.Core.Block.Interfaces;
 
 namespace XL.Core.Block.Components
 {
-    public class XLValue<T> : IXLValueCell
+    public class XLValue<T> : IXLValueCell, IXLArgument
     {
         #region Private Fields
 
