@@ -81,6 +81,8 @@ namespace XL.Core
         public int ColSpan => IsValid ? To.ColumnIndex - From.ColumnIndex + 1 : 0;
         public string Address => !IsValid ? "" : RowSpan == 1 && ColSpan == 1 ? From.Address : From.Address + ":" + To.Address;
 
+        public static implicit operator CellAddressRange(string address) => new CellAddressRange(address);
+
         public override string ToString() => Address;
     }
 }
