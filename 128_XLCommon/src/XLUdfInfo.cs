@@ -1,7 +1,6 @@
 using CU.Seasonality;
 using CU.ShMem;
 using DL;
-using DL.Coms.SpecificStrings;
 using DORLABEX.IPA;
 using DORLABEX.IPA.Interfaces;
 using System;

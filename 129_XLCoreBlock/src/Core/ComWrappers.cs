@@ -12,14 +12,16 @@ namespace XL.Core
     /// Holds one Excel COM object and releases it on Dispose, so callers can scope Excel objects with
     /// using. IsNull: no object was there to wrap.
     /// </summary>
-    public abstract class XLComObject<T> : IDisposable where T : class
+    public abstract class XLBase<T> : IDisposable where T : class
     {
-        protected XLComObject(T com)
+        protected XLBase(T com)
         {
             Com = com;
         }
 
         public T Com { get; private set; }
+        /// <summary>The object's name in Excel (a workbook's or a sheet's); null for others.</summary>
+        public virtual string Name => null;
         public bool IsNull => Com == null;
         public bool IsDisposed { get; private set; }
 
@@ -69,7 +71,7 @@ namespace XL.Core
         }
     }
 
-    public class Range : XLComObject<Excel.Range>
+    public class Range : XLBase<Excel.Range>
     {
         public Range(Excel.Range com) : base(com) { }
 
@@ -109,11 +111,11 @@ namespace XL.Core
         internal IEnumerable<object> Values() => Com.Value2 is object[,] a ? a.Cast<object>() : new[] { Com.Value2 };
     }
 
-    public class Worksheet : XLComObject<Excel.Worksheet>
+    public class Worksheet : XLBase<Excel.Worksheet>
     {
         public Worksheet(Excel.Worksheet com) : base(com) { }
 
-        public string Name => Com.Name;
+        public override string Name => Com.Name;
 
         /// <summary>The values of the cells in <paramref name="range"/>, row by row.</summary>
         public IEnumerable<object> this[CellAddressRange range]
@@ -160,7 +162,7 @@ namespace XL.Core
         }
     }
 
-    public class Worksheets : XLComObject<Excel.Sheets>
+    public class Worksheets : XLBase<Excel.Sheets>
     {
         public Worksheets(Excel.Sheets com) : base(com) { }
 
@@ -172,11 +174,11 @@ namespace XL.Core
         public Worksheet this[string name] => Find(name);
     }
 
-    public class Workbook : XLComObject<Excel.Workbook>
+    public class Workbook : XLBase<Excel.Workbook>
     {
         public Workbook(Excel.Workbook com) : base(com) { }
 
-        public string Name => Com.Name;
+        public override string Name => Com.Name;
         public Worksheets Worksheets => new Worksheets(Com.Worksheets);
         public Worksheet ActiveWorksheet => Wrap<Excel.Worksheet, Worksheet>(Com.ActiveSheet, c => new Worksheet(c));
     }

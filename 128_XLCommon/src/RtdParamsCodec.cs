@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace DL.Coms.SpecificStrings
+namespace XL.Common
 {
     /// <summary>
     /// Excel takes at most 255 characters in one RTD topic string and in one string constant of a
