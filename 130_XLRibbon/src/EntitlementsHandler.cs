@@ -24,11 +24,9 @@ namespace XL.Ribbon
         public EntitlementsHandler(Ribbon ribbon, bool isSnapshot)
         {
             myRibbon = ribbon;
-            using (var rq = new XLEntitledWidgetsListParams())
-            {
-                rq.IsSnapshot.Set(isSnapshot);
-                mySvc = new EntitledWidgetsListService(rq, onChanged);
-            }
+            var rq = new XLEntitledWidgetsListParams();
+            rq.IsSnapshot.Set(isSnapshot);
+            mySvc = new EntitledWidgetsListService(rq, onChanged);
         }
 
         private void onChanged(INodeSvcT<XLEntitledWidgetsListParamsView, TEntitledWidgetsListView> svc)

@@ -50,6 +50,7 @@ namespace Microsoft.Office.Interop.Excel
     [ComImport, Guid("000208DA-0000-0000-C000-000000000046")]
     public interface Workbook
     {
+        Application Application { get; }
         string Name { get; }
         object ActiveSheet { get; }
         Sheets Worksheets { get; }

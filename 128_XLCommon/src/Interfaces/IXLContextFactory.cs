@@ -6,7 +6,7 @@ namespace XL.Common.Interfaces
   /// <summary>
   /// Common interface for Excel plugin context factories.
   /// </summary>
-  public interface IXLContextFactory
+  public interface IXLContextFactory : IDisposable
   {
     /// <summary>
     /// Creates new XLContext according to Excel recalculation scope and selection.

@@ -47,6 +47,8 @@ namespace XL.Core
             return sb.ToString();
         }
 
+        public static implicit operator CellAddress(string address) => address == null ? null : new CellAddress(address);
+
         public override string ToString() => Address;
     }
 
@@ -82,6 +84,9 @@ namespace XL.Core
         public string Address => !IsValid ? "" : RowSpan == 1 && ColSpan == 1 ? From.Address : From.Address + ":" + To.Address;
 
         public static implicit operator CellAddressRange(string address) => new CellAddressRange(address);
+
+        /// <summary>The range's top-left cell.</summary>
+        public static implicit operator CellAddress(CellAddressRange range) => range?.From;
 
         public override string ToString() => Address;
     }

@@ -77,6 +77,7 @@ namespace XL.Core
 
         public CellAddressRange Address => new CellAddressRange(Com.get_Address(false, false, Excel.XlReferenceStyle.xlA1));
         public object Value => Com.Value2;
+        public object Formula { get => Com.Formula; set => Com.Formula = value; }
         public Font Font => new Font(Com.Font);
         public string NumberFormat { get => Com.NumberFormat as string; set => Com.NumberFormat = value; }
         public string NumberFormatLocal { get => Com.NumberFormatLocal as string; set => Com.NumberFormatLocal = value; }
@@ -132,7 +133,7 @@ namespace XL.Core
         public Range GetCell(CellAddress cell) => new Range(Com.get_Range(cell.Address));
         public Range GetCell(string cell) => GetCell(new CellAddress(cell));
         public Range GetRange(CellAddress from, CellAddress to) => new Range(Com.get_Range(from.Address, to.Address));
-        public object Evaluate(string expression) => Com.Evaluate(expression);
+        public XLGeneric Evaluate(string expression) => new XLGeneric(Com.Evaluate(expression));
 
         /// <summary>The merged area holding <paramref name="cell"/> (the cell alone if it is not merged), with its size.</summary>
         public Range GetMergedArea(CellAddress cell, out int columnsCount, out int rowsCount)
@@ -181,6 +182,7 @@ namespace XL.Core
         public override string Name => Com.Name;
         public Worksheets Worksheets => new Worksheets(Com.Worksheets);
         public Worksheet ActiveWorksheet => Wrap<Excel.Worksheet, Worksheet>(Com.ActiveSheet, c => new Worksheet(c));
+        public void Activate() => Com.Activate();
     }
 
     public class Workbooks : IEnumerable<Workbook>
@@ -194,6 +196,8 @@ namespace XL.Core
 
         public Workbook Find(string name) => this.FirstOrDefault(it => string.Equals(it.Name, name, StringComparison.OrdinalIgnoreCase));
         public Workbook this[string name] => Find(name);
+        /// <summary>The workbook at <paramref name="index"/>, counted from 1 as Excel does.</summary>
+        public Workbook this[int index] => this.Skip(index - 1).FirstOrDefault();
 
         public IEnumerator<Workbook> GetEnumerator()
         {
@@ -247,6 +251,8 @@ namespace XL.Core
         public dynamic ActiveWindow => Com.ActiveWindow;
         public XLGeneric Selection => new XLGeneric(Com.Selection);
         public Excel.XlCutCopyMode CutCopyMode { get => Com.CutCopyMode; set => Com.CutCopyMode = value; }
+        public Excel.XlWindowState WindowState { get => (Excel.XlWindowState)Com.WindowState; set => Com.WindowState = value; }
+        public Workbooks Workbooks => new Workbooks(Com);
 
         /// <summary>Excel's InputBox (Type 8 asks for a range).</summary>
         public XLGeneric ShowInputBox(string prompt, string title, object defaultValue, object left, object top, object helpFile, object helpContextID, object type)
@@ -275,8 +281,36 @@ namespace XL.Core
         protected Excel.Application Application => myApplication ?? XL.Common.XLLink.Application;
 
         public XLApplication ActiveApplication => Application == null ? null : new XLApplication(Application);
+
+        /// <summary>
+        /// Every running Excel application: those whose workbooks the running object table lists.
+        /// </summary>
+        public IEnumerable<XLApplication> Applications
+        {
+            get
+            {
+                var result = new List<XLApplication>();
+                if (GetRunningObjectTable(0, out var rot) != 0)
+                    return result;
+                rot.EnumRunning(out var monikers);
+                var found = new HashSet<int>();
+                var one = new System.Runtime.InteropServices.ComTypes.IMoniker[1];
+                while (monikers.Next(1, one, IntPtr.Zero) == 0)
+                {
+                    if (rot.GetObject(one[0], out var obj) == 0 && obj is Excel.Workbook wb && wb.Application is Excel.Application app && found.Add(app.Hwnd))
+                        result.Add(new XLApplication(app));
+                }
+                return result;
+            }
+        }
+
+        [DllImport("ole32.dll")]
+        private static extern int GetRunningObjectTable(int reserved, out System.Runtime.InteropServices.ComTypes.IRunningObjectTable rot);
         public Workbooks Workbooks => new Workbooks(Application);
         public Worksheets Worksheets => Application?.ActiveWorkbook is Excel.Workbook wb ? new Worksheets(wb.Worksheets) : null;
+
+        /// <summary>The active worksheet.</summary>
+        public Worksheet GetWorksheetAtOrActive() => ActiveApplication?.ActiveWorksheet;
 
         protected virtual void Dispose(bool disposing)
         {
