@@ -69,7 +69,7 @@ namespace RENNEZA {
 
         private int myNextID;
         Dictionary<string, int> myStringToID
-            = new Dictionary<string, int>(StringComparer.InvariantCultureIgnoreCase);
+            = new Dictionary<string, int>(System.StringComparer.InvariantCultureIgnoreCase);
         Dictionary<int, string> myIDToString
             = new Dictionary<int, string>();
     }

@@ -409,7 +409,7 @@ namespace XL.Common
     /// </summary>
     /// <param name="input"></param>
     /// <returns></returns>
-    public static bool IsValidExcelRange(string input)
+    public static bool IsValidExcelRange(this string input)
     {
       var r = new CellAddressRange(input);
       return r.IsValid;

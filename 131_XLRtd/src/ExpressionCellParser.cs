@@ -3,6 +3,7 @@ using CU;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.DataPoint;
+using Enums = DORLABEX.Base.Enums;
 
 namespace XL.Rtd
 {

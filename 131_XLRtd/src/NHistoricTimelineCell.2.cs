@@ -6,6 +6,7 @@ using CU.ShMem;
 using CommonUtility;
 using DORLABEX.Base;
 using DORLABEX.Base.TimeSeries;
+using Enums = DORLABEX.Base.Enums;
 
 namespace XL.Rtd
 {

@@ -1,5 +1,6 @@
 using System.Timers;
 using UI.Managers;
+using Managers = UI.Managers;
 
 namespace XL.Rtd {
     /// <summary>
