@@ -1,6 +1,7 @@
 using DORLABEX.Base;
 using DORLABEX.Base.FixedIncome;
 using System;
+using CU.ShMem;
 using XL.Common;
 
 namespace XL.Rtd
