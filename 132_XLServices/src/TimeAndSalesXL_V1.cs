@@ -8,12 +8,13 @@ using DORLABEX.Common;
 using XL.Common;
 using XL.Common.Interfaces;
 using XL.Common.Params;
-using XL.Common.XLUdfInfo;
+using static XL.Common.XLUdfInfo;
 using XL.Core;
 using XL.Core.Block;
 using XL.Core.Block.Components;
 using XL.Core.Block.Interfaces;
 using ListNode = XL.Common.ListNode;
+using Enums = XL.Common.Enums;
 
 namespace XL.Services
 {
