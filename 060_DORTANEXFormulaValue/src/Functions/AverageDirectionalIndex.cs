@@ -6,6 +6,7 @@ using ExpressionEngine.Functions;
 using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using System.Collections.Generic;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

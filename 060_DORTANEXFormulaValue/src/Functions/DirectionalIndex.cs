@@ -10,6 +10,7 @@ using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using String = ExpressionEngine.Parameters.String;
 using Double = ExpressionEngine.Parameters.Double;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

@@ -85,7 +85,7 @@ namespace DORTANEX.FormulaValue.Functions
                 _mDM14 = t0.Clone();
                 IParameter result = base.Calculate(tsParameters, otherParams);
                 // Column order must match the ElementAt indexes 0, 1 and 2 used in CreateRoot.
-                return new TimeSeriesTableParameter(new List<TimeSeriesColumnParameter> { _pDM14, _mDM14, (TimeSeriesColumnParameter)result });
+                return new TimeSeriesTableParameter(new System.Collections.Generic.List<TimeSeriesColumnParameter> { _pDM14, _mDM14, (TimeSeriesColumnParameter)result });
             }
 
             protected override double? CalculateDXValue(double? tr14, double? pDM14, double? mDM14)

@@ -2,6 +2,7 @@ using DORTANEX.FormulaValue.Functions.Common;
 using ExpressionEngine;
 using ExpressionEngine.Functions;
 using ExpressionEngine.Interfaces;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

@@ -12,6 +12,7 @@ using Add = ExpressionEngine.Functions.Add;
 using Constant = ExpressionEngine.Functions.Constant;
 using Div = ExpressionEngine.Functions.Div;
 using ElementAt = ExpressionEngine.Functions.ElementAt;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {
@@ -146,7 +147,7 @@ namespace DORTANEX.FormulaValue.Functions
             var hhllStd = Ichimoku2.Invoke(e, symbol.Clone(), highField.Clone(), lowField.Clone(), trnPeriod.Clone(), stdPeriod.Clone(), ls2Period, lsDispl, id.Clone());
             // The lagging line gets one qualified name built as symbol + "." + highField. For
             // example, "IBM" and "High" give "IBM.High".
-            var chikuo = Ichimoku3.Invoke(e, new List<INode>
+            var chikuo = Ichimoku3.Invoke(e, new System.Collections.Generic.List<INode>
             {
                 Add.Invoke(e, symbol.Clone(), Constant.Invoke((String) "."), highField.Clone()),
                 trnPeriod.Clone(),

@@ -6,6 +6,7 @@ using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using DORTANEX.FormulaValue.Parameters;
 using System.Linq;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

@@ -7,6 +7,7 @@ using ExpressionEngine.Functions;
 using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using System.Linq;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {
@@ -242,7 +243,7 @@ namespace DORTANEX.FormulaValue.Functions
             var atr =
                 AverageTrueRange.Invoke(
                     e,
-                    new List<INode>
+                    new System.Collections.Generic.List<INode>
                     {
                         symbol,
                         highField,

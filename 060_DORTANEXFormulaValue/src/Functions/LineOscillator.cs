@@ -7,6 +7,7 @@ using ExpressionEngine.Functions;
 using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using System.Linq;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

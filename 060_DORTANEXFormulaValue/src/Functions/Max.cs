@@ -7,6 +7,7 @@ using ExpressionEngine.Parameters;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using ExpressionEngine.Exceptions;
 using DORTANEX.FormulaValue.Functions.Common;
 using DORTANEX.FormulaValue.Parameters;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 namespace DORTANEX.FormulaValue.Functions
 {
     internal class MovingAverage : Study

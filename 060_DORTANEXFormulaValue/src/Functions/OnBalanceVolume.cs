@@ -6,6 +6,7 @@ using ExpressionEngine.Exceptions;
 using System.Linq;
 using DORTANEX.FormulaValue.Functions.Common;
 using DORTANEX.FormulaValue.Parameters;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {
@@ -45,7 +46,7 @@ namespace DORTANEX.FormulaValue.Functions
             if (symbol == null)
                 return parameters;
 
-            var lst = new List<INode>(2);
+            var lst = new System.Collections.Generic.List<INode>(2);
 
             using var idNode = parameters[count - 1].IsInteger() || parameters[count - 1].IsNULL() ? parameters[count - 1] : null;
             var id = idNode?.GetValue() ?? global::ExpressionEngine.Parameters.NULL.Instance;

@@ -3,6 +3,7 @@ using ExpressionEngine.Functions;
 using ExpressionEngine.Interfaces;
 using System.Collections.Generic;
 using DORTANEX.FormulaValue.Functions.Common;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

@@ -14,6 +14,7 @@ using DORTANEX.FormulaValue.Functions.Common;
 
 using String = ExpressionEngine.Parameters.String;
 using Double = ExpressionEngine.Parameters.Double;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

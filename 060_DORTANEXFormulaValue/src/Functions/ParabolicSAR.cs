@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using String = ExpressionEngine.Parameters.String;
 using Double = ExpressionEngine.Parameters.Double;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

@@ -8,6 +8,7 @@ namespace DORTANEX.FormulaValue.Functions
     using global::ExpressionEngine.Interfaces;
     using global::ExpressionEngine.Parameters;
     using System.Collections.Generic;
+    using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
     /// <summary>
     /// The oscillator is the difference between two EMAs of the same series, each with a period of

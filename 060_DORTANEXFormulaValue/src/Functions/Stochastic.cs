@@ -10,6 +10,7 @@ namespace DORTANEX.FormulaValue.Functions
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Function = DORTANEX.FormulaValue.Functions.Common.Function;
     using String = global::ExpressionEngine.Parameters.String;
     using Double = global::ExpressionEngine.Parameters.Double;
 

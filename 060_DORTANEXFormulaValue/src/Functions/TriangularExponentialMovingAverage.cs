@@ -10,6 +10,7 @@ using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using String = ExpressionEngine.Parameters.String;
 using Double = ExpressionEngine.Parameters.Double;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {
@@ -143,7 +144,7 @@ namespace DORTANEX.FormulaValue.Functions
             // period.
             INode sma_1st = MovingAverage.Invoke(eng, MovingAverage.Invoke(eng, ts, Constant.Invoke(adjustedPeriod)), Constant.Invoke(adjustedPeriod));
 
-            List<INode> nodes = new List<INode>(3);
+            System.Collections.Generic.List<INode> nodes = new System.Collections.Generic.List<INode>(3);
             nodes.Add(sma_1st);
 
             // The original type and period nodes are passed on after the computed average, in that

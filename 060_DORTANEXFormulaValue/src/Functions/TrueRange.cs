@@ -12,6 +12,7 @@ using ExpressionEngine.Functions;
 using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using String = ExpressionEngine.Parameters.String;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

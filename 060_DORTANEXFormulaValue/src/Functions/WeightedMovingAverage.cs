@@ -5,6 +5,7 @@ using ExpressionEngine.Parameters;
 using DORTANEX.FormulaValue.Parameters;
 using System.Collections.Generic;
 using DORTANEX.FormulaValue.Functions.Common;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

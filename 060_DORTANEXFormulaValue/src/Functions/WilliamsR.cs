@@ -8,6 +8,7 @@ using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using DORTANEX.FormulaValue.Parameters;
 using DORTANEX.FormulaValue.Functions.Common;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

@@ -56,7 +56,7 @@ namespace DORTANEX.FormulaValue.Parameters
 					var lastIndex = TemItems?.Count - 1;
 					if(lastIndex!=null && lastIndex>=0 && TemItems[lastIndex.Value].Value?.Value is null && _queryExtensionValues.FirstOrDefault()?.Time != TemItems[lastIndex.Value].Time)
 					{
-						var lst = new List<TimeSeriesRecord>() { TemItems[lastIndex.Value] };
+						var lst = new System.Collections.Generic.List<TimeSeriesRecord>() { TemItems[lastIndex.Value] };
 						// A positive count limits the extension to that many records including the
 						// anchor, e.g. count 3 keeps the anchor plus two projected records.
 						if (this._extensionCount > 0)
@@ -111,7 +111,7 @@ namespace DORTANEX.FormulaValue.Parameters
 		/// </summary>
 		public TimeSeriesColumnParameter(IParameter arg)
 		{
-			this._items = new List<TimeSeriesRecord>() { new TimeSeriesRecord(null, arg.Value) }.AsReadOnly();
+			this._items = new System.Collections.Generic.List<TimeSeriesRecord>() { new TimeSeriesRecord(null, arg.Value) }.AsReadOnly();
 		}
 
 		#region IEnumerable<TimeSeriesRecord>

@@ -41,7 +41,7 @@ namespace DORTANEX.FormulaValue.Parameters
         }
         public TimeSeriesTableParameter(IParameter arg)
         {
-            _values = new List<TimeSeriesColumnParameter>
+            _values = new System.Collections.Generic.List<TimeSeriesColumnParameter>
             {
                 new TimeSeriesColumnParameter(arg)
             }.AsReadOnly();

@@ -1,6 +1,7 @@
 using System.Linq;
 using Irony.Parsing;
 using ExpressionEngine.Exceptions;
+using SyntaxError = ExpressionEngine.Exceptions.SyntaxError;
 
 namespace DORTANEX.FormulaValue.Parser
 {

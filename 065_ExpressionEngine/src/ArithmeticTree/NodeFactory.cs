@@ -17,7 +17,7 @@ namespace ExpressionEngine.ArithmeticTree
 		/// <summary>
 		/// Shared read-only list reused as the argument list of every constant node.
 		/// </summary>
-		private static readonly IList<INode> _emptyList = new List<INode>().AsReadOnly();
+		private static readonly IList<INode> _emptyList = new System.Collections.Generic.List<INode>().AsReadOnly();
 
 		#endregion
 
@@ -90,7 +90,7 @@ namespace ExpressionEngine.ArithmeticTree
 					case "UDFunctionCall":
 						function = engine.GetFunction(ExcelFormulaParser.GetFunction(parseTreeNode),
 							ExcelFormulaParser.IsBinaryOperation(parseTreeNode));
-						arguments = new List<INode>();
+						arguments = new System.Collections.Generic.List<INode>();
 						foreach (var argument in ExcelFormulaParser.GetFunctionArguments(parseTreeNode))
 						{
 							// Each argument is built as its own proxy whose creation string falls
@@ -101,7 +101,7 @@ namespace ExpressionEngine.ArithmeticTree
 						break;
 					case "ReferenceFunctionCall":
 						function = engine.GetFunction(ElementAt.ID);
-						arguments = new List<INode>(3);
+						arguments = new System.Collections.Generic.List<INode>(3);
 						// Operands sit at children 0 and 2, while the operator term at child 1
 						// becomes a string constant passed as the third argument.
 						arguments.Add((INode) CreateProxyNode(parseTreeNode.ChildNodes[0], null, engine));
@@ -141,7 +141,7 @@ namespace ExpressionEngine.ArithmeticTree
 						break;
 					case "Cell":
 						function = engine.GetFunction(termName);
-						arguments = new List<INode>
+						arguments = new System.Collections.Generic.List<INode>
 						{
 							(INode) CreateProxyNode(
 								FunctionFactory.CreateConstantFunction(parseTreeNode.FindTokenAndGetText()

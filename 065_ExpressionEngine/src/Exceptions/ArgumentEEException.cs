@@ -7,7 +7,7 @@ namespace ExpressionEngine.Exceptions
     /// </summary>
     public class ArgumentEEException : ArgumentException
     {
-        public ArgumentEEException(string message, Exception innerException) : base(message, innerException)
+        public ArgumentEEException(string message, Exception innerException = null) : base(message, innerException)
         {
         }
     }

@@ -7,7 +7,7 @@ namespace ExpressionEngine.Exceptions
     /// </summary>
     public class InvalidCastEEException : InvalidCastException
     {
-        public InvalidCastEEException(string message, Exception innerException) : base(message, innerException)
+        public InvalidCastEEException(string message, Exception innerException = null) : base(message, innerException)
         {
         }
     }

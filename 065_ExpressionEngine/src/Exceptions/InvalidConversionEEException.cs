@@ -7,7 +7,7 @@ namespace ExpressionEngine.Exceptions
     /// </summary>
     public class InvalidConversionEEException : InvalidOperationException
     {
-        public InvalidConversionEEException(string message, Exception innerException) : base(message, innerException)
+        public InvalidConversionEEException(string message, Exception innerException = null) : base(message, innerException)
         {
         }
     }

@@ -7,7 +7,7 @@ namespace ExpressionEngine.Exceptions
     /// </summary>
     public class InvalidOperationEEException : InvalidOperationException
     {
-        public InvalidOperationEEException(string message, Exception innerException)
+        public InvalidOperationEEException(string message, Exception innerException = null)
             : base(message, innerException)
         {
         }

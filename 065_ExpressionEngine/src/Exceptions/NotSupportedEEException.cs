@@ -7,7 +7,7 @@ namespace ExpressionEngine.Exceptions
     /// </summary>
     public class NotSupportedEEException : NotSupportedException
     {
-        public NotSupportedEEException(string message, Exception innerException) : base(message, innerException)
+        public NotSupportedEEException(string message, Exception innerException = null) : base(message, innerException)
         {
         }
     }

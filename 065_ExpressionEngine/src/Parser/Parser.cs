@@ -5,6 +5,7 @@ using ExpressionEngine.Exceptions;
 using ExpressionEngine.Interfaces;
 
 using System.Linq;
+using SyntaxError = ExpressionEngine.Exceptions.SyntaxError;
 
 namespace ExpressionEngine.Parser
 {

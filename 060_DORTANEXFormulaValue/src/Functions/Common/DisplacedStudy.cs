@@ -9,6 +9,7 @@ using DORTANEX.FormulaValue.ArithmeticTree;
 using DORTANEX.FormulaValue.Parameters;
 
 using TimeSpan = ExpressionEngine.Parameters.TimeSpan;
+using DateTime = System.DateTime;
 
 namespace DORTANEX.FormulaValue.Functions.Common
 {
