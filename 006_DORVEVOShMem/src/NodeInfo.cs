@@ -1,4 +1,3 @@
-using CU.Bits;
 
 using System;
 

@@ -1,5 +1,4 @@
 using System;
-using CU.API;
 
 namespace CU {
   public partial struct CUTimeOfDay: IComparable<CUTimeOfDay> {

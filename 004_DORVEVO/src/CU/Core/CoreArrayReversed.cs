@@ -1,6 +1,5 @@
 using System;
 
-using CU.Util;
 
 namespace CU.Core;
 

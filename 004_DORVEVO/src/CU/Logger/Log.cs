@@ -37,15 +37,25 @@ namespace CU.Logger
 
 		public static IDisposable GetAutoBlock(string title)
 		{
-			return new TAutoBlock(title);
+			return new TAutoBlock(title, null);
+		}
+
+		/// <summary>
+		/// endTitle is written when the block closes.
+		/// </summary>
+		public static IDisposable GetAutoBlock(string title, string endTitle)
+		{
+			return new TAutoBlock(title, endTitle);
 		}
 
 		private class TAutoBlock : IDisposable
 		{
 			private bool myDisposed;
+			private readonly string myEndTitle;
 
-			public TAutoBlock(string title)
+			public TAutoBlock(string title, string endTitle)
 			{
+				myEndTitle = endTitle;
 				lock (ourLock) {
 					Trace.WriteLine(title);
 					Trace.Indent();
@@ -56,7 +66,11 @@ namespace CU.Logger
 			{
 				if (myDisposed) return;
 				myDisposed = true;
-				lock (ourLock) Trace.Unindent();
+				lock (ourLock) {
+					Trace.Unindent();
+					if (myEndTitle != null)
+						Trace.WriteLine(myEndTitle);
+				}
 			}
 		}
 	}

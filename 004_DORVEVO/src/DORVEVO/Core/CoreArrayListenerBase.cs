@@ -1,4 +1,3 @@
-using CU.Persist;
 
 namespace CU.Core;
 

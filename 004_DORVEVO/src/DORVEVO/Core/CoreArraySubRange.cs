@@ -1,4 +1,3 @@
-using CU.Persist;
 using System;
 using System.Linq;
 

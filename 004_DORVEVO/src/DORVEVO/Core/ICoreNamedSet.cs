@@ -1,4 +1,3 @@
-using CU.Core.Utility;
 
 namespace CU.Core {
 

@@ -4,8 +4,6 @@ using System.Data;
 
 namespace CU.ShMem
 {
-    using static Core.Lib;
-    using static FlatLib;
 
     public class TFlatMap<TKey, TKeyView, TXKey, TValue, TValueView, TXValue>
         : TFlatObjectProxyT<FlatMapViewTT<TKey,TKeyView,TXKey,TValue,TValueView,TXValue>>

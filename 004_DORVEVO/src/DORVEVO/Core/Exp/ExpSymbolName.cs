@@ -1,6 +1,3 @@
-using CU.Core.Futures.Symbol;
-using CU.Core.Stock.Symbol;
-using CU.Core.Utility;
 using System;
 using System.Linq;
 

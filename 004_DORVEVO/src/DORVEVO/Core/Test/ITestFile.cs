@@ -1,6 +1,4 @@
 using System;
-using CU.Core.Language;
-using static CU.Core.Language.Grammar;
 
 namespace CU.Core.Test
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CU.Core.Language;
-using static CU.Core.Language.Grammar;
 
 namespace CU.Core.Test
 {
