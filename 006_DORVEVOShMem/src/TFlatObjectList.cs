@@ -29,7 +29,7 @@
     //--------------------------------------------------------------------------
     [System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper", "InconsistentNaming")]
     [Serializable]
-    public class TFlatParent<TChild> : TFlatChild, IFlatParent, IEnumerable<TChild>
+    public class TFlatParent<TChild> : TFlatChild, IFlatParent, IFlatObject, IEnumerable<TChild>
         where TChild : IFlatObject {
         //----------------------------------------------------------------------
         public TFlatParent(ushort userID, bool ownsChildren, params TChild[] children) {

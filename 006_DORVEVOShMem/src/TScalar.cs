@@ -58,6 +58,12 @@ namespace CU.ShMem
 			}
 		}
 
+		public bool Set(T value)
+		{
+			Value = value;
+			return NotNull;
+		}
+
 		public override string ToString() => GetString(Ptr);
 
 		public override void Save(StrWriter wr)

@@ -9,7 +9,8 @@ namespace CU.ShMem
 
 	public partial class TScalarArray<TItem> :
 		TFlatObjectT<TScalarArrayView<TItem>>,
-		IFlatArray
+		IFlatArray,
+		IEnumerable<IFlatArrayItem<TItem, TItem, TItem>>
 		where TItem : unmanaged
 	{
 		/// <summary>
