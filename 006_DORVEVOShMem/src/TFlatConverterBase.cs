@@ -2,7 +2,7 @@ using System;
 
 namespace CU.ShMem
 {
-	internal abstract class TFlatConverterBase<T> : IFlatConverter<T>
+	internal abstract class TFlatConverterBase<T> : IFlatConverter<T>, IFlatConverter
 	{
 		public abstract FlatPtr AllocPtr(T value);
 

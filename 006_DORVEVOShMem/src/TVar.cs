@@ -68,7 +68,7 @@ namespace CU.ShMem{
     /// <summary>Выделить разделяемый масиив с содержимым из value и задать его в FlatVar</summary>
     public void SetArray<T>(TRange<T> value) where T: unmanaged =>			 Set(FlatPtr.AllocArray(value));
     /// <summary>Задать в FlatVar массив - создаётся аналогичный массив в разделяемой памяти и задаётся как значение в FlatVar</summary>
-    public void Set<T>(TFlatArrayView<T> value)where T: unmanaged => Set(FlatPtr.AllocArray(value));
+    public void Set<T>(TFlatArrayView<T, T, T> value)where T: unmanaged => Set(FlatPtr.AllocArray(value));
     /// <summary>Задать в FlatVar массив - создаётся аналогичный массив в разделяемой памяти и задаётся как значение в FlatVar</summary>
     public void Set<T>(T[] value)    where T: unmanaged => Set(FlatPtr.AllocArray(value));
     #endregion Обычный Array (все элементы block'а представлены в едином разделяемом ресурсе)
