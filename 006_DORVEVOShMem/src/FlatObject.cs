@@ -71,9 +71,25 @@ namespace CU.ShMem {
 	public abstract class TFlatObject: TFlatChild, IFlatObject {
 		protected FlatPtr Ptr;
 
-		public abstract bool Load(StrReader rd);
-		public abstract void Save(StrWriter wr);
-		public abstract bool Load(FlatHandle handle);
+		/// <summary>
+		/// By default the value is read and written as text through its variant view.
+		/// </summary>
+		public virtual bool Load(StrReader rd) {
+			if (!StrLoadSave.TAny.Load(rd, out object objValue))
+				return false;
+			Link(objValue == null ? FlatPtr.Null : TFlatConverter<object>.AllocPtr(objValue));
+			return true;
+		}
+		public virtual void Save(StrWriter wr) => GetVarView().Save(wr);
+		/// <summary>
+		/// By default the object takes its own reference to the block.
+		/// </summary>
+		public virtual bool Load(FlatHandle handle) {
+			var ptr = new FlatPtr(handle);
+			if (ptr != Ptr)
+				Link(ptr.AddRef());
+			return true;
+		}
 
 		/// <summary>
 		/// The IsDisposed check makes repeated Dispose calls release the block only once.

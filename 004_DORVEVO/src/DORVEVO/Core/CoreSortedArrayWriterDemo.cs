@@ -38,6 +38,13 @@ namespace CU.Core {
         /// <summary>
         /// The cc argument is not passed on; every call does the same binary search.
         /// </summary>
+        /// <summary>
+        /// The list is ordered by the default comparer of T.
+        /// </summary>
+        public int Compare(T x, T y) {
+            return System.Collections.Generic.Comparer<T>.Default.Compare(x, y);
+        }
+
         public int IndexOf(T value, ECoreCompare cc = ECoreCompare.EQ) {
             return CoreFind.Binary<T>(this, value);
         }

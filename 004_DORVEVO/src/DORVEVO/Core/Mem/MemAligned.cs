@@ -107,7 +107,7 @@ namespace CU.Core.Mem {
   /// A group of aligned items laid out one after another. The aligner gives each added item its
   /// offset, and Capacity is the total bytes the group needs.
   /// </summary>
-  public class MemAlignedRecord : CoreArrayViewBase<IMemAligned>, IMemAlignedRecord {
+  public class MemAlignedRecord : CoreArrayViewBase<IMemAligned>, IMemAlignedRecord, System.Collections.Generic.IEnumerable<IMemAligned> {
     public int Capacity { get { return myAligner.EndOffset; } }
 
     public void Add(IMemAligned item) {
