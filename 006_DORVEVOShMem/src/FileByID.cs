@@ -193,8 +193,8 @@ namespace CU.ShMem
 
         private static uint normalizeCapacity(uint capacity)
         {
-            var index = SizeUtil.CalcIndexGE(capacity);
-            var size = SizeUtil.CalcSize(index);
+            var index = Core.Mem.MemSizeUtil.CalcIndexGE(capacity);
+            var size = Core.Mem.MemSizeUtil.CalcSize(index);
             // Clamps the rounded size. A request above 1 GiB is capped at MaxCapacity rather than
             // rejected.
             if (size <= MinCapacity)

@@ -59,7 +59,7 @@ public unsafe struct FlatArray
 		// Items plus the 16-byte header are rounded up to a size class; with 4-byte items and 10
 		// reserved, 56 bytes are requested.
 		uint arraySize = itemSize * reservedItemCount;
-		byte sizeIndex = SizeUtil.CalcIndexGE(HeaderSize+ arraySize);
+		byte sizeIndex = Core.Mem.MemSizeUtil.CalcIndexGE(HeaderSize+ arraySize);
 		
 		FlatArray* arr = (FlatArray*)FlatBlock.Alloc(sizeIndex, flatType);
 		if(arr == null) return arr;
@@ -228,7 +228,7 @@ public unsafe struct FlatArray
 	{
 		// Capacity in items is the size-class bytes minus the 16-byte header, divided by item
 		// size; a 64-byte block of 4-byte items holds 12.
-		return (arr == null? 0: (SizeUtil.CalcSize((*arr).FlatHeader.SizeIndex) - HeaderSize ) / (*arr).ItemSize);
+		return (arr == null? 0: (Core.Mem.MemSizeUtil.CalcSize((*arr).FlatHeader.SizeIndex) - HeaderSize ) / (*arr).ItemSize);
 	}
 
 // union data ==========

@@ -67,7 +67,7 @@ public unsafe partial struct FlatBlock
 	}
 		
 // type =============
-	public uint GetSize() {return SizeUtil.CalcSize(SizeIndex);}	
+	public uint GetSize() {return Core.Mem.MemSizeUtil.CalcSize(SizeIndex);}	
 	
 	public FlatType FlatType
 	{

@@ -74,7 +74,7 @@ namespace CU.ShMem
             // HeaderSize is used as the per-message size here, which works because both are 16.
             // The result is rounded up to a size class, so Capacity can be larger than
             // minMsgCount.
-            var blkSize = SizeUtil.CalcIndexGE(HeaderSize + minMsgCount*HeaderSize);
+            var blkSize = Core.Mem.MemSizeUtil.CalcIndexGE(HeaderSize + minMsgCount*HeaderSize);
             var blk = (GlobalMsgBlock*) Allocator.Alloc(blkSize, FlatType.None);
             if (blk == null)
                 return null;

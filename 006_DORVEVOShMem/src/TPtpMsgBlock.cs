@@ -63,7 +63,7 @@ namespace CU.ShMem
         {
             // Capacity is recomputed from the block size the allocator actually granted rather
             // than copied from minCapacity.
-            var pBlock = (TPtpMsgBlock*)FlatBlock.Alloc(SizeUtil.CalcIndexGE(HeaderSize + minCapacity * MsgSize), FlatType.None);
+            var pBlock = (TPtpMsgBlock*)FlatBlock.Alloc(Core.Mem.MemSizeUtil.CalcIndexGE(HeaderSize + minCapacity * MsgSize), FlatType.None);
             if (pBlock == null)
                 return null;
             pBlock->NextBlock = FlatHandle.Null;
