@@ -21,7 +21,7 @@ namespace CU.ShMem
 			// comparing the strings those handles point to.
 			myInner = new TSortedArray<FlatHandle, TStringView, string>
 					(FlatType.StringArray);
-			SetInner(myInner);
+			SetInner(myInner, true);
 		}
 
 		//-------------------------------------------------------------------------

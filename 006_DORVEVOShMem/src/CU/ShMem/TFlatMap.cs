@@ -18,7 +18,7 @@ namespace CU.ShMem
         /// slot 0 and the value array at slot 1. The map views read the children back from these
         /// slots.
         /// </summary>
-        public TFlatMap() : base(implicitConvert: false)
+        public TFlatMap() : base(null, false)
         {
             myKeys   = new TSortedArray<TKey, TKeyView, TXKey>();
             myValues = new TFlatArray<TValue, TValueView, TXValue>();
@@ -28,7 +28,7 @@ namespace CU.ShMem
             // because every view reads handle 0 as keys and handle 1 as values.
             myResult.AppendList(myKeys, myValues);
             // isMine: true hands ownership of the parent object to this proxy.
-            SetInner(myResult, isMine: true);
+            SetInner(myResult, true);
         }
         #endregion
 
