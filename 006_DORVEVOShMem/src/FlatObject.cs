@@ -128,7 +128,7 @@ namespace CU.ShMem {
 		public void AddRef() => Ptr.AddRef();
 
 		public FlatPtr   GetPtr(bool   addRef) => Ptr.AddRefIf(addRef);
-		public FlatHandle GetHandle(bool addRef) => Ptr.AddRefIf(addRef).Handle;
+		public FlatHandle GetHandle(bool addRef = true) => Ptr.AddRefIf(addRef).Handle;
 		public FlatPtr   PeekPtr() => Ptr;
 
 		public TVarView   GetVarView() => TVarView.FromPtr(Ptr);

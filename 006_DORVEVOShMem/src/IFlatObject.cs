@@ -15,7 +15,7 @@ namespace CU.ShMem
         /// <summary>
         /// addRef true hands the caller its own reference. PeekPtr takes none.
         /// </summary>
-        FlatHandle GetHandle(bool addRef);
+        FlatHandle GetHandle(bool addRef = true);
         FlatPtr GetPtr(bool addRef);
         FlatPtr PeekPtr();
         TVarView GetVarView();

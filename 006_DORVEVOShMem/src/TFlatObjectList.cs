@@ -32,7 +32,7 @@
     public class TFlatParent<TChild> : TFlatChild, IFlatParent, IFlatObject, IEnumerable<TChild>
         where TChild : IFlatObject {
         //----------------------------------------------------------------------
-        public TFlatParent(ushort userID, bool ownsChildren, params TChild[] children) {
+        public TFlatParent(ushort userID = 0, bool ownsChildren = true, params TChild[] children) {
             myUserID       = userID;
             // Carries the user ID in the array type so readers can tell this parent's arrays
             // apart.
@@ -253,7 +253,7 @@
         public TVarView                     GetVarView () => TVarView .FromPtr(PeekPtr());
         public TVarArrayView                GetVarArrayView()=> new TVarArrayView(PeekPtr());
         
-        public FlatHandle                   GetHandle (bool addRef) => GetPtr(addRef).Handle.ForceUserID(myUserID);
+        public FlatHandle                   GetHandle (bool addRef = true) => GetPtr(addRef).Handle.ForceUserID(myUserID);
         public FlatPtr                      GetPtr    (bool addRef) => PeekPtr().AddRefIf(addRef);
         /// <summary>
         /// Reading the pointer rebuilds the handle array if any child changed, so callers always
@@ -338,7 +338,7 @@
     [System.Diagnostics.CodeAnalysis.SuppressMessage("ReSharper", "InconsistentNaming")]
     [Serializable]
     public class TFlatParent : TFlatParent<IFlatObject> { 
-        public TFlatParent(ushort userID, bool ownsChildren) 
+        public TFlatParent(ushort userID = 0, bool ownsChildren = true) 
             : base(userID, ownsChildren) {
             }
         }

@@ -33,7 +33,7 @@ namespace CU.ShMem
     public FlatType StrongType
       => myInner.StrongType;
 
-    public FlatHandle GetHandle(bool addRef)
+    public FlatHandle GetHandle(bool addRef = true)
     {
       // Pending changes are applied before any handle, pointer or view is given out, so callers
       // never read stale inner data.
@@ -81,7 +81,7 @@ namespace CU.ShMem
       => ResolveHandle( recordHandle);
 
     #region Inner handling
-    protected void SetInner(IFlatObject inner, bool ownsInner)
+    protected void SetInner(IFlatObject inner, bool ownsInner = true)
     {
       // Any previous inner object is disposed first if it was owned, so replacing it does not leak
       // the old one.

@@ -58,6 +58,8 @@ namespace CU.ShMem
 			}
 		}
 
+		public T Get() => Value;
+
 		public bool Set(T value)
 		{
 			Value = value;

@@ -17,6 +17,9 @@ namespace CU.ShMem
 		{
 		}
 
+		public static implicit operator TSortedArrayView<TItem, TItemView, TXItem>(TSortedArray<TItem, TItemView, TXItem> arr)
+			=> arr.GetView();
+
 		public new TSortedArrayView<TItem, TItemView, TXItem> GetView()
 			=> new TSortedArrayView<TItem, TItemView, TXItem>(PeekPtr());
 
@@ -99,6 +102,21 @@ namespace CU.ShMem
 		{
 			for (uint i = Count; i-- > 0; ) {
 				if (!other.Contains(GetAt(i)) && !Remove(i))
+					return false;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The items are put in order; count limits how many are taken (-1: all).
+		/// </summary>
+		public bool SetX(System.Collections.Generic.IEnumerable<TXItem> items, int count = -1)
+		{
+			RemoveAll();
+			foreach (var item in items) {
+				if (count-- == 0)
+					break;
+				if (ReplaceX(item) < 0)
 					return false;
 			}
 			return true;

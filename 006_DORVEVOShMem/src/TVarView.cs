@@ -105,9 +105,19 @@ namespace CU.ShMem
     /// The value as a CLR object: null for a blank or an array, else the scalar, string, byte[]
     /// or Error.
     /// </summary>
-    public object ToValueObject() {
+    public object ToValueObject() => ToValueObject(false, false);
+
+    /// <summary>
+    /// errorAsText gives an error's text instead of an Error; blobAsText gives a blob's hex text
+    /// instead of its bytes.
+    /// </summary>
+    public object ToValueObject(bool errorAsText, bool blobAsText) {
       if (IsNull)
         return null;
+      if (errorAsText && IsError)
+        return GetErrorString();
+      if (blobAsText && IsBlob)
+        return GetBlobView().ToString();
       switch (FlatType.StorageID) {
         case 1: return GetBool();
         case 2: return GetByte();
@@ -125,6 +135,42 @@ namespace CU.ShMem
       }
     }
     public object GetObjValue() => ToValueObject();
+
+    /// <summary>
+    /// Items of an array value; a non-array value has none.
+    /// </summary>
+    public unsafe uint ListCount {
+      get {
+        if (IsNull || !FlatType.IsFlatArray || IsString || IsBlob || IsError)
+          return 0;
+        return myPtr.ArrayPtr->Count;
+      }
+    }
+    public unsafe TVarView GetListItemAt(uint index) => index < ListCount ? FromArrayItem(myPtr.ArrayPtr, index) : Null;
+
+    /// <summary>
+    /// The value converted to the asked type (invariant culture); a null value gives the default.
+    /// </summary>
+    public bool ToBool() => convert(Convert.ToBoolean);
+    public byte ToByte() => convert(Convert.ToByte);
+    public char ToChar() => convert(Convert.ToChar);
+    public short ToShort() => convert(Convert.ToInt16);
+    public int ToInt() => convert(Convert.ToInt32);
+    public long ToLong() => convert(Convert.ToInt64);
+    public double ToDouble() => convert(Convert.ToDouble);
+
+    /// <summary>
+    /// A Date gives its midnight; asLocalTime converts the result to local time.
+    /// </summary>
+    public DateTime ToDateTime(bool asLocalTime) {
+      DateTime dt = IsDate ? GetDate().ToDateTime() : convert(Convert.ToDateTime);
+      return asLocalTime ? dt.ToLocalTime() : dt;
+    }
+
+    private T convert<T>(Func<object, IFormatProvider, T> cv) {
+      var obj = ToValueObject();
+      return obj == null ? default(T) : cv(obj, System.Globalization.CultureInfo.InvariantCulture);
+    }
 
     public void Save(StrWriter wr) {
       StrLoadSave.TAny.Save(wr, ToValueObject());

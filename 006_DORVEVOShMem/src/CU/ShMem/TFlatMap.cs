@@ -22,7 +22,7 @@ namespace CU.ShMem
         {
             myKeys   = new TSortedArray<TKey, TKeyView, TXKey>();
             myValues = new TFlatArray<TValue, TValueView, TXValue>();
-            myResult = new TFlatParent(capacity: 0);
+            myResult = new TFlatParent();
 
             // The append order fixes the slot numbers. Keys must come first and values second,
             // because every view reads handle 0 as keys and handle 1 as values.
