@@ -36,15 +36,15 @@ namespace CU.ShMem{
     /// </summary>
     public string GetString(){
       switch(FlatType.StorageID){
-        case (byte)TPrimaryTypeId.Bool : return Get<bool>() .ToString();
-        case (byte)TPrimaryTypeId.Byte : return Get<byte>() .ToString();
-        case (byte)TPrimaryTypeId.Short: return Get<short>().ToString();
-        case (byte)TPrimaryTypeId.Int  : return Get<int>() .ToString();
-        case (byte)TPrimaryTypeId.Long : return Get<long>().ToString();
-        case (byte)TPrimaryTypeId.Date : return Get<Date>().ToString();
-        case (byte)TPrimaryTypeId.DateTime: return Get<DateTime>().ToString();
-        case (byte)TPrimaryTypeId.FlatType: return Get<FlatType>().ToString();
-        case (byte)TPrimaryTypeId.Double: return Get<double>().ToString();
+        case (byte)FlatStorageID.Bool : return Get<bool>() .ToString();
+        case (byte)FlatStorageID.Byte : return Get<byte>() .ToString();
+        case (byte)FlatStorageID.Short: return Get<short>().ToString();
+        case (byte)FlatStorageID.Int  : return Get<int>() .ToString();
+        case (byte)FlatStorageID.Long : return Get<long>().ToString();
+        case (byte)FlatStorageID.Date : return Get<Date>().ToString();
+        case (byte)FlatStorageID.DateTime: return Get<DateTime>().ToString();
+        case (byte)FlatStorageID.FlatType: return Get<FlatType>().ToString();
+        case (byte)FlatStorageID.Double: return Get<double>().ToString();
       }
       return null;
     }
@@ -56,15 +56,15 @@ namespace CU.ShMem{
     public static string GetString(FlatPtr ptr){
       if(ptr.IsNull) return "null";
       switch(ptr.StorageID){
-        case (byte)TPrimaryTypeId.Bool : return TScalar<bool>.GetString(ptr);
-        case (byte)TPrimaryTypeId.Byte : return TScalar<byte>.GetString(ptr);
-        case (byte)TPrimaryTypeId.Short: return TScalar<short>.GetString(ptr);
-        case (byte)TPrimaryTypeId.Int  : return TScalar<int>.GetString(ptr);
-        case (byte)TPrimaryTypeId.Long : return TScalar<long>.GetString(ptr);
-        case (byte)TPrimaryTypeId.Date : return TScalar<Date>.GetString(ptr);
-        case (byte)TPrimaryTypeId.DateTime: return TScalar<DateTime>.GetString(ptr);
-        case (byte)TPrimaryTypeId.FlatType: return TScalar<FlatType>.GetString(ptr);
-        case (byte)TPrimaryTypeId.Double: return TScalar<double>.GetString(ptr);
+        case (byte)FlatStorageID.Bool : return TScalar<bool>.GetString(ptr);
+        case (byte)FlatStorageID.Byte : return TScalar<byte>.GetString(ptr);
+        case (byte)FlatStorageID.Short: return TScalar<short>.GetString(ptr);
+        case (byte)FlatStorageID.Int  : return TScalar<int>.GetString(ptr);
+        case (byte)FlatStorageID.Long : return TScalar<long>.GetString(ptr);
+        case (byte)FlatStorageID.Date : return TScalar<Date>.GetString(ptr);
+        case (byte)FlatStorageID.DateTime: return TScalar<DateTime>.GetString(ptr);
+        case (byte)FlatStorageID.FlatType: return TScalar<FlatType>.GetString(ptr);
+        case (byte)FlatStorageID.Double: return TScalar<double>.GetString(ptr);
       }
       return null;
     }

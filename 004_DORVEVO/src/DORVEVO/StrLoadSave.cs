@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using CU.Core;
+using static CU.Core.CoreUtil;
 
 namespace CU {
 

@@ -148,6 +148,7 @@ namespace CU.Core
             value = default(TDst);
             return false;
         }
+        public static TDst SafeCast<TDst, TSrc>(TSrc src) => SafeCast<TDst>(src);
         public static TDst SafeCast<TDst>(object objSrc)
         {
             if (objSrc is TDst)
