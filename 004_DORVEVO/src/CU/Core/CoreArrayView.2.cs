@@ -734,7 +734,7 @@ namespace CU.Core
         /// <param name="count"> max number of ITems in new view</param>
         /// <returns>the actual FromIndex and count for the new view</returns>
 
-        public static (int fromIndex, int count) Mid(int srcCount, int fromIndex, int count)
+        public static (int FromIndex, int Count) Mid(int srcCount, int fromIndex, int count)
         {
             int fI = fixFromIndex(srcCount, fromIndex);
             int c = fixCount(srcCount, fI, count);
@@ -749,35 +749,35 @@ namespace CU.Core
         /// <param name="srcCount"> count of source view</param>
         /// <param name="fromIndex"> first index to include</param>
         /// <returns>the actual FromIndex and count for the new view</returns>
-        public static (int fromIndex, int count) Mid(int srcCount, int fromIndex) => Mid(srcCount, fromIndex, int.MaxValue);
+        public static (int FromIndex, int Count) Mid(int srcCount, int fromIndex) => Mid(srcCount, fromIndex, int.MaxValue);
 
         /// <summary>
         /// Computes the fromIndex and the count for with fromIndex == 0
         /// </summary>
         /// <param name="srcCount"> count of source view</param>
         /// <param name="count"> max number of ITems in new view</param>
-        public static (int fromIndex, int count) Left(int srcCount, int count) => Mid(srcCount, 0, count);
+        public static (int FromIndex, int Count) Left(int srcCount, int count) => Mid(srcCount, 0, count);
 
         /// <summary>
         /// Computes the fromIndex and the count for the rightmost count items
         /// </summary>
         /// <param name="srcCount"> count of source view</param>
         /// <param name="count"> max number of ITems in new view</param>
-        public static (int fromIndex, int count) Right(int srcCount, int count) => Mid(srcCount, srcCount - count);
+        public static (int FromIndex, int Count) Right(int srcCount, int count) => Mid(srcCount, srcCount - count);
 
         /// <summary>
         /// Computes the fromIndex and the count with all but the leftmost count items
         /// </summary>
         /// <param name="srcCount"> count of source view</param>
         /// <param name="count"> number of items to trim</param>
-        public static (int fromIndex, int count) TrimLeft(int srcCount, int count) => Mid(srcCount, count);
+        public static (int FromIndex, int Count) TrimLeft(int srcCount, int count) => Mid(srcCount, count);
 
         /// <summary>
         /// Computes the fromIndex and the count with all but the rightmost count items
         /// </summary>
         /// <param name="srcCount"> count of source view</param>
         /// <param name="count">  number of items to trim</param>
-        public static (int fromIndex, int count) TrimRight(int srcCount, int count) => Left(srcCount, srcCount - count);
+        public static (int FromIndex, int Count) TrimRight(int srcCount, int count) => Left(srcCount, srcCount - count);
 
         // helpers
 

@@ -189,5 +189,6 @@ public class CoreArrayCompositeRange<T> : CoreNotRefCounted, ICoreArrayRangeT<T>
 
   private List<ICoreArrayRangeT<T>> myChunkList = new List<ICoreArrayRangeT<T> >();
   private List<Int32> myOffsetList = new List<Int32>();
+  private Int32 myCount;
 }
 }
