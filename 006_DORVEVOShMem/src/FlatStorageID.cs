@@ -562,7 +562,7 @@ namespace CU.ShMem {
         }
 
         private static Dictionary<string, byte> constructNameToIDDict(byte[] idArray) {
-            var dict = new Dictionary<string, byte>(StringComparer.InvariantCultureIgnoreCase);
+            var dict = new Dictionary<string, byte>(System.StringComparer.InvariantCultureIgnoreCase);
             foreach(var ftID in idArray) dict.Add(GetName(ftID), ftID);
             return dict;
         }

@@ -46,7 +46,7 @@ internal class TDoubleComparer: TComparableComparer<double> {}
 /// Case-insensitive under the invariant culture, so equality follows culture rules rather than
 /// ordinal bytes.
 /// </summary>
-internal class TStringComparerCI: IFlatComparer<string, string> {public int Compare(string s1, string s2) {return StringComparer.InvariantCultureIgnoreCase.Compare(s1, s2);} public bool IsEqual(string s1, string s2) {return Compare(s1, s2) == 0;}}
-internal class TStringComparerCS: IFlatComparer<string, string> {public int Compare(string s1, string s2) {return StringComparer.InvariantCulture.Compare(s1, s2);} public bool IsEqual(string s1, string s2) {return Compare(s1, s2) == 0;}}
+internal class TStringComparerCI: IFlatComparer<string, string> {public int Compare(string s1, string s2) {return System.StringComparer.InvariantCultureIgnoreCase.Compare(s1, s2);} public bool IsEqual(string s1, string s2) {return Compare(s1, s2) == 0;}}
+internal class TStringComparerCS: IFlatComparer<string, string> {public int Compare(string s1, string s2) {return System.StringComparer.InvariantCulture.Compare(s1, s2);} public bool IsEqual(string s1, string s2) {return Compare(s1, s2) == 0;}}
 
 }

@@ -533,7 +533,7 @@ namespace CU
 			int n = s.Length - s1.Length;
 			// The time part counts only when both 'T' and a valid time follow; otherwise the
 			// length stops after the date, matching Decode.
-			if( s1.Skip( 'T', insensitive: true )  &&  s1.Skip( CUTimeOfDay.Codec ) )
+			if( s1.Skip( 'T', ignoreCase: true )  &&  s1.Skip( CUTimeOfDay.Codec ) )
 			{
 				n = s.Length - s1.Length;
 			}
@@ -550,7 +550,7 @@ namespace CU
 			// The transaction rolls the reader back unless committed, so a 'T' not followed by a
 			// valid time of day is left unconsumed and the date alone is returned.
 			using( StrReaderTransaction i = s1.Begin() )
-			if( s1.Skip( 'T', insensitive: true ) && s1.Read( CUTimeOfDay.Codec, out t ) )
+			if( s1.Skip( 'T', ignoreCase: true ) && s1.Read( CUTimeOfDay.Codec, out t ) )
 			{
 				i.Commit();
 			}
@@ -589,7 +589,7 @@ namespace CU
 	{
 		public int Recognize( StrView s )
 		{
-			if( s.IsFront( 'U', insensitive: true )   ||   s.IsFront( 'L', insensitive: true ) )
+			if( s.IsFront( 'U', ignoreCase: true )   ||   s.IsFront( 'L', ignoreCase: true ) )
 				return 1;
 
 			return 0;
@@ -597,13 +597,13 @@ namespace CU
 
 		public int Decode( StrView s, out DateTimeKind value )
 		{
-			if( s.IsFront( 'U', insensitive: true ) )
+			if( s.IsFront( 'U', ignoreCase: true ) )
 			{
 				value = DateTimeKind.Utc;
 				return 1;
 			}
 
-			if( s.IsFront( 'L', insensitive: true ) )
+			if( s.IsFront( 'L', ignoreCase: true ) )
 			{
 				value = DateTimeKind.Local;
 				return 1;

@@ -64,7 +64,7 @@ namespace CU.Core {
 			if (svAt.IsEmpty) {
 				return svAt;
 			}
-			if (svAt.EndsWith(".exe", case_insens: true)) {
+			if (svAt.EndsWith(".exe", ignoreCase: true)) {
 				return svAt;
 			}
 			// A path without ".exe" gets it appended, so "C:\App\tool" is checked as
@@ -185,7 +185,7 @@ namespace CU.Core {
 		}
 
 		static private string makeExeFileName(StrView fileName) {
-			if (fileName.EndsWith(".exe", case_insens:true)) {
+			if (fileName.EndsWith(".exe", ignoreCase: true)) {
 				return fileName.ToString();
 			}
 			return fileName.ToString() + ".exe";
@@ -259,7 +259,7 @@ namespace CU.Core {
 		}
 
 		public bool IsMatch(StrView name) {
-			return name.IsEqualTo(Name, case_insens: true);
+			return name.IsEqualTo(Name, ignoreCase: true);
 		}
 
 		public void LogUsageLine() {
@@ -321,13 +321,13 @@ namespace CU.Core {
 
 		private StrView extractValue(StrView nameExt) {
 			// The switch may start with either '/' or '-'.
-			if (!nameExt.IsFront("/-", case_insens:false)) {
+			if (!nameExt.IsFront("/-", ignoreCase: false)) {
 				return StrView.Null;
 			}
 			StrView rest = nameExt.TrimLeft(1);
 			// This is a prefix match, ignoring case, so a switch named "v" also matches "/verbose"
 			// unless the rest fails the '=' or ':' check below.
-			if (!rest.StartsWith(Name, case_insens: true)) {
+			if (!rest.StartsWith(Name, ignoreCase: true)) {
 				return StrView.Null;
 			}
 			StrView valueExt = rest.TrimLeft(Name.Length).Trim();
@@ -336,7 +336,7 @@ namespace CU.Core {
 				// value.
 				return valueExt;
 			}
-			if (!valueExt.IsFront("=:", case_insens:false)) {
+			if (!valueExt.IsFront("=:", ignoreCase: false)) {
 				return StrView.Null;
 			}
 			// The value follows '=' or ':', with surrounding blanks trimmed. For example, "/out:

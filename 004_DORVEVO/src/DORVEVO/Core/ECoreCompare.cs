@@ -14,5 +14,16 @@ namespace CU.Core
 		LE,
 		LT,
 		II,
+		/// <summary>
+		/// The names other callers use for the same modes.
+		/// </summary>
+		Equal    = EQ,
+		Less     = LE,
+		Great    = GE,
+		RevLess  = LT,
+		RevGreat = GT,
+		NegEqual = II,
+		GTEq     = GE,
+		LTEq     = LE,
 	}
 }

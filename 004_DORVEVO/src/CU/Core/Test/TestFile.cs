@@ -253,14 +253,14 @@ namespace CU.Core.Test {
       StrReader rd = new StrReader((StrView)text);
       rd.Blanks.Skip();
       StrView view;
-      if (rd.Skip((StrView)LegacyDescriptionStart, matchCase:false)) {
+      if (rd.Skip((StrView)LegacyDescriptionStart, ignoreCase: true)) {
         view = rd.ReadTo(LegacyDescriptionEnd, false);
         view = view.TrimRight(2); //note, LegacyDescriptionEnd is already consumed, because it was ReadTo
         description = view.ToString();
         if (description == null) { return false; }
         rd.Blanks.Skip();
       }
-      if (rd.Skip((StrView)LegacyRuleStart, matchCase:false)) {
+      if (rd.Skip((StrView)LegacyRuleStart, ignoreCase: true)) {
         view = rd.ReadTo(LegacyRuleEnd, false);
         view = view.TrimRight(4);
         rule = view.ToString();
@@ -335,7 +335,7 @@ namespace CU.Core.Test {
     }
 
     private static bool splitRightmost(ref StrView src, out StrView rightPart, char splitChar = SplitChar_Default) {
-      var n = src.LastIndexOf(splitChar, verbose:true);
+      var n = src.LastIndexOf(splitChar);
       if (n < 0) { rightPart = StrView.Null; return false; }
 
       rightPart = src.Mid(n + 1);

@@ -343,7 +343,7 @@ namespace CU.Core.Test
                     continue;
                 }
                 if (j > 0) {
-                    if (!rd.Skip(',', throwOnError: false)) {
+                    if (!rd.Skip(',')) {
                         DebugUtil.Failed("Load failed - expected comma");
                         return false;
                     }
