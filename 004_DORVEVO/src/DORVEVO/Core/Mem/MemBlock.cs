@@ -256,6 +256,34 @@ namespace CU.Core.Mem
           return hdr->RefCount;
         }
 
+        /// <summary>
+        /// The 16-bit count shares a 32-bit word with FileID, so it changes by compare-and-swap on
+        /// that word. A count at MaxRefCount or above is locked: it no longer changes.
+        /// </summary>
+        internal static unsafe ushort IncrementRefCount(MemBlock* hdr) => changeRefCount(hdr, +1);
+        internal static unsafe ushort DecrementRefCount(MemBlock* hdr) => changeRefCount(hdr, -1);
+
+        internal static unsafe ushort SetRefCount(MemBlock* hdr, ushort refCount)
+        {
+          int* word = (int*)&hdr->myRefCount;
+          while (true) {
+            int old = Volatile.Read(ref *word);
+            if (Interlocked.CompareExchange(ref *word, (old & ~0xFFFF) | refCount, old) == old) return refCount;
+          }
+        }
+
+        private static unsafe ushort changeRefCount(MemBlock* hdr, int delta)
+        {
+          int* word = (int*)&hdr->myRefCount;
+          while (true) {
+            int old = Volatile.Read(ref *word);
+            ushort rc = (ushort)(old & 0xFFFF);
+            if (rc >= MaxRefCount) return rc;
+            ushort next = (ushort)(rc + delta);
+            if (Interlocked.CompareExchange(ref *word, (old & ~0xFFFF) | next, old) == old) return next;
+          }
+        }
+
 #endregion RefCountOps
 
 #region Block Operations
