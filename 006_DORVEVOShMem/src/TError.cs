@@ -29,6 +29,7 @@ namespace CU.ShMem
 		public string GetString() => TStringUtil.GetString(GetRange());
 		public Error GetError() => new Error(GetString());
 		public bool IsEqualTo(TErrorView other) => GetRange().IsEqual(other.GetRange());
+		public bool IsEqualTo(Error other) => GetString() == other.Text;
 
 		public override string ToString() => GetString();
 	}

@@ -42,27 +42,27 @@ namespace CU.ShMem
 			// null cannot tell them apart.
 			switch(ptr.FlatType.StorageID)
 			{
-				case (byte)ePredefFlatType.FT_None: return null;
-				case (byte)ePredefFlatType.FT_Bool: return ptr.GetBool();
-				case (byte)ePredefFlatType.FT_Byte: return ptr.GetByte();
-				case (byte)ePredefFlatType.FT_Short:return ptr.GetShort();
-				case (byte)ePredefFlatType.FT_Int: return ptr.GetInt();
-				case (byte)ePredefFlatType.FT_Long:return ptr.GetLong();
-				case (byte)ePredefFlatType.FT_Date:return ptr.GetDate();				// date
-				case (byte)ePredefFlatType.FT_DateTime:return ptr.GetDateTime();
-				case (byte)ePredefFlatType.FT_FlatType:return ptr.GetScalar<FlatType>(); 
-				case (byte)ePredefFlatType.FT_Double:return ptr.GetDouble();
+				case (byte)FlatStorageID.None: return null;
+				case (byte)FlatStorageID.Bool: return ptr.GetBool();
+				case (byte)FlatStorageID.Byte: return ptr.GetByte();
+				case (byte)FlatStorageID.Short:return ptr.GetShort();
+				case (byte)FlatStorageID.Int: return ptr.GetInt();
+				case (byte)FlatStorageID.Long:return ptr.GetLong();
+				case (byte)FlatStorageID.Date:return ptr.GetDate();				// date
+				case (byte)FlatStorageID.DateTime:return ptr.GetDateTime();
+				case (byte)FlatStorageID.FlatType:return ptr.GetScalar<FlatType>(); 
+				case (byte)FlatStorageID.Double:return ptr.GetDouble();
 
-				case (byte)ePredefFlatType.FT_Char1PtrS:				// string
+				case (byte)FlatStorageID.String:				// string
 					return ptr.GetString();
 
-				case (byte)ePredefFlatType.FT_Byte1PtrS:					// blob
+				case (byte)FlatStorageID.Blob:					// blob
 					return ptr.GetBlob();
 
-				case (byte)ePredefFlatType.FT_Err:
+				case (byte)FlatStorageID.Error:
 					return ptr.GetError();
 
-				case (byte)ePredefFlatType.FT_Char2PtrS:					// array of strings
+				case (byte)FlatStorageID.StringArray:					// array of strings
 					return ptr.GetStringArrayView().GetStringArray();
 
 				default: return null;

@@ -717,7 +717,7 @@ namespace CU.ShMem
 		FlatPtr myPtr;
 
 		public TScalarArrayView(FlatPtr ptr) => myPtr = ptr;
-		public TScalarArrayView(FlatHandle hBlk) => myPtr = hBlk;
+		public TScalarArrayView(FlatHandle hBlk) => myPtr = new FlatPtr(hBlk);
 
 		public FlatPtr FlatPtr => myPtr;
 		public FlatHandle FlatHandle => myPtr.Handle;
