@@ -119,15 +119,13 @@ namespace CU.RegUtil
 
 		public static string GetUninstallStringLM(string progName)
 		{
-			var root    = TRegRoot.LM;
-			var filter	= root.X6432;
+			var filter	= TRegRoot.LM.X6432;
 			return getAnyUninstallStringFor(progName);
 		}
 
 		public static string GetUninstallStringCU(string progName)
 		{
-			var root    = TRegRoot.CU;
-			var filter	= root.X6432;
+			var filter	= TRegRoot.CU.X6432;
 			return getAnyUninstallStringFor(progName);
 		}
 

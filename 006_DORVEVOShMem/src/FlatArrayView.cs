@@ -18,7 +18,7 @@ namespace CU.ShMem {
 
 		public FlatType ArrayType => IsNull ? FlatType.None : myPtr.ArrayPtr->ArrayType;
 		public FlatType ItemType  => IsNull ? FlatType.None : (FlatType)myPtr.ArrayPtr->ItemStorageID;
-		public uint     ItemSize  => IsNull ? 0 : myPtr.ArrayPtr->ItemSize;
+		public uint     ItemSize  => IsNull ? 0u : myPtr.ArrayPtr->ItemSize;
 		/// <summary>
 		/// Unlike the other members, Count has no null check and reads the header directly.
 		/// </summary>

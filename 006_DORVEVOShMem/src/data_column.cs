@@ -238,7 +238,7 @@ public class TDataColumnSet : TFlatObjectProxyT<DataColumnSetView>  {
     myResultBuilder = new VarArrayBuilder( ) ;
     myResultBuilder.Append( myColumnNames ) ;
     myResultBuilder.Append( myColumns ) ;
-    SetInner( myResultBuilder, inFlatPtr:false ) ;
+    SetInner( myResultBuilder, false ) ;
   }
   /// <summary>
   /// The inner object is released first, then each builder; nulling the fields makes a second

@@ -73,7 +73,7 @@ namespace CU.Core
 		public static int BinaryLT<T>(ICoreArrayViewT<T> arr, T value, IComparer<T> comparer = null) {
 			return BinarySearch(arr,value,comparer).IndexLT();
 		}
-		public static int Binary<T>(ICoreArrayViewT<T> arr, T value, ECoreCompare cf, IComparer<T> comparer = null) {
+		public static int Binary<T>(ICoreArrayViewT<T> arr, T value, ECoreCompare cf = ECoreCompare.EQ, IComparer<T> comparer = null) {
 			return BinarySearch(arr,value,comparer).Index(cf,arr.Count);
 		}
 		/// <summary>Uses binary search assuming array is sorted. Returns valid index only if value doesn't exist.</summary>
