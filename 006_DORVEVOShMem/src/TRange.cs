@@ -235,6 +235,12 @@ namespace CU.ShMem
       }
       public static TRange<T> Null => default(TRange<T>);
 
+      /// <summary>Sets every item to value.</summary>
+      public void Fill(T value)
+      {
+         for (uint i = 0; i < myItemCount; ++i) myPtrBegin[i] = value;
+      }
+
       public T[] GetArray()
       {
          if(IsNull)
