@@ -32,7 +32,7 @@ namespace CU.Core
 
 		public void Clear()
 		{
-			myDstArray.Clear();
+			((ICoreSortedArray)myDstArray).Clear();
 		}
 
 		public void InsertAt(int index, T value)

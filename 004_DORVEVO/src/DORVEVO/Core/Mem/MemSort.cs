@@ -53,7 +53,7 @@ namespace CU.Core.Mem
                 int cmp = comparer.Compare(value, arr.GetAt(mid));
 
                 if (cmp == 0)
-                    return new BinarySearchResult(mid, wasFound: true);
+                    return new BinarySearchResult(mid, isEq: true);
 
                 if (cmp < 0)
                     end = mid - 1;
@@ -63,7 +63,7 @@ namespace CU.Core.Mem
             
             // When not found, begin is the insertion point that keeps the order, e.g. searching 4
             // in [1,3,5] gives 2.
-            return new BinarySearchResult(begin, wasFound: false);
+            return new BinarySearchResult(begin, isEq: false);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace CU.Core.Mem
             }
 
             var ptr = MemPtr.AllocOrThrow(DataSizeFor(s));
-            ptr.SetTypeInfo(TypeID);
+            ptr.SetTypeInfo(TypeID, HasDestructor);
             Write(ptr, s);
             return ptr;
         }
