@@ -4,7 +4,6 @@ using System.Windows;
 using UI.Common.Data;
 using UI.Common.Data.EventArgs;
 using UI.Common.Data.Interfaces;
-using UI.Core.Utils;
 
 namespace UI.Common.Controls {
     public partial class FormulaSelectionWindow : Window {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UI.Common.Data.Interfaces;
+using Parser = CommonUtility.Parser;
 
 namespace UI.Common.Data
 {

@@ -1,4 +1,3 @@
-using UI.Common.Data.Repository;
 
 namespace UI.Common.Data.EventArgs
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using UI.Common.Data;
 using UI.Common.Data.Interfaces;
+using Parser = CommonUtility.Parser;
 
 namespace UI.FormulaBuilder.Model.Implementations
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UI.Common.Data.Interfaces;
+using Parser = CommonUtility.Parser;
 using UI.Common.Data;
 
 namespace UI.FormulaBuilder.Model.Implementations
