@@ -35,7 +35,7 @@ namespace UI.Managers
         const string _defaultsFileName = "FixedIncomeDefaultParams.json";
 
         private XLFixedIncomeParams myRq;
-        private FixedIncome myView;
+        private UI.FixedIncome.FixedIncome myView;
         private FixedIncomeProgress myProgessDlg;
         private FixedIncomeTableSvc myService;
 
@@ -62,7 +62,7 @@ namespace UI.Managers
 
             CommonUIDataService.Instance.GetFields(FieldType.FixedIncome);
 
-            myView = new FixedIncome(owner, myRq, RetrieveData);
+            myView = new UI.FixedIncome.FixedIncome(owner, myRq, RetrieveData);
 
             // Without a WPF owner the dialog is parented to the spreadsheet's main window handle
             // so that it stays in front of it.

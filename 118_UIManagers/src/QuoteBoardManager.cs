@@ -11,6 +11,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
 using UI.Common.Controls;
+using ProgressWindow = UI.Common.Controls.ProgressWindow;
 using UI.Common.Data;
 using UI.Common.Services;
 using UI.QuoteBoard;

@@ -18,7 +18,7 @@ namespace UI.Managers
 	/// Manager for the waterfall trades view; default settings come from
 	/// WaterfallDefaultParams.json and results are a matrix.
 	/// </summary>
-	public class WaterfallManager : BaseManager<Waterfall, WaterfallXL, WaterfallParams, WaterfallParamsView, TVarView>
+	public class WaterfallManager : BaseManager<UI.Waterfall.Waterfall, WaterfallXL, WaterfallParams, WaterfallParamsView, TVarView>
 	{
 		public WaterfallManager ()
 			: base (@"WaterfallDefaultParams.json", UI.Common.Data.FieldType.Matrix)

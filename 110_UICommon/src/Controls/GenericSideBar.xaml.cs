@@ -9,7 +9,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using UI.Common.Data;
-using UI.Common.Manager;
 using UI.Core;
 
 namespace UI.Common.Controls {

@@ -1,5 +1,4 @@
 using DORLABEX.Base.Enums;
-using Extensions;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,5 @@
-using ICE.PD.Common.Data.TimeAndSales;
 using System;
 using System.Collections.Generic;
-using UI.Common.UI;
 
 namespace UI.Common.Data
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UI.Common.Properties;
 using CU.ShMem;
 
 namespace UI.Common.Data {

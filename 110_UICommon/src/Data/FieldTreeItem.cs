@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using UI.Common.ViewModel;
 using XL.Common;
-using XL.Common.Data;
-using XL.Common.Utils;
 
 namespace UI.Common.Data
 {

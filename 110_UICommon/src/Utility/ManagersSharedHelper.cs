@@ -10,7 +10,6 @@ using DORLABEX.Base.Enums;
 using DORLABEX.Base.Excel;
 using DL.GL.SSRS;
 using DL.Miscellaneous.Base;
-using UI.Core.Properties;
 using XL.Common.ICEService;
 
 namespace UI.Common.Utility
