@@ -1,6 +1,5 @@
 using CU.Core;
 using CU.ShMem;
-using CU.WPF.Adapters.CollectionAdapters;
 using DORLABEX.Base;
 using DORLABEX.Base.Enums;
 using DORLABEX.Base.TimeSeries;
@@ -11,7 +10,7 @@ using System.Text;
 using UI.Common.Utility;
 using UI.TimeSeries;
 using XL.Common.Enums;
-using XL.Common.Extensions;
+using static XL.Common.Extensions;
 
 namespace UI.Managers
 {
