@@ -16,7 +16,6 @@ using UI.Common.Interfaces;
 using UI.Core;
 using UI.QuoteBoard.Model;
 using DORLABEX.Common;
-using UI.Common.ViewModels;
 
 namespace UI.QuoteBoard
 {

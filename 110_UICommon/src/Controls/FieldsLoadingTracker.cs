@@ -1,6 +1,5 @@
 using System.Threading;
 
-using UI.Common.ViewModels;
 
 namespace UI.Common.Controls
 {
