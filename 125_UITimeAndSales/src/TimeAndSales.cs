@@ -14,7 +14,6 @@ using System.Windows.Input;
 using UI.Common;
 using UI.Common.Controls;
 using UI.Common.Data;
-using UI.Common.Functional;
 using UI.Common.Interfaces;
 using UI.Core;
 using XL.Common;

@@ -32,6 +32,13 @@ namespace UI.Common.Controls
         /// <summary>Set by the owner's loading tracker: true once no row is still loading its fields.</summary>
         public static Func<bool> AreAllFieldsLoaded { get; set; }
 
+        /// <summary>The values of ShowDescriptionMode: the symbol alone, or with its description.</summary>
+        public static class ShowDescriptionType
+        {
+            public const int SymbolOnly = 1;
+            public const int FullDescription = 2;
+        }
+
         public string Name { get; set; }
 
         public ItemListViewModel ItemList { get; } = new ItemListViewModel();

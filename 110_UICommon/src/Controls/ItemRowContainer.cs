@@ -39,7 +39,7 @@ namespace UI.Common.Controls
 
         public FieldType FieldType { get; set; }
 
-        /// <summary>1 shows the symbols only, 2 with their descriptions.</summary>
+        /// <summary>An ItemRow.ShowDescriptionType value: 1 the symbols only, 2 with their descriptions.</summary>
         public int ShowDescriptionMode { get; set; } = 1;
 
         public string DefaultRowItemsFileName { get; set; }
