@@ -65,16 +65,8 @@ namespace UI.Common.Data
         {
             if (element.Name != XMLName) return null;
             var item = new FormulaItem();
-            Read(item, element);
+            FormulaItemReader.Read(item, element);
             return item;
-        }
-
-        protected static void Read(FormulaItem item, XElement element)
-        {
-            item.ID = (string)element.Attribute("ID");
-            item.Definition = (string)element.Attribute("Definition");
-            item.Description = (string)element.Attribute("Description");
-            item.FormulaType = (string)element.Attribute("FormulaType");
         }
     }
 
