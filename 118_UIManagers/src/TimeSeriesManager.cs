@@ -26,7 +26,6 @@ using UI.Common.Utility;
 using UI.TimeSeries;
 using Application = System.Windows.Application;
 using XLPosition = XL.Common.Params.XLPosition;
-using XLRange = XL.Common.Params.XLRange;
 
 namespace UI.Managers
 {

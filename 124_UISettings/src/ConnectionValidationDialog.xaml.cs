@@ -1,7 +1,5 @@
 using CU.RegUtil;
-using CU.WPF.UIHelpers.Constants;
 using CommonUtility;
-using DradaVo.Core.Constants;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
