@@ -777,7 +777,7 @@ namespace UI.QuoteBoard
             // treeData.
             if (symbolFilter != null)
             {
-                symbolFilter.SetFilterTree(treeData);
+                symbolFilter.SetFilterTree(treeData, treeData == null);
             }
         }
 
