@@ -9,7 +9,6 @@ using DORLABEX.Common.ShMem;
 using DORLABEX.ConnectionManager.Factory.ELJ;
 using DORLABEX.Core;
 using DORLABEX.Core.Indexing;
-using DORLABEX.Providers.Common.Responses;
 using DORLABEX.Providers.Common.Services;
 
 namespace DORLABEX.Providers.ELJProvider.Services

@@ -2,7 +2,6 @@ using CU.ShMem;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.MELVORIX.Requests;
 using DORLABEX.ConnectionManager.Factory.ELJ;
-using DORLABEX.Providers.Common.Responses;
 using DORLABEX.Providers.Common.Services;
 
 namespace DORLABEX.Providers.ELJProvider.Services

@@ -12,7 +12,6 @@ using DORLABEX.Common;
 using DORLABEX.ConnectionManager.Factory.Common;
 using DORLABEX.ConnectionManager.Factory.ELJ;
 using DORLABEX.Core;
-using DORLABEX.Providers.Common.Responses;
 using DORLABEX.Providers.Common.Services;
 
 namespace DORLABEX.Providers.ELJProvider.Services

@@ -7,7 +7,6 @@ using DORLABEX.Clients.Common.Responses;
 using DORLABEX.Clients.MELVORIX.Requests;
 using DORLABEX.ConnectionManager.Factory.ELJ;
 using DORLABEX.Core;
-using DORLABEX.Providers.Common.Responses;
 using DORLABEX.Providers.Common.Services;
 
 namespace DORLABEX.Providers.ELJProvider.Services

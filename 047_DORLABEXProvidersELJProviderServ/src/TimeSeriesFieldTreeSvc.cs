@@ -8,7 +8,6 @@ using DORLABEX.Clients.MELVORIX.Requests;
 using DORLABEX.Common;
 using DORLABEX.Common.DLValues;
 using DORLABEX.ConnectionManager.Factory.ELJ;
-using DORLABEX.Providers.Common.Responses;
 using DORLABEX.Providers.Common.Services;
 
 namespace DORLABEX.Providers.ELJProvider.Services

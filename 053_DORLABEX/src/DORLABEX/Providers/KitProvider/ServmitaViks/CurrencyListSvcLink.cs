@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml;
 
 using DORLABEX.Clients.Common.Requests;
-using DORLABEX.Providers.Common.Polling;
 using DORLABEX.ConnectionManager.Factory.Common;
 
 using DORLABEX.Base.Conversion;
