@@ -1,6 +1,5 @@
 using CU.ShMem;
 using DORLABEX.Clients.CScreen.Requests;
-using DORLABEX.Common.Schemas;
 using DORLABEX.Common;
 using DORLABEX.ConnectionManager.Factory.CScreen;
 using DORLABEX.Providers.Common.Services;

@@ -2,7 +2,6 @@ using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Clients.CScreen.Requests;
 using DORLABEX.ConnectionManager.Factory.CScreen;
-using DORLABEX.Common.Schemas;
 using DORLABEX.Providers.Common.Services;
 
 namespace DORLABEX.Providers.CScreenProvider.Services

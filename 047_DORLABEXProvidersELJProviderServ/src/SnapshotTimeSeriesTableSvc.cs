@@ -5,10 +5,8 @@ using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.Common.Responses;
 using DORLABEX.Clients.MELVORIX.Requests;
 using DORLABEX.Common;
-using DORLABEX.Common.ShMem;
 using DORLABEX.ConnectionManager.Factory.ELJ;
 using DORLABEX.Core;
-using DORLABEX.Core.Indexing;
 using DORLABEX.Providers.Common.Services;
 
 namespace DORLABEX.Providers.ELJProvider.Services

@@ -1,12 +1,9 @@
-using com.dallezo.jmaf.activetable;
-using com.dallezo.jmaf.collections;
 using com.dallezo.jmaf.tuple;
 using CU;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.Common.Responses;
-using DORLABEX.Clients.Common.Schema;
 using DORLABEX.Clients.MELVORIX.Requests;
 using DORLABEX.Common;
 using DORLABEX.ConnectionManager.Factory.Common;

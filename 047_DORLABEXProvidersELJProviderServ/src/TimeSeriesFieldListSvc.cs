@@ -1,5 +1,4 @@
 using com.dallezo.jmaf.charts;
-using com.dallezo.jmaf.collections;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Clients.Common.Interfaces;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using CU.Core.SDKExt;
 using CU.ShMem;
 
 using DORLABEX.Common.Attributes;

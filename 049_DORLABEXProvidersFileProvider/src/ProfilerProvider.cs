@@ -1,6 +1,5 @@
 using CU.ShMem;
 using DORLABEX.Common;
-using DORLABEX.Common.Utilities;
 using DORLABEX.Common.Attributes;
 using DORLABEX.Common.Processors;
 using DORLABEX.Common.Services;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DORLABEX.Common;
-using DORLABEX.Common.Utilities;
 using DORLABEX.Common.Attributes;
 using DORLABEX.Common.Processors;
 using DORLABEX.Common.Services;

@@ -12,7 +12,6 @@ using DORLABEX.Base;
 using DORLABEX.Base.Enums;
 using CU.ShMem;
 using DORLABEX.ConnectionManager.Factory.IDAPI;
-using DORLABEX.Clients.Common;
 using DalleZo.Avalanche;
 using DalleZo.Utility;
 using DORLABEX.Base.ProviderKit;

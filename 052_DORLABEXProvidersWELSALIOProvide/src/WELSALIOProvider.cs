@@ -1,6 +1,5 @@
 using System;
 using CU.ShMem;
-using DORLABEX.Clients.Common;
 using DORLABEX.Clients.WELSALIO;
 using DORLABEX.Common.Processors;
 using DORLABEX.ConnectionManager.Factory;

@@ -3,7 +3,6 @@ using CU.ShMem;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.Recognition.Requests;
 using DORLABEX.ConnectionManager.Factory.Recognition;
-using DORLABEX.ConnectionManager.Models.Recognition;
 using DORLABEX.Providers.Common.Services;
 
 namespace DORLABEX.Providers.RecognitionProvider.Services

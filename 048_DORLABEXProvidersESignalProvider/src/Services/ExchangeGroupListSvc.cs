@@ -1,6 +1,5 @@
 using DORLABEX.Clients.ESignal;
 using DORLABEX.Clients.ESignal.Requests;
-using DORLABEX.Common.Extensions;
 using DORLABEX.ConnectionManager.Factory.Common;
 using CU.ShMem;
 using DORLABEX.Clients.Common.Interfaces;

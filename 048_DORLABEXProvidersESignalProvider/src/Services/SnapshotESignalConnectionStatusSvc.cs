@@ -1,10 +1,8 @@
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.ESignal;
 using DORLABEX.Clients.ESignal.Requests;
-using DORLABEX.Common.Extensions;
 using DORLABEX.ConnectionManager.Factory.Common;
 using CU.ShMem;
-using DORLABEX.Clients.Common.Extensions;
 using DORLABEX.Providers.Common.Services;
 using DORLABEX.ConnectionManager.Factory.ESignal;
 

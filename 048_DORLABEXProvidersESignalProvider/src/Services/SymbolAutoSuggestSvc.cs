@@ -1,11 +1,10 @@
 using CU.ShMem;
 using DORLABEX.Base;
-using DORLABEX.Clients.Common;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.ESignal;
 using DORLABEX.Clients.ESignal.Requests;
 using DORLABEX.Common.DLValues;
-using DORLABEX.Common.Extensions;
+using static DORLABEX.Common.Extensions;
 using DORLABEX.ConnectionManager.Factory.Common;
 using DORLABEX.ConnectionManager.Factory.ESignal;
 using DORLABEX.Core;

@@ -9,7 +9,6 @@ using DORLABEX.Clients.MELVORIX;
 using DORLABEX.Clients.MELVORIX.Requests;
 using DORLABEX.Common;
 using DORLABEX.Common.Attributes;
-using DORLABEX.Common.DLFields;
 using DORLABEX.Common.Helpers;
 using DORLABEX.Common.Services;
 using DORLABEX.ConnectionManager.Factory.ELJ;

@@ -12,8 +12,6 @@ using DORLABEX.ConnectionManager.Factory.Common;
 using DORLABEX.ConnectionManager.Factory.IDAPI;
 using DORLABEX.IDAPI.Interfaces;
 using DORLABEX.Recognition.Data;
-using DORLABEX.Recognition.Presenter;
-using DORLABEX.Recognition.TimeSeries.DefaultFieldPresenters;
 
 namespace DORLABEX.Providers.KitProvider
 {

@@ -2,7 +2,6 @@ namespace DORLABEX.Providers.KitProvider
 {
     using System;
     using DORLABEX.Providers.Common;
-    using DORLABEX.Clients.Kit.Interfaces;
     using DalleZo.Avalanche.TimeSeriesSuite;
 
 

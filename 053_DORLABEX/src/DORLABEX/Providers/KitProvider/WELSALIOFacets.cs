@@ -4,7 +4,6 @@ using System.Linq;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.ExpressionFunctions;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.SecuritySuite;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Utility;
 using DORLABEX.ConnectionManager.Factory.WELSALIO;

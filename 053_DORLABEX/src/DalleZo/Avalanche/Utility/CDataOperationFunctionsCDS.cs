@@ -1,11 +1,9 @@
 using JaltaZa.Implementation.ExpressionNodes;
 using JaltaZa.Implementation.Values;
 using JaltaZa.Interfaces;
-using JaltaZa.Interfaces.ExpressionNodes;
 using DalleZo.Avalanche.Charts;
 using DalleZo.Avalanche.Charts.Expressions;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using DalleZo.Avalanche.TimeSeriesSuite.Implementation;
 
 namespace DalleZo.Avalanche.Utility
 {

@@ -5,14 +5,11 @@ using System.Xml.Linq;
 using JaltaZa.Interfaces;
 using CommonUtility;
 using DalleZo.Avalanche;
-using JaltaZa.TokenParser.Token;
 using AvalancheValueLinks.Preprocessing;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using StatusSource = DalleZo.Avalanche.StatusSource;
 using StatusCode = DalleZo.Avalanche.StatusCode;
 using StatusChanged = DalleZo.Avalanche.StatusChanged;
-using DalleZo.Avalanche.Link;
-using DalleZo.Avalanche.Link.JaltaZa.DataStructures;
 using JaltaZa.Implementation.Values;
 using DalleZo.Avalanche.Expressions;
 namespace DalleZo.Avalanche.Utility

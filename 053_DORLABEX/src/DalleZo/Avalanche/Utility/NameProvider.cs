@@ -2,7 +2,6 @@ using JaltaZa.Interfaces;
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using DalleZo.Avalanche.TimeSeriesSuite.Studies.StandardStudies;
 
 namespace DalleZo.Avalanche.Utility
 {

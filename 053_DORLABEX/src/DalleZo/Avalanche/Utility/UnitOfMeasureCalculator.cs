@@ -1,5 +1,4 @@
 using JaltaZa.Interfaces;
-using JaltaZa.Interfaces.Values;
 using System;
 using System.Collections.Generic;
 using System.Linq;

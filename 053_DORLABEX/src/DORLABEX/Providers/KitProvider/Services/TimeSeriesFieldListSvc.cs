@@ -4,7 +4,6 @@ using DORLABEX.Clients.Kit.Requests;
 using DORLABEX.ConnectionManager.Factory.Kit;
 using DORLABEX.Providers.Common.Services;
 using DORLABEX.IDAPI.Interfaces.Kit;
-using DORLABEX.Recognition.Data.IntraDay;
 using DORLABEX.Base;
 
 using QFIELD = DORLABEX.Clients.Common.QUERY_FIELD;

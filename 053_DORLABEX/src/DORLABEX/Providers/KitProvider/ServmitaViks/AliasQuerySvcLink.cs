@@ -8,7 +8,6 @@ using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
 
 using CU.ShMem;
-using CU.ShMem.Proxyable;
 
 using QFIELD = DORLABEX.Clients.Common.QUERY_FIELD;
 using CommonUtility;

@@ -7,7 +7,6 @@ using DORLABEX.ConnectionManager.Factory;
 
 using DORLABEX.Base.AutoUpdate;
 using CU.ShMem;
-using CU.ShMem.Proxyable;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {

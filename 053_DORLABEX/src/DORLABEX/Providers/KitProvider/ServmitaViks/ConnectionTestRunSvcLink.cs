@@ -5,7 +5,6 @@ using DORLABEX.ConnectionManager.Factory;
 
 using DORLABEX.Base.Connection;
 using CU.ShMem;
-using CU.ShMem.Proxyable;
 
 using CommonUtility;
 

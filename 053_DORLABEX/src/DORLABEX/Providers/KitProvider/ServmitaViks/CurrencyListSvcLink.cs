@@ -13,7 +13,6 @@ using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.Forex;
 
 using CU.ShMem;
-using CU.ShMem.Proxyable;
 
 using QFIELD = DORLABEX.Clients.Common.QUERY_FIELD;
 using CommonUtility;

@@ -1,12 +1,10 @@
 using System;
 
 using CU.ShMem;
-using CU.ShMem.Proxyable;
 
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.Utility;
-using DalleZo.Avalanche.Spreads;
 
 using DORLABEX.Base.DataPoint;
 using DORLABEX.Clients.Common.Requests;

@@ -5,7 +5,6 @@ using JaltaZa.Interfaces;
 using JaltaZa.Implementation.Values;
 
 using CU.ShMem;
-using CU.ShMem.Proxyable;
 
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.Utility;

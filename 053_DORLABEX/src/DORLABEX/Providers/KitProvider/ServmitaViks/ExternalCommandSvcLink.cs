@@ -6,7 +6,6 @@ using DORLABEX.ConnectionManager.Factory;
 using DORLABEX.Base.Misc;
 
 using CU.ShMem;
-using CU.ShMem.Proxyable;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {

@@ -1,6 +1,5 @@
 using CU.ShMem;
 using DORLABEX.Base;
-using DORLABEX.Base.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,15 +12,11 @@ using DalleZo.Avalanche.HistoricRecord;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using JaltaZa.Implementation.Values;
 using JaltaZa.Implementation.ExpressionNodes;
-using JaltaZa.Implementation.Functions;
-using DalleZo.Avalanche.Value;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Utility.DataCache;
 using DORLABEX.Base.Enums;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
 using Date = DalleZo.Utility.Date;
-using DalleZo.Avalanche.Expressions.ExpressionFunctions;
 using DORLABEX.Base.FormulaBuilder;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks

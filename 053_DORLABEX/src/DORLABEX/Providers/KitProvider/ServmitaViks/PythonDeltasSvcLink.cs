@@ -1,7 +1,5 @@
 using CU.ShMem;
 using DORLABEX.Base.Quotes;
-using DORLABEX.Common.Enums;
-using DORLABEX.Providers.KitProvider.Internal;
 using DORLABEX.Providers.KitProvider.Utility;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks

@@ -7,11 +7,9 @@ using DORLABEX.Base.Quotes;
 
 using CommonUtility;
 using CU.Core;
-using CU.DalleZo;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.SymbolSupport;
 using DalleZo.Utility;
 using DalleZo.Avalanche.BlackScholes;
 

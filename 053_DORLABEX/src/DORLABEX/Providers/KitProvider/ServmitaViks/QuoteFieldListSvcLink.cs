@@ -5,13 +5,10 @@ using DORLABEX.Base.Quotes;
 
 using CommonUtility;
 using CU.Core;
-using CU.DalleZo;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.SymbolSupport;
 using DalleZo.Utility;
-using CU.Connection;
 using DalleZo.Avalanche.BlackScholes;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks

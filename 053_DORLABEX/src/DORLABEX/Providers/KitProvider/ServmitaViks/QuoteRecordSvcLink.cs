@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using CU.Base;
 using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
 using RenviRio;

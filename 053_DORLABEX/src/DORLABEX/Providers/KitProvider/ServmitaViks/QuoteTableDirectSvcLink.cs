@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ShMem = CU.ShMem;
 using RenviRio;
-using CU.Base;
 
 using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
@@ -15,7 +14,6 @@ using CommonUtility;
 
 using DalleZo.Utility;
 using DalleZo.Avalanche;
-using DORLABEX.Providers.Base;
 
 using Kit = DalleZo.Avalanche.KitSupport.Kit;
 

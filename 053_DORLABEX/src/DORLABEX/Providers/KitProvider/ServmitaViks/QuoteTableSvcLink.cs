@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using CU.Base;
 using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
 using ShMem = CU.ShMem;

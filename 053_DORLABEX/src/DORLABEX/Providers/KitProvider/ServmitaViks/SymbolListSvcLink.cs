@@ -7,17 +7,14 @@ using System.Collections.Generic;
 using System.Linq;
 
 using CommonUtility;
-using CU.Base;
 using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
-using DORLABEX.Base.Support;
 using RenviRio;
 
 using Kit = DalleZo.Avalanche.KitSupport.Kit;
 using ShMem = CU.ShMem;
 using DORLABEX.Base.SymbolSearch;
 using CU.ShMem;
-using DORLABEX.Base.Lists;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {

@@ -4,10 +4,8 @@ using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.SymbolSearch;
 using System.Linq;
 
-using CU.Base;
 using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
-using DORLABEX.Base.Support;
 using RenviRio;
 
 using Kit = DalleZo.Avalanche.KitSupport.Kit;

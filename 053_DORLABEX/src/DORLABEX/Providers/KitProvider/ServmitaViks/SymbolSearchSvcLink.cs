@@ -4,7 +4,6 @@ using System.Linq;
 using CommonUtility;
 using CU.ShMem;
 using DORLABEX.Base.SymbolSearch;
-using DORLABEX.Base.TSymbolSearch;
 using DORLABEX.Common.DLValues;
 using DalleZo.Avalanche.SymbolSearch;
 

@@ -12,8 +12,6 @@ using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.ProxyKitSupport;
 using DalleZo.Avalanche.RecordSuite;
 using com.dallezo.jmafkit.marketcenter.liberator;
-using DalleZo.Utility.Logger;
-using SMTypes;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {

@@ -6,9 +6,6 @@ using CU.ShMem;
 using System;
 using System.Collections.Generic;
 using DORLABEX.Base.TimeSeries;
-using DalleZo.Avalanche.RecordSuite.Fields;
-using DalleZo.Avalanche.FieldOperations;
-using DalleZo.Avalanche.FieldOperations.FieldComparers;
 using CommonUtility;
 using DalleZo.Avalanche.HistoricRecord;
 using CU;
@@ -16,8 +13,6 @@ using DalleZo.Avalanche.TimeSeriesSuite;
 using System.Linq;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.Expressions;
-using DalleZo.Avalanche.Advanced;
-using DalleZo.Utility.Logging;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {
