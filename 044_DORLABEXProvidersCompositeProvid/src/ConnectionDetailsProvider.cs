@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.ProviderKit;
 using DORLABEX.Common.Attributes;

@@ -5,7 +5,6 @@ using DORLABEX.Common;
 using DORLABEX.Common.Attributes;
 using DORLABEX.Common.Processors;
 using DORLABEX.Common.Services;
-using DORLABEX.ConnectionManager.Factory;
 using DORLABEX.ConnectionManager.Factory.Common;
 using DORLABEX.ConnectionManager.Factory.SSO;
 using DORLABEX.ConnectionManager.Factory.Zephyr;

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
-using CU.Core.Branding;
+using static CU.Core.Branding;
 using CU.ShMem;
 
 using DORLABEX.Base;

@@ -2,6 +2,7 @@ using System;
 using com.dallezo.jmaf.charts;
 using DORLABEX.Base.Enums;
 using DORLABEX.Core;
+using DLAggregation = DORLABEX.Core.DLAggregation;
 
 namespace DORLABEX.Providers.ELJProvider
 {

@@ -468,9 +468,9 @@ namespace DORLABEX.Providers.ELJProvider
         /// The client is created on first access and reuses one connector from the shared
         /// connection manager.
         /// </summary>
-        protected internal Clients.ELJ.Client SMClient { get { return smClient.Value; } }
-        private readonly Lazy<Clients.ELJ.Client> smClient
-            = new Lazy<Clients.ELJ.Client>(() => new Clients.ELJ.Client(ConnectionManager.Factory.ConnectionManager.Instance.Get<IELJConnector>()));
+        protected internal Clients.MELVORIX.Client SMClient { get { return smClient.Value; } }
+        private readonly Lazy<Clients.MELVORIX.Client> smClient
+            = new Lazy<Clients.MELVORIX.Client>(() => new Clients.MELVORIX.Client(ConnectionManager.Factory.ConnectionManager.Instance.Get<IELJConnector>()));
 
         /// <summary>
         /// The base class gets its own connector from the connection manager, separate from the

@@ -7,7 +7,6 @@ using DalleZo.Avalanche.Charts;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using DORLABEX.ConnectionManager.Factory;
 using DORLABEX.ConnectionManager.Factory.Common;
 using DORLABEX.ConnectionManager.Factory.IDAPI;
 using DORLABEX.IDAPI.Interfaces;

@@ -6,6 +6,8 @@ using DORLABEX.Recognition.TimeSeries;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.TimeSeriesSuite;
+using HistoryTimeSeries = DalleZo.Avalanche.TimeSeriesSuite.HistoryTimeSeries;
+using TimeSeriesFacet = DalleZo.Avalanche.TimeSeriesSuite.TimeSeriesFacet;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

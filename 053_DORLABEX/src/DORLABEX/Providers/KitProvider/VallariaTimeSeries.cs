@@ -7,6 +7,7 @@ using DORLABEX.Recognition.TimeSeries;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Avalanche.TimeSeriesSuite;
+using HistoryTimeSeries = DalleZo.Avalanche.TimeSeriesSuite.HistoryTimeSeries;
 using DORLABEX.Core;
 
 namespace DORLABEX.Providers.KitProvider

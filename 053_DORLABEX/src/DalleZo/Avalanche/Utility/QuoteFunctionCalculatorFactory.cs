@@ -2,11 +2,6 @@ using JaltaZa.Interfaces;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.SymbolSearch;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using Capabilities = DalleZo.Avalanche.Utility.RtdConnectorServer.Capabilities;
-using KillSwitch = DalleZo.Avalanche.SessionCapabilities.KillSwitch;
-using Kit = DalleZo.Avalanche.Fundamental.Kit;
-using SessionParameters = DalleZo.Avalanche.RTDConnector.SessionParameters;
-using Symbol = DalleZo.Avalanche.Fundamental.Symbol;
 
 namespace DalleZo.Avalanche.Utility
 {

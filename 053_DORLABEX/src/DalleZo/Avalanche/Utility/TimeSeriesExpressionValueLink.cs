@@ -4,9 +4,6 @@ using System.Linq;
 using DORLABEX.Providers.KitProvider;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using Capabilities = DalleZo.Avalanche.Utility.RtdConnectorServer.Capabilities;
-using Kit = DalleZo.Avalanche.Fundamental.Kit;
-using SessionParameters = DalleZo.Avalanche.RTDConnector.SessionParameters;
 
 namespace DalleZo.Avalanche.Utility
 {

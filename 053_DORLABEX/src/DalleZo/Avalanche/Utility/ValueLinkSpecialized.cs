@@ -11,7 +11,6 @@ namespace DalleZo.Avalanche.Utility
 	using DalleZo.Avalanche.HistoricRecord;
 	using DalleZo.Avalanche.RecordSuite;
 	using DalleZo.Avalanche.TimeSeriesSuite;
-	using Providers.KitProvider;
 	using System;
 	using System.Collections.Generic;
 	using System.Globalization;

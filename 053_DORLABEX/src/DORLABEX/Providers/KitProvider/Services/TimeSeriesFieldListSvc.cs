@@ -6,7 +6,6 @@ using DORLABEX.Providers.Common.Services;
 using DORLABEX.IDAPI.Interfaces.Kit;
 using DORLABEX.Base;
 
-using QFIELD = DORLABEX.Clients.Common.QUERY_FIELD;
 using CU.ShMem;
 
 

@@ -9,7 +9,6 @@ using DalleZo.Avalanche.KitSupport;
 
 using CU.ShMem;
 
-using QFIELD = DORLABEX.Clients.Common.QUERY_FIELD;
 using CommonUtility;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks

@@ -14,7 +14,6 @@ using DalleZo.Avalanche.Forex;
 
 using CU.ShMem;
 
-using QFIELD = DORLABEX.Clients.Common.QUERY_FIELD;
 using CommonUtility;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks

@@ -20,7 +20,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         private string myErrorMessage = "";
 
 
-        public OptionExpirationsList(KitSupport.Kit kit, string root, char listType)
+        public OptionExpirationsList(DalleZo.Avalanche.KitSupport.Kit kit, string root, char listType)
         {
             // Walks through the proxy wrappers until one implements IOptionChainFacet. If none
             // does, myOCFct is null.

@@ -4,6 +4,7 @@ using System.Linq;
 using CommonUtility;
 using CU.ShMem;
 using DORLABEX.Base.SymbolSearch;
+using static DORLABEX.Base.TSymbolSearch;
 using DORLABEX.Common.DLValues;
 using DalleZo.Avalanche.SymbolSearch;
 
