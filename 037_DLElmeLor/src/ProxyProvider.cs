@@ -1,7 +1,7 @@
 using System;
 using CU.Core;
 using DORLABEX.Core;
-using DORLABEX.Providers.MELVORIXProvider;
+using DORLABEX.Providers.ELJProvider;
 
 namespace DL.ElmeLor
 {

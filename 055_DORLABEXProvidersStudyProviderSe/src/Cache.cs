@@ -5,7 +5,6 @@ using System.Linq;
 using CU.ShMem;
 using DORLABEX.Common.Processors;
 using ExpressionEngine.Interfaces;
-using ExpressionEngine.Utils;
 
 namespace DORLABEX.Providers.StudyProvider.Services
 {

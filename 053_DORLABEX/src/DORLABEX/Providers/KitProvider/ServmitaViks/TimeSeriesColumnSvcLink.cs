@@ -6,7 +6,6 @@ using CommonUtility;
 using CU;
 using System;
 using System.Linq;
-using ValueHelpers = CU.ValueHelpers;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {

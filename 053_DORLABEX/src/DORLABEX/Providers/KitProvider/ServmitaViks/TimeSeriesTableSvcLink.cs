@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DORLABEX.Base;
+using DORLABEX.Base.TimeSeries;
 using Date = CU.Date;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
