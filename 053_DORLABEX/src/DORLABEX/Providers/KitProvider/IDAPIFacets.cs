@@ -266,5 +266,12 @@ namespace DORLABEX.Providers.KitProvider
 		public event Action FieldsChanged;
 
 		#endregion
+
+		// Like the recognition facets, these time series queries are not served by this kit.
+		public string GetAdditionalFieldsForSymbol(string symbol, string exchange) => throw new NotImplementedException();
+		public ServerDataRange GetDataRangeFor(SymbolName symbol, Aggregation ag) => throw new NotImplementedException();
+		public string GetMultiTimeRefList() => throw new NotImplementedException();
+		public SessionTimes GetSessionTimes(SymbolName symbol, int nSession) => throw new NotImplementedException();
+		public string GetTickFieldsForSymbol(string symbol, string exchange) => throw new NotImplementedException();
 	}
 }

@@ -1767,5 +1767,10 @@ namespace DORLABEX.Providers.KitProvider
                 return fld;
             return ourLegacyPMTSFieldsMapping[fld];
         }
+
+        public CanonicalSession[] GetSessions()
+        {
+            return new CanonicalSession[0];
+        }
     }
 }

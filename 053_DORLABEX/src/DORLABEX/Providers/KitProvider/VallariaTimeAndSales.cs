@@ -121,5 +121,53 @@ namespace DORLABEX.Providers.KitProvider
         {
             return 0;
         }
+
+        /// <summary>
+        /// All ticks come from the recognition history, so the historical data is the whole
+        /// series and there is no real-time part.
+        /// </summary>
+        public TimeAndSalesInfo FirstDownloadedTimeSalesData => HistoricalCount > 0 ? GetHistoricalData(0) : null;
+
+        public TimeAndSalesInfo GetRealTimeData(int index)
+        {
+            throw new ArgumentOutOfRangeException(nameof(index));
+        }
+
+        public TimeAndSalesInfo GetHistoricalData(int index)
+        {
+            return this[index];
+        }
+
+        public int TimeDisplayType { set { myTimeDisplayType = value; } }
+        private int myTimeDisplayType;
+
+        /// <summary>
+        /// The series is fetched whole when it is built (HistoricalDataComplete), so there is
+        /// nothing more to request.
+        /// </summary>
+        public void RequestMoreData(int ticCount, bool cleanUpExistingData)
+        {
+            RequestMoreData();
+        }
+
+        public void RequestMoreData()
+        {
+        }
+
+        public int TotalTicsLimit { set { myTotalTicsLimit = value; } }
+        private int myTotalTicsLimit;
+
+        public bool TotalTicsLimitReached => myTotalTicsLimit > 0 && myTimeAndSales != null && Count >= myTotalTicsLimit;
+
+        public double MinBlockTrade => 0;
+
+        public void Refresh()
+        {
+        }
+
+        public bool UseCache()
+        {
+            return false;
+        }
     }
 }

@@ -58,5 +58,27 @@ namespace DORLABEX.Providers.KitProvider
                     Value.GetUndefinedFor(((RecordField)field).FieldType) : null;
             }
         }
+
+        // A recognition tick is read through ReadField and Fields; like the other generic tick
+        // infos, the typed members below are not served.
+        public sbyte TypeId => throw new NotImplementedException();
+        public String LongType => throw new NotImplementedException();
+        public String ShortType => throw new NotImplementedException();
+        public Double Size => throw new NotImplementedException();
+        public String Exchange => throw new NotImplementedException();
+        public Double Price => throw new NotImplementedException();
+        public DateTime ExchangeTime => throw new NotImplementedException();
+        public long SequenceNumber => throw new NotImplementedException();
+        public String Qualifiers => throw new NotImplementedException();
+        public String[] QualifiersDescription => throw new NotImplementedException();
+        public String BuyerID => throw new NotImplementedException();
+        public String SellerID => throw new NotImplementedException();
+        public Boolean IsFlagSet(int flagMask) => throw new NotImplementedException();
+        public Boolean Deleted => throw new NotImplementedException();
+        public TimeAndSalesInfo Bid => throw new NotImplementedException();
+        public TimeAndSalesInfo Ask => throw new NotImplementedException();
+        public sbyte RangeType { get; set; }
+        public sbyte Trend { get; set; }
+        public bool ExtHours => throw new NotImplementedException();
     }
 }

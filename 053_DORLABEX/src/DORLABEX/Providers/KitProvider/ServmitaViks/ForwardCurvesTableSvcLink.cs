@@ -606,9 +606,9 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     val = null;
                 else if ((val is DateTime) && ((DateTime)val).IsUndefined())
                     val = null;
-                else if ((val is Date) && ((Date)val).IsUndefined())
+                else if ((val is Date) && ((Date)val).IsUndefined)
                     val = null;
-                else if ((val is DateOrDateTime) && ((DateOrDateTime)val).IsUndefined())
+                else if ((val is DateOrDateTime) && ((DateOrDateTime)val).IsUndefined)
                     val = null;
             }
             return val;

@@ -663,7 +663,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                                     }
                                     else if (val is DalleZo.Utility.Date)
                                     {
-                                        if (((DalleZo.Utility.Date)val).IsUndefined())
+                                        if (((DalleZo.Utility.Date)val).IsUndefined)
                                         {
                                             val = null;
                                         }
@@ -781,8 +781,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 else if (val is double && ((double)val).IsUndefined()) val = null;
                 else if (val is Price && ((Price)val).IsUndefined()) val = null;
                 else if (val is DateTime && ((DateTime)val).IsUndefined()) val = null;
-                else if (val is DalleZo.Utility.Date && ((DalleZo.Utility.Date)val).IsUndefined()) val = null;
-                else if (val is DateOrDateTime && ((DateOrDateTime)val).IsUndefined()) val = null;
+                else if (val is DalleZo.Utility.Date && ((DalleZo.Utility.Date)val).IsUndefined) val = null;
+                else if (val is DateOrDateTime && ((DateOrDateTime)val).IsUndefined) val = null;
             }
             return val;
         }
