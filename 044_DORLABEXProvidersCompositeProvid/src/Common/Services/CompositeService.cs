@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using CU;
 using CU.ShMem;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.ConnectionManager.Factory.Common;
