@@ -7,7 +7,6 @@ using DORLABEX.Clients.Recognition.Requests;
 
 using DORLABEX.ConnectionManager.Factory.Recognition;
 
-using TVariantList = CU.ShMem.TRawObjectList<CU.ShMem.TVariant, CU.ShMem.TVariantView>;
 
 namespace DORLABEX.Providers.RecognitionProvider.Services;
 /// <summary>

@@ -6,7 +6,6 @@ using DORLABEX.Providers.Common.Services;
 using DORLABEX.Clients.Recognition.Requests;
 using DORLABEX.ConnectionManager.Factory.Recognition;
 
-using TVariantList = CU.ShMem.TRawObjectList<CU.ShMem.TVariant, CU.ShMem.TVariantView>;
 
 namespace DORLABEX.Providers.RecognitionProvider.Services;
 /// <summary>
