@@ -72,12 +72,13 @@ namespace DORLABEX.Providers.Common
         }
 
         /// <summary>
-        /// The provider's service methods with their ServiceMethod tags: for an overridden method
-        /// only the tags on the override count, so each provider serves the numbers it names.
+        /// The provider's service methods with their ServiceMethod tags. Only the methods the
+        /// provider's own class declares count (a subclass names again, on its override, each
+        /// inherited method it serves), so providers sharing a base do not serve the same numbers.
         /// </summary>
         public IEnumerable<KeyValuePair<ServiceMethodAttribute, Func<NodeSvcLink, ISMService>>> GetServiceMethods()
         {
-            foreach (var method in GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+            foreach (var method in GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
             {
                 var parameters = method.GetParameters();
                 if (!typeof(ISMService).IsAssignableFrom(method.ReturnType) || parameters.Length != 1 || parameters[0].ParameterType != typeof(NodeSvcLink))
