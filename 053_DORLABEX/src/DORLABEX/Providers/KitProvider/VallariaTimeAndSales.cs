@@ -138,8 +138,10 @@ namespace DORLABEX.Providers.KitProvider
             return this[index];
         }
 
-        public int TimeDisplayType { set { myTimeDisplayType = value; } }
-        private int myTimeDisplayType;
+        /// <summary>
+        /// The recognition ticks carry one time each, so there is no display type to choose.
+        /// </summary>
+        public int TimeDisplayType { set { } }
 
         /// <summary>
         /// The series is fetched whole when it is built (HistoricalDataComplete), so there is
