@@ -8,9 +8,7 @@ using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
 
 using CU.ShMem;
-using CU.ShMem.Proxyable;
 
-using QFIELD = DORLABEX.Clients.Common.QUERY_FIELD;
 using CommonUtility;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks

@@ -1,26 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CU.Net;
 using CU.ShMem;
 using DORLABEX.Providers.KitProvider.Utility;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.HistoricRecord;
 using DalleZo.Avalanche.KitSupport;
-using DalleZo.Avalanche.EventMan;
 using JaltaZa.Interfaces;
 using JaltaZa.Implementation.Values;
 using JaltaZa.Implementation.ExpressionNodes;
-using DORLABEX.IDAPI.Data.Records;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Utility;
 using CommonUtility;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using CU.ShMem.LinkResponse;
 using DalleZo.Avalanche.ProxyKitSupport;
 using DORLABEX.Base.Enums;
 using DORLABEX.Clients.Common;
-using JaltaZa.Implementation.Functions;
 using System.Xml.Linq;
 using DalleZo.Avalanche.Utility;
 using DORLABEX.Base.ForwardCurves;
@@ -611,9 +606,9 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     val = null;
                 else if ((val is DateTime) && ((DateTime)val).IsUndefined())
                     val = null;
-                else if ((val is Date) && ((Date)val).IsUndefined())
+                else if ((val is Date) && ((Date)val).IsUndefined)
                     val = null;
-                else if ((val is DateOrDateTime) && ((DateOrDateTime)val).IsUndefined())
+                else if ((val is DateOrDateTime) && ((DateOrDateTime)val).IsUndefined)
                     val = null;
             }
             return val;
