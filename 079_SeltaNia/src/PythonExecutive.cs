@@ -4,6 +4,7 @@ using DORLABEX.Base.Connection;
 using DORLABEX.Base.Enums;
 using DORLABEX.Base.Quotes;
 using DORLABEX.Common.Services;
+using TQuoteFieldListView = DORLABEX.Base.Quotes.TQuoteFieldListView;
 using DORLABEX.Base.TimeAndSales;
 using DORLABEX.Base.TimeSeries;
 using DORLABEX.Base.SymbolSearch;

@@ -8,9 +8,9 @@ using CU.ShMem;
 
 using DORLABEX.Base.Quotes;
 using DORLABEX.Base.TimeSeries;
-using DORLABEX.Base.TSymbolSearch;
+using static DORLABEX.Base.TSymbolSearch;
 using DORLABEX.Base.TimeAndSales;
-using DORLABEX.Base.TSymbolSearchView;
+using static DORLABEX.Base.TSymbolSearchView;
 
 namespace SeltaNia
 {

@@ -5,7 +5,6 @@ using CU.ShMem;
 
 using DORLABEX.Base;
 using DORLABEX.Base.BondCurves;
-using DORLABEX.Base.Common;
 using DORLABEX.Base.TimeSeries;
 
 namespace TorsaTia

@@ -3,7 +3,6 @@ using CU;
 using CU.Core.Test;
 using CU.ShMem;
 using DORLABEX.Base;
-using DORLABEX.Base.Common;
 using DORLABEX.Base.ForwardCurves;
 
 namespace TorsaTia

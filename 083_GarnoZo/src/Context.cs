@@ -4,7 +4,7 @@ using System.IO;
 using System.Net.Security;
 using System.Runtime.CompilerServices;
 using CurlWrapper;
-using CurlWrapper.CurlNative.Easy;
+using static CurlWrapper.CurlNative.Easy;
 using CurlWrapper.SafeHandles;
 
 namespace GarnoZo

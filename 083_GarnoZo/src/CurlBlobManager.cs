@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using CurlWrapper.CurlNative.Easy;
+using static CurlWrapper.CurlNative.Easy;
 
 namespace GarnoZo
 {

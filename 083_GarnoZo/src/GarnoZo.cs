@@ -1,4 +1,3 @@
-using ICE.Launcher.SDKConnector;
 using System.IO;
 using System;
 using System.IO.Compression;
