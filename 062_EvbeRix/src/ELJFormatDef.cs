@@ -2,8 +2,6 @@ using DalleZo.Avalanche;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.Utility;
 using com.dallezo.jmaf;
-using com.dallezo.jmaf.dmes;
-using com.dallezo.jmaf.dmap;
 using com.dallezo.jmafkit.marketcenter;
 
 namespace EvbeRix

@@ -1,5 +1,4 @@
 using com.dallezo.jmafkit.marketcenter;
-using com.dallezo.utility.feedcontroller;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.Utility;

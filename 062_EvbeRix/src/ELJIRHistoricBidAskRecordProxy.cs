@@ -6,9 +6,6 @@ using DORLABEX.IDAPI.Interfaces;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Utility;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.Entities;
-using DalleZo.Avalanche.ExpressionSuite;
-using DalleZo.Avalanche.ExpressionSuite.Functions;
 
 namespace EvbeRix
 {

@@ -1,4 +1,3 @@
-using ESignalKit.SymbolSearch.DataSources;
 using System;
 using dlBase = DORLABEX.Base;
 using dalleZo = DalleZo.Avalanche;
@@ -9,7 +8,6 @@ using commonUtility = CommonUtility;
 using System.Text.RegularExpressions;
 using System.Linq;
 using CU.ShMem;
-using com.dallezo.jmafkit.marketcenter.web;
 using com.dallezo.jmafkit.marketcenter.liberator;
 
 

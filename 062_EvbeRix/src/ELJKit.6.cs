@@ -11,13 +11,8 @@ using com.dallezo.jmafkit.marketcenter;
 using CommonUtility;
 using DalleZo.Avalanche.Forex;
 using DalleZo.Avalanche.MarketDepth;
-using CommonUtility.JSON;
 using RenviRio;
-using DalleZo.Avalanche.TimeSeriesSuite.Internal;
-using CQGData_07_11_2012;
-using static com.dallezo.jmafkit.ciber.CiberConstants;
 using DORLABEX.IDAPI.Interfaces;
-using DalleZo.Avalanche.Serialization.JSON;
 using com.dallezo.jmafkit.marketcenter.liberator;
 
 namespace EvbeRix

@@ -11,8 +11,6 @@ namespace EvbeRix
     
     using com.dallezo.jmaf.session;
     using com.dallezo.jmaf.charts;
-    using com.dallezo.jmaf.messages;
-    using com.dallezo.jmaf.misc;
     
     using com.dallezo.jmafkit.marketcenter;
     using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
@@ -21,16 +19,12 @@ namespace EvbeRix
     using CU;
     using CU.ShMem;
 
-    using FastJSON;
 
     using DL;
     using DORLABEX.Base;
-    using DORLABEX.Base.Record;
     using DORLABEX.Base.TimeSeries;
 
     using DORLABEX.IDAPI;
-    using DORLABEX.IDAPI.TimeSeries;
-    using DORLABEX.IDAPI.RecordSuite;
     using DORLABEX.IDAPI.Interfaces;
     
     using DalleZo.Avalanche;
@@ -44,33 +38,17 @@ namespace EvbeRix
     using DalleZo.Avalanche.TimeSeriesSuite;
 
     using DalleZo.Utility;
-    using RMFirstLevelFilter = com.dallezo.jmafkit.marketcenter.flexdatadictionary.first.RMFilter;
 
-    using IDataSource = DORLABEX.Base.IDataSource;
-    using ITimeSeries = DalleZo.Avalanche.TimeSeriesSuite.ITimeSeries;
-    using ITimeSeriesFacet = DalleZo.Avalanche.TimeSeriesSuite.ITimeSeriesFacet;
 
-    using static com.dallezo.jmafkit.marketcenter.ESignalUtils;
-    using static com.dallezo.jmafkit.marketcenter.liberator.Constants;
-    using static com.dallezo.jmafkit.marketcenter.liberator.utils.LiberatorUtil;
-    using static com.dallezo.jmafkit.marketcenter.liberator.FormChecker;
-    using static com.dallezo.jmafkit.marketcenter.liberator.indices.IndicesConstants;
 
-    using static CU.Constants;
-    using static DalleZo.Avalanche.Common;
     using static DalleZo.Avalanche.RecordSuite.StandardRecordFields;
     using static DalleZo.Avalanche.TimeSeriesSuite.AggregationType;
     using static DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
-    using static DalleZo.Avalanche.IDAPIDataSource;
     
     using static CommonUtility.JavaPropertiesExtensions;
     using CQRuleCodes = System.Collections.Generic.Dictionary<int, string>;
     
-    using static EvbeRix.ESignalExpressionHelper;
-    using static EvbeRix.RecordFieldMapping;
     using LiberatorWrapper = com.dallezo.jmafkit.marketcenter.liberator.LiberatorService;
-    using dateTimeMS = DalleZo.Avalanche.DateTimeMS;
-    using FlexFields = com.dallezo.jmafkit.marketcenter.flexdatadictionary.FlexFields;
 
     using 
     System.ComponentModel;

@@ -6,7 +6,6 @@ using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
 using RenviRio;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.HistoricRecord;
-using DalleZo.Avalanche.IO;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.TimeSeriesSuite;

@@ -1,15 +1,10 @@
 using System;
 using DalleZo.Avalanche;
-using DalleZo.Avalanche.MarketCenter;
 using DalleZo.Utility;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Avalanche.MarketDepth;
 using LanriLia;
-using AInfo = DalleZo.Avalanche.ApplicationInfo;
-using DalleZo.Avalanche.Text;
 using com.dallezo.jmaf;
-using com.dallezo.jmaf.impl;
-using com.dallezo.jmaf.applicationinfo;
 using jmaf = com.dallezo.jmaf;
 using System.Timers;
 

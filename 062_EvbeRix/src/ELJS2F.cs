@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using DalleZo.Avalanche;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 
 namespace EvbeRix
 {

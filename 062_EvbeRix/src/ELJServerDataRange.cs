@@ -3,7 +3,6 @@ using DalleZo.Utility;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using com.dallezo.lanrilia;
 using StatusCode = DalleZo.Avalanche.StatusCode;
 
 namespace EvbeRix

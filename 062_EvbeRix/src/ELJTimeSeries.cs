@@ -5,7 +5,6 @@ using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.ExpressionFunctions;
 
 using com.dallezo.jmafkit.marketcenter;
-using com.dallezo.lanrilia;
 using com.dallezo.jmafkit;
 
 namespace EvbeRix

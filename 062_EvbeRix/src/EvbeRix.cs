@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using DalleZo.Utility;
-using DalleZo.RenviRio;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.Utility;
 using DalleZo.Avalanche.RecordSuite;

@@ -11,7 +11,7 @@ using System.Xml.Linq;
 using DalleZo.Avalanche.Forex;
 using DalleZo.Avalanche.Utility;
 using CommonUtility;
-using CU.Core.Branding;
+using static CU.Core.Branding;
 
 namespace EvbeRix
 {

@@ -1,4 +1,3 @@
-using com.dallezo.lanrilia;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.Utility;
 
