@@ -12,6 +12,8 @@ using DalleZo.Avalanche.Utility;
 using LanriLia.CommonUtils;
 using DalleZo.Utility;
 using TimeSeries = DalleZo.Avalanche.TimeSeriesSuite.TimeSeries;
+using TimeSeriesField = DalleZo.Avalanche.TimeSeriesSuite.TimeSeriesField;
+using Aggregation = DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
 
 namespace EvbeRix
 {

@@ -3,6 +3,8 @@ using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.Utility;
 using com.dallezo.jmaf;
 using com.dallezo.jmafkit.marketcenter;
+using LiveFormatDef = DalleZo.Avalanche.LiveFormatDef;
+using StatusSource = com.dallezo.jmaf.StatusSource;
 
 namespace EvbeRix
 {

@@ -7,6 +7,7 @@ using Futures = com.dallezo.jmaf.futureschain;
 using LanriLia;
 using DalleZo.Avalanche;
 using DalleZo.Utility;
+using StatusSource = com.dallezo.jmaf.StatusSource;
 
 namespace EvbeRix
 {

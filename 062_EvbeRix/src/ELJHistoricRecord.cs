@@ -9,6 +9,7 @@ using DalleZo.Utility;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmafkit.marketcenter;
+using StatusSource = com.dallezo.jmaf.StatusSource;
 
 namespace EvbeRix
 {

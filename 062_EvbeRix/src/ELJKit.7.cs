@@ -38,6 +38,7 @@ namespace EvbeRix
     using DalleZo.Avalanche.TimeSeriesSuite;
 
     using DalleZo.Utility;
+    using HistoryTimeSeries = DalleZo.Avalanche.TimeSeriesSuite.HistoryTimeSeries;
 
 
 

@@ -25,6 +25,12 @@ using Aggregation = DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
 using CanonicalSession = DalleZo.Avalanche.TimeSeriesSuite.CanonicalSession;
 using StatusSource = DalleZo.Avalanche.StatusSource;
 using SymbolName = DalleZo.Avalanche.SymbolName;
+using HistoryTimeSeries = DalleZo.Avalanche.TimeSeriesSuite.HistoryTimeSeries;
+using TimeSeriesIterator = DalleZo.Avalanche.TimeSeriesSuite.TimeSeriesIterator;
+using TimeIterator = DalleZo.Avalanche.TimeSeriesSuite.TimeIterator;
+using ErgonomicName = DalleZo.Avalanche.ErgonomicName;
+using EFillOption = com.dallezo.jmaf.charts.EFillOption;
+using TimeZoneOffset = com.dallezo.jmaf.TimeZoneOffset;
 
 namespace EvbeRix {
 	

@@ -12,6 +12,8 @@ using DalleZo.Utility;
 using DalleZo.Avalanche.SingleDayHistoricRecord;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using StatusSource = DalleZo.Avalanche.StatusSource;
+using StatusDescription = DalleZo.Avalanche.StatusDescription;
+using Price = DalleZo.Avalanche.Price;
 
 namespace EvbeRix
 {

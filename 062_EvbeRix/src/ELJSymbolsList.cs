@@ -4,6 +4,7 @@ using com.dallezo.jmafkit.marketcenter;
 using com.dallezo.jmaf;
 using DalleZo.Avalanche;
 using DalleZo.Utility;
+using StatusSource = com.dallezo.jmaf.StatusSource;
  
 
 namespace EvbeRix

@@ -10,6 +10,7 @@ using System.Linq;
 using DalleZo.Utility;
 using DalleZo.Avalanche.Utility;
 using CommonUtility;
+using TimeZoneOffset = com.dallezo.jmaf.TimeZoneOffset;
 
 namespace EvbeRix
 {

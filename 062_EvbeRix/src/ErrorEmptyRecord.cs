@@ -3,6 +3,10 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.util;
 using DalleZo.Avalanche;
+using LiveFormatDef = com.dallezo.jmaf.LiveFormatDef;
+using StatusSource = com.dallezo.jmaf.StatusSource;
+using TimeZoneOffset = com.dallezo.jmaf.TimeZoneOffset;
+using FormatDefinition = com.dallezo.jmaf.util.FormatDefinition;
 
 namespace EvbeRix
 {
