@@ -17,6 +17,7 @@ using com.dallezo.jmafkit.marketcenter.liberator;
 
 namespace EvbeRix
 {
+    using Avalanche = DalleZo.Avalanche;
     public partial class ELJKit : Kit, RecordFacet, SymbolInfoFacet, TimeSeriesFacet, IConnectionStatus, IOptionChainFacet, TimeAndSalesFacet, IFuturesChainFacet,
                           ForexAndUnitConversionFacet, MarketDepthFacet, AdditionalTimeAndSalesProvider, ISymbolsListFacet, InterestRatesFacet
     {

@@ -487,7 +487,7 @@ namespace EvbeRix
         {
             if (myUnitManager == null)
             {
-                myUnitManager = new ELJUnitManager(this);
+                myUnitManager = new MELVORIXUnitManager(this);
             }
             return myUnitManager;
         }

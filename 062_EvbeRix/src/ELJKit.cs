@@ -118,7 +118,6 @@ namespace EvbeRix {
 
     private SessionEventsListener mySessionEventsListener;
     private bool myAutoDisconnect;
-    private Timer myAutoDisconnectTimer;
 
     private SymbolCountTracker mySymbolCountTracker;
     private SessionStatistics mySessionStatistics;
@@ -147,7 +146,7 @@ namespace EvbeRix {
     private bool myUseCloseOnlyForDailyBars;
 
     private ELJForexManager myForexManager;
-    private ELJUnitManager myUnitManager;
+    private MELVORIXUnitManager myUnitManager;
 
     private CommonUtility.EConnectionStatus myConnectionStatus;
     private volatile bool myIsConnectionTerminated;
@@ -155,7 +154,6 @@ namespace EvbeRix {
     private bool myAreInterestRatesReady;
     private string myDefaultCurrency;
 
-    private ExtIDHandler myExtIdHandler;
 
     public void RefreshFieldCollection() {
       OnFieldsChanged();

@@ -1029,7 +1029,7 @@ namespace EvbeRix
 			ourAllFields = fieldIter.ToArray();
 		}
 
-		public static void UpdateFieldsMapping(ELJUnitManager mgr, RecordFacet recognitionRecordFacet, RecordFacet welsalioRecordFacet, TimeSeriesFacet idapiTSFacet)
+		public static void UpdateFieldsMapping(MELVORIXUnitManager mgr, RecordFacet recognitionRecordFacet, RecordFacet welsalioRecordFacet, TimeSeriesFacet idapiTSFacet)
 		{
 			if (mgr != null && 
 				StandardActiveFields.LRTFields != null &&

@@ -31,7 +31,7 @@ namespace EvbeRix
         private List<CrossUnitItem> myCrossUnits = new List<CrossUnitItem>();
         private List<UnitItem> myUnits = new List<UnitItem>();
 
-        private BelteLix myKit;
+        private ELJKit myKit;
 
         private bool crossInitialized;
         private bool unitInitialized;
@@ -43,7 +43,7 @@ namespace EvbeRix
             ourCrossUnitsFilePath = Path.Combine(Folder.Data, "CrossUnits.xml");
         }
 
-        public MELVORIXUnitManager(BelteLix kit) :
+        public MELVORIXUnitManager(ELJKit kit) :
             base(DalleZo.Avalanche.StatusCode.NOT_INITIALIZED,
                  new SimpleStatusDescription("Not Initialized"))
         {
@@ -62,7 +62,7 @@ namespace EvbeRix
                 }
                 catch (Exception e)
                 {
-                    BelteLix.logger.info(string.Format("Exception in parsing Units file {0}", e.Message));
+                    ELJKit.logger.info(string.Format("Exception in parsing Units file {0}", e.Message));
                 }
                 // The flag is set even when parsing threw, so a corrupt cache file still counts as
                 // loaded and myUnits may be partly filled or empty.
@@ -80,7 +80,7 @@ namespace EvbeRix
                 }
                 catch (Exception e)
                 {
-                    BelteLix.logger.info(string.Format("Exception in parsing CrossUnits file {0}", e.Message));
+                    ELJKit.logger.info(string.Format("Exception in parsing CrossUnits file {0}", e.Message));
                 }
                 crossInitialized = true;
             }
@@ -225,7 +225,7 @@ namespace EvbeRix
                 myUCWebClient.UploadStringCompleted -= new UploadStringCompletedEventHandler(OnDownloadUnitConversionCompleted);
                 myUCWebClient.Dispose();
             }
-            BelteLix.logger.info("Requesting Units info");
+            ELJKit.logger.info("Requesting Units info");
             myUCWebClient = new WebClient();
             myUCWebClient.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
             myUCWebClient.UploadStringCompleted += new UploadStringCompletedEventHandler(OnDownloadUnitConversionCompleted);
@@ -360,7 +360,7 @@ namespace EvbeRix
                     // leaves the previous file for the next start.
                     xml.Save(ourUnitsFilePath);
                     unitInitialized = true;
-                    BelteLix.logger.info(string.Format("Received {0} units", myUnits.Count()));
+                    ELJKit.logger.info(string.Format("Received {0} units", myUnits.Count()));
                     if (IsInitialized)
                     {
                         SetCompleted();
@@ -369,7 +369,7 @@ namespace EvbeRix
                 catch (Exception ex)
                 {
                     // On an unpacking error unitInitialized stays false and no retry is made.
-                    BelteLix.logger.warn("Error unpacking Units: " + ex.ToString());
+                    ELJKit.logger.warn("Error unpacking Units: " + ex.ToString());
                 }
             }
         }
@@ -468,7 +468,7 @@ namespace EvbeRix
                     ParseCrossUnitsXml(xml);
                     xml.Save(ourCrossUnitsFilePath);
                     crossInitialized = true;
-                    BelteLix.logger.info(string.Format("Received {0} cross units", myCrossUnits.Count()));
+                    ELJKit.logger.info(string.Format("Received {0} cross units", myCrossUnits.Count()));
                     if (IsInitialized)
                     {
                         SetCompleted();
@@ -476,7 +476,7 @@ namespace EvbeRix
                 }
                 catch (Exception ex)
                 {
-                    BelteLix.logger.error("Error unpacking Cross Units: " + ex.ToString(), null);
+                    ELJKit.logger.error("Error unpacking Cross Units: " + ex.ToString(), null);
 
                 }
             }
@@ -500,7 +500,7 @@ namespace EvbeRix
                 myCCWebClient.UploadStringCompleted -= new UploadStringCompletedEventHandler(OnDownloadCrossConversionCompleted);
                 myCCWebClient.Dispose();
             }
-            BelteLix.logger.info("Requesting Cross Conversions info");
+            ELJKit.logger.info("Requesting Cross Conversions info");
             myCCWebClient = new WebClient();
             myCCWebClient.UploadStringCompleted += new UploadStringCompletedEventHandler(OnDownloadCrossConversionCompleted);
             myCCWebClient.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
