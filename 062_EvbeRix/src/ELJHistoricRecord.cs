@@ -146,6 +146,20 @@ namespace EvbeRix
             get { return false; }
             set { }
         }
+
+        /// <summary>
+        /// Mapped fields are read from the historic bar record; unmapped ones, and any field before the
+        /// record exists, give the undefined value for the field's type.
+        /// </summary>
+        public object ReadField(RecordField field)
+        {
+            ActiveField activeField;
+            if (myRecord == null || !ourToELJFieldMap.TryGetValue(field, out activeField))
+            {
+                return Value.GetUndefinedFor(field.FieldType);
+            }
+            return myRecord.ReadField(activeField);
+        }
         #endregion Record
 
         #region connection

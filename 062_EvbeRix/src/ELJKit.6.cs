@@ -324,6 +324,15 @@ namespace EvbeRix
             return GetTimeZoneOffsetFor(s, false, false);
         }
 
+        /// <summary>
+        /// The ELJ server keeps no quotes-only list, so no symbol is reported as one; the multi-kit asks this
+        /// question of the ES kit only.
+        /// </summary>
+        public bool IsQuotesOnlySymbol(SymbolName s)
+        {
+            return false;
+        }
+
         public CurrencyCode GetCurrency(SymbolName s)
         {
             // Uses a snapshot record, so the currency is read once rather than kept live.
