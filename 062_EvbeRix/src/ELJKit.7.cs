@@ -399,6 +399,31 @@ namespace EvbeRix
         /// </value>
         public bool ThrottleTimeSeriesUpdates { get { return false; } set { } }
 
+        private Dictionary<string, com.dallezo.jmaf.symbolinfo.SymbolInfoProvider> mySymbolInfos = new Dictionary<string, com.dallezo.jmaf.symbolinfo.SymbolInfoProvider>();
+
+        /// <summary>
+        /// The symbol's nSession-th trading session from the server's symbol info. The first call for a symbol
+        /// requests that info and keeps it; until it has arrived, or for a session the symbol does not have,
+        /// all four times are zero.
+        /// </summary>
+        public SessionTimes GetSessionTimes(SymbolName symbol, int nSession)
+        {
+            if (mySession == null)
+                return new SessionTimes(0, 0, 0, 0);
+            string key = symbol.Decoded.Trim().ToUpperInvariant();
+            com.dallezo.jmaf.symbolinfo.SymbolInfoProvider info;
+            if (!mySymbolInfos.TryGetValue(key, out info))
+            {
+                info = mySession.GetSymbolInfoFor(key);
+                mySymbolInfos.Add(key, info);
+            }
+            if (!info.SymbolInfoValid || nSession < 0 || nSession >= info.SessionCount)
+                return new SessionTimes(0, 0, 0, 0);
+            var session = info.GetTradingSession(nSession);
+            int end = (session.StartingMinute + session.LengthInMinutes) % com.dallezo.jmaf.charts.util.TradingSession.minutesInADay;
+            return new SessionTimes(session.StartingMinute / 60, session.StartingMinute % 60, end / 60, end % 60);
+        }
+
         /// <summary>
         /// The number of updates per second a given hts may display. Always 1; setting it has no effect.
         /// </summary>
