@@ -35,6 +35,12 @@ namespace EvbeRix
 				}
 			}
 
+			// A symbol the user is not entitled to has an error record and reads from no other source either.
+			if (myRecord is ErrorEmptyRecord)
+			{
+				return Value.GetUndefinedFor(field.FieldType);
+			}
+
 			// WELSALIO fields asked for before the market id was known: the record is made once it is.
 			if (myWELSALIOFieldsRequested && myWELSALIORecord == null)
 			{
