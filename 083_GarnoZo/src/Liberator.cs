@@ -248,7 +248,7 @@ namespace GarnoZo
             // bytes 2-5. For port 443 the first two bytes are 0x01 and 0xBB, giving 0x01BB = 443.
             ushort PortBE = (ushort)(address.addr.sa_data[0] << 8 | address.addr.sa_data[1]);
             byte[] ipBytes = new byte[4]; // Extract IPv4 bytes
-            Array.Copy(address.addr.sa_data, 2, ipBytes, 0, 4);
+            System.Array.Copy(address.addr.sa_data, 2, ipBytes, 0, 4);
             IPAddress ip = new System.Net.IPAddress(ipBytes);
 
 
