@@ -151,9 +151,9 @@ namespace CommonUtility
         /// Checks if the end of stream is reached of EosChar character (after skipping blanks, if needed).
         /// </summary>
         /// <returns>True if the end of stream reached. False otherwise. </returns>
-        public bool IsEOS(bool skipBlanks)
+        public bool IsEOS(bool skipWhitespace)
         {
-            return myBuffer.IsEOS() || IsNextChar(EosChar, false, skipBlanks);
+            return myBuffer.IsEOS() || IsNextChar(EosChar, false, skipWhitespace);
         }
 
         /// <summary>
@@ -299,15 +299,15 @@ namespace CommonUtility
         /// Look ahead a character.
         /// An exception is thrown if the end of stream is reached.
         /// </summary>
-        /// <param name="skipBlanks">Determines whether to skip any blanks before looking forward.</param>
+        /// <param name="skipWhitespace">Determines whether to skip any blanks before looking forward.</param>
         /// <returns>Observed character.</returns>
-        public char PeekChar(bool skipBlanks)
+        public char PeekChar(bool skipWhitespace)
         {
             using(new PositionKeeper(this))
             {
                 // GetChar may move past blanks first. The keeper undoes both the blank skip and
                 // the read.
-                return GetChar(skipBlanks);
+                return GetChar(skipWhitespace);
             }
         }
 
@@ -349,16 +349,16 @@ namespace CommonUtility
         /// </summary>
         /// <param name="ch">Character to be compared with the next character.</param>
         /// <param name="ignoreCase">Expected case-sentitiveness of the test.</param>
-        /// <param name="skipBlanks">Determines whether to skip any blanks before testing.</param>
+        /// <param name="skipWhitespace">Determines whether to skip any blanks before testing.</param>
         /// <returns>True if the next character is the same as the expected character.</returns>
-        public bool SkipChar(char ch, bool ignoreCase, bool skipBlanks)
+        public bool SkipChar(char ch, bool ignoreCase = false, bool skipWhitespace = false)
         {
             // If the character does not match, or GetChar throws at the end, the keeper moves back
             // to where the call started. That includes any blanks skipped on the way, so a failed
             // test leaves no trace.
             using(PositionKeeper keeper=new PositionKeeper(this))
             {
-                if (!isEqual(ch, GetChar(skipBlanks), ignoreCase))
+                if (!isEqual(ch, GetChar(skipWhitespace), ignoreCase))
                     return false;
                 keeper.KeepPosition();
                 return true;
