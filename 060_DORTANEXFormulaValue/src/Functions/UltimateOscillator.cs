@@ -180,29 +180,29 @@ namespace DORTANEX.FormulaValue.Functions
         {
             if (highField == null)
             {
-                highField = Constant.Invoke(DEFAULT_HIGH_FIELD);
+                highField = Constant.Invoke((global::ExpressionEngine.Parameters.String)DEFAULT_HIGH_FIELD);
             }
             if (lowField == null)
             {
-                lowField = Constant.Invoke(DEFAULT_LOW_FIELD);
+                lowField = Constant.Invoke((global::ExpressionEngine.Parameters.String)DEFAULT_LOW_FIELD);
             }
             if (lastField == null)
             {
-                lastField = Constant.Invoke(DEFAULT_LAST_FIELD);
+                lastField = Constant.Invoke((global::ExpressionEngine.Parameters.String)DEFAULT_LAST_FIELD);
             }
             if (period1 == null)
             {
-                period1 = Constant.Invoke(9);
+                period1 = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)9);
             }
 
             if (period2 == null)
             {
-                period2 = Constant.Invoke(9);
+                period2 = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)9);
             }
 
             if (period3 == null)
             {
-                period3 = Constant.Invoke(9);
+                period3 = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)9);
             }
 
             // param holds the longest period seen so far. If period1 does not cast to Integer,
@@ -223,11 +223,11 @@ namespace DORTANEX.FormulaValue.Functions
                 maxPeriod = period3;
             }
             //high ts
-            var highTs = Identity.Invoke(e, TimeSeries.Invoke(e, Add.Invoke(e, symbol, Constant.Invoke("."), highField), id), maxPeriod.Clone());
+            var highTs = Identity.Invoke(e, TimeSeries.Invoke(e, Add.Invoke(e, symbol, Constant.Invoke((global::ExpressionEngine.Parameters.String)"."), highField), id), maxPeriod.Clone());
             //low ts
-            var lowTs = Identity.Invoke(e, TimeSeries.Invoke(e, Add.Invoke(e, symbol.Clone(), Constant.Invoke("."), lowField), id.Clone()), maxPeriod.Clone());
+            var lowTs = Identity.Invoke(e, TimeSeries.Invoke(e, Add.Invoke(e, symbol.Clone(), Constant.Invoke((global::ExpressionEngine.Parameters.String)"."), lowField), id.Clone()), maxPeriod.Clone());
             //prev ts
-            var prevTs = Identity.Invoke(e, TimeSeries.Invoke(e, Add.Invoke(e, symbol.Clone(), Constant.Invoke("."), lastField), id.Clone()), Inc.Invoke(e, maxPeriod.Clone()));
+            var prevTs = Identity.Invoke(e, TimeSeries.Invoke(e, Add.Invoke(e, symbol.Clone(), Constant.Invoke((global::ExpressionEngine.Parameters.String)"."), lastField), id.Clone()), Inc.Invoke(e, maxPeriod.Clone()));
 
             // Calculate consumes the series as close, low, high, so this order must not change.
             yield return prevTs;

@@ -187,23 +187,23 @@ namespace DORTANEX.FormulaValue.Functions
                                                         INode period2, string type2,
                                                         INode period3, string type3)
         {
-            yield return CreateMANode(e, ts, period1 ?? Constant.Invoke(9), type1);
-            yield return CreateMANode(e, ts.Clone(), period2 ?? Constant.Invoke(9), type2);
-            yield return CreateMANode(e, ts.Clone(), period3 ?? Constant.Invoke(9), type3);
+            yield return CreateMANode(e, ts, period1 ?? Constant.Invoke((global::ExpressionEngine.Parameters.Integer)9), type1);
+            yield return CreateMANode(e, ts.Clone(), period2 ?? Constant.Invoke((global::ExpressionEngine.Parameters.Integer)9), type2);
+            yield return CreateMANode(e, ts.Clone(), period3 ?? Constant.Invoke((global::ExpressionEngine.Parameters.Integer)9), type3);
 
             // Only the type strings that were supplied are added as extra children. The number of
             // children therefore varies from 3 to 6.
             if (type1 != null)
             {
-                yield return Constant.Invoke(type1);
+                yield return Constant.Invoke((global::ExpressionEngine.Parameters.String)type1);
             }
             if (type2 != null)
             {
-                yield return Constant.Invoke(type2);
+                yield return Constant.Invoke((global::ExpressionEngine.Parameters.String)type2);
             }
             if (type3 != null)
             {
-                yield return Constant.Invoke(type3);
+                yield return Constant.Invoke((global::ExpressionEngine.Parameters.String)type3);
             }
         }
 

@@ -107,9 +107,9 @@ namespace DORTANEX.FormulaValue.Functions
 					high,
 					low,
 					Mul.Invoke(e,
-						Constant.Invoke(2),
+						Constant.Invoke((global::ExpressionEngine.Parameters.Integer)2),
 						last)),
-				Constant.Invoke(4));
+				Constant.Invoke((global::ExpressionEngine.Parameters.Integer)4));
 		}
 		/// <summary>
 		/// Builds the column name "symbol.field", for example "IBM.Last", and reads it as a time
@@ -119,7 +119,7 @@ namespace DORTANEX.FormulaValue.Functions
 		{
 			var str = Add.Invoke(e,
 				Constant.Invoke(symbol),
-				Constant.Invoke("."),
+				Constant.Invoke((global::ExpressionEngine.Parameters.String)"."),
 				Constant.Invoke(field));
 
 			return TimeSeries.Invoke(e, str, Constant.Invoke(id));

@@ -92,7 +92,7 @@ namespace DORTANEX.FormulaValue.Functions
 			// and low nodes.
 			var last = Common.Identity.Invoke(e,
 				CreateTSNode(e, symbol, lastField ?? DEFAULT_LAST_FIELD, id),
-				Constant.Invoke(2));
+				Constant.Invoke((global::ExpressionEngine.Parameters.Integer)2));
 			var high = CreateTSNode(e, symbol, highField ?? DEFAULT_HIGH_FIELD, id);
 			var low = CreateTSNode(e, symbol, lowField ?? DEFAULT_LOW_FIELD, id);
 			yield return last;
@@ -103,7 +103,7 @@ namespace DORTANEX.FormulaValue.Functions
 		{
 			var str = Add.Invoke(e,
 				Constant.Invoke(symbol),
-				Constant.Invoke("."),
+				Constant.Invoke((global::ExpressionEngine.Parameters.String)"."),
 				Constant.Invoke(field));
 
 			return TimeSeries.Invoke(e, str, Constant.Invoke(id));

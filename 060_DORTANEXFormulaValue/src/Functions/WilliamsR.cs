@@ -120,27 +120,27 @@ namespace DORTANEX.FormulaValue.Functions
 		private static INode CreateNode(IExpressionEngine e, INode symbol, INode highField, INode lowField, INode lastField, INode period, INode id)
 		{
 			if (highField == null)
-				highField = Constant.Invoke(DEFAULT_HIGH_FIELD);
+				highField = Constant.Invoke((global::ExpressionEngine.Parameters.String)DEFAULT_HIGH_FIELD);
 			if (lowField == null)
-				lowField = Constant.Invoke(DEFAULT_LOW_FIELD);
+				lowField = Constant.Invoke((global::ExpressionEngine.Parameters.String)DEFAULT_LOW_FIELD);
 			if (lastField == null)
-				lastField = Constant.Invoke(DEFAULT_LAST_FIELD);
+				lastField = Constant.Invoke((global::ExpressionEngine.Parameters.String)DEFAULT_LAST_FIELD);
 
 			// With no period argument, DEFAULT_PERIOD (10) is used.
 			if (period == null)
-				period = Constant.Invoke(DEFAULT_PERIOD);
+				period = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)DEFAULT_PERIOD);
 
 			var highLow = HighestHighLowestLow.Invoke(e, symbol, highField, lowField, period, id);
-			var highest = ElementAt.Invoke(e, highLow, Constant.Invoke(0));
+			var highest = ElementAt.Invoke(e, highLow, Constant.Invoke((global::ExpressionEngine.Parameters.Integer)0));
 			// Each consumer gets its own clone, because a node should not appear twice in the
 			// tree.
-			var lowest = ElementAt.Invoke(e, highLow.Clone(), Constant.Invoke(1));
-			var symbolLast = Add.Invoke(e, symbol.Clone(), Constant.Invoke("."), lastField);
+			var lowest = ElementAt.Invoke(e, highLow.Clone(), Constant.Invoke((global::ExpressionEngine.Parameters.Integer)1));
+			var symbolLast = Add.Invoke(e, symbol.Clone(), Constant.Invoke((global::ExpressionEngine.Parameters.String)"."), lastField);
 
 			return Div.Invoke(e,
 				Sub.Invoke(e, highest, TimeSeries.Invoke(e, symbolLast, id.Clone())),
 				Sub.Invoke(e, lowest, highest.Clone()),
-				Constant.Invoke(0.01));
+				Constant.Invoke((global::ExpressionEngine.Parameters.Double)0.01));
 		}
 	}
 }
