@@ -208,7 +208,7 @@ namespace ExpressionEngine
         public virtual IFunction GetFunction(string functionName)
         {
             // Local functions take precedence over functions of the same name in chained engines.
-            var result = _functions.GetFunction(functionName: functionName);
+            var result = _functions.GetFunction(name: functionName);
             if (result != null)
             {
                 return result;
@@ -217,7 +217,7 @@ namespace ExpressionEngine
             // Children are searched in descending priority, and the first match wins.
             foreach (var engine in _children)
             {
-                result = engine.GetFunction(functionName: functionName);
+                result = engine.GetFunction(name: functionName);
                 if (result != null)
                     return result;
             }

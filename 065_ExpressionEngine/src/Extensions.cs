@@ -73,7 +73,7 @@ namespace ExpressionEngine
             }
 
             // Any other type is wrapped as an Object parameter.
-            return new Parameters.Object(o: value);
+            return new Parameters.Object(value: value);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace ExpressionEngine.Exceptions
         /// <summary>
         /// Keeps the failure that stopped a node being built, readable through InnerException.
         /// </summary>
-        public CreationNodeEEException(string message, System.Exception innerException)
+        public CreationNodeEEException(string message, System.Exception innerException = null)
             : base(message, innerException)
         {
         }

@@ -5,7 +5,7 @@ namespace ExpressionEngine.Exceptions
         /// <summary>
         /// Keeps the failure that stopped a registration, readable through InnerException.
         /// </summary>
-        public RegistrationEEException(string message, System.Exception innerException)
+        public RegistrationEEException(string message, System.Exception innerException = null)
             : base(message, innerException)
         {
         }

@@ -43,7 +43,7 @@ namespace ExpressionEngine.Parser
         {
             // The Irony parser and grammar are built once and shared by every engine that uses
             // this singleton.
-            ParseTree result = _parser.Parse(text: expression);
+            ParseTree result = _parser.Parse(expression);
 
             // Only the first parser message is reported, together with its column, line and
             // position.
