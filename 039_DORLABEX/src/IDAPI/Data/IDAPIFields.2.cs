@@ -1,7 +1,6 @@
 using System;
 
 using DORLABEX.IDAPI.Interfaces;
-using AvalancheFramework;
 
 namespace DORLABEX.IDAPI.Data {
     public partial class IDAPIFields     {

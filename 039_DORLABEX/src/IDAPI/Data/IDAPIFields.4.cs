@@ -4,15 +4,12 @@ using System.Collections.Generic;
 using System.Text;
 using System.Linq;
 
-using Avalanche.Framework;
-using Avalanche.Framework.Query;
 
 using RenviRio;
 using DradaVo.UsageTracking;
 
 using DORLABEX.IDAPI.Interfaces;
 using DalleZo.Utility;
-using DORLABEX.Base.Mapping;
 
 
 namespace DORLABEX.IDAPI.Data

@@ -1,15 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DORLABEX.Base.IDAPIPublisher;
-using DORLABEX.Base.DBConnection;
-using DORLABEX.Base.SecurityMaster;
 using DORLABEX.IDAPI.Interfaces;
-using AF.Interfaces.RequestResponseMgmt;
-using AF.Types.Enumerations;
-using DORLABEX.Base.Symbology;
-using AF.Services.Cache;
-using AF.Definitions.ValueTable;
 
 namespace DORLABEX.IDAPI.Data
 {

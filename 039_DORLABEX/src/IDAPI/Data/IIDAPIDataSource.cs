@@ -1,9 +1,8 @@
 using CommonUtility;
-using DORLABEX.IDAPI.Interfaces;
 using System;
 using System.Collections.Generic;
 
-namespace DORLABEX.IDAPI.Data
+namespace DORLABEX.IDAPI.Interfaces
 {
     /// <summary>
     /// A data source reports its connection state and must be disposed by whoever holds it.
@@ -12,6 +11,13 @@ namespace DORLABEX.IDAPI.Data
     {
         IIDAPIField[] AllFields { get; }
         IIDAPIField GetFieldForName(string fldName);
-        IIDAPIRequest GetDataFor(IEnumerable<string> identifiers, IEnumerable<IIDAPIField> fields);
+        IIDAPIRequest GetDataFor(IEnumerable<string> identifiers, IEnumerable<IIDAPIField> fields, bool preventCounting = false);
+        IIDAPIHistoricRequest GetHistoricDataFor(IEnumerable<string> identifiers, IEnumerable<IIDAPIField> fields, DateTime startDate, DateTime endDate, EHistoricDataRequestType rqType);
+        bool IsIDAPICandidate(string identifier);
+        IIDAPIResolver GetIDAPIResolver(string symbol);
+        bool IsIDAPISymbolResolved(string symbol);
+        IIDAPIResolverData GetResolverDataFor(string symbol);
+        bool? IsIDAPISymbol(string symbol);
+        bool? HasTimeSeriesFields(string symbol);
     }
 }

@@ -1,9 +1,9 @@
-using DORLABEX.VELVAREX.Interfaces; 
+using DORLABEX.IDAPI.Interfaces; 
 using System.Collections.Generic;
 using DORLABEX.Base.Enums;
 using System.Linq;
 
-namespace DORLABEX.VELVAREX.Data
+namespace DORLABEX.IDAPI.Data
 {
     /// <summary>
     /// Plain value and type pair with no parsing.

@@ -1,4 +1,4 @@
-namespace DORLABEX.VELVAREX.Data
+namespace DORLABEX.IDAPI.Data
 {
     /// <summary>
     /// Carries the user name and password as given. Both stay settable after construction.

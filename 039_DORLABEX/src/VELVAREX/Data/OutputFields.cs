@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace DORLABEX.VELVAREX.Data
+namespace DORLABEX.IDAPI.Data
 {
     using System.Collections.Generic;
 

@@ -1,12 +1,12 @@
-namespace DORLABEX.VELVAREX.Data
+namespace DORLABEX.IDAPI.Data
 {
     using System;
     using System.Collections.Generic;
     using System.Linq;
 
-    using DORLABEX.VELVAREX.Interfaces;
+    using DORLABEX.IDAPI.Interfaces;
 
-    public partial class VELVAREXFields
+    public partial class IDAPIFields
     {
         /// <summary>
         /// Categories a field can be suppressed for. ourFieldsToSuppress maps a field to the
@@ -30,7 +30,7 @@ namespace DORLABEX.VELVAREX.Data
         /// </summary>
         public static void SuppressIfNeeded(IIDAPIField field, Dictionary<IIDAPIField, object> vmap, Dictionary<string, object> rvmap)
         {
-            if (!ourFieldsToSuppress.ContainsKey(field as VELVAREXField))
+            if (!ourFieldsToSuppress.ContainsKey(field as IDAPIField))
             {
                 return;
             }
@@ -43,7 +43,7 @@ namespace DORLABEX.VELVAREX.Data
             }
             // Each category is tested on its own. After the field has been removed, a later match
             // only calls Remove again, which returns false and changes nothing.
-            foreach (var type in ourFieldsToSuppress[field as VELVAREXField])
+            foreach (var type in ourFieldsToSuppress[field as IDAPIField])
             {
                 if (type == EFieldSuppressionInstrumentType.EFSITEntitmenet && (value == "9" || value == "10"))
                 {
@@ -86,13 +86,13 @@ namespace DORLABEX.VELVAREX.Data
         {
             // These historic fields apply only to asset types 17, 18 and 19, the same codes the
             // funds suppression category checks.
-            var navField = new VELVAREXField("NAV", typeof(double)) { IsHistoric = true, HistoricAssetTypes = new HashSet<string> { "17", "18", "19" }, TreePath = "Latest Pricing/Evaluation Data|Listed Prices" };
+            var navField = new IDAPIField("NAV", typeof(double)) { IsHistoric = true, HistoricAssetTypes = new HashSet<string> { "17", "18", "19" }, TreePath = "Latest Pricing/Evaluation Data|Listed Prices" };
             navField.AddTag("primarySedol", "masterInformation.marketMaster.market");
-            var navDateField = new VELVAREXField("NAV Date", typeof(DateTime)) { IsHistoric = true, HistoricAssetTypes = new HashSet<string> { "17", "18", "19" }, TreePath = "Latest Pricing/Evaluation Data|Listed Prices" };
+            var navDateField = new IDAPIField("NAV Date", typeof(DateTime)) { IsHistoric = true, HistoricAssetTypes = new HashSet<string> { "17", "18", "19" }, TreePath = "Latest Pricing/Evaluation Data|Listed Prices" };
             navDateField.AddTag("primarySedol", "masterInformation.marketMaster.market");
-            var navTimestampField = new VELVAREXField("NAV Update Date Time (UTC)", typeof(DateTime?)) { IsHistoric = true, HistoricAssetTypes = new HashSet<string> { "17", "18", "19" }, TreePath = "Latest Pricing/Evaluation Data|Listed Prices" };
+            var navTimestampField = new IDAPIField("NAV Update Date Time (UTC)", typeof(DateTime?)) { IsHistoric = true, HistoricAssetTypes = new HashSet<string> { "17", "18", "19" }, TreePath = "Latest Pricing/Evaluation Data|Listed Prices" };
             navTimestampField.AddTag("primarySedol", "masterInformation.marketMaster.market");
-            var navCurrencyField = new VELVAREXField("NAV Currency ISO", typeof(string)) { IsHistoric = true, HistoricAssetTypes = new HashSet<string> { "17", "18", "19" }, TreePath = "Latest Pricing/Evaluation Data|Listed Prices" };
+            var navCurrencyField = new IDAPIField("NAV Currency ISO", typeof(string)) { IsHistoric = true, HistoricAssetTypes = new HashSet<string> { "17", "18", "19" }, TreePath = "Latest Pricing/Evaluation Data|Listed Prices" };
             navCurrencyField.AddTag("primarySedol", "masterInformation.marketMaster.market");
             ourHistoricFields = new HashSet<IIDAPIField>(new IIDAPIField[] { navField, navDateField, navTimestampField, navCurrencyField });
 
@@ -100,7 +100,7 @@ namespace DORLABEX.VELVAREX.Data
             {
                 // Indexer assignment replaces any field of the same name already present instead
                 // of throwing.
-                ourAllFieldsByName[i.Name] = i as VELVAREXField;
+                ourAllFieldsByName[i.Name] = i as IDAPIField;
             }
 
             // Arrays cannot grow, so ourAllFields is rebuilt with the historic fields at the end.
@@ -110,17 +110,17 @@ namespace DORLABEX.VELVAREX.Data
 
             /* Fields for NAV Services */
 
-            var navFieldService = new VELVAREXField("NAV", typeof(double), "navHistory.navHistory.nav");
-            var navDateFieldService = new VELVAREXField("NAV Date", typeof(DateTime), "navHistory.navHistory.navDate");
-            var navTimestampFieldService = new VELVAREXField("NAV Update Date Time (UTC)", typeof(DateTime?), "navHistory.navHistory.receivedTime");
-            var navSourcePriorityFieldService = new VELVAREXField("NAV Source Priority", typeof(int), "navHistory.navHistory.sourcePriority");
-            var navVolumeRankFieldService = new VELVAREXField("NAV Volume Rank", typeof(int), "navHistory.navHistory.volumeRank");
-            var navCountryOfQuotationFieldService = new VELVAREXField("NAV Country of Quotation", typeof(int), "navHistory.navHistory.countryOfQuotation");
-            var navCurrencyFieldService = new VELVAREXField("NAV Currency ISO", typeof(string), "navHistory.navHistory.currency");
+            var navFieldService = new IDAPIField("NAV", typeof(double), "navHistory.navHistory.nav");
+            var navDateFieldService = new IDAPIField("NAV Date", typeof(DateTime), "navHistory.navHistory.navDate");
+            var navTimestampFieldService = new IDAPIField("NAV Update Date Time (UTC)", typeof(DateTime?), "navHistory.navHistory.receivedTime");
+            var navSourcePriorityFieldService = new IDAPIField("NAV Source Priority", typeof(int), "navHistory.navHistory.sourcePriority");
+            var navVolumeRankFieldService = new IDAPIField("NAV Volume Rank", typeof(int), "navHistory.navHistory.volumeRank");
+            var navCountryOfQuotationFieldService = new IDAPIField("NAV Country of Quotation", typeof(int), "navHistory.navHistory.countryOfQuotation");
+            var navCurrencyFieldService = new IDAPIField("NAV Currency ISO", typeof(string), "navHistory.navHistory.currency");
 
             // Keyed by each service field's first tag. With the indexer initializer a repeated tag
             // would overwrite the earlier entry instead of throwing.
-            VELVAREXHistoryFields.NAVFieldsByTag = new Dictionary<string, IIDAPIField>
+            IDAPIHistoryFields.NAVFieldsByTag = new Dictionary<string, IIDAPIField>
             {
                 [navFieldService.AllTags[0]] = navFieldService,
                 [navDateFieldService.AllTags[0]] = navDateFieldService,

@@ -2,25 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using DORLABEX.VELVAREX.Interfaces;
+using DORLABEX.IDAPI.Interfaces;
 
-namespace DORLABEX.VELVAREX.Data
+namespace DORLABEX.IDAPI.Data
 {
-  public partial class VELVAREXFields
+  public partial class IDAPIFields
   {
     private static void createCalculatedFields()
     {
       // The map is rebuilt from empty on every call, so only the calculators registered below are
       // present once this method returns.
-      ourCalculators = new Dictionary<VELVAREXField, VELVAREXFieldCalculator>();
+      ourCalculators = new Dictionary<IDAPIField, IDAPIFieldCalculator>();
 
       #region Country Specific
 
       #region Pricing
 
       {
-        var field = new VELVAREXField("Bid Evaluation", typeof(double));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Bid Evaluation", typeof(double));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         // The five market-convention values and the five snap fields are listed in the same time
         // order: 1300 London, 1615 London, 1500 New York, 1600 New York, 1930 Australia. The
         // arguments are passed by position, so the nth value and the nth snap refer to the same
@@ -38,8 +38,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Mean Evaluation", typeof(double));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Mean Evaluation", typeof(double));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Mean Evaluation Market Convention - 1300 London"), GetFieldByName("Mean Evaluation Market Convention - 1615 London"),
           GetFieldByName("Mean Evaluation Market Convention - 1500 New York"), GetFieldByName("Mean Evaluation Market Convention - 1600 New York"),
@@ -51,8 +51,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Ask Evaluation", typeof(double));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Ask Evaluation", typeof(double));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Ask Evaluation Market Convention - 1300 London"), GetFieldByName("Ask Evaluation Market Convention - 1615 London"),
           GetFieldByName("Ask Evaluation Market Convention - 1500 New York"), GetFieldByName("Ask Evaluation Market Convention - 1600 New York"),
@@ -64,8 +64,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Bid Yield", typeof(double));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Bid Yield", typeof(double));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         // Same layout as the price blocks: five yield inputs, then the five snap fields in
         // matching time order.
         calculator.SetInputFields(
@@ -78,8 +78,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Mean Yield", typeof(double));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Mean Yield", typeof(double));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Mean Yield - 1300 London"), GetFieldByName("Mean Yield - 1615 London"), GetFieldByName("Mean Yield - 1500 New York"),
           GetFieldByName("Mean Yield - 1600 New York"), GetFieldByName("Mean Yield - 1930 Australia"), GetFieldByName("Evaluation Snap - 1300 London"),
@@ -90,8 +90,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Ask Yield", typeof(double));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Ask Yield", typeof(double));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Ask Yield - 1300 London"), GetFieldByName("Ask Yield - 1615 London"), GetFieldByName("Ask Yield - 1500 New York"),
           GetFieldByName("Ask Yield - 1600 New York"), GetFieldByName("Ask Yield - 1930 Australia"), GetFieldByName("Evaluation Snap - 1300 London"),
@@ -102,8 +102,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Evaluation Date", typeof(DateTime));
-        var calculator = new VELVAREXEvalDateFieldCalculator();
+        var field = new IDAPIField("Evaluation Date", typeof(DateTime));
+        var calculator = new IDAPIEvalDateFieldCalculator();
         // Date fields take only the five time inputs and no snap fields, unlike the price and
         // yield fields that use a by-time calculator.
         calculator.SetInputFields(
@@ -115,8 +115,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Price to Date", typeof(DateTime));
-        var calculator = new VELVAREXEvalDateFieldCalculator();
+        var field = new IDAPIField("Price to Date", typeof(DateTime));
+        var calculator = new IDAPIEvalDateFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Price to Date - 1300 London"), GetFieldByName("Price to Date - 1615 London"),
           GetFieldByName("Price to Date - 1500 New York"), GetFieldByName("Price to Date - 1600 New York"),
@@ -126,10 +126,10 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Bid Evaluation Spread", typeof(double));
+        var field = new IDAPIField("Bid Evaluation Spread", typeof(double));
         // Spreads use a priority calculator over the same ten inputs in the same order, not the
         // one-of-by-time calculator used for prices and yields.
-        var calculator = new VELVAREXPriorityMultiFieldCalculator();
+        var calculator = new IDAPIPriorityMultiFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Bid Evaluation Spread - 1300 London"), GetFieldByName("Bid Evaluation Spread - 1615 London"),
           GetFieldByName("Bid Evaluation Spread - 1500 New York"), GetFieldByName("Bid Evaluation Spread - 1600 New York"),
@@ -141,8 +141,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Mean Evaluation Spread", typeof(double));
-        var calculator = new VELVAREXPriorityMultiFieldCalculator();
+        var field = new IDAPIField("Mean Evaluation Spread", typeof(double));
+        var calculator = new IDAPIPriorityMultiFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Mean Evaluation Spread - 1300 London"), GetFieldByName("Mean Evaluation Spread - 1615 London"),
           GetFieldByName("Mean Evaluation Spread - 1500 New York"), GetFieldByName("Mean Evaluation Spread - 1600 New York"),
@@ -154,8 +154,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Ask Evaluation Spread", typeof(double));
-        var calculator = new VELVAREXPriorityMultiFieldCalculator();
+        var field = new IDAPIField("Ask Evaluation Spread", typeof(double));
+        var calculator = new IDAPIPriorityMultiFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Ask Evaluation Spread - 1300 London"), GetFieldByName("Ask Evaluation Spread - 1615 London"),
           GetFieldByName("Ask Evaluation Spread - 1500 New York"), GetFieldByName("Ask Evaluation Spread - 1600 New York"),
@@ -167,10 +167,10 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Benchmark Name", typeof(string));
+        var field = new IDAPIField("Benchmark Name", typeof(string));
         // Benchmark Name is built from the five time inputs alone, with no snap fields, using a
         // plain one-of calculator.
-        var calculator = new VELVAREXOneOfFieldCalculator();
+        var calculator = new IDAPIOneOfFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Benchmark Name - 1300 London"), GetFieldByName("Benchmark Name - 1615 London"),
           GetFieldByName("Benchmark Name - 1500 New York"), GetFieldByName("Benchmark Name - 1600 New York"),
@@ -180,8 +180,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Price Currency", typeof(string));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Price Currency", typeof(string));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Price Currency - 1300 London"), GetFieldByName("Price Currency - 1615 London"),
           GetFieldByName("Price Currency - 1500 New York"), GetFieldByName("Price Currency - 1600 New York"),
@@ -196,8 +196,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Price Currency ISO", typeof(string));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Price Currency ISO", typeof(string));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Price Currency - 1300 London ISO"), GetFieldByName("Price Currency - 1615 London ISO"),
           GetFieldByName("Price Currency - 1500 New York ISO"), GetFieldByName("Price Currency - 1600 New York ISO"),
@@ -209,8 +209,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Price Source", typeof(string));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Price Source", typeof(string));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Price Source - 1300 London"), GetFieldByName("Price Source - 1615 London"),
           GetFieldByName("Price Source - 1500 New York"), GetFieldByName("Price Source - 1600 New York"),
@@ -222,8 +222,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Evaluation Snap", typeof(string));
-        var calculator = new VELVAREXStringByTimeFieldCalculator();
+        var field = new IDAPIField("Evaluation Snap", typeof(string));
+        var calculator = new IDAPIStringByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Evaluation Snap - 1300 London"), GetFieldByName("Evaluation Snap - 1615 London"),
           GetFieldByName("Evaluation Snap - 1500 New York"), GetFieldByName("Evaluation Snap - 1600 New York"),
@@ -238,8 +238,8 @@ namespace DORLABEX.VELVAREX.Data
       {
         // Unlike the other fields, this one passes extra constructor arguments: a null, an empty
         // string and false.
-        var field = new VELVAREXField("Historic Evaluation Snap", typeof(string), null, "", false);
-        var calculator = new VELVAREXHistoricStringBySnapFieldCalculator();
+        var field = new IDAPIField("Historic Evaluation Snap", typeof(string), null, "", false);
+        var calculator = new IDAPIHistoricStringBySnapFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Evaluation Snap - 1300 London"), GetFieldByName("Evaluation Snap - 1615 London"),
           GetFieldByName("Evaluation Snap - 1500 New York"), GetFieldByName("Evaluation Snap - 1600 New York"),
@@ -252,8 +252,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Benchmark ID", typeof(string));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Benchmark ID", typeof(string));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Benchmark ID - 1300 London"), GetFieldByName("Benchmark ID - 1615 London"),
           GetFieldByName("Benchmark ID - 1500 New York"), GetFieldByName("Benchmark ID - 1600 New York"),
@@ -265,8 +265,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Dirty Price Flag", typeof(bool));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Dirty Price Flag", typeof(bool));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Dirty Price Flag - 1300 London"), GetFieldByName("Dirty Price Flag - 1615 London"),
           GetFieldByName("Dirty Price Flag - 1500 New York"), GetFieldByName("Dirty Price Flag - 1600 New York"),
@@ -278,8 +278,8 @@ namespace DORLABEX.VELVAREX.Data
       }
 
       {
-        var field = new VELVAREXField("Inflation Adjusted Flag", typeof(bool));
-        var calculator = new VELVAREXOneOfByTimeFieldCalculator();
+        var field = new IDAPIField("Inflation Adjusted Flag", typeof(bool));
+        var calculator = new IDAPIOneOfByTimeFieldCalculator();
         calculator.SetInputFields(
           GetFieldByName("Inflation Adjusted Flag - 1300 London"), GetFieldByName("Inflation Adjusted Flag - 1615 London"),
           GetFieldByName("Inflation Adjusted Flag - 1500 New York"), GetFieldByName("Inflation Adjusted Flag - 1600 New York"),
@@ -312,129 +312,129 @@ namespace DORLABEX.VELVAREX.Data
         // A separate dictionary keeps the 3PM fields out of the loop above. If they were put
         // straight into ourCalculators before that loop, they would be filed under the
         // latest-prices path instead of the regional one.
-        var fields = new Dictionary<VELVAREXField, VELVAREXFieldCalculator>();
+        var fields = new Dictionary<IDAPIField, IDAPIFieldCalculator>();
 
         {
-          var field = new VELVAREXField("Bid Evaluation US 3PM", typeof(double));
+          var field = new IDAPIField("Bid Evaluation US 3PM", typeof(double));
           // Each 3PM field maps a single 1500 New York input straight to its output, with no
           // choice between times.
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Bid Evaluation Market Convention - 1500 New York"), field);
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Bid Evaluation Market Convention - 1500 New York"), field);
           // The key is the calculator's own output field. Dictionary.Add throws when that key is
           // already present, so each 3PM field must be added only once.
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Mean Evaluation US 3PM", typeof(double));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Mean Evaluation Market Convention - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Mean Evaluation US 3PM", typeof(double));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Mean Evaluation Market Convention - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Ask Evaluation US 3PM", typeof(double));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Ask Evaluation Market Convention - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Ask Evaluation US 3PM", typeof(double));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Ask Evaluation Market Convention - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Evaluation Date US 3PM", typeof(DateTime));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Evaluation Date - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Evaluation Date US 3PM", typeof(DateTime));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Evaluation Date - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Evaluation Snap US 3PM", typeof(string));
+          var field = new IDAPIField("Evaluation Snap US 3PM", typeof(string));
           // This calculator also takes a fixed string, which matches the 1500 New York label used
           // by the Evaluation Snap field above.
-          var calculator = new VELVAREXValueMappingFieldCalculator(GetFieldByName("Evaluation Snap - 1500 New York"), field, "15:00 New York");
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var calculator = new IDAPIValueMappingFieldCalculator(GetFieldByName("Evaluation Snap - 1500 New York"), field, "15:00 New York");
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Price Currency US 3PM", typeof(string));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Price Currency - 1500 New York"), field);
+          var field = new IDAPIField("Price Currency US 3PM", typeof(string));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Price Currency - 1500 New York"), field);
           calculator.SetMappingTag("currency");
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Price Currency US 3PM ISO", typeof(string));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Price Currency - 1500 New York ISO"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Price Currency US 3PM ISO", typeof(string));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Price Currency - 1500 New York ISO"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Price Source US 3PM", typeof(string));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Price Source - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Price Source US 3PM", typeof(string));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Price Source - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Bid Yield US 3PM", typeof(double));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Bid Yield - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Bid Yield US 3PM", typeof(double));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Bid Yield - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Mean Yield US 3PM", typeof(double));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Mean Yield - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Mean Yield US 3PM", typeof(double));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Mean Yield - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Ask Yield US 3PM", typeof(double));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Ask Yield - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Ask Yield US 3PM", typeof(double));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Ask Yield - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Bid Evaluation Spread US 3PM", typeof(double));
+          var field = new IDAPIField("Bid Evaluation Spread US 3PM", typeof(double));
           // The 3PM spreads use a priority calculator over a single input, matching the priority
           // calculators used for the latest spreads.
-          var calculator = new VELVAREXPriorityFieldCalculator(GetFieldByName("Bid Evaluation Spread - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var calculator = new IDAPIPriorityFieldCalculator(GetFieldByName("Bid Evaluation Spread - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Mean Evaluation Spread US 3PM", typeof(double));
-          var calculator = new VELVAREXPriorityFieldCalculator(GetFieldByName("Mean Evaluation Spread - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Mean Evaluation Spread US 3PM", typeof(double));
+          var calculator = new IDAPIPriorityFieldCalculator(GetFieldByName("Mean Evaluation Spread - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Ask Evaluation Spread US 3PM", typeof(double));
-          var calculator = new VELVAREXPriorityFieldCalculator(GetFieldByName("Ask Evaluation Spread - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Ask Evaluation Spread US 3PM", typeof(double));
+          var calculator = new IDAPIPriorityFieldCalculator(GetFieldByName("Ask Evaluation Spread - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Benchmark Name US 3PM", typeof(string));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Benchmark Name - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Benchmark Name US 3PM", typeof(string));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Benchmark Name - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Price To Date US 3PM", typeof(DateTime));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Price To Date - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Price To Date US 3PM", typeof(DateTime));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Price To Date - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Dirty Price Flag US 3PM", typeof(double));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Dirty Price Flag - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Dirty Price Flag US 3PM", typeof(double));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Dirty Price Flag - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Inflation Adjusted Flag US 3PM", typeof(double));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Inflation Adjusted Flag - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Inflation Adjusted Flag US 3PM", typeof(double));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Inflation Adjusted Flag - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         {
-          var field = new VELVAREXField("Benchmark ID US 3PM", typeof(double));
-          var calculator = new VELVAREXMappingFieldCalculator(GetFieldByName("Benchmark ID - 1500 New York"), field);
-          fields.Add((VELVAREXField)calculator.GetOutputField(), calculator);
+          var field = new IDAPIField("Benchmark ID US 3PM", typeof(double));
+          var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Benchmark ID - 1500 New York"), field);
+          fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
 
         foreach (var field in fields.Keys)

@@ -1,4 +1,4 @@
-namespace DORLABEX.VELVAREX.Data
+namespace DORLABEX.IDAPI.Data
 {
     using System.Linq;
     using System.Text.RegularExpressions;
@@ -8,7 +8,7 @@ namespace DORLABEX.VELVAREX.Data
     /// <summary>
     /// Works out the identifier kind from its shape and, where there is one, its check digit.
     /// </summary>
-    public class VELVAREXIdentifierTypeCalculator
+    public class IDAPIIdentifierTypeCalculator
     {
         /// <summary>
         /// Should be the first two characters from the ISO 3166 one country codes: 2 upper case letters.
@@ -56,7 +56,7 @@ namespace DORLABEX.VELVAREX.Data
         private static string ourRTSRegexString;
         private static string ourConsonantsRegexString;
 
-        static VELVAREXIdentifierTypeCalculator()
+        static IDAPIIdentifierTypeCalculator()
         {
             ourISINRegexString = @"^([A-Z]{2})([0-9A-Z]{9})([0-9]{1})$";
             ourCUSIP8RegexString = @"^[A-Z0-9]{8}$";
