@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
-using CU.Data;
 using DORLABEX.IPA.Data;
 using DORLABEX.IPA.Interfaces;
 

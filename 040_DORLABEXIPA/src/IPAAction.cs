@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CU.SMF.Consumer;
 
 namespace DORLABEX.IPA
 {

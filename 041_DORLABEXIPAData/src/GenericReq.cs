@@ -19,9 +19,13 @@ namespace DORLABEX.IPA.Data
 
     public class IPASymbol : DORLABEX.IPA.Interfaces.IIPASymbol
     {
-        public IPASymbol(string name, string date, string type, string price, string calculate)
+        public IPASymbol(string name, string date, string type, string price, string calculate, string quantityType = "M", string quantity = "")
         {
             Symbol = name;
+
+            // "M" (the 5-part form's default) and unknown text give a market value quantity.
+            QuantityType = DORLABEX.IPA.Extensions.ToQuantityType(quantityType.Trim()) ?? DORLABEX.IPA.Interfaces.EIPAQuantityType.MarketValue;
+            Quantity = double.TryParse(quantity, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var qty) ? qty : double.NaN;
 
             DateTime dt;
             // Dates that are not exactly "yyyyMMdd" fall back to today; for example "2024-03-31"
@@ -80,6 +84,8 @@ namespace DORLABEX.IPA.Data
         public bool Calculate { get; private set; }
         public DORLABEX.IPA.Interfaces.EIPAInputType InputType { get; private set; }
         public double InputValue { get; private set; }
+        public DORLABEX.IPA.Interfaces.EIPAQuantityType QuantityType { get; private set; }
+        public double Quantity { get; private set; }
         public DateTime SettlementDate { get; private set; }
         public string Symbol { get; private set; }
     }
