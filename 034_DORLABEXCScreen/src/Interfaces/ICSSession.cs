@@ -1,0 +1,9 @@
+namespace DORLABEX.CScreen.Interfaces
+{
+    /// <summary>
+    /// A client session on the CScreen data.
+    /// </summary>
+    public interface ICSSession
+    {
+    }
+}
