@@ -2,7 +2,6 @@ using System;
 
 using DORLABEX.Recognition.Context;
 using DORLABEX.Recognition.Context.Entities;
-using DORLABEX.Recognition.Context.Expressions;
 
 using static DORLABEX.Recognition.Data.Extensions;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using DORLABEX.Recognition.Data;
 using DORLABEX.Recognition.Context;
 using DORLABEX.Recognition.Context.Entities;
-using DORLABEX.Recognition.Context.Expressions;
 
 using static DORLABEX.Recognition.Data.Extensions;
 
