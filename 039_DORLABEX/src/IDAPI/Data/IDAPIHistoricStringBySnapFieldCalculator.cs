@@ -32,7 +32,7 @@ public class IDAPIHistoricStringBySnapFieldCalculator : IDAPIFieldCalculator
     }
 
 
-    public void SetOutputValues(object[] values)
+    public void SetOutputValues(params object[] values)
     {
         myValues = values;
     }

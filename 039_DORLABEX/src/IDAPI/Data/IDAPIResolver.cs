@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DORLABEX.IDAPI.Interfaces;
 using DalleZo.Avalanche;
 using DalleZo.Utility;
+using DalleZo.Avalanche.Utility;
 
 namespace DORLABEX.IDAPI.Data {
   /// <summary>

@@ -33,7 +33,7 @@ public class IDAPIStringByTimeFieldCalculator : IDAPIFieldCalculator
     /// <summary>
     /// The array is indexed by slot position and needs at least five entries.
     /// </summary>
-    public void SetOutputValues(object[] values)
+    public void SetOutputValues(params object[] values)
     {
         myValues = values;
     }
