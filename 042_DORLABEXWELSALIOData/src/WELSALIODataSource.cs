@@ -495,7 +495,7 @@ namespace DORLABEX.WELSALIO.Data
                 }
                 else
                 {
-                    result = new WELSALIORecord( this, marketKey, null, null );
+                    result = new WELSALIORecord( this, marketKey );
                     myRecordsByMarketKey[ marketKey ] = result;
                 }
             }

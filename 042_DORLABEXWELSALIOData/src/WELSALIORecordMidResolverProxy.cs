@@ -17,7 +17,7 @@ namespace DORLABEX.WELSALIO.Data
 		/// <summary>
 		/// Starts with market key -1 so the record reads as unresolved until a mapping arrives.
 		/// </summary>
-		public WELSALIORecordMidResolverProxy(WELSALIODataSource dataSource, String webIceSymbol) : base(dataSource, -1, null, null)
+		public WELSALIORecordMidResolverProxy(WELSALIODataSource dataSource, String webIceSymbol) : base(dataSource, -1)
 		{
 			this.myWebICESymbol = webIceSymbol;
 					

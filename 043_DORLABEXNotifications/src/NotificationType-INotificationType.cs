@@ -33,6 +33,8 @@ namespace DORLABEX.Notifications
 		}
 
 		public ENotificationType ID { get; }
+
+		public bool IsUndefined => ID == ENotificationType.Undefined;
 		//-----------------------------------------			
 
 		public override string ToString()

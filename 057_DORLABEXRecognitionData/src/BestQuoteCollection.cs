@@ -177,7 +177,7 @@ namespace DORLABEX.Recognition.Data
     }
 
     // This code added to correctly implement the disposable pattern.
-    void IDisposable.Dispose()
+    public void Dispose()
     {
       // Do not change this code.  Put cleanup code in Dispose(bool disposing) above.
       Dispose(true);

@@ -474,6 +474,7 @@ namespace DORLABEX.Recognition.Context.Entities
         Ask,
         Bid,
         Trade,
-        Time
+        Time,
+        BarNumber
     }
 }
