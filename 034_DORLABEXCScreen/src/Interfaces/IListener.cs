@@ -3,6 +3,13 @@ using System;
 namespace DORLABEX.CScreen.Interfaces
 {
     /// <summary>
+    /// Something the data source pushes rows to.
+    /// </summary>
+    public interface IListener
+    {
+    }
+
+    /// <summary>
     /// Base interface for client sessions
     /// </summary>
     public interface ISession : ICSSession, IDisposable
