@@ -4,7 +4,6 @@ using static CU.Core.Branding;
 using CU.Core.Misc;
 using CU.RegUtil;
 using CU.ShMem;
-using CU.WinForms.Extensions;
 using CommonUtility;
 using CommonUtility.Entities.CScreen.Providers;
 using CommonUtility.Entities.WELSALIO;
@@ -21,7 +20,6 @@ using DORLABEX.Providers.CICML;
 using DORLABEX.Providers.CompositeProvider;
 using ELJKit;
 using LanriLia;
-using FastJSON;
 using RenviRio;
 using WeldeFen.Utilities;
 using DalleZo.Avalanche.BlackScholes;
@@ -85,7 +83,7 @@ namespace WeldeFen
             XLGlobalSettings.Instance.SetLongAction(XLGlobalSettings.XLGlobalSettingsLongAction.Connecting);
             // With the SSO override checked no saved SAML connection info is passed. OnConnected
             // is also called on each token refresh, so it must tolerate repeat calls.
-            ConnectionManager.Instance.Start(overrideSSO ? null : FSSettingsManager.Instance.LoadSAMLConnectionInfo(), mySettings, myCSSettings, myIPASettings, myZESettings, mySettings?.SSODeviceIds, proxySettings: myProxySettings, overrideSSO: overrideSSO, connectionType: mySettings?.ConnectionType ?? EServerConnectionType.WebIceServer, callOnConnectedFromOnCredentialsSource: true, onTokenRefreshed: OnConnected);
+            ConnectionManager.Instance.Start(overrideSSO ? null : FSSettingsManager.Instance.LoadSAMLConnectionInfo(), mySettings, myCSSettings, myIPASettings, myZESettings, mySettings?.SSODeviceIds, proxySettings: myProxySettings, overrideSSO: overrideSSO, useNewProtocol: myQAUseProto, connectionType: mySettings?.ConnectionType ?? EServerConnectionType.WebIceServer, callOnConnectedFromOnCredentialsSource: true, onTokenRefreshed: OnConnected);
 
             ConnectionManager.Instance.OnStatusChanged += OnConnectionStatusChanged;
             ConnectionManager.Instance.OnCredentialsSourceSet += connectionManager_OnCredentialsSourceSet;
@@ -210,7 +208,7 @@ namespace WeldeFen
                     }
                     else if (myKit.ZephyrLoginHandler?.InitParameters != null && myKit.ZephyrLoginHandler.InitParameters.ContainsKey("fsxl.checkconnectivity"))
                     {
-                        var content = myKit.ZephyrLoginHandler.InitParameters.SafeGetString("fsxl.checkconnectivity");
+                        var content = myKit.ZephyrLoginHandler.InitParameters.SafeGetString("fsxl.checkconnectivity", null);
                         if (!string.IsNullOrWhiteSpace(content))
                             CheckConnectivity(content);
 

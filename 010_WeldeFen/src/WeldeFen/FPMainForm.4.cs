@@ -177,6 +177,7 @@ namespace WeldeFen
         /// </summary>
         private void OnStatisticsChanged(List<com.dallezo.jmaf.session.SessionStatisticsInfo> infos)
         {
+            mySessionStatistics = infos;
             if (infos == null)
             {
                 myConnStats = "(0/0)";

@@ -30,6 +30,8 @@ namespace WeldeFen
 		// while keeping the window out of sight.
 		myForm.Show();
 		myForm.Hide();
+		// The publisher side of the RTD bus; its events are raised on the helper window's thread.
+		myRtd = RtdLibProxy.Factory.CreateActiveClient(false, "FSP", "FSP Data Provider", true, myForm) as IRtdActivePublisherCLR;
 		linkEvents();
       }
 
