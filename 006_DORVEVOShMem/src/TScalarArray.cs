@@ -9,7 +9,8 @@ namespace CU.ShMem
 
 	public partial class TScalarArray<TItem> :
 		TFlatObjectT<TScalarArrayView<TItem>>,
-		IFlatArray
+		IFlatArray,
+		IEnumerable<IFlatArrayItem<TItem, TItem, TItem>>
 		where TItem : unmanaged
 	{
 		/// <summary>
@@ -716,7 +717,7 @@ namespace CU.ShMem
 		FlatPtr myPtr;
 
 		public TScalarArrayView(FlatPtr ptr) => myPtr = ptr;
-		public TScalarArrayView(FlatHandle hBlk) => myPtr = hBlk;
+		public TScalarArrayView(FlatHandle hBlk) => myPtr = new FlatPtr(hBlk);
 
 		public FlatPtr FlatPtr => myPtr;
 		public FlatHandle FlatHandle => myPtr.Handle;

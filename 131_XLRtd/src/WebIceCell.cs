@@ -1,10 +1,9 @@
 using System;
 using CU.Core;
 using CU.ShMem;
-using DORLABEX.Base.LocalDB;
 using DORLABEX.Base.WebIce;
 using XL.Common;
-using XL.Common.XLUdfInfo;
+using static XL.Common.XLUdfInfo;
 
 namespace XL.Rtd
 {

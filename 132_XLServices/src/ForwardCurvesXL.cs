@@ -12,15 +12,13 @@ namespace XL.Services
   using DORLABEX.Base.DataPoint;
   using DORLABEX.Base.Enums;
   using DORLABEX.Common;
-  using DORLABEX.Common.DataStructures.TimeSeries.Union;
   using UI.Common.Utility;
   using XL.Common;
   using XL.Common.Enums;
   using XL.Common.Interfaces;
   using XL.Common.Params;
-  using XL.Common.Utilities;
-  using XL.Common.XLUdfInfo;
-  using XL.Common.XLUdfInfo.ExpressionBuilder;
+  using static XL.Common.XLUdfInfo;
+  using static XL.Common.XLUdfInfo.ExpressionBuilder;
   using XL.Core;
   using XL.Core.Block;
   using XL.Core.Block.Components;

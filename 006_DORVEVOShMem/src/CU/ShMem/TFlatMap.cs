@@ -4,8 +4,6 @@ using System.Data;
 
 namespace CU.ShMem
 {
-    using static Core.Lib;
-    using static FlatLib;
 
     public class TFlatMap<TKey, TKeyView, TXKey, TValue, TValueView, TXValue>
         : TFlatObjectProxyT<FlatMapViewTT<TKey,TKeyView,TXKey,TValue,TValueView,TXValue>>
@@ -20,17 +18,17 @@ namespace CU.ShMem
         /// slot 0 and the value array at slot 1. The map views read the children back from these
         /// slots.
         /// </summary>
-        public TFlatMap() : base(implicitConvert: false)
+        public TFlatMap() : base(null, false)
         {
             myKeys   = new TSortedArray<TKey, TKeyView, TXKey>();
             myValues = new TFlatArray<TValue, TValueView, TXValue>();
-            myResult = new TFlatParent(capacity: 0);
+            myResult = new TFlatParent();
 
             // The append order fixes the slot numbers. Keys must come first and values second,
             // because every view reads handle 0 as keys and handle 1 as values.
             myResult.AppendList(myKeys, myValues);
             // isMine: true hands ownership of the parent object to this proxy.
-            SetInner(myResult, isMine: true);
+            SetInner(myResult, true);
         }
         #endregion
 
