@@ -14,7 +14,7 @@ namespace CommonUtility
     /// the data folder, FSParameters.xml, with the key file (kPath) that encrypts their passwords, and
     /// the SAML connection info of the last sign-in beside them.
     /// </summary>
-    public class FSSettingsManager
+    public partial class FSSettingsManager
     {
         private const string SETTINGS_FILE_NAME = "FSParameters.xml";
         private const string KEY_FILE_NAME = "FSParameters.key";

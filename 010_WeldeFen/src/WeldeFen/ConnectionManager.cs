@@ -29,7 +29,7 @@ using ICommonConnectionManager = DradaVo.ConnectionManager.Common.Interfaces.ICo
 
 namespace WeldeFen
 {
-    internal class ConnectionManager : DradaVo.ConnectionManager.Interfaces.IConnectionManager
+    internal class ConnectionManager : DradaVo.ConnectionManager.Interfaces.IConnectionManager, IFactoryConnector
     {
         private static readonly ConnectionManager _instance = new ConnectionManager();
 
@@ -48,7 +48,7 @@ namespace WeldeFen
         private ConnectionManager() { }
 
         public void Start(Dictionary<string, object> SAMLConnectionInfo, FSSettings fsSettings, CscreenSettings csSettings, IPASettings ipaSettings, ZESettings zeSettings, string deviceId = null,
-            string otpCode = null, ProxySettings proxySettings = null, bool overrideSSO = false, EServerConnectionType connType = EServerConnectionType.RealTime,
+            string otpCode = null, ProxySettings proxySettings = null, bool overrideSSO = false, EServerConnectionType connType = EServerConnectionType.ESCTDefault,
             bool useNewProtocol = false, NetworkProxyHandler networkProxy = null, Action onStarted = null)
         {
             // Disposes any connection from an earlier Start before the field is replaced, so a
