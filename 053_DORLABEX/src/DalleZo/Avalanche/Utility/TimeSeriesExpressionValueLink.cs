@@ -2,33 +2,8 @@ using System;
 using System.Globalization;
 using System.Linq;
 using DORLABEX.Providers.KitProvider;
-using DalleZo.Avalanche.Enterprise.StudyResult;
-using DalleZo.Avalanche.Fundamental;
-using DalleZo.Avalanche.Fundamental.Models;
-using DalleZo.Avalanche.Fundamental.Values;
-using DalleZo.Avalanche.FXSession;
-using DalleZo.Avalanche.IQDataTable;
 using DalleZo.Avalanche.RecordSuite;
-using DalleZo.Avalanche.RecordSuite.EventSources;
-using DalleZo.Avalanche.RecordSuite.Utils;
-using DalleZo.Avalanche.RecordSuite.Utils.FirstLastChange;
-using DalleZo.Avalanche.RecordSuite.Utils.Pagination;
-using DalleZo.Avalanche.RecordSuite.Utils.Replay;
-using DalleZo.Avalanche.RecordSuite.Utils.RunningValues;
-using DalleZo.Avalanche.RecordSuite.Utils.SortInfo;
-using DalleZo.Avalanche.RecordSuite.Utils.Virtual;
-using DalleZo.Avalanche.RTDConnector;
-using DalleZo.Avalanche.SessionCapabilities;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using DalleZo.Avalanche.Utility.Cascade;
-using DalleZo.Avalanche.Utility.DataPaths.DataConduit;
-using DalleZo.Avalanche.Utility.DataPaths.IrexCache;
-using DalleZo.Avalanche.Utility.RtdConnectorServer;
-using DalleZo.Avalanche.Watchlists.Clients;
-using DalleZo.Avalanche.Watchlists.Model;
-using Capabilities = DalleZo.Avalanche.Utility.RtdConnectorServer.Capabilities;
-using Kit = DalleZo.Avalanche.Fundamental.Kit;
-using SessionParameters = DalleZo.Avalanche.RTDConnector.SessionParameters;
 
 namespace DalleZo.Avalanche.Utility
 {

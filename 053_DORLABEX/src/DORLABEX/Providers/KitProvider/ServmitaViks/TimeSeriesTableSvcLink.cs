@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DORLABEX.Base;
+using DORLABEX.Base.TimeSeries;
 using Date = CU.Date;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
@@ -662,7 +663,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                                     }
                                     else if (val is DalleZo.Utility.Date)
                                     {
-                                        if (((DalleZo.Utility.Date)val).IsUndefined())
+                                        if (((DalleZo.Utility.Date)val).IsUndefined)
                                         {
                                             val = null;
                                         }
@@ -780,8 +781,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 else if (val is double && ((double)val).IsUndefined()) val = null;
                 else if (val is Price && ((Price)val).IsUndefined()) val = null;
                 else if (val is DateTime && ((DateTime)val).IsUndefined()) val = null;
-                else if (val is DalleZo.Utility.Date && ((DalleZo.Utility.Date)val).IsUndefined()) val = null;
-                else if (val is DateOrDateTime && ((DateOrDateTime)val).IsUndefined()) val = null;
+                else if (val is DalleZo.Utility.Date && ((DalleZo.Utility.Date)val).IsUndefined) val = null;
+                else if (val is DateOrDateTime && ((DateOrDateTime)val).IsUndefined) val = null;
             }
             return val;
         }
