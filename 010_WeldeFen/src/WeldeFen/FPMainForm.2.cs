@@ -761,7 +761,7 @@ namespace WeldeFen
             SaveSettings();
             // Falls back to a not-connected combiner because Disconnect has already nulled
             // myConnectionStatusCombiner.
-            OnKitConnectionStatusChanged(myConnectionStatusCombiner ?? new NotConnectedStatus(), EConnectionStatus.Disconnected);
+            OnKitConnectionStatusChanged((IConnectionStatus)myConnectionStatusCombiner ?? new NotConnectedStatus(), EConnectionStatus.Disconnected);
             FSXLBus.Instance.Dispose();
 
             Logger.warn($"Publisher will restart. Reason: {"Connection parameters reset"}.");

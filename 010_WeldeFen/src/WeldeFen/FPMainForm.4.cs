@@ -703,7 +703,7 @@ namespace WeldeFen
                     }
                     else
                     {
-                        ret = handler.Connect(this.txtServerURL.Text.Trim(), this.txtUsername.Text, this.txtPassword.Text.Trim(), false);
+                        ret = handler.Connect(this.txtServerURL.Text.Trim(), this.txtUsername.Text, this.txtPassword.Text.Trim(), false, (ProxySettings)null);
                     }
 
                     this.Cursor = Cursors.Default;

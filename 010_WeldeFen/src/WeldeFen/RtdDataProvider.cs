@@ -223,9 +223,9 @@ namespace WeldeFen
          if ( value is DateOrDateTime )
          {
             DateOrDateTime tmp = (DateOrDateTime)value;
-            // DateOrDateTime carries its own IsDefined flag instead of going through
+            // DateOrDateTime carries its own IsUndefined flag instead of going through
             // Value.IsDefined.
-            return tmp.IsDefined ? tmp.DateTime : (DateTime?)null;
+            return !tmp.IsUndefined ? tmp.DateTime : (DateTime?)null;
          }
          
          if ( value is Date )

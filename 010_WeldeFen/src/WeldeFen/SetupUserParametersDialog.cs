@@ -61,7 +61,7 @@ namespace WeldeFen
         {
             Cursor = Cursors.WaitCursor;
             var handler = new ZephyrLoginHandler();
-            bool ok = handler.Connect(ServerURL, Username, Password.Trim(), false)
+            bool ok = handler.Connect(ServerURL, Username, Password.Trim(), false, (ProxySettings)null)
                 && handler.LoginParameters != null
                 && handler.LoginParameters.ContainsKey("success")
                 && handler.LoginParameters["success"].ToLower() == "true";
