@@ -49,6 +49,7 @@ using System.Windows.Forms;
 using System.Net.NetworkInformation;
 using static DalleZo.Avalanche.BlackScholes.BlackScholesAnalyticsTemplate;
 using static CU.Core.Misc.ConnectionInfo;
+using XLGlobalSettings = DradaVo.Utility.XLGlobalSettings;
 
 namespace WeldeFen
 {
@@ -488,7 +489,7 @@ namespace WeldeFen
             var sso = ConnectionManager.Instance?.SSOConnectionManager;
             if (sso != null)
             {
-                mySSOSettings.Environment = ConnectionManager.Instance?.LauncherConnectionManager?.Output?.Environment?.ToString() ?? string.Empty;
+                mySSOSettings.Environment = ConnectionManager.Instance?.LauncherConnectionManager?.Output?.Environment.ToString() ?? string.Empty;
                 mySSOSettings.Username = sso.Output?.User;
                 mySSOSettings.SSOToken = sso.Output?.Token;
                 mySSOSettings.LorreTorAuthorized = sso.Output?.Permissions?.LorreTorAuthorized == true;

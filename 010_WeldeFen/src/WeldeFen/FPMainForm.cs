@@ -301,7 +301,7 @@ namespace WeldeFen
 		public FPMainForm()
 		{
 			DebugLogFile.AppendLine("Constructor start", nameof(FPMainForm));
-			LoggerSettings.Instance.LogLevel = ELogLevel.Error;
+			LoggerSettings.Instance.LogLevel = ELogLevel.ELLError;
 
 			// SSO settings are created before InitializeComponent because the field is readonly
 			// and must be set in the constructor.

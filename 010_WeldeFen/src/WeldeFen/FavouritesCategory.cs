@@ -129,7 +129,7 @@ namespace WeldeFen
                             cat.FavItems.Add(tempFormulaLeaf);
                     }
                     else
-                    if (itemElement.Attribute("type").Value == nameof(FavouriteSymbolLeaf))
+                    if (itemElement.Attribute("type").Value == "FavouriteSymbolLeaf")
                     {
                         FavouriteLeaf tempSymbolLeaf = FavouriteLeaf.Deserialize(itemElement);
                         cat.FavItems.Add(tempSymbolLeaf);

@@ -118,7 +118,7 @@ namespace DradaVo.EnablementsManager
                         if (cm != null)
                         {
                             _ipaAttached = true;
-                            cm.OnStatusChanged += IPAConnectionManager_OnStatusChanged;
+                            ((DradaVo.ConnectionManager.Common.Interfaces.IConnectionManager)cm).OnStatusChanged += IPAConnectionManager_OnStatusChanged;
                             IPAConnectionManager_OnStatusChanged(cm, -1);
                         }
                         else
@@ -139,7 +139,7 @@ namespace DradaVo.EnablementsManager
                         if (cm != null)
                         {
                             _welsalioAttached = true;
-                            cm.OnStatusChanged += WELSALIOConnectionManager_OnStatusChanged;
+                            ((DradaVo.ConnectionManager.Common.Interfaces.IConnectionManager)cm).OnStatusChanged += WELSALIOConnectionManager_OnStatusChanged;
                             WELSALIOConnectionManager_OnStatusChanged(cm, -1);
                         }
                         else
@@ -160,7 +160,7 @@ namespace DradaVo.EnablementsManager
                         if (cm != null)
                         {
                             _idapiAttached = true;
-                            cm.OnStatusChanged += IDAPIConnectionManager_OnStatusChanged;
+                            ((DradaVo.ConnectionManager.Common.Interfaces.IConnectionManager)cm).OnStatusChanged += IDAPIConnectionManager_OnStatusChanged;
                             IDAPIConnectionManager_OnStatusChanged(cm, -1);
                         }
                         else
@@ -358,15 +358,15 @@ namespace DradaVo.EnablementsManager
                         }
                         if (cm.IPAConnectionManager is { } ipaCm)
                         {
-                            ipaCm.OnStatusChanged -= this.IPAConnectionManager_OnStatusChanged;
+                            ((DradaVo.ConnectionManager.Common.Interfaces.IConnectionManager)ipaCm).OnStatusChanged -= this.IPAConnectionManager_OnStatusChanged;
                         }
                         if (cm.WELSALIOConnectionManager is { } welsalioCm)
                         {
-                            welsalioCm.OnStatusChanged -= this.WELSALIOConnectionManager_OnStatusChanged;
+                            ((DradaVo.ConnectionManager.Common.Interfaces.IConnectionManager)welsalioCm).OnStatusChanged -= this.WELSALIOConnectionManager_OnStatusChanged;
                         }
                         if (cm.IDAPIConnectionManager is { } idapiCm)
                         {
-                            idapiCm.OnStatusChanged -= this.IDAPIConnectionManager_OnStatusChanged;
+                            ((DradaVo.ConnectionManager.Common.Interfaces.IConnectionManager)idapiCm).OnStatusChanged -= this.IDAPIConnectionManager_OnStatusChanged;
                         }
                         if (cm.LauncherConnectionManager is { } launcherCm)
                         {

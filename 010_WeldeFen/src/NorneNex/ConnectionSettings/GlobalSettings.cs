@@ -23,7 +23,7 @@ namespace NorneNex.ConnectionSettings
             {
                 bool restart = false;
                 var oldpars = FSSettingsManager.Instance.BSSettings;
-                var newpars = this;
+                TGlobalSettingsView newpars = this;
 
                 foreach (string name in Properties)
                 {
@@ -103,7 +103,7 @@ namespace NorneNex.ConnectionSettings
                 if (bSSettings == null)
                     return null;
 
-                var model = this;
+                XLUpdateGlobalSettings model = this;
                 model.OverrideServerSettings = bSSettings.OverrideServerSetting;
                 // A null rate is shown as 0, which is why OnSettingsChanged treats null and 0 as
                 // equal.

@@ -19,7 +19,7 @@ namespace NorneNex.ConnectionSettings
             {
                 bool restart = false;
                 var oldpars = FSSettingsManager.Instance.IPASettings;
-                var newpars = this;
+                TIPASettingsView newpars = this;
 
                 foreach (string name in Properties)
                 {
@@ -82,7 +82,7 @@ namespace NorneNex.ConnectionSettings
                 if (iPASettings == null)
                     return null;
 
-                var model = this;
+                XLUpdateIPASettings model = this;
                 // Walks every public property of the stored settings, so properties added later
                 // reach the view through SetValue without a new case.
                 foreach (string prop in iPASettings.GetType().GetProperties().Select(it => it.Name))

@@ -20,7 +20,7 @@ namespace NorneNex.ConnectionSettings
             {
                 bool restart = false;
                 var oldpars = FSSettingsManager.Instance.FSSettings;
-                var newpars = this;
+                TZephyrSettingsView newpars = this;
 
                 foreach (string name in Properties)
                 {
@@ -146,6 +146,36 @@ namespace NorneNex.ConnectionSettings
                     Application.Exit();
                 }
             }
+        }
+
+        /// <summary>
+        /// With loadSettings false, the settings already held in memory are used. It returns null
+        /// when loading fails or no settings exist.
+        /// </summary>
+        public UpdateZephyrSettingsService Update(bool loadSettings)
+        {
+            if (!loadSettings || FSSettingsManager.Instance.LoadSettings())
+            {
+                var fsSettings = FSSettingsManager.Instance.FSSettings;
+                if (fsSettings == null)
+                    return null;
+
+                XLUpdateZephyrSettings model = this;
+                model.Url = fsSettings.ServerURL;
+                model.User = fsSettings.Username;
+                model.Password = fsSettings.Password;
+                model.DeviceID = fsSettings.SSODeviceIds;
+                model.SSOToken = fsSettings.SSOToken;
+                model.ConnectionType = (long)fsSettings.ConnectionType;
+                model.OverrideSSO = fsSettings.SSOOverride;
+                // The proxy travels as the JSON text OnSettingsChanged reads back.
+                var proxySettings = FSSettingsManager.Instance.ProxySettings;
+                if (proxySettings != null)
+                    model.ProxySettings = proxySettings.SerializeToJson();
+                return UpdateSettings();
+            }
+
+            return null;
         }
 
         /// <summary>
