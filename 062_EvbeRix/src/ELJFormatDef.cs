@@ -2,9 +2,9 @@ using DalleZo.Avalanche;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.Utility;
 using com.dallezo.jmaf;
-using com.dallezo.jmaf.dmes;
-using com.dallezo.jmaf.dmap;
 using com.dallezo.jmafkit.marketcenter;
+using LiveFormatDef = DalleZo.Avalanche.LiveFormatDef;
+using StatusSource = com.dallezo.jmaf.StatusSource;
 
 namespace EvbeRix
 {
