@@ -11,13 +11,8 @@ using CommonUtility;
 using RenviRio;
 using DradaVo;
 using DradaVo.ConnectionDiagnostics;
-using DradaVo.ConnectionDiagnostics.CScreen;
-using DradaVo.ConnectionDiagnostics.ELJ;
-using DradaVo.ConnectionDiagnostics.WELSALIO;
-using DradaVo.ConnectionDiagnostics.Zephyr;
 using DradaVo.ConnectionManager.CScreen;
 using DradaVo.ConnectionManager.Common;
-using DradaVo.ConnectionManager.Common.Enum;
 using DradaVo.ConnectionManager.Common.Interfaces;
 using DradaVo.ConnectionManager.ELJ;
 using DradaVo.ConnectionManager.IPA;
@@ -26,12 +21,9 @@ using DradaVo.ConnectionManager.Monitor;
 using DradaVo.ConnectionManager.SSO;
 using DradaVo.ConnectionManager.SSO.Entities;
 using DradaVo.ConnectionManager.SSO.Interfaces;
-using DradaVo.ConnectionManager.SSO.Utility;
 using DradaVo.ConnectionManager.Zephyr;
 using DradaVo.ConnectionManager.ZE;
-using DradaVo.Constants;
 using DradaVo.UsageTracking;
-using DradaVo.UsageTracking.Entities;
 using DradaVo.UsageTracking.Enum;
 using DradaVo.Utility;
 using DORLABEX.Base;
@@ -44,16 +36,11 @@ using static DORLABEX.Notifications.NotificationManager;
 using DalleZo.Avalanche.BlackScholes;
 using DORLABEX.Providers.CompositeProvider;
 
-using ELJKit;
 using DradaVo.ConnectionManager.Launcher;
-using ICE.Launcher.SDKConnector;
 using CU.RegUtil;
 using DORLABEX.Common;
 using DORLABEX.Providers;
-using DradaVo.ConnectionManager.Monitor.Enum;
-using ICE.Launcher.SDKConnector.Models;
 using CommonUtility.Logger;
-using static ELJKit.Globals;
 using CU.Core.Misc;
 using LogLevel = CommonUtility.Logger.Level;
 
@@ -774,7 +761,7 @@ namespace WeldeFen
             SaveSettings();
             // Falls back to a not-connected combiner because Disconnect has already nulled
             // myConnectionStatusCombiner.
-            OnKitConnectionStatusChanged(myConnectionStatusCombiner ?? new NotConnectedStatus(), EConnectionStatus.Disconnected);
+            OnKitConnectionStatusChanged((IConnectionStatus)myConnectionStatusCombiner ?? new NotConnectedStatus(), EConnectionStatus.Disconnected);
             FSXLBus.Instance.Dispose();
 
             Logger.warn($"Publisher will restart. Reason: {"Connection parameters reset"}.");
