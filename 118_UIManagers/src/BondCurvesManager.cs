@@ -7,7 +7,6 @@ using DORLABEX.Base;
 using DORLABEX.Base.BondCurves;
 using DORLABEX.Base.Enums;
 using DORLABEX.Base.TimeSeries;
-using DORLABEX.Base.Utility;
 
 using XL.Common.Params;
 

@@ -3,15 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CU.Core;
-using CU.Core.Chrono;
-using CU.Core.Chrono.Utility;
-using CU.Core.Extensions;
 using CU.Core.Test;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.Enums;
 using DORLABEX.Base.ForwardCurves;
-using DORLABEX.Base.SnapshotTable;
 using DORLABEX.Common;
 using UI.Common.Data;
 using UI.Common.Utility;
@@ -19,7 +15,6 @@ using UI.ForwardCurves;
 using XL.Common.Params;
 using XL.Services;
 
-using CU.Metadata.Cache;
 
 namespace UI.Managers
 {

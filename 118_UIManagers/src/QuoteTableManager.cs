@@ -8,7 +8,6 @@ using XL.Services;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
-using DORLABEX.Base.Snapshot;
 using UI.Common.Services;
 using UI.QuoteTable;
 using UI.Common.Data;

@@ -12,7 +12,6 @@ using CU.WPF;
 using DORLABEX.Base;
 using DORLABEX.Base.Enums;
 using DORLABEX.Base.Quotes;
-using DORLABEX.Base.Settings;
 using DORLABEX.Base.TimeSeries;
 using DORLABEX.Common;
 using fastJSON;

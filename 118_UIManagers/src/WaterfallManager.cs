@@ -6,7 +6,6 @@ using CU.Core.Test;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Common;
-using FastJSON;
 using UI.Common.Services;
 using UI.Waterfall;
 using XL.Services;

@@ -13,7 +13,6 @@ using UI.Core;
 using XL.Common;
 using XL.Common.Interfaces;
 using XL.Common.Params;
-using XL.Common.Utils;
 using XL.Services;
 namespace UI.QuoteBoard
 {

@@ -7,10 +7,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using CU.Core;
 using DORLABEX.Base.Enums;
-using DORLABEX.Base.Excel;
-using DL.GL.SSRS;
-using DL.Miscellaneous.Base;
-using XL.Common.ICEService;
 
 namespace UI.Common.Utility
 {
