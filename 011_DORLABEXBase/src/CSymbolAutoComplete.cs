@@ -10,7 +10,7 @@ namespace DORLABEX.Base {
     public TStringArray FrequentList;
     public TStringArray RecentList;
 
-    public TSymbolAutoComplete() : base((ushort)FlatStructCode.SYMBOL_AUTOCOMPLETE) {
+    public TSymbolAutoComplete() : base((ushort)EUserType.SymbolAutoComplete) {
       AutoInit();
     }
 

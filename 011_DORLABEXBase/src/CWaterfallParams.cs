@@ -20,7 +20,7 @@ namespace DORLABEX.Base {
     public TString ConditionsFilter;
     public TScalar<int> ConditionsLogic;
 
-    public WaterfallParams() : base((ushort)FlatStructCode.XL_WATERFALL_PARAMS) {
+    public WaterfallParams() : base((ushort)EUserType.WaterfallParams) {
       // AutoInit must run before the defaults below, since the fields are set up there and would
       // not exist yet.
       AutoInit();

@@ -7,7 +7,7 @@ namespace DORLABEX.Base {
   public class XLCScreenCategoryTreeParams : TFlatRecordT<XLCScreenCategoryTreeParamsView> {
     public TScalar<bool> IsSnapshot;
 
-    public XLCScreenCategoryTreeParams() : base((ushort)FlatStructCode.XL_CSCREEN_CATEGORY_TREE_PARAMS) {
+    public XLCScreenCategoryTreeParams() : base((ushort)EUserType.XLCScreenCategoryTreeParams) {
       AutoInit();
       // The snapshot default is applied after AutoInit has created the field.
       IsSnapshot.Set(true);

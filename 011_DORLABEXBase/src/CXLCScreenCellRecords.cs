@@ -11,7 +11,7 @@ namespace DORLABEX.Base {
     public TScalar<int> Column;
     public TScalar<bool> IsSnapshot;
 
-    public XLCScreenCellParams() : base((ushort)FlatStructCode.XL_CSCREEN_CELL_PARAMS) {
+    public XLCScreenCellParams() : base((ushort)EUserType.XLCScreenCellParams) {
       AutoInit();
     }
 

@@ -7,7 +7,7 @@ namespace DORLABEX.Base {
   public class XLCScreenDefaultFieldListParams : TFlatRecordT<XLCScreenDefaultFieldListParamsView> {
     public TScalar<bool> IsSnapshot;
 
-    public XLCScreenDefaultFieldListParams() : base((ushort)FlatStructCode.XL_CSCREEN_DEFAULT_FIELD_LIST_PARAMS) {
+    public XLCScreenDefaultFieldListParams() : base((ushort)EUserType.XLCScreenDefaultFieldListParams) {
       AutoInit();
       // The flag is set after AutoInit so that the field exists.
       IsSnapshot.Set(true);

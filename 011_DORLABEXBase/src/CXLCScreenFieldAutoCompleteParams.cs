@@ -8,7 +8,7 @@ namespace DORLABEX.Base {
     public TString Keyword;
     public TScalar<int> MaxNumberOfSuggestions;
 
-    public XLCScreenFieldAutoCompleteParams() : base((ushort)FlatStructCode.XL_CSCREEN_FIELD_AUTOCOMPLETE_PARAMS) {
+    public XLCScreenFieldAutoCompleteParams() : base((ushort)EUserType.XLCScreenFieldAutoCompleteParams) {
       AutoInit();
       // Suggestions are capped at 10 unless the caller overrides it. The default is set after
       // AutoInit creates the field.

@@ -9,7 +9,7 @@ namespace DORLABEX.Base {
     public TString Keyword;
     public TScalar<int> MaxNumberOfSuggestions;
 
-    public XLCScreenFieldAutoSuggestParams() : base((ushort)FlatStructCode.XL_CSCREEN_FIELD_AUTOSUGGEST_PARAMS) {
+    public XLCScreenFieldAutoSuggestParams() : base((ushort)EUserType.XLCScreenFieldAutoSuggestParams) {
       AutoInit();
       // The cap defaults to 10, applied after AutoInit.
       MaxNumberOfSuggestions.Set(10);

@@ -14,13 +14,13 @@ namespace DORLABEX.Base {
   }
 
   public class XLReadDefaultCScreenFieldListParams : XLReadFile {
-    public XLReadDefaultCScreenFieldListParams() : base((ushort)FlatStructCode.XL_READ_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLReadDefaultCScreenFieldListParams() : base((ushort)EUserType.XLReadDefault) {
       Name.Set(XLCScreenFieldDFFRListParams.DEFAULT_CSCREEN_FIELD_LIST_FILE);
     }
   }
 
   public class XLCreateDefaultCScreenFieldListParams : XLCreateFile {
-    public XLCreateDefaultCScreenFieldListParams() : base((ushort)FlatStructCode.XL_CREATE_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLCreateDefaultCScreenFieldListParams() : base((ushort)EUserType.XLCreateDefault) {
       Name.Set(XLCScreenFieldDFFRListParams.DEFAULT_CSCREEN_FIELD_LIST_FILE);
     }
 
@@ -36,7 +36,7 @@ namespace DORLABEX.Base {
   }
   
   public class XLDeleteDefaultCScreenFieldListParams : XLDeleteFile {
-    public XLDeleteDefaultCScreenFieldListParams() : base((ushort)FlatStructCode.XL_DELETE_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLDeleteDefaultCScreenFieldListParams() : base((ushort)EUserType.XLDeleteDefault) {
       Name.Set(XLCScreenFieldDFFRListParams.DEFAULT_CSCREEN_FIELD_LIST_FILE);
     }
 
@@ -49,13 +49,13 @@ namespace DORLABEX.Base {
   }
 
   public class XLReadFavoriteCScreenFieldListParams : XLReadFile {
-    public XLReadFavoriteCScreenFieldListParams() : base((ushort)FlatStructCode.XL_READ_FAVOURITE_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLReadFavoriteCScreenFieldListParams() : base((ushort)EUserType.XLReadFavorite) {
       Name.Set(XLCScreenFieldDFFRListParams.FAVORITE_CSCREEN_FIELD_LIST_FILE);
     }
   }
 
   public class XLUpdateFavoriteCScreenFieldListParams : XLUpdateFile {
-    public XLUpdateFavoriteCScreenFieldListParams() : base((ushort)FlatStructCode.XL_UPDATE_FAVOURITE_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLUpdateFavoriteCScreenFieldListParams() : base((ushort)EUserType.XLUpdateFavorite) {
       Name.Set(XLCScreenFieldDFFRListParams.FAVORITE_CSCREEN_FIELD_LIST_FILE);
     }
 
@@ -69,7 +69,7 @@ namespace DORLABEX.Base {
     }
   }
   public class XLDeleteFavoriteCScreenFieldListParams : XLDeleteFile {
-    public XLDeleteFavoriteCScreenFieldListParams() : base((ushort)FlatStructCode.XL_DELETE_FAVOURITE_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLDeleteFavoriteCScreenFieldListParams() : base((ushort)EUserType.XLDeleteFavorite) {
       Name.Set(XLCScreenFieldDFFRListParams.FAVORITE_CSCREEN_FIELD_LIST_FILE);
     }
 
@@ -79,13 +79,13 @@ namespace DORLABEX.Base {
   }
 
   public class XLReadFrequentCScreenFieldListParams : XLReadFile {
-    public XLReadFrequentCScreenFieldListParams() : base((ushort)FlatStructCode.XL_READ_FREQUENT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLReadFrequentCScreenFieldListParams() : base((ushort)EUserType.XLReadFrequent) {
       Name.Set(XLCScreenFieldDFFRListParams.FREQUENT_CSCREEN_FIELD_LIST_FILE);
     }
   }
 
   public class XLUpdateFrequentCScreenFieldListParams : XLUpdateFile {
-    public XLUpdateFrequentCScreenFieldListParams() : base((ushort)FlatStructCode.XL_UPDATE_FREQUENT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLUpdateFrequentCScreenFieldListParams() : base((ushort)EUserType.XLUpdateFrequent) {
       Name.Set(XLCScreenFieldDFFRListParams.FREQUENT_CSCREEN_FIELD_LIST_FILE);
     }
 
@@ -102,13 +102,13 @@ namespace DORLABEX.Base {
   }
 
   public class XLReadRecentCScreenFieldListParams : XLReadFile {
-    public XLReadRecentCScreenFieldListParams() : base((ushort)FlatStructCode.XL_READ_RECENT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLReadRecentCScreenFieldListParams() : base((ushort)EUserType.XLReadRecent) {
       Name.Set(XLCScreenFieldDFFRListParams.RECENT_CSCREEN_FIELD_LIST_FILE);
     }
   }
 
   public class XLUpdateRecentCScreenFieldListParams : XLUpdateFile {
-    public XLUpdateRecentCScreenFieldListParams() : base((ushort)FlatStructCode.XL_UPDATE_RECENT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLUpdateRecentCScreenFieldListParams() : base((ushort)EUserType.XLUpdateRecent) {
       Name.Set(XLCScreenFieldDFFRListParams.RECENT_CSCREEN_FIELD_LIST_FILE);
     }
 

@@ -7,7 +7,7 @@ namespace DORLABEX.Base {
   public class XLCScreenFieldListParams : TFlatRecordT<XLCScreenFieldListParamsView> {
     public TScalar<bool> IsSnapshot;
 
-    public XLCScreenFieldListParams() : base((ushort)FlatStructCode.XL_CSCREEN_FIELD_LIST_FLAT_RECORD) {
+    public XLCScreenFieldListParams() : base((ushort)EUserType.XLCScreenFieldListParams) {
       AutoInit();
       // The flag is set after AutoInit so the field already exists.
       IsSnapshot.Set(true);

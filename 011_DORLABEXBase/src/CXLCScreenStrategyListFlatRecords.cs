@@ -7,7 +7,7 @@ namespace DORLABEX.Base {
   public class XLCScreenStrategyListParams : TFlatRecordT<XLCScreenStrategyListParamsView> {
     public TScalar<bool> IsSnapshot;
 
-    public XLCScreenStrategyListParams() : base((ushort)FlatStructCode.XL_CSCREEN_STRATEGY_LIST_FLAT_RECORD) {
+    public XLCScreenStrategyListParams() : base((ushort)EUserType.XLCScreenStrategyListParams) {
       AutoInit();
       // The default is applied once AutoInit has created the field.
       IsSnapshot.Set(true);

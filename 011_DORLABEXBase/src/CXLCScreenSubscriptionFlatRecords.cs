@@ -18,7 +18,7 @@ namespace DORLABEX.Base {
     /// </summary>
     public TScalar<int> Precision;
 
-    public XLCScreenSubscriptionParams() : base((ushort)FlatStructCode.XL_CSCREEN_SUBSCRIPTION_FLAT_RECORD) {
+    public XLCScreenSubscriptionParams() : base((ushort)EUserType.XLCScreenSubscriptionParams) {
       AutoInit();
     }
 

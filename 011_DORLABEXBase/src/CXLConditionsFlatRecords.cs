@@ -7,7 +7,7 @@ namespace DORLABEX.Base {
   public class XLConditionsParams : TFlatRecordT<XLConditionsParamsView> {
     public TScalar<bool> IsSnapshot;
 
-    public XLConditionsParams() : base((ushort)FlatStructCode.XL_CONDITIONS_PARAMS) {
+    public XLConditionsParams() : base((ushort)EUserType.XLConditionsParams) {
       AutoInit();
       // The snapshot flag is set after AutoInit, because the field only exists once AutoInit has
       // run.

@@ -8,7 +8,7 @@ namespace DORLABEX.Base {
   public class XLConnectionDetailsParams : TFlatRecordT<XLConnectionDetailsParamsView> {
     public TScalar<bool> IsSnapshot;
 
-    public XLConnectionDetailsParams() : base((ushort)FlatStructCode.XL_CONNECTION_DETAILS_PARAMS) {
+    public XLConnectionDetailsParams() : base((ushort)EUserType.XLConnectionDetailsParams) {
       AutoInit();
     }
 

@@ -7,7 +7,7 @@ namespace DORLABEX.Base {
   public class XLConnectionStatusParams : TFlatRecordT<XLConnectionStatusParamsView> {
     public TScalar<bool> IsSnapshot;
 
-    public XLConnectionStatusParams() : base((ushort)FlatStructCode.XL_CONNECTION_STATUS_FLAT_RECORD) {
+    public XLConnectionStatusParams() : base((ushort)EUserType.XLConnectionStatusParams) {
       AutoInit();
     }
 

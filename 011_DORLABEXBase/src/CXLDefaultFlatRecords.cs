@@ -7,11 +7,11 @@ namespace DORLABEX.Base {
   /// must set Name.
   /// </summary>
   public class XLReadDefault : XLReadFile {
-    public XLReadDefault() : base((ushort)FlatStructCode.XL_READ_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {}
+    public XLReadDefault() : base((ushort)EUserType.XLReadDefault) {}
   }
 
   public class XLCreateDefault : XLCreateFile {
-    public XLCreateDefault() : base((ushort)FlatStructCode.XL_CREATE_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLCreateDefault() : base((ushort)EUserType.XLCreateDefault) {
     }
 
     /// <summary>
@@ -26,7 +26,7 @@ namespace DORLABEX.Base {
   }
   
   public class XLDeleteDefault : XLDeleteFile {
-    public XLDeleteDefault() : base((ushort)FlatStructCode.XL_DELETE_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLDeleteDefault() : base((ushort)EUserType.XLDeleteDefault) {
     }
 
     public void Remove(params string[] items) {
@@ -38,7 +38,7 @@ namespace DORLABEX.Base {
   /// Derives from XLDeleteFile while using the exists struct code.
   /// </summary>
   public class XLExistsDefault : XLDeleteFile {
-    public XLExistsDefault() : base((ushort)FlatStructCode.XL_EXISTS_DEFAULT_CSCREEN_FIELD_LIST_PARAMS) {
+    public XLExistsDefault() : base((ushort)EUserType.XLExistsDefault) {
     }
   }
 }

@@ -6,22 +6,22 @@ namespace DORLABEX.Base {
   /// Default params file records. Their file names are not set here and must come from the caller.
   /// </summary>
   public class XLReadDefaultParams : XLReadFile {
-    public XLReadDefaultParams() : base((ushort)FlatStructCode.XL_READ_DEFAULT_PARAMS_FLAT_RECORD) {
+    public XLReadDefaultParams() : base((ushort)EUserType.XLReadDefaultParams) {
     }
   }
 
   public class XLCreateDefaultParams : XLCreateFile {
-    public XLCreateDefaultParams() : base((ushort)FlatStructCode.XL_CREATE_DEFAULT_PARAMS_FLAT_RECORD) {
+    public XLCreateDefaultParams() : base((ushort)EUserType.XLCreateDefaultParams) {
     }
   }
 
   public class XLDeleteDefaultParams : XLDeleteFile {
-    public XLDeleteDefaultParams() : base((ushort)FlatStructCode.XL_DELETE_DEFAULT_PARAMS_FLAT_RECORD) {
+    public XLDeleteDefaultParams() : base((ushort)EUserType.XLDeleteDefaultParams) {
     }
   }
 
   public class XLExistsDefaultParams : XLExistsFile {
-    public XLExistsDefaultParams() : base((ushort)FlatStructCode.XL_EXISTS_DEFAULT_PARAMS_FLAT_RECORD) {
+    public XLExistsDefaultParams() : base((ushort)EUserType.XLExistsDefaultParams) {
     }
   }
 

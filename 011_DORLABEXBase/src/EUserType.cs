@@ -183,5 +183,7 @@ namespace DORLABEX.Base
         XLBCFieldTreeParams,
         XLBondCurvesParams,
 
+        XLExpressionPoint,
+        XLQuoteRecordSet,
     }
 }

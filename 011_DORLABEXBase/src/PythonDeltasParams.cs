@@ -30,7 +30,7 @@ namespace DORLABEX.Base
         }
 
         public PythonDeltasParams()
-            : base((ushort)EUserType.PythonDeltas)
+            : base((ushort)EUserType.PythonDeltasParams)
         {
             AutoInit();
         }

@@ -21,7 +21,7 @@ namespace DORLABEX.Base
         }
 
         public PythonQuoteParams()
-            : base((ushort)EUserType.PythonQuote)
+            : base((ushort)EUserType.PythonQuoteParams)
         {
             AutoInit();
         }

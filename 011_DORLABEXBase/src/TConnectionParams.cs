@@ -10,7 +10,7 @@ namespace DORLABEX.Base {
   /// </summary>
   public class TConnectionParams : TFlatRecordT<TConnectionParamsView> {
     public TConnectionParams()
-      : base((int)eRecTypes.CONNECTION_PARAMS) {
+      : base((int)EUserType.ConnectionParams) {
       Params = new TVarRecord();
     }
 

@@ -9,7 +9,7 @@ namespace DORLABEX.Base {
   /// </summary>
   public class TEntitledWidgetsList : TFlatRecordT<TEntitledWidgetsListView> {
     public TEntitledWidgetsList()
-      : base((int)eRecTypes.WIDGET_TYPE_LIST) {
+      : base((int)EUserType.EntitledWidgetsList) {
       this.AutoInit();
     }
 

@@ -28,7 +28,7 @@ namespace DORLABEX.Base
         }
 
         public XLAliasQueryParams()
-            : base((ushort)EUserType.XLAlias)
+            : base((ushort)EUserType.XLAliasQueryParams)
         {
             AutoInit();
         }

@@ -12,7 +12,7 @@ namespace DORLABEX.Base
         /// tree.
         /// </summary>
         public XLBCFieldTreeParams()
-            : base((ushort)EUserType.XLBCFieldTree)
+            : base((ushort)EUserType.XLBCFieldTreeParams)
         {
             AutoInit();
 

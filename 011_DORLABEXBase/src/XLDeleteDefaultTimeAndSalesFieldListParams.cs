@@ -9,7 +9,7 @@ namespace DORLABEX.Base
 		/// The record tag is the time-series delete tag, not a time-and-sales one; only the Name
 		/// tells the two lists apart.
 		/// </summary>
-		public XLDeleteDefaultTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EDLRecordTag.DeleteDefaultTimeSeriesFieldListParams)
+		public XLDeleteDefaultTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EUserType.XLDeleteDefault)
 		{
 			Name.Set(string.Format("DefaultTimeAndSales{0}Fields", fieldType));
 		}

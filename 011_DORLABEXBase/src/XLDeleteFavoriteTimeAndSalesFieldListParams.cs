@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// The tag is shared with the favourite time-series delete; the Name keeps the lists apart.
 		/// </summary>
-		public XLDeleteFavoriteTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EDLRecordTag.DeleteFavoriteTimeSeriesFieldListParams)
+		public XLDeleteFavoriteTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EUserType.XLDeleteFavorite)
 		{
 			Name.Set(string.Format("FavoriteTimeAndSales{0}Fields", fieldType));
 		}

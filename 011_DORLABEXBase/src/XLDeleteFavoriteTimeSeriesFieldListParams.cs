@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Removes entries from the favourite list by name.
 		/// </summary>
-		public XLDeleteFavoriteTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.DeleteFavoriteTimeSeriesFieldListParams)
+		public XLDeleteFavoriteTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLDeleteFavorite)
 		{
 			Name.Set(string.Format("FavoriteTimeSeries{0}Fields", fieldType));
 		}

@@ -14,7 +14,7 @@ namespace DORLABEX.Base
       public TString Symbol;
       public TScalar<int> Index;
 
-      public XLEquityOptionStrikeParams() : base((ushort)EUserTypeId.XLEquityOptionStrikeParams)
+      public XLEquityOptionStrikeParams() : base((ushort)EUserType.XLEquityOptionStrikeParams)
       {
          AutoInit();
       }
@@ -58,7 +58,7 @@ namespace DORLABEX.Base
       public TString Type;
       public TString Price;
 
-      public XLEquityOptionSymbolParams() : base((ushort)EUserTypeId.XLEquityOptionSymbolParams)
+      public XLEquityOptionSymbolParams() : base((ushort)EUserType.XLEquityOptionSymbolParams)
       {
          AutoInit();
       }

@@ -20,7 +20,7 @@ namespace DORLABEX.Base
         : XLReadFile
     {
         public XLReadDefaultFIFieldListParams()
-            : base((ushort)EUserType.XLReadDefaultFIFieldList)
+            : base((ushort)EUserType.XLReadDefault)
         {
             Name.Set(XLFIFieldDFFRListParams.DEFAULT_FI_FIELD_LIST_FILE);
         }
@@ -30,7 +30,7 @@ namespace DORLABEX.Base
         : XLCreateFile
     {
         public XLCreateDefaultFIFieldListParams()
-            : base((ushort)EUserType.XLCreateDefaultFIFieldList)
+            : base((ushort)EUserType.XLCreateDefault)
         {
             Name.Set(XLFIFieldDFFRListParams.DEFAULT_FI_FIELD_LIST_FILE);
         }
@@ -51,7 +51,7 @@ namespace DORLABEX.Base
         : XLDeleteFile
     {
         public XLDeleteDefaultFIFieldListParams()
-            : base((ushort)EUserType.XLDeleteDefaultFIFieldList)
+            : base((ushort)EUserType.XLDeleteDefault)
         {
             Name.Set(XLFIFieldDFFRListParams.DEFAULT_FI_FIELD_LIST_FILE);
         }
@@ -68,7 +68,7 @@ namespace DORLABEX.Base
     public class XLReadFavoriteFIFieldListParams : XLReadFile
     {
         public XLReadFavoriteFIFieldListParams()
-            : base((ushort)EUserType.XLReadFavoriteFIFieldList)
+            : base((ushort)EUserType.XLReadFavorite)
         {
             Name.Set(XLFIFieldDFFRListParams.FAVORITE_FI_FIELD_LIST_FILE);
         }
@@ -78,7 +78,7 @@ namespace DORLABEX.Base
         : XLUpdateFile
     {
         public XLUpdateFavoriteFIFieldListParams()
-            : base((ushort)EUserType.XLUpdateFavoriteFIFieldList)
+            : base((ushort)EUserType.XLUpdateFavorite)
         {
             Name.Set(XLFIFieldDFFRListParams.FAVORITE_FI_FIELD_LIST_FILE);
         }
@@ -99,7 +99,7 @@ namespace DORLABEX.Base
         : XLDeleteFile
     {
         public XLDeleteFavoriteFIFieldListParams()
-            : base((ushort)EUserType.XLDeleteFavoriteFIFieldList)
+            : base((ushort)EUserType.XLDeleteFavorite)
         {
             Name.Set(XLFIFieldDFFRListParams.FAVORITE_FI_FIELD_LIST_FILE);
         }
@@ -113,7 +113,7 @@ namespace DORLABEX.Base
     public class XLReadFrequentFIFieldListParams : XLReadFile
     {
         public XLReadFrequentFIFieldListParams()
-            : base((ushort)EUserType.XLReadFrequentFIFieldList)
+            : base((ushort)EUserType.XLReadFrequent)
         {
             Name.Set(XLFIFieldDFFRListParams.FREQUENT_FI_FIELD_LIST_FILE);
         }
@@ -123,7 +123,7 @@ namespace DORLABEX.Base
         : XLUpdateFile
     {
         public XLUpdateFrequentFIFieldListParams()
-            : base((ushort)EUserType.XLUpdateFrequentFIFieldList)
+            : base((ushort)EUserType.XLUpdateFrequent)
         {
             Name.Set(XLFIFieldDFFRListParams.FREQUENT_FI_FIELD_LIST_FILE);
         }
@@ -146,7 +146,7 @@ namespace DORLABEX.Base
     public class XLReadRecentFIFieldListParams : XLReadFile
     {
         public XLReadRecentFIFieldListParams()
-            : base((ushort)EUserType.XLReadRecentFIFieldList)
+            : base((ushort)EUserType.XLReadRecent)
         {
             Name.Set(XLFIFieldDFFRListParams.RECENT_FI_FIELD_LIST_FILE);
         }
@@ -155,7 +155,7 @@ namespace DORLABEX.Base
     public class XLUpdateRecentFIFieldListParams : XLUpdateFile
     {
         public XLUpdateRecentFIFieldListParams()
-            : base((ushort)EUserType.XLUpdateRecentFIFieldList)
+            : base((ushort)EUserType.XLUpdateRecent)
         {
             Name.Set(XLFIFieldDFFRListParams.RECENT_FI_FIELD_LIST_FILE);
         }

@@ -11,7 +11,7 @@ namespace DORLABEX.Base
         /// Defaults to a snapshot request.
         /// </summary>
         public XLFIFieldListParams()
-            : base((ushort)EUserType.XLFIFieldList)
+            : base((ushort)EUserType.XLFIFieldListParams)
         {
             AutoInit();
 

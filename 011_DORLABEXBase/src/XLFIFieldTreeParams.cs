@@ -11,7 +11,7 @@ namespace DORLABEX.Base
         /// Defaults to a snapshot request, as the other field tree and field list records do.
         /// </summary>
         public XLFIFieldTreeParams()
-            : base((ushort)EUserType.XLFIFieldTree)
+            : base((ushort)EUserType.XLFIFieldTreeParams)
         {
             AutoInit();
 

@@ -14,14 +14,14 @@ namespace DORLABEX.Base {
 
   public class XLReadFavoriteFIIdentifierListParams : XLReadFile {
     public XLReadFavoriteFIIdentifierListParams()
-      : base(XLCmdType.READ_FAVORITE_FIIDENTIFIER) {
+      : base((ushort)EUserType.XLReadFavorite) {
       this.Name.Set(XLFIIdentifierFFRListParams.FAVORITE_FIIdentifier_LIST_FILE);
     }
   }
 
   public class XLUpdateFavoriteFIIdentifierListParams : XLUpdateFile {
     public XLUpdateFavoriteFIIdentifierListParams()
-      : base(XLCmdType.UPDATE_FAVORITE_FIIDENTIFIER) {
+      : base((ushort)EUserType.XLUpdateFavorite) {
       this.Name.Set(XLFIIdentifierFFRListParams.FAVORITE_FIIdentifier_LIST_FILE);
     }
 
@@ -38,7 +38,7 @@ namespace DORLABEX.Base {
 
   public class XLDeleteFavoriteFIIdentifierListParams : XLDeleteFile {
     public XLDeleteFavoriteFIIdentifierListParams()
-      : base(XLCmdType.DELETE_FAVORITE_FIIDENTIFIER) {
+      : base((ushort)EUserType.XLDeleteFavorite) {
       this.Name.Set(XLFIIdentifierFFRListParams.FAVORITE_FIIdentifier_LIST_FILE);
     }
 
@@ -49,14 +49,14 @@ namespace DORLABEX.Base {
 
   public class XLReadFrequentFIIdentifierListParams : XLReadFile {
     public XLReadFrequentFIIdentifierListParams()
-      : base(XLCmdType.READ_FREQUENT_FIIDENTIFIER) {
+      : base((ushort)EUserType.XLReadFrequent) {
       this.Name.Set(XLFIIdentifierFFRListParams.FREQUENT_FIIdentifier_LIST_FILE);
     }
   }
 
   public class XLUpdateFrequentFIIdentifierListParams : XLUpdateFile {
     public XLUpdateFrequentFIIdentifierListParams()
-      : base(XLCmdType.UPDATE_FREQUENT_FIIDENTIFIER) {
+      : base((ushort)EUserType.XLUpdateFrequent) {
       this.Name.Set(XLFIIdentifierFFRListParams.FREQUENT_FIIdentifier_LIST_FILE);
     }
 
@@ -72,14 +72,14 @@ namespace DORLABEX.Base {
 
   public class XLReadRecentFIIdentifierListParams : XLReadFile {
     public XLReadRecentFIIdentifierListParams()
-      : base(XLCmdType.READ_RECENT_FIIDENTIFIER) {
+      : base((ushort)EUserType.XLReadRecent) {
       this.Name.Set(XLFIIdentifierFFRListParams.RECENT_FIIdentifier_LIST_FILE);
     }
   }
 
   public class XLUpdateRecentFIIdentifierListParams : XLUpdateFile {
     public XLUpdateRecentFIIdentifierListParams()
-      : base(XLCmdType.UPDATE_RECENT_FIIDENTIFIER) {
+      : base((ushort)EUserType.XLUpdateRecent) {
       this.Name.Set(XLFIIdentifierFFRListParams.RECENT_FIIdentifier_LIST_FILE);
     }
 

@@ -11,12 +11,12 @@ namespace DORLABEX.Base
    /// <summary> Alias for the XL Read File request record for reading the "Favorite List" definition file </summary> 
    public class XLReadFavorite : XLReadFile
    {
-      public XLReadFavorite() : base((ushort)EUserTypeId.XLReadFavorite) { }
+      public XLReadFavorite() : base((ushort)EUserType.XLReadFavorite) { }
    }
 
    public class XLUpdateFavorite : XLUpdateFile
    {
-      public XLUpdateFavorite() : base((ushort)EUserTypeId.XLUpdateFavorite) { }
+      public XLUpdateFavorite() : base((ushort)EUserType.XLUpdateFavorite) { }
       /// <summary>
       /// Each item is passed to Content.Set in turn, so the effect of several items depends on how
       /// Set treats repeated calls.
@@ -30,7 +30,7 @@ namespace DORLABEX.Base
 
    public class XLDeleteFavorite : XLDeleteFile
    {
-      public XLDeleteFavorite() : base((ushort)EUserTypeId.XLDeleteFavorite) { }
+      public XLDeleteFavorite() : base((ushort)EUserType.XLDeleteFavorite) { }
       public void Remove(params string[] items)
       {
          // The names to remove are appended to any already queued, and duplicates are kept.

@@ -11,7 +11,7 @@ namespace DORLABEX.Base
       public TString StartsWith;
       public TVarRecord Default;
       public TScalar<bool> IsSnapshot;
-      public XLReadFile() : this((ushort)EUserTypeId.XLReadFile) { }
+      public XLReadFile() : this((ushort)EUserType.XLReadFile) { }
       /// <summary>
       /// Count -1 and IsSnapshot true are the defaults that every subclass inherits through this
       /// constructor.
@@ -52,7 +52,7 @@ namespace DORLABEX.Base
       public TString Name;
       public TVarRecord Content;
 
-      public XLCreateFile() : this((ushort)EUserTypeId.XLCreateFile) { }
+      public XLCreateFile() : this((ushort)EUserType.XLCreateFile) { }
       public XLCreateFile(ushort userID) : base(userID) { AutoInit(); }
 
       public override XLCreateFileView ConstructView(FlatHandle flatHandle)
@@ -81,7 +81,7 @@ namespace DORLABEX.Base
    /// The File name should be acceptable for Windows, and without extension 
    public class XLReadFileConfiguration : XLReadFile
    {
-      public XLReadFileConfiguration() : this((ushort)EUserTypeId.XLReadFileConfiguration) { }
+      public XLReadFileConfiguration() : this((ushort)EUserType.XLReadFileConfiguration) { }
       public XLReadFileConfiguration(ushort userID) : base(userID) { }
    }
 
@@ -90,7 +90,7 @@ namespace DORLABEX.Base
       public TString Name;
       public TVarRecord Content;
 
-      public XLUpdateFile() : this((ushort)EUserTypeId.XLUpdateFile) { }
+      public XLUpdateFile() : this((ushort)EUserType.XLUpdateFile) { }
       public XLUpdateFile(ushort userID) : base(userID) { AutoInit(); }
 
       public override XLUpdateFileView ConstructView(FlatHandle flatHandle)
@@ -117,7 +117,7 @@ namespace DORLABEX.Base
 
    public class XLCreateFileConfiguration : XLCreateFile
    {
-      public XLCreateFileConfiguration() : this((ushort)EUserTypeId.XLCreateFileConfiguration) { }
+      public XLCreateFileConfiguration() : this((ushort)EUserType.XLCreateFileConfiguration) { }
       public XLCreateFileConfiguration(ushort userID) : base(userID) { }
    }
    
@@ -133,7 +133,7 @@ namespace DORLABEX.Base
       public TScalar<bool> DeleteAll { get; set; }
       public TStringArray Delete { get; set; }
 
-      public XLDeleteFile() : this((ushort)EUserTypeId.XLDeleteFile) { }
+      public XLDeleteFile() : this((ushort)EUserType.XLDeleteFile) { }
       /// <summary>
       /// AutoInit runs for every subclass, because each one chains to this constructor.
       /// </summary>
@@ -165,7 +165,7 @@ namespace DORLABEX.Base
    public class XLExistsFile : TFlatRecordT<XLExistsFileView>
    {
       public TString Name;
-      public XLExistsFile() : this((ushort)EUserTypeId.XLExistsFile) { }
+      public XLExistsFile() : this((ushort)EUserType.XLExistsFile) { }
       public XLExistsFile(ushort userID) : base(userID) { AutoInit(); }
 
       public override XLExistsFileView ConstructView(FlatHandle flatHandle)
@@ -191,13 +191,13 @@ namespace DORLABEX.Base
 
    public class XLUpdateFileConfiguration : XLUpdateFile
    {
-      public XLUpdateFileConfiguration() : this((ushort)EUserTypeId.XLUpdateFileConfiguration) { }
+      public XLUpdateFileConfiguration() : this((ushort)EUserType.XLUpdateFileConfiguration) { }
       public XLUpdateFileConfiguration(ushort userID) : base(userID) { }
    }
 
    public class XLExistsFileConfiguration : XLExistsFile
    {
-      public XLExistsFileConfiguration() : this((ushort)EUserTypeId.XLExistsFileConfiguration) { }
+      public XLExistsFileConfiguration() : this((ushort)EUserType.XLExistsFileConfiguration) { }
       public XLExistsFileConfiguration(ushort userID) : base(userID) { }
    }
 }

@@ -45,7 +45,7 @@ namespace DORLABEX.Base
         }
 
         public XLFixedIncomeCellParams()
-            : base((ushort)EUserType.XLFixedIncomeCell)
+            : base((ushort)EUserType.XLFixedIncomeCellParams)
         {
             AutoInit();
         }

@@ -13,7 +13,7 @@ namespace DORLABEX.Base
         /// the hub handles the two separately.
         /// </summary>
         public XLFixedIncomeFieldAutoCompleteParams()
-            : base((ushort)EUserType.XLFixedIncomeFieldAutoComplete)
+            : base((ushort)EUserType.XLFixedIncomeFieldAutoCompleteParams)
         {
             AutoInit();
 

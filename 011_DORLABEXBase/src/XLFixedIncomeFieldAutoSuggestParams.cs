@@ -12,7 +12,7 @@ namespace DORLABEX.Base
         /// Asks for at most 10 suggestions unless the caller overrides it.
         /// </summary>
         public XLFixedIncomeFieldAutoSuggestParams()
-            : base((ushort)EUserType.XLFixedIncomeFieldAutoSuggest)
+            : base((ushort)EUserType.XLFixedIncomeFieldAutoSuggestParams)
         {
             AutoInit();
 

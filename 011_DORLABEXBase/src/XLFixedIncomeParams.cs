@@ -5,7 +5,7 @@ namespace DORLABEX.Base {
     {
         public TString Title;
 
-        public XLFixedIncomeParams() : base((ushort)EUserType.XLFixedIncome)
+        public XLFixedIncomeParams() : base((ushort)EUserType.XLFixedIncomeParams)
         {
             // Fields are created and registered by hand instead of through AutoInit, so the names
             // and order given to Add define the layout.

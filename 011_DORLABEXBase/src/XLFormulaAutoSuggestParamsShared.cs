@@ -11,7 +11,7 @@ namespace DORLABEX.Base
       public TString Keyword;
       public TScalar<int> MaxNumberOfSuggestions;      
 
-      public XLFormulaAutoSuggestParams() : base((ushort)EUserTypeId.XLFormulaAutoSuggestParams)
+      public XLFormulaAutoSuggestParams() : base((ushort)EUserType.XLFormulaAutoSuggestParams)
       {
          AutoInit();
          // By default a request asks for up to 10 suggestions; this can be changed after

@@ -48,7 +48,7 @@ namespace DORLABEX.Base
       /// </summary>
       public static implicit operator XLFormulaBuilderParamsView (XLFormulaBuilderParams p) { return p.GetView(); }
 
-      public XLFormulaBuilderParams() : base((ushort)EUserTypeId.XLFormulaBuilderParams)
+      public XLFormulaBuilderParams() : base((ushort)EUserType.XLFormulaBuilderParams)
       {
          AutoInit();
          Fill.Set(Enums.EFill.None);

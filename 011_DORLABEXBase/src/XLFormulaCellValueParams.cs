@@ -23,7 +23,7 @@ namespace DORLABEX.Base
       public TScalar<int> FormulaIndex; //The index of a specific formula for multi formula etc. 
       public TString Key;
 
-      public XLFormulaCellValueParams() : base((ushort)EUserTypeId.XLFormulaCellValueParams)
+      public XLFormulaCellValueParams() : base((ushort)EUserType.XLFormulaCellValueParams)
       {
          AutoInit();
          // A BarIndex of -1 means no bar is selected, leaving DateTime as the way to pick a point.

@@ -15,7 +15,7 @@ namespace DORLABEX.Base
         readonly TScalar<bool> _;
 
         public XLFormulaListParams()
-            : base((ushort)EUserType.FormulaListParams)
+            : base((ushort)EUserType.XLFormulaListParams)
         {
             AutoInit();
         }        

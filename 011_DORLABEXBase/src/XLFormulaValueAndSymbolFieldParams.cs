@@ -17,7 +17,7 @@ namespace DORLABEX.Base
         /// Its user type is the result tag, distinct from the request tag used below.
         /// </summary>
         public TFormulaValueAndSymbolField()
-            : base((ushort)EUserType.XLFormulaValueAndSymbolFieldResult)
+            : base((ushort)EUserType.TFormulaValueAndSymbolField)
         {
             AutoInit();
         }
@@ -63,7 +63,7 @@ namespace DORLABEX.Base
         : XLFormulaValueParams
     {
         public XLFormulaValueAndSymbolFieldParams()
-            : base(EUserType.XLFormulaValueAndSymbolField)
+            : base(EUserType.XLFormulaValueAndSymbolFieldParams)
         {
         }
     }

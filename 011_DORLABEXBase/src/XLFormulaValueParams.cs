@@ -17,7 +17,7 @@ namespace DORLABEX.Base
 
 
         public XLFormulaValueParams()
-            : this(EUserType.FormulaValueParams)
+            : this(EUserType.XLFormulaValueParams)
         {
         }
 

@@ -50,7 +50,7 @@ namespace DORLABEX.Base
             => p.GetView();
 
         public XLForwardCurvesParams()
-            : base((ushort)EUserType.ForwardCurvesRtdParams)
+            : base((ushort)EUserType.XLForwardCurvesParams)
         {
             // AutoInit must come first, because the defaults below write into fields it creates.
             AutoInit();

@@ -9,7 +9,7 @@ namespace DORLABEX.Base
     public class XLReadFrequent : XLReadFile
     {
         public XLReadFrequent()
-            : base((ushort)EUserType.ReadFrequentListPars)
+            : base((ushort)EUserType.XLReadFrequent)
         {
         }
     }
@@ -18,7 +18,7 @@ namespace DORLABEX.Base
     public class XLUpdateFrequent : XLUpdateFile
     {
         public XLUpdateFrequent()
-            : base((ushort)EUserType.UpdateFrequentListPars)
+            : base((ushort)EUserType.XLUpdateFrequent)
         {
         }
 

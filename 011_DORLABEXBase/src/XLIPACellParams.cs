@@ -13,7 +13,7 @@ namespace DORLABEX.Base
         public TScalar<bool> IsSnapshot;
 
         public XLIPACellParams()
-            : base((ushort)EUserType.IPACellParams)
+            : base((ushort)EUserType.XLIPACellParams)
         {
             AutoInit();
         }

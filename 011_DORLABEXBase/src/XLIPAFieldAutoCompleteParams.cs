@@ -11,7 +11,7 @@ namespace DORLABEX.Base
         public TScalar<int> MaxNumberOfSuggestions;
 
         public XLIPAFieldAutoCompleteParams()
-            : base((ushort)EUserType.IPAFieldAutoCompleteParams)
+            : base((ushort)EUserType.XLIPAFieldAutoCompleteParams)
         {
             AutoInit();
 

@@ -13,7 +13,7 @@ namespace DORLABEX.Base
         public TScalar<int> MaxNumberOfSuggestions;
 
         public XLIPAFieldAutoSuggestParams()
-            : base((ushort)EUserType.IPAFieldAutoSuggestParams)
+            : base((ushort)EUserType.XLIPAFieldAutoSuggestParams)
         {
             AutoInit();
 

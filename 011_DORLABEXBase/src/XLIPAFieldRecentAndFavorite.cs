@@ -20,7 +20,7 @@ namespace DORLABEX.Base
     /// </summary>
     public class XLReadDefaultIPAFieldListParams : XLReadFile
     {
-        public XLReadDefaultIPAFieldListParams() : base((ushort)EUserType.ReadDefaultIPAFieldList)
+        public XLReadDefaultIPAFieldListParams() : base((ushort)EUserType.XLReadDefault)
         {
             Name.Set(XLIPAFieldDFFRListParams.DEFAULT_IPA_FIELD_LIST_FILE);
         }
@@ -33,7 +33,7 @@ namespace DORLABEX.Base
     public class XLCreateDefaultIPAFieldListParams : XLCreateFile
     {
         public XLCreateDefaultIPAFieldListParams()
-            : base((ushort)EUserType.CreateDefaultIPAFieldList)
+            : base((ushort)EUserType.XLCreateDefault)
         {
             Name.Set(XLIPAFieldDFFRListParams.DEFAULT_IPA_FIELD_LIST_FILE);
         }

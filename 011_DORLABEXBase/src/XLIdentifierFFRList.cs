@@ -9,14 +9,14 @@ namespace DORLABEX.Base {
 
   public class XLReadFavoriteIdentifierListParams : XLReadFile {
     public XLReadFavoriteIdentifierListParams()
-      : base(XLCmdType.READ_FAVORITE_IDENTIFIER) {
+      : base((ushort)EUserType.XLReadFavorite) {
       this.Name.Set(XLIdentifierFFRListParams.FAVORITE_IDENTIFIER_LIST_FILE);
     }
   }
 
   public class XLUpdateFavoriteIdentifierListParams : XLUpdateFile {
     public XLUpdateFavoriteIdentifierListParams()
-      : base(XLCmdType.UPDATE_FAVORITE_IDENTIFIER) {
+      : base((ushort)EUserType.XLUpdateFavorite) {
       this.Name.Set(XLIdentifierFFRListParams.FAVORITE_IDENTIFIER_LIST_FILE);
     }
 
@@ -32,7 +32,7 @@ namespace DORLABEX.Base {
 
   public class XLDeleteFavoriteIdentifierListParams : XLDeleteFile {
     public XLDeleteFavoriteIdentifierListParams()
-      : base(XLCmdType.DELETE_FAVORITE_IDENTIFIER) {
+      : base((ushort)EUserType.XLDeleteFavorite) {
       this.Name.Set(XLIdentifierFFRListParams.FAVORITE_IDENTIFIER_LIST_FILE);
     }
 
@@ -43,14 +43,14 @@ namespace DORLABEX.Base {
 
   public class XLReadFrequentIdentifierListParams : XLReadFile {
     public XLReadFrequentIdentifierListParams()
-      : base(XLCmdType.READ_FREQUENT_IDENTIFIER) {
+      : base((ushort)EUserType.XLReadFrequent) {
       this.Name.Set(XLIdentifierFFRListParams.FREQUENT_IDENTIFIER_LIST_FILE);
     }
   }
 
   public class XLUpdateFrequentIdentifierListParams : XLUpdateFile {
     public XLUpdateFrequentIdentifierListParams()
-      : base(XLCmdType.UPDATE_FREQUENT_IDENTIFIER) {
+      : base((ushort)EUserType.XLUpdateFrequent) {
       this.Name.Set(XLIdentifierFFRListParams.FREQUENT_IDENTIFIER_LIST_FILE);
     }
 
@@ -66,14 +66,14 @@ namespace DORLABEX.Base {
 
   public class XLReadRecentIdentifierListParams : XLReadFile {
     public XLReadRecentIdentifierListParams()
-      : base(XLCmdType.READ_RECENT_IDENTIFIER) {
+      : base((ushort)EUserType.XLReadRecent) {
       this.Name.Set(XLIdentifierFFRListParams.RECENT_IDENTIFIER_LIST_FILE);
     }
   }
 
   public class XLUpdateRecentIdentifierListParams : XLUpdateFile {
     public XLUpdateRecentIdentifierListParams()
-      : base(XLCmdType.UPDATE_RECENT_IDENTIFIER) {
+      : base((ushort)EUserType.XLUpdateRecent) {
       this.Name.Set(XLIdentifierFFRListParams.RECENT_IDENTIFIER_LIST_FILE);
     }
 

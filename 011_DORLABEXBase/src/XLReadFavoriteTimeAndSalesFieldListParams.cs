@@ -9,7 +9,7 @@ namespace DORLABEX.Base
 		/// The file name is built from the enum's name, so renaming a member changes which stored
 		/// list is read.
 		/// </summary>
-		public XLReadFavoriteTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EDLRecordTag.ReadFavoriteTimeSeriesFieldListParams)
+		public XLReadFavoriteTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EUserType.XLReadFavorite)
 		{
 			Name.Set(string.Format("FavoriteTimeAndSales{0}Fields", fieldType));
 		}

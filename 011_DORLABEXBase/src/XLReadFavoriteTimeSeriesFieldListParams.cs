@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// The file name depends on the enum member name.
 		/// </summary>
-		public XLReadFavoriteTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.ReadFavoriteTimeSeriesFieldListParams)
+		public XLReadFavoriteTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLReadFavorite)
 		{
 			Name.Set(string.Format("FavoriteTimeSeries{0}Fields", fieldType));
 		}

@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Reads the list that the frequent update record writes under the same name.
 		/// </summary>
-		public XLReadFrequentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EDLRecordTag.ReadFrequentTimeSeriesFieldListParams)
+		public XLReadFrequentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EUserType.XLReadFrequent)
 		{
 			Name.Set(string.Format("FrequentTimeAndSales{0}Fields", fieldType));
 		}

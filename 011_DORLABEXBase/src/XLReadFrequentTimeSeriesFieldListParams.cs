@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Reads the list that the frequent update writes.
 		/// </summary>
-		public XLReadFrequentTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.ReadFrequentTimeSeriesFieldListParams)
+		public XLReadFrequentTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLReadFrequent)
 		{
 			Name.Set(string.Format("FrequentTimeSeries{0}Fields", fieldType));
 		}

@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// The enum name fills the placeholder, so each field type has its own recent list.
 		/// </summary>
-		public XLReadRecentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EDLRecordTag.ReadRecentTimeSeriesFieldListParams)
+		public XLReadRecentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EUserType.XLReadRecent)
 		{
 			Name.Set(string.Format("RecentTimeAndSales{0}Fields", fieldType));
 		}

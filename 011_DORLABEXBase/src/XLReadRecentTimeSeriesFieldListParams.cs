@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Each field type keeps its own recent list.
 		/// </summary>
-		public XLReadRecentTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.ReadRecentTimeSeriesFieldListParams)
+		public XLReadRecentTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLReadRecent)
 		{
 			Name.Set(string.Format("RecentTimeSeries{0}Fields", fieldType));
 		}

@@ -10,7 +10,7 @@ namespace DORLABEX.Base
 	{
 		public TEnum<EDLTimeAndSalesFieldTypeID> FieldType;
 
-		public XLTimeAndSalesFieldListParams() : base((ushort)EDLRecordTag.TimeAndSalesFieldListParams)
+		public XLTimeAndSalesFieldListParams() : base((ushort)EUserType.XLTimeAndSalesFieldListParams)
 		{
 			// AutoInit has to run before any field is used.
 			AutoInit();

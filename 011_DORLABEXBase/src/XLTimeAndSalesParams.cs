@@ -29,7 +29,7 @@ namespace DORLABEX.Base
 		public TScalar<bool> ShowSymbolDescriptions;
 		public TStringArray SymbolDescriptionList;
 		
-		public XLTimeAndSalesParams() : base((ushort)EDLRecordTag.TimeAndSalesRequestParams)
+		public XLTimeAndSalesParams() : base((ushort)EUserType.XLTimeAndSalesParams)
 		{
 			// AutoInit comes first so the defaults below are set on fields that already exist.
 			AutoInit();

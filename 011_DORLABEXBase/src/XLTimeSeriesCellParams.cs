@@ -10,7 +10,7 @@ namespace DORLABEX.Base {
   /// </summary>
   public class XLTimeSeriesCellParams : TFlatRecordT<XLTimeSeriesCellParamsView> {
     public XLTimeSeriesCellParams()
-      : base((int)eRecTypes.XL_TIMESERIES_CELL) {
+      : base((int)EUserType.XLTimeSeriesCellParams) {
       // AutoInit must run first so the fields exist before the defaults are set on them.
       this.AutoInit();
       IntervalCount.Set(1);

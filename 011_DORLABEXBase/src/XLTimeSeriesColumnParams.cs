@@ -18,7 +18,7 @@ namespace DORLABEX.Base
 		public TEnum<EAggregation> AggregationType;
 		public TScalar<int> AggregationCount;
 
-		public XLTimeSeriesColumnParams() : base((ushort)EDLRecordTag.TimeSeriesColumnParams)
+		public XLTimeSeriesColumnParams() : base((ushort)EUserType.XLTimeSeriesColumnParams)
 		{
 			AutoInit();
 			// RangeStart starts at DateTime.MinValue and BarCount at -1; RangeEnd keeps the value

@@ -12,7 +12,7 @@ namespace DORLABEX.Base
 		public TScalar<int> MaxNumberOfSuggestions;
 		public TEnum<EDLTimeSeriesFieldTypeID> FieldType;
 
-		public XLTimeSeriesFieldAutoCompleteParams() : base((ushort)EDLRecordTag.TimeSeriesFieldAutoCompleteParams)
+		public XLTimeSeriesFieldAutoCompleteParams() : base((ushort)EUserType.XLTimeSeriesFieldAutoCompleteParams)
 		{
 			AutoInit();
 			// Unless the caller sets it, at most ten suggestions are asked for.

@@ -13,7 +13,7 @@ namespace DORLABEX.Base
 		public TScalar<int> MaxNumberOfSuggestions;
 		public TEnum<EDLTimeSeriesFieldTypeID> FieldType;
 
-		public XLTimeSeriesFieldAutoSuggestParams() : base((ushort)EDLRecordTag.TimeSeriesFieldAutoSuggestParams)
+		public XLTimeSeriesFieldAutoSuggestParams() : base((ushort)EUserType.XLTimeSeriesFieldAutoSuggestParams)
 		{
 			AutoInit();
 			// Ten suggestions is the default, the same as autocomplete.

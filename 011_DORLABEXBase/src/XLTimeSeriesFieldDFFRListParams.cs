@@ -47,7 +47,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Reads the default list that the create record below writes.
 		/// </summary>
-		public XLReadDefaultTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.ReadDefaultTimeSeriesFieldListParams)
+		public XLReadDefaultTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLReadDefault)
 		{
 			Name.Set(string.Format("DefaultTimeSeries{0}Fields", fieldType));
 		}
@@ -58,7 +58,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Creates the default list under the name the read and delete records use.
 		/// </summary>
-		public XLCreateDefaultTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.CreateDefaultTimeSeriesFieldListParams)
+		public XLCreateDefaultTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLCreateDefault)
 		{
 			Name.Set(string.Format("DefaultTimeSeries{0}Fields", fieldType));
 		}
@@ -78,7 +78,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Gives the name that the create record wrote.
 		/// </summary>
-		public XLDeleteDefaultTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.DeleteDefaultTimeSeriesFieldListParams)
+		public XLDeleteDefaultTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLDeleteDefault)
 		{
 			Name.Set(string.Format("DefaultTimeSeries{0}Fields", fieldType));
 		}

@@ -11,7 +11,7 @@ namespace DORLABEX.Base
 		public TEnum<EDLTimeSeriesFieldTypeID> FieldType;
 		public TScalar<bool> IsSnapshot;
 
-		public XLTimeSeriesFieldListParams() : base((ushort)EDLRecordTag.TimeSeriesFieldListParams)
+		public XLTimeSeriesFieldListParams() : base((ushort)EUserType.XLTimeSeriesFieldListParams)
 		{
 			AutoInit();
 			// Snapshot is on unless the caller turns it off.

@@ -10,7 +10,7 @@ namespace DORLABEX.Base
 	{
 		public TStringArray SymbolList;
 
-		public XLTimeSeriesFieldListPerSymbolsParams() : base((ushort)EDLRecordTag.TimeSeriesFieldListPerSymbolsParams)
+		public XLTimeSeriesFieldListPerSymbolsParams() : base((ushort)EUserType.XLTimeSeriesFieldListPerSymbolsParams)
 		{
 			// AutoInit has to run before SymbolList is used.
 			AutoInit();

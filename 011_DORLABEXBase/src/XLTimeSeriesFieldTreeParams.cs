@@ -10,7 +10,7 @@ namespace DORLABEX.Base
 	{
 		public TScalar<bool> IsSnapshot;
 
-		public XLTimeSeriesFieldTreeParams() : base((ushort)EDLRecordTag.TimeSeriesFieldTreeParams)
+		public XLTimeSeriesFieldTreeParams() : base((ushort)EUserType.XLTimeSeriesFieldTreeParams)
 		{
 			AutoInit();
 			// Snapshot is on by default, the same as the field-list record.

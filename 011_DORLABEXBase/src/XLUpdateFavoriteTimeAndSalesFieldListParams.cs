@@ -9,7 +9,7 @@ namespace DORLABEX.Base
 		/// The name must match the read and delete records for this list, or they address different
 		/// files.
 		/// </summary>
-		public XLUpdateFavoriteTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EDLRecordTag.UpdateFavoriteTimeSeriesFieldListParams)
+		public XLUpdateFavoriteTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EUserType.XLUpdateFavorite)
 		{
 			Name.Set(string.Format("FavoriteTimeAndSales{0}Fields", fieldType));
 		}

@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Has to match the favourite read record's name.
 		/// </summary>
-		public XLUpdateFavoriteTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.UpdateFavoriteTimeSeriesFieldListParams)
+		public XLUpdateFavoriteTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLUpdateFavorite)
 		{
 			Name.Set(string.Format("FavoriteTimeSeries{0}Fields", fieldType));
 		}

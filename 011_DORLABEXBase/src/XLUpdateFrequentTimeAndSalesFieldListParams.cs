@@ -9,7 +9,7 @@ namespace DORLABEX.Base
 		/// The name has to stay the same as the read record's, or updates and reads miss each
 		/// other.
 		/// </summary>
-		public XLUpdateFrequentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EDLRecordTag.UpdateFrequentTimeSeriesFieldListParams)
+		public XLUpdateFrequentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EUserType.XLUpdateFrequent)
 		{
 			Name.Set(string.Format("FrequentTimeAndSales{0}Fields", fieldType));
 		}

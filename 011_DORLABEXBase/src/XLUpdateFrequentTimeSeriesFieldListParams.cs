@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Has to keep the same name as the frequent read record.
 		/// </summary>
-		public XLUpdateFrequentTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.UpdateFrequentTimeSeriesFieldListParams)
+		public XLUpdateFrequentTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLUpdateFrequent)
 		{
 			Name.Set(string.Format("FrequentTimeSeries{0}Fields", fieldType));
 		}

@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Shares the file name with the recent read record.
 		/// </summary>
-		public XLUpdateRecentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EDLRecordTag.UpdateRecentTimeSeriesFieldListParams)
+		public XLUpdateRecentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID fieldType) : base((ushort)EUserType.XLUpdateRecent)
 		{
 			Name.Set(string.Format("RecentTimeAndSales{0}Fields", fieldType));
 		}

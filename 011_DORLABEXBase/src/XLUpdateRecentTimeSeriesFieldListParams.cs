@@ -8,7 +8,7 @@ namespace DORLABEX.Base
 		/// <summary>
 		/// Shares its name with the recent read record.
 		/// </summary>
-		public XLUpdateRecentTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EDLRecordTag.UpdateRecentTimeSeriesFieldListParams)
+		public XLUpdateRecentTimeSeriesFieldListParams(EDLTimeSeriesFieldTypeID fieldType) : base((ushort)EUserType.XLUpdateRecent)
 		{
 			Name.Set(string.Format("RecentTimeSeries{0}Fields", fieldType));
 		}

@@ -19,6 +19,7 @@ namespace DORLABEX.Core
 		Field = 18,
 		Record = 19,
 		RecordSet = 20,
+		CompressedByteSeq = 21,
 
 		/// <summary>
 		/// Array kinds are the high bit plus the scalar code, e.g. IntArray = 128 + 3 = 131;
@@ -39,6 +40,7 @@ namespace DORLABEX.Core
 		FieldArray = Array + Field,
 		RecordArray = Array + Record,
 		RecordSetArray = Array + RecordSet,
+		ULongArray = Array + 10,
 
 		/// <summary>
 		/// Same byte value as a combined code of 128 + 127, so scalar codes must not reach 127.

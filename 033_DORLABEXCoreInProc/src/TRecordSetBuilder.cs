@@ -59,17 +59,17 @@ namespace DORLABEX.Core.InProc
 
 			switch (fld.Type.ID)
 			 {
-				case DLTypeID.TYPE		:	return new TArrayBuilder<DLType>();
-				case DLTypeID.BOOL		:	return new TArrayBuilder<bool>();
-				case DLTypeID.BYTE		:	return new TArrayBuilder<byte>();
-				case DLTypeID.INT		:	return new TArrayBuilder<int>();
-				case DLTypeID.LONG		:	return new TArrayBuilder<long>();
-				case DLTypeID.DOUBLE	:	return new TArrayBuilder<double>();
-				case DLTypeID.STRING	:	return new TArrayBuilder<string>();
-				case DLTypeID.DATE		:	return new TArrayBuilder<CU.Date>();
-				case DLTypeID.DATE_TIME	:	return new TArrayBuilder<DateTime>();
-				case DLTypeID.ERROR		:	return new TArrayBuilder<CU.Error>();
-				case DLTypeID.FIELD		:	return new TArrayBuilder<IDLField>();
+				case DLTypeID.Type		:	return new TArrayBuilder<DLType>();
+				case DLTypeID.Bool		:	return new TArrayBuilder<bool>();
+				case DLTypeID.Byte		:	return new TArrayBuilder<byte>();
+				case DLTypeID.Int		:	return new TArrayBuilder<int>();
+				case DLTypeID.Long		:	return new TArrayBuilder<long>();
+				case DLTypeID.Double	:	return new TArrayBuilder<double>();
+				case DLTypeID.String	:	return new TArrayBuilder<string>();
+				case DLTypeID.Date		:	return new TArrayBuilder<CU.Date>();
+				case DLTypeID.DateTime	:	return new TArrayBuilder<DateTime>();
+				case DLTypeID.Error		:	return new TArrayBuilder<CU.Error>();
+				case DLTypeID.Field		:	return new TArrayBuilder<IDLField>();
 			 }	// switch (fld.Type.ID)
 			
 			return null;

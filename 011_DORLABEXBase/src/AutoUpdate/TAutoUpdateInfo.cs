@@ -10,7 +10,7 @@ namespace DORLABEX.Base.AutoUpdate
     public class AutoUpdateInfoSvc : NodeSvcTT<AutoUpdateInfoSvc, TFlatNull, TFlatNullView, TVarRecordView, TFlatNullView>
     {
         #region static
-        public static readonly TSvcType SvcType = new TSvcType(TSvcTypeEnum.AutoUpdateInfo);
+        public static readonly TSvcType SvcType = new TSvcType((ushort)ESvcTypeID.AutoUpdateInfo);
 
         public AutoUpdateInfoSvc() : base(SvcType) { }
         public AutoUpdateInfoSvc(TFlatNull rq, Action<AutoUpdateInfoSvc> onChanged = null, Action<AutoUpdateInfoSvc> onInfo = null)

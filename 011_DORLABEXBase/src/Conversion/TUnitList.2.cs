@@ -220,7 +220,7 @@ namespace DORLABEX.Base.Conversion
     public class UnitListSvc : NodeSvcTT<UnitListSvc, TScalar<bool>, TScalarView<bool>, TUnitListView, TFlatNullView>
     {
         #region static
-        public static readonly TSvcType SvcType = new TSvcType(TSvcTypeEnum.UnitList);
+        public static readonly TSvcType SvcType = new TSvcType((ushort)ProviderKit.ESvcTypeID.UnitList);
 
         public UnitListSvc() : base(SvcType) { }
         public UnitListSvc(TScalar<bool> rq, Action<UnitListSvc> onChanged = null, Action<UnitListSvc> onInfo = null)

@@ -9,11 +9,11 @@ namespace DORLABEX.Base.Enums {
 		/// Day counts as intraday. Unknown (-1) also counts as intraday, and Value counts as
 		/// monthly or greater.
 		/// </summary>
-		public static bool IsIntraday(EAggregation agg) => agg < EAggregation.Day;
+		public static bool IsIntraday(this EAggregation agg) => agg < EAggregation.Day;
 		public static bool IsDaily(EAggregation agg) => agg == EAggregation.Day;
-		public static bool IsDailyOrGreater(EAggregation agg) => agg >= EAggregation.Day;
+		public static bool IsDailyOrGreater(this EAggregation agg) => agg >= EAggregation.Day;
 		public static bool IsMonthlyOrGreater(EAggregation agg) => agg >= EAggregation.Month;
-		public static bool IsWeekly(EAggregation agg) => agg == EAggregation.Week || agg == EAggregation.WeekAvg;
+		public static bool IsWeekly(this EAggregation agg) => agg == EAggregation.Week || agg == EAggregation.WeekAvg;
 		public static bool IsWeeklyOrGreater(EAggregation agg) {
 			return IsWeekly(agg) || IsMonthlyOrGreater(agg);
 		}
@@ -66,35 +66,35 @@ namespace DORLABEX.Base.Enums {
 		/// </summary>
 		public static EAggregation Decode(CUAggregation cuagg) {
 			switch (cuagg.AggType.ID) {
-			case CUAggregationType.EID._1min:
+			case CUAggregationType.EID.Tick:
 				return EAggregation.Unknown;
-			case CUAggregationType.EID._5min:
+			case CUAggregationType.EID.TickShort:
 				return EAggregation.Unknown;
-			case CUAggregationType.EID._10min:
+			case CUAggregationType.EID.TickLong:
 				return EAggregation.Unknown;
-			case CUAggregationType.EID._30min:
+			case CUAggregationType.EID.Seconds:
 				return EAggregation.Second;
-			case CUAggregationType.EID._Quarter_Hour:
+			case CUAggregationType.EID.Volume:
 				return EAggregation.Unknown;
-			case CUAggregationType.EID._Half_Hour:
+			case CUAggregationType.EID.PriceChange:
 				return EAggregation.Unknown;
-			case CUAggregationType.EID._Hour:
+			case CUAggregationType.EID.Intraday:
 				return EAggregation.Minute;
-			case CUAggregationType.EID._Day:
+			case CUAggregationType.EID.Daily:
 				return EAggregation.Day;
-			case CUAggregationType.EID._Week:
+			case CUAggregationType.EID.Weekly:
 				return EAggregation.Week;
-			case CUAggregationType.EID._Month:
+			case CUAggregationType.EID.Monthly:
 				return EAggregation.Month;
-			case CUAggregationType.EID._Quarter:
+			case CUAggregationType.EID.Quarterly:
 				return EAggregation.Quarter;
-			case CUAggregationType.EID._Year:
+			case CUAggregationType.EID.Semiannually:
 				return EAggregation.Unknown;
-			case CUAggregationType.EID._Annual:
+			case CUAggregationType.EID.Annually:
 				return EAggregation.Year;
-			case CUAggregationType.EID._WeekAvg:
+			case CUAggregationType.EID.WeeklyAverage:
 				return EAggregation.WeekAvg;
-			case CUAggregationType.EID._MonthAvg:
+			case CUAggregationType.EID.MonthlyAverage:
 				return EAggregation.MonthAvg;
 			default:
 				return EAggregation.Unknown;

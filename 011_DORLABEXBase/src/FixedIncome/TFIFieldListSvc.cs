@@ -12,7 +12,7 @@ namespace DORLABEX.Base.FixedIncome
 	public class FIFieldListSvc : NodeSvcTT<FIFieldListSvc, XLFIFieldListParams, XLFIFieldListParamsView, TQuoteFieldListView, TFlatNullView>
 	{
 		#region static
-		public static readonly TSvcType SvcType = new TSvcType(TSvcTypeEnum.FixedIncomeFieldList);
+		public static readonly TSvcType SvcType = new TSvcType((ushort)ESvcTypeID.FIFieldList);
 
 		public FIFieldListSvc() : base(SvcType) { }
 		public FIFieldListSvc(XLFIFieldListParams rq, Action<FIFieldListSvc> onChanged = null, Action<FIFieldListSvc> onInfo = null)

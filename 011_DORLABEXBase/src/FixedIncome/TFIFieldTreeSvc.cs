@@ -12,7 +12,7 @@ namespace DORLABEX.Base.FixedIncome
 	public class FIFieldTreeSvc : NodeSvcTT<FIFieldTreeSvc, XLFIFieldTreeParams, XLFIFieldTreeParamsView, TQuoteFieldTreeView, TFlatNullView>
 	{
 		#region static
-		public static readonly TSvcType SvcType = new TSvcType(TSvcTypeEnum.FixedIncomeFieldTree);
+		public static readonly TSvcType SvcType = new TSvcType((ushort)ESvcTypeID.FIFieldTree);
 
 		public FIFieldTreeSvc() : base(SvcType) { }
 		public FIFieldTreeSvc(XLFIFieldTreeParams rq, Action<FIFieldTreeSvc> onChanged = null, Action<FIFieldTreeSvc> onInfo = null)

@@ -12,7 +12,7 @@ namespace DORLABEX.Base.FixedIncome
     public class FixedIncomeCellSvc : NodeSvcTT<FixedIncomeCellSvc, XLFixedIncomeCellParams, XLFixedIncomeCellParamsView, TVarValueView, TFlatNullView>
     {
         #region static
-        public static readonly TSvcType SvcType = new TSvcType(TSvcTypeEnum.FixedIncomeCell);
+        public static readonly TSvcType SvcType = new TSvcType((ushort)ESvcTypeID.FixedIncomeCell);
 
         public static FixedIncomeCellSvc Construct
         (

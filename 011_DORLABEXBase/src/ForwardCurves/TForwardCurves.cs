@@ -14,7 +14,7 @@ namespace DORLABEX.Base.ForwardCurves
     public class ForwardCurvesTableSvc : NodeSvcTT<ForwardCurvesTableSvc, XLForwardCurvesParams, XLForwardCurvesParamsView, TForwardCurvesReplyView, TVarRecordView>
     {
         #region static
-        public static readonly TSvcType SvcType = new TSvcType(TSvcTypeEnum.RtForwardCurvesTable);
+        public static readonly TSvcType SvcType = new TSvcType((ushort)ESvcTypeID.ForwardCurvesTable);
         #endregion
 
         #region construcion

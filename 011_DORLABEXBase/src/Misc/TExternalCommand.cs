@@ -10,7 +10,7 @@ namespace DORLABEX.Base.Misc
 	public class ExternalCommandSvc : NodeSvcTT<ExternalCommandSvc, TScalar<int>, TScalarView<int>, TFlatNullView, TFlatNullView>
 	{
 		#region static
-		public static readonly TSvcType SvcType = new TSvcType(TSvcTypeEnum.ExternalCommand);
+		public static readonly TSvcType SvcType = new TSvcType((ushort)ESvcTypeID.ExternalCommand);
 
 		public ExternalCommandSvc() : base(SvcType) { }
 		/// <summary>

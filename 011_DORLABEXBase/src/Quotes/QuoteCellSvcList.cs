@@ -164,7 +164,7 @@ public class QuoteCellSvcList : IDisposable {
     }
 
     public int GetHashCode(string obj) {
-      return StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj);
+      return System.StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj);
     }
 
   }

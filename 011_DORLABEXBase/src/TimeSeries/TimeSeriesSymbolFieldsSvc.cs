@@ -19,8 +19,8 @@ namespace DORLABEX.Base.TimeSeries
     {
         public static readonly TSvcType
             SvcType = new TSvcType(
-                    (ushort)TSvcTypeCode.
-                    TimeSeriesSymbolFieldList);
+                    (ushort)ESvcTypeID.
+                    TimeSeriesSymbolFields);
         /// <summary>
         /// The parameterless form only sets the service type; request and callbacks are attached
         /// elsewhere.

@@ -19,7 +19,7 @@ namespace DORLABEX.Base.TimeSeries
     {
         public static readonly TSvcType
             SvcType = new TSvcType(
-                (ushort)TSvcTypeCode.
+                (ushort)ESvcTypeID.
                     TimeSeriesTimelineCell);
         public TimeSeriesTimelineCellSvc():base(SvcType){}
         public TimeSeriesTimelineCellSvc(XLTimeSeriesTimelineCellParams rq,

@@ -18,7 +18,7 @@ namespace DORLABEX.Base.TimeSeries
             TVarRecordView>
     {
         public static readonly TSvcType
-            SvcType = new TSvcType((ushort)TSvcTypeCode.XLTimeSeriesTimelineLength);
+            SvcType = new TSvcType((ushort)ESvcTypeID.TimeSeriesTimelineLength);
         public TimeSeriesTimelineLengthSvc() : base(SvcType) { }
         public TimeSeriesTimelineLengthSvc(XLTimeSeriesTimelineParams rq,
             Action<TimeSeriesTimelineLengthSvc> onChanged = null,

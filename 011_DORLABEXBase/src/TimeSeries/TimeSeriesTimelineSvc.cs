@@ -18,7 +18,7 @@ namespace DORLABEX.Base.TimeSeries
     {
         public static readonly TSvcType
             SvcType = new TSvcType(
-                (ushort)TSvcTypeCode.XLTimeSeriesTimeline);
+                (ushort)ESvcTypeID.TimeSeriesTimeline);
         
         public TimeSeriesTimelineSvc():base(SvcType){}
 

@@ -92,7 +92,7 @@ namespace DORLABEX.Clients.MELVORIX.Responses
 				where it.Length > 0 && Char.IsLetter(it[0])
 				select it)
 				.Distinct()
-				.OrderBy(it => it, StringComparer.OrdinalIgnoreCase);
+				.OrderBy(it => it, System.StringComparer.OrdinalIgnoreCase);
 		}
 
 		/// <summary>

@@ -41,7 +41,7 @@ namespace DORLABEX.Clients.MELVORIX.Responses {
             value = null;
             // Case-insensitive, so request and feed names that differ only in case still match;
             // duplicate requested names collapse to one entry.
-            _pendingFields = new HashSet<string>(Request.Fields, StringComparer.OrdinalIgnoreCase);
+            _pendingFields = new HashSet<string>(Request.Fields, System.StringComparer.OrdinalIgnoreCase);
 
             _activeRecord = dp.GetActiveRecordFor(new RawSymbolName(Request.Symbol), Request.IsSnapshot);
             if (_activeRecord == null) {
@@ -56,7 +56,7 @@ namespace DORLABEX.Clients.MELVORIX.Responses {
                     .Select((field, index) => new { Index = index, Field = field })
                     .Where(it => _pendingFields.Contains(it.Field.Name));
 
-                var result = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                var result = new Dictionary<string, int>(System.StringComparer.OrdinalIgnoreCase);
                 foreach (var pair in fields) {
                     // If a name appears twice in the record, the last index wins.
                     result[pair.Field.Name] = pair.Index;

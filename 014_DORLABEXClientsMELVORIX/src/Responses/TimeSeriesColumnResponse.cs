@@ -39,7 +39,7 @@ namespace DORLABEX.Clients.MELVORIX.Responses {
         public HashSet<string> Fields {
             get {
                 // Case-insensitive set of requested names, built once on first use.
-                return _fields ??= new HashSet<string>(Request.Fields, StringComparer.OrdinalIgnoreCase);
+                return _fields ??= new HashSet<string>(Request.Fields, System.StringComparer.OrdinalIgnoreCase);
             }
         }
 

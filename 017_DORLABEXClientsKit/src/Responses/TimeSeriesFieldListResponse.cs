@@ -50,7 +50,7 @@ namespace DORLABEX.Clients.Kit.Responses
 									?.Select(info => new
 									{
 										Info = info.Key,
-										ExcSuffixes = info.Select(it => it.ExcSuffixes).Distinct(StringComparer.OrdinalIgnoreCase),
+										ExcSuffixes = info.Select(it => it.ExcSuffixes).Distinct(System.StringComparer.OrdinalIgnoreCase),
 									})
 									?.ToList();
 

@@ -32,7 +32,7 @@ namespace DORLABEX.Clients.Recognition.Responses {
         /// Built lazily and case-insensitive, matching the lookup dictionary, so "bid" and "BID"
         /// select the same field.
         /// </summary>
-        public HashSet<string> Fields { get => _fields ?? (_fields = new HashSet<string>(Request.Fields, StringComparer.OrdinalIgnoreCase)); }
+        public HashSet<string> Fields { get => _fields ?? (_fields = new HashSet<string>(Request.Fields, System.StringComparer.OrdinalIgnoreCase)); }
 
         internal RecognitionQuoteRecordResponse(RecognitionQuoteRecordRequest request, IRecognitionConnector dp) : base(request, dp) { }
         protected override void Initialize(IRecognitionConnector dp, out TVarRecord value, out IDLStatus status) {
@@ -42,7 +42,7 @@ namespace DORLABEX.Clients.Recognition.Responses {
             if (_recognitionFields == null) {
                 // Keys are case-insensitive; ToDictionary throws if two field names differ only by
                 // case.
-                var dicFields = dp.GetQuoteFields()?.ToDictionary(it => it.Name, it => it, StringComparer.OrdinalIgnoreCase);
+                var dicFields = dp.GetQuoteFields()?.ToDictionary(it => it.Name, it => it, System.StringComparer.OrdinalIgnoreCase);
                 _recognitionFields = dicFields;  
             }
             if (!Request.IsSnapshot) {

@@ -31,7 +31,7 @@ namespace DORLABEX.Clients.Recognition.Responses
 
         private volatile TimeSeries _timeSeries;
 
-        public HashSet<string> Fields => _fields ?? (_fields = new HashSet<string>(Request.Fields, StringComparer.OrdinalIgnoreCase));
+        public HashSet<string> Fields => _fields ?? (_fields = new HashSet<string>(Request.Fields, System.StringComparer.OrdinalIgnoreCase));
 
         public TimeSeries TimeSeries => _timeSeries;
 

@@ -47,22 +47,22 @@ namespace DORLABEX.Common
         {
             switch (aggregation)
             {
-                case EAggregation.Seconds: return TimeSpan.FromSeconds( count );
-                case EAggregation.Minutes: return TimeSpan.FromMinutes( count );
-                case EAggregation.Hours:   return TimeSpan.FromHours( count );
-                case EAggregation.Days:    return TimeSpan.FromDays( count );
+                case EAggregation.Second: return TimeSpan.FromSeconds( count );
+                case EAggregation.Minute: return TimeSpan.FromMinutes( count );
+                case EAggregation.Hour:   return TimeSpan.FromHours( count );
+                case EAggregation.Day:    return TimeSpan.FromDays( count );
                 // count * 7 is computed in int before conversion, so very large counts overflow
                 // silently.
-                case EAggregation.Weeks:   return TimeSpan.FromDays( count * 7 );
-                case EAggregation.WeekEnd: return TimeSpan.FromDays( count * 7 );
+                case EAggregation.Week:   return TimeSpan.FromDays( count * 7 );
+                case EAggregation.WeekAvg: return TimeSpan.FromDays( count * 7 );
                 // Months are taken as 30 days, quarters as 90 and years as 365, so these are
                 // approximate spans. For example, 2 Months gives 60 days.
-                case EAggregation.Months:  return TimeSpan.FromDays( count * 30 );
-                case EAggregation.MonthEnd: return TimeSpan.FromDays( count * 30 );
-                case EAggregation.Quarters: return TimeSpan.FromDays( count * 90 );
-                case EAggregation.Years:    return TimeSpan.FromDays( count * 365 );
+                case EAggregation.Month:  return TimeSpan.FromDays( count * 30 );
+                case EAggregation.MonthAvg: return TimeSpan.FromDays( count * 30 );
+                case EAggregation.Quarter: return TimeSpan.FromDays( count * 90 );
+                case EAggregation.Year:    return TimeSpan.FromDays( count * 365 );
                 // count is read as 100-nanosecond ticks, so 10000 ticks equal 1 ms.
-                case EAggregation.Ticks:    return TimeSpan.FromTicks( count );
+                case EAggregation.Value:    return TimeSpan.FromTicks( count );
                 // Unknown aggregations give a zero span rather than throwing.
                 default:           return new TimeSpan(0);
             }
