@@ -9,7 +9,7 @@ namespace DORLABEX.Clients.MELVORIX
 {
 	static class Extensions
 	{
-		private static readonly Type _priceType = typeof(ConstPrice);
+		private static readonly Type _priceType = typeof(com.dallezo.jmaf.util.ConstPrice);
 		private static readonly Type _dateTimeType = typeof(DateTime);
 
 		/// <summary>

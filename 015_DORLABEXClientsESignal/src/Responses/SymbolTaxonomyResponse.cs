@@ -40,7 +40,7 @@ namespace DORLABEX.Clients.ESignal.Responses
          TaxonomyItem taxonomyItem = _taxonomy.GetItem(Request.Path);
          // Children are only downloaded when the item says it has some; otherwise its current
          // children are returned at once, which may be none.
-         if (taxonomyItem.HasChildrenIndicator == TaxonomyItem.TaxonomyChildrenIndicator.True)
+         if (taxonomyItem.HasChildrenIndicator == TaxonomyItem.TaxonomyChildrenIndicator.ChildrenNotDownloaded)
             TaxonomyManager.Instance.LoadTaxonomyItem(_taxonomy, taxonomyItem, this);
          else
             OnData(_taxonomy, Request.Path, taxonomyItem);
@@ -82,7 +82,7 @@ namespace DORLABEX.Clients.ESignal.Responses
             record.Path.Set(item.ID);
             // A node counts as having children if they are already loaded or the server flags more
             // to load.
-            record.HasChildren.Set(item.HasChildren || item.HasChildrenIndicator == TaxonomyItem.TaxonomyChildrenIndicator.True);
+            record.HasChildren.Set(item.HasChildren || item.HasChildrenIndicator == TaxonomyItem.TaxonomyChildrenIndicator.ChildrenNotDownloaded);
 
             yield return record;
          }

@@ -69,7 +69,7 @@ namespace DORLABEX.Clients.IPA.Responses
         return;
       }
 
-      if (valueLink != null && valueLink.StatusCode != StatusCode.NotAvailable)
+      if (valueLink != null && valueLink.StatusCode != StatusCode.Downloading)
       {        
         object valueFromLink = valueLink.Value;
         // Date fields can arrive as OLE Automation dates; for example 45000.5 becomes noon local
@@ -86,7 +86,7 @@ namespace DORLABEX.Clients.IPA.Responses
 
         switch (valueLink.StatusCode)
         {
-          case StatusCode.OK:
+          case StatusCode.Ok:
             ((BusyStatus)Status).SetOK(); break;
 
           case StatusCode.Error:            

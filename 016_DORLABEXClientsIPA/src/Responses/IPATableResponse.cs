@@ -65,7 +65,7 @@ namespace DORLABEX.Clients.IPA.Responses
     private void OnValueChangedEvent(IValueLink valueLink)
     {
       // Not-available updates are dropped before any thread switch.
-      if (valueLink.StatusCode == StatusCode.NotAvailable)
+      if (valueLink.StatusCode == StatusCode.Downloading)
         return;
 
       if (ProviderNode.Instance.InvokeRequired)
@@ -84,7 +84,7 @@ namespace DORLABEX.Clients.IPA.Responses
 
       switch (valueLink.StatusCode)
       {
-        case StatusCode.OK:
+        case StatusCode.Ok:
           ((BusyStatus)Status).SetOK(); break;
 
         case StatusCode.Error:

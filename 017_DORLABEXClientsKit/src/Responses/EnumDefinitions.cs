@@ -31,6 +31,7 @@ namespace DORLABEX.Clients.Kit.Responses
         EOBFTStrikeRange,
         EOBFTPercentRangeLast,
         EOBFTStrikeRangeLast,
-        EOBFTStrikes
+        EOBFTStrikes,
+        EOBFTNone
     }
 }

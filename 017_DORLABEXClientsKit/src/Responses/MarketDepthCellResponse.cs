@@ -72,7 +72,7 @@ namespace DORLABEX.Clients.Kit.Responses
 			side = Request.Side;
 			// The field is looked up by name and side together; an unknown pair gives null and
 			// ends in an error status.
-			m_Field = MarketDepth.MarketDepthFields.GetFieldByName(fieldName, side);
+			m_Field = MarketDepthFields.GetFieldByName(fieldName, side);
 
 			if(m_Field == null) {
 				var initializationStatus = new SourceStatus(null);

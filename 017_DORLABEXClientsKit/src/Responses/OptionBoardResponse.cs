@@ -150,14 +150,14 @@ namespace DORLABEX.Clients.Kit.Responses
             _params = new System.Collections.Generic.List<string>(pars).ToArray();
             _params[0] = _params[0].Trim().ToUpperInvariant();
 
-            _chainType = EOptionChainType.EDerivative;
+            _chainType = EOptionChainType.EOCFutures;
 
             if (_linkType == EOBLinkType.EOBLTChain)
             {
                 // A second parameter of "E" selects the equity chain; anything else selects
                 // derivatives.
                 bool equity = _params[1].ToUpper().Trim() == "E";
-                _chainType = equity ? EOptionChainType.EEquity : EOptionChainType.EDerivative;
+                _chainType = equity ? EOptionChainType.EOCEquity : EOptionChainType.EOCFutures;
                 string root = _params[0];
                 // A derivative root with '!' after its first character is reduced to its bare root
                 // by the segmenter.
@@ -176,7 +176,7 @@ namespace DORLABEX.Clients.Kit.Responses
                 return;
             }
 
-            if (_linkType != EOBLinkType.EOBLTOptionChain)
+            if (_linkType != EOBLinkType.EOBLTChain)
             {
                 if (_params.Length < 2)
                 {
@@ -399,7 +399,7 @@ namespace DORLABEX.Clients.Kit.Responses
                     }
                 }
             }
-            _chain = ocFacet.GetOptionChainFor(_root, _isEquity ? EOptionChainType.EEquity : EOptionChainType.EDerivative);
+            _chain = ocFacet.GetOptionChainFor(_root, _isEquity ? EOptionChainType.EOCEquity : EOptionChainType.EOCFutures);
             _chain.StatusChanged += new EventHandler(OnChainStatusChanged);
             if (_chain.IsReady)
             {
@@ -457,15 +457,15 @@ namespace DORLABEX.Clients.Kit.Responses
             // month/year/forward.
             if (_expDate != DateTime.MinValue)
             {
-                _allItems = FilteredOptionChainHandler.Instance.GetFilteredChainFor(_root, _isEquity ? EOptionChainType.EEquity : EOptionChainType.EDerivative, _expDate, _chain.Items);
+                _allItems = FilteredOptionChainHandler.Instance.GetFilteredChainFor(_root, _isEquity ? EOptionChainType.EOCEquity : EOptionChainType.EOCFutures, _expDate, _chain.Items);
             }
             else if (!string.IsNullOrEmpty(_expQuarter))
             {
-                _allItems = FilteredOptionChainHandler.Instance.GetFilteredChainFor(_root, _isEquity ? EOptionChainType.EEquity : EOptionChainType.EDerivative, _expQuarter, myExpYear, _chain.Items);
+                _allItems = FilteredOptionChainHandler.Instance.GetFilteredChainFor(_root, _isEquity ? EOptionChainType.EOCEquity : EOptionChainType.EOCFutures, _expQuarter, myExpYear, _chain.Items);
             }
             else
             {
-                _allItems = FilteredOptionChainHandler.Instance.GetFilteredChainFor(_root, _isEquity ? EOptionChainType.EEquity : EOptionChainType.EDerivative, _expMonth, myExpYear, myForward, _chain.Items);
+                _allItems = FilteredOptionChainHandler.Instance.GetFilteredChainFor(_root, _isEquity ? EOptionChainType.EOCEquity : EOptionChainType.EOCFutures, _expMonth, myExpYear, myForward, _chain.Items);
             }
             // An expiry with no matching items shows a null value instead of an error.
             if (_allItems.Length == 0)
@@ -475,7 +475,7 @@ namespace DORLABEX.Clients.Kit.Responses
                 return;
             }
 
-            if (_linkType == EOBLinkType.EOBLTOptionChain)
+            if (_linkType == EOBLinkType.EOBLTChain)
             {
                 // For equities the root is itself the underlier.
                 ObjValue = _isEquity ? _root : _allItems[0].Underlying;
@@ -617,7 +617,7 @@ namespace DORLABEX.Clients.Kit.Responses
             var chains = new System.Collections.Generic.HashSet<string>();
             foreach (var item in _chain.Items)
             {
-                if (_chainType == EOptionChainType.EDerivative)
+                if (_chainType == EOptionChainType.EOCFutures)
                 {
                     chains.Add(item.ExpDate.ToString("yyyy-MM-dd") + ",," + item.MY + "," + item.Underlying);
                 }

@@ -223,7 +223,7 @@ namespace DORLABEX.Clients.Kit.Responses
                 TTimeAndSales timeAndSales = Value ?? (Value = SMValueFactory.Instance.ConstructRecord<TTimeAndSales>());
                 // Cleared before parsing so readers never see a finished flag with a half-written
                 // table.
-                timeAndSales.IsDone.Set(newValue: false);
+                timeAndSales.IsDone.Set(false);
                 TimeAndSalesJSONRecord timeAndSalesJSONRecord = JSON.Instance.ToObject(response, typeof(TimeAndSalesJSONRecord)) as TimeAndSalesJSONRecord;
                 string warning = timeAndSalesJSONRecord.Warning;
                 if (warning != null)
@@ -273,7 +273,7 @@ namespace DORLABEX.Clients.Kit.Responses
                         timeAndSales.Values.Append(tVarRecord);
                     }
 
-                    timeAndSales.IsDone.Set(newValue: true);
+                    timeAndSales.IsDone.Set(true);
                 }
 
                 ((BusyStatus)base.Status).SetOK();

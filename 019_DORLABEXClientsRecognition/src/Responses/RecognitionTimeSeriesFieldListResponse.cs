@@ -32,7 +32,7 @@ namespace DORLABEX.Clients.Recognition.Responses
             var items = Request.Count >= 0 ? unfiltered.OrderBy(it => it.Name)
                                                        .Take(Request.Count) : unfiltered.OrderBy(it => it.Name);
 
-            return SMValueFactory.Instance.ConstructRecordSet(items.Select(field =>
+            return SMValueFactory.Instance.ConstructRecordSet<TField, TFieldView>(items.Select(field =>
             {
                 var item = SMValueFactory.Instance.ConstructRecord<TField>();
 

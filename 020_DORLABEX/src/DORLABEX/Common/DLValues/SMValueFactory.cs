@@ -33,6 +33,11 @@ namespace DORLABEX.Common.DLValues
             throw new NotSupportedException($"No shared-memory scalar for {type}");
         }
 
+        /// <summary>
+        /// The value's runtime type picks the scalar, as the Set extensions expect when they update it.
+        /// </summary>
+        public IFlatObject ConstructScalar(object value) => ConstructScalar(value, value.GetType());
+
         public TString ConstructString(string value) => new TString(value);
 
         public TStringArray ConstructStringArray(IEnumerable<string> values = null)
