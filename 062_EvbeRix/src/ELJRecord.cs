@@ -12,6 +12,8 @@ using DalleZo.Utility;
 using DalleZo.Avalanche.SingleDayHistoricRecord;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using StatusSource = DalleZo.Avalanche.StatusSource;
+using StatusDescription = DalleZo.Avalanche.StatusDescription;
+using Price = DalleZo.Avalanche.Price;
 
 namespace EvbeRix
 {
@@ -1027,7 +1029,7 @@ namespace EvbeRix
 			ourAllFields = fieldIter.ToArray();
 		}
 
-		public static void UpdateFieldsMapping(ELJUnitManager mgr, RecordFacet recognitionRecordFacet, RecordFacet welsalioRecordFacet, TimeSeriesFacet idapiTSFacet)
+		public static void UpdateFieldsMapping(MELVORIXUnitManager mgr, RecordFacet recognitionRecordFacet, RecordFacet welsalioRecordFacet, TimeSeriesFacet idapiTSFacet)
 		{
 			if (mgr != null && 
 				StandardActiveFields.LRTFields != null &&

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml;
 
 using DORLABEX.Clients.Common.Requests;
-using DORLABEX.Providers.Common.Polling;
 using DORLABEX.ConnectionManager.Factory.Common;
 
 using DORLABEX.Base.Conversion;
@@ -14,9 +13,7 @@ using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.Forex;
 
 using CU.ShMem;
-using CU.ShMem.Proxyable;
 
-using QFIELD = DORLABEX.Clients.Common.QUERY_FIELD;
 using CommonUtility;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
