@@ -8,7 +8,7 @@ public class LocalService<T> : NodeSvcLink, ISMService
     where T : IFlatObject
 {
     /// <summary>
-    /// In-process sender with zero node IDs: only Callback messages reach the user callback, and
+    /// In-process sender with zero node IDs: only reply updates reach the user callback, and
     /// every send reports success.
     /// </summary>
     private class Sender : IPtpSender
@@ -22,7 +22,7 @@ public class LocalService<T> : NodeSvcLink, ISMService
         public bool CommitSend() => Send(default(NodeMsg));
         public bool Send(NodeMsg msg)
         {
-            if (msg.MsgType == ENodeMsgType.Callback)
+            if (msg.MsgType == ENodeMsgType.Update || msg.MsgType == ENodeMsgType.UpdateSimpleValue)
             {
                 var callback = Service?._callback;
                 if (callback != null)
