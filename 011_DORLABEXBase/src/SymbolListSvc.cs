@@ -111,7 +111,7 @@ namespace DORLABEX.Base {
         using (var svc = new SymbolListSvc(t)) {
           // If the wait times out, the locally split input is returned and the reply is not
           // expanded.
-          if (!svc.WaitForReply_TotalTimeOut(toutMs)) {
+          if (!NodeSvcUtil.WaitForReply_TotalTimeOut(svc.InnerNodeSvc, toutMs)) {
             return SplitList(inList);
           }
 
@@ -128,7 +128,7 @@ namespace DORLABEX.Base {
 
       using (var t = new TString(inList)) {
         using (var svc = new SymbolListSvc(t)) {
-          if (!svc.WaitForReply_TotalTimeOut(toutMs)) {
+          if (!NodeSvcUtil.WaitForReply_TotalTimeOut(svc.InnerNodeSvc, toutMs)) {
             return SplitAndJoinList(inList);
           }
 

@@ -48,7 +48,7 @@ public class TCurrencyList : TFlatObjectProxyT<TCurrencyListView> {
       , Country
       , IsIDFX]);
 
-    NameIndexer = [];
+    NameIndexer = new();
     myResult    = new (0, true);
     // The table must sit at slot 0 and the name index at slot 1, to match TCurrencyListView.
     myResult.AppendList([

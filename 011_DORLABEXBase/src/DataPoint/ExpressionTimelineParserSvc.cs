@@ -22,7 +22,7 @@ namespace DORLABEX.Base.DataPoint
       /// </summary>
       public static string ToString(TStringArray rq, int toutMs = 5000) {
         using var tp = new ExpressionTimelineParserSvc(rq);
-        if (tp.WaitForReply_TotalTimeOut(toutMs)) {
+        if (NodeSvcUtil.WaitForReply_TotalTimeOut(tp.InnerNodeSvc, toutMs)) {
           return tp.RpView.Value;
         }
 

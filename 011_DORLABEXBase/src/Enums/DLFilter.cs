@@ -199,7 +199,7 @@ public struct DLFilter {
     /// </summary>
     private static bool extractNamedValue(string s, string name, out CU.StrView value) {
         CU.StrReader rd = new(s);
-        if(!rd.Skip(name, StrCase.Blind)) {
+        if(!rd.Skip(name, true)) {
             value = CU.StrView.Null;
             return false;
         }
@@ -254,7 +254,7 @@ public struct DLFilter {
         if(!rd.Skip('[')) {
             return false;
         }
-        if(!rd.Skip(name, StrCase.Blind)) {
+        if(!rd.Skip(name, true)) {
             return false;
         }
         if(!rd.Skip(':')) {

@@ -149,7 +149,7 @@ public struct DLMonth {
 
     private static byte CalcIndex(CU.StrView name) {
         for(byte i = MinIndex; i <= MaxIndex; i++) {
-            if(name.IsEqualTo(Names[i], StrCase.Blind)) {
+            if(name.IsEqualTo(Names[i], true)) {
                 return i;
             }
         }
@@ -162,7 +162,7 @@ public struct DLMonth {
     /// </summary>
     public static bool TryReadName(CU.StrReader rd, out DLMonth dlMonth) {
         for(int i = MinIndex; i <= MaxIndex; i++) {
-            if(rd.Skip(Names[i], StrCase.Blind)) {
+            if(rd.Skip(Names[i], true)) {
                 dlMonth = new DLMonth(i);
                 return true;
             }
@@ -174,7 +174,7 @@ public struct DLMonth {
 
     public static bool TryReadShortName(CU.StrReader rd, out DLMonth dlMonth) {
         for(int i = MinIndex; i <= MaxIndex; i++) {
-            if(rd.Skip(ShortNames[i], StrCase.Blind)) {
+            if(rd.Skip(ShortNames[i], true)) {
                 dlMonth = new DLMonth( i );
                 return true;
             }
@@ -189,7 +189,7 @@ public struct DLMonth {
     /// </summary>
     public static bool TryReadChar(CU.StrReader rd, out DLMonth dlMonth) {
         for(int i = MinIndex; i <= MaxIndex; i++) {
-            if(rd.Skip(Letters[i], StrCase.Blind)) {
+            if(rd.Skip(Letters[i], true)) {
                 dlMonth = new DLMonth(i);
                 return true;
             }

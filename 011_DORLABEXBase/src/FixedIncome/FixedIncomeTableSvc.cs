@@ -45,8 +45,8 @@ namespace DORLABEX.Base.FixedIncome {
 		/// Values are stored as they arrive; conversion to local time happens only when a caller
 		/// asks for it.
 		/// </summary>
-		public static object? EnsureLocalTime(object? objValue) => objValue.ToLocalTime();
-		public static object? EnsureUniversalTime(object? objValue) => objValue.ToUniversalTime();
+		public static object? EnsureLocalTime(object? objValue) => CUDateTimeUtil.ToLocalTime(objValue);
+		public static object? EnsureUniversalTime(object? objValue) => CUDateTimeUtil.ToUniversalTime(objValue);
 		public object? GetLocalTimeObjValue(TStringParam symbolName, TStringParam fieldName) => EnsureLocalTime(GetObjValue(symbolName, fieldName));
 		public object? GetLocalTimeObjValueAt(int symbolIndex, int fieldIndex) => EnsureLocalTime(GetObjValueAt(symbolIndex, fieldIndex));
 	}

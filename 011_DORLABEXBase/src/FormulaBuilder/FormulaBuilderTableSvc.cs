@@ -18,7 +18,7 @@ namespace DORLABEX.Base.FormulaBuilder
 	{
 		// static
 		//------------------
-		public static readonly TSvcType SvcType = new TSvcType((ushort) EProviderSvcType.FormulaBuilderTable);
+		public static readonly TSvcType SvcType = new TSvcType((ushort) ProviderKit.ESvcTypeID.FormulaBuilderTable);
 
 		// constructor
 		//------------------

@@ -152,7 +152,7 @@ public class TFormulaBuilderReplyBuilder : TFlatObjectProxyT<TFormulaBuilderRepl
   public bool SetExternalTimeline(IEnumerable<DateTime> keys) {
     return myKeyMerge != EKeyMerge.None 
       ? false 
-      : myKeys.Set(keys);
+      : myKeys.SetX(keys);
   }
 
   #endregion Public Methods

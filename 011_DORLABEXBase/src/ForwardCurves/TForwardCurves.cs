@@ -279,7 +279,7 @@ namespace DORLABEX.Base.ForwardCurves
         {
             if (myKeyMerge != EKeyMerge.None)
                 return false;
-            return myKeys.Set(keys, -1);
+            return myKeys.SetX(keys, -1);
         }
 
         public void SetFormulas(IEnumerable<string> formulas)
@@ -320,7 +320,7 @@ namespace DORLABEX.Base.ForwardCurves
                 case EKeyMerge.Base:
                     {
                         var baseTimeline = getColumnAt(0).Keys.GetArray();
-                        myKeys.Set(baseTimeline, -1);
+                        myKeys.SetX(baseTimeline, -1);
                         break;
                     }
                 case EKeyMerge.All:

@@ -14,7 +14,7 @@ namespace DORLABEX.Base.Quotes
 	{
 		// static
 		//------------------
-		public static readonly TSvcType SvcType = new TSvcType((ushort) EProviderSvcType.QuoteTable);
+		public static readonly TSvcType SvcType = new TSvcType((ushort) ProviderKit.ESvcTypeID.QuoteTable);
 
 		// constructor
 		//------------------

@@ -263,7 +263,7 @@ public class SeasonalityParser {
       if (ourRecognizer == null) {
         var tFirst = new CU.StrRecognizer.TFirst();
         foreach (string name in ourNames)
-          tFirst.Add(new CU.StrRecognizer.TLiteral(name, isWide: true));
+          tFirst.Add(new CU.StrRecognizer.TLiteral(name, true));
         ourRecognizer = tFirst;
       }
       return ourRecognizer;

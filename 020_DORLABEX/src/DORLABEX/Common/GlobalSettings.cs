@@ -70,7 +70,7 @@ namespace DORLABEX.Common
                     _readSettingsSvc.Init( readSettings, _ => _onChanged?.Invoke( this ) );
                     // Blocks for up to 5 s for the first reply. On timeout the constructor returns
                     // anyway, and RpView may not be ready yet.
-                    _readSettingsSvc.InnerNodeSvc.WaitForReply( 5000 );
+                    NodeSvcUtil.WaitForReply( _readSettingsSvc.InnerNodeSvc, 5000 );
                 }
             }
         }

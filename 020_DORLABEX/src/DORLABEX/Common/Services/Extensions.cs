@@ -94,5 +94,35 @@ namespace DORLABEX.Common.Services
                 }
             }
         }
+
+        /// <summary>
+        /// Sends rqData on svc, which stays alive with onChanged as its change callback, and waits
+        /// up to timeout milliseconds for the first reply. With reloadIfReplyPending false, a
+        /// service already sent its request and still waiting for the reply is left as it is and
+        /// default is returned at once. Returns RpView on success, or default on timeout or
+        /// svc.IsError.
+        /// </summary>
+        public static async Task<TRpView> GetRpViewAsync<TRq, TRqView, TRpView>(this NodeSvcT<TRq, TRqView, TRpView> svc,
+            TRq rqData,
+            Action<INodeSvcT<TRqView, TRpView>> onChanged,
+            bool reloadIfReplyPending = true,
+            int timeout = 60000)
+            where TRq : IFlatObject, IStrLoadSave
+        {
+            if (!reloadIfReplyPending && svc.IsInitialized && !svc.IsReady)
+                return default;
+
+            var replied = new TaskCompletionSource<bool>();
+            svc.Init(rqData, c =>
+            {
+                replied.TrySetResult(true);
+                onChanged?.Invoke(c);
+            }, null);
+
+            if (await Task.WhenAny(replied.Task, Task.Delay(timeout)).ConfigureAwait(false) == replied.Task && svc.IsError == false)
+                return svc.RpView;
+
+            return default;
+        }
     }
 }
