@@ -1,5 +1,5 @@
 using DORLABEX.ConnectionManager.Factory.IDAPI;
-using DORLABEX.IDAPI.Data;
+using DORLABEX.IDAPI.Interfaces;
 
 namespace DORLABEX.Clients.IDAPI
 {
