@@ -137,8 +137,10 @@ namespace DORLABEX.Common.Services
         public const int UpdateGlobalSettings = SvcNumbers.UpdateFileConfiguration;
 
         /// <summary>
-        /// The service that reads the kit's configuration files.
+        /// The service that reads the kit's configuration files, by the number its provider
+        /// registers (the XLReadFileConfiguration request's user type), as ServiceProcessor
+        /// looks services up.
         /// </summary>
-        public const int KIT_CONF_FILES_SERVICE = SvcNumbers.ReadFileConfiguration;
+        public const int KIT_CONF_FILES_SERVICE = (int)EUserType.XLReadFileConfiguration;
     }
 }
