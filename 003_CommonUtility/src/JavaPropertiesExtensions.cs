@@ -157,7 +157,7 @@ namespace CommonUtility
             return props.GetSubProperties(propertyKey + ".").CreateNodes(new Dictionary<string, object>());
         }
 
-        public static string SafeGetString(this Dictionary<string, string> props, string key, string defaultval)
+        public static string SafeGetString(this Dictionary<string, string> props, string key, string defaultval = null)
         {
             Param.NotNull(key);
             if (!props.ContainsKey(key))

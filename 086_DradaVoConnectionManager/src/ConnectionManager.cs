@@ -263,13 +263,13 @@ namespace DradaVo.ConnectionManager
 				switch (_launcherConnectionManager.Output.Status)
 				{
 					case Launcher.Entities.Status.Connecting:
-					case Launcher.Entities.Status.Authenticating:
+					case Launcher.Entities.Status.Reauthenticating:
 					case Launcher.Entities.Status.Disconnecting:
 						_launcherManagerStatus = _launcherConnectionManager.Output.Status;
 						break;
 
-					case Launcher.Entities.Status.Authenticated:
-						_launcherManagerStatus = Launcher.Entities.Status.Authenticated;
+					case Launcher.Entities.Status.Connected:
+						_launcherManagerStatus = Launcher.Entities.Status.Connected;
 
 						if (_ssoConnectionManager == null)
 						{
@@ -288,7 +288,7 @@ namespace DradaVo.ConnectionManager
 
 							// This is reported as soon as the SSO manager is created, before its
 							// connection result is known.
-							NotifyCredentialsSourceListeners(CredentialsSource.KitLauncher);
+							NotifyCredentialsSourceListeners((int)ECredentialsSource.ECSLauncher);
 						}
 						
 						switch (_ssoConnectionManager.Output.Status)
@@ -373,7 +373,7 @@ namespace DradaVo.ConnectionManager
 									if (_ipaConnectionManager == null)
 									{
 										ServerInfoConfigurations.ServerInfo	ipaServerInfo		= ServerInfoConfigurationManager.GetServerInfo("BNDLYTCS", _launcherConnectionManager.Output.Environment.ToString());
-										_ipaConnectionManager   = new IPAConnectionManager(ipaServerInfo.Url, ssoGlobalId, ssoToken);
+										_ipaConnectionManager   = new IPAConnectionManager(ipaServerInfo.Url, true, ssoGlobalId, ssoToken, null);
 										_ipaConnectionManager.OnLogUpdated	+= OnLogUpdatedHandler;
 										_ipaConnectionManager.Connect();
 									}
@@ -456,8 +456,8 @@ namespace DradaVo.ConnectionManager
 
                             _ssoConnectionManager = new SSO.SSOConnectionManager(ssoServerInfo.Url,
                                 !string.IsNullOrEmpty(_receivedSSOCredentials) ? _receivedSSOCredentials : Input.SSOCredentials,
-                                applicationKey: "YOUR_APP_KEY", cqApplicationKey: "YOUR_CQ_APP_KEY", useFlexAppKey: true,
-                                refreshTimeSpan: 600000);
+                                appKey: "YOUR_APP_KEY", cqAppKey: "YOUR_CQ_APP_KEY", isStandalone: true,
+                                heartbeatTimeout: 600000);
                             _ssoConnectionManager.OnLogUpdated += OnLogUpdatedHandler;
                             _ssoConnectionManager.CQTokenChanged += OnCQTokenChanged;
                             _ssoConnectionManager.Connect();
@@ -466,7 +466,7 @@ namespace DradaVo.ConnectionManager
                                 // This is reported only when the SSO manager is already connected
                                 // right after Connect returns. External or received credentials
                                 // count as DirectSSO unless SSO is overridden.
-                                NotifyCredentialsSourceListeners((!string.IsNullOrEmpty(_receivedGlobalId) || Input.ExternalCredentials) && !Input.OverrideSSO ? CredentialsSource.DirectSSO : CredentialsSource.UsernameSSO);
+                                NotifyCredentialsSourceListeners((!string.IsNullOrEmpty(_receivedGlobalId) || Input.ExternalCredentials) && !Input.OverrideSSO ? (int)ECredentialsSource.ECSDirectSSO : (int)ECredentialsSource.ECSConnectSSO);
                             }
                         }
 
@@ -546,7 +546,7 @@ namespace DradaVo.ConnectionManager
                                     if (_ipaConnectionManager == null)
                                     {
                                         var ipaServerInfo   = ServerInfoConfigurationManager.GetServerInfo("BNDLYTCS", remoteEnv);
-                                        _ipaConnectionManager = new IPAConnectionManager(ipaServerInfo.Url, ssoGlobalId, ssoToken);
+                                        _ipaConnectionManager = new IPAConnectionManager(ipaServerInfo.Url, true, ssoGlobalId, ssoToken, null);
                                         _ipaConnectionManager.OnLogUpdated	+= OnLogUpdatedHandler;
                                         _ipaConnectionManager.Connect();
                                     }
@@ -598,7 +598,7 @@ namespace DradaVo.ConnectionManager
 					_zephyrConnectionManager    = new ZephyrConnectionManager(_SAMLConnectionInfo, Input.OverrideSSO, ssoZephyrServerInfo.Url, ssoZephyrServerInfo.UseToken, ssoGlobalId, ssoToken, ssoPassword, Input.DeviceId, Input.OtpCode, Input.ProxySettings);
 					_zephyrConnectionManager.OnLogUpdated   += OnLogUpdatedHandler;
 					_zephyrConnectionManager.Connect();
-					NotifyCredentialsSourceListeners(Input.OverrideSSO ? CredentialsSource.SAMLSSO : CredentialsSource.Zephyr);
+					NotifyCredentialsSourceListeners(Input.OverrideSSO ? (int)ECredentialsSource.ECSDirect : (int)ECredentialsSource.ECSConnect);
 				}
 			}
 
@@ -644,9 +644,9 @@ namespace DradaVo.ConnectionManager
                             if (!string.IsNullOrWhiteSpace(zeURL) && !string.IsNullOrWhiteSpace(zeUsername) && !string.IsNullOrWhiteSpace(zePassword))
                             {
                                 // ZE starts only when the "Default" ZE entry has a URL, username
-                                // and password and the user has the branding_partner enablement. A
+                                // and password and the user has the ZE enablement. A
                                 // missing auth handler counts as not enabled.
-                                if (_zephyrConnectionManager.Output.AuthHandler?.GetBoolEnablementFor(EnablementsCategories.branding_partner) ?? false)
+                                if (_zephyrConnectionManager.Output.AuthHandler?.GetBoolEnablementFor(EnablementsCategories.ECZE) ?? false)
                                 {
                                     _zeConnectionManager    = new ZEConnectionManager(_zephyrConnectionManager, zeURL, welriViaInfo.ClientID, zeUsername, zePassword, Input.NetworkProxy);
                                     _zeConnectionManager.OnLogUpdated	+= OnLogUpdatedHandler;
@@ -676,9 +676,9 @@ namespace DradaVo.ConnectionManager
                         }
                         break;
 
-                    // A profiling server is reconnected and Connect returns early, so the
+                    // A failed connection is retried and Connect returns early, so the
                     // remaining setup waits for a later Step.
-                    case Zephyr.Entities.Status.ProfilingServer:
+                    case Zephyr.Entities.Status.FailedToConnect:
                         _zephyrConnectionManager.Reconnect();
                         return;
 				}
@@ -1028,12 +1028,12 @@ namespace DradaVo.ConnectionManager
 					switch (_launcherConnectionManager.Output.Status)
 					{
 						case Launcher.Entities.Status.Disconnecting:
-							if (_launcherManagerStatus == Launcher.Entities.Status.Authenticated)
+							if (_launcherManagerStatus == Launcher.Entities.Status.Connected)
 							{
 								_launcherManagerStatus	= Launcher.Entities.Status.Disconnecting;
 								// A launcher disconnect does not restart the application while the
 								// combined status is waiting for credentials or has fallen back.
-								if (!(Output.ConnectionStatusCombiner?.ConnectionStatus == EConnectionStatus.WaitingForCredentialsToRestart || Output.ConnectionStatusCombiner?.ConnectionStatus == EConnectionStatus.Fallback))
+								if (!(Output.ConnectionStatusCombiner?.ConnectionStatus == EConnectionStatus.NoCredentials || Output.ConnectionStatusCombiner?.ConnectionStatus == EConnectionStatus.NotConnectedStandingBy))
 								{
 									_logger.warn(string.Format("Publisher will restart. Reason: {0}.", "Launcher has been disconnected"));
 									_logger.Flush();
@@ -1042,20 +1042,20 @@ namespace DradaVo.ConnectionManager
 							}
 							break;
 
-						case Launcher.Entities.Status.Authenticating:
+						case Launcher.Entities.Status.Connecting:
 							if (_launcherManagerStatus == Launcher.Entities.Status.Disconnecting)
 							{
-								_launcherManagerStatus = Launcher.Entities.Status.Authenticating;
+								_launcherManagerStatus = Launcher.Entities.Status.Connecting;
 								_logger.warn(string.Format("Publisher will restart. Reason: {0}.", "Launcher has been started"));
 								_logger.Flush();
 								ProcessUtility.ApplicationRestart();
 							}
 							break;
 								
-						case Launcher.Entities.Status.Authenticated:
-							if (_launcherManagerStatus == Launcher.Entities.Status.Authenticating)
+						case Launcher.Entities.Status.Connected:
+							if (_launcherManagerStatus == Launcher.Entities.Status.Connecting)
 							{
-								_launcherManagerStatus	= Launcher.Entities.Status.Authenticated;
+								_launcherManagerStatus	= Launcher.Entities.Status.Connected;
 								_logger.warn(string.Format("Publisher will restart. Reason: {0}.", "Launcher has been re-authenticated"));
 								_logger.Flush();
 								ProcessUtility.ApplicationRestart();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CommonUtility;
 using DalleZo.Avalanche;
+using DalleZo.Avalanche.Utility;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.TimeSeriesSuite;
@@ -22,7 +23,7 @@ namespace DradaVo.ConnectionManager
         /// <summary>
         /// Starts as StandingBy with a matching text until SetConnectionStatus is called.
         /// </summary>
-        private EConnectionStatus myConnectionStatus = EConnectionStatus.StandingBy;
+        private EConnectionStatus myConnectionStatus = EConnectionStatus.NotConnectedStandingBy;
         private string myConnectionStatusString = "Not Connected (Standing By)";
         private string myConnectionStatusDescription = "Not Connected (Standing By)";
 
@@ -580,7 +581,7 @@ namespace DradaVo.ConnectionManager
 	        get
 	        {
                 // Constant format used as a placeholder while the format status is Error.
-                return new FormatDefinition(PriceFormatType.Denominator, 2, 1, 1, 1);
+                return new FormatDefinition(PriceFormatType.Standard, 2, 1, 1, 1);
 	        }
 	    }
 

@@ -40,7 +40,7 @@ namespace DradaVo.ConnectionManager.CScreen
 
         public Input Input => _input;
         public Output Output => _output;
-        public override bool IsConnected => Output?.Status?.ConnectionStatus == EConnectionStatus.eCS_AUTHENTICATED;
+        public override bool IsConnected => Output?.Status?.ConnectionStatus == EConnectionStatus.Connected;
 
         private readonly Input _input;
         private readonly Output _output;
@@ -110,15 +110,15 @@ namespace DradaVo.ConnectionManager.CScreen
             if(Input.UseToken)
             {
                 Output.Status = Output.SessionManager.Initialize(
-                    url: Input.Url
+                    serverURL: Input.Url
                     , token: Input.Token
                     , autoRefreshEnabled: Input.AutoRefreshEnabled);
             }
             else
             {
                 Output.Status = Output.SessionManager.Initialize(
-                    url: Input.Url
-                    , user: Input.Username
+                    serverURL: Input.Url
+                    , username: Input.Username
                     , password: Input.Password
                     , autoRefreshEnabled: Input.AutoRefreshEnabled);
             }
@@ -158,7 +158,7 @@ namespace DradaVo.ConnectionManager.CScreen
                 Connect();
             }
 
-            if (Output.Status?.ConnectionStatus == EConnectionStatus.eCS_AUTHENTICATED && !Input.AutoRefreshEnabled && RecurringRefreshFrequency > 0)
+            if (Output.Status?.ConnectionStatus == EConnectionStatus.Connected && !Input.AutoRefreshEnabled && RecurringRefreshFrequency > 0)
             {
                 SessionManager instance = GetSessionManager();
                 // Subtracting before comparing to zero keeps the check right when TickCount wraps

@@ -46,7 +46,7 @@ namespace DradaVo.ConnectionManager.ELJ
             get { return Output?.Status?.ConnectionStatus == EConnectionStatus.Connected; }
         }
 
-        public ELJConnectionManager(IZephyrConnectionManager zephyr, EServerConnectionType connType = EServerConnectionType.TCP,
+        public ELJConnectionManager(IZephyrConnectionManager zephyr, EServerConnectionType connType = EServerConnectionType.ESCTDefault,
             bool useNewProtocol = false,
             DORLABEX.ConnectionManager.Factory.Recognition.IRecognitionConnector vallariaConnector = null,
             DORLABEX.ConnectionManager.Factory.WELSALIO.IITDSConnector welsalioConnector = null,
@@ -92,7 +92,7 @@ namespace DradaVo.ConnectionManager.ELJ
         {
             // Connecting before Zephyr is authenticated would hand the kit a missing token, so
             // this returns quietly and Step retries on a later tick.
-            if (Input.Zephyr.Output.Status != Zephyr.Entities.Status.Authenticated)
+            if (Input.Zephyr.Output.Status != Zephyr.Entities.Status.Connected)
                 return;
             var cloudQuant = Input.CQConnector;
             Output.Kit = new ELJKit(Input.Zephyr.Input.Url, Input.Zephyr.Input.Username, Input.Zephyr.Input.Password, Input.Zephyr.Output.Token, Input.Zephyr.Output.ZephyrHandler,

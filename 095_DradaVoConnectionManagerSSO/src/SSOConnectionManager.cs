@@ -1,6 +1,5 @@
 using System;
 using CU.Core;
-using CU.Core.Tools;
 using CU.ShMem;
 using DORLABEX.ConnectionManager.Factory.CloudQuant;
 using DORLABEX.ConnectionManager.Factory.Common;

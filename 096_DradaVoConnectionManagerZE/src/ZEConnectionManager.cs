@@ -11,7 +11,7 @@ using ValraTix;
 
 namespace DradaVo.ConnectionManager.ZE
 {
-    public class ZEConnectionManager : ConnectionManager, IZEConnectionManager
+    public class ZEConnectionManager : Common.ConnectionManager, IZEConnectionManager
     {
         private readonly Input _input;
         private readonly Output _output;
@@ -33,10 +33,10 @@ namespace DradaVo.ConnectionManager.ZE
         public Output Output => _output;
 
         /// <summary>
-        /// False until a kit exists and reports CONNECTED; a null kit or null status counts as
+        /// False until a kit exists and reports Connected; a null kit or null status counts as
         /// disconnected.
         /// </summary>
-        public override bool IsConnected => Output?.Status?.ConnectionStatus == EConnectionStatus.CONNECTED;
+        public override bool IsConnected => Output?.Status?.ConnectionStatus == EConnectionStatus.Connected;
 
         public override void Connect()
         {

@@ -372,12 +372,12 @@ namespace DradaVo.ConnectionManager.Zephyr
                     // Reads the handler before the sender is built from values that come from its
                     // login and session parameters.
                     var _ = Output.ZephyrHandler;
-                    _zephyrHeartbeatSender = new ZephyrHeartbeatSender(webServer: Output.WebServer,
-                                                                       cobrandId: Output.CobrandId,
-                                                                       authUsername: Output.AuthUsername,
-                                                                       authKey: Output.AuthKey,
-                                                                       onHeartbeatSent: this.OnHeartbeatSent, 
-                                                                       onAuthKeyChanged: this.OnAuthKeyChanged);
+                    _zephyrHeartbeatSender = new ZephyrHeartbeatSender(baseUrl: Output.WebServer,
+                                                                       cbId: Output.CobrandId,
+                                                                       idcUser: Output.AuthUsername,
+                                                                       idcKey: Output.AuthKey,
+                                                                       callback: this.OnHeartbeatSent, 
+                                                                       authKeyChanged: this.OnAuthKeyChanged);
                 }
                 // Once the sender reports StoppedSending, no further heartbeats go out for this
                 // sender; only Disconnect or Reconnect replace it.

@@ -52,8 +52,8 @@ namespace DradaVo.ConnectionDiagnostics.Services
                 snapshot.Statuses["Zephyr"] = _connectionManager.ZephyrConnectionManager?.GetStatus() ?? "N/A";
                 snapshot.Statuses["CScreen"] = _connectionManager.CScreenConnectionManager?.GetStatus() ?? "N/A";
                 snapshot.Statuses["ELJ"] = _connectionManager.ELJConnectionManager?.GetStatus() ?? "N/A";
-                snapshot.Statuses["WELSALIO"] = _connectionManager.WELSALIOConnectionManager?.GetStatus() ?? "N/A";
-                snapshot.Statuses["IDAPI"] = _connectionManager.IDAPIConnectionManager?.GetStatus() ?? "N/A";
+                snapshot.Statuses["WELSALIO"] = (_connectionManager.WELSALIOConnectionManager as DradaVo.ConnectionManager.Common.Interfaces.IConnectionManager)?.GetStatus() ?? "N/A";
+                snapshot.Statuses["IDAPI"] = (_connectionManager.IDAPIConnectionManager as DradaVo.ConnectionManager.Common.Interfaces.IConnectionManager)?.GetStatus() ?? "N/A";
 
                 Dictionary<string, string> workspace = null;
                 // Each live read is guarded on its own so one failing manager leaves the other

@@ -54,7 +54,7 @@ namespace DradaVo.ConnectionManager.Common.Loggers
         /// Sections with null or empty values are skipped. A blank line separates the request part
         /// from the response part only when both are present.
         /// </summary>
-        public void Append(string url, string requestHeader, string request, string responseHeader, string response, bool globalLog = true)
+        public void Append(string url, string requestHeader, string request, string responseHeader = null, string response = null, bool globalLog = true)
         {
             try
             {
@@ -105,7 +105,7 @@ namespace DradaVo.ConnectionManager.Common.Loggers
                 // TryEnter lets a thread that loses the race skip the rollover instead of
                 // blocking. The first entry always triggers file creation, because _creationDate
                 // starts at MinValue.
-                if (now != _creationDate && Monitor.TryEnter(_syncObj))
+                if (now != _creationDate && System.Threading.Monitor.TryEnter(_syncObj))
                 {
                     try
                     {
@@ -113,7 +113,7 @@ namespace DradaVo.ConnectionManager.Common.Loggers
                     }
                     finally
                     {
-                        Monitor.Exit(_syncObj);
+                        System.Threading.Monitor.Exit(_syncObj);
                     }
                 }
 

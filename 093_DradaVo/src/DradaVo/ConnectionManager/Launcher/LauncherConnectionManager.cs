@@ -535,7 +535,7 @@ namespace DradaVo.ConnectionManager.Launcher
                 case "focusapplication":
                     // Only one focus request runs at a time. A request that cannot get the lock
                     // within 10 ms is dropped with a warning rather than queued.
-                    if (!Monitor.TryEnter(_focusApplicationSyncObj, _FOCUS_TIMEOUT))
+                    if (!System.Threading.Monitor.TryEnter(_focusApplicationSyncObj, _FOCUS_TIMEOUT))
                     {
                         WarningLogger.Instance.Append(
                             "Unable to focus an excel application. The previous action is not finished.");
@@ -638,7 +638,7 @@ namespace DradaVo.ConnectionManager.Launcher
                     }
                     finally
                     {
-                        Monitor.Exit(_focusApplicationSyncObj);
+                        System.Threading.Monitor.Exit(_focusApplicationSyncObj);
                     }
 
                     break;
