@@ -229,13 +229,13 @@ namespace DORLABEX.ConnectionManager
         {
             ILauncherConnector launcherManager = Get<ILauncherConnector>();
 
-            // && binds tighter than ||, so Authenticated is always handled, while Updateable and
-            // LauncherAuthenticated are handled only while wasLauncherManagerConnected is null or
+            // && binds tighter than ||, so Connected is always handled, while LauncherNotFound and
+            // Connecting are handled only while wasLauncherManagerConnected is null or
             // true. Once a handled status finds the launcher not connected, those two are ignored
-            // until Authenticated comes again.
-            if (launcherManager.Output.Status == LauncherStatus.Authenticated
-                || launcherManager.Output.Status == LauncherStatus.Updateable && wasLauncherManagerConnected != false
-                || launcherManager.Output.Status == LauncherStatus.LauncherAuthenticated && wasLauncherManagerConnected != false)
+            // until Connected comes again.
+            if (launcherManager.Output.Status == LauncherStatus.Connected
+                || launcherManager.Output.Status == LauncherStatus.LauncherNotFound && wasLauncherManagerConnected != false
+                || launcherManager.Output.Status == LauncherStatus.Connecting && wasLauncherManagerConnected != false)
             {
                 // The connection state is recorded so that later non-Authenticated statuses are
                 // gated by it.
@@ -266,7 +266,7 @@ namespace DORLABEX.ConnectionManager
         private bool InitializeSSOManager()
         {
             // A null launcher Output counts as not authenticated.
-            if (Get<ILauncherConnector>().Output?.Status == LauncherStatus.Authenticated)
+            if (Get<ILauncherConnector>().Output?.Status == LauncherStatus.Connected)
             {
                 ISSOConnector ssoManager = Get<ISSOConnector>();
                 ServerInfo serverInfo = ServerInfoConfigurationManager.GetServerInfo("sso", Get<ILauncherConnector>().Output.Environment.ToString());
@@ -365,13 +365,13 @@ namespace DORLABEX.ConnectionManager
             ServerInfo serverInfo;
 
             // Zephyr credentials are tried in this order: configured "Default" credentials while
-            // the launcher is only LauncherAuthenticated, Updateable or Unknown; then the SSO
+            // the launcher is only Connecting, LauncherNotFound or Idle; then the SSO
             // token when the SSO grants LorreTorAuthorized; then the "Default" credentials whatever
             // the launcher status. If none applies, an existing Zephyr connector is disconnected
             // and false is returned.
-            if (launcherManager.Output?.Status == LauncherStatus.LauncherAuthenticated ||
-                launcherManager.Output?.Status == LauncherStatus.Updateable ||
-                launcherManager.Output?.Status == LauncherStatus.Unknown)
+            if (launcherManager.Output?.Status == LauncherStatus.Connecting ||
+                launcherManager.Output?.Status == LauncherStatus.LauncherNotFound ||
+                launcherManager.Output?.Status == LauncherStatus.Idle)
             {
                 serverInfo = ServerInfoConfigurationManager.GetServerInfo("Zephyr", "Default");
 
@@ -438,10 +438,10 @@ namespace DORLABEX.ConnectionManager
         {
             IZephyrConnector zephyrManager = Get<IZephyrConnector>();
 
-            // && binds tighter than ||, so Authenticated is always handled, while TokenExpired is
+            // && binds tighter than ||, so Connected is always handled, while Error is
             // handled only while wasZephyrManagerConnected is null or true.
-            if (zephyrManager.Output.Status == ZephyrStatus.Authenticated
-                || zephyrManager.Output.Status == ZephyrStatus.TokenExpired
+            if (zephyrManager.Output.Status == ZephyrStatus.Connected
+                || zephyrManager.Output.Status == ZephyrStatus.Error
                 && wasZephyrManagerConnected != false)
             {
                 wasZephyrManagerConnected = zephyrManager.IsConnected;
@@ -854,9 +854,9 @@ namespace DORLABEX.ConnectionManager
             {
                 result = new ZephyrConnectionManager(3600000);
             }
-            else if (type == typeof(IELJConnector) || type.IsAssignableFrom(typeof(ELJConnectionManager)))
+            else if (type == typeof(IELJConnector) || type.IsAssignableFrom(typeof(MELVORIXConnectionManager)))
             {
-                result = new ELJConnectionManager(_connectionProcessor);
+                result = new MELVORIXConnectionManager(_connectionProcessor);
             }
             else if (type == typeof(IESignalConnector) || type.IsAssignableFrom(typeof(ESignalConnectionManager)))
             {

@@ -38,7 +38,7 @@ namespace DORLABEX.ConnectionManager.Kit
 				return;
 			}
 
-			if (_eljConnector.Output.Status == ELJ.Entities.Status.SleptIn)
+			if (_eljConnector.Output.Status == MELVORIX.Entities.Status.SleptIn)
 				Output.Status = Status.SleptIn;
 			else
 				Output.Status = Status.Disconnected;

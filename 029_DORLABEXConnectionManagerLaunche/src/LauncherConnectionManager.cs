@@ -383,7 +383,7 @@ namespace DORLABEX.ConnectionManager.Launcher {
                     var app = appList[_lreFocused = (_lreFocused + 1) % count];
                     var windowState = app.WindowState;
                     var workbooks = app.Workbooks;
-                    int workbooksCount = workbooks.Count;
+                    int workbooksCount = workbooks.Count();
                     var activeBookName = app.ActiveWorkbook.Name;
                     string nextActiveBookName = null;
                     for (int index = 0; index < workbooksCount; index++) {

@@ -29,7 +29,7 @@ namespace DORLABEX.ConnectionManager.ServerInfoConfigurations
         /// All lookup levels compare keys case-insensitively, so "URL" and "url" count as the same
         /// key.
         /// </summary>
-        private static Dictionary<string, Dictionary<string, Dictionary<string, string>>> _localOverridesConfiguration = new Dictionary<string, Dictionary<string, Dictionary<string, string>>>(StringComparer.OrdinalIgnoreCase);
+        private static Dictionary<string, Dictionary<string, Dictionary<string, string>>> _localOverridesConfiguration = new Dictionary<string, Dictionary<string, Dictionary<string, string>>>(System.StringComparer.OrdinalIgnoreCase);
         private static ServerInfoConfigurationSource _defaultConfigurationSource;
 
         static ServerInfoConfigurationManager()
@@ -246,7 +246,7 @@ namespace DORLABEX.ConnectionManager.ServerInfoConfigurations
                                c.Key,
                                c.Value.Select(a => new KeyValuePair<string, Dictionary<string, string>>(
                                    a.Key,
-                                   new Dictionary<string, string>(a.Value, StringComparer.OrdinalIgnoreCase))).ToDictionary(x => x.Key, x => x.Value, StringComparer.OrdinalIgnoreCase))).ToDictionary(x => x.Key, x => x.Value, StringComparer.OrdinalIgnoreCase);
+                                   new Dictionary<string, string>(a.Value, System.StringComparer.OrdinalIgnoreCase))).ToDictionary(x => x.Key, x => x.Value, System.StringComparer.OrdinalIgnoreCase))).ToDictionary(x => x.Key, x => x.Value, System.StringComparer.OrdinalIgnoreCase);
 
                 }
             }
@@ -337,13 +337,13 @@ namespace DORLABEX.ConnectionManager.ServerInfoConfigurations
 
             if (!_localOverridesConfiguration.TryGetValue(connection, out Dictionary<string, Dictionary<string, string>> paramsForConnection))
             {
-                paramsForConnection = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
+                paramsForConnection = new Dictionary<string, Dictionary<string, string>>(System.StringComparer.OrdinalIgnoreCase);
                 _localOverridesConfiguration.Add(connection, paramsForConnection);
             }
 
             if (!paramsForConnection.TryGetValue(environment, out Dictionary<string, string> paramsForEnv))
             {
-                paramsForEnv = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                paramsForEnv = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
                 paramsForConnection.Add(environment, paramsForEnv);
             }
 
