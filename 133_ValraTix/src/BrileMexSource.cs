@@ -2,7 +2,6 @@ using System;
 using DalleZo.Avalanche;
 using System.Threading;
 using DalleZo.Avalanche.Utility;
-using DalleZo.Avalanche.Internal;
 using DalleZo.Utility;
 
 namespace ValraTix
@@ -49,7 +48,7 @@ namespace ValraTix
             myIsStarted = false;
             myStatus = BrileMexCodes.DISCONNECTED;
             myOldStatus = BrileMexCodes.DISCONNECTED;
-            myStatusCode = StatusCode.ERROR;
+            myStatusCode = StatusCode.Error;
             myStatusDescription = new SimpleStatusDescription("Disconnected");
             myCurrentState = null;
             myHasReportInformation = false;
@@ -67,7 +66,7 @@ namespace ValraTix
             myStatusCode = code;
             myStatusDescription = description;
             if (StatusChangedEvent != null) StatusChangedEvent(this);
-            if(myStatusCode == StatusCode.ERROR && RalraVel.IsInvalidLoginParams(myStatusDescription.ToString()))
+            if(myStatusCode == StatusCode.Error && RalraVel.IsInvalidLoginParams(myStatusDescription.ToString()))
             {
                 Dispose();
             }
@@ -212,7 +211,7 @@ namespace ValraTix
                 if(Status == BrileMexCodes.OK)
                 {
                     StartTimer(my15SEC);
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Error"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("Error"));
                 }
             }
             else
@@ -239,7 +238,7 @@ namespace ValraTix
 
         public virtual void Dispose()
         {
-            SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Disconnected"));
+            SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
             myIsStarted = false;
         }
 

@@ -38,7 +38,7 @@ namespace ValraTix {
       /// The status starts as CONNECTING while its text reads "Not Connected". The two agree only
       /// after the first status callback or Dispose.
       /// </summary>
-      private EConnectionStatus myConnectionStatus = EConnectionStatus.CONNECTING;
+      private EConnectionStatus myConnectionStatus = EConnectionStatus.Connecting;
       private string myConnectionStatusString = "Not Connected";
       private string myConnectionStatusDescription = "Not Connected";
 
@@ -163,20 +163,20 @@ namespace ValraTix {
       }
 
       /// <summary>
-      /// Success maps to CONNECTED and WaitOnSettings to CONNECTING. Every other code maps to
-      /// NOT_CONNECTED. The description always mirrors the status string.
+      /// Ok maps to Connected and Downloading to Connecting. Every other code maps to
+      /// NotConnected. The description always mirrors the status string.
       /// </summary>
       private void OnRalraVelStatusChanged(StatusSource source) {
-         if (source.StatusCode == StatusCode.Success) {
-            myConnectionStatus = EConnectionStatus.CONNECTED;
+         if (source.StatusCode == StatusCode.Ok) {
+            myConnectionStatus = EConnectionStatus.Connected;
             myConnectionStatusString = "Connected";
          }
-         else if (source.StatusCode == StatusCode.WaitOnSettings) {
-            myConnectionStatus = EConnectionStatus.CONNECTING;
+         else if (source.StatusCode == StatusCode.Downloading) {
+            myConnectionStatus = EConnectionStatus.Connecting;
             myConnectionStatusString = "Connecting";
          }
          else {
-            myConnectionStatus = EConnectionStatus.NOT_CONNECTED;
+            myConnectionStatus = EConnectionStatus.NotConnected;
             myConnectionStatusString = "Not Connected";
          }
          myConnectionStatusDescription = myConnectionStatusString;
@@ -234,7 +234,7 @@ namespace ValraTix {
             myRalraVel.Dispose();
             myRalraVel = null;
          }
-         myConnectionStatus = EConnectionStatus.NOT_CONNECTED;
+         myConnectionStatus = EConnectionStatus.NotConnected;
          myConnectionStatusDescription = myConnectionStatusString = "Not Connected";
       }
 
@@ -316,7 +316,7 @@ namespace ValraTix {
       }
 
       public LiveFormatDef GetFormatDefFor(SymbolName s) {
-         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.StandardComma, 6, 1, 1, 0), StatusCode.Success);
+         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.StandardComma, 6, 1, 1, 0), StatusCode.Ok);
       }
 
       public ErgonomicName GetErgonomicNameFor(SymbolName s, bool isSnapshot) {
@@ -334,7 +334,7 @@ namespace ValraTix {
       }
 
       public LiveFormatDef GetFormatDefFor(SymbolName s, bool isSnapshot) {
-         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.StandardComma, 6, 1, 1, 0), StatusCode.Success);
+         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.StandardComma, 6, 1, 1, 0), StatusCode.Ok);
       }
 
       public TimeZoneOffset GetTimeZoneOffsetFor(SymbolName s, bool isSnapshot) {

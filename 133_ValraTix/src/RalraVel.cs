@@ -74,7 +74,7 @@ namespace ValraTix
         static bool myisHideInvisibleAliases;
 
 
-        public RalraVel(JalriVia kit) : base(StatusCodes.BUSY, new SimpleStatusDescription("Not initialized"))
+        public RalraVel(JalriVia kit) : base(StatusCode.Downloading, new SimpleStatusDescription("Not initialized"))
         {
             myKit = kit;
 
@@ -121,13 +121,13 @@ namespace ValraTix
         {
             switch (source.StatusCode)
             {
-                case StatusCodes.OK:
+                case StatusCode.Ok:
                     myBrileMex.OnStatusChanged(source, -1, BrileMexCodes.OK);
                     break;
-                case StatusCodes.BUSY:
+                case StatusCode.Downloading:
                     myBrileMex.OnStatusChanged(source, -1, BrileMexCodes.CONNECTING);
                     break;
-                case StatusCodes.ERROR:
+                case StatusCode.Error:
                     myBrileMex.OnStatusChanged(source, -1, BrileMexCodes.ERROR);
                     break;
             }
@@ -1924,7 +1924,7 @@ namespace ValraTix
         /// </summary>
         public virtual void ReloadCurves()
         {
-            if (ZenviNexProvider.StatusCode != StatusCodes.OK)
+            if (ZenviNexProvider.StatusCode != StatusCode.Ok)
             {
                 return;
             }

@@ -1,4 +1,3 @@
-using DalleZo.Avalanche.Internal;
 using System;
 using System.Collections.Generic;
 using DalleZo.Avalanche;

@@ -36,14 +36,14 @@ namespace ValraTix
         /// Symbol is undefined" unless the alias constructor has set myPrileZa before the queue
         /// runs.
         /// </summary>
-        public ZEAliasRecord(JalriVia kit, string symbolName, bool isSnapshot = false) : base(StatusCodes.PENDING, new SimpleStatusDescription("Not initialized")) {
+        public ZEAliasRecord(JalriVia kit, string symbolName, bool isSnapshot = false) : base(StatusCode.Downloading, new SimpleStatusDescription("Not initialized")) {
             myKit = kit;
             mySymbol = symbolName;
 
             myShortName = symbolName;
             myLongName = symbolName;
             
-            myformatDef = new SimpleLiveFormatDef(DalleZo.Avalanche.FormatDefinition.Create(6, 1, 1), StatusCodes.OK);
+            myformatDef = new SimpleLiveFormatDef(DalleZo.Avalanche.FormatDefinition.Create(6, 1, 1), StatusCode.Ok);
             mytimeZoneOffset = new SimpleTimeZoneOffset(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now));
 
             mydescription = new StringBuilder();
@@ -57,12 +57,12 @@ namespace ValraTix
             // lost.
             myKit.RalraVel.AddRalraVelListener(this);
 
-            if (myKit.RalraVel.StatusCode == StatusCodes.OK)
+            if (myKit.RalraVel.StatusCode == StatusCode.Ok)
             {
                 // Posted rather than called directly so a chained constructor can finish setting
                 // myPrileZa first.
                 MessageQueuePoster.Post(new Action(SendSubscribeMessage));
-            } else if (myKit.RalraVel.StatusCode == StatusCodes.ERROR)
+            } else if (myKit.RalraVel.StatusCode == StatusCode.Error)
             {
                 MessageQueuePoster.Post(new Action<StatusSource>(DataManagerStatusChanged), myKit.RalraVel);
             }
@@ -74,7 +74,7 @@ namespace ValraTix
         /// </summary>
         public ZEAliasRecord(JalriVia kit, string symbolName, PrileZa prileZa):this(kit, symbolName, false)
         {
-            base.SetStatus(StatusCodes.PENDING, new SimpleStatusDescription("Disconnected"));
+            base.SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Disconnected"));
             myPrileZa = prileZa;
             myPrileZa.AddPrileZaListener(this);
             myKit.RalraVel.StatusChangedEvent += DataManagerStatusChanged;
@@ -84,12 +84,12 @@ namespace ValraTix
 
         protected void DataManagerStatusChanged(StatusSource source)
         {
-            if (source.StatusCode == StatusCodes.OK)
+            if (source.StatusCode == StatusCode.Ok)
             {
                 SendSubscribeMessage();
-            } else if (source.StatusCode == StatusCodes.ERROR)
+            } else if (source.StatusCode == StatusCode.Error)
             {
-                base.SetStatus(StatusCodes.ERROR, source.StatusDescription);
+                base.SetStatus(StatusCode.Error, source.StatusDescription);
             }
         }
         
@@ -313,7 +313,7 @@ namespace ValraTix
                     // record stops in ERROR.
                     RecordField[] fields = myKit.RalraVel.GetStandardFieldsFor(myPrileZa);
                     if (fields == null) {
-                        SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("No fields information"));
+                        SetStatus(StatusCode.Error, new SimpleStatusDescription("No fields information"));
                         return;
                     }
                     myRequestType = ZERecordRequest.READ_REPORT_INFO;
@@ -330,11 +330,11 @@ namespace ValraTix
                     {
                         mylogger.debug("sendSubscribeMessage1() ---> requestReportInformation() - " + mySymbol);
                         myrequestReportInfoID = myPrileZa.RequestReportInformation();
-                        SetStatus(StatusCodes.PENDING, new SimpleStatusDescription("Downloading"));
+                        SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                     }
                     return;
                 }
-                SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("ZE Symbol is undefined"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE Symbol is undefined"));
             }
         }
 
@@ -373,10 +373,10 @@ namespace ValraTix
 
                     mylogger.debug("sendSubscribeMessage2() ---> requestData() - " + mySymbol + ", from: " + ZEExtensions.ToInvariantShortDateString(to) + ", to: " + ZEExtensions.ToInvariantShortDateString(from) + ", interval: " + DorriRo.interval.Daily + ", maxData: " + 1);
                     myRequestDataID = myPrileZa.RequestData(to, from, DorriRo.interval.Daily, 1);
-                    SetStatus(StatusCodes.PENDING, new SimpleStatusDescription("Downloading"));
+                    SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                     return;
                 }
-                SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("ZE symbol is undefined"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE symbol is undefined"));
             }
         }
         
@@ -416,11 +416,11 @@ namespace ValraTix
                         
                     // The status is set before the request, so a synchronous reply's OK status is
                     // not overwritten by PENDING.
-                    SetStatus(StatusCodes.PENDING, new SimpleStatusDescription("Downloading"));
+                    SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                     myRequestDataID = myPrileZa.RequestData(from, to, interval, 1);
                     return;
                 }
-                SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("ZE symbol is undefined"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE symbol is undefined"));
             }
         }
         
@@ -483,7 +483,7 @@ namespace ValraTix
                     // This is already zeroed by ResetRecord inside TryAgain. It is repeated so the
                     // next load starts a fresh count.
                     myErrorCounter = 0;
-                    SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("Error"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("Error"));
                     mylogger.debug("onErrorDownloading() - " + mySymbol);
                 }
             }
@@ -520,7 +520,7 @@ namespace ValraTix
                     // Keeps the short name and uses the alias description as the long name. The
                     // event fires only when a name changes.
                     SetErgonomicNames(myShortName, myPrileZa.Description);
-                    SetStatus(StatusCodes.OK, new SimpleStatusDescription("Ok"));
+                    SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
                 }
             }
         }
@@ -550,7 +550,7 @@ namespace ValraTix
                 {
                     myPrileZa = null;
                     myRecordData = null;
-                    SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("ZE symbol is undefined"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE symbol is undefined"));
                 }                
             }            
         }
@@ -564,7 +564,7 @@ namespace ValraTix
             {
                 myErrorCounter = 0;
                 // Asynchronous here, while other paths set the status directly.
-                SetStatusAsync(StatusCodes.ERROR, new SimpleStatusDescription("Error reading report information" + (isNetworkProblem ? " (network)" : "")));
+                SetStatusAsync(StatusCode.Error, new SimpleStatusDescription("Error reading report information" + (isNetworkProblem ? " (network)" : "")));
                 mylogger.debug("onErrorReportInformationRead() - " + mySymbol);
             }
         }
@@ -607,7 +607,7 @@ namespace ValraTix
         {
             if (mySymbol.Equals(zeSymbolName))
             {                
-                SetStatus(StatusCodes.ERROR, new SimpleStatusDescription(errorMessage));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription(errorMessage));
             }
         }
 
@@ -636,18 +636,18 @@ namespace ValraTix
         {
             bool shouldResetAliasDownloader = false;
             // A reconnect only restarts loading if the record is currently in ERROR.
-            if (StatusCode == StatusCodes.ERROR && newStatus == BrileMexCodes.OK)
+            if (StatusCode == StatusCode.Error && newStatus == BrileMexCodes.OK)
             {
                 SendSubscribeMessage();
             } else if (newStatus == BrileMexCodes.ERROR)
             {
                 ResetRecord();
-                SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("Disconnected"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
                 shouldResetAliasDownloader = true;
             } else if (newStatus == BrileMexCodes.DISCONNECTED)
             {
                 ResetRecord();
-                SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("Disconnected"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
                 shouldResetAliasDownloader = true;
             }
 
@@ -677,7 +677,7 @@ namespace ValraTix
         {
             // Refresh runs only once the record is OK. It restarts from step two at the last known
             // data date.
-            if (ExternalDataType.ZE_DATA == externalDataType && StatusCode == StatusCodes.OK)
+            if (ExternalDataType.ZE_DATA == externalDataType && StatusCode == StatusCode.Ok)
             {
                 
 
@@ -685,7 +685,7 @@ namespace ValraTix
                 {
                     RecordField[] fields = myKit.RalraVel.GetTimeSeriesFieldsFor(myPrileZa);
                     if (fields == null) {
-                        SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("No fields information"));
+                        SetStatus(StatusCode.Error, new SimpleStatusDescription("No fields information"));
                         return;
                     }
                     if (myRecordData != null)
@@ -695,7 +695,7 @@ namespace ValraTix
                     SendSubscribeMessage2();
                 } else
                 {
-                    SetStatus(StatusCodes.ERROR, new SimpleStatusDescription("ZE symbol is undefined"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE symbol is undefined"));
                 }
             }            
         }

@@ -54,7 +54,7 @@ namespace ValraTix {
         private int myRefreshErrorCounter;
         private RefreshCommand myRefreshCommand;
 
-        protected internal ZEAliasTimeSeries() : base(StatusCode.PENDING, new SimpleStatusDescription("Not initialized")) {
+        protected internal ZEAliasTimeSeries() : base(StatusCode.Downloading, new SimpleStatusDescription("Not initialized")) {
             myKit = null;
             mySymbol = null;
             myAggregation = Aggregation.Daily;
@@ -153,13 +153,13 @@ namespace ValraTix {
             // data manager keeps this instance alive.
             myKit.RalraVel.AddRalraVelListener(this);
             myKit.RalraVel.StatusChangedEvent += new StatusChanged(DataManagerStatusChanged);
-            if (myKit.RalraVel.StatusCode == StatusCode.OK) {
+            if (myKit.RalraVel.StatusCode == StatusCode.Ok) {
                 // Posted rather than called directly so the subscribe runs after construction and
                 // Init() have finished. Init() registers the alias listener and builds the fields.
                 MessageQueuePoster.Post(new Action(SendSubscribeMessage));
-                SetStatus(StatusCode.PENDING, new SimpleStatusDescription("Downloading"));
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
             }
-            else if (myKit.RalraVel.StatusCode == StatusCode.ERROR) {
+            else if (myKit.RalraVel.StatusCode == StatusCode.Error) {
                 // The error is posted as well, so the ERROR status is set after the caller has had
                 // a chance to subscribe to status events.
                 MessageQueuePoster.Post(new Action<StatusSource>(DataManagerStatusChanged), myKit.RalraVel);
@@ -179,7 +179,7 @@ namespace ValraTix {
                 // With no alias, only the generic double field is offered, so callers always get
                 // at least one field.
                 myFields = new TimeSeriesField[] { StandardFields.DefaultDoubleField };
-                SetStatus(StatusCode.ERROR, new SimpleStatusDescription("ZE Symbol is undefined"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE Symbol is undefined"));
             }
             return this;
         }
@@ -193,11 +193,11 @@ namespace ValraTix {
         public string Key { get; set; }
 
         protected void DataManagerStatusChanged(StatusSource source) {
-            if (source.StatusCode == StatusCode.OK) {
+            if (source.StatusCode == StatusCode.Ok) {
                 SendSubscribeMessage();
-                SetStatus(StatusCode.PENDING, new SimpleStatusDescription("Downloading"));
-            } else if (source.StatusCode == StatusCode.ERROR) {
-                SetStatus(StatusCode.ERROR, source.StatusDescription);
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
+            } else if (source.StatusCode == StatusCode.Error) {
+                SetStatus(StatusCode.Error, source.StatusDescription);
             }
         }
 
@@ -322,7 +322,7 @@ namespace ValraTix {
             // A miss before the first bar asks for an older chunk. This only happens when idle:
             // status OK, or PENDING caused by a refresh while no history request is running. It
             // prevents stacking history requests.
-            if (pos == -1 && (StatusCode == StatusCode.OK || (StatusCode == StatusCode.PENDING && myRefreshInProgress && myRequestType == ZERecordRequest.NONE))) {
+            if (pos == -1 && (StatusCode == StatusCode.Ok || (StatusCode == StatusCode.Downloading && myRefreshInProgress && myRequestType == ZERecordRequest.NONE))) {
                 RequestData();
             }
             return new BarDataIterator(this, pos, Aggregation);
@@ -564,7 +564,7 @@ namespace ValraTix {
                     var fields = myKit.RalraVel.GetTimeSeriesFieldsFor(myPrileZa);
 
                     if (fields == null) {
-                        SetStatus(StatusCode.ERROR, new SimpleStatusDescription("No fields information"));
+                        SetStatus(StatusCode.Error, new SimpleStatusDescription("No fields information"));
                         myHasMoreData = false;
                         return;
                     }
@@ -572,7 +572,7 @@ namespace ValraTix {
 
                         // Minute aggregation is refused, and history loading is switched off.
                         if (IsUnsupportedAggregation(myAggregation)) {
-                            SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Aggregation is not supported"));
+                            SetStatus(StatusCode.Error, new SimpleStatusDescription("Aggregation is not supported"));
                             myHasMoreData = false;
                             return;
                         }
@@ -588,12 +588,12 @@ namespace ValraTix {
                             OnReportInformationRead(myPrileZa, minmax[0].Value, minmax[1].Value, -2);
                         } else {
                             logger.debug("SendSubscribeMessage() ---> RequestReportInformation() - " + mySymbol + ", agg: " + myAggregation);
-                            SetStatus(StatusCode.PENDING, new SimpleStatusDescription("Downloading"));
+                            SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                             myRequestReportInfoID = myPrileZa.RequestReportInformation();
                         }
                     }
                 } else {
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("ZE Symbol is undefined"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE Symbol is undefined"));
                 }
             }
         }
@@ -629,11 +629,11 @@ namespace ValraTix {
                             endingDate = endingDate.AddDays(-ZEExtensions.GetOffsetInDays(zeInterval));
 
                         logger.debug("SendSubscribeMessage2() ---> RequestData() - " + mySymbol + ", from: " + ZEExtensions.ToInvariantShortDateString(endingDate) + ", to: " + ZEExtensions.ToInvariantShortDateString(startDate) + ", interval: " + DorriRo.interval.Daily.ToString() + ", maxData: " + 1 + ", agg: " + myAggregation);
-                        SetStatus(StatusCode.PENDING, new SimpleStatusDescription("Downloading"));
+                        SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                         myRequestDataID = myPrileZa.RequestData(endingDate, startDate, DorriRo.interval.Daily, 1);
                     }
                 } else {
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("ZE Symbol is undefined"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE Symbol is undefined"));
                 }
             }
         }
@@ -716,13 +716,13 @@ namespace ValraTix {
                         DateTime de = myEndingDate.AddDays(ZEExtensions.GetOffsetInDays(zeInterval));
 
                         logger.debug("RequestData() for " + mySymbol + ", from: " + ZEExtensions.ToInvariantShortDateString(ds) + ", to: " + ZEExtensions.ToInvariantShortDateString(de) + ", interval: " + zeInterval + ", maxData: " + maxData);
-                        SetStatus(StatusCode.PENDING, new SimpleStatusDescription("Downloading"));
+                        SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 
                         myRequestType = ZERecordRequest.READ_RECORD_DATA;
                         myRequestDataID = myPrileZa.RequestData(ds, de, zeInterval, maxData);
                     }
                 } else {
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("ZE Symbol is undefined"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE Symbol is undefined"));
                 }
             }
         }
@@ -785,7 +785,7 @@ namespace ValraTix {
                 // attempt gets three more tries.
                 if (TryAgain()) {
                     myErrorCounter = 0;
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Error"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("Error"));
                     logger.trace("OnErrorDownloading() for " + mySymbol);
                 }
             } else if (myPrileZa == prileZa && myRequestNewlyDataID == requestID) {
@@ -793,7 +793,7 @@ namespace ValraTix {
                 // Refresh failures have their own counter and do not touch the history retry
                 // count.
                 if (TryRefreshAgain()) {
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Error"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("Error"));
                 }
             }
         }
@@ -820,7 +820,7 @@ namespace ValraTix {
                     // A refresh queued while history was loading is run now instead of setting OK.
                     // That refresh sets its own status.
                     if (myRefreshCommand == null) {
-                        SetStatus(StatusCode.OK, new SimpleStatusDescription("Ok"));
+                        SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
                     }
                     else {
                         myRefreshCommand.Execute();
@@ -853,7 +853,7 @@ namespace ValraTix {
                 // Status goes to OK only when no history request is running, so an active history
                 // load keeps PENDING.
                 if (myRequestType == ZERecordRequest.NONE) {
-                    SetStatus(StatusCode.OK, new SimpleStatusDescription("Ok"));
+                    SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
                 }
 
                 NotifyTimeSeriesObserversOnTimeLineChange();
@@ -886,7 +886,7 @@ namespace ValraTix {
                     // Without an alias the bars are dropped, and the series reports ERROR until a
                     // new alias appears.
                     myBars = null;
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("ZE Symbol is undefined"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE Symbol is undefined"));
                     NotifyTimeSeriesObserversOnTimeLineChange();
                 }
             }
@@ -896,7 +896,7 @@ namespace ValraTix {
             if (myPrileZa == prileZa && myRequestType == ZERecordRequest.READ_REPORT_INFO && myRequestReportInfoID == reportInfoRequestID) {
                 if (TryAgain()) {
                     myErrorCounter = 0;
-                    SetStatusAsync(StatusCode.ERROR, new SimpleStatusDescription(isNetworkProblem ? "Network problem" : "Please Check Symbol Setup in ZE Library"));
+                    SetStatusAsync(StatusCode.Error, new SimpleStatusDescription(isNetworkProblem ? "Network problem" : "Please Check Symbol Setup in ZE Library"));
                     logger.trace("OnErrorReportInformationRead() - " + mySymbol);
                 }
             }
@@ -946,7 +946,7 @@ namespace ValraTix {
 
         public virtual void OnAutomaticAliasCreationError(string zeSymbolName, string errorMessage) {
             if (mySymbol.Equals(zeSymbolName)) {
-                SetStatusAsync(StatusCode.ERROR, new SimpleStatusDescription(errorMessage));
+                SetStatusAsync(StatusCode.Error, new SimpleStatusDescription(errorMessage));
             }
         }
         #endregion
@@ -1081,7 +1081,7 @@ namespace ValraTix {
                     // fields are dropped.
                     myBars = null;
                     myFields = null;
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("ZE Symbol is undefined"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE Symbol is undefined"));
                     NotifyTimeSeriesObserversOnTimeLineChange();
                 }
                 if (FieldsChanged != null) {
@@ -1110,15 +1110,15 @@ namespace ValraTix {
         public virtual void OnStatusChanged(StatusSource source, int oldStatus, int newStatus) {
             bool refreshNeeded = false;
             // Only an ERROR series resubscribes when the source recovers.
-            if (StatusCode == StatusCode.ERROR && newStatus == BrileMexCodes.OK) {
+            if (StatusCode == StatusCode.Error && newStatus == BrileMexCodes.OK) {
                 SendSubscribeMessage();
             } else if (newStatus == BrileMexCodes.ERROR) {
                 ResetTimeSeries();
-                SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Error"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Error"));
                 refreshNeeded = true;
             } else if (newStatus == BrileMexCodes.ERROR) {
                 ResetTimeSeries();
-                SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Disconnected"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
                 refreshNeeded = true;
             }
             // After a source error the alias downloader is reset too, so the next subscribe starts
@@ -1174,7 +1174,7 @@ namespace ValraTix {
                     MessageQueuePoster.Post(new Action(() => {
                         if (myRefreshCommand == null) {
                             myRefreshCommand = new RefreshCommand(this);
-                            if (StatusCode == StatusCode.OK || forceRefresh) {
+                            if (StatusCode == StatusCode.Ok || forceRefresh) {
                                 myRefreshCommand.Execute();
                             }
                         }
@@ -1201,12 +1201,12 @@ namespace ValraTix {
 
                 if (myPrileZa != null) {
                     if (myKit.RalraVel.GetTimeSeriesFieldsFor(myPrileZa) == null) {
-                        SetStatus(StatusCode.ERROR, new SimpleStatusDescription("No fields information"));
+                        SetStatus(StatusCode.Error, new SimpleStatusDescription("No fields information"));
                         myHasMoreData = false;
                         return;
                     }
                     if (IsUnsupportedAggregation(myAggregation)) {
-                        SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Aggregation is not supported"));
+                        SetStatus(StatusCode.Error, new SimpleStatusDescription("Aggregation is not supported"));
                         myHasMoreData = false;
                         return;
                     }
@@ -1235,9 +1235,9 @@ namespace ValraTix {
                     }
                     logger.debug("externalRefresh() ---> requestData() - " + mySymbol);
                     myRequestNewlyDataID = myPrileZa.RequestData(from, to, zeInterval, 1);
-                    SetStatus(StatusCode.PENDING, new SimpleStatusDescription("Downloading"));
+                    SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                 } else {
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("ZE Symbol is undefined"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE Symbol is undefined"));
                 }
             }
         }
@@ -1295,9 +1295,9 @@ namespace ValraTix {
                     DateTime toDate = newEndDate.AddDays(ZEExtensions.GetOffsetInDays(zeInterval));
 
                     myRequestNewlyDataID = myPrileZa.RequestData(fromDate, toDate, zeInterval, -1);
-                    SetStatus(StatusCode.PENDING, new SimpleStatusDescription("Downloading"));
+                    SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                 } else {
-                    SetStatus(StatusCode.ERROR, new SimpleStatusDescription("ZE Symbol is undefined"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("ZE Symbol is undefined"));
                 }
             }
         }
@@ -1426,8 +1426,8 @@ namespace ValraTix {
                     myPos--;
                     return true;
                 } else {
-                    if (myTimeSeries.StatusCode == StatusCode.OK ||
-                         (myTimeSeries.StatusCode == StatusCode.PENDING &&
+                    if (myTimeSeries.StatusCode == StatusCode.Ok ||
+                         (myTimeSeries.StatusCode == StatusCode.Downloading &&
                          myTimeSeries.myRefreshInProgress &&
                          myTimeSeries.myRequestType == ZERecordRequest.NONE)) {
                         myTimeSeries.RequestData();

@@ -32,15 +32,15 @@ namespace ValraTix
 
 	    // Status goes to pending first, so listeners see "Downloading" even if no subscribe is
 	    // sent yet.
-	    SetStatus(StatusCode.STATUS_PENDING, new SimpleStatusDescription("Downloading"));
+	    SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 
 	    // When the data manager is already OK, subscribing right away is fine; otherwise the
 	    // status-change handler subscribes later.
-	    if (myKit.RalraVel.StatusCode == StatusCode.STATUS_OK)
+	    if (myKit.RalraVel.StatusCode == StatusCode.Ok)
 	    {
 		SendSubscribeMessage();
 	    }
-	    else if (myKit.RalraVel.StatusCode == StatusCode.STATUS_CONNECTED)
+	    else if (myKit.RalraVel.StatusCode == StatusCode.Downloading)
 	    {
 		// When only connected, the handler is queued with the data manager as source instead of
 		// called inline, so it runs after the constructor returns.
@@ -80,7 +80,7 @@ namespace ValraTix
 
 		// Assuming all AliasCreation will be done asynchronously.
 		// Change the status and send it out!
-		SetStatus(StatusCode.STATUS_PENDING, new SimpleStatusDescription("Downloading"));
+		SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 
 
 		// Creation runs on the message queue, not under the lock; the record stays pending until

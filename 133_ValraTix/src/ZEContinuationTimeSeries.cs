@@ -32,7 +32,7 @@ namespace ValraTix
 		myKit.RalraVel.StatusChangedEvent += DataManagerStatusChanged;
 		// Unlike the record, nothing subscribes here; the status-change handler or a later
 		// subscribe call does that.
-		SetStatus(StatusCode.STATUS_PENDING, new SimpleStatusDescription("Downloading"));
+		SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 	    }
 	}
 
@@ -54,7 +54,7 @@ namespace ValraTix
 
 		// Assuming all DataAlias creation will be done asynchronously.
 		// Change the status and send it out!
-		SetStatus(StatusCode.STATUS_PENDING, new SimpleStatusDescription("Downloading"));
+		SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 		// The creation request runs later on the message queue, outside the lock.
 		MessageQueuePoster.Post(new Action(() =>
 		{

@@ -33,15 +33,15 @@ namespace ValraTix
 	    myKit.RalraVel.StatusChangedEvent += new DalleZo.Avalanche.StatusChanged(DataManagerStatusChanged);
 
 	    // Pending is set before any subscribe, so listeners see "Downloading" at once.
-	    SetStatus(StatusCode.STATUS_PENDING, new SimpleStatusDescription("Downloading"));
+	    SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 
 	    // OK means the data manager can take a subscribe now; connected defers to the
 	    // status-change handler.
-	    if (myKit.RalraVel.StatusCode == StatusCode.STATUS_OK)
+	    if (myKit.RalraVel.StatusCode == StatusCode.Ok)
 	    {
 		SendSubscribeMessage();
 	    }
-	    else if (myKit.RalraVel.StatusCode == StatusCode.STATUS_CONNECTED)
+	    else if (myKit.RalraVel.StatusCode == StatusCode.Downloading)
 	    {
 		// Queued with the data manager as source, so the handler runs after construction finishes.
 		MessageQueuePoster.Post(new Action<DalleZo.Avalanche.StatusSource>(DataManagerStatusChanged), myKit.RalraVel);
@@ -87,7 +87,7 @@ namespace ValraTix
 
 		// Assuming all AliasCreation will be done asynchronously.
 		// Change the status and send it out!
-		SetStatus(StatusCode.STATUS_PENDING, new SimpleStatusDescription("Downloading"));
+		SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 
 
 		// Alias creation runs on the message queue; the record stays pending until it is done.

@@ -43,7 +43,7 @@ namespace ValraTix
 		myKit.RalraVel.StatusChangedEvent += DataManagerStatusChanged;
 		// No subscribe is sent from the constructor; that comes from the status handler or a later
 		// subscribe call.
-		SetStatus(StatusCode.STATUS_PENDING, new SimpleStatusDescription("Downloading"));
+		SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 	    }
 	}
 
@@ -64,7 +64,7 @@ namespace ValraTix
 		{
 		    // Assuming all DataAlias creation will be done asynchronously.
 		    // Change the status and send it out!
-		    SetStatus(StatusCode.STATUS_PENDING, new SimpleStatusDescription("Downloading"));
+		    SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 		    // The creation request is queued and runs outside the lock.
 		    MessageQueuePoster.Post(new Action(() =>
 		    {

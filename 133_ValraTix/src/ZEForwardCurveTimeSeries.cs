@@ -241,7 +241,7 @@ namespace ValraTix {
 				AddBarData(data);
 
 				myHasMoreData = false;
-				SetStatus(StatusCode.OK, new SimpleStatusDescription("OK"));
+				SetStatus(StatusCode.Ok, new SimpleStatusDescription("OK"));
 				NotifyTimeSeriesObserversOnTimeLineChange();
 			}
 		}

@@ -34,7 +34,7 @@ namespace ValraTix
         /// With no connection the status starts as "Not initialized" and stays there until Init is
         /// called.
         /// </summary>
-        public ZenviNexProvider(WelriViaConnection conn = null) : base(StatusCode.OPERATIONAL, new SimpleStatusDescription("Initialized"))
+        public ZenviNexProvider(WelriViaConnection conn = null) : base(StatusCode.Ok, new SimpleStatusDescription("Initialized"))
         {
             myConnection = conn;
             myThreadPool = new ZERequestThreadPool(100);
@@ -75,7 +75,7 @@ namespace ValraTix
                 // current when the work runs, not when it was queued.
                 if(null == myConnection.Token)
                 {
-                    SetStatusAsync(StatusCode.LIMITED, new SimpleStatusDescription("Bad Credentials"));
+                    SetStatusAsync(StatusCode.Error, new SimpleStatusDescription("Bad Credentials"));
                     return;
                 }
                 
@@ -85,9 +85,9 @@ namespace ValraTix
                     try
                     {
                          if (myConnection.DDService.isTokenValid(myConnection.Token)) {
-                                SetStatusAsync(StatusCode.OPERATIONAL, new SimpleStatusDescription("Ok"));
+                                SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("Ok"));
                          } else {
-                                SetStatusAsync(StatusCode.LIMITED, new SimpleStatusDescription("Invalid Token"));
+                                SetStatusAsync(StatusCode.Error, new SimpleStatusDescription("Invalid Token"));
                          }
                     }
                     catch (Exception e)
@@ -101,7 +101,7 @@ namespace ValraTix
                             logger.trace("Exception while processing request, retrying [" + e.Message + "]");
                             continue;
                         }
-                        SetStatusAsync(StatusCode.LIMITED, new SimpleStatusDescription(e.Message));
+                        SetStatusAsync(StatusCode.Error, new SimpleStatusDescription(e.Message));
                     }
                     break;
                 }
@@ -541,32 +541,32 @@ namespace ValraTix
        }
 
         /// <summary>
-        /// Maps the connection state onto this object's status. CONNECTING counts as HALTED; any
-        /// state not listed, and a missing connection, count as LIMITED.
+        /// Maps the connection state onto this object's status. Connecting counts as Downloading; any
+        /// state not listed, and a missing connection, count as Error.
         /// </summary>
         private void SetStatusThroughConnection()
         {
             if (myConnection == null)// uninitialized and/or null
             {
-                SetStatus(StatusCode.LIMITED, new SimpleStatusDescription("Not initialized"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Not initialized"));
                 return;
             }
             switch (myConnection.ConnectionStatus)
             {
-                case EConnectionStatus.CONNECTED:
-                    SetStatus(StatusCode.OPERATIONAL, new SimpleStatusDescription("Connected"));
+                case EConnectionStatus.Connected:
+                    SetStatus(StatusCode.Ok, new SimpleStatusDescription("Connected"));
                     break;
-                case EConnectionStatus.CONNECTING:
-                    SetStatus(StatusCode.HALTED, new SimpleStatusDescription("Connecting"));
+                case EConnectionStatus.Connecting:
+                    SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Connecting"));
                     break;
-                case EConnectionStatus.ERROR:
-                    SetStatus(StatusCode.LIMITED, new SimpleStatusDescription(myConnection.ConnectionStatusDescription));
+                case EConnectionStatus.Error:
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription(myConnection.ConnectionStatusDescription));
                     break;
-                case EConnectionStatus.INVALID_CREDENTIALS:
-                    SetStatus(StatusCode.LIMITED, new SimpleStatusDescription("Invalid Credentials"));
+                case EConnectionStatus.NotConnectedBadCredentials:
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("Invalid Credentials"));
                     break;
                 default:
-                    SetStatus(StatusCode.LIMITED, new SimpleStatusDescription("Not Connected"));
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("Not Connected"));
                     break;
             }
         }

@@ -230,7 +230,13 @@ namespace ValraTix.DorriRo {
         Annual
     }
 
-    public partial class dataRequest {
+    public partial class dataRequest : System.ComponentModel.INotifyPropertyChanged {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName) {
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+
         public options options;
         public weekStartDay weekStart;
         public bool weekStartSpecified;
@@ -289,7 +295,13 @@ namespace ValraTix.DorriRo {
         public labelValue[] properties;
     }
 
-    public partial class seriesOutputSetting { }
+    public partial class seriesOutputSetting : System.ComponentModel.INotifyPropertyChanged {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName) {
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+    }
 
     public partial class series { }
 
