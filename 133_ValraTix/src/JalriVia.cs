@@ -316,7 +316,7 @@ namespace ValraTix {
       }
 
       public LiveFormatDef GetFormatDefFor(SymbolName s) {
-         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.StandardComma, 6, 1, 1, 0), StatusCode.Ok);
+         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.Standard, 6, 1, 1, 0), StatusCode.Ok);
       }
 
       public ErgonomicName GetErgonomicNameFor(SymbolName s, bool isSnapshot) {
@@ -334,7 +334,7 @@ namespace ValraTix {
       }
 
       public LiveFormatDef GetFormatDefFor(SymbolName s, bool isSnapshot) {
-         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.StandardComma, 6, 1, 1, 0), StatusCode.Ok);
+         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.Standard, 6, 1, 1, 0), StatusCode.Ok);
       }
 
       public TimeZoneOffset GetTimeZoneOffsetFor(SymbolName s, bool isSnapshot) {
@@ -357,10 +357,10 @@ namespace ValraTix {
          // EndTime. Requests with different multiples therefore share one series, for example
          // 2-week and 1-week.
          switch (timeSeriesProperties.Aggregation.AggregationType) {
-            case AggregationType.Weeks:
+            case AggregationType.Weekly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Weekly, timeSeriesProperties.EndTime);
                break;
-            case AggregationType.Months:
+            case AggregationType.Monthly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Monthly, timeSeriesProperties.EndTime);
                break;
          }
@@ -404,10 +404,10 @@ namespace ValraTix {
             symbol = new SymbolName("ZE@" + symbol.Decoded);
          }
          switch (timeSeriesProperties.Aggregation.AggregationType) {
-            case AggregationType.Weeks:
+            case AggregationType.Weekly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Weekly, timeSeriesProperties.EndTime);
                break;
-            case AggregationType.Months:
+            case AggregationType.Monthly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Monthly, timeSeriesProperties.EndTime);
                break;
          }
@@ -439,10 +439,10 @@ namespace ValraTix {
             symbol = new SymbolName("ZE@" + symbol.Decoded);
          }
          switch (timeSeriesProperties.Aggregation.AggregationType) {
-            case AggregationType.Weeks:
+            case AggregationType.Weekly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Weekly, timeSeriesProperties.EndTime);
                break;
-            case AggregationType.Months:
+            case AggregationType.Monthly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Monthly, timeSeriesProperties.EndTime);
                break;
          }

@@ -627,7 +627,7 @@ namespace ValraTix
 		/// <returns> a converted {@linkplain interval}. </returns>
 		public virtual interval ChartAggregationToZeIntervals(Aggregation aggregation)
 		{
-			if (aggregation.AggregationType == AggregationType.IntermediateType)
+			if (aggregation.AggregationType == AggregationType.Intraday)
 			{
 				int[] minutesArr = new int[] {1, 5, 10, 15, 30, 60};
 				interval[] zeIntervals = new interval[] {interval.Minute, interval.Five_Minutes, interval.Ten_Minutes, interval.Fifteen_Minutes, interval.Thirty_Minutes, interval.Hourly};

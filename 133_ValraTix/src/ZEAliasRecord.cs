@@ -311,7 +311,7 @@ namespace ValraTix
 
                     // Only the null check on the fields is used. With no field information, the
                     // record stops in ERROR.
-                    RecordField[] fields = myKit.RalraVel.GetStandardFieldsFor(myPrileZa);
+                    var fields = myKit.RalraVel.GetStandardFieldsFor(myPrileZa);
                     if (fields == null) {
                         SetStatus(StatusCode.Error, new SimpleStatusDescription("No fields information"));
                         return;
@@ -683,7 +683,7 @@ namespace ValraTix
 
                 if (myPrileZa != null)
                 {
-                    RecordField[] fields = myKit.RalraVel.GetTimeSeriesFieldsFor(myPrileZa);
+                    var fields = myKit.RalraVel.GetTimeSeriesFieldsFor(myPrileZa);
                     if (fields == null) {
                         SetStatus(StatusCode.Error, new SimpleStatusDescription("No fields information"));
                         return;

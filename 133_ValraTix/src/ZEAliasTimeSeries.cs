@@ -463,7 +463,7 @@ namespace ValraTix {
             // Intraday bars are walked over a single session covering the whole week: Monday to
             // Sunday, minutes 0 to 1440. Times are therefore never skipped as being outside a
             // session.
-            if (Aggregation.AggregationType == AggregationType.INTRADAY && myBars != null)
+            if (Aggregation.AggregationType == AggregationType.Intraday && myBars != null)
             {
                 // Don't break if you don't have daily data.
                 TradingSession[] sessions = { new TradingSession(DayOfWeek.Monday, DayOfWeek.Sunday, 0, 1440) }; // All time
@@ -686,18 +686,18 @@ namespace ValraTix {
                         // back 6 days. Up to FiveMin steps 1 month, Daily steps 9 months, up to
                         // Annually steps 36 months, and anything else 120 months. Example: Daily
                         // with end 2020-10-01 starts at 2020-01-01.
-                        if (zeInterval <= DorriRo.interval.Week) {
+                        if (zeInterval <= DorriRo.interval.Weekly) {
                             days = 6;
                             if (zeInterval >= DorriRo.interval.Monthly)
                                 maxData = 300;
                             else
                                 maxData = 1500;
-                        } else if (zeInterval <= DorriRo.interval.FiveMin) {
+                        } else if (zeInterval <= DorriRo.interval.Five_Minutes) {
                             interval = 1;
 
                         } else if (zeInterval == DorriRo.interval.Daily) {
                             interval = 9;
-                        } else if (zeInterval <= DorriRo.interval.Annually) {
+                        } else if (zeInterval <= DorriRo.interval.Annual) {
                             interval = 36;
                         } else {
                             interval = 120;
@@ -964,7 +964,7 @@ namespace ValraTix {
             // For weekly charts of these intervals, each bar date is moved forward to the Friday
             // of its week. Example: a Monday bar becomes Friday (+4), and a Saturday bar becomes
             // the next Friday (+6).
-            if (myPrileZa.Interval >= DorriRo.interval.Annually && myAggregation == Aggregation.Weekly) {
+            if (myPrileZa.Interval >= DorriRo.interval.Annual && myAggregation == Aggregation.Weekly) {
                 DateTime dt = default(DateTime);
                 foreach (ZEBarData bar in data.Bars) {
                     dt = bar.DateTime;
@@ -1019,7 +1019,7 @@ namespace ValraTix {
                 BarsInRangeChanged(this, DateTime.MinValue, DateTime.MaxValue, StandardFields.DefaultDoubleField);
             }
             //Notify Timeline related chenges only if neded
-            if (myAggregation.AggregationType == AggregationType.INTRADAY && TimelineChanged != null) {
+            if (myAggregation.AggregationType == AggregationType.Intraday && TimelineChanged != null) {
                 TimelineChanged(this, DateTime.MinValue, DateTime.MaxValue);
             }
         }
@@ -1091,7 +1091,7 @@ namespace ValraTix {
         }
 
         protected internal virtual bool IsUnsupportedAggregation(Aggregation agg) {
-            return (agg.AggregationType == AggregationType.MINUTE);
+            return (agg.AggregationType == AggregationType.Intraday);
         }
 
         #region RalraVelListener
@@ -1264,13 +1264,13 @@ namespace ValraTix {
                     // The largest gap refresh will fill: 1 day for intervals up to Week, 2 days up
                     // to FiveMin, 200 days for Daily, 36 months up to Annually, otherwise 60
                     // months. Example: a daily last bar from 300 days ago gives a full reload.
-                    if (zeInterval <= DorriRo.interval.Week) {
+                    if (zeInterval <= DorriRo.interval.Weekly) {
                         from = from.AddDays(1);
-                    } else if (zeInterval <= DorriRo.interval.FiveMin) {
+                    } else if (zeInterval <= DorriRo.interval.Five_Minutes) {
                         from = from.AddDays(2);
                     } else if (zeInterval == DorriRo.interval.Daily) {
                         from = from.AddDays(200);
-                    } else if (zeInterval <= DorriRo.interval.Annually) {
+                    } else if (zeInterval <= DorriRo.interval.Annual) {
                         from = from.AddMonths(36);
                     } else {
                         from = from.AddMonths(60);

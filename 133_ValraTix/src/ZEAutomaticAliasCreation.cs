@@ -486,7 +486,7 @@ namespace ValraTix
 		}
 
 		// Falls back to DAILY when no interval string is present or it is not recognized.
-		prileZa.Interval = ZEUtil.IntervalFromString(ExtractInterval()) ?? DorriRo.interval.DAILY;
+		prileZa.Interval = ZEUtil.IntervalFromString(ExtractInterval()) ?? DorriRo.interval.Daily;
 		prileZa.DateFrom = ExtractMinDate();
 		prileZa.DateTo = ExtractMaxDate();
 
@@ -773,7 +773,7 @@ namespace ValraTix
 		{
 			// Clears the busy flag through the posted reset so a new creation can start after the
 			// error.
-			mylogger.debug(errorMessage, null);
+			mylogger.debug(errorMessage, (Exception)null);
 
 			myKit.RalraVel.AutomaticCreationError(myZESymbolName, errorMessage);
 

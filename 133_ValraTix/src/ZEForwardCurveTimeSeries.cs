@@ -137,7 +137,7 @@ namespace ValraTix {
 						return;
 					}
 
-					ZETimeSeriesFields tsf = myKit.RalraVel.GetTimeSeriesFieldsFor(myPrileZa);
+					var tsf = myKit.RalraVel.GetTimeSeriesFieldsFor(myPrileZa);
 					if (tsf == null) {
 						SetStatus(StatusCode.Error, new SimpleStatusDescription("No fields information"));
 						return;
@@ -187,9 +187,9 @@ namespace ValraTix {
 		/// or more are requested.
 		/// </summary>
 		protected internal override bool IsUnsupportedAggregation(Aggregation agg) {
-			return (agg.AggregationType == AggregationType.seconds
-									|| agg.AggregationType == AggregationType.ticks)
-									|| agg.AggregationType == AggregationType.volume;
+			return (agg.AggregationType == AggregationType.TickBar
+									|| agg.AggregationType == AggregationType.Tick)
+									|| agg.AggregationType == AggregationType.BidsAsksAndTrades;
 		}
 
 		//------------------------------------------------------------------------

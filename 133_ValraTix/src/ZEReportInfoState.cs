@@ -225,7 +225,7 @@ namespace ValraTix
                 ReportInfo info = myAliasToReport[alias];
                 alias.DateFrom = info.mymin;
                 alias.DateTo = info.mymax;
-                alias.Interval = ZEUtil.IntervalFromString(info.myInterval) ?? DorriRo.interval.day1440;
+                alias.Interval = ZEUtil.IntervalFromString(info.myInterval) ?? DorriRo.interval.Daily;
             }
 
             stateContext.HasReportInformation = true;

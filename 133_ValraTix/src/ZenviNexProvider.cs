@@ -531,7 +531,7 @@ namespace ValraTix
                            continue;
                        }
                        // Only this method logs the full exception before reporting it.
-                       logger.debug("sendDataRequest Exception: " + e.ToString(), null);
+                       logger.debug("sendDataRequest Exception: " + e.ToString(), (Exception)null);
                        responseHandler.OnResponse(new SelvaLix<ValraTix.DorriRo.mainData>(reqID, e));
                    }
                    break;

@@ -151,8 +151,14 @@ namespace ValraTix.DorriRo {
         public int displayOrder;
         public string label;
         public string[] labels;
+        public order sortOrder;
         public string value;
         public string[] values;
+    }
+
+    public enum order {
+        ASCENDING,
+        DESCENDING
     }
 
     public partial class reportInformation {
