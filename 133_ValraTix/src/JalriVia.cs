@@ -499,6 +499,16 @@ namespace ValraTix {
             return myPassword;
          }
       }
+
+      // Like the other data-source kits' facets, these queries are not served by the ZE kit.
+      public KitParametersEditor GetEditor(KitParameters kitParameters) => throw new NotImplementedException();
+      public KitParametersTester GetParametersTester() => throw new NotImplementedException();
+      public CurrencyCode GetCurrency(SymbolName s) => throw new NotImplementedException();
+      public Record GetHistoricRecordFor(SymbolName symbol, DateTime forWhen, Aggregation ag, bool exactTime) => throw new NotImplementedException();
+      public Record GetHistoricBidAskRecordFor(SymbolName symbol, Aggregation ag, DateTime forWhen, int index, bool fillForward) => throw new NotImplementedException();
+      public TimeSeriesField GetDefaultFieldFor(SymbolName symbol, TimeSeriesProperties timeSeriesProperties) => throw new NotImplementedException();
+      public TimeSeriesField[] GetFieldsFor(SymbolName symbol, TimeSeriesProperties timeSeriesProperties) => throw new NotImplementedException();
+      public SessionTimes GetSessionTimes(SymbolName symbol, int nSession) => throw new NotImplementedException();
       public EConnectionStatus ConnectionStatus {
          get {
             return myConnectionStatus;
