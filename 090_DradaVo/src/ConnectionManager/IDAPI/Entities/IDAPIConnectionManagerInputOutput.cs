@@ -1,6 +1,7 @@
 using CommonUtility;
 using DORLABEX.IDAPI;
 using DORLABEX.IDAPI.Data;
+using DORLABEX.IDAPI.Interfaces;
 using DradaVo.ConnectionManager.Common.Interfaces;
 using DradaVo.ConnectionManager.IDAPI.Interfaces;
 using System;
