@@ -175,7 +175,7 @@ namespace DradaVo.ConnectionManager {
 						}
 					}
 
-					// Any counted source that is connected makes the whole result CONNECTED,
+					// Any counted source that is connected makes the whole result Connected,
 					// whatever the others report.
 					if (atLeastOneConnected == true) {
 						return EConnectionStatus.Connected;
@@ -194,18 +194,18 @@ namespace DradaVo.ConnectionManager {
 							}
 						}
 						if (source.ConnectionStatus == EConnectionStatus.ShuttingDown) {
-							// The first DISCONNECTING source ends the scan. The result is
-							// HALF_CONNECTED if another source was connecting or half connected.
+							// The first ShuttingDown source ends the scan. The result is
+							// PartiallyConnected if another source was connecting or half connected.
 							return (atLeastOneConnecting || atLeastOneHalfConnected) ? EConnectionStatus.PartiallyConnected : EConnectionStatus.ShuttingDown;
 						} else if (source.ConnectionStatus == EConnectionStatus.Connected || source.ConnectionStatus == EConnectionStatus.NotConnectedAltLogin || source.ConnectionStatus == EConnectionStatus.NotConnected) {
-							// A DISCONNECTED source, or one in alternate login, also makes the
-							// fallback result CONNECTED.
+							// A NotConnected source, or one in alternate login, also makes the
+							// fallback result Connected.
 							retVal = EConnectionStatus.Connected;
 						}
 					}
 
 					// Order of priority: alternate login, then unknown (only when the fallback is
-					// not CONNECTED), then half connected, then connecting mixed with other
+					// not Connected), then half connected, then connecting mixed with other
 					// states.
 					if (atLeastOneAltLogin) {
 						return EConnectionStatus.NotConnectedAltLogin;

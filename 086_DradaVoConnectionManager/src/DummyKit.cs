@@ -21,7 +21,7 @@ namespace DradaVo.ConnectionManager
 	internal class DummyKit : Kit, IConnectionStatus
 	{
         /// <summary>
-        /// Starts as StandingBy with a matching text until SetConnectionStatus is called.
+        /// Starts as NotConnectedStandingBy with a matching text until SetConnectionStatus is called.
         /// </summary>
         private EConnectionStatus myConnectionStatus = EConnectionStatus.NotConnectedStandingBy;
         private string myConnectionStatusString = "Not Connected (Standing By)";

@@ -111,7 +111,7 @@ namespace DradaVo.ConnectionManager
 
     /// <summary>
     /// Order matters. Timers and servers stop first, then the kits are closed, and the status
-    /// handler is detached before the base kit is disposed. Listeners get EUndefined before
+    /// handler is detached before the base kit is disposed. Listeners get Initializing before
     /// teardown finishes.
     /// </summary>
     public override void Dispose()
@@ -457,8 +457,8 @@ namespace DradaVo.ConnectionManager
             {
               ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnected, "Missing Connection Parameters");
             }
-            // Listeners always get EDisconnected here, even when the placeholder was just set to
-            // ENotConnected or EConnected "Inactive".
+            // Listeners always get NotConnected here, even when the placeholder was just set to
+            // Connected "Inactive".
             ConnectionStatusChanged?.Invoke(this, EConnectionStatus.NotConnected);
             myInsideWakeUp = false;
             return;
@@ -486,7 +486,7 @@ namespace DradaVo.ConnectionManager
         }
       }
 
-      // The ELJ kit joins the kit list only when its status is neither Undefined nor TokenExpired.
+      // The ELJ kit joins the kit list only when its status is neither Initializing nor NotConnectedTokenExpired.
       // Symbol-count and session-statistics listeners are attached here, and SuspendConnection
       // removes the symbol-count handler again.
       if (ELJKit != null && ELJKit.ConnectionStatus != EConnectionStatus.Initializing && ELJKit.ConnectionStatus != EConnectionStatus.NotConnectedTokenExpired)
@@ -508,8 +508,8 @@ namespace DradaVo.ConnectionManager
       else
       {
         ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnected, "Unable to connect"); // Disconnect
-        // The placeholder shows "Unable to connect" (EDisconnected), but listeners receive
-        // EConnectionTokenExpired on this path.
+        // The placeholder shows "Unable to connect" (NotConnected), but listeners receive
+        // NotConnectedTokenExpired on this path.
         ConnectionStatusChanged?.Invoke(this, EConnectionStatus.NotConnectedTokenExpired);
         myInsideWakeUp = false;
         return;
