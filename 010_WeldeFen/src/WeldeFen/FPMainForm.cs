@@ -10,30 +10,21 @@ using System.Security.Authentication;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using AvalancheFramework;
 using CommonUtility;
-using CommonUtility.Security;
 using CU.Core;
 using CU.ShMem;
-using CU.Utility;
 using CU.WinForms;
 using DORLABEX.Base;
 using DORLABEX.Base.Connection;
 using DORLABEX.Common;
 using DORLABEX.ConnectionManager.Factory;
-using DORLABEX.IDAPI.Interfaces;
 using DORLABEX.IPA.Data;
 using DORLABEX.Notifications;
 using RenviRio;
 using WeldeFen.AutoUpdate;
-using WeldeFen.Forms;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.BlackScholes;
-using DalleZo.Avalanche.valuelink;
 using DalleZo.Utility;
-using DalleZo.Utility.FSConfigFileReader;
-using ICE.Launcher.SDKConnector;
-using DradaVo.Constants;
 using DradaVo.ConnectionDiagnostics.Models;
 using DradaVo.ConnectionDiagnostics.Reporting;
 using DradaVo.ConnectionDiagnostics.Services;
@@ -310,7 +301,7 @@ namespace WeldeFen
 		public FPMainForm()
 		{
 			DebugLogFile.AppendLine("Constructor start", nameof(FPMainForm));
-			LoggerSettings.Instance.LogLevel = ELogLevel.Error;
+			LoggerSettings.Instance.LogLevel = ELogLevel.ELLError;
 
 			// SSO settings are created before InitializeComponent because the field is readonly
 			// and must be set in the constructor.
