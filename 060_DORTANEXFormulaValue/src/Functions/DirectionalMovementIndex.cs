@@ -6,6 +6,7 @@ using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using System.Collections.Generic;
 using System.Linq;
+using Function = DORTANEX.FormulaValue.Functions.Common.Function;
 
 namespace DORTANEX.FormulaValue.Functions
 {

@@ -13,6 +13,7 @@ namespace DORTANEX.FormulaValue.Functions
     using Function = DORTANEX.FormulaValue.Functions.Common.Function;
     using String = global::ExpressionEngine.Parameters.String;
     using Double = global::ExpressionEngine.Parameters.Double;
+    using ExpressionEngine = DORTANEX.FormulaValue.ExpressionEngine;
 
     /// <summary>
     /// Builds a slow stochastic: the raw stochastic line is smoothed once into %K, and %K is

@@ -9,6 +9,7 @@ namespace DORTANEX.FormulaValue.Functions
     using global::ExpressionEngine.Parameters;
     using System.Collections.Generic;
     using Function = DORTANEX.FormulaValue.Functions.Common.Function;
+    using ExpressionEngine = DORTANEX.FormulaValue.ExpressionEngine;
 
     /// <summary>
     /// The oscillator is the difference between two EMAs of the same series, each with a period of

@@ -13,6 +13,7 @@ namespace DORTANEX.FormulaValue.Functions
     using Function = DORTANEX.FormulaValue.Functions.Common.Function;
     using String = global::ExpressionEngine.Parameters.String;
     using Double = global::ExpressionEngine.Parameters.Double;
+    using ExpressionEngine = DORTANEX.FormulaValue.ExpressionEngine;
 
     /// <summary>
     /// Builds a fast stochastic: %K is the raw stochastic line with no smoothing, and %D is one

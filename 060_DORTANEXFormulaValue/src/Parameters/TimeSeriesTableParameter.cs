@@ -1,3 +1,4 @@
+using DORLABEX.Common.Algorithms;
 using ExpressionEngine.Interfaces;
 using ExpressionEngine.Parameters;
 using System;
