@@ -41,7 +41,7 @@ namespace DORTANEX.FormulaValue.Functions
                 .Select((ts, index) => Common.TimeSeries.Invoke(e, ts, (index == 0 ? filter : filter.Clone())));
 
             var func1 = Div.Invoke(e, nodes.ToArray());
-            return base.CreateRoot(creationString, func1);
+            return base.CreateRoot(creationString, new[] { func1 });
         }
     }
 }

@@ -39,7 +39,7 @@ namespace DORTANEX.FormulaValue.Functions
 
             var func1 = MovingAverage.Invoke(e, DirectionalIndex.Invoke(e, parameters), period);
 
-            return base.CreateRoot(creationString, func1);
+            return base.CreateRoot(creationString, new[] { func1 });
         }
     }
 }

@@ -1,4 +1,5 @@
 using ExpressionEngine;
+using ExpressionEngine.ArithmeticTree;
 using ExpressionEngine.Interfaces;
 using ExpressionEngine.Functions;
 using ExpressionEngine.Parameters;
@@ -113,5 +114,28 @@ namespace DORTANEX.FormulaValue.Functions.Common
         public static bool IsDouble(this INode node) => node.GetValue()?.TryCast<Double>(out _) ?? false;
 
         public static bool IsNULL(this INode node) => node.GetValue().IsNull();
+
+        /// <summary>Node calling the function the engine has registered under the id.</summary>
+        public static INode Function(this IExpressionEngine eng, string id, params INode[] parameters) => NodeFactory.CreateProxyNode(eng.GetFunction(id), parameters);
+
+        public static INode Constant(this IExpressionEngine eng, IParameter value) => global::ExpressionEngine.Functions.Constant.Invoke(value);
+
+        public static INode Constant(this IExpressionEngine eng, Integer value) => global::ExpressionEngine.Functions.Constant.Invoke(value);
+
+        public static INode Constant(this IExpressionEngine eng, Double value) => global::ExpressionEngine.Functions.Constant.Invoke(value);
+
+        public static INode Constant(this IExpressionEngine eng, int value) => eng.Constant((Integer)value);
+
+        public static INode Constant(this IExpressionEngine eng, double value) => eng.Constant((Double)value);
+
+        public static INode Add(this IExpressionEngine eng, params INode[] parameters) => global::ExpressionEngine.Functions.Add.Invoke(eng, parameters);
+
+        public static INode Sub(this IExpressionEngine eng, params INode[] parameters) => global::ExpressionEngine.Functions.Sub.Invoke(eng, parameters);
+
+        public static INode Mul(this IExpressionEngine eng, params INode[] parameters) => global::ExpressionEngine.Functions.Mul.Invoke(eng, parameters);
+
+        public static INode Div(this IExpressionEngine eng, params INode[] parameters) => global::ExpressionEngine.Functions.Div.Invoke(eng, parameters);
+
+        public static INode Inc(this INode node, IExpressionEngine eng) => global::ExpressionEngine.Functions.Inc.Invoke(eng, node);
     }
 }
