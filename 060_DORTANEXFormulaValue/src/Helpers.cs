@@ -56,7 +56,7 @@ namespace DORTANEX.FormulaValue
         }
 
         /// <summary>
-        /// Defaults: a snapshot of the last month to now in UTC, daily unit, average aggregation
+        /// Defaults: a snapshot of the last month to now in UTC, daily unit and aggregation
         /// over one bar; int.MinValue marks bars and delta as unset.
         /// </summary>
         internal static XLTimeSeriesParams CreateDefaultTSParams()
@@ -64,15 +64,15 @@ namespace DORTANEX.FormulaValue
             var @params = new XLTimeSeriesParams();
             @params.Base.IsSnapshot.Set(true);
             @params.AggregationCount.Set(1);
-            @params.Aggregation.Set(EAggregation.Average);
-            @params.StartPeriod.RangeType.Set(ETimeRangeType.Relative);
+            @params.Aggregation.Set(EAggregation.Day);
+            @params.StartPeriod.RangeType.Set(ETimeRangeType.RelativeToToday);
             // The window is computed from the current clock at call time, so two calls can produce
             // different bounds.
             @params.StartPeriod.Time.Set(DateTime.UtcNow.AddMonths(-1));
             @params.StartPeriod.Bars.Set(int.MinValue);
             @params.StartPeriod.Delta.Set(int.MinValue);
             @params.StartPeriod.Unit.Set("D");
-            @params.EndPeriod.RangeType.Set(ETimeRangeType.Relative);
+            @params.EndPeriod.RangeType.Set(ETimeRangeType.RelativeToToday);
             @params.EndPeriod.Time.Set(DateTime.UtcNow);
             @params.EndPeriod.Bars.Set(int.MinValue);
             @params.EndPeriod.Delta.Set(int.MinValue);

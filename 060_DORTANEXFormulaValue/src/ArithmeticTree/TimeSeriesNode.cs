@@ -178,15 +178,15 @@ namespace DORTANEX.FormulaValue.ArithmeticTree
                 var fileds = new TStringArray();
                 fileds.Append(_field);
                 _tsExtensionParams.SymbolFieldsList.Append(fileds);
-                _tsExtensionParams.TimelineMerge.Set(DORLABEX.Base.Enums.EMergeOption.EL_TSME_NONE);
-                _tsExtensionParams.StartPeriod.RangeType.Set(DORLABEX.Base.Enums.ETimeRangeType.EL_TSRT_BARS);
+                _tsExtensionParams.TimelineMerge.Set(DORLABEX.Base.Enums.EMergeOption.Union);
+                _tsExtensionParams.StartPeriod.RangeType.Set(DORLABEX.Base.Enums.ETimeRangeType.RelativeToOther);
                 _tsExtensionParams.StartPeriod.Time.Set(DateTime.MinValue);
                 // Requests the extra bars plus the boundary bar ending at the earliest main bar,
                 // e.g. 4 extra bars yields 5.
                 _tsExtensionParams.StartPeriod.Bars.Set(_additionalBarCount + 1);
                 _tsExtensionParams.StartPeriod.Delta.Set(1);
                 _tsExtensionParams.StartPeriod.Unit.Set("B");
-                _tsExtensionParams.EndPeriod.RangeType.Set(DORLABEX.Base.Enums.ETimeRangeType.EL_TSRT_TIME);
+                _tsExtensionParams.EndPeriod.RangeType.Set(DORLABEX.Base.Enums.ETimeRangeType.Fixed);
                 _tsExtensionParams.EndPeriod.Time.Set((DateTime?)currD);
                 _tsExtensionParams.EndPeriod.Bars.Set(int.MinValue);
                 _tsExtensionParams.EndPeriod.Delta.Set(int.MinValue);
