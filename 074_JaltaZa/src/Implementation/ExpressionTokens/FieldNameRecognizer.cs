@@ -3,6 +3,7 @@ using JaltaZa.Interfaces;
 using System;
 using System.Linq;
 using System.Text;
+using SymbolFieldNameManager = UI.Common.Data.SymbolFieldNameManager;
 
 namespace JaltaZa.Implementation.ExpressionTokens
 {
