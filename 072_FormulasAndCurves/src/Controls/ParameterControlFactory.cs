@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using UI.Common.Data;
+using UnitOfMeasureBase = CommonUtility.UnitOfMeasureBase;
 
 namespace FormulasAndCurves.Controls
 {

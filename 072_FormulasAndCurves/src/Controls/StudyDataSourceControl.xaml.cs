@@ -34,6 +34,30 @@ namespace FormulasAndCurves.Controls
             InitializeComponent();
             tbFormulaName.TextChanged += new TextChangedEventHandler(tbFormulaName_TextChanged);
         }
+
+        /// <summary>
+        /// Offers the fields that go with the new source: the outputs of a known study when the
+        /// text calls one, else the symbol's fields. The picks made so far are kept for the kind
+        /// of source being left.
+        /// </summary>
+        private void tbFormulaName_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            List<string> fieldsSelected = myIsSymbolMode ? mySymbolSelectedFields : myStudySelectedFields;
+            fieldsSelected.Clear();
+            foreach (UIElement fieldElement in RelatedFieldControls)
+            {
+                object selected = fieldElement is ClickableComboBox ? (fieldElement as ClickableComboBox).ComboBox.SelectedItem : (fieldElement as ComboBox)?.SelectedItem;
+                fieldsSelected.Add(selected as string);
+            }
+
+            string text = tbFormulaName.Text.Trim();
+            int paren = text.IndexOf('(');
+            string studyName = paren > 0 ? text.Substring(0, paren).Trim() : null;
+            if (studyName != null && StudyManager.Instance.Studies.ContainsKey(studyName.ToLower()))
+                PopulateStudyFields(studyName);
+            else
+                PopulateSymbolFields(text.Length > 0 ? text : null);
+        }
         private void PopulateSymbolFields(string symbolName)
         {
             List<string> fields = new List<string>();
@@ -59,7 +83,7 @@ namespace FormulasAndCurves.Controls
         {
             List<string> fields = new List<string>();
             myIsSymbolMode = false;
-            fields = FieldNameManager.Instance.GetFieldNames(studyName, FieldTypeHint.Study);
+            fields = FieldNameManager.Instance.GetFieldNames(studyName, FieldTypeHint.Studies);
             SetFields(fields);
         }
 
