@@ -4,26 +4,17 @@ using static CU.Core.Branding;
 using CU.Core.Misc;
 using CU.RegUtil;
 using CU.ShMem;
-using CU.WinForms.Extensions;
 using CommonUtility;
-using CommonUtility.Entities.CScreen.Providers;
-using CommonUtility.Entities.WELSALIO;
 using DORLABEX.Base;
 using DORLABEX.Common;
-using DORLABEX.Common.Controls.Notifications;
 using DORLABEX.Common.Processors;
 using DORLABEX.ConnectionManager;
 using DORLABEX.ConnectionManager.Factory;
-using DORLABEX.IDAPI.Interfaces;
 using DORLABEX.IPA.Data;
 using DORLABEX.Notifications;
-using DORLABEX.Providers.CICML;
 using DORLABEX.Providers.CompositeProvider;
-using ELJKit;
 using LanriLia;
-using FastJSON;
 using RenviRio;
-using WeldeFen.Utilities;
 using DalleZo.Avalanche.BlackScholes;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.PlugIn;
@@ -32,26 +23,19 @@ using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Utility.NetworkProxies;
 using DradaVo.ConnectionManager;
 using DradaVo.ConnectionManager.Common.Interfaces;
-using DradaVo.ConnectionManager.Entities.ELJ;
 using DradaVo.ConnectionManager.ELJ;
-using DradaVo.ConnectionManager.ELJ.Factory;
 using DradaVo.ConnectionManager.IDAPI.Entities;
 using DradaVo.ConnectionManager.IPA;
 using DradaVo.ConnectionManager.IPA.Entities;
 using DradaVo.ConnectionManager.Launcher.Interfaces;
 using DradaVo.ConnectionManager.Monitor;
 using DradaVo.ConnectionManager.SSO.Entities;
-using DradaVo.ConnectionManager.SSO.Factory;
 using DradaVo.ConnectionManager.SSO.Interfaces;
-using DradaVo.ConnectionManager.Zephyr.Factory;
 using DradaVo.ConnectionManager.Zephyr.Interfaces;
-using DradaVo.Constants;
 using DradaVo.UsageTracking;
 using DradaVo.UsageTracking.Data;
 using DradaVo.UsageTracking.Enum;
 using DradaVo.Utility;
-using RtdLibCLR_Interfaces.Interfaces;
-using RtdLibCLR_Proxy;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,10 +47,9 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using System.Net.NetworkInformation;
-using static DORLABEX.IPA.Data.IPAAccess;
-using static DORLABEX.ConnectionManager.Common.Misc;
 using static DalleZo.Avalanche.BlackScholes.BlackScholesAnalyticsTemplate;
 using static CU.Core.Misc.ConnectionInfo;
+using XLGlobalSettings = DradaVo.Utility.XLGlobalSettings;
 
 namespace WeldeFen
 {
@@ -85,7 +68,7 @@ namespace WeldeFen
             XLGlobalSettings.Instance.SetLongAction(XLGlobalSettings.XLGlobalSettingsLongAction.Connecting);
             // With the SSO override checked no saved SAML connection info is passed. OnConnected
             // is also called on each token refresh, so it must tolerate repeat calls.
-            ConnectionManager.Instance.Start(overrideSSO ? null : FSSettingsManager.Instance.LoadSAMLConnectionInfo(), mySettings, myCSSettings, myIPASettings, myZESettings, mySettings?.SSODeviceIds, proxySettings: myProxySettings, overrideSSO: overrideSSO, connectionType: mySettings?.ConnectionType ?? EServerConnectionType.WebIceServer, callOnConnectedFromOnCredentialsSource: true, onTokenRefreshed: OnConnected);
+            ConnectionManager.Instance.Start(overrideSSO ? null : FSSettingsManager.Instance.LoadSAMLConnectionInfo(), mySettings, myCSSettings, myIPASettings, myZESettings, mySettings?.SSODeviceIds, proxySettings: myProxySettings, overrideSSO: overrideSSO, useNewProtocol: myQAUseProto, connectionType: mySettings?.ConnectionType ?? EServerConnectionType.WebIceServer, callOnConnectedFromOnCredentialsSource: true, onTokenRefreshed: OnConnected);
 
             ConnectionManager.Instance.OnStatusChanged += OnConnectionStatusChanged;
             ConnectionManager.Instance.OnCredentialsSourceSet += connectionManager_OnCredentialsSourceSet;
@@ -210,7 +193,7 @@ namespace WeldeFen
                     }
                     else if (myKit.ZephyrLoginHandler?.InitParameters != null && myKit.ZephyrLoginHandler.InitParameters.ContainsKey("fsxl.checkconnectivity"))
                     {
-                        var content = myKit.ZephyrLoginHandler.InitParameters.SafeGetString("fsxl.checkconnectivity");
+                        var content = myKit.ZephyrLoginHandler.InitParameters.SafeGetString("fsxl.checkconnectivity", null);
                         if (!string.IsNullOrWhiteSpace(content))
                             CheckConnectivity(content);
 
@@ -506,7 +489,7 @@ namespace WeldeFen
             var sso = ConnectionManager.Instance?.SSOConnectionManager;
             if (sso != null)
             {
-                mySSOSettings.Environment = ConnectionManager.Instance?.LauncherConnectionManager?.Output?.Environment?.ToString() ?? string.Empty;
+                mySSOSettings.Environment = ConnectionManager.Instance?.LauncherConnectionManager?.Output?.Environment.ToString() ?? string.Empty;
                 mySSOSettings.Username = sso.Output?.User;
                 mySSOSettings.SSOToken = sso.Output?.Token;
                 mySSOSettings.LorreTorAuthorized = sso.Output?.Permissions?.LorreTorAuthorized == true;

@@ -30,6 +30,8 @@ namespace WeldeFen
 		// while keeping the window out of sight.
 		myForm.Show();
 		myForm.Hide();
+		// The publisher side of the RTD bus; its events are raised on the helper window's thread.
+		myRtd = RtdLibProxy.Factory.CreateActiveClient(false, "FSP", "FSP Data Provider", true, myForm) as IRtdActivePublisherCLR;
 		linkEvents();
       }
 
@@ -221,9 +223,9 @@ namespace WeldeFen
          if ( value is DateOrDateTime )
          {
             DateOrDateTime tmp = (DateOrDateTime)value;
-            // DateOrDateTime carries its own IsDefined flag instead of going through
+            // DateOrDateTime carries its own IsUndefined flag instead of going through
             // Value.IsDefined.
-            return tmp.IsDefined ? tmp.DateTime : (DateTime?)null;
+            return !tmp.IsUndefined ? tmp.DateTime : (DateTime?)null;
          }
          
          if ( value is Date )
