@@ -87,24 +87,24 @@ namespace UI.BondAnalytics
                                         ? System.Windows.WindowStartupLocation.CenterScreen
                                         : System.Windows.WindowStartupLocation.CenterOwner;
 
-            fieldSideBar.LoadFavouritesSideBar(ItemType.IpaField, null, DragDropFormat.IPAField.ToString(),
-                                             DragDropFormat.IPAFieldItem.ToString());
+            fieldSideBar.LoadFavouritesSideBar(ItemType.Field, null, DragDropFormat.FieldSideBar.ToString(),
+                                             DragDropFormat.FieldContainer.ToString());
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
 
-            fieldContainer.LoadItemContainer(ItemType.IpaField, DragDropFormat.IPAFieldItem.ToString(),
-                                          DragDropFormat.IPAField.ToString(), false, false, false);
-            fieldSearch.LoadItemSearch(ItemType.IpaField, SearchFieldCallback, true, true, false);
+            fieldContainer.LoadItemContainer(ItemType.Field, DragDropFormat.FieldContainer.ToString(),
+                                          DragDropFormat.FieldSideBar.ToString(), false, false, false);
+            fieldSearch.LoadItemSearch(ItemType.Field, SearchFieldCallback, true, true, false);
             fieldSearch.AddData += AddFieldData;
             fieldSearch.SetAutoSuggestData += SetAutoSuggestFieldData;
 
             symbolSideBar.LoadFavouritesSideBar(ItemType.Symbol, null,
-                                             DragDropFormat.FullDefinition.ToString(),
-                                             DragDropFormat.FullDefinitionItem.ToString());
+                                             DragDropFormat.SymbolSideBar.ToString(),
+                                             DragDropFormat.SymbolContainer.ToString());
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
 
-            symbolContainerBA.LoadItemContainerBA(DragDropFormat.FullDefinitionItem.ToString(),
-                                                  DragDropFormat.FullDefinition.ToString());
+            symbolContainerBA.LoadItemContainerBA(DragDropFormat.SymbolContainer.ToString(),
+                                                  DragDropFormat.SymbolSideBar.ToString());
             // This is subscribed before SetData, so symbols loaded from the parameters also raise
             // SymbolDataChanged.
             symbolContainerBA.ItemList.CollectionChanged += SymbolDataChanged;

@@ -73,10 +73,10 @@ namespace UI.BondCurves {
             }
             UI.Common.Controls.ItemRow.DefaultRowItemsFileName = defaultFieldsFileName;
             UI.Common.Controls.ItemRow.ResetDefaultRowItems = this.resetDefaultFields;
-            this.symbolSideBar.LoadFavouritesSideBar(UI.Common.Data.ItemType.Symbol, null, UI.Common.Data.DragDropFormat.FavouriteItem.ToString(), UI.Common.Data.DragDropFormat.SymbolSearchItem.ToString(), null);
+            this.symbolSideBar.LoadFavouritesSideBar(UI.Common.Data.ItemType.Symbol, null, UI.Common.Data.DragDropFormat.SymbolSideBar.ToString(), UI.Common.Data.DragDropFormat.SymbolContainer.ToString(), null);
             this.symbolSideBar.ShowDescriptionMode = RepoDocUtils.RepoDocUtils.ResourceIdMode.ShortName;
             this.symbolSideBar.SelectedItemDoubleClick += new System.EventHandler<UI.Common.Interfaces.SelectedItemEventArgs>(this.FavouritesSideBar_SelectedItemDoubleClick);
-            this.symbolRowContainer.LoadItemRowContainer(UI.Common.Data.ItemType.Symbol, UI.Common.Data.DragDropFormat.SymbolSearchItem.ToString(), UI.Common.Data.DragDropFormat.FavouriteItem.ToString(), defaultFieldsFileName, this.resetDefaultFields, false);
+            this.symbolRowContainer.LoadItemRowContainer(UI.Common.Data.ItemType.Symbol, UI.Common.Data.DragDropFormat.SymbolContainer.ToString(), UI.Common.Data.DragDropFormat.SymbolSideBar.ToString(), defaultFieldsFileName, this.resetDefaultFields, false);
             this.symbolRowContainer.FieldType = UI.Common.Data.FieldType.BondCurve;
             this.symbolRowContainer.ItemButtonWidth = 268;
             this.symbolRowContainer.ItemTextWidth = 235;
@@ -378,7 +378,7 @@ namespace UI.BondCurves {
                 fields.AppendRange(symbolRowContainer.ItemRowList[i].ItemList.GetAllNames().ToArray());
                 parameters.CurveFieldsList.Append(fields);
             }
-            if (this.parameters.Base.ShowNA.Value || this.parameters.Fill.Value == DORLABEX.Base.Enums.EFill.EDLNA) {
+            if (this.parameters.Base.ShowNA.Value || this.parameters.Fill.Value == DORLABEX.Base.Enums.EFill.ShowNA) {
                 this.parameters.Base.ShowNA.Value = true;
                 this.parameters.Fill.Clear();
             } 

@@ -237,17 +237,17 @@ public partial class DataPointControl : UserControl
         // Setup interval combobox control
         cbInterval.ItemsSource = new Dictionary<EAggregation, string>
                                         {
-                                            { EAggregation.Seconds, "Seconds" },
-                                            { EAggregation.Minutes, "Minutes" },
-                                            { EAggregation.Hours, "Hours" },
-                                            { EAggregation.Days, "Days" },
-                                            { EAggregation.Weeks, "Weeks" },
-                                            { EAggregation.WeeksAverage, "Weeks Avg" },
-                                            { EAggregation.Months, "Months" },
-                                            { EAggregation.MonthsAverage, "Months Avg" },
+                                            { EAggregation.Second, "Seconds" },
+                                            { EAggregation.Minute, "Minutes" },
+                                            { EAggregation.Hour, "Hours" },
+                                            { EAggregation.Day, "Days" },
+                                            { EAggregation.Week, "Weeks" },
+                                            { EAggregation.WeekAvg, "Weeks Avg" },
+                                            { EAggregation.Month, "Months" },
+                                            { EAggregation.MonthAvg, "Months Avg" },
                                         };
         cbInterval.SelectedValuePath = "Key";
-        cbInterval.SelectedValue = EAggregation.Seconds;
+        cbInterval.SelectedValue = EAggregation.Second;
         cbInterval.SelectionChanged += cbInterval_SelectionChanged;
         // The minute count only applies to Minutes aggregation, which is not the initial
         // selection.
@@ -319,7 +319,7 @@ public partial class DataPointControl : UserControl
         }
 
         // Don't enable fill for 'Seconds' aggregation
-        cbFill.IsEnabled = (EAggregation)cbInterval.SelectedValue != EAggregation.Seconds;
+        cbFill.IsEnabled = (EAggregation)cbInterval.SelectedValue != EAggregation.Second;
     }
 
     /// <summary>
@@ -546,7 +546,7 @@ public partial class DataPointControl : UserControl
         string tmpSymbol = symbolSearch.GetText();
         // Falls back to Seconds when nothing is selected or the selection is not an EAggregation,
         // so the cache key is always defined.
-        EAggregation tmpAggregation = cbInterval.SelectedValue is EAggregation agg ? agg : EAggregation.Seconds;
+        EAggregation tmpAggregation = cbInterval.SelectedValue is EAggregation agg ? agg : EAggregation.Second;
         EDPTimeType tmpTimeType = TimeType;
 
         // The cache is reused only when it is non-empty and symbol, aggregation and time type all
@@ -604,7 +604,7 @@ public partial class DataPointControl : UserControl
         string tmpDataPattern = System.Globalization.DateTimeFormatInfo.CurrentInfo.FullDateTimePattern;
 
         // Only remove seconds when not having the seconds selected
-        if (tmpDataPattern.Contains(":ss") && tmpAggrregation != EAggregation.Seconds)
+        if (tmpDataPattern.Contains(":ss") && tmpAggrregation != EAggregation.Second)
         {
             // Splitting on ":ss" and rejoining with a space removes the seconds from the culture's
             // full pattern, e.g. "h:mm:ss tt" becomes "h:mm tt".
@@ -614,14 +614,14 @@ public partial class DataPointControl : UserControl
         dtpStartTime.FormatString = tmpDataPattern;
         // Intraday aggregations show date and time with the pattern above; longer ones show only
         // the date.
-        dtpStartTime.Format = tmpAggrregation is EAggregation.Minutes or EAggregation.Hours or EAggregation.Seconds ? DateTimeFormat.Custom : DateTimeFormat.LongDate;
+        dtpStartTime.Format = tmpAggrregation is EAggregation.Minute or EAggregation.Hour or EAggregation.Second ? DateTimeFormat.Custom : DateTimeFormat.LongDate;
 
-        bMinutes.Visibility = nudMinutes.Visibility = tmpAggrregation == EAggregation.Minutes ? Visibility.Visible : Visibility.Collapsed;
+        bMinutes.Visibility = nudMinutes.Visibility = tmpAggrregation == EAggregation.Minute ? Visibility.Visible : Visibility.Collapsed;
         // Every interval change resets the minute count to 1, the control's minimum.
         nudMinutes.Value = 1;
 
         // Only allow fill if aggregation is other than seconds or other than index
-        cbFill.IsEnabled = tmpAggrregation != EAggregation.Seconds || !btnIndex.IsChecked.GetValueOrDefault();
+        cbFill.IsEnabled = tmpAggrregation != EAggregation.Second || !btnIndex.IsChecked.GetValueOrDefault();
 
         if (!myIsBulkUpdating)
         {

@@ -81,7 +81,7 @@ namespace UI.FormulaBuilder
             // When formatting is off, precision is still stored, as 3, so the saved value is never
             // the control's possibly null DecimalPlaces.
             data.Base.Precision.Set(parametersOutput.FormatDecimals ? parametersOutput.DecimalPlaces.Value : 3);
-            data.Base.ShowNA.Set(parametersData.Fill == EFill._NA_);
+            data.Base.ShowNA.Set(parametersData.Fill == EFill.ShowNA);
             data.Fill.Set(parametersData.Fill);
             data.TimelineMerge.Set(parametersData.TimelineMerge);
             data.Base.IsSnapshot.Set(parametersData.Snapshot);
@@ -89,10 +89,10 @@ namespace UI.FormulaBuilder
             data.StartPeriod.RangeType.Set(parametersTime.FromRangeType);
             // A time is kept only for Date ranges. Other range types store DateTime.MinValue, so a
             // stale date picked earlier is not saved.
-            data.StartPeriod.Time.Set(parametersTime.FromRangeType == ETimeRangeType.Date ? parametersTime.FromTime : DateTime.MinValue);
+            data.StartPeriod.Time.Set(parametersTime.FromRangeType == ETimeRangeType.Fixed ? parametersTime.FromTime : DateTime.MinValue);
 
             data.EndPeriod.RangeType.Set(parametersTime.ToRangeType);
-            data.EndPeriod.Time.Set(parametersTime.ToRangeType == ETimeRangeType.Date ? parametersTime.ToTime : DateTime.MinValue);
+            data.EndPeriod.Time.Set(parametersTime.ToRangeType == ETimeRangeType.Fixed ? parametersTime.ToTime : DateTime.MinValue);
 
             data.AutomaticRefresh.Set(parametersTime.AutomaticRefresh);
 
@@ -161,7 +161,7 @@ namespace UI.FormulaBuilder
             parametersOutput.DecimalPlaces = data.Base.Precision.Value;
             // ShowNA takes precedence over the stored fill, so data with ShowNA set always reopens
             // with the NA fill. GetData writes ShowNA from the same choice.
-            parametersData.Fill = data.Base.ShowNA.Value ? EFill._NA_ : data.Fill.Value;
+            parametersData.Fill = data.Base.ShowNA.Value ? EFill.ShowNA : data.Fill.Value;
             parametersData.TimelineMerge = data.TimelineMerge.Value;
             parametersData.Snapshot = data.Base.IsSnapshot.Value;
             
@@ -171,17 +171,17 @@ namespace UI.FormulaBuilder
             // to 0 before Abs is called. Example: a stored -5 becomes 5 in the control.
             parametersTime.FromDelta = data.StartPeriod.Delta.Value > Int32.MinValue ? Math.Abs(data.StartPeriod.Delta.Value) : 0;
             parametersTime.FromBars = data.StartPeriod.Bars.Value; 
-            parametersTime.IsFromDate = data.StartPeriod.RangeType.Value == ETimeRangeType.Date;
+            parametersTime.IsFromDate = data.StartPeriod.RangeType.Value == ETimeRangeType.Fixed;
             // int.MinValue in Bars means "no bar count". Only then is the period relative to
             // another period or to now, or equal to now itself.
             if (parametersTime.FromBars == Int32.MinValue)
             {
-                if (data.StartPeriod.RangeType.Value == ETimeRangeType.OtherPeriod)
+                if (data.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                 {
                     parametersTime.IsFromRelativeToOther = true;
                 }
 
-                if (data.StartPeriod.RangeType.Value == ETimeRangeType.Now)
+                if (data.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                 {
                     parametersTime.IsFromRelativeToNow = true;
                 }
@@ -198,15 +198,15 @@ namespace UI.FormulaBuilder
             parametersTime.ToUnit = data.EndPeriod.Unit.Value;
             parametersTime.ToDelta = data.EndPeriod.Delta.Value > Int32.MinValue ? Math.Abs(data.EndPeriod.Delta.Value) : 0;
             parametersTime.ToBars = data.EndPeriod.Bars.Value;
-            parametersTime.IsToDate = data.EndPeriod.RangeType.Value == ETimeRangeType.Date;
+            parametersTime.IsToDate = data.EndPeriod.RangeType.Value == ETimeRangeType.Fixed;
             if (parametersTime.ToBars == Int32.MinValue)
             {
-                if (data.EndPeriod.RangeType.Value == ETimeRangeType.OtherPeriod)
+                if (data.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                 {
                     parametersTime.IsToRelativeToOther = true;
                 }
 
-                if (data.EndPeriod.RangeType.Value == ETimeRangeType.Now)
+                if (data.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                 {
                     parametersTime.IsToRelativeToNow = true;
                 }

@@ -52,8 +52,8 @@ namespace UI.FormulaBuilder
         /// Rows dragged out of this grid carry _dragFormat. Items dragged from the side bar carry
         /// _dropFormat.
         /// </summary>
-        private readonly string _dragFormat = DragDropFormat.DragFormula.ToString();
-        private readonly string _dropFormat = DragDropFormat.SidebarDragItem.ToString();
+        private readonly string _dragFormat = DragDropFormat.FormulaContiner.ToString();
+        private readonly string _dropFormat = DragDropFormat.FormulaSideBar.ToString();
         private bool _canDrag;
         private bool isCtrlPressed;
 

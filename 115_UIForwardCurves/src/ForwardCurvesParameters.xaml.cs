@@ -82,7 +82,7 @@ namespace UI.ForwardCurves
 
 			// ShowNA mirrors the NA fill choice, and SetData gives ShowNA priority over the stored
 			// Fill value, so the two stay consistent across a round trip.
-			data.Base.ShowNA.Set(parametersData.Fill == EFill.NA);
+			data.Base.ShowNA.Set(parametersData.Fill == EFill.ShowNA);
 
 			data.Fill.Set(parametersData.Fill);
 			data.TimelineMerge.Set(parametersData.TimelineMerge);
@@ -91,10 +91,10 @@ namespace UI.ForwardCurves
 
 			data.StartPeriod.RangeType.Set(parametersTime.FromRangeType);
 			// Times are only kept for Date ranges; other range types store DateTime.MinValue.
-			data.StartPeriod.Time.Set(parametersTime.FromRangeType == ETimeRangeType.Date ? parametersTime.FromTime : DateTime.MinValue);
+			data.StartPeriod.Time.Set(parametersTime.FromRangeType == ETimeRangeType.Fixed ? parametersTime.FromTime : DateTime.MinValue);
 
 			data.EndPeriod.RangeType.Set(parametersTime.ToRangeType);
-			data.EndPeriod.Time.Set(parametersTime.ToRangeType == ETimeRangeType.Date ? parametersTime.ToTime : DateTime.MinValue);
+			data.EndPeriod.Time.Set(parametersTime.ToRangeType == ETimeRangeType.Fixed ? parametersTime.ToTime : DateTime.MinValue);
 
 			data.AutomaticRefresh.Set(parametersTime.AutomaticRefresh);
 			data.AggregationCount.Set(parametersTime.OutputGranularity);
@@ -171,7 +171,7 @@ namespace UI.ForwardCurves
 
 			if (data.Base.ShowNA.Value)
 			{
-				parametersData.Fill = EFill.NA;
+				parametersData.Fill = EFill.ShowNA;
 			}
 			else
 			{
@@ -186,16 +186,16 @@ namespace UI.ForwardCurves
 			// OverflowException.
 			parametersTime.FromDelta = data.StartPeriod.Delta.Value > int.MinValue ? Math.Abs(data.StartPeriod.Delta.Value) : 0;
 			parametersTime.FromBars = data.StartPeriod.Bars.Value;
-			parametersTime.IsFromDate = data.StartPeriod.RangeType.Value == ETimeRangeType.Date;
+			parametersTime.IsFromDate = data.StartPeriod.RangeType.Value == ETimeRangeType.Fixed;
 
 			// The Now and relative radio states are only restored when no bar count was saved;
 			// with a bar count the bar setting alone decides the start.
 			if (parametersTime.FromBars == int.MinValue)
 			{
-				if (data.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToReference)
+				if (data.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
 					parametersTime.IsFromRelativeToOther = true;
 
-				if (data.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToNow)
+				if (data.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
 					parametersTime.IsFromRelativeToNow = true;
 
 				if (!parametersTime.IsFromDate)
@@ -213,14 +213,14 @@ namespace UI.ForwardCurves
 			// overflow on it.
 			parametersTime.ToDelta = data.EndPeriod.Delta.Value > int.MinValue ? Math.Abs(data.EndPeriod.Delta.Value) : 0;
 			parametersTime.ToBars = data.EndPeriod.Bars.Value;
-			parametersTime.IsToDate = data.EndPeriod.RangeType.Value == ETimeRangeType.Date;
+			parametersTime.IsToDate = data.EndPeriod.RangeType.Value == ETimeRangeType.Fixed;
 
 			if (parametersTime.ToBars == int.MinValue)
 			{
-				if (data.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToReference)
+				if (data.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
 					parametersTime.IsToRelativeToOther = true;
 
-				if (data.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToNow)
+				if (data.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
 					parametersTime.IsToRelativeToNow = true;
 
 				if (!parametersTime.IsToDate)

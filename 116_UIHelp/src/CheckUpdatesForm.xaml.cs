@@ -344,7 +344,7 @@ namespace UI.Help
             _notifySettingsChanged = true;
          }
 
-         SendCommandToPublisher( EExternalCommand.AutoUpdateSettingsChanged);
+         SendCommandToPublisher( EExternalCommand.EECAutoUpdateSettingsChanged);
          _notifySettingsChanged = false;
       }
 
@@ -456,7 +456,7 @@ namespace UI.Help
             SaveAutoUpdateSettings();
             NotifySettingsChanged();
          }
-         SendCommandToPublisher( EExternalCommand.AutoUpdateStartManually);
+         SendCommandToPublisher( EExternalCommand.EECStartAutoUpdate);
          _checkForUpdateStarted = false;
       }
 

@@ -271,7 +271,7 @@ namespace UI.Managers
         {
             if (ReadExcelData())
             {
-                return _params.CurvesType.Value == EDLCurvesTypeID.DL_CURVES_TYPE_BOND_CURVES;
+                return _params.CurvesType.Value == EDLCurvesTypeID.BCA;
             }
             return isBondCurvesWidgetClicked;
         }
@@ -282,7 +282,7 @@ namespace UI.Managers
         /// </summary>
         protected override void DoAfterParametersCreated(ParamsType parameters)
         {
-            parameters.CurvesType.Set(EDLCurvesTypeID.DL_CURVES_TYPE_BOND_CURVES);
+            parameters.CurvesType.Set(EDLCurvesTypeID.BCA);
             parameters.Title.Set("Bond Curves Analysis");
             parameters.BondCurvesAggregation.Set(EBondCurvesAggregation.DL_BONDCURVES_SINGLE_MONTH);
         }
@@ -292,7 +292,7 @@ namespace UI.Managers
         /// </summary>
         protected override CU.ShMem.INodeSvc ConstructActiveService()
         {
-            if (_params.CurvesType.Value != EDLCurvesTypeID.DL_CURVES_TYPE_BOND_CURVES)
+            if (_params.CurvesType.Value != EDLCurvesTypeID.BCA)
             {
                 return null;
             }
@@ -359,7 +359,7 @@ namespace UI.Managers
         {
             // Non-bond-curve requests complete at once. refreshDone is still invoked through the
             // node so callers are always notified.
-            if (xlParams.CurvesType.Value != EDLCurvesTypeID.DL_CURVES_TYPE_BOND_CURVES)
+            if (xlParams.CurvesType.Value != EDLCurvesTypeID.BCA)
             {
                 CU.ShMem.Node.Instance.Invoke(refreshDone);
             }
@@ -438,7 +438,7 @@ namespace UI.Managers
                 // Merge-last-contract results have their timestamps converted to local time. They
                 // are also always emitted newest first, regardless of Sort.
                 bool toLocal = rq.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
-                bool reverse = rq.Sort.Value == ESortDirection.SD_DESCENDING || rq.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
+                bool reverse = rq.Sort.Value == ESortDirection.Descending || rq.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
                 for (UInt32 rowIdx = 0; rowIdx < rpView.RowCount; ++rowIdx)
                 {
                     // With reverse set and RowCount 5, output row 0 takes key 4. The key order is
@@ -524,7 +524,7 @@ namespace UI.Managers
 
             var timeline = new DateTime[rpView.RowCount];
             bool toLocal = _params.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
-            bool reverse = _params.Sort.Value == ESortDirection.SD_DESCENDING || _params.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
+            bool reverse = _params.Sort.Value == ESortDirection.Descending || _params.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
             for (UInt32 rowIdx = 0; rowIdx < rpView.RowCount; ++rowIdx)
             {
                 timeline[rowIdx] = (toLocal ?

@@ -30,7 +30,7 @@ namespace UI.Managers
         protected override INodeSvc ConstructActiveService()
         {
             // Only the forward-curves type gets an active service; any other type returns null.
-            return ((_params.CurvesType.Value == EDLCurvesTypeID.eForwardCurves)) ?
+            return ((_params.CurvesType.Value == EDLCurvesTypeID.FC)) ?
                 new ForwardCurvesTableSvc(_params, OnSnapshotReply, OnSnapshotProgressInfo) :
                 null;
         }
@@ -63,7 +63,7 @@ namespace UI.Managers
         public override void Refresh(XLForwardCurvesParams xlParams, XLPosition cellPosition, Action refreshDone)
         {
             // Other curve types finish the refresh at once, so the caller's callback still runs.
-            if (xlParams.CurvesType.Value != EDLCurvesTypeID.eForwardCurves)
+            if (xlParams.CurvesType.Value != EDLCurvesTypeID.FC)
             {
                 Node.Instance.Invoke(refreshDone, null);
                 return;
@@ -133,8 +133,8 @@ namespace UI.Managers
 
             // Only intraday aggregations are converted to local time; daily and coarser keys are
             // written unchanged so that their dates are not shifted.
-            var needToConvertIntradayKeys = (_params.AggregationType.Value == EAggregation.Minutes ||
-                                             _params.AggregationType.Value == EAggregation.Hours ||
+            var needToConvertIntradayKeys = (_params.AggregationType.Value == EAggregation.Minute ||
+                                             _params.AggregationType.Value == EAggregation.Hour ||
                                              _params.AggregationType.Value == EAggregation.MinTick);
 
             for (int i = 0; i < replyView.RowCount; i++)

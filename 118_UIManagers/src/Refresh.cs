@@ -119,10 +119,10 @@ namespace UI.Managers
                     var xlService = (TXLService)Activator.CreateInstance(typeof(TXLService), context);
                     switch (type)
                     {
-                        case ERefreshType.Workbook:
+                        case ERefreshType.RefreshWorkbook:
                             bGet = xlService.ReadWorkbook(wb, out paramsToRest);
                             break;
-                        case ERefreshType.Selection:
+                        case ERefreshType.RefreshSelection:
                             bGet = xlService.ReadSelection(out paramsToRest);
                             break;
                         default:

@@ -332,9 +332,9 @@ namespace UI.Managers
                     // Absolute bounds, or a relative end with zero delta, cut the year down to the
                     // chosen month and day range. The range wraps back a year when the end comes
                     // before the start, and 29 Feb is always kept.
-                    if (startPeriod.RangeType.Value == ETimeRangeType.Absolute)
+                    if (startPeriod.RangeType.Value == ETimeRangeType.Fixed)
                     {
-                        if (endPeriod.RangeType.Value == ETimeRangeType.Absolute ||
+                        if (endPeriod.RangeType.Value == ETimeRangeType.Fixed ||
                             (endPeriod.RangeType.Value == ETimeRangeType.Relative && endPeriod.Delta.Value == 0)
                             )
                         {

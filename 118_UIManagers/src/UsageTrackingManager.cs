@@ -95,7 +95,7 @@ namespace UI.Managers
                     return "I" + aggMinutes.ToString();
                 case EAggregation.Month:
                     return "M";
-                case EAggregation.MonthlyAverage:
+                case EAggregation.MonthAvg:
                     return "MA";
                 case EAggregation.Quarter:
                     return "Q";
@@ -103,7 +103,7 @@ namespace UI.Managers
                     return "S";
                 case EAggregation.Week:
                     return "W";
-                case EAggregation.WeeklyAverage:
+                case EAggregation.WeekAvg:
                     return "WA";
                 case EAggregation.Year:
                     return "Y";

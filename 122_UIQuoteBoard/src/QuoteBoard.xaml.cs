@@ -101,19 +101,19 @@ namespace UI.QuoteBoard
             Owner = owner;
             WindowStartupLocation = Owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen;
 
-            fieldSideBar.LoadFavouritesSideBar(ItemType.FIELD, null, DragDropFormat.ITEM_CONTAINER_FIELD.ToString(), DragDropFormat.FIELD_ITEM.ToString());
+            fieldSideBar.LoadFavouritesSideBar(ItemType.Field, null, DragDropFormat.FieldSideBar.ToString(), DragDropFormat.FieldContainer.ToString());
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
-            fieldContainer.LoadItemContainer(ItemType.FIELD, DragDropFormat.FIELD_ITEM.ToString(), DragDropFormat.ITEM_CONTAINER_FIELD.ToString());
-            fieldSearch.LoadItemSearch(ItemType.FIELD, SearchFieldCallback, true, true);
+            fieldContainer.LoadItemContainer(ItemType.Field, DragDropFormat.FieldContainer.ToString(), DragDropFormat.FieldSideBar.ToString());
+            fieldSearch.LoadItemSearch(ItemType.Field, SearchFieldCallback, true, true);
             fieldSearch.AddData += AddFieldData;
             fieldSearch.SetAutoSuggestData += SetAutoSuggestFieldData;
 
-            symbolSideBar.LoadFavouritesSideBar(ItemType.SYMBOL, null, DragDropFormat.ITEM_CONTAINER_SYMBOL.ToString(), DragDropFormat.SYMBOL_ITEM.ToString());
+            symbolSideBar.LoadFavouritesSideBar(ItemType.Symbol, null, DragDropFormat.SymbolSideBar.ToString(), DragDropFormat.SymbolContainer.ToString());
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
-            symbolContainer.LoadItemContainer(ItemType.SYMBOL, DragDropFormat.SYMBOL_ITEM.ToString(), DragDropFormat.ITEM_CONTAINER_SYMBOL.ToString());
+            symbolContainer.LoadItemContainer(ItemType.Symbol, DragDropFormat.SymbolContainer.ToString(), DragDropFormat.SymbolSideBar.ToString());
             symbolContainer.DataChanged += SymbolDataChanged;
-            symbolSearch.LoadItemSearch(ItemType.SYMBOL, SearchSymbolCallback, true, true);
+            symbolSearch.LoadItemSearch(ItemType.Symbol, SearchSymbolCallback, true, true);
             symbolSearch.AddData += AddSymbolData;
             symbolSearch.SetAutoSuggestData += SetAutoSuggestSymbolData;
             
@@ -133,19 +133,19 @@ namespace UI.QuoteBoard
             Owner = owner;
             WindowStartupLocation = Owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen;
 
-            fieldSideBar.LoadFavouritesSideBar(ItemType.FIELD, null, DragDropFormat.ITEM_CONTAINER_FIELD.ToString(), DragDropFormat.FIELD_ITEM.ToString());
+            fieldSideBar.LoadFavouritesSideBar(ItemType.Field, null, DragDropFormat.FieldSideBar.ToString(), DragDropFormat.FieldContainer.ToString());
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
-            fieldContainer.LoadItemContainer(ItemType.FIELD, DragDropFormat.FIELD_ITEM.ToString(), DragDropFormat.ITEM_CONTAINER_FIELD.ToString());
-            fieldSearch.LoadItemSearch(ItemType.FIELD, SearchFieldCallback, true, true);
+            fieldContainer.LoadItemContainer(ItemType.Field, DragDropFormat.FieldContainer.ToString(), DragDropFormat.FieldSideBar.ToString());
+            fieldSearch.LoadItemSearch(ItemType.Field, SearchFieldCallback, true, true);
             fieldSearch.AddData += AddFieldData;
             fieldSearch.SetAutoSuggestData += SetAutoSuggestFieldData;
 
-            symbolSideBar.LoadFavouritesSideBar(ItemType.SYMBOL, null, DragDropFormat.ITEM_CONTAINER_SYMBOL.ToString(), DragDropFormat.SYMBOL_ITEM.ToString());
+            symbolSideBar.LoadFavouritesSideBar(ItemType.Symbol, null, DragDropFormat.SymbolSideBar.ToString(), DragDropFormat.SymbolContainer.ToString());
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
-            symbolContainer.LoadItemContainer(ItemType.SYMBOL, DragDropFormat.SYMBOL_ITEM.ToString(), DragDropFormat.ITEM_CONTAINER_SYMBOL.ToString());
+            symbolContainer.LoadItemContainer(ItemType.Symbol, DragDropFormat.SymbolContainer.ToString(), DragDropFormat.SymbolSideBar.ToString());
             symbolContainer.DataChanged += SymbolDataChanged;
-            symbolSearch.LoadItemSearch(ItemType.SYMBOL, SearchSymbolCallback, true, true);
+            symbolSearch.LoadItemSearch(ItemType.Symbol, SearchSymbolCallback, true, true);
             symbolSearch.AddData += AddSymbolData;
             symbolSearch.SetAutoSuggestData += SetAutoSuggestSymbolData;
 

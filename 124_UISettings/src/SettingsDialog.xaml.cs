@@ -210,9 +210,9 @@ namespace UI.Settings
             }
 
             // Any ProxyType other than the two named ones is shown as a specific proxy.
-            if (x.ProxyType == EHPType.UseSystemSettings)
+            if (x.ProxyType == EHPType.EHPTUseSystem)
                 rbProxyUseSystemSettings.IsChecked = true;
-            else if (x.ProxyType == EHPType.NoProxy)
+            else if (x.ProxyType == EHPType.EHPTBypasss)
                 rbProxyBypass.IsChecked = true;
             else
                 rbProxyUseSpecific.IsChecked = true;
@@ -221,9 +221,9 @@ namespace UI.Settings
             tbProxyPort.Text = x.ProxyPort.ToString();
 
             // Any CredentialsType other than the two named ones is shown as specific credentials.
-            if (x.CredentialsType == EHPCredentials.DefaultCredentials)
+            if (x.CredentialsType == EHPCredentials.EHPCUseDefault)
                 rbProxyUseDefaultCredentials.IsChecked = true;
-            else if (x.CredentialsType == EHPCredentials.NetworkCredentials)
+            else if (x.CredentialsType == EHPCredentials.EHPCUseNetwork)
                 rbProxyUseNetworkCredentials.IsChecked = true;
             else
                 rbProxyUseSpecificCredentials.IsChecked = true;
@@ -496,7 +496,7 @@ namespace UI.Settings
                     // ends only on Pass, which saves the credentials, or when the user cancels
                     // either dialog. Every failure, including a demand for another code, shows a
                     // message and asks again.
-                    if (conValDialog.TestResult == EConnectionTestResult.TFACodeRequired)
+                    if (conValDialog.TestResult == EConnectionTestResult.ECTRRequireTFACode)
                     {
                         TFADialog tfaDiag;
                         while (true)
@@ -529,7 +529,7 @@ namespace UI.Settings
 
                             if (!dialogResult.Value) return false;
 
-                            if (oTestRes.TestResult == EConnectionTestResult.Pass)
+                            if (oTestRes.TestResult == EConnectionTestResult.ECTRSuccess)
                             {
                                 handleSuccessfulTest(oTestRes.SSOAttributes);
                                 return true;
@@ -537,14 +537,14 @@ namespace UI.Settings
 
                             switch (oTestRes.TestResult)
                             {
-                                case EConnectionTestResult.ServerError:
-                                case EConnectionTestResult.ConnectionError:
+                                case EConnectionTestResult.ECTRError:
+                                case EConnectionTestResult.ECTRNetworkError:
                                     MessageBoxEx.Show(this, "Unable to establish connection" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
-                                case EConnectionTestResult.InvalidCredentials:
+                                case EConnectionTestResult.ECTRInvalidParameters:
                                     MessageBoxEx.Show(this, "Invalid Parameters" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
-                                case EConnectionTestResult.TFACodeRequired:
+                                case EConnectionTestResult.ECTRRequireTFACode:
                                     MessageBoxEx.Show(this, "Another TFA Code Required" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
                                 default:
@@ -555,7 +555,7 @@ namespace UI.Settings
                             }
                         }
                     }
-                    else if (conValDialog.TestResult == EConnectionTestResult.Pass)
+                    else if (conValDialog.TestResult == EConnectionTestResult.ECTRSuccess)
                     {
                         handleSuccessfulTest(conValDialog.SSOAttributes);
                         return true;
@@ -566,11 +566,11 @@ namespace UI.Settings
                         // and the method returns false.
                         switch (conValDialog.TestResult)
                         {
-                            case EConnectionTestResult.ServerError:
-                            case EConnectionTestResult.ConnectionError:
+                            case EConnectionTestResult.ECTRError:
+                            case EConnectionTestResult.ECTRNetworkError:
                                 MessageBoxEx.Show(this, "Unable to establish connection" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
-                            case EConnectionTestResult.InvalidCredentials:
+                            case EConnectionTestResult.ECTRInvalidParameters:
                                 MessageBoxEx.Show(this, "Invalid Parameters" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
                             default:
@@ -1123,7 +1123,7 @@ namespace UI.Settings
             if (chkUseZE.IsChecked.Value)
                 FSSettingsManager.Instance.TestZEConnectionAsync(tbZEUsername.Text, tbZEPassword.Password, tbZECompanyURL.Text, tbZEQueryURL.Text, "SettingsDialog");
             else
-                Instance_ZEConnectionTested(EConnectionTestResult.Pass, "SettingsDialog", null, null);
+                Instance_ZEConnectionTested(EConnectionTestResult.ECTRSuccess, "SettingsDialog", null, null);
         }
 
         /// <summary>
@@ -1133,12 +1133,12 @@ namespace UI.Settings
         /// </summary>
         private void Instance_ZEConnectionTested(EConnectionTestResult testResult, string userKey, string message, Dictionary<string, string> dummy)
         {
-            if (testResult == EConnectionTestResult.Pass)
+            if (testResult == EConnectionTestResult.ECTRSuccess)
             {
                 SetPublisherRestartingZE();
                 SaveZECredentials();
             }
-            else if (testResult == EConnectionTestResult.InvalidCredentials)
+            else if (testResult == EConnectionTestResult.ECTRInvalidParameters)
             {
                 EnableConnectionControls(true);
                 MessageBox.Show(this, "Invalid credentials", "Error");
@@ -1198,11 +1198,11 @@ namespace UI.Settings
         {
             var p = ProxySettings.CreateDefault();
 
-            p.ProxyType = EHPType.UseSystemSettings;
+            p.ProxyType = EHPType.EHPTUseSystem;
             if ((bool)rbProxyBypass.IsChecked)
-                p.ProxyType = EHPType.NoProxy;
+                p.ProxyType = EHPType.EHPTBypasss;
             else if ((bool)rbProxyUseSpecific.IsChecked)
-                p.ProxyType = EHPType.SpecificProxy;
+                p.ProxyType = EHPType.EHPTUseSpecific;
 
             if (!string.IsNullOrWhiteSpace(tbProxyAddress.Text))
             {
@@ -1220,18 +1220,18 @@ namespace UI.Settings
                     tbProxyPort.Text = 80.ToString();
                 }
             }
-            else if (p.ProxyType == EHPType.SpecificProxy)
+            else if (p.ProxyType == EHPType.EHPTUseSpecific)
             {
                 // No fallback, either no proxy or use system settings
-                p.ProxyType = EHPType.UseSystemSettings;
+                p.ProxyType = EHPType.EHPTUseSystem;
                 rbProxyUseSystemSettings.IsChecked = true;
             }
 
-            p.CredentialsType = EHPCredentials.DefaultCredentials;
+            p.CredentialsType = EHPCredentials.EHPCUseDefault;
             if ((bool)rbProxyUseNetworkCredentials.IsChecked)
-                p.CredentialsType = EHPCredentials.NetworkCredentials;
+                p.CredentialsType = EHPCredentials.EHPCUseNetwork;
             else if ((bool)rbProxyUseSpecificCredentials.IsChecked)
-                p.CredentialsType = EHPCredentials.SpecificCredentials;
+                p.CredentialsType = EHPCredentials.EHPCUseSpecific;
 
             p.ProxyUsername = tbProxyUsername.Text.Trim();
             p.ProxyPassword = tbProxyPassword.Password.Trim();

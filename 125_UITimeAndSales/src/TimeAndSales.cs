@@ -105,19 +105,19 @@ namespace UI.TimeAndSales
             ItemRow.SetAsDefault += SetAsDefaultFields;
             fieldsLoadingTracker.Attach();
             fieldSideBar.LoadFavouritesSideBar(
-                type: ItemType.EDL_AwesomeField,
+                type: ItemType.Field,
                 defaultCategories: null,
-                dragDropFormatToSideBar: nameof(DragDropFormat.EDL_AwesomeField), 
-                dragDropFormatFromSideBar: nameof(DragDropFormat.EDL_Field), 
+                dragDropFormatToSideBar: nameof(DragDropFormat.FieldSideBar), 
+                dragDropFormatFromSideBar: nameof(DragDropFormat.FieldContainer), 
                 mergeFormatToCategory: null);
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
 
             symbolSideBar.LoadFavouritesSideBar(
-                type: ItemType.EDL_Symbol,
+                type: ItemType.Symbol,
                 defaultCategories: null,
-                dragDropFormatToSideBar: nameof(DragDropFormat.EDL_Symbol),
-                dragDropFormatFromSideBar: nameof(DragDropFormat.EDL_FavouriteSymbol),
+                dragDropFormatToSideBar: nameof(DragDropFormat.SymbolSideBar),
+                dragDropFormatFromSideBar: nameof(DragDropFormat.SymbolContainer),
                 mergeFormatToCategory: null);
             symbolSideBar.ShowDescriptionMode =
                 DORLABEX.Common.CommonPluginSettings.CurrentSettings.ShowSymbolsDescription
@@ -126,9 +126,9 @@ namespace UI.TimeAndSales
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
 
             symbolRowContainer.LoadItemRowContainer(
-                type: ItemType.EDL_Symbol,
-                dragDropFormatToTargetRow: DragDropFormat.EDL_FavouriteSymbol.ToString(),
-                dragDropFormatFromTargetRow: DragDropFormat.EDL_Symbol.ToString(),
+                type: ItemType.Symbol,
+                dragDropFormatToTargetRow: DragDropFormat.SymbolContainer.ToString(),
+                dragDropFormatFromTargetRow: DragDropFormat.SymbolSideBar.ToString(),
                 defaultRowItemsFileName: defaultFieldsFileName,
                 resetDefaultRowItems: resetDefaultFields,
                 showClearAllButton: false);
@@ -136,7 +136,7 @@ namespace UI.TimeAndSales
                 DORLABEX.Common.CommonPluginSettings.CurrentSettings.ShowSymbolsDescription
                 ? ItemRow.ShowDescriptionType.FullDescription
                 : ItemRow.ShowDescriptionType.SymbolOnly;
-            symbolSearch.LoadItemSearch(ItemType.EDL_Symbol, 
+            symbolSearch.LoadItemSearch(ItemType.Symbol, 
                 SearchSymbolCallback, 
                 showGoogleOption: true, 
                 showAdvancedOption: true, 
@@ -252,7 +252,7 @@ namespace UI.TimeAndSales
         private CoreNameCategoryList ReadFieldSideBar()
         {
             var returnList = new CoreNameCategoryList();
-            using (var readFields = new XLReadFrequentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.LONG))
+            using (var readFields = new XLReadFrequentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.Long))
             {
                 using (var svc = new ReadTimeAndSalesFieldDFFRListService(readFields, _ => { }))
                 {
@@ -269,7 +269,7 @@ namespace UI.TimeAndSales
                 }
             }
 
-            using (var readFields = new XLReadRecentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.LONG))
+            using (var readFields = new XLReadRecentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.Long))
             {
                 using (var svc = new ReadTimeAndSalesFieldDFFRListService(readFields, _ => { }))
                 {
@@ -286,7 +286,7 @@ namespace UI.TimeAndSales
                 }
             }
 
-            using (var readFields = new XLReadDefaultTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.LONG))
+            using (var readFields = new XLReadDefaultTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.Long))
             {
                 using (var svc = new ReadTimeAndSalesFieldDFFRListService(readFields, _ => { }))
                 {
@@ -593,15 +593,15 @@ namespace UI.TimeAndSales
                 // elsewhere.
                 switch (viewType)
                 {
-                    case EDLTimeAndSalesFieldTypeID.LONG:
+                    case EDLTimeAndSalesFieldTypeID.Long:
                         frequentLongFields = frequentFields;
                         recentLongFields = recentFields;
                         break;
-                    case EDLTimeAndSalesFieldTypeID.SHORT:
+                    case EDLTimeAndSalesFieldTypeID.Short:
                         frequentShortFields = frequentFields;
                         recentShortFields = recentFields;
                         break;
-                    case EDLTimeAndSalesFieldTypeID.TICK:
+                    case EDLTimeAndSalesFieldTypeID.Tick:
                         frequentTickFields = frequentFields;
                         recentTickFields = recentFields;
                         break;
@@ -744,21 +744,21 @@ namespace UI.TimeAndSales
             FieldType fieldType;
             switch (viewType)
             {
-                case EDLTimeAndSalesFieldTypeID.LONG:
+                case EDLTimeAndSalesFieldTypeID.Long:
                     fieldType = FieldType.Long;
                     defaultFieldsFileName = defaultFieldsLongFileName;
                     resetDefaultFields = resetDefaultLongFields;
                     frequentFields = frequentLongFields;
                     recentFields = recentLongFields;
                     break;
-                case EDLTimeAndSalesFieldTypeID.SHORT:
+                case EDLTimeAndSalesFieldTypeID.Short:
                     fieldType = FieldType.Short;
                     defaultFieldsFileName = defaultFieldsShortFileName;
                     resetDefaultFields = resetDefaultShortFields;
                     frequentFields = frequentShortFields;
                     recentFields = recentShortFields;
                     break;
-                case EDLTimeAndSalesFieldTypeID.TICK:
+                case EDLTimeAndSalesFieldTypeID.Tick:
                     fieldType = FieldType.Tick;
                     defaultFieldsFileName = defaultFieldsTickFileName;
                     resetDefaultFields = resetDefaultTickFields;

@@ -89,17 +89,17 @@ namespace UI.TimeSeries
 
             // The field side bar gets no item list up front; its categories are filled later by
             // SetData.
-            fieldSideBar.LoadFavouritesSideBar(ItemType.Field, null, DragDropFormat.FieldFolders.ToString(), DragDropFormat.DefaultFolders.ToString());
+            fieldSideBar.LoadFavouritesSideBar(ItemType.Field, null, DragDropFormat.FieldSideBar.ToString(), DragDropFormat.FieldContainer.ToString());
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
 
-            symbolSideBar.LoadFavouritesSideBar(ItemType.Symbol, null, DragDropFormat.SymbolFolders.ToString(), DragDropFormat.SymbolRows.ToString());
+            symbolSideBar.LoadFavouritesSideBar(ItemType.Symbol, null, DragDropFormat.SymbolSideBar.ToString(), DragDropFormat.SymbolContainer.ToString());
             // Mode 2 shows symbol descriptions and mode 1 hides them, following the shared plugin
             // setting.
             symbolSideBar.ShowDescriptionMode = CommonPluginSettings.CurrentSettings.ShowSymbolsDescription ? 2 : 1;
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
 
-            symbolRowContainer.LoadItemRowContainer(ItemType.Symbol, DragDropFormat.SymbolRows.ToString(), DragDropFormat.SymbolFolders.ToString(), defaultFieldsFileName, resetDefaultFields, true);
+            symbolRowContainer.LoadItemRowContainer(ItemType.Symbol, DragDropFormat.SymbolContainer.ToString(), DragDropFormat.SymbolSideBar.ToString(), defaultFieldsFileName, resetDefaultFields, true);
             symbolRowContainer.FieldType = FieldType.SimpleField;
             symbolRowContainer.ShowDescriptionMode = CommonPluginSettings.CurrentSettings.ShowSymbolsDescription ? 2 : 1;
 

@@ -111,9 +111,9 @@ namespace UI.TimeSeries
 			data.StartPeriod.RangeType.Set(parametersTime.FromRangeType);
 			// A point in time is stored only for Date ranges. Other range types store
 			// DateTime.MinValue.
-			data.StartPeriod.Time.Set(parametersTime.FromRangeType == DORLABEX.Base.Enums.ETimeRangeType.Date ? parametersTime.FromTime : DateTime.MinValue);
+			data.StartPeriod.Time.Set(parametersTime.FromRangeType == DORLABEX.Base.Enums.ETimeRangeType.Fixed ? parametersTime.FromTime : DateTime.MinValue);
 			data.EndPeriod.RangeType.Set(parametersTime.ToRangeType);
-			data.EndPeriod.Time.Set(parametersTime.ToRangeType == DORLABEX.Base.Enums.ETimeRangeType.Date ? parametersTime.ToTime : DateTime.MinValue);
+			data.EndPeriod.Time.Set(parametersTime.ToRangeType == DORLABEX.Base.Enums.ETimeRangeType.Fixed ? parametersTime.ToTime : DateTime.MinValue);
 			data.AutomaticRefresh.Set(parametersTime.AutomaticRefresh);
 			data.OutputGranularityAmount.Set(parametersTime.OutputGranularity);
 			data.Aggregation.Set(parametersTime.Aggregation);
@@ -205,14 +205,14 @@ namespace UI.TimeSeries
 			// OverflowException. For example, -5 becomes 5.
 			parametersTime.FromDelta = data.StartPeriod.Delta.Value > int.MinValue ? Math.Abs(data.StartPeriod.Delta.Value) : 0;
 			parametersTime.FromBars = data.StartPeriod.Bars.Value;
-			parametersTime.IsFromDate = data.StartPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Date;
+			parametersTime.IsFromDate = data.StartPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Fixed;
 			// The relative and now flags apply only when no bar count is stored.
 			if (parametersTime.FromBars == int.MinValue)
 			{
 				if (data.StartPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Relative)
 					parametersTime.IsFromRelativeToOther = true;
 
-				else if (data.StartPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Now)
+				else if (data.StartPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.RelativeToToday)
 					parametersTime.IsFromRelativeToNow = true;
 
 				if (parametersTime.IsFromDate == false)
@@ -228,13 +228,13 @@ namespace UI.TimeSeries
 			parametersTime.ToUnit = data.EndPeriod.Unit.Value;
 			parametersTime.ToDelta = data.EndPeriod.Delta.Value > int.MinValue ? Math.Abs(data.EndPeriod.Delta.Value) : 0;
 			parametersTime.ToBars = data.EndPeriod.Bars.Value;
-			parametersTime.IsToDate = data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Date;
+			parametersTime.IsToDate = data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Fixed;
 			if (parametersTime.ToBars == int.MinValue)
 			{
 				if (data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Relative)
 					parametersTime.IsToRelativeToOther = true;
 
-				else if (data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Now)
+				else if (data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.RelativeToToday)
 					parametersTime.IsToRelativeToNow = true;
 
 				if (parametersTime.IsToDate == false)

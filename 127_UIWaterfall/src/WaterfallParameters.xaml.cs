@@ -51,10 +51,10 @@ namespace UI.Waterfall
 
         public static Dictionary<ETimeAndSalesTickTypeFilter, string> FilterTypeStrings = new Dictionary<ETimeAndSalesTickTypeFilter, string>
         {
-            { ETimeAndSalesTickTypeFilter.NoFilter, "No Filter" },
-            { ETimeAndSalesTickTypeFilter.Trades, "Trades" },
-            { ETimeAndSalesTickTypeFilter.TradesNoSettles, "TradesNoSettles" },
-            { ETimeAndSalesTickTypeFilter.Blocks, "Blocks" }
+            { ETimeAndSalesTickTypeFilter.ETSTFAllData, "No Filter" },
+            { ETimeAndSalesTickTypeFilter.ETSTFTrades, "Trades" },
+            { ETimeAndSalesTickTypeFilter.ETSTFTradesNoSettles, "TradesNoSettles" },
+            { ETimeAndSalesTickTypeFilter.ETSTFBlocks, "Blocks" }
         };
 
         /// <summary>

@@ -124,14 +124,14 @@ namespace UI.Common.Controls
             // Only a checked Horizontal button gives HORIZONTAL; with neither button checked, the
             // getter reports VERTICAL.
             get => this.rbPlotHorizontal.IsChecked.GetValueOrDefault()
-                ? EPlotDirection.HORIZONTAL
-                : EPlotDirection.VERTICAL;
+                ? EPlotDirection.Horizontal
+                : EPlotDirection.Vertical;
             set
             {
                 // If value matches neither member, both buttons end up unchecked and the getter
                 // then reports VERTICAL.
-                this.rbPlotHorizontal.IsChecked = value == EPlotDirection.HORIZONTAL;
-                this.rbPlotVertical.IsChecked = value == EPlotDirection.VERTICAL;
+                this.rbPlotHorizontal.IsChecked = value == EPlotDirection.Horizontal;
+                this.rbPlotVertical.IsChecked = value == EPlotDirection.Vertical;
             }
         }
 

@@ -34,7 +34,7 @@ namespace UI.Common.Controls
                 if (rbFillForwardEnd.IsChecked.GetValueOrDefault()) return EFill.ForwardEnd;
                 if (rbFillBackward.IsChecked.GetValueOrDefault()) return EFill.Backward;
                 if (rbFillInterpolate.IsChecked.GetValueOrDefault()) return EFill.Interpolate;
-                if (rbFillNA.IsChecked.GetValueOrDefault()) return EFill.NA;
+                if (rbFillNA.IsChecked.GetValueOrDefault()) return EFill.ShowNA;
                 // When no fill button is checked, as before the first assignment, the getter
                 // reports None.
                 return EFill.None;
@@ -56,7 +56,7 @@ namespace UI.Common.Controls
                     case EFill.Interpolate:
                         rbFillInterpolate.IsChecked = true;
                         break;
-                    case EFill.NA:
+                    case EFill.ShowNA:
                         rbFillNA.IsChecked = true;
                         break;
                     case EFill.None:

@@ -85,14 +85,14 @@ namespace UI.Common.Controls
             get
             {
                 // If neither button is checked, this reports DESCENDING.
-                return rbSortAscending.IsChecked == true ? ESortDirection.ASCENDING : ESortDirection.DESCENDING;
+                return rbSortAscending.IsChecked == true ? ESortDirection.Ascending : ESortDirection.Descending;
             }
             set
             {
                 // Both buttons are set explicitly. An enum value matching neither leaves both
                 // unchecked, and the getter then reads DESCENDING.
-                rbSortAscending.IsChecked = value == ESortDirection.ASCENDING;
-                rbSortDescending.IsChecked = value == ESortDirection.DESCENDING;
+                rbSortAscending.IsChecked = value == ESortDirection.Ascending;
+                rbSortDescending.IsChecked = value == ESortDirection.Descending;
             }
         }
 
@@ -101,12 +101,12 @@ namespace UI.Common.Controls
             get
             {
                 // If neither button is checked, this reports VERTICAL.
-                return rbPlotHorizontal.IsChecked == true ? EPlotDirection.HORIZONTAL : EPlotDirection.VERTICAL;
+                return rbPlotHorizontal.IsChecked == true ? EPlotDirection.Horizontal : EPlotDirection.Vertical;
             }
             set
             {
-                rbPlotHorizontal.IsChecked = value == EPlotDirection.HORIZONTAL;
-                rbPlotVertical.IsChecked = value == EPlotDirection.VERTICAL;
+                rbPlotHorizontal.IsChecked = value == EPlotDirection.Horizontal;
+                rbPlotVertical.IsChecked = value == EPlotDirection.Vertical;
             }
         }
 

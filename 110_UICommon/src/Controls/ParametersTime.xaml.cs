@@ -178,7 +178,7 @@ namespace UI.Common.Controls
             {
                 // Anything that is neither a date nor relative to now counts as relative to the
                 // other end, including the "now" state.
-                return IsFromDate ? ETimeRangeType.Absolute : (IsFromRelativeToNow ? ETimeRangeType.RelativeToNow : ETimeRangeType.RelativeToAnother);
+                return IsFromDate ? ETimeRangeType.Fixed : (IsFromRelativeToNow ? ETimeRangeType.RelativeToToday : ETimeRangeType.RelativeToOther);
             }
         }
 
@@ -286,7 +286,7 @@ namespace UI.Common.Controls
         {
             get
             {
-                return IsToDate ? ETimeRangeType.Absolute : (IsToRelativeToNow ? ETimeRangeType.RelativeToNow : ETimeRangeType.RelativeToAnother);
+                return IsToDate ? ETimeRangeType.Fixed : (IsToRelativeToNow ? ETimeRangeType.RelativeToToday : ETimeRangeType.RelativeToOther);
             }
         }
 
@@ -744,13 +744,13 @@ namespace UI.Common.Controls
                 valid = false;
             }
 
-            if (IntradayTimeRangeFrom != null && IntradayTimeRangeTo != null && (Aggregation == EAggregation.Minutes || Aggregation == EAggregation.Hours))
+            if (IntradayTimeRangeFrom != null && IntradayTimeRangeTo != null && (Aggregation == EAggregation.Minute || Aggregation == EAggregation.Hour))
             {
                 // Times are compared as seconds since midnight, ignoring seconds and the date
                 // part.
                 var intradayStart = IntradayTimeRangeFrom.Value.Hour * 3600 + IntradayTimeRangeFrom.Value.Minute * 60;
                 var intradayEnd = IntradayTimeRangeTo.Value.Hour * 3600 + IntradayTimeRangeTo.Value.Minute * 60;
-                var intradayGranularity = OutputGranularity * (Aggregation == EAggregation.Minutes ? 60 : 3600);
+                var intradayGranularity = OutputGranularity * (Aggregation == EAggregation.Minute ? 60 : 3600);
 
                 // End is rounded down to a whole granularity step. Example: hourly with
                 // granularity 1, end 9:50 is 35400 s and rounds to 32400 s (9:00); a start of 9:10
@@ -766,22 +766,22 @@ namespace UI.Common.Controls
 
             // Only one size limit is reported, chosen by aggregation; the limits grow with
             // granularity for hours and minutes, so granularity 2 hourly allows 1460 + 1 days.
-            if (Aggregation >= EAggregation.Daily && daysRangeHistory > 18263)
+            if (Aggregation >= EAggregation.Day && daysRangeHistory > 18263)
             {
                 ValidationError = $"{ Aggregation.ToString() } aggregation has time range limit of 50 years.";
                 valid = false;
             }
-            else if (Aggregation == EAggregation.Hours && daysRangeHistory > 730 * OutputGranularity + Math.Ceiling(OutputGranularity / 2.0))
+            else if (Aggregation == EAggregation.Hour && daysRangeHistory > 730 * OutputGranularity + Math.Ceiling(OutputGranularity / 2.0))
             {
                 ValidationError = $"Hours aggregation with granularity of { OutputGranularity } has time range limit of { 2 * OutputGranularity } years.";
                 valid = false;
             }
-            else if (Aggregation == EAggregation.Minutes && daysRangeHistory > 14 * OutputGranularity)
+            else if (Aggregation == EAggregation.Minute && daysRangeHistory > 14 * OutputGranularity)
             {
                 ValidationError = $"Minutes aggregation with granularity of { OutputGranularity } has time range limit of { 2 * OutputGranularity } weeks.";
                 valid = false;
             }
-            else if (Aggregation == EAggregation.Seconds && daysRangeHistory > 1)
+            else if (Aggregation == EAggregation.Second && daysRangeHistory > 1)
             {
                 ValidationError = $"Seconds aggregation has time range limit of 1 day.";
                 valid = false;
@@ -803,7 +803,7 @@ namespace UI.Common.Controls
             {
                 fromClear = TruncateDateBasedOnAggregation(now);
             }
-            else if (FromRangeType == ETimeRangeType.RelativeToNow)
+            else if (FromRangeType == ETimeRangeType.RelativeToToday)
             {
                 // Unit "B" means bars: the step is the aggregation's period and the count is bars
                 // times granularity; From offsets are negated to go back in time.
@@ -814,18 +814,18 @@ namespace UI.Common.Controls
             {
                 toClear = TruncateDateBasedOnAggregation(now);
             }
-            else if (ToRangeType == ETimeRangeType.RelativeToNow)
+            else if (ToRangeType == ETimeRangeType.RelativeToToday)
             {
                 toClear = CalculateDateTime(TruncateDateBasedOnAggregation(now), ToUnit != "B" ? ToUnit : TTimeRangePeriodUtils.PeriodFromAggregation(Aggregation), ToUnit != "B" ? ToDelta : ToBars * Math.Max(OutputGranularity, 1));
             }
 
             // Only one end can be relative to the other; if From is, To keeps its value even when
             // To is also marked relative.
-            if (FromRangeType == ETimeRangeType.RelativeToAnother)
+            if (FromRangeType == ETimeRangeType.RelativeToOther)
             {
                 fromClear = CalculateDateTime(toClear, FromUnit != "B" ? FromUnit : TTimeRangePeriodUtils.PeriodFromAggregation(Aggregation), FromUnit != "B" ? -1 * FromDelta : -1 * FromBars * Math.Max(OutputGranularity, 1));
             }
-            else if (ToRangeType == ETimeRangeType.RelativeToAnother)
+            else if (ToRangeType == ETimeRangeType.RelativeToOther)
             {
                 toClear = CalculateDateTime(fromClear, ToUnit != "B" ? ToUnit : TTimeRangePeriodUtils.PeriodFromAggregation(Aggregation), ToUnit != "B" ? ToDelta : ToBars * Math.Max(OutputGranularity, 1));
             }
@@ -870,15 +870,15 @@ namespace UI.Common.Controls
         /// </summary>
         private DateTime TruncateDateBasedOnAggregation(DateTime dateTime)
         {
-            if (Aggregation >= EAggregation.Daily)
+            if (Aggregation >= EAggregation.Day)
             {
                 return dateTime.Date;
             }
-            else if (Aggregation == EAggregation.Hours)
+            else if (Aggregation == EAggregation.Hour)
             {
                 return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, 0, 0);
             }
-            else if (Aggregation == EAggregation.Minutes)
+            else if (Aggregation == EAggregation.Minute)
             {
                 return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, 0);
             }

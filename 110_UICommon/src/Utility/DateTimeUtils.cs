@@ -9,42 +9,42 @@ namespace UI.Common.Utility {
     public static class TTimeRangePeriodUtils {
         public static EAggregation AggregationFromDLAggregationID(EDLAggregationID value) {
             switch (value) {
-                case EDLAggregationID.Days: return EAggregation.Days;
-                case EDLAggregationID.Seconds: return EAggregation.Seconds;
-                case EDLAggregationID.Minutes: return EAggregation.Minutes;
-                case EDLAggregationID.Weeks: return EAggregation.Weeks;
-                case EDLAggregationID.Months: return EAggregation.Months;
-                default: return EAggregation.Undefined;
+                case EDLAggregationID.Day: return EAggregation.Day;
+                case EDLAggregationID.Second: return EAggregation.Second;
+                case EDLAggregationID.Minute: return EAggregation.Minute;
+                case EDLAggregationID.Week: return EAggregation.Week;
+                case EDLAggregationID.Month: return EAggregation.Month;
+                default: return EAggregation.Unknown;
             }
         }
         public static EDLAggregationID DLAggregationIDFromAggregation(EAggregation value) {
             switch (value) {
-                case EAggregation.Seconds: return EDLAggregationID.Seconds;
-                case EAggregation.Minutes: return EDLAggregationID.Minutes;
+                case EAggregation.Second: return EDLAggregationID.Second;
+                case EAggregation.Minute: return EDLAggregationID.Minute;
                 // Hours have no ID of their own and map to Minutes. The reverse mapping therefore
                 // can never return Hours.
-                case EAggregation.Hours: return EDLAggregationID.Minutes;
-                case EAggregation.Days: return EDLAggregationID.Days;
-                case EAggregation.Weeks: return EDLAggregationID.Weeks;
-                case EAggregation.WeeksAveraged: return EDLAggregationID.Weeks;
-                case EAggregation.Months: return EDLAggregationID.Months;
-                case EAggregation.MonthsAveraged: return EDLAggregationID.Months;
-                case EAggregation.Undefined: return EDLAggregationID.Undefined;
+                case EAggregation.Hour: return EDLAggregationID.Minute;
+                case EAggregation.Day: return EDLAggregationID.Day;
+                case EAggregation.Week: return EDLAggregationID.Week;
+                case EAggregation.WeekAvg: return EDLAggregationID.Week;
+                case EAggregation.Month: return EDLAggregationID.Month;
+                case EAggregation.MonthAvg: return EDLAggregationID.Month;
+                case EAggregation.Unknown: return EDLAggregationID.None;
                 default: return EDLAggregationID.None;
             }
         }
         public static string PeriodFromAggregation(EAggregation value) {
             switch (value) {
-                case EAggregation.Seconds: return "s";
-                case EAggregation.Minutes: return "m";
-                case EAggregation.Hours: return "h";
-                case EAggregation.Days: return "D";
-                case EAggregation.Weeks: return "W";
-                case EAggregation.WeeksAveraged: return "W";
-                case EAggregation.Months: return "M";
-                case EAggregation.MonthsAveraged: return "M";
-                case EAggregation.Quarters: return "Q";
-                case EAggregation.Years: return "Y";
+                case EAggregation.Second: return "s";
+                case EAggregation.Minute: return "m";
+                case EAggregation.Hour: return "h";
+                case EAggregation.Day: return "D";
+                case EAggregation.Week: return "W";
+                case EAggregation.WeekAvg: return "W";
+                case EAggregation.Month: return "M";
+                case EAggregation.MonthAvg: return "M";
+                case EAggregation.Quarter: return "Q";
+                case EAggregation.Year: return "Y";
                 // "B" is the bar unit, used for any aggregation with no period letter.
                 default: return "B";
             }
@@ -250,7 +250,7 @@ namespace UI.Common.Utility {
         public static string CreateAggregationAndFillString(string aggregation, EFill fillOption, int amount) {
             // The fill letter goes after the aggregation letter and before the minute count. For
             // example, Minute, Forward, 5 gives "IF5".
-            var filler = (fillOption == EFill.Undefined || fillOption == EFill.None) ? "" : CharCode(fillOption);
+            var filler = (fillOption == EFill.ShowNA || fillOption == EFill.None) ? "" : CharCode(fillOption);
             var ag = amount > 1 ? amount.ToString() : "";
             if (string.IsNullOrEmpty(aggregation) || aggregation == "Day") {
                 return "D" + filler;
@@ -288,11 +288,11 @@ namespace UI.Common.Utility {
         public static string CharCode(EFill fill) {
             switch(fill) {
                 case EFill.None: return "";
-                case EFill.NULL: return "I";
+                case EFill.Interpolate: return "I";
                 case EFill.Forward: return "F";
                 case EFill.Backward: return "B";
-                case EFill.Linear: return "E";
-                case EFill.Undefined: return "";
+                case EFill.End: return "E";
+                case EFill.ShowNA: return "";
                 default: return "";
             }
         }
@@ -301,7 +301,7 @@ namespace UI.Common.Utility {
             switch (merge) {
                 case EMergeOption.Calendar: return "Calendar";
                 case EMergeOption.Union: return "Union";
-                case EMergeOption.Intersect: return "Intersection";
+                case EMergeOption.Intersection: return "Intersection";
                 case EMergeOption.Leftmost: return "Leftmost";
                 default: return "Union";
             }
@@ -341,7 +341,7 @@ namespace UI.Common.Utility {
                         // For example, StartDelta -5 with unit "D" gives "TODAY() - 5D". A delta
                         // of zero also gets "- ".
                         sdt = TodayFunc + "() " + (StartDelta > 0 ? "+ " : "- ") + Math.Abs(StartDelta).ToString() + StartUnit;
-                    } else if (StartType == ETimeRangeType.RECENT){
+                    } else if (StartType == ETimeRangeType.RelativeToToday){
                         sdt = ResolveDate(DateTime.Now, StartDelta, StartUnit, isIntradayOrSecond);
                     }
                 }
@@ -355,7 +355,7 @@ namespace UI.Common.Utility {
                 } else if (EndBars <= 0) {
                     if (AutomaticRefresh) {
                         edt = TodayFunc + "() " + (EndDelta > 0 ? "+ " : "- ") + Math.Abs(EndDelta).ToString() + EndUnit;
-                    } else if (EndType == ETimeRangeType.RECENT) {
+                    } else if (EndType == ETimeRangeType.RelativeToToday) {
                         // The current time is kept in test so the flexible start below can measure
                         // its distance from it.
                         test = DateTime.Now;
@@ -389,12 +389,12 @@ namespace UI.Common.Utility {
                 // A flexible start with no value yet is resolved from the end. If edt does not
                 // parse, st stays DateTime.MinValue. For intraday data anchored on the current
                 // time, the whole hours between the two times are added to StartDelta.
-                if (sdt == "" && StartType == ETimeRangeType.FLEXIBLE) {
+                if (sdt == "" && StartType == ETimeRangeType.RelativeToOther) {
                     DateTime.TryParse(edt, out var st);
                     sdt = ResolveDate(st, isIntraday && test.HasValue ? (test.Value - st).Hours + StartDelta : StartDelta, StartUnit, isIntradayOrSecond);
                 }
                 // A flexible end is resolved the same way, from the start.
-                if (edt == "" && EndType == ETimeRangeType.FLEXIBLE) {
+                if (edt == "" && EndType == ETimeRangeType.RelativeToOther) {
                     DateTime.TryParse(sdt, out var st);
                     edt = ResolveDate(st, EndDelta, EndUnit, isIntradayOrSecond);
                 }
@@ -405,9 +405,9 @@ namespace UI.Common.Utility {
 
         private DateTime resolveEndpoint(string endpoint, ETimeRangeType type) {
             switch (type) {
-                case ETimeRangeType.RECENT: return DateTime.Now;
-                case ETimeRangeType.SPECIFIED: return DateTime.Parse(endpoint);
-                case ETimeRangeType.FLEXIBLE: return DateTime.Parse(endpoint);
+                case ETimeRangeType.RelativeToToday: return DateTime.Now;
+                case ETimeRangeType.Fixed: return DateTime.Parse(endpoint);
+                case ETimeRangeType.RelativeToOther: return DateTime.Parse(endpoint);
                 default: return DateTime.Now;
             }
         }

@@ -33,25 +33,25 @@ namespace UI.Common.Utility
                 // matter.
                 PrepareParameters(parameters);
                 //set DateTime for start period
-                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow && parameters.StartPeriod.Delta.Value == 0 && parameters.StartPeriod.Bars.Value == Int32.MinValue)
+                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday && parameters.StartPeriod.Delta.Value == 0 && parameters.StartPeriod.Bars.Value == Int32.MinValue)
                     parameters.StartPeriod.Time.Set(DateTime.Now);
-                else if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow)
+                else if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                     parameters.StartPeriod.Time.Set(CalculateDateTime(DateTime.Now, parameters.StartPeriod.Unit.Value != "B" ? parameters.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(parameters.AggregationType.Value), parameters.StartPeriod.Unit.Value != "B" ? parameters.StartPeriod.Delta.Value : -parameters.StartPeriod.Bars.Value * Math.Max(parameters.AggregationCount.Value, 1)));
 
                 //set DateTime for end period
-                if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow && parameters.EndPeriod.Delta.Value == 0 && parameters.EndPeriod.Bars.Value == Int32.MinValue)
+                if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday && parameters.EndPeriod.Delta.Value == 0 && parameters.EndPeriod.Bars.Value == Int32.MinValue)
                     parameters.EndPeriod.Time.Set(DateTime.Now);
-                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow)
+                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                     parameters.EndPeriod.Time.Set(CalculateDateTime(DateTime.Now, parameters.EndPeriod.Unit.Value != "B" ? parameters.EndPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(parameters.AggregationType.Value), parameters.EndPeriod.Unit.Value != "B" ? parameters.EndPeriod.Delta.Value : parameters.EndPeriod.Bars.Value * Math.Max(parameters.AggregationCount.Value, 1)));
 
                 // Absolute times must be set before this point, because a relative start is
                 // measured back from the end time, or a relative end forward from the start time.
                 // The else means that if both are relative, only the start is recomputed, and it
                 // uses whatever end time is already stored.
-                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.Relative)
+                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                     //relative start to end
                     parameters.StartPeriod.Time.Set(CalculateDateTime(parameters.EndPeriod.Time.Value, parameters.StartPeriod.Unit.Value != "B" ? parameters.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(parameters.AggregationType.Value), parameters.StartPeriod.Unit.Value != "B" ? parameters.StartPeriod.Delta.Value : -parameters.StartPeriod.Bars.Value * Math.Max(parameters.AggregationCount.Value, 1)));
-                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.Relative)
+                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                     //relative end to start
                     parameters.EndPeriod.Time.Set(CalculateDateTime(parameters.StartPeriod.Time.Value, parameters.EndPeriod.Unit.Value != "B" ? parameters.EndPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(parameters.AggregationType.Value), parameters.EndPeriod.Unit.Value != "B" ? parameters.EndPeriod.Delta.Value : parameters.EndPeriod.Bars.Value * Math.Max( parameters.AggregationCount.Value, 1)));
             }
@@ -75,23 +75,23 @@ namespace UI.Common.Utility
             {
                 PrepareParameters(parameters);
                 //set DateTime for start period
-                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow && parameters.StartPeriod.Delta.Value == 0 && parameters.StartPeriod.Bars.Value == Int32.MinValue)
+                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday && parameters.StartPeriod.Delta.Value == 0 && parameters.StartPeriod.Bars.Value == Int32.MinValue)
                     parameters.StartPeriod.Time.Set(DateTime.Now);
-                else if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow)
+                else if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                     parameters.StartPeriod.Time.Set(CalculateDateTime(DateTime.Now, parameters.StartPeriod.Unit.Value != "B" ? parameters.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(parameters.AggregationType.Value), parameters.StartPeriod.Unit.Value != "B" ? parameters.StartPeriod.Delta.Value : -parameters.StartPeriod.Bars.Value * Math.Max(parameters.AggregationCount.Value, 1)));
                 
                 //set DateTime for end period
-                if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow && parameters.EndPeriod.Delta.Value == 0 && parameters.EndPeriod.Bars.Value == Int32.MinValue)
+                if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday && parameters.EndPeriod.Delta.Value == 0 && parameters.EndPeriod.Bars.Value == Int32.MinValue)
                     parameters.EndPeriod.Time.Set(DateTime.Now);
-                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow)
+                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                     parameters.EndPeriod.Time.Set(CalculateDateTime(DateTime.Now, parameters.EndPeriod.Unit.Value != "B" ? parameters.EndPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(parameters.AggregationType.Value), parameters.EndPeriod.Unit.Value != "B" ? parameters.EndPeriod.Delta.Value : parameters.EndPeriod.Bars.Value * Math.Max(parameters.AggregationCount.Value, 1)));
 
                 // A relative start takes precedence. A relative end is only resolved when the
                 // start is not relative.
-                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.Relative)
+                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                     //relative start to end
                     parameters.StartPeriod.Time.Set(CalculateDateTime(parameters.EndPeriod.Time.Value, parameters.StartPeriod.Unit.Value != "B" ? parameters.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(parameters.AggregationType.Value), parameters.StartPeriod.Unit.Value != "B" ? parameters.StartPeriod.Delta.Value : -parameters.StartPeriod.Bars.Value * Math.Max(parameters.AggregationCount.Value, 1)));
-                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.Relative)
+                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                     //relative end to start
                     parameters.EndPeriod.Time.Set(CalculateDateTime(parameters.StartPeriod.Time.Value, parameters.EndPeriod.Unit.Value != "B" ? parameters.EndPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(parameters.AggregationType.Value), parameters.EndPeriod.Unit.Value != "B" ? parameters.EndPeriod.Delta.Value : parameters.EndPeriod.Bars.Value * Math.Max( parameters.AggregationCount.Value, 1)));
             }
@@ -225,25 +225,25 @@ namespace UI.Common.Utility
         /// </summary>
         private static TTimeRange GetTimeRange(XLTimeSeriesPeriod startPeriod, XLTimeSeriesPeriod endPeriod, EAggregation aggregation, int granularity, bool automaticRefresh, string intradayTimeRange, EFill fill, EMergeOption timelineMerge, string dayOfWeek, string months,out string timeRangeFromStr)
         {
-            var startDelta = startPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromTheBeginningOfHistory ? 0 : startPeriod.Delta.Value;
-            var endDelta = endPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromTheBeginningOfHistory ? 0 : endPeriod.Delta.Value;
-            var startBars = startPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromTheBeginningOfHistory ? 0 : startPeriod.Bars.Value;
-            var endBars = endPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromTheBeginningOfHistory ? 0 : endPeriod.Bars.Value;
+            var startDelta = startPeriod.RangeType.Value == ETimeRangeType.Fixed ? 0 : startPeriod.Delta.Value;
+            var endDelta = endPeriod.RangeType.Value == ETimeRangeType.Fixed ? 0 : endPeriod.Delta.Value;
+            var startBars = startPeriod.RangeType.Value == ETimeRangeType.Fixed ? 0 : startPeriod.Bars.Value;
+            var endBars = endPeriod.RangeType.Value == ETimeRangeType.Fixed ? 0 : endPeriod.Bars.Value;
             string aggregationString = TTimeRange.CreateAggregationString(aggregation.ToString(), granularity);
             string aggregationWithFillString = TTimeRange.CreateAggregationAndFillString(aggregation.ToString(), fill, granularity);
             // The intraday time-of-day window is parsed only for seconds, minutes and hourly
             // aggregation. For other aggregations it stays null, and IntradayTimeRange is not
             // read.
             TTimeOfDayRange timeOfDayRange = null;
-            if (aggregation == EAggregation.MINUTES || aggregation == EAggregation.HOURLY || aggregation == EAggregation.SECONDS)
+            if (aggregation == EAggregation.Minute || aggregation == EAggregation.Hour || aggregation == EAggregation.Second)
                 timeOfDayRange = TTimeOfDayRange.Parse(intradayTimeRange);
             var dt = new TTimeRange(startPeriod.Time.Value, startDelta, startBars, startPeriod.Unit.Value, startPeriod.RangeType.Value.ToString(), endPeriod.Time.Value, endDelta, endBars, endPeriod.Unit.Value, endPeriod.RangeType.Value.ToString(), aggregationString, timelineMerge, dayOfWeek, timeOfDayRange, months, automaticRefresh, aggregationWithFillString);
             timeRangeFromStr = string.Empty;
             // The range-definition formula string is produced only for automatic refresh.
             // Otherwise the caller gets an empty string.
             if (automaticRefresh)
-                timeRangeFromStr = CreateTimeRangeString(startPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromTheBeginningOfHistory ? startPeriod.Time.Value.ToString() : string.Empty, startDelta, startBars, startPeriod.Unit.Value,
-                    endPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromTheBeginningOfHistory ? endPeriod.Time.Value.ToString() : string.Empty, endDelta, endBars, endPeriod.Unit.Value);
+                timeRangeFromStr = CreateTimeRangeString(startPeriod.RangeType.Value == ETimeRangeType.Fixed ? startPeriod.Time.Value.ToString() : string.Empty, startDelta, startBars, startPeriod.Unit.Value,
+                    endPeriod.RangeType.Value == ETimeRangeType.Fixed ? endPeriod.Time.Value.ToString() : string.Empty, endDelta, endBars, endPeriod.Unit.Value);
             return dt;
         }
 
@@ -274,13 +274,13 @@ namespace UI.Common.Utility
             timeRangeBars = 0;
             // A fixed start time that is not DateTime.MinValue becomes a DATE/TIME formula. Bars
             // are cleared so the later bar-based blocks skip the start.
-            if (startPeriod.RangeType.Value==ETimeRangeType.AbsoluteFromTheBeginningOfHistory && startPeriod.Time.Value != DateTime.MinValue)
+            if (startPeriod.RangeType.Value==ETimeRangeType.Fixed && startPeriod.Time.Value != DateTime.MinValue)
             {
-                timeRangeFromStr = ConvertToExcelDate(((TDateTimeParam)startPeriod.Time).ToString());
-                startPeriod.RangeType.Set(ETimeRangeType.AbsoluteFromTheBeginningOfHistory);
+                timeRangeFromStr = ConvertToExcelDate(startPeriod.Time.Value.ToString());
+                startPeriod.RangeType.Set(ETimeRangeType.Fixed);
                 startPeriod.Bars.Set(Int32.MinValue);
             }
-            else if (startPeriod.Bars.Value == Int32.MinValue && startPeriod.Delta.Value != Int32.MinValue && startPeriod.Unit.Value != "B" && startPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow)
+            else if (startPeriod.Bars.Value == Int32.MinValue && startPeriod.Delta.Value != Int32.MinValue && startPeriod.Unit.Value != "B" && startPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
             {
                 // A zero offset with no unit meaning takes the aggregation's period, so
                 // FormatDeltaTime can turn a 0 minute or hour offset into NowFunc().
@@ -288,13 +288,13 @@ namespace UI.Common.Utility
                     startPeriod.Unit.Set(TTimeRangePeriodUtils.PeriodFromAggregation(aggregation));
                 timeRangeFromStr = FormatDeltaTime(TTimeRange.TodayFunc + "()", startPeriod.Delta.Value.ToString(), startPeriod.Unit.Value);
             }
-            if (endPeriod.RangeType.Value==ETimeRangeType.AbsoluteFromTheBeginningOfHistory && endPeriod.Time.Value != DateTime.MinValue)
+            if (endPeriod.RangeType.Value==ETimeRangeType.Fixed && endPeriod.Time.Value != DateTime.MinValue)
             {
-                timeRangeToStr = ConvertToExcelDate(((TDateTimeParam)endPeriod.Time).ToString());
+                timeRangeToStr = ConvertToExcelDate(endPeriod.Time.Value.ToString());
                 endPeriod.Bars.Set(Int32.MinValue);
-                endPeriod.RangeType.Set(ETimeRangeType.AbsoluteFromTheBeginningOfHistory);
+                endPeriod.RangeType.Set(ETimeRangeType.Fixed);
             }
-            else if (endPeriod.Bars.Value == Int32.MinValue && endPeriod.Delta.Value != Int32.MinValue && endPeriod.Unit.Value != "B" && endPeriod.RangeType.Value == ETimeRangeType.AbsoluteFromNow)
+            else if (endPeriod.Bars.Value == Int32.MinValue && endPeriod.Delta.Value != Int32.MinValue && endPeriod.Unit.Value != "B" && endPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
             {
                 if (endPeriod.Delta.Value == 0)
                     endPeriod.Unit.Set(TTimeRangePeriodUtils.PeriodFromAggregation(aggregation));
@@ -302,9 +302,9 @@ namespace UI.Common.Utility
             }
             // When both sides are relative bar counts, no dates are produced and the outputs stay
             // empty with 0 bars.
-            if (startPeriod.Bars.Value != Int32.MinValue && startPeriod.RangeType.Value == ETimeRangeType.Relative && endPeriod.Bars.Value != Int32.MinValue && endPeriod.RangeType.Value == ETimeRangeType.Relative)
+            if (startPeriod.Bars.Value != Int32.MinValue && startPeriod.RangeType.Value == ETimeRangeType.RelativeToOther && endPeriod.Bars.Value != Int32.MinValue && endPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                 return;
-            if (startPeriod.RangeType.Value == ETimeRangeType.Relative)
+            if (startPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
             {
                 // A relative start is taken from the to-string, so the to-string must already be
                 // resolved above.
@@ -323,18 +323,18 @@ namespace UI.Common.Utility
             if (startPeriod.Bars.Value == Int32.MinValue && endPeriod.Bars.Value != Int32.MinValue && endPeriod.Unit.Value == "B")
             {
                 timeRangeBars = endPeriod.Bars.Value;
-                endPeriod.RangeType.Set(ETimeRangeType.Relative);
+                endPeriod.RangeType.Set(ETimeRangeType.RelativeToOther);
             }
             // Start bars in a real time unit are turned into a negative offset from the end
             // formula. For example, 3 bars of "D" against an end of E give E - 3.
             if (startPeriod.Bars.Value != Int32.MinValue && endPeriod.Bars.Value == Int32.MinValue && startPeriod.Unit.Value != "B")
             {
                 timeRangeFromStr = FormatDeltaTime(timeRangeToStr, (-startPeriod.Bars.Value).ToString(), startPeriod.Unit.Value);
-                startPeriod.RangeType.Value = ETimeRangeType.Relative;
+                startPeriod.RangeType.Value = ETimeRangeType.RelativeToOther;
             }
             // A relative end is built from the from-string, so it depends on every start step
             // above.
-            if (endPeriod.RangeType.Value == ETimeRangeType.Relative)
+            if (endPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
             {
                 if (endPeriod.Bars.Value == Int32.MinValue)
                 {
@@ -351,7 +351,7 @@ namespace UI.Common.Utility
             if (startPeriod.Bars.Value != Int32.MinValue && endPeriod.Bars.Value == Int32.MinValue && startPeriod.Unit.Value == "B")
             {
                 timeRangeBars = startPeriod.Bars.Value;
-                startPeriod.RangeType.Set(ETimeRangeType.Relative);
+                startPeriod.RangeType.Set(ETimeRangeType.RelativeToOther);
             }
         }
 
@@ -453,7 +453,7 @@ namespace UI.Common.Utility
             // A start in bars sets only TimeRangeBars and leaves TimeRangeFromStr as it was.
             if (xlParams.StartPeriod.Date.Value > DateTime.MinValue)
                 xlParams.TimeRangeFromStr.Set(ExcelDate(xlParams.StartPeriod.Date.Value));
-            else if (xlParams.StartPeriod.Period.Value == EAggregation.BARS)
+            else if (xlParams.StartPeriod.Period.Value == EAggregation.Value)
                 xlParams.TimeRangeBars.Set(xlParams.StartPeriod.Bars.Value);
             else
                 xlParams.TimeRangeFromStr.Set(FormatUpperDeltaTime(xlParams.TimeRangeToStr.Value, xlParams.StartPeriod.Delta.Value.ToString(), TimeAndSalesStringUpperCode(xlParams.StartPeriod.Period.Value)));
@@ -495,20 +495,20 @@ namespace UI.Common.Utility
 
         /// <summary>
         /// Maps an aggregation to its time-and-sales unit code. Any aggregation not listed,
-        /// including BARS, maps to "B", which FormatUpperDeltaTime treats as no offset.
+        /// including Value (a count of bars), maps to "B", which FormatUpperDeltaTime treats as no offset.
         /// </summary>
         public static string TimeAndSalesStringUpperCode(EAggregation value)
         {
             switch (value)
             {
-                case EAggregation.SECONDS: return "SEC";
-                case EAggregation.MINUTES: return "MIN";
-                case EAggregation.HOURLY: return "H";
-                case EAggregation.DAILY: return "D";
-                case EAggregation.WEEKLY: return "W";
-                case EAggregation.MONTHLY: return "M";
-                case EAggregation.QUARTERLY: return "Q";
-                case EAggregation.YEARLY: return "Y";
+                case EAggregation.Second: return "SEC";
+                case EAggregation.Minute: return "MIN";
+                case EAggregation.Hour: return "H";
+                case EAggregation.Day: return "D";
+                case EAggregation.Week: return "W";
+                case EAggregation.Month: return "M";
+                case EAggregation.Quarter: return "Q";
+                case EAggregation.Year: return "Y";
                 default: return "B";
             }
         }

@@ -69,11 +69,11 @@ namespace UI.Options
             symbolSearch.TextChanged += OnTextChanged;
             symbolSearch.AddData += AddSymbolData;
 
-            underlyingFieldSearch.LoadItemSearch(ItemType.Fields, SearchUnderlyingFieldCallback, true, true);
+            underlyingFieldSearch.LoadItemSearch(ItemType.Field, SearchUnderlyingFieldCallback, true, true);
             underlyingFieldSearch.AddData += AddUnderlyingFieldData;
             underlyingFieldSearch.SetAutoSuggestData += SetAutoSuggestUnderlyingFieldData;
 
-            optionsFieldSearch.LoadItemSearch(ItemType.Fields, SearchOptionsFieldCallback, true, true);
+            optionsFieldSearch.LoadItemSearch(ItemType.Field, SearchOptionsFieldCallback, true, true);
             optionsFieldSearch.AddData += AddOptionsFieldData;
             optionsFieldSearch.SetAutoSuggestData += SetAutoSuggestOptionsFieldData;
 

@@ -86,7 +86,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             else
             {
                 // The ':' must follow at once, with no whitespace skipped, to start a spread end.
-                if (parser.PeekChar(resetPosToLastNonWhitespaceChar: false) == ':')
+                if (parser.PeekChar(false) == ':')
                 {
                     //MATCH SPREAD
                     parser.SkipChar();
@@ -153,7 +153,7 @@ namespace UI.FormulaBuilder.Model.Implementations
         public NameRecognitionResult RecognizeQuickAnything(Parser parser)
         {
             int prev = parser.GetPos();
-            char c = parser.PeekChar(resetPosToLastNonWhitespaceChar: false);
+            char c = parser.PeekChar(false);
 
             NameRecognitionResult value;
             // future spread
@@ -192,7 +192,7 @@ namespace UI.FormulaBuilder.Model.Implementations
         {
             // match '%'
             StringBuilder sb = new StringBuilder();
-            if (parser.PeekChar(resetPosToLastNonWhitespaceChar: false) == '%')
+            if (parser.PeekChar(false) == '%')
             {
                 parser.SkipChar();
                 sb.Append("%");
@@ -219,7 +219,7 @@ namespace UI.FormulaBuilder.Model.Implementations
         {
             int prev = parser.GetPos();
 
-            if (!parser.SkipChar('$', resetPosToLastNonWhitespaceChar: false, resetOnAnyWhitespacePlaceholder: false))
+            if (!parser.SkipChar('$', skipWhitespace: false))
             {
                 parser.SetPos(prev);
                 return new NameRecognitionResult(string.Empty, NameRecognitionStatus.Invalid);
@@ -244,18 +244,18 @@ namespace UI.FormulaBuilder.Model.Implementations
             // Only the first character is upper-cased before the compare, so a lower-case "o:" is
             // accepted here but never reached from RecognizeQuickAnything, which checks for 'O'
             // only.
-            string prefix = parser.PeekChar(resetPosToLastNonWhitespaceChar: false).ToString().ToUpper();
+            string prefix = parser.PeekChar(false).ToString().ToUpper();
             if (prefix != "O")
             {
                 parser.SetPos(prev);
                 return new NameRecognitionResult(string.Empty, NameRecognitionStatus.Invalid);
             }
 
-            sb.Append(parser.GetChar(resetPosToLastNonWhitespaceChar:false));
+            sb.Append(parser.GetChar(false));
 
             // Without a ':' right after the prefix letter this is not a stock option; the parser
             // is rewound and the caller tries the generic form.
-            if (!parser.SkipChar(':', resetPosToLastNonWhitespaceChar: false, resetOnAnyWhitespacePlaceholder: false))
+            if (!parser.SkipChar(':', skipWhitespace: false))
             {
                 parser.SetPos(prev);
                 return new NameRecognitionResult(string.Empty, NameRecognitionStatus.Invalid);
@@ -275,16 +275,16 @@ namespace UI.FormulaBuilder.Model.Implementations
             StringBuilder sb = new StringBuilder();
 
             int prev = parser.GetPos();
-            string prefix = parser.PeekChar(resetPosToLastNonWhitespaceChar: false).ToString().ToUpper();
+            string prefix = parser.PeekChar(false).ToString().ToUpper();
             if (prefix != "B")
             {
                 parser.SetPos(prev);
                 return new NameRecognitionResult(string.Empty, NameRecognitionStatus.Invalid);
             }
 
-            sb.Append(parser.GetChar(resetPosToLastNonWhitespaceChar: false));
+            sb.Append(parser.GetChar(false));
 
-            if (!parser.SkipChar(':', resetPosToLastNonWhitespaceChar: false, resetOnAnyWhitespacePlaceholder: false))
+            if (!parser.SkipChar(':', skipWhitespace: false))
             {
                 parser.SetPos(prev);
                 return new NameRecognitionResult(string.Empty, NameRecognitionStatus.Invalid);
@@ -315,10 +315,10 @@ namespace UI.FormulaBuilder.Model.Implementations
 
             // Only a space or '-' right after the first symbol continues the name; anything else
             // ends it with the first symbol's result.
-            if (parser.PeekChar(resetPosToLastNonWhitespaceChar: false) != ' ' && parser.PeekChar(resetPosToLastNonWhitespaceChar: false) != '-')
+            if (parser.PeekChar(false) != ' ' && parser.PeekChar(false) != '-')
                 return result;
 
-            char appendix = parser.GetChar(resetPosToLastNonWhitespaceChar: false); // DELIMETER
+            char appendix = parser.GetChar(false); // DELIMETER
 
             // intercommodity spread: "O:AAPL  150317C00050000-150317C00053000"
             if (appendix == '-')
@@ -353,7 +353,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             sb.Append(result.RecognizedString);
 
             // After the second symbol only '=' or '-' continues the name.
-            if (parser.PeekChar(resetPosToLastNonWhitespaceChar: false) != '=' && parser.PeekChar(resetPosToLastNonWhitespaceChar: false) != '-')
+            if (parser.PeekChar(false) != '=' && parser.PeekChar(false) != '-')
             {
                 return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Complete);
             }
@@ -393,11 +393,11 @@ namespace UI.FormulaBuilder.Model.Implementations
                 sb.Append('-');
                 sb.Append(result.RecognizedString);
 
-                if (parser.PeekChar(resetPosToLastNonWhitespaceChar: false) != '=')
+                if (parser.PeekChar(false) != '=')
                 {
                     return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Complete);
                 }
-                appendix = parser.GetChar(resetPosToLastNonWhitespaceChar: false);
+                appendix = parser.GetChar(false);
 
                 result = RecognizeQuickSymbolText(parser, true);
 
@@ -500,7 +500,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             bool unfinished = true;
             while (!parser.IsEOS())
             {
-                c = parser.GetChar(resetPosToLastNonWhitespaceChar:false);
+                c = parser.GetChar(false);
                 if (unfinished)
                 {
                     if (IsSymbolNameChar(c))
@@ -655,11 +655,11 @@ namespace UI.FormulaBuilder.Model.Implementations
 
             // A first leg followed only by whitespace is Unfinished, because the user may still
             // type the ':' and the second leg.
-            if (parser.IsEOS(skipWhiteSpaces: true))
+            if (parser.IsEOS(skipWhitespace: true))
                 return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Unfinished);
 
             // Any character other than ':' after the first leg means this is not a spread.
-            if (!parser.SkipChar(':', resetPosToLastNonWhitespaceChar: false, resetOnAnyWhitespacePlaceholder: false))
+            if (!parser.SkipChar(':', skipWhitespace: false))
             {
                 parser.SetPos(prev);
                 return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Invalid);
@@ -667,7 +667,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             sb.Append(":");
 
             NameRecognitionResult legResult = null;
-            if (parser.IsEOS(skipWhiteSpaces: true))
+            if (parser.IsEOS(skipWhitespace: true))
                 return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Unfinished);
 
             SymbolDefinition overallSpreadSymbolDefinition = new SymbolDefinition()
@@ -721,7 +721,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             if (legResult.Status == NameRecognitionStatus.Unfinished)
                 return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Unfinished);
 
-            if (parser.IsEOS(skipWhiteSpaces: true))
+            if (parser.IsEOS(skipWhitespace: true))
                 return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Complete);
 
             // A trailing exchange extension is optional; when it does not match, the spread is
@@ -750,7 +750,7 @@ namespace UI.FormulaBuilder.Model.Implementations
                 return firstLegResult;
 
             NameRecognitionResult exchResult = null;
-            if (!parser.IsEOS(skipWhiteSpaces: true))
+            if (!parser.IsEOS(skipWhitespace: true))
                 exchResult = MatchExchangeExtension(symbolDefinition, parser);
             else
                 return firstLegResult;
@@ -766,7 +766,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             }
 
             NameRecognitionResult sessionExtensionResult = null;
-            if (!parser.IsEOS(skipWhiteSpaces: true))
+            if (!parser.IsEOS(skipWhitespace: true))
                 sessionExtensionResult = MatchSessionExtension(symbolDefinition, parser);
             else
                 return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Complete);
@@ -796,8 +796,8 @@ namespace UI.FormulaBuilder.Model.Implementations
                 if (parser.IsEOS(true))
                     return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Unfinished);
 
-                if (object.Equals(symbolDefinition.BareRoot[i], parser.PeekChar(resetPosToLastNonWhitespaceChar: false)))
-                    sb.Append(parser.GetChar(resetPosToLastNonWhitespaceChar: false));
+                if (object.Equals(symbolDefinition.BareRoot[i], parser.PeekChar(false)))
+                    sb.Append(parser.GetChar(false));
                 else
                     return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Invalid);
             }
@@ -808,7 +808,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             // When whitespace is not ignored, a space is required after the root.
             if (!ignoreWhitespaces)
             {
-                if (parser.SkipChar(' ', resetPosToLastNonWhitespaceChar: true, resetOnAnyWhitespacePlaceholder: false))
+                if (parser.SkipChar(' ', skipWhitespace: true))
                     sb.Append(' ');
                 else
                     return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Invalid);
@@ -824,7 +824,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             {
                 char monthSymbol = parser.GetChar();
 
-                literal = parser.GetInt(resetPosToLastNonWhitespaceChar: false);
+                literal = parser.GetInt(false);
 
                 if (string.IsNullOrEmpty(literal))
                     return new NameRecognitionResult(string.Empty, NameRecognitionStatus.Invalid);
@@ -851,7 +851,7 @@ namespace UI.FormulaBuilder.Model.Implementations
 
             // An empty strike followed by a letter is Invalid; followed by anything else the name
             // is Unfinished and the user can keep typing.
-            literal = parser.GetNumToken(resetPosToLastNonWhitespaceChar: true);
+            literal = parser.GetNumToken(true);
             sb.Append(literal);
             if (string.IsNullOrEmpty(literal))
             {
@@ -882,7 +882,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             StringBuilder sb = new StringBuilder();
             sb.Append(outrightResult.RecognizedString);
 
-            if (!parser.IsEOS(skipWhiteSpaces: true))
+            if (!parser.IsEOS(skipWhitespace: true))
             {
                 NameRecognitionResult exchResult = MatchExchangeExtension(symbolDefinition, parser);
 
@@ -896,7 +896,7 @@ namespace UI.FormulaBuilder.Model.Implementations
                 return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Unfinished);
             }
 
-            if (!parser.IsEOS(skipWhiteSpaces: true))
+            if (!parser.IsEOS(skipWhitespace: true))
             {
                 NameRecognitionResult sessionExtensionResult = MatchSessionExtension(symbolDefinition, parser);
 
@@ -921,7 +921,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             StringBuilder sb = new StringBuilder();
 
             // root
-            if (!parser.SkipLiteral(symbolDefinition.BareRoot, resetPosToLastNonWhitespaceChar: true, resetOnAnyWhitespacePlaceholder: true))
+            if (!parser.SkipLiteral(symbolDefinition.BareRoot, true, true))
                 return new NameRecognitionResult(string.Empty, NameRecognitionStatus.Invalid);
 
             sb.Append(symbolDefinition.BareRoot);
@@ -935,7 +935,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             {
                 // When whitespace is not ignored, a space is required between root and contract;
                 // without it this definition does not match.
-                if (parser.SkipChar(' ', resetPosToLastNonWhitespaceChar: true, resetOnAnyWhitespacePlaceholder: false))
+                if (parser.SkipChar(' ', skipWhitespace: true))
                     sb.Append(' ');
                 else
                 {
@@ -958,7 +958,7 @@ namespace UI.FormulaBuilder.Model.Implementations
 
                 // month value
                 sb.Append(monthSymbol);
-                literal = parser.GetInt(resetPosToLastNonWhitespaceChar: false);
+                literal = parser.GetInt(false);
                 // GetInt returning null means the digits are still to come, so the name is
                 // Unfinished; an empty string means a non-digit follows the month and the match
                 // fails.
@@ -972,14 +972,14 @@ namespace UI.FormulaBuilder.Model.Implementations
 
                 sb.Append(literal);
             }
-            else if (!string.IsNullOrEmpty((literal = parser.GetInt(resetPosToLastNonWhitespaceChar: false))))
+            else if (!string.IsNullOrEmpty((literal = parser.GetInt(false))))
             {
                 sb.Append(literal);
 
                 if (parser.IsEOS(true))
                     return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Unfinished);
 
-                if (parser.SkipChar('!', resetPosToLastNonWhitespaceChar: true, resetOnAnyWhitespacePlaceholder: false))
+                if (parser.SkipChar('!', skipWhitespace: true))
                     sb.Append("!");
                 else
                 {
@@ -987,7 +987,7 @@ namespace UI.FormulaBuilder.Model.Implementations
                     return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Invalid);
                 }
             }
-            else if (parser.SkipChar('#', resetPosToLastNonWhitespaceChar: true, resetOnAnyWhitespacePlaceholder: false))
+            else if (parser.SkipChar('#', skipWhitespace: true))
             {
                 sb.Append('#');
 
@@ -1035,7 +1035,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             int prev = parser.GetPos();
             StringBuilder sb = new StringBuilder();
 
-            if (parser.SkipChar('-', resetPosToLastNonWhitespaceChar: true, resetOnAnyWhitespacePlaceholder: false))
+            if (parser.SkipChar('-', skipWhitespace: true))
             {
                 sb.Append("-");
                 // A definition with no exchange extension rejects the '-' and rewinds the parser,
@@ -1053,8 +1053,8 @@ namespace UI.FormulaBuilder.Model.Implementations
                     if (parser.IsEOS(true))
                         return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Unfinished);
 
-                    if (object.Equals(symbolDefinition.ExchangeExtension[i], parser.PeekChar(resetPosToLastNonWhitespaceChar: false)))
-                        sb.Append(parser.GetChar(resetPosToLastNonWhitespaceChar: false));
+                    if (object.Equals(symbolDefinition.ExchangeExtension[i], parser.PeekChar(false)))
+                        sb.Append(parser.GetChar(false));
                     else
                     {
                         parser.SetPos(prev);
@@ -1083,7 +1083,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             int prev = parser.GetPos();
             StringBuilder sb = new StringBuilder();
 
-            if (parser.SkipChar('=', resetPosToLastNonWhitespaceChar: true, resetOnAnyWhitespacePlaceholder: false))
+            if (parser.SkipChar('=', skipWhitespace: true))
             {
                 sb.Append("=");
                 if (string.IsNullOrEmpty(symbolDefinition.SessionExtension))
@@ -1096,8 +1096,8 @@ namespace UI.FormulaBuilder.Model.Implementations
                 {
                     if (parser.IsEOS(true))
                         return new NameRecognitionResult(sb.ToString(), NameRecognitionStatus.Unfinished);
-                    if (object.Equals(symbolDefinition.SessionExtension[i], parser.PeekChar(resetPosToLastNonWhitespaceChar: false)))
-                        sb.Append(parser.GetChar(resetPosToLastNonWhitespaceChar: false));
+                    if (object.Equals(symbolDefinition.SessionExtension[i], parser.PeekChar(false)))
+                        sb.Append(parser.GetChar(false));
                     else
                     {
                         parser.SetPos(prev);
