@@ -63,7 +63,7 @@ namespace UI.Common.Contollers
         public void LoadIAutoSuggestView()
         {
             autosuggestAll = new RtdAutoSuggest();
-            autosuggestAll.Result += new AutosuggestCallback(autosuggest_Result);
+            autosuggestAll.Result += autosuggest_Result;
         }
 
         /// <summary>

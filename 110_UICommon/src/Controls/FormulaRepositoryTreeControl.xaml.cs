@@ -6,6 +6,7 @@ using System.Windows.Media;
 using UI.Common.Data;
 using UI.Common.Data.EventArgs;
 using UI.Common.Data.Interfaces;
+using CommonUtility;
 
 namespace UI.Common.Controls
 {

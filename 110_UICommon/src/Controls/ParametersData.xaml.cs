@@ -31,7 +31,7 @@ namespace UI.Common.Controls
             {
                 if (rbFillNone.IsChecked.GetValueOrDefault()) return EFill.None;
                 if (rbFillForward.IsChecked.GetValueOrDefault()) return EFill.Forward;
-                if (rbFillForwardEnd.IsChecked.GetValueOrDefault()) return EFill.ForwardEnd;
+                if (rbFillForwardEnd.IsChecked.GetValueOrDefault()) return EFill.End;
                 if (rbFillBackward.IsChecked.GetValueOrDefault()) return EFill.Backward;
                 if (rbFillInterpolate.IsChecked.GetValueOrDefault()) return EFill.Interpolate;
                 if (rbFillNA.IsChecked.GetValueOrDefault()) return EFill.ShowNA;
@@ -47,7 +47,7 @@ namespace UI.Common.Controls
                     case EFill.Forward:
                         rbFillForward.IsChecked = true;
                         break;
-                    case EFill.ForwardEnd:
+                    case EFill.End:
                         rbFillForwardEnd.IsChecked = true;
                         break;
                     case EFill.Backward:
@@ -128,20 +128,20 @@ namespace UI.Common.Controls
         {
             get
             {
-                if (rbDefault.IsChecked.GetValueOrDefault()) return ETimeRefType.ContentBased;
+                if (rbDefault.IsChecked.GetValueOrDefault()) return ETimeRefType.Default;
                 if (rbExchangeTime.IsChecked.GetValueOrDefault()) return ETimeRefType.ExchangeTime;
                 if (rbIntervalStart.IsChecked.GetValueOrDefault()) return ETimeRefType.IntervalStart;
                 if (rbIntervalEnd.IsChecked.GetValueOrDefault()) return ETimeRefType.IntervalEnd;
                 if (rbIntervalStartEnd.IsChecked.GetValueOrDefault()) return ETimeRefType.IntervalStartEnd;
                 // When no date type is checked, the getter reports ContentBased, the same value
                 // Default maps to.
-                return ETimeRefType.ContentBased;
+                return ETimeRefType.Default;
             }
             set
             {
                 switch (value)
                 {
-                    case ETimeRefType.ContentBased:
+                    case ETimeRefType.Default:
                         rbDefault.IsChecked = true;
                         break;
                     case ETimeRefType.ExchangeTime:
@@ -173,7 +173,7 @@ namespace UI.Common.Controls
                 bDateType.Visibility = value.BoolToVisibility();
                 // Resetting to ContentBased while hidden means the getter never reports a date
                 // type the user can no longer see or change.
-                if (!value) DateType = ETimeRefType.ContentBased;
+                if (!value) DateType = ETimeRefType.Default;
             }
         }
 

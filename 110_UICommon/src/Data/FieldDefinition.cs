@@ -70,7 +70,7 @@ namespace UI.Common.Data {
             {
                 return null;
             }
-            var dictionary = new Dictionary<string, FieldDefinition>(StringComparer.OrdinalIgnoreCase);
+            var dictionary = new Dictionary<string, FieldDefinition>(System.StringComparer.OrdinalIgnoreCase);
 
             string[] delimiters = new string[] { Environment.NewLine, "\n" };
             foreach (var field in fields.Split(delimiters, StringSplitOptions.RemoveEmptyEntries).

@@ -4,6 +4,7 @@ using System.Linq;
 using CU.ShMem;
 using UI.Core;
 using System.Text.RegularExpressions;
+using DalleZo.Avalanche.Utility;
 
 namespace UI.Common.Data
 {

@@ -128,14 +128,14 @@ namespace UI.Common.Data
         {
             chkOK();
 
-            if (IsBOS()) throw new EndOfStreamException();
+            if (IsBOS()) throw new System.IO.EndOfStreamException();
         }
 
         private void chkEOS()
         {
             chkOK();
 
-            if (IsEOS()) throw new EndOfStreamException();
+            if (IsEOS()) throw new System.IO.EndOfStreamException();
         }
 
         private void chkBookmark

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
@@ -130,6 +131,78 @@ namespace UI.Common.Model
             foreach (SymbolTreeViewItem child in Children)
                 copy.Children.Add(child.Copy());
             return copy;
+        }
+
+        /// <summary>Shown unless SetFilterTreeFoldersVisibility hides it.</summary>
+        public System.Windows.Visibility Visibility
+        {
+            get { return visibility; }
+            set
+            {
+                if (visibility == value) return;
+                visibility = value;
+                OnPropertyChanged(nameof(Visibility));
+            }
+        }
+        private System.Windows.Visibility visibility = System.Windows.Visibility.Visible;
+
+        /// <summary>Unticks this node and everything below it.</summary>
+        public void Reset()
+        {
+            IsChecked = false;
+            foreach (SymbolTreeViewItem child in Children)
+                child.Reset();
+        }
+
+        /// <summary>This node or the first node below it (depth first) with the key, else null.</summary>
+        public SymbolTreeViewItem Find(string key)
+        {
+            if (Key == key) return this;
+            foreach (SymbolTreeViewItem child in Children)
+            {
+                var found = child.Find(key);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The keys of every ticked node of the tree, depth first, bar-delimited with a bar at each end
+        /// ("|F|F.EX|"); empty when nothing is ticked.
+        /// </summary>
+        public string GetFilter()
+        {
+            var keys = new List<string>();
+            AddCheckedKeys(keys);
+            return keys.Count == 0 ? string.Empty : "|" + string.Join("|", keys) + "|";
+        }
+
+        private void AddCheckedKeys(List<string> keys)
+        {
+            if (IsChecked == true && !string.IsNullOrWhiteSpace(Key))
+                keys.Add(Key);
+            foreach (SymbolTreeViewItem child in Children)
+                child.AddCheckedKeys(keys);
+        }
+
+        /// <summary>Ticks the node of the exact-match filter.</summary>
+        public void SetIsExact()
+        {
+            IsChecked = true;
+        }
+
+        /// <summary>
+        /// Shows every folder below this node, or only those with hits (taxonomy folders, whose hits
+        /// are not counted, stay shown).
+        /// </summary>
+        public void SetFilterTreeFoldersVisibility(bool showAllFolders)
+        {
+            foreach (SymbolTreeViewItem child in Children)
+            {
+                child.Visibility = showAllFolders || child.IsTaxonomy || child.HitCount != 0
+                    ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+                child.SetFilterTreeFoldersVisibility(showAllFolders);
+            }
         }
 
         private void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));

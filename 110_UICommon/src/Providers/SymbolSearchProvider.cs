@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CU.ShMem;
+using DORLABEX.Common;
 using DORLABEX.Base;
 using DORLABEX.Base.SymbolSearch;
 using UI.Common.Data;

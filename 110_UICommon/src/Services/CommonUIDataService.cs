@@ -1876,7 +1876,7 @@ namespace UI.Common.Services
                         // Keys compare case-insensitively, so input symbols that differ only in
                         // case collapse to one entry, and the later one wins. Example: ["abc",
                         // "ABC"] gives one key.
-                        var translationsMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                        var translationsMap = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
                         for (var i = 0; i < symbols.Count; i++)
                         {
                             var symbol = symbols[i];
