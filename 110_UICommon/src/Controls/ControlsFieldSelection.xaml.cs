@@ -1383,7 +1383,7 @@ namespace UI.Common.Controls
 
 						// These field types, and options lists, skip the re-add from InputFields.
 						// Flat FixedIncome lists re-add from the leaf children of all inputs.
-						if (FieldType != FieldType.MarketData && FieldType != FieldType.FixedIncome && !isOptions && !alreadyExists)
+						if (FieldType != FieldType.Quotes && FieldType != FieldType.FixedIncome && !isOptions && !alreadyExists)
 						{
 							AvailableFields.Add(InputFields.First(x => x.DisplayName == field.DisplayName));
 						}

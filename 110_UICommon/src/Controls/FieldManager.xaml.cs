@@ -94,7 +94,7 @@ namespace UI.Common.Controls
 
             // Only the Default field type lets the selection dialog offer time dimension and
             // financial period fields.
-            if (this.fieldType == FieldType.Default)
+            if (this.fieldType == FieldType.TimeSeries)
             {
                 allowTimeDimension = true;
                 useFinancialPeriods = true;

@@ -125,7 +125,7 @@ namespace UI.Common.Controls {
             using (var defaultParams = new XLReadDefaultParams()) {
                 defaultParams.Name.Set(name);
                 using (ReadDefaultParamsService _readFileService = new ReadDefaultParamsService(defaultParams, _ => { })) {
-                    if (!_readFileService.IsError && _readFileService.InnerNodeSvc.WaitForReply(1000)) {
+                    if (!_readFileService.IsError && _readFileService.InnerNodeSvc.Wait(1000)) {
                         var rp = _readFileService.RpView;
                         if (rp.Count > 0) {
                             TVarView val;

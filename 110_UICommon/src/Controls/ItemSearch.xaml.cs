@@ -13,7 +13,7 @@ namespace UI.Common.Controls
 	public partial class ItemSearch : UserControl
 	{
 		private string labelText;
-		private string itemType = ItemType.Item.ToString();
+		private string itemType = ItemType.Symbol.ToString();
 		private bool addIconVisibility = true;
 		private bool searchBtnVisibility = true;
 		private bool hasAutolisting = false;

@@ -587,21 +587,21 @@ namespace UI.Common.Controls
             // now, relative to the other end, or a range with no period, so the two ends cannot
             // refer to each other.
             timeRangeTo.EnableReferenceItems(
-                (timeRangeFrom.IsRange && timeRangeTo.Period != ETimeRangePeriod.None) ||
+                (timeRangeFrom.IsRange && timeRangeTo.Period != ETimeRangePeriod.Value) ||
                 IsFromNow ||
                 IsFromRelativeToNow,
                 !IsFromNow &&
                 !IsFromRelativeToOther &&
-                !(timeRangeFrom.IsRange && timeRangeFrom.Period == ETimeRangePeriod.None));
+                !(timeRangeFrom.IsRange && timeRangeFrom.Period == ETimeRangePeriod.Value));
 
             // Mirror of the rule above with From and To swapped.
             timeRangeFrom.EnableReferenceItems(
-                (timeRangeTo.IsRange && timeRangeFrom.Period != ETimeRangePeriod.None) ||
+                (timeRangeTo.IsRange && timeRangeFrom.Period != ETimeRangePeriod.Value) ||
                 IsToNow ||
                 IsToRelativeToNow,
                 !IsToNow &&
                 !IsToRelativeToOther &&
-                !(timeRangeTo.IsRange && timeRangeTo.Period == ETimeRangePeriod.None));
+                !(timeRangeTo.IsRange && timeRangeTo.Period == ETimeRangePeriod.Value));
 
             // A values range is allowed only outside bond curves and Seasonality, and only when
             // the opposite end is anchored; the second argument is true for daily or coarser
@@ -609,13 +609,13 @@ namespace UI.Common.Controls
             timeRangeTo.EnableValuesRange(
                 !IsBondCurvesAggregation && !Seasonality && (
                 IsFromNow || IsFromDate ||
-                !(timeRangeFrom.Period == ETimeRangePeriod.None)), (cbAggregation.ComboBox.SelectedIndex >= 3), timeRangeTo.IsRange);
+                !(timeRangeFrom.Period == ETimeRangePeriod.Value)), (cbAggregation.ComboBox.SelectedIndex >= 3), timeRangeTo.IsRange);
             // The last argument is fixed to false for the From side, whereas the To side passes
             // its own current range state.
             timeRangeFrom.EnableValuesRange(
                 !IsBondCurvesAggregation && !Seasonality && (
                 IsToNow || IsToDate ||
-                !(timeRangeTo.Period == ETimeRangePeriod.None)), (cbAggregation.ComboBox.SelectedIndex >= 3), false);
+                !(timeRangeTo.Period == ETimeRangePeriod.Value)), (cbAggregation.ComboBox.SelectedIndex >= 3), false);
         }
 
         private void CbAutomaticRefresh_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -689,7 +689,7 @@ namespace UI.Common.Controls
         {
             // With all monthly bond curves the From and To editors are hidden and only then can
             // automatic refresh be used.
-            bool isAllBondCurves = BondCurvesAggregation == EBondCurvesAggregation.AllBondMonthlyCurves;
+            bool isAllBondCurves = BondCurvesAggregation == EBondCurvesAggregation.Months;
 
             timeRangeFrom.Visibility = GUIHelper.BoolToVisibility(!isAllBondCurves);
             timeRangeTo.Visibility = GUIHelper.BoolToVisibility(!isAllBondCurves);

@@ -107,7 +107,7 @@ namespace UI.Common.Data
                 IExpToken alternateCurrentToken = null;
                 int recognizedLen = nrr.RecognizedString.Length;
 
-                if (nrr.Status == NameRecognitionStatus.Found)
+                if (nrr.Status == NameRecognitionStatus.Complete)
                 {
                     currentToken = new ExpTokenName()
                     {

@@ -257,14 +257,14 @@ namespace UI.Common.Services
             {
                 // A cache hit still goes through Node.Instance.Invoke rather than calling cb
                 // inline, and cb receives the normalised symbol, not the caller's text.
-                Node.Instance.Invoke(cb, symbol, myTimeSeriesFieldsTreeCache[symbol]);
+                Node.Instance.Invoke(cb.Invoke, symbol, myTimeSeriesFieldsTreeCache[symbol]);
                 return;
             }
 
             var param = new TTimeSeriesSymbolFieldsParams
             {
                 Symbol = { Value = symbol },
-                Aggregation = { Value = EAggregation.Continuous }
+                Aggregation = { Value = EAggregation.Day }
             };
             // Every uncached call issues its own request, even while one for the same symbol is
             // pending. Callbacks are pooled per normalised symbol, and all of them fire on the
@@ -396,7 +396,7 @@ namespace UI.Common.Services
             using (var parm = new TTimeSeriesSymbolFieldsParams())
             {
                 parm.Symbol.Value = symbol;
-                parm.Aggregation.Value = EAggregation.Continuous;
+                parm.Aggregation.Value = EAggregation.Day;
                 using (var svc = new TimeSeriesSymbolFieldsSvc(parm, _ => { }, null))
                 {
                     if (NodeSvcUtil.WaitForReply_TotalTimeOut(svc, 5000))
@@ -556,7 +556,7 @@ namespace UI.Common.Services
             symbol = symbol.Trim().ToUpperInvariant();
             if (myTickFieldsTreeCache.ContainsKey(symbol))
             {
-                Node.Instance.Invoke(cb, symbol, myTickFieldsTreeCache[symbol]);
+                Node.Instance.Invoke(cb.Invoke, symbol, myTickFieldsTreeCache[symbol]);
                 return;
             }
 
@@ -670,7 +670,7 @@ namespace UI.Common.Services
             {
                 var param = new TTimeSeriesSymbolFieldsMultiParams();
                 param.SymbolList = symbols;
-                param.Aggregation = EAggregation.Continuous;
+                param.Aggregation = EAggregation.Day;
                 using (var svc = new TimeSeriesSymbolFieldsMultiSvc(param, _ => { }, null))
                 {
                     if (NodeSvcUtil.WaitForReply(svc, 5000))
@@ -866,7 +866,7 @@ namespace UI.Common.Services
             {
                 using (var param = new DORLABEX.Base.XLTickFieldListParams())
                 {
-                    param.FieldType.Set(EDLTickFieldTypeID.RT);
+                    param.FieldType.Set(EDLTickFieldTypeID.Tick);
                     _tickFieldListService.Init(param, GetTickFields_Changed, null);
                 }
 
@@ -1775,7 +1775,7 @@ namespace UI.Common.Services
             if (mySymbolDescriptionCache.ContainsKey(upper))
             {
                 // The callback receives the normalised key, not the symbol as passed in.
-                Node.Instance.Invoke(cb, upper, mySymbolDescriptionCache[upper]);
+                Node.Instance.Invoke(cb.Invoke, upper, mySymbolDescriptionCache[upper]);
                 return;
             }
 
@@ -1899,7 +1899,7 @@ namespace UI.Common.Services
                 // most once.
                 myAliasCallbacks.Remove(svc);
                 myAliasQueries.Remove(svc);
-                Node.Instance.Invoke(new Action<AliasQuerySvc>(disposeAliasSvc), svc);
+                Node.Instance.Invoke<AliasQuerySvc>(disposeAliasSvc, svc);
             }
         }
 
