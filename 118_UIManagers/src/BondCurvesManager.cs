@@ -259,7 +259,7 @@ namespace UI.Managers
         private static XLServiceType ourXLService;
 
         public BondCurvesManager() :
-            base ("BondCurvesDefaultParams.json", FieldType.DV_Union)
+            base ("BondCurvesDefaultParams.json", FieldType.BondCurves)
         {
         }
 
@@ -403,7 +403,7 @@ namespace UI.Managers
                 string descriptions = rpView.Properties.GetValue("CurveDescriptions").GetString();
                 if (!string.IsNullOrEmpty(descriptions))
                 {
-                    Dictionary<string, string> dicDescriptions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    Dictionary<string, string> dicDescriptions = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
                     foreach (var descr in descriptions.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         var parts = descr.Split(new string[] { "::" }, StringSplitOptions.RemoveEmptyEntries);
@@ -494,7 +494,7 @@ namespace UI.Managers
             string descriptions = rpView.Properties.GetValue("CurveDescriptions").GetString();
             if (!string.IsNullOrEmpty(descriptions))
             {
-                Dictionary<string, string> dicDescriptions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                Dictionary<string, string> dicDescriptions = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
                 foreach (var descr in descriptions.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     var parts = descr.Split(new string[] { "::" }, StringSplitOptions.RemoveEmptyEntries);

@@ -25,7 +25,7 @@ namespace UI.Managers
     /// </summary>
     public class DataPointManager : BaseManager<XlManagerType, XL.Services.DataPointXL, DORLABEX.Base.XLDataPointParams, DORLABEX.Base.XLDataPointParamsView, CU.ShMem.TFlatListView<CU.ShMem.TVarRecord, CU.ShMem.TVarRecordView>>
     {
-        public DataPointManager() : base("DataPointDefaultParams.json", FieldType.DV_Private)
+        public DataPointManager() : base("DataPointDefaultParams.json", FieldType.TimeSeries)
         {
         }
 

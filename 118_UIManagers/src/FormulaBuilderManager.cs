@@ -32,7 +32,7 @@ namespace UI.Managers
         /// </summary>
         private TimeSeriesTimelineSvc myTimelineSvc = new TimeSeriesTimelineSvc();
 
-        public FormulaBuilderManager() : base("FormulaDefaultParams.json", Data.FieldType.eShortMulti)
+        public FormulaBuilderManager() : base("FormulaDefaultParams.json", FieldType.TimeSeries)
         {
         }
 

@@ -23,7 +23,7 @@ namespace UI.Managers
     /// </summary>
     public class ForwardCurvesManager : BaseManager<ForwardCurvesList, ForwardCurvesXL, XLForwardCurvesParams, XLForwardCurvesParamsView, TVarMatrixView>
     {
-        public ForwardCurvesManager() : base("CurvesDefaultParams.json", Data.FieldType.eShortMulti)
+        public ForwardCurvesManager() : base("CurvesDefaultParams.json", FieldType.TimeSeries)
         {
         }
 
@@ -135,7 +135,7 @@ namespace UI.Managers
             // written unchanged so that their dates are not shifted.
             var needToConvertIntradayKeys = (_params.AggregationType.Value == EAggregation.Minute ||
                                              _params.AggregationType.Value == EAggregation.Hour ||
-                                             _params.AggregationType.Value == EAggregation.MinTick);
+                                             _params.AggregationType.Value == EAggregation.Second);
 
             for (int i = 0; i < replyView.RowCount; i++)
             {

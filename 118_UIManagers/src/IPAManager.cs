@@ -18,7 +18,7 @@ namespace UI.Managers
     /// </summary>
     public class IPAManager : BaseManager<UI.BondAnalytics.BondAnalytics, BondAnalyticsXL, XLIPATableParams, XLIPATableParamsView, TVarMatrixView>
     {
-        public IPAManager() : base("BondAnalyticsDefaultParams.json", FieldType.Bonds | FieldType.Ipa)
+        public IPAManager() : base("BondAnalyticsDefaultParams.json", FieldType.BondAnalytics)
         {
         }
 

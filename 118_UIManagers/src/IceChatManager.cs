@@ -19,7 +19,7 @@ namespace UI.Managers
     /// </summary>
     public class IceChatManager : BaseManager<IceChat.IceChat, IceChatXL, XLRecognitionTableParams, XLRecognitionTableParamsView, TVarView>
     {
-        public IceChatManager() : base("IceChatDefaultParams.json", Data.FieldType.eVarMulti)
+        public IceChatManager() : base("IceChatDefaultParams.json", FieldType.IceChat)
         {
         }
 

@@ -20,7 +20,7 @@ namespace UI.Managers
         /// </summary>
         private bool _isStockOption;
 
-        public OptionsManager() : base("OptionsDefaultParams.json", FieldType.Options )
+        public OptionsManager() : base("OptionsDefaultParams.json", FieldType.Quotes )
         {
         }
 

@@ -64,7 +64,7 @@ namespace UI.Managers
                 _showProgresDialog = true;
 
             _serviceId = (int)QuoteBoardRefresher.Instance.Add(_params,
-                CommonUIDataService.Instance.GetFieldDefinitions(FieldType.QuoteBoard));
+                CommonUIDataService.Instance.GetFieldDefinitions(FieldType.Quotes));
 
             try
             {
@@ -73,7 +73,7 @@ namespace UI.Managers
             catch (Exception ex)
             {
 #if DEBUG
-                Logger.Error(ex);
+                DradaVo.Core.Logging.RFLogger.Error(ex);
 #endif
             }
         }
@@ -90,7 +90,7 @@ namespace UI.Managers
             _params.WorkbookName.Set(cellPosition.Workbook);
 
             _serviceId = (int)QuoteBoardRefresher.Instance.Add(_params,
-                CommonUIDataService.Instance.GetFieldDefinitions(FieldType.QuoteBoard), cellPosition,
+                CommonUIDataService.Instance.GetFieldDefinitions(FieldType.Quotes), cellPosition,
                 _params.Base.IsSnapshot.Value ? refreshDone : null);
 
             if (!_params.Base.IsSnapshot.Value)
@@ -123,8 +123,8 @@ namespace UI.Managers
                 using (var app = new XLContextFactory())
                 {
                     var helper = new QuoteBoardXL(app);
-                    result = helper.ReadWorksheet(out allParamsList);
                     var activeCell = helper.GetActiveCell();
+                    result = helper.ReadWorksheet(activeCell.Workbook, activeCell.Worksheet, out allParamsList);
 
                     if (result && activeCell != null)
                     {
@@ -193,7 +193,7 @@ namespace UI.Managers
             catch (Exception ex)
             {
 #if DEBUG
-                Logger.Error(ex);
+                DradaVo.Core.Logging.RFLogger.Error(ex);
 #endif
             }
         }

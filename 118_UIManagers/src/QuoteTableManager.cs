@@ -77,7 +77,7 @@ namespace UI.Managers
                 myRq = new XLQuoteTableParams();
                 LoadDefaultParams();
             }
-            CommonUIDataService.Instance.GetFields(FieldType.SCREEN);
+            CommonUIDataService.Instance.GetFields(FieldType.CScreen);
             myView = new UI.QuoteTable.QuoteTable(owner, myRq, RetrieveData);
 
             // Parent the dialog to the spreadsheet's main window only when no WPF owner was passed
@@ -134,9 +134,7 @@ namespace UI.Managers
             // in refresh case, grab dynamic custom alias
 
             var symbols = rq.SymbolList.GetView().GetStringList();
-            // Passing false keeps an empty translation as empty rather than copying the previous
-            // symbol into it.
-            symbols = CommonUIDataService.Instance.GetAliasTranslation(symbols, replaceEmptyWithPrevValue: false).ToList();
+            symbols = CommonUIDataService.Instance.GetAliasTranslation(symbols).ToList();
             // The list is cleared and refilled so the request keeps its own SymbolList instance,
             // now holding translated symbols.
             rq.SymbolList.Clear();
@@ -267,7 +265,7 @@ namespace UI.Managers
                 var row = new List<object>();
                 foreach (var field in fields)
                 {
-                    string s = myService.GetLocalTimeObjValue((TStringParam)symbol, (TStringParam)field);
+                    var s = myService.GetLocalTimeObjValue((TStringParam)symbol, (TStringParam)field);
                     row.Add(s);
                 }
 
@@ -299,7 +297,7 @@ namespace UI.Managers
                 {
                     // Write UI parameters to Excel
                     var xl = new QuoteTableXL(context, values);
-                    xl.Write(_refreshCellPosition, myRq.GetView(), CommonUIDataService.Instance.GetFieldDefinitions(FieldType.SCREEN));
+                    xl.Write(_refreshCellPosition, myRq.GetView(), CommonUIDataService.Instance.GetFieldDefinitions(FieldType.CScreen));
                 }
             }
         }

@@ -335,7 +335,7 @@ namespace UI.Managers
                     if (startPeriod.RangeType.Value == ETimeRangeType.Fixed)
                     {
                         if (endPeriod.RangeType.Value == ETimeRangeType.Fixed ||
-                            (endPeriod.RangeType.Value == ETimeRangeType.Relative && endPeriod.Delta.Value == 0)
+                            (endPeriod.RangeType.Value == ETimeRangeType.RelativeToToday && endPeriod.Delta.Value == 0)
                             )
                         {
                             DateTime start = new DateTime(result.First().Year, startPeriod.Time.Value.Month, startPeriod.Time.Value.Day);

@@ -20,7 +20,7 @@ namespace UI.Managers
     // старый вариант
     public class TimeAndSalesManager_V1 : BaseManager<UI.TimeAndSales.TimeAndSales, TimeAndSalesXL, XLTimeAndSalesParams, XLTimeAndSalesParamsView, TTimeAndSalesView>
     {
-        public TimeAndSalesManager_V1() : base("TimeAndSalesParams.json", FieldType.TimeAndSalesExtended)
+        public TimeAndSalesManager_V1() : base("TimeAndSalesParams.json", FieldType.TimeAndSalesLong)
         {
         }
 
@@ -78,8 +78,8 @@ namespace UI.Managers
                 // The view is compared case-sensitively here, unlike resolveFieldType in the
                 // working variant.
                 SetFieldType(viewType == "SHORT" ? FieldType.TimeAndSalesShort :
-                    viewType == "TICK" ? FieldType.TimeAndSalesTickByTick :
-                    FieldType.TimeAndSalesExtended);
+                    viewType == "TICK" ? FieldType.Tick :
+                    FieldType.TimeAndSalesLong);
                 WriteToExcelAndCloseView(rows);
             } // IsDone
         }
@@ -192,7 +192,7 @@ namespace UI.Managers
     // рабочий вариант
     public class TimeAndSalesManager_V2 : BaseManager<UI.TimeAndSales.TimeAndSales, TimeAndSalesXL, XLTimeAndSalesParams, XLTimeAndSalesParamsView, DORLABEX.Base.TTimeAndSalesView>
     {
-        public TimeAndSalesManager_V2() : base("TimeAndSalesParams.json", FieldType.TimeAndSalesExtended)
+        public TimeAndSalesManager_V2() : base("TimeAndSalesParams.json", FieldType.TimeAndSalesLong)
         {
         }
 
@@ -239,8 +239,8 @@ namespace UI.Managers
 
                 var viewType = par.View.Value;
                 SetFieldType(viewType == "SHORT" ? FieldType.TimeAndSalesShort :
-                    viewType == "TICK" ? FieldType.TimeAndSalesTickByTick :
-                    FieldType.TimeAndSalesExtended);
+                    viewType == "TICK" ? FieldType.Tick :
+                    FieldType.TimeAndSalesLong);
                 WriteToExcelAndCloseView(rows);
             } // IsDone
         }
@@ -357,8 +357,8 @@ namespace UI.Managers
             // The match ignores case, and any value other than SHORT or TICK maps to the extended
             // type.
             return fieldTypeStr.IsEqual("SHORT", true) ? FieldType.TimeAndSalesShort :
-                fieldTypeStr.IsEqual("TICK", true) ? FieldType.TimeAndSalesTickByTick :
-                FieldType.TimeAndSalesExtended;
+                fieldTypeStr.IsEqual("TICK", true) ? FieldType.Tick :
+                FieldType.TimeAndSalesLong;
         }
 
         // обработка сообщений от источника данных при готовности ответа

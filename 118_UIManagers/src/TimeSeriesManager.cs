@@ -83,7 +83,7 @@ namespace UI.Managers
 
             // The result is not kept; the call is made for its effect on the shared data service
             // before the dialog opens.
-            CommonUIDataService.Instance.GetFields(FieldType.Quote);
+            CommonUIDataService.Instance.GetFields(FieldType.Quotes);
 
             // Relative start and end periods are turned into absolute times before the dialog
             // shows them.
@@ -394,13 +394,13 @@ namespace UI.Managers
                 ManagersSharedHelper.PrepareParameters(parameters);
 
                 // A relative period with zero delta and Bars at int.MinValue means "now".
-                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.Relative &&
+                if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday &&
                     parameters.StartPeriod.Delta.Value == 0 &&
                     parameters.StartPeriod.Bars.Value == int.MinValue)
                 {
                     parameters.StartPeriod.Time.Set(DateTime.Now);
                 }
-                else if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.Relative)
+                else if (parameters.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                 {
                     parameters.StartPeriod.Time.Set(
                         CalculateDateTime(
@@ -414,13 +414,13 @@ namespace UI.Managers
                             ));
                 }
 
-                if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.Relative &&
+                if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday &&
                     parameters.EndPeriod.Delta.Value == 0 &&
                     parameters.EndPeriod.Bars.Value == int.MinValue)
                 {
                     parameters.EndPeriod.Time.Set(DateTime.Now);
                 }
-                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.Relative)
+                else if (parameters.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                 {
                     parameters.EndPeriod.Time.Set(
                         CalculateDateTime(

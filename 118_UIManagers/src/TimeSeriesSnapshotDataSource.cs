@@ -178,19 +178,19 @@ namespace UI.Managers
                 // aggregation's period and negated, so the start lies before now. Example: 10 bars
                 // at an OutputGranularityAmount of 5 moves back 50 periods. An amount of 0 or less
                 // counts as 1.
-                if ((rq.StartPeriod.RangeType.Value == ETimeRangeType.Period) && (rq.StartPeriod.Delta.Value == 0) && (rq.StartPeriod.Bars.Value == Int32.MinValue))
+                if ((rq.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday) && (rq.StartPeriod.Delta.Value == 0) && (rq.StartPeriod.Bars.Value == Int32.MinValue))
                 {
                     rq.StartPeriod.Time.Set(DateTime.Now);
                 }
-                else if (rq.StartPeriod.RangeType.Value == ETimeRangeType.Period)
+                else if (rq.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                 {
                     rq.StartPeriod.Time.Set(CalculateDateTime(DateTime.Now, (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Delta.Value : (-rq.StartPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  //#XLL-317 and #XLL-316, subtracting barsCount*OutputGranularityAmount if the start is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
                 }
-                if ((rq.EndPeriod.RangeType.Value == ETimeRangeType.Period) && (rq.EndPeriod.Delta.Value == 0) && (rq.EndPeriod.Bars.Value == Int32.MinValue))
+                if ((rq.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday) && (rq.EndPeriod.Delta.Value == 0) && (rq.EndPeriod.Bars.Value == Int32.MinValue))
                 {
                     rq.EndPeriod.Time.Set(DateTime.Now);
                 }
-                else if (rq.EndPeriod.RangeType.Value == ETimeRangeType.Period)
+                else if (rq.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                 {
                     // The end mirrors the start except that the bar offset is added, not
                     // subtracted.
@@ -200,11 +200,11 @@ namespace UI.Managers
                 // This must run after the Period branches, since it reads the end time those
                 // branches may have just set. Only one of the two relative cases is applied: a
                 // start before the end wins over an end after the start.
-                if (rq.StartPeriod.RangeType.Value == ETimeRangeType.BeforeEndDateTime)
+                if (rq.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                 {
                     rq.StartPeriod.Time.Set(CalculateDateTime(rq.EndPeriod.Time.Value, (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Delta.Value : (-rq.StartPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  //#XLL-317 and #XLL-316, subtracting barsCount*OutputGranularityAmount if the start is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
                 }
-                else if (rq.EndPeriod.RangeType.Value == ETimeRangeType.AfterStartDateTime)
+                else if (rq.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                 {
                     // The start time used here is either set above or already holds an absolute
                     // value.

@@ -89,9 +89,9 @@ namespace UI.Managers
             {
                 case EAggregation.Day:
                     return "D";
-                case EAggregation.HourlyIntervals:
+                case EAggregation.Hour:
                     return "I60";
-                case EAggregation.IntradayIntervals:
+                case EAggregation.Minute:
                     return "I" + aggMinutes.ToString();
                 case EAggregation.Month:
                     return "M";
@@ -99,7 +99,7 @@ namespace UI.Managers
                     return "MA";
                 case EAggregation.Quarter:
                     return "Q";
-                case EAggregation.Settlement:
+                case EAggregation.Second:
                     return "S";
                 case EAggregation.Week:
                     return "W";
@@ -121,27 +121,27 @@ namespace UI.Managers
             var tType = rqView.TimeType.Value;
             dpEntry.TimeType.Value = strEncode(tType);
 
-            // Which timing field is recorded depends on the time type. Named records the requested
-            // time, Index records the bar index, and Specific records the current local time at
+            // Which timing field is recorded depends on the time type. DateTime records the requested
+            // time, Index records the bar index, and Now records the current local time at
             // the moment of tracking.
             switch (tType)
             {
-                case EDPTimeType.Named:
+                case EDPTimeType.DateTime:
                     dpEntry.DateTime.Value = strEncode(rqView.Time.Value);
                     break;
                 case EDPTimeType.Index:
                     dpEntry.Index.Value = strEncode(rqView.Index.Value);
                     dpEntry.TimeRangeBars.Value = strEncode(rqView.Index.Value);
                     break;
-                case EDPTimeType.Specific:
+                case EDPTimeType.Now:
                     //this should be set to the current time whenever it was refreshed.
                     dpEntry.DateTime.Value = strEncode(DateTime.Now);
                     break;
             }
 
-            // Aggregation, fill and date type are recorded only for Named and Index requests. A
-            // Specific request leaves them unset.
-            if (tType != EDPTimeType.Specific)
+            // Aggregation, fill and date type are recorded only for DateTime and Index requests. A
+            // Now request leaves them unset.
+            if (tType != EDPTimeType.Now)
             {
                 dpEntry.AggregationString.Value = AggStringFromInterval(rqView.Interval.Value, rqView.Minutes.Value);
                 dpEntry.Fill.Value = strEncode(rqView.Fill.Value);
@@ -573,11 +573,11 @@ namespace UI.Managers
         }
         
         /// <summary>
-        /// Refreshes are tagged Refreshed. Every first request is tagged Normal.
+        /// Refreshes are tagged Refresh. Every first request is tagged NewIceXlRequest.
         /// </summary>
         private static UsageTrackingEntryType getEntryType(bool isRefresh)
         {
-            return isRefresh ? UsageTrackingEntryType.Refreshed : UsageTrackingEntryType.Normal;
+            return isRefresh ? UsageTrackingEntryType.Refresh : UsageTrackingEntryType.NewIceXlRequest;
         }
         
         /// <summary>

@@ -20,7 +20,7 @@ namespace UI.Managers
 	public class WaterfallManager : BaseManager<UI.Waterfall.Waterfall, WaterfallXL, WaterfallParams, WaterfallParamsView, TVarView>
 	{
 		public WaterfallManager ()
-			: base (@"WaterfallDefaultParams.json", UI.Common.Data.FieldType.Matrix)
+			: base (@"WaterfallDefaultParams.json", UI.Common.Data.FieldType.Waterfall)
 		{
 		}
 

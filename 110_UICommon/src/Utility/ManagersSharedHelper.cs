@@ -636,7 +636,7 @@ namespace UI.Common.Utility
         /// Reads the Total, Current and Message fields. A null message becomes an empty string, so
         /// callers never get null for it.
         /// </summary>
-        public static ( int total, int current, string progressMessage ) ExtractProggressInfo( TVarRecordView infoView )
+        public static ( int countOfTotal, int countOfReceived, string name ) ExtractProggressInfo( TVarRecordView infoView )
         {
             var totalInt = infoView.GetValue( "Total" ).GetInt();
             var currentInt = infoView.GetValue( "Current" ).GetInt();
