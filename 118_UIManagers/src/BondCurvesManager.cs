@@ -361,7 +361,7 @@ namespace UI.Managers
             // node so callers are always notified.
             if (xlParams.CurvesType.Value != EDLCurvesTypeID.BCA)
             {
-                CU.ShMem.Node.Instance.Invoke(refreshDone);
+                CU.ShMem.Node.Instance.Invoke(new CU.ShMem.TCallback0.DCallback(refreshDone));
             }
             else
             {
@@ -444,8 +444,8 @@ namespace UI.Managers
                     // With reverse set and RowCount 5, output row 0 takes key 4. The key order is
                     // reversed, but the row data below is still read by rowIdx.
                     timeline[rowIdx] = (toLocal ?
-                        rpView.Data.Keys.GetAt(reverse ? rpView.RowCount - rowIdx - 1 : rowIdx).ToLocalTime() :
-                        rpView.Data.Keys.GetAt(reverse ? rpView.RowCount - rowIdx - 1 : rowIdx));
+                        rpView.Data.Keys.GetAt(reverse ? (uint)(rpView.RowCount - rowIdx - 1) : rowIdx).ToLocalTime() :
+                        rpView.Data.Keys.GetAt(reverse ? (uint)(rpView.RowCount - rowIdx - 1) : rowIdx));
 
                     var item = new List<object>();
                     object[] row = new object[service.ColumnCount];
@@ -528,8 +528,8 @@ namespace UI.Managers
             for (UInt32 rowIdx = 0; rowIdx < rpView.RowCount; ++rowIdx)
             {
                 timeline[rowIdx] = (toLocal ?
-                    rpView.Data.Keys.GetAt(reverse ? rpView.RowCount - rowIdx - 1 : rowIdx).ToLocalTime() :
-                    rpView.Data.Keys.GetAt(reverse ? rpView.RowCount - rowIdx - 1 : rowIdx));
+                    rpView.Data.Keys.GetAt(reverse ? (uint)(rpView.RowCount - rowIdx - 1) : rowIdx).ToLocalTime() :
+                    rpView.Data.Keys.GetAt(reverse ? (uint)(rpView.RowCount - rowIdx - 1) : rowIdx));
 
                 var item = new List<object>();
                 object[] row = new object[service.ColumnCount];

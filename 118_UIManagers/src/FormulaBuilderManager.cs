@@ -32,7 +32,7 @@ namespace UI.Managers
         /// </summary>
         private TimeSeriesTimelineSvc myTimelineSvc = new TimeSeriesTimelineSvc();
 
-        public FormulaBuilderManager() : base("FormulaDefaultParams.json", FieldType.TimeSeries)
+        public FormulaBuilderManager() : base("FormulaDefaultParams.json", UI.Common.Data.FieldType.TimeSeries)
         {
         }
 

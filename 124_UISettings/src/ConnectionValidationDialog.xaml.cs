@@ -37,15 +37,15 @@ namespace UI.Settings
             // without a code; otherwise one-factor.
             if (!string.IsNullOrWhiteSpace(TFACode))
             {
-                FSSettingsManager.Instance.TestFSConnection(ProxySettings, Username, Password, true, DeviceIDs, TFACode, ServerURL, "Connection", SSOEnvironment: SSOEnvironment, isBackgroundTest: myIsBackgroundTest); // two-factor authentication
+                FSSettingsManager.Instance.TestFSConnection(ProxySettings, Username, Password, true, DeviceIDs, TFACode, ServerURL, "Connection", SSOEnvironment: SSOEnvironment, isBackgroundTest: myIsBackgroundTest ?? false); // two-factor authentication
             }
             else if (!string.IsNullOrWhiteSpace(DeviceIDs))
             {
-                FSSettingsManager.Instance.TestFSConnection(ProxySettings, Username, Password, true, DeviceIDs, ServerURL: ServerURL, Source: "Connection", SSOEnvironment: SSOEnvironment, isBackgroundTest: myIsBackgroundTest); // two-factor authentication
+                FSSettingsManager.Instance.TestFSConnection(ProxySettings, Username, Password, true, DeviceIDs, ServerURL: ServerURL, Source: "Connection", SSOEnvironment: SSOEnvironment, isBackgroundTest: myIsBackgroundTest ?? false); // two-factor authentication
             }
             else
             {
-                FSSettingsManager.Instance.TestFSConnection(ProxySettings, Username, Password, ServerURL, "Connection", SSOEnvironment: SSOEnvironment, isBackgroundTest: myIsBackgroundTest); // one factor authentication
+                FSSettingsManager.Instance.TestFSConnection(ProxySettings, Username, Password, ServerURL, "Connection", SSOEnvironment: SSOEnvironment, isBackgroundTest: myIsBackgroundTest ?? false); // one factor authentication
             }
         }
         private void OnConnectionTested(EConnectionTestResult testResult, string userKey, string message, Dictionary<string, string> ssoAttributes)

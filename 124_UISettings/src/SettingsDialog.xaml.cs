@@ -539,18 +539,18 @@ namespace UI.Settings
                             {
                                 case EConnectionTestResult.ECTRError:
                                 case EConnectionTestResult.ECTRNetworkError:
-                                    MessageBoxEx.Show(this, "Unable to establish connection" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
+                                    MessageBox.Show(this, "Unable to establish connection" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
                                 case EConnectionTestResult.ECTRInvalidParameters:
-                                    MessageBoxEx.Show(this, "Invalid Parameters" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
+                                    MessageBox.Show(this, "Invalid Parameters" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
                                 case EConnectionTestResult.ECTRRequireTFACode:
-                                    MessageBoxEx.Show(this, "Another TFA Code Required" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
+                                    MessageBox.Show(this, "Another TFA Code Required" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
                                 default:
                                     // The numeric value is shown because an unexpected result has
                                     // no text of its own.
-                                    MessageBoxEx.Show(this, "Unknown Test Result: " + (int)oTestRes.TestResult + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
+                                    MessageBox.Show(this, "Unknown Test Result: " + (int)oTestRes.TestResult + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
                             }
                         }
@@ -568,13 +568,13 @@ namespace UI.Settings
                         {
                             case EConnectionTestResult.ECTRError:
                             case EConnectionTestResult.ECTRNetworkError:
-                                MessageBoxEx.Show(this, "Unable to establish connection" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
+                                MessageBox.Show(this, "Unable to establish connection" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
                             case EConnectionTestResult.ECTRInvalidParameters:
-                                MessageBoxEx.Show(this, "Invalid Parameters" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
+                                MessageBox.Show(this, "Invalid Parameters" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
                             default:
-                                MessageBoxEx.Show(this, "Unknown Test Result: " + (int)conValDialog.TestResult + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
+                                MessageBox.Show(this, "Unknown Test Result: " + (int)conValDialog.TestResult + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
                         }
                     }
@@ -852,7 +852,7 @@ namespace UI.Settings
                 FSSettingsManager.Instance.ProxySettings = proxySetting;
                 FSSettingsManager.Instance.SaveSettings();
                 // Sent after SaveSettings, so the publisher recomputes with the new parameters.
-                if (shouldClearIV) SendCommandToPublisher(EExternalCommand.ClearIV);
+                if (shouldClearIV) SendCommandToPublisher(EExternalCommand.EECBlackScholesSettingsChanged);
                 myFSSettingsChanged = false;
             }
 
@@ -964,12 +964,12 @@ namespace UI.Settings
 
         private void tbShowDataFolder_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(GetAddinFolderPath(FolderType.DataPath));
+            Process.Start(GetAddinFolderPath(FolderType.Data));
         }
 
         private void tbShowLogFolder_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(GetAddinFolderPath(FolderType.LogPath));
+            Process.Start(GetAddinFolderPath(FolderType.Log));
         }
 
         private void tbRefresh_Click(object sender, RoutedEventArgs e)
@@ -1072,7 +1072,7 @@ namespace UI.Settings
             SetPublisherRestarting();
             // The status is forced so that SetStatus re-evaluates the spinner and the control
             // states.
-            SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.Restarting), "");
+            SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.EFPSRestarting), "");
             FPRestarter.RestartPublisher(generateCredentials);
         }
 
@@ -1475,12 +1475,12 @@ namespace UI.Settings
             if (Process.GetProcessesByName("BrariVan").Length == 0)
             {
                 if (myPublisherRunning)
-                    SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.Shutdown), string.Empty);
+                    SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.EFPSTerminated), string.Empty);
                 myPublisherRunning = false;
             }
             else if (!myPublisherRunning)
             {
-                SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.Running), string.Empty);
+                SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.EFPSOk), string.Empty);
                 _restartedByUser = false;
                 myPublisherRunning = true;
             }
