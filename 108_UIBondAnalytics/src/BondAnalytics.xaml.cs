@@ -55,21 +55,21 @@ namespace UI.BondAnalytics
         private readonly ReadDefaultParamsService readDefaultParamsService = new ReadDefaultParamsService();
         private readonly ReadDefaultService readDefaultFieldsService = new ReadDefaultService();
         private readonly ReadIPAFieldDFFRListService readFrequentFieldsService =
-            new ReadIPAFieldDFFRListService(ReadIPAFieldDFFRListService.SvcType.ReadIPAFieldFrequentList);
+            new ReadIPAFieldDFFRListService(ReadIPAFieldDFFRListService.SvcType.ReadFrequent);
         private readonly ReadIPAFieldDFFRListService readRecentFieldsService =
-            new ReadIPAFieldDFFRListService(ReadIPAFieldDFFRListService.SvcType.ReadIPAFieldRecentList);
+            new ReadIPAFieldDFFRListService(ReadIPAFieldDFFRListService.SvcType.ReadRecent);
         private readonly ReadSymbolFFRListService readFrequentSymbolsService =
-            new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadSymbolFrequentList);
+            new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadFrequent);
         private readonly ReadSymbolFFRListService readRecentSymbolsService =
-            new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadSymbolRecentList);
+            new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadRecent);
         private readonly UpdateIPAFieldDFFRListService updateFrequentFieldsService =
-            new UpdateIPAFieldDFFRListService(UpdateIPAFieldDFFRListService.SvcType.UpdateIPAFieldFrequentList);
+            new UpdateIPAFieldDFFRListService(UpdateIPAFieldDFFRListService.SvcType.UpdateFrequent);
         private readonly UpdateIPAFieldDFFRListService updateRecentFieldsService =
-            new UpdateIPAFieldDFFRListService(UpdateIPAFieldDFFRListService.SvcType.UpdateIPAFieldRecentList);
+            new UpdateIPAFieldDFFRListService(UpdateIPAFieldDFFRListService.SvcType.UpdateRecent);
         private readonly UpdateSymbolFFRListService updateFrequentSymbolsService =
-            new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateSymbolFrequentList);
+            new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateFrequent);
         private readonly UpdateSymbolFFRListService updateRecentSymbolsService =
-            new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateSymbolRecentList);
+            new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateRecent);
         private readonly Action retrieveDataCallback;
         private XLIPATableParams parameters;
 
@@ -533,7 +533,7 @@ namespace UI.BondAnalytics
         private void SearchFieldCallback(string pattern)
         {
             FieldSelection selection =
-                new FieldSelection(FieldType.IpafieldTable, fieldContainer.GetData(), null, defaultFieldsFileName,
+                new FieldSelection(FieldType.BondAnalytics, fieldContainer.GetData(), null, defaultFieldsFileName,
                                    resetDefaultFields, false, false, false, false, false, false, null, pattern,
                                    false, false)
                 {

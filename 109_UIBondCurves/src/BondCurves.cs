@@ -57,10 +57,10 @@ namespace UI.BondCurves {
         private readonly DORLABEX.Common.Services.CreateDefaultParamsService createDefaultParamsService = new DORLABEX.Common.Services.CreateDefaultParamsService();
         private readonly DORLABEX.Common.Services.ReadDefaultParamsService readSymbolFoldersService = new DORLABEX.Common.Services.ReadDefaultParamsService();
         private readonly DORLABEX.Common.Services.ReadDefaultParamsService readDefaultParamsService = new DORLABEX.Common.Services.ReadDefaultParamsService();
-        private readonly DORLABEX.Common.Services.ReadSymbolFFRListService readFrequentSymbolsService = new DORLABEX.Common.Services.ReadSymbolFFRListService(DORLABEX.Common.Services.ReadSymbolFFRListService.SvcType.FrequentBondCurvesSymbols);
-        private readonly DORLABEX.Common.Services.ReadSymbolFFRListService readRecentSymbolsService = new DORLABEX.Common.Services.ReadSymbolFFRListService(DORLABEX.Common.Services.ReadSymbolFFRListService.SvcType.RecentBondCurvesSymbols);
-        private readonly DORLABEX.Common.Services.UpdateSymbolFFRListService updateFrequentSymbolsService = new DORLABEX.Common.Services.UpdateSymbolFFRListService(DORLABEX.Common.Services.UpdateSymbolFFRListService.SvcType.FrequentBondCurvesSymbols);
-        private readonly DORLABEX.Common.Services.UpdateSymbolFFRListService updateRecentSymbolsService = new DORLABEX.Common.Services.UpdateSymbolFFRListService(DORLABEX.Common.Services.UpdateSymbolFFRListService.SvcType.RecentBondCurvesSymbols);
+        private readonly DORLABEX.Common.Services.ReadSymbolFFRListService readFrequentSymbolsService = new DORLABEX.Common.Services.ReadSymbolFFRListService(DORLABEX.Common.Services.ReadSymbolFFRListService.SvcType.ReadFrequent);
+        private readonly DORLABEX.Common.Services.ReadSymbolFFRListService readRecentSymbolsService = new DORLABEX.Common.Services.ReadSymbolFFRListService(DORLABEX.Common.Services.ReadSymbolFFRListService.SvcType.ReadRecent);
+        private readonly DORLABEX.Common.Services.UpdateSymbolFFRListService updateFrequentSymbolsService = new DORLABEX.Common.Services.UpdateSymbolFFRListService(DORLABEX.Common.Services.UpdateSymbolFFRListService.SvcType.UpdateFrequent);
+        private readonly DORLABEX.Common.Services.UpdateSymbolFFRListService updateRecentSymbolsService = new DORLABEX.Common.Services.UpdateSymbolFFRListService(DORLABEX.Common.Services.UpdateSymbolFFRListService.SvcType.UpdateRecent);
 
         public BondCurves(System.Windows.Window owner, DORLABEX.Base.XLForwardCurvesParams data, System.Action callback) {
             this.InitializeComponent();
@@ -77,12 +77,12 @@ namespace UI.BondCurves {
             this.symbolSideBar.ShowDescriptionMode = RepoDocUtils.RepoDocUtils.ResourceIdMode.ShortName;
             this.symbolSideBar.SelectedItemDoubleClick += new System.EventHandler<UI.Common.Interfaces.SelectedItemEventArgs>(this.FavouritesSideBar_SelectedItemDoubleClick);
             this.symbolRowContainer.LoadItemRowContainer(UI.Common.Data.ItemType.Symbol, UI.Common.Data.DragDropFormat.SymbolContainer.ToString(), UI.Common.Data.DragDropFormat.SymbolSideBar.ToString(), defaultFieldsFileName, this.resetDefaultFields, false);
-            this.symbolRowContainer.FieldType = UI.Common.Data.FieldType.BondCurve;
+            this.symbolRowContainer.FieldType = UI.Common.Data.FieldType.BondCurves;
             this.symbolRowContainer.ItemButtonWidth = 268;
             this.symbolRowContainer.ItemTextWidth = 235;
             this.symbolRowContainer.ShowDescriptionMode = RepoDocUtils.RepoDocUtils.ResourceIdMode.ShortName;
             this.symbolSearch.LoadItemSearch(UI.Common.Data.ItemType.Symbol, null, true, false, true);
-            this.symbolSearch.FieldType = UI.Common.Data.FieldType.BondCurve;
+            this.symbolSearch.FieldType = UI.Common.Data.FieldType.BondCurves;
             this.symbolSearch.MaxWidth = 280;
             this.symbolSearch.AddData += new System.Action<System.Collections.Generic.IList<string>>(this.AddSymbolData);
             this.symbolSearch.SetAutoSuggestData += new System.Action(this.SetAutoSuggestSymbolData);
@@ -380,7 +380,7 @@ namespace UI.BondCurves {
             }
             if (this.parameters.Base.ShowNA.Value || this.parameters.Fill.Value == DORLABEX.Base.Enums.EFill.ShowNA) {
                 this.parameters.Base.ShowNA.Value = true;
-                this.parameters.Fill.Clear();
+                this.parameters.Fill.Set(EFill.None);
             } 
             else {
                 this.parameters.Base.ShowNA.Value = false;

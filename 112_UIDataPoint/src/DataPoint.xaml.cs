@@ -158,7 +158,7 @@ namespace UI.DataPoint
             dataPointControl.nudMinutes.Value = data.Minutes.Value;
             dataPointControl.dtpStartTime.Value = data.Time.Value;
             // Exactly one of the three time buttons ends up checked, matching TimeType.
-            dataPointControl.btnDate.IsChecked = (EDPTimeType)data.TimeType.Value == EDPTimeType.Date;
+            dataPointControl.btnDate.IsChecked = (EDPTimeType)data.TimeType.Value == EDPTimeType.DateTime;
             dataPointControl.btnIndex.IsChecked = (EDPTimeType)data.TimeType.Value == EDPTimeType.Index;
             dataPointControl.btnNow.IsChecked = (EDPTimeType)data.TimeType.Value == EDPTimeType.Now;
             // The Fill value is used directly as the combo index, so the combo items must follow
@@ -344,7 +344,7 @@ namespace UI.DataPoint
             if (dataPointControl.TimeType == EDPTimeType.Now)
             {
                 fieldSearch = new FieldSelection(
-                    FieldType.Security,
+                    FieldType.Quotes,
                     new List<string> { GetFieldData() },
                     dataPointControl.symbolSearch.GetText(),
                     null,
@@ -360,10 +360,10 @@ namespace UI.DataPoint
                     false,
                     true);
             }
-            else if (dataPointControl.TimeType == EDPTimeType.Date)
+            else if (dataPointControl.TimeType == EDPTimeType.DateTime)
             {
                 fieldSearch = new FieldSelection(
-                    FieldType.Field,
+                    FieldType.TimeSeries,
                     new List<string> { GetFieldData() },
                     dataPointControl.symbolSearch.GetText(),
                     null,
@@ -382,7 +382,7 @@ namespace UI.DataPoint
             else
             {
                 fieldSearch = new FieldSelection(
-                    FieldType.Field,
+                    FieldType.TimeSeries,
                     new List<string> { GetFieldData() },
                     dataPointControl.symbolSearch.GetText(),
                     null,
@@ -491,7 +491,7 @@ namespace UI.DataPoint
 
             // The additional-field picker opens only in Index mode with a symbol set. The interval
             // filter above is still applied in every mode.
-            if (String.IsNullOrEmpty(keyword) || dataPointControl.TimeType == EDPTimeType.Now || dataPointControl.TimeType == EDPTimeType.Date) return;
+            if (String.IsNullOrEmpty(keyword) || dataPointControl.TimeType == EDPTimeType.Now || dataPointControl.TimeType == EDPTimeType.DateTime) return;
 
             var additionalFields = new List<FieldTreeItem>(
                 CommonUIDataService.Instance.GetFilteredTimeSeriesFields(keyword)
@@ -500,7 +500,7 @@ namespace UI.DataPoint
             var newItems = CommonUIDataService.Instance.GetFilteredTimeSeriesFields("X-$IDXDP$");
             additionalFields.AddRange(newItems);
             var fieldSearch = new FieldSelection(
-                FieldType.Field,
+                FieldType.TimeSeries,
                 GetAdditionalFieldData(),
                 keyword,
                 defaultAdditionalFieldsFileName,

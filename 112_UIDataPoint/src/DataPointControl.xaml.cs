@@ -348,7 +348,7 @@ public partial class DataPointControl : UserControl
         additionalFieldsLabel.Visibility = additionalFieldSearch.Visibility = bAdditionalFields.Visibility = Visibility.Hidden;
 
         // Set time type
-        TimeType = EDPTimeType.Date;
+        TimeType = EDPTimeType.DateTime;
         ToggleDateTypesVisibility();
 
         if (!myIsBulkUpdating)

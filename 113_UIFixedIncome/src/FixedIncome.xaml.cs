@@ -86,14 +86,14 @@ namespace UI.FixedIncome
 		private readonly ReadDefaultParamsService readSymbolFoldersService = new ReadDefaultParamsService();
 		private readonly ReadDefaultParamsService readDefaultParamsService = new ReadDefaultParamsService();
 		private readonly ReadDefaultService readDefaultFieldsService = new ReadDefaultService();
-		private readonly ReadFixedIncomeFieldDFFRListService readFrequentFieldsService = new ReadFixedIncomeFieldDFFRListService(ReadFixedIncomeFieldDFFRListService.SvcType.Frequent);
-		private readonly ReadFixedIncomeFieldDFFRListService readRecentFieldsService = new ReadFixedIncomeFieldDFFRListService(ReadFixedIncomeFieldDFFRListService.SvcType.Recent);
-		private readonly ReadFIIdentifierFFRListService readFrequentSymbolsService = new ReadFIIdentifierFFRListService(ReadFIIdentifierFFRListService.SvcType.Frequent);
-		private readonly ReadFIIdentifierFFRListService readRecentSymbolsService = new ReadFIIdentifierFFRListService(ReadFIIdentifierFFRListService.SvcType.Recent);
-		private readonly UpdateFixedIncomeFieldDFFRListService updateFrequentFieldsService = new UpdateFixedIncomeFieldDFFRListService(UpdateFixedIncomeFieldDFFRListService.SvcType.Frequent);
-		private readonly UpdateFixedIncomeFieldDFFRListService updateRecentFieldsService = new UpdateFixedIncomeFieldDFFRListService(UpdateFixedIncomeFieldDFFRListService.SvcType.Recent);
-		private readonly UpdateFIIdentifierFFRListService updateFrequentSymbolsService = new UpdateFIIdentifierFFRListService(UpdateFIIdentifierFFRListService.SvcType.Frequent);
-		private readonly UpdateFIIdentifierFFRListService updateRecentSymbolsService = new UpdateFIIdentifierFFRListService(UpdateFIIdentifierFFRListService.SvcType.Recent);
+		private readonly ReadFixedIncomeFieldDFFRListService readFrequentFieldsService = new ReadFixedIncomeFieldDFFRListService(ReadFixedIncomeFieldDFFRListService.SvcType.ReadFrequent);
+		private readonly ReadFixedIncomeFieldDFFRListService readRecentFieldsService = new ReadFixedIncomeFieldDFFRListService(ReadFixedIncomeFieldDFFRListService.SvcType.ReadRecent);
+		private readonly ReadFIIdentifierFFRListService readFrequentSymbolsService = new ReadFIIdentifierFFRListService(ReadFIIdentifierFFRListService.SvcType.ReadFrequent);
+		private readonly ReadFIIdentifierFFRListService readRecentSymbolsService = new ReadFIIdentifierFFRListService(ReadFIIdentifierFFRListService.SvcType.ReadRecent);
+		private readonly UpdateFixedIncomeFieldDFFRListService updateFrequentFieldsService = new UpdateFixedIncomeFieldDFFRListService(UpdateFixedIncomeFieldDFFRListService.SvcType.UpdateFrequent);
+		private readonly UpdateFixedIncomeFieldDFFRListService updateRecentFieldsService = new UpdateFixedIncomeFieldDFFRListService(UpdateFixedIncomeFieldDFFRListService.SvcType.UpdateRecent);
+		private readonly UpdateFIIdentifierFFRListService updateFrequentSymbolsService = new UpdateFIIdentifierFFRListService(UpdateFIIdentifierFFRListService.SvcType.UpdateFrequent);
+		private readonly UpdateFIIdentifierFFRListService updateRecentSymbolsService = new UpdateFIIdentifierFFRListService(UpdateFIIdentifierFFRListService.SvcType.UpdateRecent);
 
 		public FixedIncome(Window owner, XLFixedIncomeParams data, Action callback)
 		{

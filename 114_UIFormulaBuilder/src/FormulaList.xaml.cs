@@ -609,7 +609,7 @@ namespace UI.FormulaBuilder
             if (_params.Base.ShowNA.Value || _params.Fill.Value == EFill.NoneOpt6)
             {
                 _params.Base.ShowNA.Value = true;
-                _params.Fill.Clear();
+                _params.Fill.Set(EFill.None);
             }
             else
             {

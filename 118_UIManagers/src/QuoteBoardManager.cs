@@ -64,7 +64,7 @@ namespace UI.Managers
                 _showProgresDialog = true;
 
             _serviceId = (int)QuoteBoardRefresher.Instance.Add(_params,
-                CommonUIDataService.Instance.GetFieldDefinitions(FieldType.Quotes));
+                CommonUIDataService.Instance.GetFieldDefinitions(FieldType.CScreen));
 
             try
             {
@@ -90,7 +90,7 @@ namespace UI.Managers
             _params.WorkbookName.Set(cellPosition.Workbook);
 
             _serviceId = (int)QuoteBoardRefresher.Instance.Add(_params,
-                CommonUIDataService.Instance.GetFieldDefinitions(FieldType.Quotes), cellPosition,
+                CommonUIDataService.Instance.GetFieldDefinitions(FieldType.CScreen), cellPosition,
                 _params.Base.IsSnapshot.Value ? refreshDone : null);
 
             if (!_params.Base.IsSnapshot.Value)

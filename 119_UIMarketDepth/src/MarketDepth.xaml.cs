@@ -353,7 +353,7 @@ namespace UI.MarketDepth
         private void SearchFieldCallback(string pattern)
         {
             var fieldSelectionWindow = new FieldSelection(
-                this.myIsBondsType ? FieldType.QuoteBondsItem : FieldType.QuoteItem,
+                this.myIsBondsType ? FieldType.MarketDepthBonds : FieldType.MarketDepth,
                 this.GetFieldData(),
                 null,
                 defaultFieldsFileName,

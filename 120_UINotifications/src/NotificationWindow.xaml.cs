@@ -50,24 +50,24 @@ namespace UI.Notifications
 		{
 			switch (type)
 			{
-				case ENotificationType.Warning:
+				case ENotificationType.Alert:
 					tbIcon.Text = "⚠";
 					tbIcon.Foreground = new SolidColorBrush(Color.FromRgb(0xFF, 0x98, 0x00));
 					break;
-				case ENotificationType.Success:
+				case ENotificationType.Release:
 					tbIcon.Text = "✓";
 					tbIcon.Foreground = new SolidColorBrush(Color.FromRgb(0x4C, 0xAF, 0x50));
 					break;
-				case ENotificationType.Info:
+				case ENotificationType.Marketing:
 					tbIcon.Text = "★";
 					tbIcon.Foreground = new SolidColorBrush(Color.FromRgb(0x21, 0x96, 0xF3));
 					break;
-				case ENotificationType.System:
+				case ENotificationType.Admin:
 					tbIcon.Text = "⚙";
-					// System is purple; unlisted types fall through to the grey dot below.
+					// Admin is purple; unlisted types fall through to the grey dot below.
 					tbIcon.Foreground = new SolidColorBrush(Color.FromRgb(0x9C, 0x27, 0xB0));
 					break;
-				case ENotificationType.Error:
+				case ENotificationType.KillSwitch:
 					tbIcon.Text = "✖";
 					tbIcon.Foreground = new SolidColorBrush(Color.FromRgb(0xF4, 0x43, 0x36));
 					break;

@@ -66,17 +66,17 @@ namespace UI.QuoteBoard
 
         readonly ReadDefaultService readDefaultFieldsService = new ReadDefaultService();
 
-        readonly ReadCScreenFieldDFFRListService readFrequentFieldsService = new ReadCScreenFieldDFFRListService(ReadCScreenFieldDFFRListService.SvcType.FREQUENT);
-        readonly ReadCScreenFieldDFFRListService readRecentFieldsService = new ReadCScreenFieldDFFRListService(ReadCScreenFieldDFFRListService.SvcType.RECENT);
+        readonly ReadCScreenFieldDFFRListService readFrequentFieldsService = new ReadCScreenFieldDFFRListService(ReadCScreenFieldDFFRListService.SvcType.ReadFrequent);
+        readonly ReadCScreenFieldDFFRListService readRecentFieldsService = new ReadCScreenFieldDFFRListService(ReadCScreenFieldDFFRListService.SvcType.ReadRecent);
 
-        readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.FREQUENT);
-        readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.RECENT);
+        readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadFrequent);
+        readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadRecent);
 
-        readonly UpdateCScreenFieldDFFRListService updateFrequentFieldsService = new UpdateCScreenFieldDFFRListService(UpdateCScreenFieldDFFRListService.SvcType.FREQUENT);
-        readonly UpdateCScreenFieldDFFRListService updateRecentFieldsService = new UpdateCScreenFieldDFFRListService(UpdateCScreenFieldDFFRListService.SvcType.RECENT);
+        readonly UpdateCScreenFieldDFFRListService updateFrequentFieldsService = new UpdateCScreenFieldDFFRListService(UpdateCScreenFieldDFFRListService.SvcType.UpdateFrequent);
+        readonly UpdateCScreenFieldDFFRListService updateRecentFieldsService = new UpdateCScreenFieldDFFRListService(UpdateCScreenFieldDFFRListService.SvcType.UpdateRecent);
 
-        readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.FREQUENT);
-        readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.RECENT);
+        readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateFrequent);
+        readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateRecent);
 
         #endregion
 
@@ -634,7 +634,7 @@ namespace UI.QuoteBoard
         // Pop-up a window for add fields
         void SearchFieldCallback(string pattern)
         {
-            FieldSelection fs = new FieldSelection(FieldType.TREE, fieldContainer.GetData(), null, defaultFieldsFileName, resetDefaultFields, pattern: pattern);
+            FieldSelection fs = new FieldSelection(FieldType.CScreen, fieldContainer.GetData(), null, defaultFieldsFileName, resetDefaultFields, pattern: pattern);
             fs.Owner = this;
             fs.SetAsDefault += SetAsDefaultFields;
             fs.ResetDefault += ResetDefaultFields;

@@ -47,7 +47,7 @@ namespace UI.QuoteBoard
         {
             QuoteBoardParameters window = new QuoteBoardParameters(owner);
 
-            IEnumerable<FieldTreeItem> allfields = CommonUIDataService.Instance.GetFields(FieldType.QuoteBoardGreeks).Where(f => !f.IsLeg);
+            IEnumerable<FieldTreeItem> allfields = CommonUIDataService.Instance.GetFields(FieldType.CScreen).Where(f => !f.IsLeg);
 
             // ToDictionary throws on a repeated DisplayName; Distinct only removes items that
             // compare equal, not items that merely share a name.

@@ -58,15 +58,15 @@ namespace UI.TimeAndSales
         private readonly ReadDefaultParamsService readFieldFoldersService = new ReadDefaultParamsService();
         private readonly ReadDefaultParamsService readSymbolFoldersService = new ReadDefaultParamsService();
         private readonly ReadDefaultParamsService readDefaultParamsService = new ReadDefaultParamsService();
-        private readonly ReadTimeAndSalesFieldDFFRListService readDefaultFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.DEFAULTREAD);
-        private readonly ReadTimeAndSalesFieldDFFRListService readFrequentFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.FREQUENTREAD);
-        private readonly ReadTimeAndSalesFieldDFFRListService readRecentFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.RECENTREAD);
-        private readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.FREQUENTREAD);
-        private readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.RECENTREAD);
-        private readonly UpdateTimeAndSalesFieldDFFRListService updateFrequentFieldsService = new UpdateTimeAndSalesFieldDFFRListService(UpdateTimeAndSalesFieldDFFRListService.SvcType.FREQUENTUPDATE);
-        private readonly UpdateTimeAndSalesFieldDFFRListService updateRecentFieldsService = new UpdateTimeAndSalesFieldDFFRListService(UpdateTimeAndSalesFieldDFFRListService.SvcType.RECENTUPDATE);
-        private readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.FREQUENTUPDATE);
-        private readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.RECENTUPDATE);
+        private readonly ReadTimeAndSalesFieldDFFRListService readDefaultFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.ReadDefault);
+        private readonly ReadTimeAndSalesFieldDFFRListService readFrequentFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.ReadFrequent);
+        private readonly ReadTimeAndSalesFieldDFFRListService readRecentFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.ReadRecent);
+        private readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadFrequent);
+        private readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadRecent);
+        private readonly UpdateTimeAndSalesFieldDFFRListService updateFrequentFieldsService = new UpdateTimeAndSalesFieldDFFRListService(UpdateTimeAndSalesFieldDFFRListService.SvcType.UpdateFrequent);
+        private readonly UpdateTimeAndSalesFieldDFFRListService updateRecentFieldsService = new UpdateTimeAndSalesFieldDFFRListService(UpdateTimeAndSalesFieldDFFRListService.SvcType.UpdateRecent);
+        private readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateFrequent);
+        private readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateRecent);
         private const int toutMs = 5000;
 
         private const string frequentSymbolsFileName = "FrequentTimeAndSalesSymbols";
@@ -106,19 +106,17 @@ namespace UI.TimeAndSales
             fieldsLoadingTracker.Attach();
             fieldSideBar.LoadFavouritesSideBar(
                 type: ItemType.Field,
-                defaultCategories: null,
-                dragDropFormatToSideBar: nameof(DragDropFormat.FieldSideBar), 
-                dragDropFormatFromSideBar: nameof(DragDropFormat.FieldContainer), 
-                mergeFormatToCategory: null);
+                target: null,
+                dragFormatName: nameof(DragDropFormat.FieldSideBar), 
+                dropFormatName: nameof(DragDropFormat.FieldContainer));
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
 
             symbolSideBar.LoadFavouritesSideBar(
                 type: ItemType.Symbol,
-                defaultCategories: null,
-                dragDropFormatToSideBar: nameof(DragDropFormat.SymbolSideBar),
-                dragDropFormatFromSideBar: nameof(DragDropFormat.SymbolContainer),
-                mergeFormatToCategory: null);
+                target: null,
+                dragFormatName: nameof(DragDropFormat.SymbolSideBar),
+                dropFormatName: nameof(DragDropFormat.SymbolContainer));
             symbolSideBar.ShowDescriptionMode =
                 DORLABEX.Common.CommonPluginSettings.CurrentSettings.ShowSymbolsDescription
                 ? FavouritesSideBar.ShowDescriptionType.FullDescription
@@ -137,10 +135,7 @@ namespace UI.TimeAndSales
                 ? ItemRow.ShowDescriptionType.FullDescription
                 : ItemRow.ShowDescriptionType.SymbolOnly;
             symbolSearch.LoadItemSearch(ItemType.Symbol, 
-                SearchSymbolCallback, 
-                showGoogleOption: true, 
-                showAdvancedOption: true, 
-                showQuickOption: true);
+                SearchSymbolCallback);
             symbolSearch.AddData += AddSymbolData;
             symbolSearch.SetAutoSuggestData += SetAutoSuggestSymbolData;
 
@@ -232,7 +227,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Count > 0)
@@ -260,7 +255,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -277,7 +272,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -294,7 +289,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -316,7 +311,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -333,7 +328,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -745,14 +740,14 @@ namespace UI.TimeAndSales
             switch (viewType)
             {
                 case EDLTimeAndSalesFieldTypeID.Long:
-                    fieldType = FieldType.Long;
+                    fieldType = FieldType.TimeAndSalesLong;
                     defaultFieldsFileName = defaultFieldsLongFileName;
                     resetDefaultFields = resetDefaultLongFields;
                     frequentFields = frequentLongFields;
                     recentFields = recentLongFields;
                     break;
                 case EDLTimeAndSalesFieldTypeID.Short:
-                    fieldType = FieldType.Short;
+                    fieldType = FieldType.TimeAndSalesShort;
                     defaultFieldsFileName = defaultFieldsShortFileName;
                     resetDefaultFields = resetDefaultShortFields;
                     frequentFields = frequentShortFields;
@@ -766,7 +761,7 @@ namespace UI.TimeAndSales
                     recentFields = recentTickFields;
                     break;
                 default:
-                    fieldType = FieldType.Long;
+                    fieldType = FieldType.TimeAndSalesLong;
                     defaultFieldsFileName = defaultFieldsLongFileName;
                     resetDefaultFields = resetDefaultLongFields;
                     frequentFields = frequentLongFields;

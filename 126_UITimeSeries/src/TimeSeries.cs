@@ -45,14 +45,14 @@ namespace UI.TimeSeries
         private ReadDefaultParamsService readSymbolFoldersService = new ReadDefaultParamsService();
         private ReadDefaultParamsService readDefaultParamsService = new ReadDefaultParamsService();
         private ReadDefaultService readDefaultFieldsService = new ReadDefaultService();
-        private ReadTimeSeriesFieldDFFRListService readFrequentFieldsService = new ReadTimeSeriesFieldDFFRListService(ReadTimeSeriesFieldDFFRListService.SvcType.Frequent);
-        private ReadTimeSeriesFieldDFFRListService readRecentFieldsService = new ReadTimeSeriesFieldDFFRListService(ReadTimeSeriesFieldDFFRListService.SvcType.Recent);
-        private ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.Frequent);
-        private ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.Recent);
-        private UpdateTimeSeriesFieldDFFRListService updateFrequentFieldsService = new UpdateTimeSeriesFieldDFFRListService(UpdateTimeSeriesFieldDFFRListService.SvcType.Frequent);
-        private UpdateTimeSeriesFieldDFFRListService updateRecentFieldsService = new UpdateTimeSeriesFieldDFFRListService(UpdateTimeSeriesFieldDFFRListService.SvcType.Recent);
-        private UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.Frequent);
-        private UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.Recent);
+        private ReadTimeSeriesFieldDFFRListService readFrequentFieldsService = new ReadTimeSeriesFieldDFFRListService(ReadTimeSeriesFieldDFFRListService.SvcType.ReadFrequent);
+        private ReadTimeSeriesFieldDFFRListService readRecentFieldsService = new ReadTimeSeriesFieldDFFRListService(ReadTimeSeriesFieldDFFRListService.SvcType.ReadRecent);
+        private ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadFrequent);
+        private ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadRecent);
+        private UpdateTimeSeriesFieldDFFRListService updateFrequentFieldsService = new UpdateTimeSeriesFieldDFFRListService(UpdateTimeSeriesFieldDFFRListService.SvcType.UpdateFrequent);
+        private UpdateTimeSeriesFieldDFFRListService updateRecentFieldsService = new UpdateTimeSeriesFieldDFFRListService(UpdateTimeSeriesFieldDFFRListService.SvcType.UpdateRecent);
+        private UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateFrequent);
+        private UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateRecent);
 
         private readonly Action retrieveDataCallback;
         private XLTimeSeriesParams parameters;
@@ -100,7 +100,7 @@ namespace UI.TimeSeries
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
 
             symbolRowContainer.LoadItemRowContainer(ItemType.Symbol, DragDropFormat.SymbolContainer.ToString(), DragDropFormat.SymbolSideBar.ToString(), defaultFieldsFileName, resetDefaultFields, true);
-            symbolRowContainer.FieldType = FieldType.SimpleField;
+            symbolRowContainer.FieldType = FieldType.TimeSeries;
             symbolRowContainer.ShowDescriptionMode = CommonPluginSettings.CurrentSettings.ShowSymbolsDescription ? 2 : 1;
 
             symbolSearch.LoadItemSearch(ItemType.Symbol, SearchSymbolCallback, true, true, true);
@@ -848,15 +848,15 @@ namespace UI.TimeSeries
             {
                 // Set ShowNA to true while not filling.
                 parameters.Base.ShowNA.Value = true;
-                parameters.Fill.Clear();
+                parameters.Fill.Set(EFill.None);
             }
             else
                 parameters.Base.ShowNA.Value = false;
 
             // A time reference type is kept only when some selected exchange supports several time
             // references; otherwise it falls back to None.
-            if (parameters.DateType.Value != ETimeRefType.None && !SymbolHelper.HasMultiTimeRefExchanges(symbolRowContainer.GetFlexExchanges(), CommonUIDataService.Instance.GetMultiTimeRefExchanges()))
-                parameters.DateType.Value = ETimeRefType.None;
+            if (parameters.DateType.Value != ETimeRefType.Default && !SymbolHelper.HasMultiTimeRefExchanges(symbolRowContainer.GetFlexExchanges(), CommonUIDataService.Instance.GetMultiTimeRefExchanges()))
+                parameters.DateType.Value = ETimeRefType.Default;
 
             retrieveDataCallback();
         }
@@ -864,7 +864,7 @@ namespace UI.TimeSeries
         private void FilterSymbolFields()
         {
             //filter the FIELDS that have a previous selected Aggregation value
-            var selectedAggreg = EAggregationUtil.AggregationToString(parameters.Aggregation.Get());
+            var selectedAggreg = EAggregationUtil.AggregationToString(parameters.Aggregation.Value);
             CommonUIDataService.Instance.FilterTimeSeriesFields(selectedAggreg);
         }
         #endregion

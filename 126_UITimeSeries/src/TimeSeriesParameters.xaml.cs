@@ -209,7 +209,7 @@ namespace UI.TimeSeries
 			// The relative and now flags apply only when no bar count is stored.
 			if (parametersTime.FromBars == int.MinValue)
 			{
-				if (data.StartPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Relative)
+				if (data.StartPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.RelativeToOther)
 					parametersTime.IsFromRelativeToOther = true;
 
 				else if (data.StartPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.RelativeToToday)
@@ -231,7 +231,7 @@ namespace UI.TimeSeries
 			parametersTime.IsToDate = data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Fixed;
 			if (parametersTime.ToBars == int.MinValue)
 			{
-				if (data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Relative)
+				if (data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.RelativeToOther)
 					parametersTime.IsToRelativeToOther = true;
 
 				else if (data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.RelativeToToday)

@@ -545,13 +545,13 @@ namespace UI.Waterfall {
     private readonly ReadDefaultParamsService readSymbolFoldersService = new ReadDefaultParamsService();
     private readonly ReadDefaultParamsService readDefaultParamsService = new ReadDefaultParamsService();
     private readonly ReadDefaultService readDefaultFieldsService = new ReadDefaultService();
-    private readonly ReadWaterfallFieldDFFRListService readFrequentFieldsService = new ReadWaterfallFieldDFFRListService(ReadWaterfallFieldDFFRListService.SvcType.FrequentWaterfallField);
-    private readonly ReadWaterfallFieldDFFRListService readRecentFieldsService = new ReadWaterfallFieldDFFRListService(ReadWaterfallFieldDFFRListService.SvcType.RecentWaterfallField);
-    private readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.FrequentWaterfallSymbol);
-    private readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.RecentWaterfallSymbol);
-    private readonly UpdateWaterfallFieldDFFRListService updateFrequentFieldsService = new UpdateWaterfallFieldDFFRListService(UpdateWaterfallFieldDFFRListService.SvcType.FrequentWaterfallField);
-    private readonly UpdateWaterfallFieldDFFRListService updateRecentFieldsService = new UpdateWaterfallFieldDFFRListService(UpdateWaterfallFieldDFFRListService.SvcType.RecentWaterfallField);
-    private readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.FrequentWaterfallSymbol);
-    private readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.RecentWaterfallSymbol);
+    private readonly ReadWaterfallFieldDFFRListService readFrequentFieldsService = new ReadWaterfallFieldDFFRListService(ReadWaterfallFieldDFFRListService.SvcType.ReadFrequent);
+    private readonly ReadWaterfallFieldDFFRListService readRecentFieldsService = new ReadWaterfallFieldDFFRListService(ReadWaterfallFieldDFFRListService.SvcType.ReadRecent);
+    private readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadFrequent);
+    private readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadRecent);
+    private readonly UpdateWaterfallFieldDFFRListService updateFrequentFieldsService = new UpdateWaterfallFieldDFFRListService(UpdateWaterfallFieldDFFRListService.SvcType.UpdateFrequent);
+    private readonly UpdateWaterfallFieldDFFRListService updateRecentFieldsService = new UpdateWaterfallFieldDFFRListService(UpdateWaterfallFieldDFFRListService.SvcType.UpdateRecent);
+    private readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateFrequent);
+    private readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateRecent);
   }
 }

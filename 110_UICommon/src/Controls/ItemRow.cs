@@ -48,6 +48,21 @@ namespace UI.Common.Controls
         public static void OnFieldsLoadingStarted(string symbolName) => FieldsLoadingStarted?.Invoke(symbolName);
 
         public static void OnFieldsLoadingCompleted(string symbolName) => FieldsLoadingCompleted?.Invoke(symbolName);
+
+        /// <summary>A row's field search asks the window for its auto-suggest data.</summary>
+        public static event Action<ItemSearch> SetAutoSuggestData;
+
+        /// <summary>A row's fields are to become the window's default fields.</summary>
+        public static event Action<IList<string>> SetAsDefault;
+
+        /// <summary>A row's fields are to be narrowed to what the window's time series offer.</summary>
+        public static event Action SetTimeSeriesFields;
+
+        public static void OnSetAutoSuggestData(ItemSearch fieldSearch) => SetAutoSuggestData?.Invoke(fieldSearch);
+
+        public static void OnSetAsDefault(IList<string> fields) => SetAsDefault?.Invoke(fields);
+
+        public static void OnSetTimeSeriesFields() => SetTimeSeriesFields?.Invoke();
     }
 
     /// <summary>The rows of an item row container, in order.</summary>

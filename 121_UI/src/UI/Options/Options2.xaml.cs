@@ -65,7 +65,7 @@ namespace UI.Options
                 WindowStartupLocation = WindowStartupLocation.CenterOwner;
             }
 
-            symbolSearch.LoadItemSearch(ItemType.Matching, SearchSymbolCallback, false, true);
+            symbolSearch.LoadItemSearch(ItemType.Symbol, SearchSymbolCallback, false, true);
             symbolSearch.TextChanged += OnTextChanged;
             symbolSearch.AddData += AddSymbolData;
 
@@ -581,7 +581,7 @@ namespace UI.Options
         #region UnderlyingFields
         private void SearchUnderlyingFieldCallback(string pattern)
         {
-            var window = new FieldSelection(FieldType.Options, GetUnderlyingFieldData(), null, defaultUnderlyingFieldsFileName, resetDefaultUnderlyingFields, false, false, false, false, false, false, null, pattern);
+            var window = new FieldSelection(FieldType.Quotes, GetUnderlyingFieldData(), null, defaultUnderlyingFieldsFileName, resetDefaultUnderlyingFields, false, false, false, false, false, false, null, pattern);
             window.Owner = this;
 
             window.ShowDialog();
@@ -633,7 +633,7 @@ namespace UI.Options
         #region OptionsFields
         private void SearchOptionsFieldCallback(string pattern)
         {
-            var window = new FieldSelection(FieldType.Options, GetOptionsFieldData(), null, defaultOptionsFieldsFileName, resetDefaultOptionsFields, false, false, false, false, false, false, null, pattern);
+            var window = new FieldSelection(FieldType.Quotes, GetOptionsFieldData(), null, defaultOptionsFieldsFileName, resetDefaultOptionsFields, false, false, false, false, false, false, null, pattern);
             window.Owner = this;
 
             window.ShowDialog();
