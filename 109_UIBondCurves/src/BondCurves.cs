@@ -380,7 +380,7 @@ namespace UI.BondCurves {
             }
             if (this.parameters.Base.ShowNA.Value || this.parameters.Fill.Value == DORLABEX.Base.Enums.EFill.ShowNA) {
                 this.parameters.Base.ShowNA.Value = true;
-                this.parameters.Fill.Set(EFill.None);
+                this.parameters.Fill.Set(DORLABEX.Base.Enums.EFill.None);
             } 
             else {
                 this.parameters.Base.ShowNA.Value = false;

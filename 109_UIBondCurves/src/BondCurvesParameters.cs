@@ -78,9 +78,9 @@ namespace UI.BondCurves
             data.StartPeriod.RangeType.Set(parametersTime.FromRangeType);
             // The time is kept only for a fixed-date range. Other range types store
             // DateTime.MinValue, so a stale date picked earlier is not saved.
-            data.StartPeriod.Time.Set(parametersTime.FromRangeType == ETimeRangeType.FromDate ? parametersTime.FromTime : DateTime.MinValue);
+            data.StartPeriod.Time.Set(parametersTime.FromRangeType == ETimeRangeType.Fixed ? parametersTime.FromTime : DateTime.MinValue);
             data.EndPeriod.RangeType.Set(parametersTime.ToRangeType);
-            data.EndPeriod.Time.Set(parametersTime.ToRangeType == ETimeRangeType.FromDate ? parametersTime.ToTime : DateTime.MinValue);
+            data.EndPeriod.Time.Set(parametersTime.ToRangeType == ETimeRangeType.Fixed ? parametersTime.ToTime : DateTime.MinValue);
 
             data.AutomaticRefresh.Set(parametersTime.AutomaticRefresh);
             data.BondCurvesAggregation.Set(parametersTime.BondCurvesAggregation);
@@ -141,14 +141,14 @@ namespace UI.BondCurves
             // OverflowException.
             parametersTime.FromDelta = data.StartPeriod.Delta.Value > int.MinValue ? Math.Abs(data.StartPeriod.Delta.Value) : 0;
             parametersTime.FromBars = data.StartPeriod.Bars.Value;
-            parametersTime.IsFromDate = data.StartPeriod.RangeType.Value == ETimeRangeType.FromDate;
+            parametersTime.IsFromDate = data.StartPeriod.RangeType.Value == ETimeRangeType.Fixed;
             // Only a period without a bar count can be relative or now. Otherwise the bar count
             // set above defines it.
             if (parametersTime.FromBars == int.MinValue)
             {
-                if (data.StartPeriod.RangeType.Value == ETimeRangeType.BackRelativeToOther)
+                if (data.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                     parametersTime.IsFromRelativeToOther = true;
-                else if (data.StartPeriod.RangeType.Value == ETimeRangeType.BackRelativeToNow)
+                else if (data.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                     parametersTime.IsFromRelativeToNow = true;
 
                 // With no bar count and no fixed date, a delta of 0 or int.MinValue can only come
@@ -162,12 +162,12 @@ namespace UI.BondCurves
             parametersTime.ToUnit = data.EndPeriod.Unit.Value;
             parametersTime.ToDelta = data.EndPeriod.Delta.Value > int.MinValue ? Math.Abs(data.EndPeriod.Delta.Value) : 0;
             parametersTime.ToBars = data.EndPeriod.Bars.Value;
-            parametersTime.IsToDate = data.EndPeriod.RangeType.Value == ETimeRangeType.FromDate;
+            parametersTime.IsToDate = data.EndPeriod.RangeType.Value == ETimeRangeType.Fixed;
             if (parametersTime.ToBars == int.MinValue)
             {
-                if (data.EndPeriod.RangeType.Value == ETimeRangeType.BackRelativeToOther)
+                if (data.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                     parametersTime.IsToRelativeToOther = true;
-                else if (data.EndPeriod.RangeType.Value == ETimeRangeType.BackRelativeToNow)
+                else if (data.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                     parametersTime.IsToRelativeToNow = true;
 
                 if (!parametersTime.IsToDate)

@@ -1,5 +1,6 @@
 using CommonUtility;
 using CU.Core;
+using CU.Logger;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Common.Services;

@@ -604,9 +604,9 @@ namespace UI.FormulaBuilder
             SaveFavourites(Formulas.ToList());
             _favouritesSaved = true;
 
-            // If ShowNA is on or Fill is NoneOpt6, ShowNA is forced on and Fill is cleared.
+            // If ShowNA is on or Fill is ShowNA, ShowNA is forced on and Fill is cleared.
             // Otherwise ShowNA is forced off.
-            if (_params.Base.ShowNA.Value || _params.Fill.Value == EFill.NoneOpt6)
+            if (_params.Base.ShowNA.Value || _params.Fill.Value == EFill.ShowNA)
             {
                 _params.Base.ShowNA.Value = true;
                 _params.Fill.Set(EFill.None);

@@ -634,7 +634,7 @@ namespace UI.QuoteBoard
         // Pop-up a window for add fields
         void SearchFieldCallback(string pattern)
         {
-            FieldSelection fs = new FieldSelection(FieldType.CScreen, fieldContainer.GetData(), null, defaultFieldsFileName, resetDefaultFields, pattern: pattern);
+            FieldSelection fs = new FieldSelection(FieldType.CScreen, fieldContainer.GetData(), null, defaultFieldsFileName, resetDefaultFields, field: pattern);
             fs.Owner = this;
             fs.SetAsDefault += SetAsDefaultFields;
             fs.ResetDefault += ResetDefaultFields;
@@ -715,7 +715,7 @@ namespace UI.QuoteBoard
             // Default fields are added only when there are symbols and no fields yet. Saved
             // Defaults are used first, then resetDefaultFields, so a symbol selection is never
             // left without fields.
-            if (symbolContainer.ItemList.Any() && fieldContainer.ItemList.Count == 0)
+            if (symbolContainer.ItemList.Count > 0 && fieldContainer.ItemList.Count == 0)
             {
                 var f = folderDefaultFields?.GetItemNames();
 

@@ -183,7 +183,7 @@ namespace UI.Waterfall
         private void Conditions_StatusChanged(INodeSvc service)
         {
             var availableConditions = new Dictionary<string, object>();
-            var conditions = service.RpVarView.GetStringList();
+            var conditions = Enumerable.Range(0, (int)service.RpVarView.ListCount).Select(i => service.RpVarView.GetListItemAt((uint)i).GetString()).ToList();
             for (int idx = 0; idx < conditions.Count; idx++)
             {
                 availableConditions.Add(conditions[idx], null);

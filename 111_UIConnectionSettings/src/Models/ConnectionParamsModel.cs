@@ -91,7 +91,7 @@ namespace UI.ConnectionSettings.Models
             var rpView = svc.RpView;
             // The server time is converted to local time; a null entry clears ConnectedAt.
             ConnectedAt = !rpView.GetValue(PARAM_KEY_CONNECTEDAT).IsNull
-                ? rpView.GetValue(PARAM_KEY_CONNECTEDAT).GetDateTime(false).ToLocalTime()
+                ? rpView.GetValue(PARAM_KEY_CONNECTEDAT).GetDateTime().ToLocalTime()
                 : null;
 
             var keys = rpView.Names.GetStringArray();

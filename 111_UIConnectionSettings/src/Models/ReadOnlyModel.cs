@@ -23,7 +23,7 @@ namespace UI.ConnectionSettings.Models
                 var dict = GetType().GetProperties().ToDictionary(
                     keySelector: key => key.Name,
                     elementSelector: value => value,
-                    comparer: StringComparer.OrdinalIgnoreCase);
+                    comparer: System.StringComparer.OrdinalIgnoreCase);
 
                 foreach (var key in keys)
                 {

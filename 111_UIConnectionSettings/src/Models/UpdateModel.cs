@@ -44,7 +44,7 @@ namespace UI.ConnectionSettings.Models
         }
 
         // key: property, value: the property's errors collection.
-        private readonly IDictionary<string, List<string>> _errors = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
+        private readonly IDictionary<string, List<string>> _errors = new Dictionary<string, List<string>>(System.StringComparer.OrdinalIgnoreCase);
 
         public UpdateModel(TVarRecord configuration) => _configuration = configuration;
 
