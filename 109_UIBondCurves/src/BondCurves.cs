@@ -74,13 +74,13 @@ namespace UI.BondCurves {
             UI.Common.Controls.ItemRow.DefaultRowItemsFileName = defaultFieldsFileName;
             UI.Common.Controls.ItemRow.ResetDefaultRowItems = this.resetDefaultFields;
             this.symbolSideBar.LoadFavouritesSideBar(UI.Common.Data.ItemType.Symbol, null, UI.Common.Data.DragDropFormat.SymbolSideBar.ToString(), UI.Common.Data.DragDropFormat.SymbolContainer.ToString(), null);
-            this.symbolSideBar.ShowDescriptionMode = RepoDocUtils.RepoDocUtils.ResourceIdMode.ShortName;
+            this.symbolSideBar.ShowDescriptionMode = UI.Common.Controls.FavouritesSideBar.ShowDescriptionType.SymbolOnly;
             this.symbolSideBar.SelectedItemDoubleClick += new System.EventHandler<UI.Common.Interfaces.SelectedItemEventArgs>(this.FavouritesSideBar_SelectedItemDoubleClick);
             this.symbolRowContainer.LoadItemRowContainer(UI.Common.Data.ItemType.Symbol, UI.Common.Data.DragDropFormat.SymbolContainer.ToString(), UI.Common.Data.DragDropFormat.SymbolSideBar.ToString(), defaultFieldsFileName, this.resetDefaultFields, false);
             this.symbolRowContainer.FieldType = UI.Common.Data.FieldType.BondCurves;
             this.symbolRowContainer.ItemButtonWidth = 268;
             this.symbolRowContainer.ItemTextWidth = 235;
-            this.symbolRowContainer.ShowDescriptionMode = RepoDocUtils.RepoDocUtils.ResourceIdMode.ShortName;
+            this.symbolRowContainer.ShowDescriptionMode = UI.Common.Controls.ItemRow.ShowDescriptionType.SymbolOnly;
             this.symbolSearch.LoadItemSearch(UI.Common.Data.ItemType.Symbol, null, true, false, true);
             this.symbolSearch.FieldType = UI.Common.Data.FieldType.BondCurves;
             this.symbolSearch.MaxWidth = 280;
