@@ -17,7 +17,7 @@ namespace DL.ElmeLor
 
         private IDLReply ExecuteUnknown(IDLRequest rq)
         {
-            IDLStatus rqStatus = DLValueFactory.Instance.ConstructStatus(EDLStatusCode.Failed, "Unknonw RqTypeID");
+            IDLStatus rqStatus = DLValueFactory.Instance.ConstructStatus(EDLStatusCode.Error, "Unknonw RqTypeID");
             IDLValue rqData = DLValueFactory.Instance.ConstructError("Unknown RqTypeID");
             return DLValueFactory.Instance.ConstructReply(rq, rqStatus, rqData);
         }

@@ -184,7 +184,7 @@ namespace DORLABEX.Providers.ConfigurationProvider
       // supplied; otherwise the content is stored as received.
       if (!String.IsNullOrWhiteSpace(usr) || !String.IsNullOrWhiteSpace(pwd) || !String.IsNullOrWhiteSpace(otpCode))
       {
-        if (!ConnectionManager.Instance.Get<IZephyrConnector>()
+        if (!ConnectionManager.Factory.ConnectionManager.Instance.Get<IZephyrConnector>()
                                .CheckCredentials(cfg.Url,
                                                  usr,
                                                  cfg.SSOToken,

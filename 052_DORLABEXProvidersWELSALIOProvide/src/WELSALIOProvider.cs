@@ -70,7 +70,7 @@ namespace DORLABEX.Providers.WELSALIOProvider
         /// </summary>
         private readonly Lazy<Client> smClient =new Lazy<Client>(() =>
         {
-            return new Client(ConnectionManager.Instance.Get<IITDSConnector>());
+            return new Client(ConnectionManager.Factory.ConnectionManager.Instance.Get<IITDSConnector>());
         });
         #endregion
     }

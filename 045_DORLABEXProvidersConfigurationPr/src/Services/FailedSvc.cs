@@ -21,7 +21,7 @@ namespace DORLABEX.Providers.ConfigurationProvider.Services
 
     public FailedSvc(NodeSvcLink service, Int32 errorCode) : base(service)
     {
-      SetReply(DLValues.SMValueFactory.Instance.ConstructScalar(errorCode));
+      SetReply(DORLABEX.Common.DLValues.SMValueFactory.Instance.ConstructScalar(errorCode));
       Dispose();
     }
   }

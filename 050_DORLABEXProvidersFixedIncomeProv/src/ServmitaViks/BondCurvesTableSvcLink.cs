@@ -174,8 +174,8 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
             var monthFilterSet = new HashSet<int>();
             var dayOfWeekFilterSet = new HashSet<DayOfWeek>();
 
-            var isMonthlyAgg = RqView.BondCurvesAggregation.Value == EBondCurvesAggregation.Monthly;
-            var isYearlyAgg = RqView.BondCurvesAggregation.Value == EBondCurvesAggregation.Yearly;
+            var isMonthlyAgg = RqView.BondCurvesAggregation.Value == EBondCurvesAggregation.Months;
+            var isYearlyAgg = RqView.BondCurvesAggregation.Value == EBondCurvesAggregation.Years;
 
             if (!(RqView.Months.Value is null))
             {

@@ -29,7 +29,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks {
 
     public void APIConnected() {
       IDAPIDataSource idapiDataSource = IDAPIProvider.Instance.DataSource;
-      if (idapiDataSource.ConnectionStatus != CommonUtility.EConnectionStatus.Valid) {
+      if (idapiDataSource.ConnectionStatus != CommonUtility.EConnectionStatus.Connected) {
         return;
       }
 
@@ -59,7 +59,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks {
     private void OnRequest_StatusChangedEvent(StatusSource source) {
       if (!myReplySent) {
         List<string> tenorsFromCurves = new List<string>();
-        if (myRequest.StatusCode == StatusCode.OK) {
+        if (myRequest.StatusCode == StatusCode.Ok) {
           // Results are looked up by the raw input strings, so an entry that was trimmed, cut or
           // uppercased gets no match and is left out.
           foreach (var curve in myInputCurves) {

@@ -30,7 +30,7 @@ namespace DORLABEX.Providers.CScreenProvider
         /// Construct a new provider object
         /// </summary>
         public Provider()
-            : base((IConnector)ConnectionManager.Factory.ConnectionManager.Instance.Get<ICScreenConnector>(), true)
+            : base((ConnectionManager.Factory.Common.IConnector)ConnectionManager.Factory.ConnectionManager.Instance.Get<ICScreenConnector>(), true)
         {
             // The base constructor has already been given the connector, so Initialize runs
             // against a provider that holds its connection.

@@ -26,22 +26,22 @@ namespace DORLABEX.Providers.ELJProvider
                 case EAggregation.Week:
                     return Aggregation.WEEKLY;
 
-                case EAggregation.IntraWeek:
+                case EAggregation.WeekAvg:
                     return Aggregation.WEEKLY;
 
                 case EAggregation.Month:
                     return Aggregation.MONTHLY;
 
-                case EAggregation.IntraMonth:
+                case EAggregation.MonthAvg:
                     return Aggregation.MONTHLY;
 
-                case EAggregation.Qtr:
+                case EAggregation.Quarter:
                     return Aggregation.QUARTERLY;
 
                 case EAggregation.Year:
                     return Aggregation.YEARLY;
 
-                case EAggregation.Tick:
+                case EAggregation.Value:
                     return Aggregation.TICK;
 
                 default:
@@ -75,7 +75,7 @@ namespace DORLABEX.Providers.ELJProvider
         {
             switch (aggregation.ID)
             {
-                case EDLAggregationID.Trad:
+                case EDLAggregationID.None:
                     return Aggregation.NONE;
                 case EDLAggregationID.Day:
                     return Aggregation.DAILY;
@@ -96,7 +96,7 @@ namespace DORLABEX.Providers.ELJProvider
         /// </summary>
         public static System.Int32 ToMQIntradayCount(this DLAggregation aggregation)
         {
-            if (aggregation.ID == EDLAggregationID.IntraDay)
+            if (aggregation.ID == EDLAggregationID.Minute)
             {
                 return aggregation.Count;
             }

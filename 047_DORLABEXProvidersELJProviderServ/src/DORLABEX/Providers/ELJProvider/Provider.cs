@@ -417,7 +417,7 @@ namespace DORLABEX.Providers.ELJProvider
                     // -1 means no bar count. A count is used only when the start period is a unit
                     // range in "B" units.
                     int bars = -1;
-                    if(rq.StartPeriod.RangeType.Value == ETimeRangeType.UNIT && rq.StartPeriod.Unit.Value == "B")
+                    if(rq.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday && rq.StartPeriod.Unit.Value == "B")
                     {
                         bars = rq.StartPeriod.Bars.Value;
                     }

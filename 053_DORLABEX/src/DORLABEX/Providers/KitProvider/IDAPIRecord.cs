@@ -60,7 +60,7 @@ namespace DORLABEX.Providers.KitProvider
       // A null connector or null request leaves the record Disconnected instead of throwing.
       if (myRequest == null)
       {
-        SetStatus(StatusCode.Disconnected, new SimpleStatusDescription("Disconnected"));
+        SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
       }
       else
       {
@@ -81,7 +81,7 @@ namespace DORLABEX.Providers.KitProvider
       else if (myRequest != null)
       {
         disposeRequest();
-        SetStatusAsync(StatusCode.Disconnected, new SimpleStatusDescription("Disconnected"));
+        SetStatusAsync(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
       }
     }
 
@@ -174,7 +174,7 @@ namespace DORLABEX.Providers.KitProvider
       myRequest = myConnector?.GetDataSource().GetDataFor(new string[] { mySymbol }, new IIDAPIField[] { IDAPIFields.GetFieldByName("Asset Type"), IDAPIFields.GetFieldByName("Primary Name (Issuer)"), IDAPIFields.GetFieldByName("Evaluation Snap") }, false);
       if (myRequest == null)
       {
-        SetStatus(StatusCode.Disconnected, new SimpleStatusDescription("Disconnected"));
+        SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
       }
       else
       {

@@ -202,7 +202,7 @@ namespace DORLABEX.Providers.KitProvider
             // pending, the series reports OK at once and announces the full range.
             if (myAggregation != Aggregation.Daily || myFieldsToRequest.Count == 0)
             {
-                SetStatus(StatusCode.OK, new SimpleStatusDescription("OK"));
+                SetStatus(StatusCode.Ok, new SimpleStatusDescription("OK"));
                 if (BarsInRangeChanged != null)
                 {
                     MessageQueuePoster.Post(BarsInRangeChanged, this, DateTime.MinValue,
@@ -458,7 +458,7 @@ namespace DORLABEX.Providers.KitProvider
             if (!hasRequest)
             {
                 myRequestSent = false;
-                SetStatus(StatusCode.OK, new SimpleStatusDescription("OK"));
+                SetStatus(StatusCode.Ok, new SimpleStatusDescription("OK"));
                 if (BarsInRangeChanged != null)
                 {
                     MessageQueuePoster.Post(BarsInRangeChanged, this, DateTime.MinValue,
@@ -952,13 +952,13 @@ namespace DORLABEX.Providers.KitProvider
             Boolean okStatus = false;
             foreach (StatusSource statusSource in sources)
             {
-                if (statusSource.StatusCode == StatusCode.OK)
+                if (statusSource.StatusCode == StatusCode.Ok)
                     okStatus = true;
             }
             if (okStatus)
             {
-                lastStatusCode = StatusCode.OK;
-                SetStatusAsync(StatusCode.OK, new SimpleStatusDescription("OK"));
+                lastStatusCode = StatusCode.Ok;
+                SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("OK"));
             }
             else
             {

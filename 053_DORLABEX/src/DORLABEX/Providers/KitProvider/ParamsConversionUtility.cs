@@ -21,16 +21,16 @@ namespace DORLABEX.Providers.KitProvider
         {
             switch (eagg)
             {
-                case DORLABEX.Base.Enums.EAggregation.Daily:    return Daily;
-                case DORLABEX.Base.Enums.EAggregation.Weekly:   return Weekly;
-                case DORLABEX.Base.Enums.EAggregation.Monthly:  return Monthly;
+                case DORLABEX.Base.Enums.EAggregation.Day:    return Daily;
+                case DORLABEX.Base.Enums.EAggregation.Week:   return Weekly;
+                case DORLABEX.Base.Enums.EAggregation.Month:  return Monthly;
                 case DORLABEX.Base.Enums.EAggregation.Hour:     return new DalleZo.Avalanche.TimeSeriesSuite.Aggregation(DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Intraday, intervalCount * 60);
                 case DORLABEX.Base.Enums.EAggregation.Minute:   return new DalleZo.Avalanche.TimeSeriesSuite.Aggregation(DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Intraday, intervalCount);
                 case DORLABEX.Base.Enums.EAggregation.WeekAvg:  return WeeklyAverage;
                 case DORLABEX.Base.Enums.EAggregation.MonthAvg: return MonthlyAverage;
                 case DORLABEX.Base.Enums.EAggregation.Quarter:  return Quarterly;
                 case DORLABEX.Base.Enums.EAggregation.Year:     return Annually;
-                case DORLABEX.Base.Enums.EAggregation.TickBar1S:return TickBar1S;
+                case DORLABEX.Base.Enums.EAggregation.Second:return TickBar1S;
                 default:
                     break;
             }
@@ -48,20 +48,20 @@ namespace DORLABEX.Providers.KitProvider
         {
             switch (agg.AggregationType)
             {
-                case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Daily:       return DORLABEX.Base.Enums.EAggregation.Daily;
-                case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Weekly:      return DORLABEX.Base.Enums.EAggregation.Weekly;
-                case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Monthly:     return DORLABEX.Base.Enums.EAggregation.Monthly;
+                case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Daily:       return DORLABEX.Base.Enums.EAggregation.Day;
+                case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Weekly:      return DORLABEX.Base.Enums.EAggregation.Week;
+                case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Monthly:     return DORLABEX.Base.Enums.EAggregation.Month;
                 case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Intraday:    return DORLABEX.Base.Enums.EAggregation.Minute;
                 case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.WeeklyAverage:  return DORLABEX.Base.Enums.EAggregation.WeekAvg;
                 case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.MonthlyAverage: return DORLABEX.Base.Enums.EAggregation.MonthAvg;
                 case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Quarterly:   return DORLABEX.Base.Enums.EAggregation.Quarter;
                 case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Annually:    return DORLABEX.Base.Enums.EAggregation.Year;
-                case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.TickBar:     return DORLABEX.Base.Enums.EAggregation.TickBar1S;
+                case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.TickBar:     return DORLABEX.Base.Enums.EAggregation.Second;
                 default:
                     break;
             }
             // Unmatched types, including SemiAnnually and Tick, are reported as Daily.
-            return DORLABEX.Base.Enums.EAggregation.Daily;
+            return DORLABEX.Base.Enums.EAggregation.Day;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace DORLABEX.Providers.KitProvider
                 case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.TickBar:
                     // Only the one-second tick bar has a code, "S", which matches the 'S' prefix
                     // read by parseAggregation.
-                    str = agg.TickBarType == DalleZo.Avalanche.TimeSeriesSuite.TickBarType.Tick1S ? "S" : string.Empty ;
+                    str = agg.TickBarType == DalleZo.Avalanche.TimeSeriesSuite.TickBarType.Seconds ? "S" : string.Empty ;
                     break;
                 case DalleZo.Avalanche.TimeSeriesSuite.AggregationType.Intraday:
                     str = "I" + agg.IntradayMinutes.ToString();
@@ -113,16 +113,16 @@ namespace DORLABEX.Providers.KitProvider
         {
             switch (fill)
             {
-                case DORLABEX.Base.Enums.EFill.Exact:        return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.Exact;
-                case DORLABEX.Base.Enums.EFill.Fwd:          return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.Fwd;
-                case DORLABEX.Base.Enums.EFill.Interp:       return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.Interp;
-                case DORLABEX.Base.Enums.EFill.Back:         return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.Back; 
+                case DORLABEX.Base.Enums.EFill.End:        return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.ForwardEnd;
+                case DORLABEX.Base.Enums.EFill.Forward:          return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.Forward;
+                case DORLABEX.Base.Enums.EFill.Interpolate:       return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.Interpolate;
+                case DORLABEX.Base.Enums.EFill.Backward:         return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.Backwards; 
 
                 default:
                     break;
             }
             // An unlisted fill value maps to Uninit rather than to a concrete fill mode.
-            return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.Uninit;
+            return DalleZo.Avalanche.TimeSeriesSuite.EFillOption.None;
         }
 
 
@@ -134,13 +134,13 @@ namespace DORLABEX.Providers.KitProvider
         {
             switch (refType)
             {
-                case DORLABEX.Base.Enums.ETimeRefType.AlignedLocal:
+                case DORLABEX.Base.Enums.ETimeRefType.ExchangeTime:
                     return "0";
-                case DORLABEX.Base.Enums.ETimeRefType.Local:
+                case DORLABEX.Base.Enums.ETimeRefType.IntervalStart:
                    return "1";
-                case DORLABEX.Base.Enums.ETimeRefType.UTC:
+                case DORLABEX.Base.Enums.ETimeRefType.IntervalEnd:
                     return "2";
-                case DORLABEX.Base.Enums.ETimeRefType.NoOffset:
+                case DORLABEX.Base.Enums.ETimeRefType.IntervalStartEnd:
                      return "3";
                 default:
                     break;
@@ -238,13 +238,13 @@ namespace DORLABEX.Providers.KitProvider
             {
                 case DORLABEX.Base.Enums.EMergeOption.Calendar:     return DalleZo.Avalanche.TimeSeriesSuite.MergingStrategy.Calendar;
                 case DORLABEX.Base.Enums.EMergeOption.Intersection: return DalleZo.Avalanche.TimeSeriesSuite.MergingStrategy.Intersection;
-                case DORLABEX.Base.Enums.EMergeOption.Leftmost:     return DalleZo.Avalanche.TimeSeriesSuite.MergingStrategy.Leftmost;
+                case DORLABEX.Base.Enums.EMergeOption.Leftmost:     return DalleZo.Avalanche.TimeSeriesSuite.MergingStrategy.Relative;
                 default:
                     break;
             }
             // Any option without a case here, including the default value, means merging on the
             // underlyings.
-            return DalleZo.Avalanche.TimeSeriesSuite.MergingStrategy.Underlyings;
+            return DalleZo.Avalanche.TimeSeriesSuite.MergingStrategy.Union;
         }
 
         /// <summary>
@@ -274,21 +274,21 @@ namespace DORLABEX.Providers.KitProvider
             switch (type)
             {
                 case 1:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Trade;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFTrades;
                 case 2:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Quote;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFTradesNoSettles;
                 case 3:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Last;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFBlocks;
                 case 4:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Ask;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFQuotes;
                 case 5:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Bid;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFBids;
                 case 6:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.LastSale;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFAsks;
                 default:
                     break;
             }
-            return CommonUtility.ETimeAndSalesTickTypeFilter.All; 
+            return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFAllData; 
         }
    
     }

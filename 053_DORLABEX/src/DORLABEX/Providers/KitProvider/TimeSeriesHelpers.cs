@@ -21,17 +21,17 @@ namespace DORLABEX.Providers.KitProvider
         public static void parseFillOption(CommonUtility.Parser p, out EFillOption? fillOpt)
         {
             if (p.SkipChar('F', true, false))
-                fillOpt = EFillOption.Fwd;
+                fillOpt = EFillOption.Forward;
             else if (p.SkipChar('E', true, false))
-                fillOpt = EFillOption.Exact;
+                fillOpt = EFillOption.ForwardEnd;
             else if (p.SkipChar('B', true, false))
-                fillOpt = EFillOption.Back;
+                fillOpt = EFillOption.Backwards;
             else if (p.SkipChar('I', true, false))
             {
-                fillOpt = EFillOption.Interp;
+                fillOpt = EFillOption.Interpolate;
             }
             else
-                fillOpt = EFillOption.Uninit;
+                fillOpt = EFillOption.None;
         }
 
 
@@ -302,7 +302,7 @@ namespace DORLABEX.Providers.KitProvider
 
                 case "union":
                 case "u":
-                    timelineSpec = new TimelineSpec(MergingStrategy.Underlyings, underlyingList: symbols.Split(';').ToList());
+                    timelineSpec = new TimelineSpec(MergingStrategy.Union, underlyingList: symbols.Split(';').ToList());
                     break;
 
                 case "intersection":
@@ -313,7 +313,7 @@ namespace DORLABEX.Providers.KitProvider
                 case "leftmost":
                 case "l":
                     // The whole symbol text becomes the leftmost symbol, without splitting on ';'.
-                    timelineSpec = new TimelineSpec(MergingStrategy.Leftmost, leftmostSymbol: symbols);
+                    timelineSpec = new TimelineSpec(MergingStrategy.Relative, leftmostSymbol: symbols);
                     break;
 
                 default:
@@ -439,37 +439,37 @@ namespace DORLABEX.Providers.KitProvider
                 switch (agg.AggregationType)
                 {
                     case AggregationType.Annually:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Annually;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Year;
                         break;
-                    case AggregationType.SemiAnnually:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Quarterly;
+                    case AggregationType.Semiannually:
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Quarter;
                         break;
                     case AggregationType.Quarterly:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Quarterly;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Quarter;
                         break;
                     case AggregationType.MonthlyAverage:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.MonthlyAverage;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.MonthAvg;
                         break;
                     case AggregationType.Monthly:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Monthly;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Month;
                         break;
                     case AggregationType.WeeklyAverage:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.WeeklyAverage;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.WeekAvg;
                         break;
                     case AggregationType.Weekly:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Weekly;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Week;
                         break;
                     case AggregationType.Daily:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Daily;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Day;
                         break;
                     case AggregationType.Intraday:
                         // For intraday bars maxBars carries the bar length in minutes, not a
                         // count.
                         maxBars = agg.IntradayMinutes;
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Intraday;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Minute;
                         break;
                     case AggregationType.TickBar:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Intraday;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Minute;
                         break;
                 }
 

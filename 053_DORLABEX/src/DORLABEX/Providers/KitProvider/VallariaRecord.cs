@@ -33,7 +33,7 @@ namespace DORLABEX.Providers.KitProvider
             myRecord = connector?.GetVallariaFacet()?.GetRecordFor(symbol, isSnapshot);
             if (myRecord == null)
             {
-                SetStatus(StatusCode.Bad, new SimpleStatusDescription("Disconnected")); // disconnected
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected")); // disconnected
                 return;
             }
 
@@ -73,7 +73,7 @@ namespace DORLABEX.Providers.KitProvider
                 if (myRecord != null)
                 {
                     myRecord.FieldsChangedEvent += onRecordFieldsChanged;
-                    SetStatus(StatusCode.Good, new SimpleStatusDescription("Ok"));
+                    SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
                 }
             }
             else if (myRecord != null)
@@ -81,7 +81,7 @@ namespace DORLABEX.Providers.KitProvider
                 myRecord.FieldsChangedEvent -= onRecordFieldsChanged;
                 myRecord.Dispose();
                 myRecord = null;
-                SetStatus(StatusCode.Bad, new SimpleStatusDescription("Disconnected"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
             }
             if (FieldsChangedEvent != null) FieldsChangedEvent(this, RecognitionFacets.Instance.ToRecordFields.Keys.ToArray());
         }

@@ -36,7 +36,7 @@ namespace DORLABEX.Providers.KitProvider
             myTimeAndSales = connector.GetTimeAndSalesFacet()?.GetTimeAndSalesFor(symbol, startTime, endTime, true, true, tickCount);
             if (myTimeAndSales == null)
             {
-                SetStatus(StatusCode.Bad, new SimpleStatusDescription("Disconnected")); // disconnected
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected")); // disconnected
                 return;
             }
 

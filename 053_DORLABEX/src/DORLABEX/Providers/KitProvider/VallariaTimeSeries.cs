@@ -133,18 +133,18 @@ namespace DORLABEX.Providers.KitProvider
         /// </summary>
         private DLAggregation ToDLAggregation(Aggregation agg) {
             switch(agg.AggregationType) {
-                case AggregationType.DailyAggregation:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.DailyAggregation);
-                case AggregationType.MonthlyAggregation:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.MonthlyAggregation);
-                case AggregationType.WeeklyAggregation:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.WeeklyAggregation);
-                case AggregationType.IntradayAggregation:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.IntradayAggregation, agg.IntradayMinutes);
-                case AggregationType.BidAsk:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.BidAsk);
+                case AggregationType.Daily:
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Day);
+                case AggregationType.Monthly:
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Month);
+                case AggregationType.Weekly:
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Week);
+                case AggregationType.Intraday:
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Minute, agg.IntradayMinutes);
+                case AggregationType.BidsAsksAndTrades:
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Tick);
                 default:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Unknown);
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.None);
             }
         }
 

@@ -26,7 +26,7 @@ namespace DORLABEX.Providers.KitProvider {
 
         public event FieldsChangedDelegate FieldsChangedEvent;
 
-        public WELSALIOKitRecord(IITDSConnector connector, string symbol, bool isSnapshot) : base(StatusCode.Connecting, new SimpleStatusDescription("Downloading")) {
+        public WELSALIOKitRecord(IITDSConnector connector, string symbol, bool isSnapshot) : base(StatusCode.Downloading, new SimpleStatusDescription("Downloading")) {
             myConnector = connector;
             // The symbol is "marketKey:symbol"; with no colon past the first character the whole
             // text is the key and the symbol is empty.
@@ -44,7 +44,7 @@ namespace DORLABEX.Providers.KitProvider {
             // A missing connector or a record of another type leaves this record disconnected.
             myRecord = connector?.GetRecordFor(valInt, isSnapshot, esym) as WELSALIORecord;
             if (myRecord == null) {
-                SetStatus(StatusCode.Disconnected, new SimpleStatusDescription("Disconnected"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
             }
             else {
                 SetStatus(myRecord.StatusCode, myRecord.StatusDescription);
@@ -108,7 +108,7 @@ namespace DORLABEX.Providers.KitProvider {
                     // on reconnect.
                     myRecord.DecrementRefCount();
                     myRecord = null;
-                    SetStatusAsync(StatusCode.Disconnected, new SimpleStatusDescription("Disconnected"));
+                    SetStatusAsync(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
                 }
             }
             // Every mapped field is reported changed, since all values may differ after a

@@ -151,7 +151,7 @@ namespace DalleZo.Avalanche.Utility
                 myEventHolder = TimeSeriesEventHolders.Instance.GetHolderFor(myTimeSeries);
                 myEventHolder.AddHandler(this);
 
-                if (myTimeSeries.StatusCode == StatusCode.Normal)
+                if (myTimeSeries.StatusCode == StatusCode.Ok)
                 {
                     GetValueAtIndex();
                     return;
@@ -163,7 +163,7 @@ namespace DalleZo.Avalanche.Utility
                 }
                 // While the series is still loading, a partial value is emitted now, and later bar
                 // events refresh it.
-                if (myTimeSeries.StatusCode == StatusCode.Wait)
+                if (myTimeSeries.StatusCode == StatusCode.Downloading)
                 {
                     GetValueAtIndex();
                 }
@@ -329,7 +329,7 @@ namespace DalleZo.Avalanche.Utility
                     {
                         case EFillOption.None:
                             return;
-                        case EFillOption.Previous:
+                        case EFillOption.Forward:
                             if (field.FieldType.Equals(typeof(double)) || field.FieldType.Equals(typeof(Price)))
                             {
                                 // Previous fill is allowed only when the date is not past the last
@@ -349,7 +349,7 @@ namespace DalleZo.Avalanche.Utility
                             }
 
                             break;
-                        case EFillOption.Next:
+                        case EFillOption.Backwards:
                             if (field.FieldType.Equals(typeof(double)) || field.FieldType.Equals(typeof(Price)))
                             {
                                 if (actualTimeToCheck > myTimeSeries.LastTime)
@@ -380,7 +380,7 @@ namespace DalleZo.Avalanche.Utility
                                 return;
                             }
                             break;
-                        case EFillOption.NaN:
+                        case EFillOption.ForwardEnd:
                             if (field.FieldType.Equals(typeof(double)) || field.FieldType.Equals(typeof(Price)))
                             {
 
@@ -474,7 +474,7 @@ namespace DalleZo.Avalanche.Utility
         }
         public void HandleTSTimelineIdentityChanged(Timeline source)
         {
-            if (source.StatusCode == StatusCode.Normal)
+            if (source.StatusCode == StatusCode.Ok)
             {
                 GetValueAtIndex();
             }
@@ -485,7 +485,7 @@ namespace DalleZo.Avalanche.Utility
             Aggregation aggregation = source.GetAggregation();
             // Only changes whose range covers the requested date trigger a recalculation. In index
             // mode myDateTime is MinValue, so these range events never refresh the value.
-            if (source.StatusCode == StatusCode.Normal && ShouldUpdateTime(from, to, aggregation))
+            if (source.StatusCode == StatusCode.Ok && ShouldUpdateTime(from, to, aggregation))
             {
                 GetValueAtIndex();
             }
@@ -493,7 +493,7 @@ namespace DalleZo.Avalanche.Utility
         
         public void HandleTSLastTimeChanged(Timeline source)
         {
-            if (source.StatusCode == StatusCode.Normal)
+            if (source.StatusCode == StatusCode.Ok)
             {
                 GetValueAtIndex();
             }
@@ -534,7 +534,7 @@ namespace DalleZo.Avalanche.Utility
         {
             Aggregation aggregation = source.GetAggregation();
 
-            if (source.StatusCode == StatusCode.Normal || source.StatusCode == StatusCode.Wait)
+            if (source.StatusCode == StatusCode.Ok || source.StatusCode == StatusCode.Downloading)
             {
                 if (ShouldUpdateTime(from, to, aggregation))
                 {
@@ -552,7 +552,7 @@ namespace DalleZo.Avalanche.Utility
         public void HandleTSStatusChanged(StatusSource source)
         {
             //GetValueAtIndex() should be enough for completion and error
-            if (source.StatusCode == StatusCode.Normal)
+            if (source.StatusCode == StatusCode.Ok)
             {
                 GetValueAtIndex();
             }

@@ -116,7 +116,7 @@ namespace DalleZo.Avalanche.Utility
                 // currency suffix on the field is split off here.
                 if (startIndex + 2 < units.Length && units[startIndex + 1] is ExpUnitGrammarSymbol && units[startIndex + 2] is ExpUnitName)
                 {
-                    if (startIndex + 2 < units.Length && (units[startIndex + 1] as ExpUnitGrammarSymbol).SymbolType == GrammarSymbolType.ColonSymbol)
+                    if (startIndex + 2 < units.Length && (units[startIndex + 1] as ExpUnitGrammarSymbol).SymbolType == GrammarSymbolType.Collon)
                     {
                         field = (units[startIndex + 2] as ExpUnitName).Name.Trim();
 

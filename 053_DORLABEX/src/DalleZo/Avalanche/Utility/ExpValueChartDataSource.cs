@@ -64,14 +64,14 @@ namespace DalleZo.Avalanche.Utility
             {
                 if (this.InnerExpValue == null)
                 {
-                    return StatusCode.ProviderUnavailable;
+                    return StatusCode.Error;
                 }
 
                 TimeSeries ts = this.InnerExpValue.GetTimeSeries();
 
                 if (ts == null)
                 {
-                    return StatusCode.ProviderUnavailable;
+                    return StatusCode.Error;
                 }
 
                 var status = ts.StatusCode;

@@ -46,7 +46,7 @@ namespace DalleZo.Avalanche.Utility
                 // yields an empty string.
                 if (symbol != "" && !distinctList.Contains(symbol)) distinctList.Add(symbol);
             }
-            this.FireValueCalculated(this, new ExpValue(string.Join(@"/\", distinctList.ToArray()), ExpressionValueType.DataSerie));
+            this.FireValueCalculated(this, new ExpValue(string.Join(@"/\", distinctList.ToArray()), ExpressionValueType.String));
         }
     }
 
@@ -72,7 +72,7 @@ namespace DalleZo.Avalanche.Utility
             var symbols = p.RecognizedSymbols.Select(a => a.Trim()).Distinct().ToList();
             // Symbols are joined with '|', e.g. "A", "B" give "A|B"; none gives an empty string.
             var symbol = symbols.Count > 0 ? symbols.Aggregate((a, b) => a + '|' + b) : string.Empty;
-            this.FireValueCalculated(this, new ExpValue(symbol, ExpressionValueType.DataSerie));
+            this.FireValueCalculated(this, new ExpValue(symbol, ExpressionValueType.String));
         }
     }
 }

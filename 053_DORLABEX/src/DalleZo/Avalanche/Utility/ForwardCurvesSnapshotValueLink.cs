@@ -117,7 +117,7 @@ namespace DalleZo.Avalanche.Utility
             if (str.Length < 6)
                 return;
             mySnapshotInfo = new Dictionary<string, SnapshotNodeCalculationInfo>();
-            myFill = EFillOption.NA.ToString();
+            myFill = EFillOption.None.ToString();
             myExpression = "";
             myTimeRangeString = "";
             myExpression = str[0];
@@ -128,7 +128,7 @@ namespace DalleZo.Avalanche.Utility
             // The fill option is carried inside the aggregation string. When it gives none, NA is
             // used.
             ValueLinkSource.parseAggregation(myAggregation, out parentAggregation, out parentFillOptions, out additionalOptions);
-            myFill = (parentFillOptions.HasValue ? parentFillOptions.Value.ToString() : EFillOption.NA.ToString());
+            myFill = (parentFillOptions.HasValue ? parentFillOptions.Value.ToString() : EFillOption.None.ToString());
             myTimeRangeString = str[2];
             myFilter = str[3];
             string currentTime1 = str[4];
@@ -193,7 +193,7 @@ namespace DalleZo.Avalanche.Utility
                 {
                     mySnapshotInfo.Add(parameterDefinition, new SnapshotNodeCalculationInfo()
                     {
-                        Status = DalleZo.Avalanche.StatusCode.Calculating,
+                        Status = DalleZo.Avalanche.StatusCode.Downloading,
                         OriginalFormula = expressionString,
                         PreprocessFormula = preprocessSnapshotFormula
                     });
@@ -272,7 +272,7 @@ namespace DalleZo.Avalanche.Utility
             {
                 XElement xformula = new XElement("Formula", new XAttribute("Name", item.OriginalFormula));
                 XElement xdata = new XElement("Data");
-                if (item.Status == DalleZo.Avalanche.StatusCode.Calculated)
+                if (item.Status == DalleZo.Avalanche.StatusCode.Ok)
                 {
                     foreach (IExpValue v in item.Result.AsArray)
                         xdata.Add(new XElement("Value", v.ObjectValue));
@@ -314,13 +314,13 @@ namespace DalleZo.Avalanche.Utility
             }
             else
             {
-                calculationInfo.Status = DalleZo.Avalanche.StatusCode.Calculated;
+                calculationInfo.Status = DalleZo.Avalanche.StatusCode.Ok;
                 calculationInfo.Result = expValue;
             }
 
             // The response is sent once no entry is still Calculating. An Error entry counts as
             // finished.
-            if (mySnapshotInfo.Values.All(v => v.Status != DalleZo.Avalanche.StatusCode.Calculating))
+            if (mySnapshotInfo.Values.All(v => v.Status != DalleZo.Avalanche.StatusCode.Downloading))
             {
                 Value = CreateXML();
                 FireValueChanged();
@@ -413,7 +413,7 @@ namespace DalleZo.Avalanche.Utility
 
             // The record can already be Calculated when it is created, and then no event would
             // trigger the snapshot. In that case the snapshot is computed here.
-            if (historicRecord.StatusCode == DalleZo.Avalanche.StatusCode.Calculated)
+            if (historicRecord.StatusCode == DalleZo.Avalanche.StatusCode.Ok)
                 CalculateSnapshot();
         }
 
@@ -470,7 +470,7 @@ namespace DalleZo.Avalanche.Utility
             {
                 ReportProgress((record as HistoricTimeRTDRecord).ProgressMessage);
             }
-            if (record.StatusCode == DalleZo.Avalanche.StatusCode.Calculated)
+            if (record.StatusCode == DalleZo.Avalanche.StatusCode.Ok)
             {
                 CalculateSnapshot();
             }

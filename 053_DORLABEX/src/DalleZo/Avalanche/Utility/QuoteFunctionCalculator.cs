@@ -77,7 +77,7 @@ namespace DalleZo.Avalanche.Utility
 				// If the record is already normal, the value is pushed now, because no status
 				// change may follow.
 				myRecord.ReadField(StandardRecordFields.LAST);
-				if (myRecord.StatusCode == StatusCode.Normal)
+				if (myRecord.StatusCode == StatusCode.Ok)
 					myRecord_StatusChangedEvent(myRecord);
 			}
 		}
@@ -91,7 +91,7 @@ namespace DalleZo.Avalanche.Utility
 
 		void myRecord_StatusChangedEvent(DalleZo.Avalanche.StatusSource source)
 		{
-			if (myRecord.StatusCode == StatusCode.Normal)
+			if (myRecord.StatusCode == StatusCode.Ok)
 				FireValueCalculated(this, ExpValueFromFieldValue(myRecord.ReadField(myField), myField.FieldType));
 			else if (myRecord.StatusCode == StatusCode.Error)
 				FireValueCalculated(this, ExpValue.EmptyValue);

@@ -207,7 +207,7 @@ namespace DalleZo.Avalanche.Utility
             DateTime myendofweek = aggregation.TruncateDateTime(DateTime.Now, DayOfWeek.Friday);
             // With a fill other than NoFill, the loop stops when the iterator reaches the head of
             // the data.
-            while (currentDateIndex < myDateTimes.Length && (!iterator.IsAtHead() || myFill == EFillOption.NoFill))
+            while (currentDateIndex < myDateTimes.Length && (!iterator.IsAtHead() || myFill == EFillOption.Backwards))
             {
                 date = myDateTimes[currentDateIndex];
                 // Intraday bars match on the same date, hour and minute, so seconds are ignored.
@@ -269,10 +269,10 @@ namespace DalleZo.Avalanche.Utility
 
                 switch (myFill)
                 {
-                    case EFillOption.Empty:
+                    case EFillOption.None:
                         values[currentDateIndex++] = ExpValue.EmptyValue;
                         break;
-                    case EFillOption.PrevFill:
+                    case EFillOption.Forward:
                         // Uses the bar before the date, unless the field is not a number or the
                         // date is after the last bar.
                         if (!(localField.FieldType.Equals(typeof(double)) || localField.FieldType.Equals(typeof(Price))) || date > myTimeSeries.LastTime)
@@ -315,7 +315,7 @@ namespace DalleZo.Avalanche.Utility
                         }
                         break;
 
-                    case EFillOption.NoFill:
+                    case EFillOption.Backwards:
                         if (!(localField.FieldType.Equals(typeof(double)) || localField.FieldType.Equals(typeof(Price))))
                         {
                             values[currentDateIndex++] = ExpValue.EmptyValue;
@@ -337,7 +337,7 @@ namespace DalleZo.Avalanche.Utility
                         }
                         break;
 
-                    case EFillOption.NextFill:
+                    case EFillOption.ForwardEnd:
                         if (!(localField.FieldType.Equals(typeof(double)) || localField.FieldType.Equals(typeof(Price))))
                         {
                             values[currentDateIndex++] = ExpValue.EmptyValue;

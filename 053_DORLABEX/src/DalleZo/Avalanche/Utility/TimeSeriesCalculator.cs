@@ -47,7 +47,7 @@ namespace DalleZo.Avalanche.Utility
 
                 var ts = myChartDataSource.GetTimeSeries();
 
-                if (ts.StatusCode == StatusCode.Loading)
+                if (ts.StatusCode == StatusCode.Downloading)
                 {
                     ts.FieldsChanged += TimeSeries_FieldsChanged;
                     ts.StatusChangedEvent += TimeSeries_StatusChanged;
@@ -66,7 +66,7 @@ namespace DalleZo.Avalanche.Utility
             {
                 // Intermediate Loading notifications are ignored so the field list is read only
                 // after loading ends.
-                if (source.StatusCode == StatusCode.Loading)
+                if (source.StatusCode == StatusCode.Downloading)
                 {
                     return;
                 }

@@ -310,8 +310,8 @@ namespace DalleZo.Avalanche.Utility
 			else
 			{
 				StatusSource = new SimpleStatusSource(
-					StatusCode.Normal,
-					new SimpleStatusDescription(StatusCode.Normal));	
+					StatusCode.Ok,
+					new SimpleStatusDescription(StatusCode.Ok));	
 			}
 			if (ValueChangedEvent != null)
 				ValueChangedEvent(this);
@@ -389,9 +389,9 @@ namespace DalleZo.Avalanche.Utility
 						return expValue.AsDouble;
 					case JaltaZa.Interfaces.ExpressionValueType.DynamicDate:
 						return expValue.ToString();
-					case JaltaZa.Interfaces.ExpressionValueType.Int:
+					case JaltaZa.Interfaces.ExpressionValueType.LongInteger:
 						return expValue.AsLong;
-					case JaltaZa.Interfaces.ExpressionValueType.Empty:
+					case JaltaZa.Interfaces.ExpressionValueType.None:
 						return expValue.ToString();
 					case JaltaZa.Interfaces.ExpressionValueType.String:
 						return expValue.AsString;

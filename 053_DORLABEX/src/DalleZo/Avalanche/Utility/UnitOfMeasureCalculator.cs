@@ -106,7 +106,7 @@ namespace DalleZo.Avalanche.Utility
                         myUnitScaleRates = UnitScaleRates.GetUnitScaleRate(CommonExpressionEngineValueLinkFactory.CurrentKit, new List<string> { mySymbol });
                         // The handler is attached only while loading. If the status is already
                         // Normal or Error, the direct call below handles it at once.
-                        if (myUnitScaleRates.StatusCode == StatusCode.Wait)
+                        if (myUnitScaleRates.StatusCode == StatusCode.Downloading)
                         {
                             myUnitScaleRates.StatusChangedEvent += myUnitScaleFactors_StatusChangedEvent;
                         }
@@ -153,7 +153,7 @@ namespace DalleZo.Avalanche.Utility
         {
             if(cdsv != null)
             { 
-                if (statusCode == StatusCode.Normal)
+                if (statusCode == StatusCode.Ok)
                 { 
                     VelleMexSymbolNameSegmenter segmenter = new VelleMexSymbolNameSegmenter(mySymbol, false);
                     IUnitRate scaleRate = myUnitScaleRates.GetScaleRate(mySymbol, myUnitOfMeasureString, segmenter.Root);

@@ -20,23 +20,23 @@ namespace DalleZo.Avalanche.Utility
         {
             if (p.SkipChar('F', true, false))
             {
-                fillOpt = EFillOption.FillNormal;
+                fillOpt = EFillOption.Forward;
             }
             else if (p.SkipChar('E', true, false))
             {
-                fillOpt = EFillOption.FillExportOnly;
+                fillOpt = EFillOption.ForwardEnd;
             }
             else if (p.SkipChar('B', true, false))
             {
-                fillOpt = EFillOption.FillNetDataProviders;
+                fillOpt = EFillOption.Backwards;
             }
             else if (p.SkipChar('I', true, false))
             {
-                fillOpt = EFillOption.FillIntraday;
+                fillOpt = EFillOption.Interpolate;
             }
             else
             {
-                fillOpt = EFillOption.FillNone;
+                fillOpt = EFillOption.None;
             }
         }
 
@@ -278,7 +278,7 @@ namespace DalleZo.Avalanche.Utility
                     break;
                 case "leftmost":
                 case "l":
-                    timelineSpec = new TimelineSpec(MergingStrategy.Leftmost, symbols, null);
+                    timelineSpec = new TimelineSpec(MergingStrategy.Relative, symbols, null);
                     break;
                 // Unknown strategies fall back to calendar merging without failing.
                 default:
@@ -399,28 +399,28 @@ namespace DalleZo.Avalanche.Utility
 
                 switch (agg.AggregationType)
                 {
-                    case AggregationType.Yearly:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Yearly; break;
-                    case AggregationType.SemiAnnual:
+                    case AggregationType.Annually:
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Year; break;
+                    case AggregationType.Semiannually:
                         // Semi-annual is counted as quarterly.
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Quarterly; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Quarter; break;
                     case AggregationType.Quarterly:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Quarterly; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Quarter; break;
                     case AggregationType.Monthly:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Monthly; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Month; break;
                     case AggregationType.MonthlyAverage:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.MonthlyAverage; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.MonthAvg; break;
                     case AggregationType.Weekly:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Weekly; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Week; break;
                     case AggregationType.WeeklyAverage:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.WeeklyAverage; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.WeekAvg; break;
                     case AggregationType.Daily:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Daily; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Day; break;
                     case AggregationType.Intraday:
                         minutes = agg.IntradayMinutes;
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Intraday; break;
-                    case AggregationType.TickBar1S:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Intraday; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Minute; break;
+                    case AggregationType.TickBar:
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Minute; break;
                 }
                 if (timeRange != null && aggregation != undefinedAggregation)
                 {

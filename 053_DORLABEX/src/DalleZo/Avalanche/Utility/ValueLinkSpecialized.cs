@@ -67,7 +67,7 @@ namespace DalleZo.Avalanche.Utility
 
 			mySnapshotInfo = new Dictionary<string, SnapshotNodeCalculationInfo>();
 
-			myFill = EFillOption.FILL_NONE.ToString();
+			myFill = EFillOption.None.ToString();
 			myExpression = "";
 			myAggregation = "D";
 			myTimeRangeString = "";
@@ -87,7 +87,7 @@ namespace DalleZo.Avalanche.Utility
 				// Only the fill option is kept here; the aggregation itself is parsed again once
 				// symbol names arrive.
 				ValueLinkSource.parseAggregation(myAggregation, out agg, out fill, out remaining);
-				myFill = fill.HasValue ? fill.Value.ToString() : EFillOption.FILL_NONE.ToString();
+				myFill = fill.HasValue ? fill.Value.ToString() : EFillOption.None.ToString();
 			}
 
 			if (splitValues.Length >= 3)
@@ -123,7 +123,7 @@ namespace DalleZo.Avalanche.Utility
 
 			if (string.IsNullOrEmpty(result.AsString))
 			{
-				StatusCode = StatusCode.ERROR;
+				StatusCode = StatusCode.Error;
 				myValue = "Invalid symbols";
 				FireValueChanged();
 				return;
@@ -149,7 +149,7 @@ namespace DalleZo.Avalanche.Utility
 			this.agg = agg;
 			if (!bParse)
 			{
-				StatusCode = StatusCode.ERROR;
+				StatusCode = StatusCode.Error;
 				myValue = ExpValue.CreateError("Invalid aggregation string");
 
 				FireValueChanged();
@@ -172,7 +172,7 @@ namespace DalleZo.Avalanche.Utility
 			timeRngSpec.Aggregation = agg;
 			if (!bParse2)
 			{
-				StatusCode = StatusCode.ERROR;
+				StatusCode = StatusCode.Error;
 				myValue = ExpValue.CreateError("Invalid aggregation string");
 
 				FireValueChanged();
@@ -183,7 +183,7 @@ namespace DalleZo.Avalanche.Utility
 			// so no data load starts for them.
 			if (!ValueLinkSource.IsValidNumberOfBars(timeRngSpec, agg, timeOfDayRange, dayOfWeek, monthMask))
 			{
-				StatusCode = StatusCode.ERROR;
+				StatusCode = StatusCode.Error;
 				myValue = ExpValue.CreateError("Too many bars requested.");
 
 				FireValueChanged();
@@ -197,7 +197,7 @@ namespace DalleZo.Avalanche.Utility
 			// through this event; if it is ready, the snapshot is built immediately below.
 			historicRecord.FieldsChangedEvent += historicRecord_FieldsChangedEvent;
 
-			if (historicRecord.StatusCode == StatusCode.OK)
+			if (historicRecord.StatusCode == StatusCode.Ok)
 			{
 				CalculateSnapshot();
 			}
@@ -275,7 +275,7 @@ namespace DalleZo.Avalanche.Utility
 				{
 					var nodeInfo = new SnapshotNodeCalculationInfo()
 					{
-						Status = StatusCode.PENDING,
+						Status = StatusCode.Downloading,
 						OriginalFormula = expFormula,
 						PreprocessFormula = outFormula,
 					};
@@ -343,11 +343,11 @@ namespace DalleZo.Avalanche.Utility
 			}
 
 			//Status OK
-			if (record.StatusCode == StatusCode.OK)
+			if (record.StatusCode == StatusCode.Ok)
 			{
 				CalculateSnapshot();
 			}
-			else if (record.StatusCode == StatusCode.ERROR)
+			else if (record.StatusCode == StatusCode.Error)
 			{
 				Value = "N/A";
 				FireValueChanged();
@@ -422,19 +422,19 @@ namespace DalleZo.Avalanche.Utility
 			//Set the error
 			if (v.IsError)
 			{
-				nodeInfo.Status = StatusCode.ERROR;
+				nodeInfo.Status = StatusCode.Error;
 				nodeInfo.Result = v;
 			}
 				//Otherwise check if value has been caluclated or not
 			else if (!ExpValue.IsNotCalculated(v))
 			{
-				nodeInfo.Status = StatusCode.OK;
+				nodeInfo.Status = StatusCode.Ok;
 				nodeInfo.Result = v;
 			}
 
 			// The result XML is produced only when no formula is still pending, so the cell gets
 			// one complete result rather than partial ones.
-			if (mySnapshotInfo.Values.All(v2 => v2.Status != StatusCode.PENDING))
+			if (mySnapshotInfo.Values.All(v2 => v2.Status != StatusCode.Downloading))
 			{
 				Value = CreateXML();
 				FireValueChanged();
@@ -469,7 +469,7 @@ namespace DalleZo.Avalanche.Utility
 				XElement dataNode = new XElement("Data");
 				// Results that are not arrays, or errors, are repeated once per date so every Data
 				// element has as many Value children as the timeline.
-				if (formula.Status == StatusCode.OK && formula.Result.AsArray != null)
+				if (formula.Status == StatusCode.Ok && formula.Result.AsArray != null)
 				{
 					foreach (var value in formula.Result.AsArray)
 					{
@@ -645,7 +645,7 @@ namespace DalleZo.Avalanche.Utility
 			EFillOption? fill;
 			string[] remaining = null;
 			ValueLinkSource.parseAggregation(myAggregation, out agg, out fill, out remaining);
-			string myFill = fill.HasValue ? fill.Value.ToString() : EFillOption.FILL_NONE.ToString();
+			string myFill = fill.HasValue ? fill.Value.ToString() : EFillOption.None.ToString();
 
 			if (splitValues.Length >= 3)
 			{
@@ -812,7 +812,7 @@ namespace DalleZo.Avalanche.Utility
 		{
 			get
 			{
-				return StatusCode.OK;
+				return StatusCode.Ok;
 			}
 		}
 

@@ -44,7 +44,7 @@ internal static class Extensions
 			case Base.Enums.EAggregation.Day1:
 				return new DLAggregation(EDLAggregationID.Day, count);
 
-			case Base.Enums.EAggregation.Tick:
+			case Base.Enums.EAggregation.Value:
 				return new DLAggregation(EDLAggregationID.Tick, count);
 
 			// Any interval not listed here falls back to Raw with the caller's count unchanged.

@@ -56,7 +56,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			// Drops any record from an earlier connection first, so a reconnect never leaves two
 			// records raising events for the same request.
 			DisposeRecord();
-			if (RqView.TimeType.Value == EDPTimeType.EDPTT_NOW &&
+			if (RqView.TimeType.Value == EDPTimeType.Now &&
 				!EnablementsHandler.Instance.AllowQuoteTable)
 			{
 				SetError("Not entitled for Quotes");
@@ -103,7 +103,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			HashSet<string> units = new HashSet<string>();
 			
 			// Unit of measure
-			FieldWithUoM fwu = new FieldWithUoM(fieldName, RqView.TimeType.Value != EDPTimeType.EDPTT_NOW);
+			FieldWithUoM fwu = new FieldWithUoM(fieldName, RqView.TimeType.Value != EDPTimeType.Now);
 
 			if (!fwu.status)
 			{
@@ -189,7 +189,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			monthFilter = RqView.MonthFilter.IsNull ? null : new MonthMask(RqView.MonthFilter.Value);
 
 			// Timeline
-			timeline = new TimelineSpec(MergingStrategy.ERT_TIMELINE_MERGE_BY_DATETIME, "", null);
+			timeline = new TimelineSpec(MergingStrategy.Calendar, "", null);
 
 			// Time Range
 			timeRange = null;
@@ -209,7 +209,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			}
 			else	// daily
 			{
-				timeSeries = kitInterval.TickBarType == TickBarType.ERT_TICKBAR_VOLUME;
+				timeSeries = kitInterval.TickBarType == TickBarType.Volume;
 			}
 
 			// Bid/ask intraday requests use the local bid/ask record until the resolver decides
@@ -225,7 +225,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 					myResolverRecord.ReadField(DalleZo.Avalanche.RecordSuite.StandardRecordFields.RESERVED_ESIGNAL_KEY);
 					// If the resolver has already settled, handle it now, because no status event
 					// will follow.
-					if (myResolverRecord.StatusCode != StatusCode.EST_PENDING)
+					if (myResolverRecord.StatusCode != StatusCode.Downloading)
 					{
 						onResolverRecordStatusChanged(myResolverRecord);
 						return;
@@ -233,21 +233,21 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 					// The pending placeholder is not subscribed to; the resolver callback calls
 					// KitConnected again, which replaces it.
-					myRecord = new PlaceholderRecord(StatusCode.EST_PENDING);
+					myRecord = new PlaceholderRecord(StatusCode.Downloading);
 					return;
 				}
 				else
 				{
-					if (RqView.TimeType.Value == EDPTimeType.EDPTT_QUOTE)
+					if (RqView.TimeType.Value == EDPTimeType.Index)
 					{
 						// quote
-						myRecord = (kit as RecordFacet).GetHistoricBidAskRecordFor(base_symbol, kitInterval, DateTime.MinValue, RqView.Index.Value, kitFill == EFillOption.FILL_PREVKNOWN || kitFill == EFillOption.FILL_NEXTQUAL);
+						myRecord = (kit as RecordFacet).GetHistoricBidAskRecordFor(base_symbol, kitInterval, DateTime.MinValue, RqView.Index.Value, kitFill == EFillOption.Forward || kitFill == EFillOption.ForwardEnd);
 					}
-					else if (RqView.TimeType.Value == EDPTimeType.EDPTT_SPECIFIED_TIME)
+					else if (RqView.TimeType.Value == EDPTimeType.DateTime)
 					{
 						// specified time
 						specifiedTime = RqView.Time.Value;
-						myRecord = (kit as RecordFacet).GetHistoricBidAskRecordFor(base_symbol, kitInterval, specifiedTime, -1, kitFill == EFillOption.FILL_PREVKNOWN || kitFill == EFillOption.FILL_NEXTQUAL);
+						myRecord = (kit as RecordFacet).GetHistoricBidAskRecordFor(base_symbol, kitInterval, specifiedTime, -1, kitFill == EFillOption.Forward || kitFill == EFillOption.ForwardEnd);
 					}
 					else
 					{
@@ -261,14 +261,14 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			}
 			else 
 			{
-				if (RqView.TimeType.Value == EDPTimeType.EDPTT_QUOTE)
+				if (RqView.TimeType.Value == EDPTimeType.Index)
 				{
                     // quote
                     SHistoryOldParam sHistoryParams = new SHistoryOldParam(RqView.Index.Value, kitInterval, kitFill, dayFilter, tod, specifiedTime, ParamsConversionUtility.StringFromETimeRefType(RqView.TimeRefType.Value));
 					symWithUoMRequest.CreateHistoricRecord(sHistoryParams, fwu, arguments);
 					myRecord = symWithUoMRequest.Record;
 				}
-				else if (RqView.TimeType.Value == EDPTimeType.EDPTT_SPECIFIED_TIME)
+				else if (RqView.TimeType.Value == EDPTimeType.DateTime)
 				{
 					// specified time
 					specifiedTime = RqView.Time.Value;
@@ -288,21 +288,21 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 					// Monthly bars fetch a narrow window around the date that follows the fill
 					// direction, e.g. previous-known looks 7 days back and 1 forward, nearest
 					// looks 7 each way.
-					if (kitInterval.AggregationType == AggregationType.AGG_MONTHS)
+					if (kitInterval.AggregationType == AggregationType.Monthly)
 					{
-						if (kitFill == EFillOption.FILL_PREVKNOWN)
+						if (kitFill == EFillOption.Forward)
 						{
 							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-7), specifiedTime.Date.AddDays(1));
 						}
-						else if(kitFill == EFillOption.FILL_NEXT)
+						else if(kitFill == EFillOption.Backwards)
 						{
 							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-1), specifiedTime.Date.AddDays(7));
 						}
-						else if(kitFill == EFillOption.FILL_NEAREST)
+						else if(kitFill == EFillOption.Interpolate)
 						{
 							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-7), specifiedTime.Date.AddDays(7));
 						}
-						else if(kitFill == EFillOption.NO_FILL)
+						else if(kitFill == EFillOption.None)
 						{
 							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-1), specifiedTime.Date.AddDays(1));
 						}
@@ -328,7 +328,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			myRecord.StatusChangedEvent += OnRecordStatusChanged;
 			myRecord.ReadField(myRecordField);
 
-            if (myRecord.StatusCode != StatusCode.EST_PENDING)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 SetValue();
             }
@@ -345,7 +345,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 return;
             }
 
-            if (myResolverRecord.StatusCode == StatusCode.EST_PENDING)
+            if (myResolverRecord.StatusCode == StatusCode.Downloading)
             {
                 return;
             }
@@ -361,7 +361,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             // the local bid/ask record.
             myUseServerIntraday = true;
 
-            if (myResolverRecord.StatusCode == StatusCode.EST_OK)
+            if (myResolverRecord.StatusCode == StatusCode.Ok)
             {
                 var key = myResolverRecord.ReadField(DalleZo.Avalanche.RecordSuite.StandardRecordFields.RESERVED_ESIGNAL_KEY)?.ToString();
                 if (!string.IsNullOrWhiteSpace(key))
@@ -384,7 +384,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 				return;
 			}
 
-			if (myRecord.StatusCode == StatusCode.EST_ERROR)
+			if (myRecord.StatusCode == StatusCode.Error)
 			{
 				SetError(source.StatusDescription.ToString());
 			}
@@ -397,7 +397,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 		private void SetValue()
 		{
-			if (myRecord.StatusCode == StatusCode.EST_ERROR)
+			if (myRecord.StatusCode == StatusCode.Error)
 			{
 				SetError(myRecord.StatusDescription.ToString());
 				return;
@@ -406,7 +406,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			// until they settle.
 			if (myRecord is RecordUoM || myRecord is HistoricIndexedRTDRecord)
 			{
-				if (myRecord.StatusCode == StatusCode.EST_PENDING)
+				if (myRecord.StatusCode == StatusCode.Downloading)
 				{
 					return;
 				}
@@ -416,7 +416,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			{
 				// Non-presentable fields only fail for "now" requests; historic requests still
 				// read them.
-				if (RqView.TimeType.Value == EDPTimeType.EDPTT_NOW)
+				if (RqView.TimeType.Value == EDPTimeType.Now)
 				{
 					ReplyBuilder.SetError("Field " + myUoMRecordField.recordField.Name + " not found");
 					FlushReply();

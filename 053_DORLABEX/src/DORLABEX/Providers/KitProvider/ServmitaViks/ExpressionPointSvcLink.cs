@@ -45,7 +45,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             CommonUtility.IConnectionStatus kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.CONNECTED) { return; }
+            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected) { return; }
 
             // Any link from an earlier connection is disposed before a new one is built, so only
             // one link feeds replies.
@@ -96,10 +96,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             // only when a fill option is chosen.
             if (aggregation.IsIntraday ||
                 aggregation.IsTickBar)
-            if (rth == null && fillOption != EFillOption.NONE)
+            if (rth == null && fillOption != EFillOption.None)
                 rth = TimeOfDayRange.FULL;
 
-            TimelineSpec timeline = new TimelineSpec(MergingStrategy.INTERSECTION, "", null);
+            TimelineSpec timeline = new TimelineSpec(MergingStrategy.Intersection, "", null);
 
             DateTime timeBound = RqView.Time.Value;
             // For daily or larger bars the time is moved to local time, its wall-clock value
@@ -153,18 +153,18 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             // Statuses other than error, OK and warning send nothing; warning replies still carry
             // the value.
-            if (myValueLink.StatusCode == StatusCode.ERROR_CODE)
+            if (myValueLink.StatusCode == StatusCode.Error)
             {
                 ReplyBuilder.SetError(myValueLink.StatusDescription.ToString());
                 FlushReply();
             }
-            else if (myValueLink.StatusCode == StatusCode.OK_CODE)
+            else if (myValueLink.StatusCode == StatusCode.Ok)
             {
                 object reply = myValueLink.Value;
                 ReplyBuilder.Set(reply);
                 FlushReply();
             }
-            else if (myValueLink.StatusCode == StatusCode.WARNING_CODE)
+            else if (myValueLink.StatusCode == StatusCode.Ok)
             {
                 object reply = myValueLink.Value;
                 ReplyBuilder.Set(reply);

@@ -149,7 +149,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             {
                 // Filling intraday bars needs a time-of-day range, so the full day is used when
                 // none is set.
-                if (myIntradayTimeRange == null && myFillOpt != EFillOption.Off)
+                if (myIntradayTimeRange == null && myFillOpt != EFillOption.None)
                     myIntradayTimeRange = TimeOfDayRange.FULL;
             }
             // The request is refused before any record is created when the bar count is too large.
@@ -167,7 +167,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             myTimeRecord.StatusChangedEvent += onTimeRecordStatusChanged;
             // If the record is already OK no field change may follow, so the calculation starts
             // here.
-            if (myTimeRecord.StatusCode == StatusCode.OK)
+            if (myTimeRecord.StatusCode == StatusCode.Ok)
                 calculateSnapshot();
         }
 
@@ -225,7 +225,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 // row, under the first one's original text.
                 var nodeKey = !string.IsNullOrEmpty(preprocessFormula) ? preprocessFormula : string.Format("Snapshot({0},{1},{2})", exp, timeStr, myFillOpt);
                 if (!mySnapshotInfo.ContainsKey(nodeKey))
-                    mySnapshotInfo.Add(nodeKey, new SnapshotNodeCalculationInfo() { Status = StatusCode.InProgress, OriginalFormula = encryptedFormula, PreprocessFormula = exp });
+                    mySnapshotInfo.Add(nodeKey, new SnapshotNodeCalculationInfo() { Status = StatusCode.Downloading, OriginalFormula = encryptedFormula, PreprocessFormula = exp });
             }
 
             foreach (string formula in mySnapshotInfo.Keys)
@@ -290,7 +290,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (record is HistoricTimeRTDRecord)
                 reportProgress((record as HistoricTimeRTDRecord).ProgressMessage);
 
-            if (record.StatusCode == StatusCode.OK)
+            if (record.StatusCode == StatusCode.Ok)
             {
                 calculateSnapshot();
             }
@@ -354,13 +354,13 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
             else if (!ExpValue.IsNotCalculated(val))
             {
-                snapInfo.Status = StatusCode.OK;
+                snapInfo.Status = StatusCode.Ok;
                 snapInfo.Result = val;
             }
 
             // The reply is built once, only after every formula has left InProgress; a formula
             // whose value stays not-calculated holds the whole reply back.
-            if (mySnapshotInfo.Values.All(v => v.Status != StatusCode.InProgress))
+            if (mySnapshotInfo.Values.All(v => v.Status != StatusCode.Downloading))
             {
                 myIsReplyCreated = true;
                 createReply();
@@ -398,7 +398,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             foreach (var info in mySnapshotInfo.Values)
             {
-                if (info.Status == StatusCode.OK && info.Result.AsArray != null)
+                if (info.Status == StatusCode.Ok && info.Result.AsArray != null)
                 {
                     var vals = info.Result.AsArray;
                     // Result arrays come back newest-first, so value i is read from the end to

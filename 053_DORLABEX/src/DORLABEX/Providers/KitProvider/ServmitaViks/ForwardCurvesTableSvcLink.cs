@@ -91,7 +91,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             IExpValue expContract = new ExpValue(this.RqView.ContractFilter.Value);
             IExpValue expSymCount = new ExpValue(this.RqView.ContractCount.Value.ToString());
-            IExpValue expFormulas = new ExpValue(frm, ExpressionValueType.String_Array);
+            IExpValue expFormulas = new ExpValue(frm, ExpressionValueType.Array);
             IExpValue expRelative = new ExpValue(this.RqView.ContractRollingRelative.Value.ToString());
 
             var calc = new ChainExpressionCalculator();
@@ -204,7 +204,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // If the record is already OK, the snapshot is calculated at once. Otherwise the
             // FieldsChanged handler starts it later.
-            if (myTimeRecord.StatusCode == StatusCode.OK)
+            if (myTimeRecord.StatusCode == StatusCode.Ok)
             {
                 calculateSnapshot();
             }
@@ -283,7 +283,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
 
             // Bar times arrive as a single '|'-separated string, and empty entries are dropped.
-            myTimes = new ExpValue(barTimes.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries), ExpressionValueType.String_Array);
+            myTimes = new ExpValue(barTimes.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries), ExpressionValueType.Array);
             var array = myTimes.AsArray;
             DateTime endDate = DateTime.MinValue;
             if (myTimeRange.IsEndDefined)
@@ -341,7 +341,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 {
                     mySnapshotInfo.Add(key, new SnapshotNodeCalculationInfo()
                     {
-                        Status = StatusCode.Pending,
+                        Status = StatusCode.Downloading,
                         OriginalFormula = noSep,
                         PreprocessFormula = exp
                     });
@@ -410,7 +410,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 // Progress is reported on every field change, whatever the status.
                 reportProgress((record as HistoricTimeRTDRecord).ProgressMessage);
             }
-            if (record.StatusCode == StatusCode.OK)
+            if (record.StatusCode == StatusCode.Ok)
             {
                 calculateSnapshot();
             }
@@ -477,7 +477,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
             else if (!ExpValue.IsNotCalculated(valMain))
             {
-                nodeInfo.Status = StatusCode.OK;
+                nodeInfo.Status = StatusCode.Ok;
                 nodeInfo.Result = valMain;
             }
             int nPending = 0;
@@ -488,13 +488,13 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
                 switch (nodeInfo2.Status)
                 {
-                    case StatusCode.Pending:
+                    case StatusCode.Downloading:
                         nPending++;
                         break;
                     case StatusCode.Error:
                         nError++;
                         break;
-                    case StatusCode.OK:
+                    case StatusCode.Ok:
                         nOk++;
                         break;
                     default:
@@ -528,7 +528,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             foreach (SnapshotNodeCalculationInfo nodeInfo in mySnapshotInfo.Values)
             {
-                if (nodeInfo.Status == StatusCode.OK && nodeInfo.Result.AsArray != null)
+                if (nodeInfo.Status == StatusCode.Ok && nodeInfo.Result.AsArray != null)
                 {
                     var arr = nodeInfo.Result.AsArray;
                     //In order for the timeline merging to work, start with the last bar

@@ -462,7 +462,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 			if(parts.Length == 1) // user wants all symbols
 			{
-				myList = l1iOnlineKit.GetSymbolsListFor(myExpression, ESymbolsListType.ESpreads);
+				myList = l1iOnlineKit.GetSymbolsListFor(myExpression, ESymbolsListType.ESLTSPREAD_SYMBOLS);
 				myList.StatusChanged += OnList_StatusChanged;
 				return;
 			}
@@ -480,7 +480,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 			myLowerBound = lo;
 			myUpperBound = up;
-			myList = l1iOnlineKit.GetSymbolsListFor(spreadsStarter, ESymbolsListType.ESpreads);
+			myList = l1iOnlineKit.GetSymbolsListFor(spreadsStarter, ESymbolsListType.ESLTSPREAD_SYMBOLS);
 
 			myList.StatusChanged += OnList_StatusChanged;
 		}

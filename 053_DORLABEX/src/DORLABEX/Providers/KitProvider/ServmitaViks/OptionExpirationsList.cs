@@ -34,7 +34,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             // passed. The stock-chain fallback below runs only in that case.
             myListType = listType.ToString().ToUpperInvariant().Trim();
             bool isEquity = myListType.StartsWith("E") || myListType.StartsWith("S");
-            myChainType = isEquity ? EOptionChainType.Equities : EOptionChainType.Futures;
+            myChainType = isEquity ? EOptionChainType.EOCEquity : EOptionChainType.EOCFutures;
             string rootNameForChain = myRoot;
             // The root is segmented only when '!' appears after the first character.
             if(!isEquity && rootNameForChain.IndexOf('!') > 0)
@@ -72,7 +72,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 myChain.StatusChanged -= OnInfoChainStatusChanged;
                 myChain.Dispose();
             }
-            myChainType = EOptionChainType.Equities;
+            myChainType = EOptionChainType.EOCEquity;
             myChain = myOCFct.GetOptionChainFor(myRoot, myChainType);
             myChain.StatusChanged += OnInfoChainStatusChanged;
             if (myChain.IsReady)
@@ -89,7 +89,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
             if (myChain.IsError)
             {
-                if (myListType.Length == 0 && myChainType == EOptionChainType.Futures)
+                if (myListType.Length == 0 && myChainType == EOptionChainType.EOCFutures)
                 {
                     // The retry is posted rather than called inline because RetryStockChain
                     // disposes the chain that is raising this event.
@@ -105,7 +105,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             {
                 return;
             }
-            if (myChain.Count == 0 && myListType.Length == 0 && myChainType == EOptionChainType.Futures)
+            if (myChain.Count == 0 && myListType.Length == 0 && myChainType == EOptionChainType.EOCFutures)
             {
                 MessageQueuePoster.Post(new Action(RetryStockChain));
                 return;
@@ -128,7 +128,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             List<string> dates_months_list = hashOfDatesMonthsOut.ToList();
             dates_months_list.Sort();
             List<string> returned_list = new List<string>();
-            if (myChainType == EOptionChainType.Futures)
+            if (myChainType == EOptionChainType.EOCFutures)
             {
                 foreach (string expdateMonthsOut in dates_months_list)
                 {

@@ -248,7 +248,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             myUnderlierRecord.FieldsChangedEvent += OnUnderlierFieldsChanged;
 
             // Same deferral as for the chain: an Ok record raises no status change of its own.
-            if (((StatusSource)myUnderlierRecord).StatusCode == StatusCode.StatusCodeOk)
+            if (((StatusSource)myUnderlierRecord).StatusCode == StatusCode.Ok)
                 MessageQueuePoster.Post(new DalleZo.Avalanche.StatusChanged(OnUnderlierStatusChanged), myUnderlierRecord);
         }
 
@@ -297,7 +297,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (myUnderlierRecord == null)
                 return;
 
-            if (((StatusSource)myUnderlierRecord).StatusCode != StatusCode.StatusCodeOk)
+            if (((StatusSource)myUnderlierRecord).StatusCode != StatusCode.Ok)
                 return;
 
             // Passing RECENT as the changed field runs the first selection as soon as the record

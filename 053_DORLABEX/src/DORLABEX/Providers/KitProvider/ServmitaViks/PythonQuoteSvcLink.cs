@@ -52,7 +52,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             IConnectionStatus connStatus = KitProvider.Instance.Kit;
-            if (connStatus.ConnectionStatus != EConnectionStatus.Ready)
+            if (connStatus.ConnectionStatus != EConnectionStatus.Connected)
                 return;
 
             // KitConnected can run again after a reconnect, so the previous record is released
@@ -129,7 +129,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             // Reading the field starts data for it; a record still Pending gets its first value
             // from the events hooked up below.
             myRecord.ReadField(myUoMRecordField.recordField);
-            if (myRecord.StatusCode != StatusCode.Pending)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 SetValue();
                 if (myIsSnapshot)
@@ -171,7 +171,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 return;
             // During a pending snapshot a unit-convertible field is held back, so an unconverted
             // value is not sent before the record is ready.
-            if (myIsSnapshot && record.StatusCode == StatusCode.Pending && myUoMRecordField.recordField.IsUnitConvertible())
+            if (myIsSnapshot && record.StatusCode == StatusCode.Downloading && myUoMRecordField.recordField.IsUnitConvertible())
                 return;
             if (!containsMyRecordField(changedFields))
                 return;

@@ -42,7 +42,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             IConnectionStatus connStatus = KitProvider.Instance.Kit;
-            if (connStatus.ConnectionStatus != EConnectionStatus.Ready)
+            if (connStatus.ConnectionStatus != EConnectionStatus.Connected)
                 return;
 
             DisposeRecord();
@@ -112,7 +112,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             myRecord = modifiedSymbol.Record;
             mySymbolName = modifiedSymbol.item;
             myRecord.ReadField(myUoMRecordField.recordField);
-            if (myRecord.StatusCode != StatusCode.Pending)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 // An invalid symbol in snapshot mode is final, so the record is released at once
                 // rather than waiting for status events.
@@ -165,7 +165,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 return;
             // During a pending snapshot, unit-convertible fields wait so that an unconverted value
             // is not sent.
-            if (myIsSnapshot && record.StatusCode == StatusCode.Pending && myUoMRecordField.recordField.IsUnitConvertible())
+            if (myIsSnapshot && record.StatusCode == StatusCode.Downloading && myUoMRecordField.recordField.IsUnitConvertible())
                 return;
             if (!containsMyRecordField(changedFields))
                 return;

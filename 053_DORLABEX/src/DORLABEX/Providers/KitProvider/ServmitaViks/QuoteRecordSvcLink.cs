@@ -44,7 +44,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             var kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.CONNECTED) return;
+            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected) return;
             // KitConnected can run again after a reconnect, so any earlier record and its handlers
             // are released first.
             DisposeRecord();
@@ -117,7 +117,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // If data is already present, reply now; a snapshot then stops here and never
             // subscribes to changes.
-            if (myRecord.StatusCode != StatusCode.DATAPENDING)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 SetValue();
                 if (RqView.IsSnapshot.Value) return;
@@ -134,12 +134,12 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if( !ReferenceEquals( source, myRecord ) )
                 return;
 
-            if (myRecord.StatusCode == StatusCode.NORECORD)
+            if (myRecord.StatusCode == StatusCode.Error)
             {
                 SetError( source.StatusDescription.ToString());
                 DisposeRecord();
             }
-            else if (myRecord.StatusCode == StatusCode.READY)
+            else if (myRecord.StatusCode == StatusCode.Ok)
             {
                 SetValue();
                 if (RqView.IsSnapshot.Value)
@@ -156,7 +156,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             // A snapshot waits until the data is no longer pending, so it does not answer with
             // empty values.
-            if (RqView.IsSnapshot.Value && record.StatusCode == StatusCode.DATAPENDING)
+            if (RqView.IsSnapshot.Value && record.StatusCode == StatusCode.Downloading)
                 return;
 
             SetValue();
@@ -171,7 +171,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             // A NORECORD status whose description starts with "no data" still produces a normal
             // reply; any other NORECORD becomes an error.
-            if (myRecord.StatusCode == StatusCode.NORECORD && !myRecord.StatusDescription.ToString().StartsWith("no data", StringComparison.InvariantCultureIgnoreCase))
+            if (myRecord.StatusCode == StatusCode.Error && !myRecord.StatusDescription.ToString().StartsWith("no data", StringComparison.InvariantCultureIgnoreCase))
             {
                 ReplyBuilder.SetError(myRecord.StatusDescription.ToString());
                 return;

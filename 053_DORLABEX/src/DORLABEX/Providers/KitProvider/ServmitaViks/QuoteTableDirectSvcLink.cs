@@ -45,7 +45,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             var kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.CONNECTED) return;
+            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected) return;
 
             // Symbols and fields are upper-cased and deduplicated, so "es" and "ES" share one row.
             List<string> symbols = RqView.SymbolList.GetStringList().Where(x => !String.IsNullOrEmpty(x)).Select(x => x.ToUpperInvariant()).Distinct().ToList();
@@ -126,7 +126,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     symbol.Record.ReadField(recordField.recordField);
                 }
 
-                if (symbol.Record.StatusCode == StatusCode.DATAPENDING)
+                if (symbol.Record.StatusCode == StatusCode.Downloading)
                 {
                     mySymbolsToProcess.Add(symbol.Record, symbol);
                     symbol.Record.StatusChangedEvent += onRecordStatusChanged;
@@ -147,7 +147,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             // Intermediate pending notifications are ignored; each record is counted once, when it
             // settles.
-            if (source.StatusCode == StatusCode.DATAPENDING)
+            if (source.StatusCode == StatusCode.Downloading)
                 return;
 
             // Unsubscribing here makes sure a record's later status changes cannot remove it

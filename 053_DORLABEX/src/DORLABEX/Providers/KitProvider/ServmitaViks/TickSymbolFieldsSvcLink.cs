@@ -105,7 +105,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 				myRecord.ReadField (StandardRecordFields.LAST);
 				// An Initialized record has no data yet, so the reply waits for status or field
 				// events; otherwise the exchange is read right away.
-				if (myRecord.StatusCode == StatusCode.Initialized)
+				if (myRecord.StatusCode == StatusCode.Downloading)
 				{
 					myRecord.StatusChangedEvent += OnRecordStatusChanged;
 					myRecord.FieldsChangedEvent += OnRecordFieldsChanged;
@@ -133,7 +133,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			{
 				myRecord = ((RecordFacet)myKit).GetRecordFor (new SymbolName (mySymbol), true);
 				myRecord.ReadField (StandardRecordFields.LAST);
-				if (myRecord.StatusCode == StatusCode.Initialized)
+				if (myRecord.StatusCode == StatusCode.Downloading)
 				{
 					myRecord.StatusChangedEvent += OnRecordStatusChanged;
 					myRecord.FieldsChangedEvent += OnRecordFieldsChanged;
@@ -172,7 +172,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 		private void OnRecordStatusChanged (StatusSource source)
 		{
-			if (myRecord.StatusCode == StatusCode.Functional)
+			if (myRecord.StatusCode == StatusCode.Ok)
 			{
 				GenerateFieldListReply();
 				FlushReply();

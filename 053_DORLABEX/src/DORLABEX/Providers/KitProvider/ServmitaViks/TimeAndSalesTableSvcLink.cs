@@ -179,7 +179,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (!ReferenceEquals(source, myRecord))
                 return;
 
-            if (myRecord.StatusCode == StatusCode.error)
+            if (myRecord.StatusCode == StatusCode.Error)
             {
                 SetError(source.StatusDescription.ToString());
             }

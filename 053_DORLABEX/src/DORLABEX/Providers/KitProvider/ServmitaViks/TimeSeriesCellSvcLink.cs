@@ -49,7 +49,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // Only builds a record while connected; other notifications leave the current state
             // unchanged.
-            if (connectionStatus.ConnectionStatus != EConnectionStatus.connected) return;
+            if (connectionStatus.ConnectionStatus != EConnectionStatus.Connected) return;
 
             DisposeRecord();
 
@@ -162,16 +162,16 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             DayOfWeekMask dayFilter = ParamsConversionUtility.DayOfWeekMaskFromString(RqView.DayFilter.Value);
             MonthMask monthFilter = RqView.MonthFilter.IsNull ? null : new MonthMask(RqView.MonthFilter.Value);
 
-            new TimelineSpec(MergingStrategy.Interpolate, ""); ;
+            new TimelineSpec(MergingStrategy.Calendar, ""); ;
 
             // Intraday and tick-bar requests that fill gaps default to the full day when no range
             // is given.
             if (aggregation.IsIntraday || aggregation.IsTickBar)
             {
-                if (timeOfDayRange == null && fillOption != EFillOption.NONE)
+                if (timeOfDayRange == null && fillOption != EFillOption.None)
                     timeOfDayRange = TimeOfDayRange.FULL;
             }
-            bool isExpressionCalcDependent = aggregation.IsIntraday || aggregation.TickBarType == TickBarType.VOLUME;
+            bool isExpressionCalcDependent = aggregation.IsIntraday || aggregation.TickBarType == TickBarType.Volume;
             DateTime effectiveDateTime = Value.UndefinedDateTime;
 
             effectiveDateTime = RqView.Time.Value;
@@ -204,7 +204,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // A record that is not in progress may already hold its value, so it is read now
             // rather than waiting for an event.
-            if (myRecord.StatusCode != StatusCode.progress)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 // record might be ready
                 SetValue();
@@ -218,7 +218,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (!ReferenceEquals(source, myRecord))
                 return;
 
-            if (myRecord.StatusCode == StatusCode.error)
+            if (myRecord.StatusCode == StatusCode.Error)
             {
                 SetError(source.StatusDescription.ToString());
             }
@@ -233,7 +233,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         private void SetValue()
         {
-            if (myRecord.StatusCode == StatusCode.error)
+            if (myRecord.StatusCode == StatusCode.Error)
             {
                 SetError(myRecord.StatusDescription.ToString());
                 return;
@@ -243,7 +243,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (myRecord is RecordUoM ||
                 myRecord is HistoricIndexedRTDRecord)
             {
-                if (myRecord.StatusCode == StatusCode.progress)
+                if (myRecord.StatusCode == StatusCode.Downloading)
                 {
                     //Indicates record that still is not ready
                     return;

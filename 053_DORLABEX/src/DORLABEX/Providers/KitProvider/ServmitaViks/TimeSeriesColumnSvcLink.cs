@@ -33,7 +33,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             
 			IConnectionStatus connectionStatus = KitProvider.Instance.Kit;
 
-			if (connectionStatus.ConnectionStatus != EConnectionStatus.connected) return;
+			if (connectionStatus.ConnectionStatus != EConnectionStatus.Connected) return;
 
 			DisposeRecords();
 			DisposeTimeSeries();
@@ -63,7 +63,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // A series that is already complete raises no status event, so the first serialization
             // is started here.
-            if (myTimeSeries.StatusCode != StatusCode.progress)
+            if (myTimeSeries.StatusCode != StatusCode.Downloading)
 			{
 				// impossible to loose an event !!!  so, if no events and no error then we start sending even if it might contain 0 rows.  need to receive status changes so we can send the error status
 				OnTimeSeriesStatusChanged(myTimeSeries);
@@ -88,7 +88,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         private void OnTimeSeriesStatusChanged(DalleZo.Avalanche.StatusSource source)
 		{
-            if (myTimeSeries.StatusCode == StatusCode.error)
+            if (myTimeSeries.StatusCode == StatusCode.Error)
 			{
 				SetError(myTimeSeries.StatusDescription.ToString());
 			}

@@ -26,7 +26,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             Kit kit = KitProvider.Instance.Kit as Kit;
-            if (kit.ConnectionStatus != EConnectionStatus.CONNECTED)
+            if (kit.ConnectionStatus != EConnectionStatus.Connected)
                 return;
             while (kit is ProxyKit)
                 kit = (kit as ProxyKit).BaseKit;
@@ -160,7 +160,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 // is read right away.
                 myRecord.ReadField(StandardRecordFields.EXCHANGE);
 
-                if (myRecord.StatusCode == StatusCode.WORKING)
+                if (myRecord.StatusCode == StatusCode.Downloading)
                 {
                     myRecord.StatusChangedEvent += OnRecordStatusChanged;
                     myRecord.FieldsChangedEvent += OnRecordFieldsChanged;
@@ -169,7 +169,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 {
                     // If the record failed but IDAPI fields are known, the reply holds only those
                     // fields.
-                    if (myRecord.StatusCode == StatusCode.FAILED && myShouldAddIDAPIFields)
+                    if (myRecord.StatusCode == StatusCode.Error && myShouldAddIDAPIFields)
                     {
                         GenerateIDAPIFieldListReply();
                         FlushReply();
@@ -234,14 +234,14 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             myRecord = myKit.GetRecordFor(new SymbolName(mySymbol), true);
             myRecord.ReadField(StandardRecordFields.EXCHANGE);
 
-            if (myRecord.StatusCode == StatusCode.WORKING)
+            if (myRecord.StatusCode == StatusCode.Downloading)
             {
                 myRecord.StatusChangedEvent += OnRecordStatusChanged;
                 myRecord.FieldsChangedEvent += OnRecordFieldsChanged;
             }
             else
             {
-                if (myRecord.StatusCode == StatusCode.FAILED && myShouldAddIDAPIFields)
+                if (myRecord.StatusCode == StatusCode.Error && myShouldAddIDAPIFields)
                 {
                     GenerateIDAPIFieldListReply();
                     FlushReply();
@@ -265,7 +265,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             // Events for other records are ignored, as are events that come while the record is
             // still loading.
-            if (myRecord != record || myRecord.StatusCode == StatusCode.WORKING)
+            if (myRecord != record || myRecord.StatusCode == StatusCode.Downloading)
                 return;
             // For "?"-prefixed external ids, the decoded display symbol replaces mySymbol so that
             // fields are looked up by the real name.
@@ -292,7 +292,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         private void OnRecordStatusChanged(StatusSource source)
         {
-            if (myRecord == source && myRecord.StatusCode == StatusCode.FAILED)
+            if (myRecord == source && myRecord.StatusCode == StatusCode.Error)
             {
                 // Sometimes the ext Id status fails if the record is not obtained with the ext id
                 if (myShouldAddIDAPIFields)                 
@@ -314,7 +314,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 return;
             bool hasFactSetFields = false;
             List<ITimeSeriesFieldInfo> lst = cachedFields ?? myKit.GetTimeSeriesFieldsForSymbol(myESignalSymbol ?? mySymbol, myExchange, myIsStock,
-                myIsStkFutOrOpt, AggregationType.TICK, myShouldAddBidAskFields, myIsCEPSymbol, ref hasFactSetFields);
+                myIsStkFutOrOpt, AggregationType.Tick, myShouldAddBidAskFields, myIsCEPSymbol, ref hasFactSetFields);
             // CQ dataset fields are appended to the list. When that list was taken from the cache,
             // the cached root entry is changed as well.
             if(myCQDatasets != null && myCQDatasets.Length > 0)
@@ -400,7 +400,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             // Only a final resolver status re-runs KitConnected. The subscription is not removed,
             // so any later final status runs it again.
-            if (source.StatusCode == StatusCode.WORKING)
+            if (source.StatusCode == StatusCode.Downloading)
                 return;
             // re evaluate for IDAPI
             KitConnected();

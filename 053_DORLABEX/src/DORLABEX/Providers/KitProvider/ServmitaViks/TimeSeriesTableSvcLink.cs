@@ -59,7 +59,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             var kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != EConnectionStatus.CONNECTION_SUCCESS)
+            if (kit.ConnectionStatus != EConnectionStatus.Connected)
                 return;
 
             // Releases records from any earlier connection before new ones are built, so a
@@ -178,7 +178,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             // range is replaced with the full day.
             if (myAggregation.IsIntraday || myAggregation.IsTickBar)
             {
-                if (myIntradayTimeRange == null && myFillOpt != EFillOption.FILLW_UNDEF)
+                if (myIntradayTimeRange == null && myFillOpt != EFillOption.None)
                 {
                     myIntradayTimeRange = TimeOfDayRange.FULL;
                 }
@@ -204,7 +204,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 mySnapshotRecord.StatusChangedEvent += OnSnapshotRecordStatusChanged;
                 // If the record already holds a result, the reply is pushed now, because no change
                 // event may follow.
-                if (mySnapshotRecord.StatusCode != StatusCode.WAIT)
+                if (mySnapshotRecord.StatusCode != StatusCode.Downloading)
                     SetSnapshotValue();
                 return;
             }
@@ -301,7 +301,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             myTimeRecord.StatusChangedEvent += OnTimeRecordStatusChanged;
             // If the record is already past WAIT, the handler is run once by hand, since no change
             // event may arrive for data that is already there.
-            if (myTimeRecord.StatusCode != StatusCode.WAIT)
+            if (myTimeRecord.StatusCode != StatusCode.Downloading)
                 OnTimeRecordFieldsChanged(myTimeRecord, new RecordField[] { });
 
         }
@@ -311,7 +311,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         /// </summary>
         private void OnUnits_StatusChanged(StatusSource source)
         {
-            if (source.StatusCode != StatusCode.WAIT)
+            if (source.StatusCode != StatusCode.Downloading)
             {
                 (source as UnitScaleRates).StatusChangedEvent -= OnUnits_StatusChanged;
             }
@@ -321,7 +321,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (source != mySnapshotRecord)
                 return;
 
-            if (mySnapshotRecord.StatusCode == StatusCode.ERROR)
+            if (mySnapshotRecord.StatusCode == StatusCode.Error)
             {
                 SetError(source.StatusDescription.ToString());
                 return;
@@ -341,7 +341,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         }
         private void SetSnapshotValue()
         {
-            if (mySnapshotRecord.StatusCode == StatusCode.ERROR)
+            if (mySnapshotRecord.StatusCode == StatusCode.Error)
             {
                 SetError(mySnapshotRecord.StatusDescription.ToString());
                 return;
@@ -354,7 +354,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (source != myTimeRecord)
                 return;
 
-            if (myTimeRecord.StatusCode == StatusCode.ERROR)
+            if (myTimeRecord.StatusCode == StatusCode.Error)
             {
                 SetError(source.StatusDescription.ToString());
                 return;
@@ -377,7 +377,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 {
                     // With no current times, this waits until there are date times (or the record
                     // is READY), and until at least one series exists.
-                    if (ldr.DateTimes == null || (ldr.DateTimes.Count == 0 && ldr.StatusCode != StatusCode.READY)
+                    if (ldr.DateTimes == null || (ldr.DateTimes.Count == 0 && ldr.StatusCode != StatusCode.Ok)
                         || ldr.SecurityTimeSeriesList.Count == 0)
                         return;
                 }
@@ -460,7 +460,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             var dateTimes = new List<DateTime>();
             var firstBar = DateTime.MinValue;
-            if (myTimeRecord.StatusCode == StatusCode.READY)
+            if (myTimeRecord.StatusCode == StatusCode.Ok)
             {
                 dateTimes = (myTimeRecord.DateTimes ?? myTimeRecord.CurrentTimes).ToList();
             }
@@ -469,7 +469,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 // While any series that has not failed has yet to receive its first bar, firstBar
                 // stays at MinValue and no rows are emitted, so a partial table is never
                 // published.
-                if (tsTimesAdapterList.Any(ts => ts.StatusCode != StatusCode.ERROR && ts.RangedTimeSeries.FirstBarArrived == DateTime.MinValue))
+                if (tsTimesAdapterList.Any(ts => ts.StatusCode != StatusCode.Error && ts.RangedTimeSeries.FirstBarArrived == DateTime.MinValue))
                 {
                     firstBar = DateTime.MinValue;
                 }
@@ -478,9 +478,9 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     // While some series is still waiting, the start is the latest of each live
                     // series' last timeline point (or its first arrived bar), so only times that
                     // every loaded series can cover are sent.
-                    if (tsTimesAdapterList.Any(ts => ts.StatusCode == StatusCode.WAIT))
+                    if (tsTimesAdapterList.Any(ts => ts.StatusCode == StatusCode.Downloading))
                     {
-                        firstBar = tsTimesAdapterList.Where(ts => ts.StatusCode != StatusCode.ERROR)
+                        firstBar = tsTimesAdapterList.Where(ts => ts.StatusCode != StatusCode.Error)
                                                    .Select(ts => ts == null ? DateTime.MinValue : ts.Timeline != null && ts.Timeline.Count > 0 ? ts.Timeline[ts.Timeline.Count - 1] : ts.RangedTimeSeries.FirstBarArrived)
                                                    .DefaultIfEmpty()
                                                    .Max();
@@ -714,7 +714,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                                     {
                                         // For tick aggregation the time is shown in local time;
                                         // for bar aggregation the time is sent as stored.
-                                        if (filledTSAdapter.Aggregation == Aggregation.Tick || (filledTSAdapter.Aggregation.AggregationType == AggregationType.TICK || filledTSAdapter.Aggregation.AggregationType == AggregationType.UNIFORM_TICK))
+                                        if (filledTSAdapter.Aggregation == Aggregation.Tick || (filledTSAdapter.Aggregation.AggregationType == AggregationType.Tick || filledTSAdapter.Aggregation.AggregationType == AggregationType.TickBar))
                                         {
                                             var myer = ti.Time;
                                             val = myer.ToLocalTime();
@@ -727,7 +727,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                                     }
                                     else if (fieldInfo.FieldWithUOM.item == "DATE")//will never get received by service.
                                     {
-                                        if (filledTSAdapter.Aggregation == Aggregation.Tick || (filledTSAdapter.Aggregation.AggregationType == AggregationType.TICK || filledTSAdapter.Aggregation.AggregationType == AggregationType.UNIFORM_TICK))
+                                        if (filledTSAdapter.Aggregation == Aggregation.Tick || (filledTSAdapter.Aggregation.AggregationType == AggregationType.Tick || filledTSAdapter.Aggregation.AggregationType == AggregationType.TickBar))
                                         {
                                             var myer = ti.Time;
                                             myer = myer.ToLocalTime();

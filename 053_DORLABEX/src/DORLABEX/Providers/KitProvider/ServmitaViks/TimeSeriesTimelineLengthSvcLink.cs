@@ -25,7 +25,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         }
         public void KitConnected()
         {
-            if (KitProvider.Instance.Kit.ConnectionStatus == CommonUtility.EConnectionStatus.LoadCompleted)
+            if (KitProvider.Instance.Kit.ConnectionStatus == CommonUtility.EConnectionStatus.Connected)
             {
                 DisposeRecord();
 
@@ -62,7 +62,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 MonthMask monthMask;
                 TimeSeriesHelpers.parseAggDecorators(aggregationParts, symbolsParameter, out timeOfDayRange, out dayOfWeekMask, out monthMask, out timelineSpec);
 
-                if ((aggregation.IsIntraday) && timeOfDayRange == null && fillOption != EFillOption.match)
+                if ((aggregation.IsIntraday) && timeOfDayRange == null && fillOption != EFillOption.None)
                 {
                     timeOfDayRange = TimeOfDayRange.FULL;
                 }

@@ -26,7 +26,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         public void KitConnected()
         {
-            if (KitProvider.Instance.Kit.ConnectionStatus == CommonUtility.EConnectionStatus.LoadCompleted)
+            if (KitProvider.Instance.Kit.ConnectionStatus == CommonUtility.EConnectionStatus.Connected)
             {
                 DisposeRecord();
 
@@ -67,7 +67,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 				MonthMask monthMask;
 				TimeSeriesHelpers.parseAggDecorators (aggregationParts, symbolsParameter, out timeOfDayRange, out dayOfWeekMask, out monthMask, out timelineSpec);
 
-                if ((aggregation.IsIntraday) && timeOfDayRange == null && fillOption != EFillOption.match)
+                if ((aggregation.IsIntraday) && timeOfDayRange == null && fillOption != EFillOption.None)
                 {
                     timeOfDayRange = TimeOfDayRange.FULL;
                 }
@@ -92,7 +92,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
                     // A record that is already OK may not raise a change event again, so its
                     // current fields are pushed at once.
-                    if (myRecord.StatusCode == StatusCode.OK)
+                    if (myRecord.StatusCode == StatusCode.Ok)
                     {
                         OnRecordFieldsChanged(myRecord, myRecord.GetFields());
                     }

@@ -22,7 +22,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             var kit = KitProvider.Instance.Kit;
 
-            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.LoadCompleted)
+            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected)
                 return;
 
             // Assumes the loaded kit implements the conversion facet; otherwise the next line
@@ -30,7 +30,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             myKit = kit as ForexAndUnitConversionFacet;
 
             var uomManager = myKit.GetUnitConversion();
-            if (uomManager.StatusCode == StatusCode.Pending)
+            if (uomManager.StatusCode == StatusCode.Downloading)
             {
                 // A pending manager is handled on its next status change; the handler is never
                 // removed.
@@ -55,7 +55,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             var uomManager = myKit.GetUnitConversion();
             // Only an OK status produces a reply; an error status leaves the request unanswered.
-            if (uomManager.StatusCode == StatusCode.OK)
+            if (uomManager.StatusCode == StatusCode.Ok)
             {
                 foreach (var item in uomManager.AllConversionUnits())
                 {
