@@ -42,7 +42,7 @@ namespace DORLABEX.Providers.ELJProvider.Services
             Dictionary<string, object> tree = qr.GetPropertyAsTree("");
             // Matching ignores case, so a name in the layout finds its field whatever its casing.
             // A later duplicate name overwrites an earlier one.
-            System.Collections.Generic.Dictionary<string, TFieldView> allFields = new Dictionary<string, TFieldView>(StringComparer.OrdinalIgnoreCase);
+            System.Collections.Generic.Dictionary<string, TFieldView> allFields = new Dictionary<string, TFieldView>(System.StringComparer.OrdinalIgnoreCase);
             foreach (TFieldView fieldView in records.AsEnumerable())
             {
                 allFields[fieldView.Name.Value] = fieldView;

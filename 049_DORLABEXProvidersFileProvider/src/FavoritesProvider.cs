@@ -18,7 +18,7 @@ namespace DORLABEX.Providers.FileProvider
 
         protected override IEnumerable<KeyValuePair<string, long>> Update(IEnumerable<KeyValuePair<string, long>> file, IEnumerable<KeyValuePair<string, long>> updates)
         {
-            var counter = new Dictionary<string, long>(StringComparer.OrdinalIgnoreCase);
+            var counter = new Dictionary<string, long>(System.StringComparer.OrdinalIgnoreCase);
 
             foreach (var item in file.Concat(updates))
             {

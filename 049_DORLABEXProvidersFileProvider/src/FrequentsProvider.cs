@@ -46,7 +46,7 @@ namespace DORLABEX.Providers.FileProvider
             // case-insensitively.
             var dict = updates.
                                           Distinct(StringKeyValuePairEqualityComparer<double>.Instance).
-                                          ToDictionary(it => it.Key, it => priority + offset * it.Value, StringComparer.OrdinalIgnoreCase);
+                                          ToDictionary(it => it.Key, it => priority + offset * it.Value, System.StringComparer.OrdinalIgnoreCase);
             
             foreach (var it in file)
             {

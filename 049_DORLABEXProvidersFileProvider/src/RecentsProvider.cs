@@ -20,7 +20,7 @@ namespace DORLABEX.Providers.FileProvider
             // case-insensitively.
             var dict = updates.
                        Distinct(StringKeyValuePairEqualityComparer<long>.Instance).
-                       ToDictionary(it => it.Key, it => it.Value, StringComparer.OrdinalIgnoreCase);
+                       ToDictionary(it => it.Key, it => it.Value, System.StringComparer.OrdinalIgnoreCase);
             var val = 0L;
             foreach (var it in file)
             {

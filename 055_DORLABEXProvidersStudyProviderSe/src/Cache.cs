@@ -10,9 +10,9 @@ namespace DORLABEX.Providers.StudyProvider.Services
 {
     internal class Cache : IDisposable
     {
-        readonly Dictionary<string, HashSet<IValue>> _expressionValues = new(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, HashSet<IValue>> _expressionValues = new(System.StringComparer.OrdinalIgnoreCase);
         readonly NodeTimer _gcTimer;
-        readonly ConcurrentDictionary<string, LiveFormulaValueSvc> _formulaValueSvcs = new(StringComparer.OrdinalIgnoreCase);
+        readonly ConcurrentDictionary<string, LiveFormulaValueSvc> _formulaValueSvcs = new(System.StringComparer.OrdinalIgnoreCase);
 
         public const int GC_PERIOD = 10_000;
         public const int IDLE_PERIOD = 5_000;
@@ -74,7 +74,7 @@ namespace DORLABEX.Providers.StudyProvider.Services
         }
 
         public static string CreateCacheKey(string key, IEnumerable<string> formulas)
-            => $"{key}{CACHE_KEY_SEPARATOR}{string.Join(CACHE_KEY_SEPARATOR, formulas.OrderBy(it => it?.Trim(), StringComparer.OrdinalIgnoreCase))}";
+            => $"{key}{CACHE_KEY_SEPARATOR}{string.Join(CACHE_KEY_SEPARATOR, formulas.OrderBy(it => it?.Trim(), System.StringComparer.OrdinalIgnoreCase))}";
 
         public void AddFormulaValueSvc(string key, LiveFormulaValueSvc svc)
             => _formulaValueSvcs.AddOrUpdate(key, svc, (key, oldValue) =>

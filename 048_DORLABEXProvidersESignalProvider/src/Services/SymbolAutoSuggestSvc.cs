@@ -64,7 +64,7 @@ namespace DORLABEX.Providers.ESignalProvider.Services
             // Sorted by symbol, then adjacent case-insensitive duplicates dropped, then cut to the
             // requested maximum.
             var finalResults = SMValueFactory.Instance.ConstructRecordSet<TSymbolAutoSuggest, TSymbolAutoSuggestView>(
-                analyzedResults.OrderBy(it => it.Symbol.Value).Distinct(new GenericComparer<TSymbolAutoSuggestView>((x, y) => StringComparer.OrdinalIgnoreCase.Compare(x.Symbol.Value, y.Symbol.Value))).Take(maxNumberOfSuggestions).Select(it =>
+                analyzedResults.OrderBy(it => it.Symbol.Value).Distinct(new GenericComparer<TSymbolAutoSuggestView>((x, y) => System.StringComparer.OrdinalIgnoreCase.Compare(x.Symbol.Value, y.Symbol.Value))).Take(maxNumberOfSuggestions).Select(it =>
                 {
                     var item = SMValueFactory.Instance.ConstructRecord<TSymbolAutoSuggest>();
                     item.HDR.Set(it.HDR.Value);

@@ -103,8 +103,8 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
             var  utcStartTime = MakeUtcIfNeeded(startTime);
             var utcEndTime = MakeUtcIfNeeded(endTime);
 
-            var allIdentifiers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            Dictionary<string, HashSet<string>> curveToTenors = new Dictionary<string, HashSet<string>>(StringComparer.OrdinalIgnoreCase);
+            var allIdentifiers = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, HashSet<string>> curveToTenors = new Dictionary<string, HashSet<string>>(System.StringComparer.OrdinalIgnoreCase);
             // Keys look like "CURVE TENOR TENOR"; tenors of the same curve from several keys are
             // merged, and a bare curve name means all tenors.
             foreach (var key in curvesAndFields.Keys)
@@ -114,7 +114,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
                 allIdentifiers.Add(split[0]);
                 if (!curveToTenors.ContainsKey(split[0]))
                 {
-                    curveToTenors[split[0]] = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                    curveToTenors[split[0]] = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
                 }
 
                 if (split.Length > 1)
@@ -127,7 +127,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
                 }
             }
 
-            HashSet<string>  consolidatedTenorArray = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            HashSet<string>  consolidatedTenorArray = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
 
             // One identifier per curve is sent: the bare name when any key asked for all tenors,
             // else the name plus the union of tenors, e.g. "US 2Y" and "US 10Y" become "US 2Y
@@ -229,7 +229,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
             foreach (var curvename in myCurvesAndFields.Keys)
             {
                 var keyName = curvename;
-                var qualifiers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                var qualifiers = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
                 if (curvename.Contains(" "))
                 {
                     var split = curvename.Split(new string[] {" "}, StringSplitOptions.RemoveEmptyEntries);
@@ -243,7 +243,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
 
                 if (!curveAndTenors.ContainsKey(keyName))
                 {
-                    curveAndTenors[keyName] = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                    curveAndTenors[keyName] = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
                 }
                 curveAndTenors[keyName].UnionWith(qualifiers);
             }
@@ -387,8 +387,8 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
                 timeLine.Add(DateTime.MinValue);
             }
             
-            var fields = new Dictionary<string, IIDAPIField>(StringComparer.OrdinalIgnoreCase);
-            var headerFields = new Dictionary<string, IIDAPIField>(StringComparer.OrdinalIgnoreCase);
+            var fields = new Dictionary<string, IIDAPIField>(System.StringComparer.OrdinalIgnoreCase);
+            var headerFields = new Dictionary<string, IIDAPIField>(System.StringComparer.OrdinalIgnoreCase);
 
             foreach (var fieldName in myCurvesAndFields.Values.SelectMany(x => x).Distinct())
             {
@@ -409,14 +409,14 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
             }
 
             var curveDescriptions = new StringBuilder();
-            var curvesWithNoData = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var curvesWithNoData = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
 
             //Fill historical data
             var primaryDescriptionField = IDAPIHistoryFields.GetBondCurvesFieldByName("Primary Name");
             foreach (var identifier in myCurvesAndFields.Keys)
             {
                 var keyName = identifier;
-                var qualifiers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                var qualifiers = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
                 if (identifier.Contains(" "))
                 {
                     var split = identifier.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);

@@ -406,13 +406,13 @@ namespace DORLABEX.Providers.ELJProvider
                 .Join(rq.SymbolFieldsList
                     .AsEnumerable()
                     .Select((field, index) => new { Names = field, Index = index }), symbol => symbol.Index, fields => fields.Index, (symbol, fields) => new { Symbol = symbol.Name, Fields = fields.Names.GetStringArray() })
-                .GroupBy(it => it.Symbol, StringComparer.OrdinalIgnoreCase)
+                .GroupBy(it => it.Symbol, System.StringComparer.OrdinalIgnoreCase)
                 .Select(symbolAndFields => 
                 {
                     string symbol = symbolAndFields.Key;
                     // Duplicate field names are removed without regard to case, so the first
                     // spelling of each name is kept.
-                    var fields = symbolAndFields.SelectMany(it => it.Fields).Distinct(StringComparer.OrdinalIgnoreCase);
+                    var fields = symbolAndFields.SelectMany(it => it.Fields).Distinct(System.StringComparer.OrdinalIgnoreCase);
 
                     // -1 means no bar count. A count is used only when the start period is a unit
                     // range in "B" units.

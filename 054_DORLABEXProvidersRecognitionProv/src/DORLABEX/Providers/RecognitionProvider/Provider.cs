@@ -224,14 +224,14 @@ namespace DORLABEX.Providers.RecognitionProvider
 																					 symbol => symbol.Index,
 																					 fields => fields.Index,
 																					 (symbol, fields) => new { Symbol = symbol.Name, Fields = fields.Names.GetStringArray() })
-																			   .GroupBy(it => it.Symbol, StringComparer.OrdinalIgnoreCase)
+																			   .GroupBy(it => it.Symbol, System.StringComparer.OrdinalIgnoreCase)
 																			   .Select(symbolAndFields =>
 																			   {
 																					string symbol = symbolAndFields.Key;
 																					// Duplicate fields across merged rows are removed
 																					// without regard to case, keeping the first spelling
 																					// seen.
-																					IEnumerable<string> md = symbolAndFields.SelectMany(it => it.Fields).Distinct(StringComparer.OrdinalIgnoreCase);
+																					IEnumerable<string> md = symbolAndFields.SelectMany(it => it.Fields).Distinct(System.StringComparer.OrdinalIgnoreCase);
 																					IEnumerable<string> time = Enumerable.Repeat(RecognitionTimeSeriesFieldCollection.Instance.Time.Name, 1);
 
 																					// The time field always comes first and is not

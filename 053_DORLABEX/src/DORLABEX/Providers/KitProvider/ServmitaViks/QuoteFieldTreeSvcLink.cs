@@ -127,7 +127,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     // Dataset groups are listed case-insensitively by name. A dataset with an
                     // empty title is skipped. Two datasets with the same title end up as one
                     // entry, and the later one wins.
-                    foreach (var nn in com.dallezo.jmafkit.marketcenter.liberator.LiberatorService.Instance.GetDatasetNames().OrderBy(x => x, StringComparer.OrdinalIgnoreCase).ToList())
+                    foreach (var nn in com.dallezo.jmafkit.marketcenter.liberator.LiberatorService.Instance.GetDatasetNames().OrderBy(x => x, System.StringComparer.OrdinalIgnoreCase).ToList())
                     {
                         var tmp = new Dictionary<string, object>();
                         var ds = com.dallezo.jmafkit.marketcenter.liberator.LiberatorService.Instance.GetCQDataSetByName(nn);
@@ -211,7 +211,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // Category names must be unique without regard to case. A path that collides gets
             // trailing spaces, so "Prices" after "prices" becomes "Prices ".
-            var rootNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var rootNames = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
             var catNames = new Dictionary<string, string>();
 
             foreach (var path in result.Keys)
