@@ -9,6 +9,7 @@ using DalleZo.Utility;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmafkit.marketcenter;
+using StatusSource = com.dallezo.jmaf.StatusSource;
 
 namespace EvbeRix
 {
@@ -144,6 +145,20 @@ namespace EvbeRix
         {
             get { return false; }
             set { }
+        }
+
+        /// <summary>
+        /// Mapped fields are read from the historic bar record; unmapped ones, and any field before the
+        /// record exists, give the undefined value for the field's type.
+        /// </summary>
+        public object ReadField(RecordField field)
+        {
+            ActiveField activeField;
+            if (myRecord == null || !ourToELJFieldMap.TryGetValue(field, out activeField))
+            {
+                return Value.GetUndefinedFor(field.FieldType);
+            }
+            return myRecord.ReadField(activeField);
         }
         #endregion Record
 

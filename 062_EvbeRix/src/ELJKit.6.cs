@@ -11,17 +11,13 @@ using com.dallezo.jmafkit.marketcenter;
 using CommonUtility;
 using DalleZo.Avalanche.Forex;
 using DalleZo.Avalanche.MarketDepth;
-using CommonUtility.JSON;
 using RenviRio;
-using DalleZo.Avalanche.TimeSeriesSuite.Internal;
-using CQGData_07_11_2012;
-using static com.dallezo.jmafkit.ciber.CiberConstants;
 using DORLABEX.IDAPI.Interfaces;
-using DalleZo.Avalanche.Serialization.JSON;
 using com.dallezo.jmafkit.marketcenter.liberator;
 
 namespace EvbeRix
 {
+    using Avalanche = DalleZo.Avalanche;
     public partial class ELJKit : Kit, RecordFacet, SymbolInfoFacet, TimeSeriesFacet, IConnectionStatus, IOptionChainFacet, TimeAndSalesFacet, IFuturesChainFacet,
                           ForexAndUnitConversionFacet, MarketDepthFacet, AdditionalTimeAndSalesProvider, ISymbolsListFacet, InterestRatesFacet
     {
@@ -326,6 +322,15 @@ namespace EvbeRix
         public TimeZoneOffset GetTimeZoneOffsetFor(SymbolName s)
         {
             return GetTimeZoneOffsetFor(s, false, false);
+        }
+
+        /// <summary>
+        /// The ELJ server keeps no quotes-only list, so no symbol is reported as one; the multi-kit asks this
+        /// question of the ES kit only.
+        /// </summary>
+        public bool IsQuotesOnlySymbol(SymbolName s)
+        {
+            return false;
         }
 
         public CurrencyCode GetCurrency(SymbolName s)
