@@ -43,7 +43,7 @@ namespace DORLABEX.Providers.KitProvider
             // false and keeps the groups already found.
             while (p.SkipChar('[', false, true))
             {
-                var decorator = p.GetUpToDelimiter(']', skipWhitespace: true);
+                var decorator = p.GetUpToDelimiter(']', skipBlanks: true);
                 if (decorator == null)
                 {
                     success = false;
@@ -67,18 +67,18 @@ namespace DORLABEX.Providers.KitProvider
 
             Parser p = new Parser(strAgg);
 
-            if (p.SkipChar('T', toBeUpperCase: true))
+            if (p.SkipChar('T', ignoreCase: true))
             {
                 parseFillOption(p, out fillOpt);
                 agg = Aggregation.Tick;
             }
-            else if (p.SkipChar('S', toBeUpperCase: true)) // S1
+            else if (p.SkipChar('S', ignoreCase: true)) // S1
             {
                 parseFillOption(p, out fillOpt);
                 agg = Aggregation.TickBar1S;
             }
 
-            else if (p.SkipChar('I', toBeUpperCase: true))
+            else if (p.SkipChar('I', ignoreCase: true))
             {
                 parseFillOption(p, out fillOpt);
                 // "I" with no digits means one-minute bars.
@@ -96,13 +96,13 @@ namespace DORLABEX.Providers.KitProvider
                 }
             }
 
-            else if (p.SkipChar('D', toBeUpperCase: true))
+            else if (p.SkipChar('D', ignoreCase: true))
             {
                 parseFillOption(p, out fillOpt);
                 agg = Aggregation.Daily;
             }
 
-            else if (p.SkipChar('W', toBeUpperCase: true))
+            else if (p.SkipChar('W', ignoreCase: true))
             {
                 agg = Aggregation.Weekly;
                 // This check is case-sensitive, so "wa" is read as weekly followed by fill letter
@@ -117,7 +117,7 @@ namespace DORLABEX.Providers.KitProvider
                 parseFillOption(p, out fillOpt);
             }
 
-            else if (p.SkipChar('M', toBeUpperCase: true))
+            else if (p.SkipChar('M', ignoreCase: true))
             {
                 agg = Aggregation.Monthly;
                 if (p.PeekChar() == 'A')
@@ -129,13 +129,13 @@ namespace DORLABEX.Providers.KitProvider
                 parseFillOption(p, out fillOpt);
             }
 
-            else if (p.SkipChar('Q', toBeUpperCase: true))
+            else if (p.SkipChar('Q', ignoreCase: true))
             {
                 parseFillOption(p, out fillOpt);
                 agg = Aggregation.Quarterly;
             }
 
-            else if (p.SkipChar('Y', toBeUpperCase: true))
+            else if (p.SkipChar('Y', ignoreCase: true))
             {
                 parseFillOption(p, out fillOpt);
                 agg = Aggregation.Annually;
@@ -208,7 +208,7 @@ namespace DORLABEX.Providers.KitProvider
             todRange = null;
             dowMask = DayOfWeekMask.ALL;
             monthMask = null;
-            timelineSpec = new TimelineSpec();
+            timelineSpec = new TimelineSpec(MergingStrategy.Union);
 
             bool success = true;
 
@@ -219,26 +219,26 @@ namespace DORLABEX.Providers.KitProvider
                 foreach (var d in decorators)
                 {
                     p.StringToParse = d;
-                    if (p.SkipLiteral("tr:"))
+                    if (p.SkipLiteral("tr:", true, true))
                     {
                         // A failed parse sets todRange to null, which also discards any range set
                         // by an earlier decorator.
-                        if (!parseTimeOfDayRange(p.GetRemainingContent(), out todRange))
+                        if (!parseTimeOfDayRange(p.GetRemainingContent(true), out todRange))
                             success = false;
                     }
-                    else if (p.SkipLiteral("dow:"))
+                    else if (p.SkipLiteral("dow:", true, true))
                     {
-                        if (!parseDayOfWeekMask(p.GetRemainingContent(), out dowMask))
+                        if (!parseDayOfWeekMask(p.GetRemainingContent(true), out dowMask))
                             success = false;
                     }
-                    else if (p.SkipLiteral("tl:"))
+                    else if (p.SkipLiteral("tl:", true, true))
                     {
-                        if (!parseTimeline(p.GetRemainingContent(), defaultSymbols, out timelineSpec))
+                        if (!parseTimeline(p.GetRemainingContent(true), defaultSymbols, out timelineSpec))
                             success = false;
                     }
-                    else if (p.SkipLiteral("mm:"))
+                    else if (p.SkipLiteral("mm:", true, true))
                     {
-                        if (!parseMonthMask(p.GetRemainingContent(), out monthMask))
+                        if (!parseMonthMask(p.GetRemainingContent(true), out monthMask))
                             success = false;
                     }
                     
@@ -278,13 +278,13 @@ namespace DORLABEX.Providers.KitProvider
             Parser parser = new Parser(source);
 
             // If there is no ':', the whole string is the merge option and the symbols are empty.
-            string mergeOption = parser.GetUpToDelimiter(':');
+            string mergeOption = parser.GetUpToDelimiter(':', true);
             if (string.IsNullOrEmpty(mergeOption))
             {
-                mergeOption = parser.GetRemainingContent();
+                mergeOption = parser.GetRemainingContent(true);
             }
 
-            string symbols = parser.IsEOS() ? "" : parser.GetRemainingContent();
+            string symbols = parser.IsEOS() ? "" : parser.GetRemainingContent(true);
             if (symbols == "")
             {
                 // With no symbol list, for example "u", the default symbols are used. A null
@@ -302,18 +302,18 @@ namespace DORLABEX.Providers.KitProvider
 
                 case "union":
                 case "u":
-                    timelineSpec = new TimelineSpec(MergingStrategy.Union, underlyingList: symbols.Split(';').ToList());
+                    timelineSpec = new TimelineSpec(MergingStrategy.Union, referenceSymbols: symbols.Split(';').ToList());
                     break;
 
                 case "intersection":
                 case "i":
-                    timelineSpec = new TimelineSpec(MergingStrategy.Intersection, underlyingList: symbols.Split(';').ToList());
+                    timelineSpec = new TimelineSpec(MergingStrategy.Intersection, referenceSymbols: symbols.Split(';').ToList());
                     break;
 
                 case "leftmost":
                 case "l":
                     // The whole symbol text becomes the leftmost symbol, without splitting on ';'.
-                    timelineSpec = new TimelineSpec(MergingStrategy.Relative, leftmostSymbol: symbols);
+                    timelineSpec = new TimelineSpec(MergingStrategy.Relative, relative: symbols);
                     break;
 
                 default:
@@ -367,12 +367,12 @@ namespace DORLABEX.Providers.KitProvider
 
             p.SkipChar('F', true, false);    
 
-            p.SkipInt();
+            p.SkipInt(true);
 
             if ( !p.SkipChar('[', false, true) )
                 return string.Empty;
             
-            var decorator = p.GetUpToDelimiter(']', skipWhitespace:true);
+            var decorator = p.GetUpToDelimiter(']', skipBlanks: true);
             
             if ( decorator == null)
                 return string.Empty;
@@ -405,25 +405,25 @@ namespace DORLABEX.Providers.KitProvider
                 {
                     // An hour of 24 means end of day and becomes 23:59:59, because DateTime
                     // rejects hour 24.
-                    if (todRange.From.Hour == 24)
+                    if (todRange.From.TotalMinutes / 60 == 24)
                     {
                         timeOfDayStartFrom = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 23, 59, 59) + diffTime;
                     }
                     else
                     {
-                        timeOfDayStartFrom = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, todRange.From.Hour, todRange.From.Minute, 0) + diffTime;
+                        timeOfDayStartFrom = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, todRange.From.TotalMinutes / 60, todRange.From.TotalMinutes % 60, 0) + diffTime;
                     }
                 }
 
                 if (todRange != null && todRange.IsValid)
                 {
-                    if (todRange.To.Hour == 24)
+                    if (todRange.To.TotalMinutes / 60 == 24)
                     {
                         timeOfDayEndTo = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 23, 59, 59) + diffTime;
                     }
                     else
                     {
-                        timeOfDayEndTo = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, todRange.To.Hour, todRange.To.Minute, 0) + diffTime;
+                        timeOfDayEndTo = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, todRange.To.TotalMinutes / 60, todRange.To.TotalMinutes % 60, 0) + diffTime;
                     }
                 }
 

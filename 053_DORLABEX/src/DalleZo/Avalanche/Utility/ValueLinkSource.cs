@@ -374,18 +374,18 @@ namespace DalleZo.Avalanche.Utility
                 {
                     // Hour 24 marks end of day and cannot be passed to DateTime, so 23:59:59 is
                     // used instead.
-                    if (todRange.From.Hour == 24)
+                    if (todRange.From.TotalMinutes / 60 == 24)
                         startTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 23, 59, 59) + diff;
                     else
-                        startTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, todRange.From.Hour, todRange.From.Minute, 0) + diff;
+                        startTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, todRange.From.TotalMinutes / 60, todRange.From.TotalMinutes % 60, 0) + diff;
                 }
                 DateTime? endTime = null;
                 if (todRange != null && todRange.IsValid)
                 {
-                    if (todRange.To.Hour == 24)
+                    if (todRange.To.TotalMinutes / 60 == 24)
                         endTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 23, 59, 59) + diff;
                     else
-                        endTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, todRange.To.Hour, todRange.To.Minute, 0) + diff;
+                        endTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, todRange.To.TotalMinutes / 60, todRange.To.TotalMinutes % 60, 0) + diff;
                 }
                 List<int> monthList = monthMask == null ? new List<int> { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 } : monthMask.MonthList;
                 // Maps DayOfWeek values (Sunday = 0) to a Monday-first index: Monday 1 becomes 0,

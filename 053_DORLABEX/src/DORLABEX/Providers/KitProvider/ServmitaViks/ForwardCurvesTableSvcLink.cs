@@ -596,15 +596,15 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             if (val != null)
             {
-                if ((val is int) && ((int)val).IsUndefined())
+                if ((val is int) && DalleZo.Avalanche.Value.IsUndefined((int)val))
                     val = null;
-                else if ((val is long) && ((long)val).IsUndefined())
+                else if ((val is long) && DalleZo.Avalanche.Value.IsUndefined((long)val))
                     val = null;
-                else if ((val is double) && ((double)val).IsUndefined())
+                else if ((val is double) && DalleZo.Avalanche.Value.IsUndefined((double)val))
                     val = null;
                 else if ((val is Price) && ((Price)val).IsUndefined())
                     val = null;
-                else if ((val is DateTime) && ((DateTime)val).IsUndefined())
+                else if ((val is DateTime) && DalleZo.Avalanche.Value.IsUndefined((DateTime)val))
                     val = null;
                 else if ((val is Date) && ((Date)val).IsUndefined)
                     val = null;

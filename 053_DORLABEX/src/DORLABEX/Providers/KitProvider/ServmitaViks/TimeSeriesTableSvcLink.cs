@@ -657,7 +657,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                                 {
                                     bool doUoMConversionOnWholesymbol = symbolUoM.hasPostfixUnit || fieldInfo.FieldWithUOM.hasPostfixUnit;
                                     val = ti.ReadField(fieldInfo.ForexField);
-                                    if (val is DateTime && ((DateTime)val).IsUndefined())
+                                    if (val is DateTime && DalleZo.Avalanche.Value.IsUndefined((DateTime)val))
                                     {
                                         val = null;
                                     }
@@ -776,11 +776,11 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             if (val != null)
             {
-                if (val is int && ((int)val).IsUndefined()) val = null;
-                else if (val is long && ((long)val).IsUndefined()) val = null;
-                else if (val is double && ((double)val).IsUndefined()) val = null;
+                if (val is int && DalleZo.Avalanche.Value.IsUndefined((int)val)) val = null;
+                else if (val is long && DalleZo.Avalanche.Value.IsUndefined((long)val)) val = null;
+                else if (val is double && DalleZo.Avalanche.Value.IsUndefined((double)val)) val = null;
                 else if (val is Price && ((Price)val).IsUndefined()) val = null;
-                else if (val is DateTime && ((DateTime)val).IsUndefined()) val = null;
+                else if (val is DateTime && DalleZo.Avalanche.Value.IsUndefined((DateTime)val)) val = null;
                 else if (val is DalleZo.Utility.Date && ((DalleZo.Utility.Date)val).IsUndefined) val = null;
                 else if (val is DateOrDateTime && ((DateOrDateTime)val).IsUndefined) val = null;
             }
