@@ -82,7 +82,7 @@ namespace DORLABEX.Providers.KitProvider
             {
                 parseFillOption(p, out fillOpt);
                 // "I" with no digits means one-minute bars.
-                if (!p.IsNextDigit())
+                if (!p.IsNextDigit(true))
                 {
                     agg = Aggregation.Intraday1min;
                 }
@@ -90,7 +90,7 @@ namespace DORLABEX.Providers.KitProvider
                 {
                     // GetInt returns text, and int.Parse throws on overflow such as
                     // "I99999999999". That exception is not caught here.
-                    int minutes = int.Parse(p.GetInt());
+                    int minutes = int.Parse(p.GetInt(true));
 
                     agg = new Aggregation(AggregationType.Intraday, intradayMinutes: minutes);
                 }

@@ -134,17 +134,17 @@ namespace DORLABEX.Providers.KitProvider
         private DLAggregation ToDLAggregation(Aggregation agg) {
             switch(agg.AggregationType) {
                 case AggregationType.Daily:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Day);
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Day, 1);
                 case AggregationType.Monthly:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Month);
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Month, 1);
                 case AggregationType.Weekly:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Week);
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Week, 1);
                 case AggregationType.Intraday:
                     return new DLAggregation(DORLABEX.Core.EDLAggregationID.Minute, agg.IntradayMinutes);
                 case AggregationType.BidsAsksAndTrades:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Tick);
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.Tick, 1);
                 default:
-                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.None);
+                    return new DLAggregation(DORLABEX.Core.EDLAggregationID.None, 0);
             }
         }
 

@@ -149,7 +149,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			MonthMask monthFilter;
 			TimelineSpec timeline;
 			TimeRangeSpec timeRange;
-			string index;
+			int index;
 			DateTime specifiedTime = Value.UndefinedDateTime;
 
 			try
@@ -253,7 +253,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 					{
 						// Time types other than quote and specified time get an empty reply and no
 						// record.
-						ReplyBuilder.Set(null);
+						ReplyBuilder.Set((object)null);
 						FlushReply();
 						return;
 					}
@@ -279,7 +279,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     // reply goes out.
                     if (specifiedTime == DateTime.MinValue)
 					{
-						ReplyBuilder.Set(null);
+						ReplyBuilder.Set((object)null);
 						FlushReply();
 						return;
 					}
@@ -292,19 +292,19 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 					{
 						if (kitFill == EFillOption.Forward)
 						{
-							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-7), specifiedTime.Date.AddDays(1));
+							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-7), specifiedTime.Date.AddDays(1), 0);
 						}
 						else if(kitFill == EFillOption.Backwards)
 						{
-							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-1), specifiedTime.Date.AddDays(7));
+							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-1), specifiedTime.Date.AddDays(7), 0);
 						}
 						else if(kitFill == EFillOption.Interpolate)
 						{
-							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-7), specifiedTime.Date.AddDays(7));
+							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-7), specifiedTime.Date.AddDays(7), 0);
 						}
 						else if(kitFill == EFillOption.None)
 						{
-							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-1), specifiedTime.Date.AddDays(1));
+							timeRange = new TimeRangeSpec(specifiedTime.Date.AddDays(-1), specifiedTime.Date.AddDays(1), 0);
 						}
 					}
 					
@@ -316,7 +316,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 				}
 				else
 				{
-					ReplyBuilder.Set(null);
+					ReplyBuilder.Set((object)null);
 					FlushReply();
 					return;
 				}

@@ -12,6 +12,8 @@ using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Utility;
 using DalleZo.Avalanche.BlackScholes;
+using DalleZo.Avalanche.PlugIn;
+using DalleZo.Avalanche.ProxyKitSupport;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {

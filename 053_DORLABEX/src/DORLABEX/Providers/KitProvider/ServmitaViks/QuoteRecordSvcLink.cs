@@ -201,10 +201,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
                 object value;
 
-                if (myRecord is Avalanche.ProxyKitSupport.ProxyRecord &&
-                    ((Avalanche.ProxyKitSupport.ProxyRecord)myRecord).BaseRecord is RecordUoM)
+                if (myRecord is DalleZo.Avalanche.ProxyKitSupport.ProxyRecord &&
+                    ((DalleZo.Avalanche.ProxyKitSupport.ProxyRecord)myRecord).BaseRecord is RecordUoM)
                 {
-                    value = ((RecordUoM)((Avalanche.ProxyKitSupport.ProxyRecord)myRecord).BaseRecord).ReadField(recordField.Value);
+                    value = ((RecordUoM)((DalleZo.Avalanche.ProxyKitSupport.ProxyRecord)myRecord).BaseRecord).ReadField(recordField.Value);
                 }
                 else if (myRecord is RecordUoM)
                 {

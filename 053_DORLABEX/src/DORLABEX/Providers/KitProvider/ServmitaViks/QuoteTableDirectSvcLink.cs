@@ -209,10 +209,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
                     object value;
 
-                    if (symbol.Record is Avalanche.ProxyKitSupport.ProxyRecord &&
-                        ((Avalanche.ProxyKitSupport.ProxyRecord)symbol.Record).BaseRecord is RecordUoM)
+                    if (symbol.Record is DalleZo.Avalanche.ProxyKitSupport.ProxyRecord &&
+                        ((DalleZo.Avalanche.ProxyKitSupport.ProxyRecord)symbol.Record).BaseRecord is RecordUoM)
                     {
-                        value = ((RecordUoM)((Avalanche.ProxyKitSupport.ProxyRecord)symbol.Record).BaseRecord).ReadField(recordField.Value);
+                        value = ((RecordUoM)((DalleZo.Avalanche.ProxyKitSupport.ProxyRecord)symbol.Record).BaseRecord).ReadField(recordField.Value);
                     }
                     else if (symbol.Record is RecordUoM)
                     {

@@ -1,3 +1,4 @@
+using DalleZo.Avalanche;
 using DalleZo.Avalanche.RecordSuite;
 using System;
 using System.Collections.Generic;
@@ -84,6 +85,30 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
 
             myServices.Clear();
+        }
+
+        /// <summary>
+        /// Copies one symbol's record into its row. The first reply waits until every symbol's
+        /// service has answered; later updates are sent as they come.
+        /// </summary>
+        private void OnRecordSvcUpdate(QuoteRecordSvc svc)
+        {
+            if (!svc.IsError)
+            {
+                var names = svc.FieldNames;
+                var values = svc.ObjValues;
+                for (int i = 0; i < names.Length; i++)
+                    MergeCell(svc.SymbolName, names[i], values[i]);
+            }
+
+            if (!myGotInitialUpdate)
+            {
+                myReadyCount = myServices.Count(it => it.IsReady);
+                if (myReadyCount < myServices.Count)
+                    return;
+                myGotInitialUpdate = true;
+            }
+            FlushReply();
         }
 
         public override void Release()

@@ -36,7 +36,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             var kit = KitProvider.Instance.Kit;
             if (kit.ConnectionStatus != EConnectionStatus.Connected) return;
 
-            var value = RqView as TStringView;
+            var value = RqView;
             string[] list = value.Value.Split(new char[]{ ',' }, StringSplitOptions.RemoveEmptyEntries);
 
             myHandlers = new List<ListHandler>();

@@ -184,7 +184,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			// Status and field events can both fire, so the reply is built only once.
 			if (myReplyGenerated) return;
 			bool hasFactSetFields = false;
-			List<ITimeSeriesFieldInfo> fieldList = myKit.GetTickFieldsListForSymbol (mySymbol, myExchange, ref hasFactSetFields);
+			List<ITimeSeriesFieldInfo> fieldList = myKit.GetTickFieldsListForSymbol (mySymbol, myExchange, out hasFactSetFields);
 
 			if (myCQDatasets != null && myCQDatasets.Length > 0) { 
 				// Datasets from the resolution step add their fields after the kit's own field

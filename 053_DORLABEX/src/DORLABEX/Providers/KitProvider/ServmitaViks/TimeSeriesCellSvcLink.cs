@@ -4,13 +4,14 @@ using DORLABEX.Base;
 using DORLABEX.Base.TimeSeries;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
+using DalleZo.Avalanche.HistoricRecord;
 using DalleZo.Avalanche.PlugIn;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Utility;
 using System;
 using System.Collections.Generic;
-using ValueHelpers = CU.ValueHelpers;
+using ValueHelpers = DORLABEX.Providers.KitProvider.ValueHelpers;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {
@@ -280,7 +281,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             else if (value is DalleZo.Utility.Date)
             {
                 var d = (DalleZo.Utility.Date) value;
-                value = new CU.Date(d.Year, d.Month, d.Day);
+                value = new CU.Date(d.ToDateTime());
             }
 
 

@@ -106,7 +106,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			if (myTimeSeries == null) return;
 
 			TimeSeriesIterator	iter;
-            var head = myTimeSeries.Timeline.LastTime;
+            var head = myTimeSeries.LastTime;
 			
 			// A `to` of MinValue means start from the timeline head.
 			if (to == DateTime.MinValue)

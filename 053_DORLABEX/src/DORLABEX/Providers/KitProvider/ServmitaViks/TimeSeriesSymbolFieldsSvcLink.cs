@@ -26,7 +26,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             Kit kit = KitProvider.Instance.Kit as Kit;
-            if (kit.ConnectionStatus != EConnectionStatus.Connected)
+            if (KitProvider.Instance.Kit.ConnectionStatus != EConnectionStatus.Connected)
                 return;
             while (kit is ProxyKit)
                 kit = (kit as ProxyKit).BaseKit;
@@ -154,7 +154,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             if (hasRecord)
             {
-                myRecord = kit.GetRecordFor(new SymbolName(mySymbol), true);
+                myRecord = ((RecordFacet)kit).GetRecordFor(new SymbolName(mySymbol), true);
                 // Reading the exchange up front triggers the request for the record. A record
                 // still WORKING replies later from the field and status events. Any other status
                 // is read right away.
@@ -314,7 +314,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 return;
             bool hasFactSetFields = false;
             List<ITimeSeriesFieldInfo> lst = cachedFields ?? myKit.GetTimeSeriesFieldsForSymbol(myESignalSymbol ?? mySymbol, myExchange, myIsStock,
-                myIsStkFutOrOpt, AggregationType.Tick, myShouldAddBidAskFields, myIsCEPSymbol, ref hasFactSetFields);
+                myIsStkFutOrOpt, AggregationType.Tick, myShouldAddBidAskFields, myIsCEPSymbol, out hasFactSetFields);
             // CQ dataset fields are appended to the list. When that list was taken from the cache,
             // the cached root entry is changed as well.
             if(myCQDatasets != null && myCQDatasets.Length > 0)

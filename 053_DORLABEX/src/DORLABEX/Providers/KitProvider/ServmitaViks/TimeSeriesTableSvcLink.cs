@@ -150,7 +150,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             int barCount = -1;
             if (RqView.StartPeriod.Unit.Value == "B") barCount = RqView.StartPeriod.Bars.Value;
             if (barCount == 0) barCount = -1;
-            var lastPeriod = RqView.Aggregation.NotNull && RqView.Aggregation.Value.IsIntraday() ?
+            var lastPeriod = RqView.Aggregation.NotNull && DORLABEX.Base.Enums.EAggregationUtil.IsIntraday(RqView.Aggregation.Value) ?
                 EOutputStyle.UTC_TIME : EOutputStyle.INSTRUMENT_TIME;
 
             // Converts to UTC only for intraday aggregation, and never for DateTime.MinValue, so
@@ -293,7 +293,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
 
             // All kit symbol names are joined with ';' into one time record request.
-            myTimeRecord = HistoricRTDRecordFactory.Instance.GetHistoricTimeRecordFor(string.Join(";", oreginalySet), myAggregation, myFillOpt, myDowMask, myIntradayTimeRange, myMonthMask, myTimeRefType, myTimeline, myTimeRange, null, true, mergedPostUnits, false);
+            myTimeRecord = (HistoricTimeRTDRecord)HistoricRTDRecordFactory.Instance.GetHistoricTimeRecordFor(string.Join(";", oreginalySet), myAggregation, myFillOpt, myDowMask, myIntradayTimeRange, myMonthMask, myTimeRefType, myTimeline, myTimeRange, null, true, mergedPostUnits, false);
 
             myTimeRecord.SetFidAll = true;
 
