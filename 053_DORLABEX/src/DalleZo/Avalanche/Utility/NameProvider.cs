@@ -18,7 +18,7 @@ namespace DalleZo.Avalanche.Utility
         public Boolean IsStudy(string name)
         {
             
-            foreach (var studyTemplate in StandardStudyTemplates.StudyTemplates)
+            foreach (var studyTemplate in TimeSeriesSuite.Studies.StandardStudyTemplates.StudyTemplates)
             {
                 // Study short names match regardless of case.
                 if (string.Equals(((DalleZo.Avalanche.TimeSeriesSuite.Studies.StudyTemplate)studyTemplate).ShortName, name, System.StringComparison.InvariantCultureIgnoreCase))

@@ -241,7 +241,7 @@ namespace DalleZo.Avalanche.Utility
 			{
 				string expFormula = CommonUtility.EncryptionManager.DecodeSeparatorString(thisFormula);
 
-				var tsPreprocessor = new ExpPreprocessorTimeSeries(CommonExpressionEngineValueLinkFactory.NameProvider, myAggregation);
+				var tsPreprocessor = new ExpPreprocessorTimeSeries(CommonExpressionEngineValueLinkFactory.NameProvider, myAggregation, "", "");
 
 				// Defaults to the whole expression; for '@'-prefixed input the prefix is removed
 				// and the text is used without preprocessing.
