@@ -83,7 +83,7 @@ namespace DORLABEX.Providers.KitProvider
 
 			Request<IKitConnector> request;
 			// Flex fields use their own request; any other field type becomes a time-series field
-			// list request whose flag is true only for the exportable type.
+			// list request whose flag is true only for the intraday type.
 			if (t.FieldType.Value == DORLABEX.Base.Enums.EDLTimeSeriesFieldTypeID.Flex)
 			{
 				// Both list requests are built with a null first argument and -1 as the second.
@@ -91,7 +91,7 @@ namespace DORLABEX.Providers.KitProvider
 			}
 			else
 			{
-				request = new TimeSeriesFieldListRequest(t.FieldType.Value == DORLABEX.Base.Enums.EDLTimeSeriesFieldTypeID.Exportable, null, -1, t.IsSnapshot.Value);
+				request = new TimeSeriesFieldListRequest(t.FieldType.Value == DORLABEX.Base.Enums.EDLTimeSeriesFieldTypeID.Intraday, null, -1, t.IsSnapshot.Value);
 			}
 			return new TimeSeriesFieldListSvc(request, svc, this.SMClient);
 		}

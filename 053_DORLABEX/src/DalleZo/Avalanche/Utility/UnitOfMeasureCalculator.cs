@@ -74,7 +74,7 @@ namespace DalleZo.Avalanche.Utility
                 {
                     var ForexAndUnitConversionFacet = ((ForexAndUnitConversionFacet)CommonExpressionEngineValueLinkFactory.CurrentKit);
                     var unitconversion = ForexAndUnitConversionFacet.GetUnitConversion();
-                    var segmenter = new VelleMexSymbolNameSegmenter(symbol, false);
+                    var segmenter = new ESignalSymbolNameSegmenter(symbol, false);
 
                     scaleRate = unitconversion.GetScaleRate(parser.castUnit, un, false, segmenter.Root);
                 }
@@ -155,7 +155,7 @@ namespace DalleZo.Avalanche.Utility
             { 
                 if (statusCode == StatusCode.Ok)
                 { 
-                    VelleMexSymbolNameSegmenter segmenter = new VelleMexSymbolNameSegmenter(mySymbol, false);
+                    ESignalSymbolNameSegmenter segmenter = new ESignalSymbolNameSegmenter(mySymbol, false);
                     IUnitRate scaleRate = myUnitScaleRates.GetScaleRate(mySymbol, myUnitOfMeasureString, segmenter.Root);
 
                     // The first loaded rate is stored for other calculators. A null rate is cached

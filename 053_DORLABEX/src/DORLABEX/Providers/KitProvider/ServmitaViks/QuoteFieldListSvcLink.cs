@@ -173,7 +173,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         static void initSvc()
         {
             // Creates a non-snapshot field-list service; Reinit releases any previous one first.
-            ourSvc = new QuoteFieldListSvc(new XLQuoteFieldListParams() { IsSnapshot = { Value = false } }, null, null);
+            ourSvc = new QuoteFieldListSvc(new DORLABEX.Base.XLQuoteFieldListParams() { IsSnapshot = { Value = false } }, null, null);
         }
         static void deinitSvc()
         {

@@ -91,7 +91,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             {
                 elj = k as EvbeRix.ELJKit;
             }
-            var treeOrg = activeFields.GetPropertyAsTree();
+            var treeOrg = activeFields.GetPropertyAsTree("");
             var fieldsMap = this.CreateMasterFieldshMap();
             var names = EnablementsHandler.Instance.InitProps.GetSubProperties("lang.en.activefields", true);
             if (elj != null && elj.RecognitionRecordFacet != null)
