@@ -85,7 +85,7 @@ namespace DORLABEX.Providers.ELJProvider.Services
                 const string timelineField = "Timeline";
                 // Each column must carry a "Timeline" field; the heap pops rows in the order set
                 // by Compare, so rows with equal times from different symbols arrive back to back.
-                var timelineAsDateTime = currentValues.GetValue(timelineField).GetDateTime(false);
+                var timelineAsDateTime = currentValues.GetValue(timelineField).GetDateTime();
                 // A new output row starts whenever the time changes; rows of several symbols at
                 // the same time merge into one. Example: AAA and BBB both at 10:00 give one row
                 // with AAA.* and BBB.* fields.
@@ -121,8 +121,8 @@ namespace DORLABEX.Providers.ELJProvider.Services
         private static int Compare(Tuple<string, TFlatListReader<TVarRecord, TVarRecordView>> x, Tuple<string, TFlatListReader<TVarRecord, TVarRecordView>> y)
         {
             const string timelineField = "Timeline";
-            var aTime = x.Item2.Current.GetValue(timelineField).GetDateTime(false);
-            var bTime = y.Item2.Current.GetValue(timelineField).GetDateTime(false);
+            var aTime = x.Item2.Current.GetValue(timelineField).GetDateTime();
+            var bTime = y.Item2.Current.GetValue(timelineField).GetDateTime();
 
             // Equal times are ordered by symbol, ignoring case, so the field order in each merged
             // row is stable.

@@ -333,24 +333,24 @@ namespace DORLABEX.Providers.FixedIncomeProvider
                         list.Add(identifier, fi.Key, cellValue);
                     }
                 }
-                long msCreateList = sw.ElapsedMs;
+                double msCreateList = sw.ElapsedMs;
                 sw.Restart();
                 list.Sort();
-                long msSort = sw.ElapsedMs;
+                double msSort = sw.ElapsedMs;
                 sw.Restart();
                 FlatHandle[] tableKeys = list.GetTableKeys();
-                long msCreateTableKeys = sw.ElapsedMs;
+                double msCreateTableKeys = sw.ElapsedMs;
                 sw.Restart();
                 // Row keys are forced before any merge, in the sorted order from GetTableKeys,
                 // with one key per cell, so a symbol with three fields appears three times.
                 ForceKeys(tableKeys, tableKeys.Length);
-                long msForceTableKeys = sw.ElapsedMs;
+                double msForceTableKeys = sw.ElapsedMs;
                 sw.Restart();
                 foreach (var item in list.Items)
                 {
                     MergeCell(item.Symbol, item.Field, item.Value);
                 }
-                long msMergeCells = sw.ElapsedMs;
+                double msMergeCells = sw.ElapsedMs;
                 log.info(String.Format("Values created: cell count={0}; msCreateList={1}ms; msSort={2}; msCreateTableKeys={3}; msForceTableKeys={4}; msMergeCells={5}ms",list.Items.Count,msCreateList, msSort, msCreateTableKeys, msForceTableKeys, msMergeCells));
                 FlushReply();
                 // Cleared at the end so the finished thread is no longer referenced.
@@ -410,7 +410,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider
                         MergeCell(identifier, fi.Key, cellValue);
                     }
                 }
-                long ms = sw.ElapsedMs;
+                double ms = sw.ElapsedMs;
                 log.info("Values created: " + ms + "ms");
                 FlushReply();
                 myValuesThread = null;

@@ -47,7 +47,7 @@ namespace DORLABEX.Providers.RecognitionProvider.Services
             {
                 Tuple<string, TFlatListReader<TVarRecord, TVarRecordView>> responseHead = responseQueue.Pop();
                 TVarRecordView curentValues = responseHead.Item2.Current;
-                DateTime timelineAsDateTime = curentValues.GetValue(timelineField).GetDateTime(false);
+                DateTime timelineAsDateTime = curentValues.GetValue(timelineField).GetDateTime();
                 // A new row starts when the Timeline changes; Compare gives equal Timelines
                 // consecutively, so each timestamp yields exactly one row.
                 if (resultTimeLine != timelineAsDateTime || result == null)
@@ -102,8 +102,8 @@ namespace DORLABEX.Providers.RecognitionProvider.Services
         private static int Compare(Tuple<string, TFlatListReader<TVarRecord, TVarRecordView>> x, Tuple<string, TFlatListReader<TVarRecord, TVarRecordView>> y)
         {
             const string timelineField = "Timeline";
-            DateTime xTs = x.Item2.Current.GetValue(timelineField).GetDateTime(false);
-            DateTime yTs = y.Item2.Current.GetValue(timelineField).GetDateTime(false);
+            DateTime xTs = x.Item2.Current.GetValue(timelineField).GetDateTime();
+            DateTime yTs = y.Item2.Current.GetValue(timelineField).GetDateTime();
             if (xTs == yTs)
             {
                 return string.Compare(x.Item1, y.Item1, StringComparison.OrdinalIgnoreCase);

@@ -20,7 +20,7 @@ internal class SnapshotRecognitionQuoteTableSvc : SnapshotCompositeService
 	protected override IFlatObject GetValue(IList<IResponse> response)
 	{
 		// Each response becomes one record in the set, in the order the responses are listed.
-		IEnumerable<TVarRecord> vrecords = response.Select(it => it.ToVarRecord());
+		IEnumerable<TVarRecord> vrecords = response.Select(it => (TVarRecord)it.Value);
 		return SMValueFactory.Instance.ConstructVarRecordSet(vrecords);
 	}
 }

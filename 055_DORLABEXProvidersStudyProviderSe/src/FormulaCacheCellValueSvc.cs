@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Common;
+using DORLABEX.Common.Processors;
 using DORLABEX.Common.DLValues;
 using DORLABEX.Providers.Common.Services;
 using DORTANEX.FormulaValue;

@@ -2,6 +2,7 @@ using System;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Common;
+using DORLABEX.Common.Processors;
 using DORLABEX.Common.DLValues;
 using DORLABEX.Providers.Common.Services;
 

@@ -47,7 +47,7 @@ namespace DORLABEX.Providers.StudyProvider.Services
 						var formula = request.Formulas.GetStringAt((UInt32)i);
 						// Each value is cached on its own under the key prefix and one formula,
 						// besides the whole instance below.
-						Cache.Instance.AddValue(DORLABEX.Providers.StudyProvider.Cache.CreateCacheKey(key.Substring(0, key.IndexOf("|")), formula), value);
+						Cache.Instance.AddValue(Cache.CreateCacheKey(key.Substring(0, key.IndexOf("|")), formula), value);
 					}
 					Cache.Instance.AddFormulaValueSvc(Cache.CreateCacheKey(key, request.Formulas.GetStringArray()), this);
 				}
@@ -130,7 +130,7 @@ namespace DORLABEX.Providers.StudyProvider.Services
 				{
 					var formulas = Formulas;
 
-					Cache.Instance.RemoveFormulaValueSvc(DORLABEX.Providers.StudyProvider.Cache.CreateCacheKey(key, formulas));
+					Cache.Instance.RemoveFormulaValueSvc(Cache.CreateCacheKey(key, formulas));
 
 					var count = values.Count;
 					var longKey = key.Substring(0, key.IndexOf("|"));
@@ -139,7 +139,7 @@ namespace DORLABEX.Providers.StudyProvider.Services
 						var formula = formulas[i];
 						var value = values[i];
 
-						Cache.Instance.RemoveValue(DORLABEX.Providers.StudyProvider.Cache.CreateCacheKey(longKey, formula), value);
+						Cache.Instance.RemoveValue(Cache.CreateCacheKey(longKey, formula), value);
 					}
 				}
 			}

@@ -359,7 +359,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
                             // rows on one month bucket become 12:00:00 and 12:00:01 ascending.
                             if (date.Date == minDate.Date)
                             {
-                                date = minDate + (RqView.Sort.Value == ESortDirection.Ascending ? TimeSpan.FromSeconds(1) : -TimeSpan.FromSeconds(1));
+                                date = minDate + (RqView.Sort.Value == DORLABEX.Base.Enums.ESortDirection.Ascending ? TimeSpan.FromSeconds(1) : -TimeSpan.FromSeconds(1));
                                 // BarTime is rewritten in place, so the second pass below reads
                                 // the adjusted times.
                                 row[IDAPIHistoryFields.BarTime] = date;
@@ -443,7 +443,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
                 {
                     if (curvesWithNoData.Contains(identifier))
                     {
-                        MergeCell(identifier, myCurvesAndFields[identifier].First(), RqView.Sort.Value == ESortDirection.Ascending ? timeLine.First() : timeLine.Last(),
+                        MergeCell(identifier, myCurvesAndFields[identifier].First(), RqView.Sort.Value == DORLABEX.Base.Enums.ESortDirection.Ascending ? timeLine.First() : timeLine.Last(),
                             myRequest.ReadHeaderField(keyName, IDAPIFields.ErrorMessage));
                     }
                     continue;

@@ -89,7 +89,7 @@ namespace DORLABEX.Providers.RecognitionProvider
 			XLVallariaQuoteFieldListParamsView rq = new XLVallariaQuoteFieldListParamsView(svc.RqData);
 			// A null keyword with -1 suggestions asks for the full field list rather than a
 			// filtered one.
-			RecognitionQuoteFieldListRequest request = new RecognitionQuoteFieldListRequest(keyword: null, maxNumberOfSuggestions: -1, rq.IsSnapshot.Value);
+			RecognitionQuoteFieldListRequest request = new RecognitionQuoteFieldListRequest(prefix: null, count: -1, rq.IsSnapshot.Value);
 			return rq.IsSnapshot.Value ? new SnapshotRecognitionQuoteFieldListSvc(request, svc, SMClient) :
 										 new RecognitionQuoteFieldListSvc(request, svc, SMClient);
 		}
@@ -157,11 +157,11 @@ namespace DORLABEX.Providers.RecognitionProvider
 			// Time is requested before the asked field so every value comes paired with its
 			// timestamp.
 			RecognitionTimeSeriesColumnRequest request = new RecognitionTimeSeriesColumnRequest(symbol: rq.Symbol.Value,
-																							    fieldlist: ToEnumerable(time, rq.Field.Value),
-																								start: rq.Time.Value - aggregation.ToTimeSpan(rq.IntervalCount.Value),
-																								end: rq.Time.Value,
+																							    fields: ToEnumerable(time, rq.Field.Value),
+																								startTime: rq.Time.Value - aggregation.ToTimeSpan(rq.IntervalCount.Value),
+																								endTime: rq.Time.Value,
 																									  aggregation: aggregation.ToDLAggregation(rq.IntervalCount.Value),
-																									  barCount: -1,
+																									  nBars: -1,
 																									  rq.IsSnapshot.Value);
 			return rq.IsSnapshot.Value ? new SnapshotRecognitionTimeSeriesCellSvc(request, svc, SMClient) :
 		        						 new RecognitionTimeSeriesCellSvc(request, svc, SMClient);
@@ -174,11 +174,11 @@ namespace DORLABEX.Providers.RecognitionProvider
 			List<string> fieldList = rq.FieldList.GetStringList();
 
 			RecognitionTimeSeriesColumnRequest request = new RecognitionTimeSeriesColumnRequest(symbol: rq.Symbol.Value,
-																								fieldlist: fieldList,
+																								fields: fieldList,
 																								rq.RangeStart.Value,
 																									  rq.RangeEnd.Value,
 																									  aggregation: rq.AggregationType.Value.ToDLAggregation(rq.AggregationCount.Value),
-																									  barCount: rq.BarCount.Value,
+																									  nBars: rq.BarCount.Value,
 																									  rq.IsSnapshot.Value);
 			return rq.IsSnapshot.Value ? new SnapshotRecognitionTimeSeriesColumnSvc(request, svc, SMClient) :
 		        						 new RecognitionTimeSeriesColumnSvc(request, svc, SMClient);
@@ -198,7 +198,7 @@ namespace DORLABEX.Providers.RecognitionProvider
 		{
 			XLVallariaTimeSeriesFieldListParamsView rq = new XLVallariaTimeSeriesFieldListParamsView(svc.RqData);
 			// Same full-list request as the quote field list: null keyword, -1 suggestions.
-			RecognitionTimeSeriesFieldListRequest request = new RecognitionTimeSeriesFieldListRequest(keyword: null, maxNumberOfSuggestions: -1, rq.IsSnapshot.Value);
+			RecognitionTimeSeriesFieldListRequest request = new RecognitionTimeSeriesFieldListRequest(prefix: null, count: -1, rq.IsSnapshot.Value);
 
 			return rq.IsSnapshot.Value ? new SnapshotRecognitionTimeSeriesFieldListSvc(request, svc, SMClient) :
 										 new RecognitionTimeSeriesFieldListSvc(request, svc, SMClient);
@@ -239,11 +239,11 @@ namespace DORLABEX.Providers.RecognitionProvider
 																					// named in the input can appear twice.
 																					IEnumerable<string> cb = time.Concat(md);
 																					return new RecognitionTimeSeriesColumnRequest(symbol,
-																										  fieldlist: cb,
+																										  fields: cb,
 																										  rq.RangeStart.Value,
 																											rq.RangeEnd.Value,
 																											aggregation: rqAggr,
-																											barCount: rq.BarCount.Value,
+																											nBars: rq.BarCount.Value,
 																											rq.IsSnapshot.Value);
 																			   });
 			return rq.IsSnapshot.Value ? new SnapshotRecognitionTimeSeriesTableSvc(request, svc, SMClient) :

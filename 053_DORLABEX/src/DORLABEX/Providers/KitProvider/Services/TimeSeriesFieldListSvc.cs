@@ -3,7 +3,6 @@ using DORLABEX.Clients.Common.Requests;
 using DORLABEX.Clients.Kit.Requests;
 using DORLABEX.ConnectionManager.Factory.Kit;
 using DORLABEX.Providers.Common.Services;
-using DORLABEX.IDAPI.Interfaces.Kit;
 using DORLABEX.Base;
 
 using CU.ShMem;
