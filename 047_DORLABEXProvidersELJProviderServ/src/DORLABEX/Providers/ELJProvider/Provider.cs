@@ -16,6 +16,9 @@ using DORLABEX.Core;
 using DORLABEX.Providers.Common;
 using DORLABEX.Providers.ELJProvider.Services;
 using com.dallezo.jmaf.tuple;
+using EDLTickFieldTypeID = DORLABEX.Base.Enums.EDLTickFieldTypeID;
+using EDLTimeAndSalesFieldTypeID = DORLABEX.Base.Enums.EDLTimeAndSalesFieldTypeID;
+using EDLTimeSeriesFieldTypeID = DORLABEX.Base.Enums.EDLTimeSeriesFieldTypeID;
 
 namespace DORLABEX.Providers.ELJProvider
 {
@@ -188,10 +191,10 @@ namespace DORLABEX.Providers.ELJProvider
             IEnumerable<IDLField> source;
             switch (rq.FieldType.Value)
             {
-            case EDLTickFieldTypeID.REGULAR:
+            case EDLTickFieldTypeID.Tick:
                 source = TickFieldsContainer.TickFields;
                 break;
-            case EDLTickFieldTypeID.TIME_AND_SALES:
+            case EDLTickFieldTypeID.TimeAndSales:
                 source = TimeAndSalesFieldsContainer.TimeAndSalesFields;
                 break;
             // An unknown field type yields an empty list, not an error.
@@ -227,9 +230,9 @@ namespace DORLABEX.Providers.ELJProvider
             var rq = new XLTickFieldListParamsView(svc.RqData);
             switch (rq.FieldType.Value)
             {
-            case EDLTickFieldTypeID.REGULAR:
+            case EDLTickFieldTypeID.Tick:
                 return new TickFieldListSvc(svc, TickFieldsContainer.TickFields);
-            case EDLTickFieldTypeID.TIME_AND_SALES:
+            case EDLTickFieldTypeID.TimeAndSales:
                 return new TickFieldListSvc(svc, TimeAndSalesFieldsContainer.TimeAndSalesFields);
             default:
                 return new TickFieldListSvc(svc, Enumerable.Empty<IDLField>());
@@ -245,14 +248,14 @@ namespace DORLABEX.Providers.ELJProvider
             IEnumerable<IDLField> source;
             switch (rq.FieldType.Value)
             {
-            case EDLTimeAndSalesFieldTypeID.REGULAR:
-                // For time and sales, the REGULAR type lists the tick fields.
+            case EDLTimeAndSalesFieldTypeID.Tick:
+                // For time and sales, the Tick type lists the tick fields.
                 source = TickFieldsContainer.TickFields;
                 break;
-            case EDLTimeAndSalesFieldTypeID.SHORT:
+            case EDLTimeAndSalesFieldTypeID.Short:
                 source = TimeAndSalesFieldsContainer.ShortFields;
                 break;
-            case EDLTimeAndSalesFieldTypeID.LONG:
+            case EDLTimeAndSalesFieldTypeID.Long:
                 source = TimeAndSalesFieldsContainer.LongFields;
                 break;
             default:
@@ -276,12 +279,12 @@ namespace DORLABEX.Providers.ELJProvider
             var rq = new XLTimeAndSalesFieldListParamsView(svc.RqData);
             switch (rq.FieldType.Value)
             {
-            // REGULAR maps to the tick fields here too, in line with the auto-suggest method.
-            case EDLTimeAndSalesFieldTypeID.REGULAR:
+            // Tick maps to the tick fields here too, in line with the auto-suggest method.
+            case EDLTimeAndSalesFieldTypeID.Tick:
                 return new TimeAndSalesFieldListSvc(svc, TickFieldsContainer.TickFields);
-            case EDLTimeAndSalesFieldTypeID.SHORT:
+            case EDLTimeAndSalesFieldTypeID.Short:
                 return new TimeAndSalesFieldListSvc(svc, TimeAndSalesFieldsContainer.ShortFields);
-            case EDLTimeAndSalesFieldTypeID.LONG:
+            case EDLTimeAndSalesFieldTypeID.Long:
                 return new TimeAndSalesFieldListSvc(svc, TimeAndSalesFieldsContainer.LongFields);
             default:
                 return new TimeAndSalesFieldListSvc(svc, Enumerable.Empty<IDLField>());
@@ -329,17 +332,17 @@ namespace DORLABEX.Providers.ELJProvider
             var rq = new XLTimeSeriesFieldAutoSuggestParamsView(svc.RqData);
             Request<IELJConnector> request;
 
-            // FLEX fields come from their own list request. Any other type uses the time-series
-            // list, flagged as regular or not.
-            if(rq.FieldType.Value == EDLTimeSeriesFieldTypeID.FLEX)
+            // Flex fields come from their own list request. Any other type uses the time-series
+            // list, flagged as intraday or not.
+            if(rq.FieldType.Value == EDLTimeSeriesFieldTypeID.Flex)
             {
                 request = new FlexFieldListRequest(rq.Keyword.Value, rq.MaxNumberOfSuggestions.Value, true);
             }
             else
             {
-                // The boolean is true only for REGULAR, so every other non-FLEX type is sent as
-                // non-regular.
-                request = new TimeSeriesFieldListRequest(rq.FieldType.Value == EDLTimeSeriesFieldTypeID.REGULAR, rq.Keyword.Value, rq.MaxNumberOfSuggestions.Value, true);
+                // The boolean is true only for Intraday, so every other non-Flex type is sent as
+                // non-intraday.
+                request = new TimeSeriesFieldListRequest(rq.FieldType.Value == EDLTimeSeriesFieldTypeID.Intraday, rq.Keyword.Value, rq.MaxNumberOfSuggestions.Value, true);
             }
 
             return new TimeSeriesFieldAutoSuggestSvc(request, svc, SMClient);
@@ -359,14 +362,14 @@ namespace DORLABEX.Providers.ELJProvider
             var rq = new XLTimeSeriesFieldListParamsView(svc.RqData);
             Request<IELJConnector> request;
 
-            if(rq.FieldType.Value == EDLTimeSeriesFieldTypeID.FLEX)
+            if(rq.FieldType.Value == EDLTimeSeriesFieldTypeID.Flex)
             {
                 // A null keyword with -1 means the full list with no limit.
                 request = new FlexFieldListRequest(null, -1, rq.IsSnapshot.Value);
             }
             else
             {
-                request = new TimeSeriesFieldListRequest(rq.FieldType.Value == EDLTimeSeriesFieldTypeID.REGULAR, null, -1, rq.IsSnapshot.Value);
+                request = new TimeSeriesFieldListRequest(rq.FieldType.Value == EDLTimeSeriesFieldTypeID.Intraday, null, -1, rq.IsSnapshot.Value);
             }
 
             if (rq.IsSnapshot.Value)
