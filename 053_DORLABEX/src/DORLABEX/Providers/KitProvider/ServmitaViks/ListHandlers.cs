@@ -215,7 +215,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			}
 			else
 			{
-				myList = mySLFacet.GetSymbolsListFor(root, ESymbolsListType.EOTR);
+				myList = mySLFacet.GetSymbolsListFor(root, ESymbolsListType.ESLTFUTURES_SYMBOLS);
 				myList.StatusChanged += OnList_StatusChanged;
 				return;
 			}

@@ -165,10 +165,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 }
             }
 
-            // Only an exact date switches to the unfiltered exchange chain.
-            myChainType = EOptionChainType.EXCHANGE_ALLOWED_BY_YEAR_N_MONTH;
+            // Only an exact date switches to the equity chain; month and year select a futures chain.
+            myChainType = EOptionChainType.EOCFutures;
             if (myExpDate != DateTime.MinValue)
-                myChainType = EOptionChainType.EXCHANGE_ALLOWED;
+                myChainType = EOptionChainType.EOCEquity;
 
             myChain = ocf.GetOptionChainFor(myRoot, myChainType);
             myChain.StatusChanged += OnChainStatusChanged;
@@ -242,7 +242,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // For an exact-date chain the root itself is the underlier. Otherwise the first item's
             // Underlying is used.
-            myUnderlierRecord = (myKit as RecordFacet).GetRecordFor((myChainType == EOptionChainType.EXCHANGE_ALLOWED ? new SymbolName(myRoot) : new SymbolName(myAllItems[0].Underlying)), true);
+            myUnderlierRecord = (myKit as RecordFacet).GetRecordFor((myChainType == EOptionChainType.EOCEquity ? new SymbolName(myRoot) : new SymbolName(myAllItems[0].Underlying)), true);
             myUnderlierRecord.ReadField(StandardRecordFields.LAST);
             ((StatusSource)myUnderlierRecord).StatusChangedEvent += OnUnderlierStatusChanged;
             myUnderlierRecord.FieldsChangedEvent += OnUnderlierFieldsChanged;
