@@ -31,7 +31,7 @@ namespace DalleZo.Avalanche.Utility
             var parameters = new List<string> { AddQuotes(function.Name), AddQuotes(field), AddQuotes(myAggregationString) };
             foreach (var parameter in function.Parameters)
             {
-                string converted = Preprocess(new[] { parameter }, argumentOptions(options), out errorMessage);
+                string converted = convertArgument(parameter, options, out errorMessage);
                 if (converted == null)
                     return null;
                 parameters.Add(converted);
@@ -67,7 +67,7 @@ namespace DalleZo.Avalanche.Utility
                 var parameters = new List<string>();
                 foreach (var parameter in function.Parameters)
                 {
-                    string converted = Preprocess(new[] { parameter }, argumentOptions(options), out errorMessage);
+                    string converted = convertArgument(parameter, options, out errorMessage);
                     if (converted == null)
                         return null;
                     parameters.Add(converted);
@@ -76,6 +76,16 @@ namespace DalleZo.Avalanche.Utility
                 return GenerateFunction(function.Name, parameters.ToArray()) + " ";
             }
             return (unit.Definition ?? string.Empty) + " ";
+        }
+
+        /// <summary>
+        /// An argument comes parsed as a root holding its own units.
+        /// </summary>
+        private string convertArgument(ExpUnit parameter, IExpPreprocessOptions options, out string errorMessage)
+        {
+            var root = parameter as ExpUnitRoot;
+            IEnumerable<ExpUnit> units = root != null ? (IEnumerable<ExpUnit>)root.Formulas : new[] { parameter };
+            return Preprocess(units, argumentOptions(options), out errorMessage);
         }
 
         /// <summary>
