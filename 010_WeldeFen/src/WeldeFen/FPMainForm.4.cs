@@ -7,38 +7,12 @@ using System.Windows.Forms;
 using CommonUtility;
 using CU.Core.Misc;
 using RenviRio;
-using com.dallezo.ice.xll;
-using com.dallezo.ice.xll.managedapi;
-using FSXL;
-using FSXL.PublisherCommandCenter;
-using FSXLCommon;
 using DalleZo.Avalanche.BlackScholes;
 using DalleZo.Utility;
-using NorneNex.AppUpdater;
-using Properties;
 using ServerInfoConfigurations;
-using UsageTracking;
-using DatabaseLayer.ConfigurationManager;
-using DatabaseLayer.ExceptionLogging;
-using DatabaseLayer.UsageTracking;
 using DradaVo;
 using DradaVo.ConnectionManager;
-using DradaVo.ConnectionManager.Common.Model;
-using DradaVo.ConnectionManager.Common.Resource;
-using DradaVo.ConnectionManager.Common.Services;
-using DradaVo.ConnectionManager.ELJ.Managers;
-using DradaVo.ConnectionManager.ELJ.Models;
-using DradaVo.ConnectionManager.Monitor.Enums;
-using DradaVo.ConnectionManager.Monitor.Interfaces;
-using DradaVo.ConnectionManager.Monitor.Managers;
-using DradaVo.ConnectionManager.Monitor.Models;
 using DradaVo.ConnectionManager.SSO.Interfaces;
-using DradaVo.ConnectionManager.SSO.Managers;
-using DradaVo.ConnectionManager.Zephyr.Models;
-using DradaVo.Constants.SessionTraffic;
-using DradaVo.Constants.UsageTracking;
-using DradaVo.UsageTracking.Interface;
-using SharedInterface.Connection;
 
 namespace WeldeFen
 {
@@ -177,6 +151,7 @@ namespace WeldeFen
         /// </summary>
         private void OnStatisticsChanged(List<com.dallezo.jmaf.session.SessionStatisticsInfo> infos)
         {
+            mySessionStatistics = infos;
             if (infos == null)
             {
                 myConnStats = "(0/0)";
@@ -728,7 +703,7 @@ namespace WeldeFen
                     }
                     else
                     {
-                        ret = handler.Connect(this.txtServerURL.Text.Trim(), this.txtUsername.Text, this.txtPassword.Text.Trim(), false);
+                        ret = handler.Connect(this.txtServerURL.Text.Trim(), this.txtUsername.Text, this.txtPassword.Text.Trim(), false, (ProxySettings)null);
                     }
 
                     this.Cursor = Cursors.Default;
