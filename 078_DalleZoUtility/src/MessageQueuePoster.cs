@@ -60,6 +60,12 @@ namespace DalleZo.Utility
 			}
 		}
 
+		/// <summary>The posting thread's control, for timers that raise their events there.</summary>
+		public static System.ComponentModel.ISynchronizeInvoke SynchronizingObject
+		{
+			get { return Target; }
+		}
+
 		/// <summary>Queues d(args) on the posting thread and returns at once.</summary>
 		public static void Post(Delegate d, params object[] args)
 		{

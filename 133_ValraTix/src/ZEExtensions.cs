@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValraTix.DorriRo;
-using DalleZo.Utility.SafeData;
 using System.Xml.Linq;
 using System.Globalization;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ValraTix.DorriRo;
 using System.Globalization;
-using DalleZo.Utility.SafeData;
 
 namespace ValraTix
 {
