@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
 using static com.dallezo.jmaf.charts.StretchPeriod;
 using com.dallezo.jmaf.charts.timetemplate;
@@ -96,7 +97,7 @@ namespace com.dallezo.jmafkit.marketcenter
         {
             if (symbol.Equals(mySymbol) && myPeriodicity == periodicity)
             {
-                this.setState(Status.ERROR, errorMessage);
+                this.setState(StatusListener_Fields.ERROR, errorMessage);
             }
         }
 
@@ -157,11 +158,11 @@ namespace com.dallezo.jmafkit.marketcenter
                     }
                     myStopRequestingMoreData = true;
                     notifyObserversOfTimelineChange();
-                    this.setState(Status.READY, "Ok");
+                    this.setState(StatusListener_Fields.OK, "Ok");
                     return;
                 }
 
-                this.setState(Status.ERROR, errorMessage);
+                this.setState(StatusListener_Fields.ERROR, errorMessage);
             }
         }
 
@@ -356,7 +357,7 @@ namespace com.dallezo.jmafkit.marketcenter
             int pos = findBarPositionSmallerThanOrEqualTo(d);
             // A time older than all held bars starts a fetch of older history, but only while the
             // series is READY, so a download already in progress is not repeated.
-            if (pos == -1 && Status == Status.READY)
+            if (pos == -1 && Status == StatusListener_Fields.OK)
                 RequestMoreData(d);
             return new SeriesIterator(this, pos, Aggregation);
         }
@@ -435,7 +436,7 @@ namespace com.dallezo.jmafkit.marketcenter
                         return;
                 }
 
-                setState(Status.LOADING, "Downloading");
+                setState(StatusListener_Fields.DOWNLOADING, "Downloading");
                 if (myAggregation == Aggregation.TICK)
                 {
                     MemoryStream ms = new MemoryStream();

@@ -5,6 +5,7 @@ using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
 using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
 using LanriLia.CommonUtils;
+using CommonUtility;
 
 namespace com.dallezo.jmafkit.marketcenter.barupdate {
     /// <summary>

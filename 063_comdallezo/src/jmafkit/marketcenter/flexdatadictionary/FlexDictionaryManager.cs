@@ -233,6 +233,11 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary
 			return myParser == null ? null : myParser.GetFlexFieldFor(internalName);
 		}
 
+		public virtual bool IsInformativeField(TimeSeriesField field)
+		{
+			return myParser != null && myParser.IsInformativeField(field);
+		}
+
 		public virtual TimeSeriesField GetTimeSeriesReferenceField(string internalName)
 		{
 			return FlexExchange.GetTimeSeriesReferenceFieldForName(internalName);

@@ -11,7 +11,6 @@ using com.dallezo.jmafkit.marketcenter.liberator.data.@event;
 using com.dallezo.jmafkit.marketcenter.liberator.data.pushnotiferevent;
 using com.dallezo.jmaf.session;
 using static com.dallezo.jmafkit.marketcenter.liberator.LiberatorService;
-using static com.dallezo.jmafkit.marketcenter.liberator.LiberatorSessionManagement;
 using com.dallezo.jmafkit.marketcenter.liberator;
 
 namespace com.dallezo.jmafkit.marketcenter.liberator.data {
