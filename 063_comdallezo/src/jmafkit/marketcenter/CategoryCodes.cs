@@ -54,68 +54,68 @@ namespace com.dallezo.jmafkit.marketcenter {
 		public static int GetCategory(int categoryCode) {
 			switch (categoryCode) {
 				case CATEGORY_STOCK: //'B':                    // Equity
-					return Tuple.CATEGORY_EQUITY;
+					return StandardActiveFields.CATEGORY_STOCK;
 				case CATEGORY_FUTURE: //'H':                   // Futures
-					return Tuple.CATEGORY_FUTURES;
+					return StandardActiveFields.CATEGORY_FUTURE;
 				case CATEGORY_FUTUREOPTION: //'I':             // Future Options
-					return Tuple.CATEGORY_FUTUREOPTIONS;
+					return StandardActiveFields.CATEGORY_FUTUREOPTION;
 				case CATEGORY_CURRENCYOPTION: //'J':           // Currency Options
-					return Tuple.CATEGORY_CURRENCYOPTIONS;
+					return StandardActiveFields.CATEGORY_CURRENCYOPTION;
 				case CATEGORY_STOCKOPTION: //'G':               // Stock Options
-					return Tuple.CATEGORY_OPTIONS;
+					return StandardActiveFields.CATEGORY_STOCKOPTION;
 				case CATEGORY_INDICE: //'A':                   // Indice
-					return Tuple.CATEGORY_INDICE;
+					return StandardActiveFields.CATEGORY_INDICE;
 				case CATEGORY_MUTUALFUND: //'K':               // Mutual Funds
-					return Tuple.CATEGORY_MUTUALFUNDS;
+					return StandardActiveFields.CATEGORY_MUTUALFUND;
 				case CATEGORY_MONEYFUND: //'L':                // Money funds
-					return Tuple.CATEGORY_MONEYFUNDS;
+					return StandardActiveFields.CATEGORY_MONEYFUND;
 				case CATEGORY_GAINER: //'U':                   // Gainer
-					return Tuple.CATEGORY_GAINER;
+					return StandardActiveFields.CATEGORY_GAINER;
 				case CATEGORY_HEADLINE: //'V':                 // Headline
-					return Tuple.CATEGORY_SNC;
+					return StandardActiveFields.CATEGORY_HEADLINE;
 				case CATEGORY_MESSAGE: //'1':                  // Message
-					return Tuple.CATEGORY_SMC;
+					return StandardActiveFields.CATEGORY_MESSAGE;
 				case CATEGORY_NALERT: //'M':                   // ALERT
-					return Tuple.CATEGORY_ALERT;
+					return StandardActiveFields.CATEGORY_NALERT;
 				case CATEGORY_DAILY: //'2':                     // Daily
-					return Tuple.CATEGORY_DNC;
+					return StandardActiveFields.CATEGORY_DAILY;
 				case CATEGORY_DAILYFUND: //'3':                 // Dfund
-					return Tuple.CATEGORY_DNC_FUND;
+					return StandardActiveFields.CATEGORY_DAILYFUND;
 				case CATEGORY_TICK: //'4':                      // Tick
-					return Tuple.CATEGORY_TNC;
+					return StandardActiveFields.CATEGORY_TICK;
 				case CATEGORY_TICKFUND: //'5':                  // Tick Fund
-					return Tuple.CATEGORY_TNC_FUND;
+					return StandardActiveFields.CATEGORY_TICKFUND;
 				case CATEGORY_QUESTION: //'?':                  // Question
-					return Tuple.CATEGORY_QUESTION;
+					return StandardActiveFields.CATEGORY_QUESTION;
 				case CATEGORY_PASS: //'6':                      // Pass (to begin NYSE quote)
-					return Tuple.CATEGORY_NYSE_QT;
+					return StandardActiveFields.CATEGORY_PASS;
 				case CATEGORY_NSTOCK: //'8':                    // NYSE STOCK (FULL I and II)
-					return Tuple.CATEGORY_NYSE_FULL;
+					return StandardActiveFields.CATEGORY_NSTOCK;
 				case CATEGORY_NINE: //'9':                      // 9 things
-					return Tuple.CATEGORY_NYSE_NINE_THINGS;
+					return StandardActiveFields.CATEGORY_NINE;
 				case CATEGORY_FILE: //'F':                      // File
-					return Tuple.CATEGORY_FILE;
+					return StandardActiveFields.CATEGORY_FILE;
 				case CATEGORY_FORWARD: //'W':                   // Forwards
-					return Tuple.CATEGORY_FORWARDS;
+					return StandardActiveFields.CATEGORY_FORWARD;
 				case CATEGORY_CIDR: //'X':                       // Cidr
-					return Tuple.CATEGORY_CIDR;
+					return StandardActiveFields.CATEGORY_CIDR;
 
 				case CATEGORY_SPREAD: //'Y':                         // Spread
-					return Tuple.CATEGORY_SPREAD;
+					return StandardActiveFields.CATEGORY_SPREAD;
 				case CATEGORY_INFO: //'Z':                           // Info
-					return Tuple.CATEGORY_INFO;
+					return StandardActiveFields.CATEGORY_INFO;
 				case CATEGORY_BINARYROS: //'7':						// Binary ROS
-					return Tuple.CATEGORY_BINARYROS;
+					return StandardActiveFields.CATEGORY_BINARYROS;
 				case CATEGORY_STAT: //'^':
-					return Tuple.CATEGORY_STAT;
+					return StandardActiveFields.CATEGORY_STAT;
 				case CATEGORY_ACTION: //'_':
-					return Tuple.CATEGORY_ACTION;
+					return StandardActiveFields.CATEGORY_ACTION;
 				case CATEGORY_CFTC:
-					return Tuple.CATEGORY_CFTC;
+					return StandardActiveFields.CATEGORY_CFTC;
 				case CATEGORY_GENERIC_DATA:
-					return Tuple.CATEGORY_GENERIC_DATA;
+					return StandardActiveFields.CATEGORY_GENERIC_DATA;
 				case CATEGORY_WEATHER:
-					return Tuple.CATEGORY_WEATHER;
+					return StandardActiveFields.CATEGORY_WEATHER;
 				// Unknown codes do not throw. Callers must check for CATEGORY_UNDEFINED.
 				default: return StandardActiveFields.CATEGORY_UNDEFINED;
 			}

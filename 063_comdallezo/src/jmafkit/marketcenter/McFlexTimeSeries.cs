@@ -24,6 +24,7 @@ using System.Text;
 using com.dallezo.jmafkit.marketcenter.defaultseriesiterator;
 using LanriLia.CommonUtils;
 using Tuple = System.Tuple;
+using Price = com.dallezo.jmaf.util.Price;
 using SimpleStatusDescription = com.dallezo.jmaf.util.SimpleStatusDescription;
 using FindSmallerOrEqual = com.dallezo.util.FindSmallerOrEqual;
 
