@@ -76,6 +76,26 @@ namespace com.dallezo.jmaf.charts
         public const int lotsOrdinal = 47;
 
         /// <summary>
+        /// The ordinals under the names the bar readers switch on. Median and intraday volume have
+        /// no standard field yet, so they take ordinals of their own.
+        /// </summary>
+        public const int openField_id = openOrdinal;
+        public const int highField_id = highOrdinal;
+        public const int lowField_id = lowOrdinal;
+        public const int closeField_id = closeOrdinal;
+        public const int volumeField_id = volumeOrdinal;
+        public const int openIntField_id = openInterestOrdinal;
+        public const int midpointField_id = midpointOrdinal;
+        public const int bidField_id = bidOrdinal;
+        public const int askField_id = askOrdinal;
+        public const int splitField_id = splitOrdinal;
+        public const int yearlyHighField_id = yearlyHighOrdinal;
+        public const int settlementField_id = settlementOrdinal;
+        public const int typicalField_id = hlcAverageOrdinal;
+        public const int medianField_id = 48;
+        public const int intradayVolumeField_id = 49;
+
+        /// <summary>
         /// Date and time are kept apart from the bar-value ordinals. The same ordinals are reused
         /// by barDate and barTime.
         /// </summary>
@@ -171,7 +191,7 @@ namespace com.dallezo.jmaf.charts
 
         public static readonly TimeSeriesField currencyRate = new TimeSeriesField("Rate", typeof(double?), rateOrdinal);
 
-        public static readonly SpecialTimeSeriesField specialDefaultField = new SpecialTimeSeriesField("Default", typeof(com.dallezo.quotes.ShortBarData), specialDefaultOrdinal, true, null, "special_default", new TimeSeriesField[] { open, high, low, close, midpoint });
+        public static readonly SpecialTimeSeriesField specialDefaultField = new SpecialTimeSeriesField("Default", typeof(ShortBarData), specialDefaultOrdinal, true, null, "special_default", new TimeSeriesField[] { open, high, low, close, midpoint });
         public static readonly TimeSeriesField lastIteratorField = new TimeSeriesField("Last Iterator", typeof(TimeSeriesIterator), lastIteratorFieldOrdinal, false, null, "last_iterator");
         public static readonly TimeSeriesField smallerOrEqualIteratorField = new TimeSeriesField("Smaller or Equal Iterator", typeof(TimeSeriesIterator), smallOrEqualIteratorFieldOrdinal, false, null, "small_equal_iterator");
         public static readonly TimeSeriesField headIteratorField = new TimeSeriesField("Head Iterator", typeof(TimeSeriesIterator), headIteratorFieldOrdinal, false, null, "head_iterator");

@@ -195,7 +195,7 @@ namespace com.dallezo.jmaf.timesales
 		/// </summary>
 		private TimeSalesInfo CreateCombinedTimeSalesInfo(TimeSalesInfo ts1, TimeSalesInfo ts2)
 		{
-			if (ts1.TypeId == TimeSales.kBid)
+			if (ts1.TypeId == TimeSalesInfo_Fields.BID)
 			{
 				return new TimeSalesData(ts1, ts2);
 			}
@@ -268,7 +268,7 @@ namespace com.dallezo.jmaf.timesales
 										}
 									}
 								}
-								if (ts.TypeId == TimeSales.kTrade)
+								if (ts.TypeId == TimeSalesInfo_Fields.TRADE)
 								{
 									realTimeDataLong.Add(ts);
 									if (longView)
@@ -1075,7 +1075,7 @@ namespace com.dallezo.jmaf.timesales
 		{
 			if (wrappedProvider == null)
 			{
-				return TimeSalesProvider_HighLowPrice.kUnknown;
+				return TimeSalesProvider_HighLowPrice.NONE;
 			}
 			return wrappedProvider.IsHighLowPrice(tick);
 		}
@@ -1136,7 +1136,7 @@ namespace com.dallezo.jmaf.timesales
 								longTicks.Add(outerInstance.CreateCombinedTimeSalesInfo(prevTick, null));
 							}
 						}
-						if (ts.TypeId == TimeSales.kTrade)
+						if (ts.TypeId == TimeSalesInfo_Fields.TRADE)
 						{
 							longIndexes1.Add(i);
 							longIndexes2.Add(i);

@@ -71,12 +71,14 @@ namespace com.dallezo.jmaf.timesales {
 	} ;
 
 	/// <summary>
-	/// HIGH52 and LOW52 are the 52-week counterparts of HIGH and LOW.
+	/// HIGH52 and LOW52 are the 52-week counterparts of HIGH and LOW; NONE is a price that is
+	/// neither.
 	/// </summary>
 	public enum TimeSalesProvider_HighLowPrice {
 		HIGH,
 		LOW,
 		HIGH52,
-		LOW52
+		LOW52,
+		NONE
 	} ;
 } ;

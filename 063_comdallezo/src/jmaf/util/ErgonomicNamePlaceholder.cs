@@ -28,7 +28,7 @@ namespace com.dallezo.jmaf.util
 		/// setErgonomicName(ErgonomicName) method.
 		///</summary>
 		public ErgonomicNamePlaceholder()
-			: base(STATUS_OK, GetDescriptionFor(STATUS_OK))
+			: base(LiveObject_Fields.OK, GetDescriptionFor(LiveObject_Fields.OK))
 		{
 			myListenerImpl = new MyListener(this);
 		}
@@ -37,7 +37,7 @@ namespace com.dallezo.jmaf.util
 		/// Constructor that sets the underlying ergonomic name.
 		///</summary>
 		public ErgonomicNamePlaceholder(ErgonomicName ergonomicName)
-			: base(STATUS_OK, GetDescriptionFor(STATUS_OK))
+			: base(LiveObject_Fields.OK, GetDescriptionFor(LiveObject_Fields.OK))
 		{
 			myListenerImpl = new MyListener(this);
 			// Param.Check rejects a null inner name here; use the other constructor to set it

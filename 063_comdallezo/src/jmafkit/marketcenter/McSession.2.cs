@@ -11,6 +11,9 @@ using com.dallezo.jmaf.symbolfundamentals;
 using com.dallezo.jmaf.symbollists;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.livecharts;
+using com.dallezo.livecharts.tick;
+using com.dallezo.livecharts.utils;
+using StandardFields = com.dallezo.jmaf.charts.StandardFields;
 using com.dallezo.util;
 using CommonUtility;
 using RenviRio;
@@ -99,7 +102,7 @@ namespace com.dallezo.jmafkit.marketcenter
             {
                 protocolNum = props.SafeGetInt("elj.protocolnum", protocolNum);
             }
-            SpreadSymbolParser.Enabled = props.GetProperty("spreadsymbolparser.enable", null).ParseBoolean(false);
+            SpreadSymbolParser.Enabled = CommonUtils.ParseBoolean(props.GetProperty("spreadsymbolparser.enable", null), false);
             mySymbolDirectMappingFile = props.GetProperty("symbolmapping.direct", mySymbolDirectMappingFile);
             mySymbolReverseMappingFile = props.GetProperty("symbolmapping.reverse", mySymbolReverseMappingFile);
 

@@ -49,9 +49,9 @@ namespace com.dallezo.jmafkit.marketcenter
 			myUseFieldSubstitutions = !FieldOverrideMapper.Instance.Empty;
 			myRecordMonitor.RecordAdded(this, mySymbol);
 			myErgonomicName =
-				new SimpleErgonomicName(mySymbolName, mySymbolName, symbolContext: 0);
+				new SimpleErgonomicName(mySymbolName, mySymbolName, status: 0);
 			myFormatDef =
-				new SimpleLiveFormatDef(siblingRecord.FormatDefinition, formatContext: 0);
+				new SimpleLiveFormatDef(siblingRecord.FormatDefinition, status: 0);
 			myTimeZoneOffset = new SimpleTimeZoneOffset(
 				siblingRecord.ReadIntField(StandardActiveFields.EXCHANGE_GMT_OFFSET)
 			);
@@ -79,7 +79,7 @@ namespace com.dallezo.jmafkit.marketcenter
 				myRecordMonitor.RecordStatusChanged(
 					this,
 					mySymbol,
-					maybeInitialStatus: TupleStatus.UPDATABLE
+					newStatus: TupleStatus.UPDATABLE
 				);
 			}
 		}

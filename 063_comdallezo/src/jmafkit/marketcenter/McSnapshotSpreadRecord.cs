@@ -1,4 +1,5 @@
 using com.dallezo.jmaf;
+using com.dallezo.jmaf.tuple;
 using RenviRio;
 
 namespace com.dallezo.jmafkit.marketcenter

@@ -8,7 +8,7 @@ namespace com.dallezo.jmaf.charts.util
     /// when Length is trimmed (e.g. by one minute so sessions do not touch) or stretched.
     /// </summary>
     [Serializable]
-    public struct CanonicalSession
+    public class CanonicalSession
     {
         public const int MinutesPerWeek = 7 * TradingSession.minutesInADay;
         public const int END_OF_WEEK = MinutesPerWeek;
@@ -16,7 +16,7 @@ namespace com.dallezo.jmaf.charts.util
         private readonly int myStartingMinuteOfWeek;
         private readonly int myLength;
         private readonly int mySessionNumber;
-        private readonly int myLogicalLength;
+        private int myLogicalLength;
 
         public CanonicalSession(int startingMinuteOfWeek, int length, int sessionNumber)
             : this(startingMinuteOfWeek, length, sessionNumber, length)
@@ -39,6 +39,18 @@ namespace com.dallezo.jmaf.charts.util
         public int SessionNumber => mySessionNumber;
 
         public int LogicalLength => myLogicalLength;
+
+        /// <summary>Stretches the logical length, e.g. when an earlier session is moved into this one.</summary>
+        public void AddLogicalLength(int minutes)
+        {
+            myLogicalLength += minutes;
+        }
+
+        /// <summary>Whether this session starts earlier in the week than the other.</summary>
+        public bool LessThan(CanonicalSession other)
+        {
+            return myStartingMinuteOfWeek < other.myStartingMinuteOfWeek;
+        }
 
         /// <summary>
         /// One canonical session for each day set in each trading session's day map (bit i is day i,
