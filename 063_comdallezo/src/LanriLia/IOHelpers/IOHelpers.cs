@@ -10,9 +10,9 @@ using LanriLia.NetworkDataHandlers;
 
 namespace LanriLia.IOHelpers
 {
-    public class IOHelpers
+    public static class IOHelpers
     {
-        public static void writeByteEncodedPascalString(NetworkBinaryWriter wr, String str)
+        public static void writeByteEncodedPascalString(this NetworkBinaryWriter wr, String str)
         {
             try
             {
@@ -30,7 +30,7 @@ namespace LanriLia.IOHelpers
             }
         }
 
-        public static void writeIntEncodedPascalString(NetworkBinaryWriter wr, String str)
+        public static void writeIntEncodedPascalString(this NetworkBinaryWriter wr, String str)
         {
             try
             {
@@ -44,7 +44,7 @@ namespace LanriLia.IOHelpers
             }
         }
 
-        public static String readByteEncodedPascalString(NetworkBinaryReader rd)
+        public static String readByteEncodedPascalString(this NetworkBinaryReader rd)
         {
             try
             {
@@ -66,7 +66,7 @@ namespace LanriLia.IOHelpers
             }
         }
 
-        public static String readIntEncodedPascalString(NetworkBinaryReader rd)
+        public static String readIntEncodedPascalString(this NetworkBinaryReader rd)
         {
             try
             {
@@ -81,13 +81,13 @@ namespace LanriLia.IOHelpers
             }
         }
 
-        public static String readCString(BinaryReader rd, int len)
+        public static String readCString(this BinaryReader rd, int len)
         {
             byte[] tempbuf = rd.ReadBytes(len);
             return new ASCIIEncoding().GetString(tempbuf);
         }
 
-        public static DateTime ConvertDate(long date)
+        public static DateTime ConvertDate(this long date)
         {
             int dayIncrement = 0;
             if (date == 0)
@@ -146,7 +146,7 @@ namespace LanriLia.IOHelpers
 
         }
 
-        public static DateTime ConvertTime(int time_t)
+        public static DateTime ConvertTime(this int time_t)
         {
             if (time_t == Int32.MaxValue || time_t == -1 || time_t == 0)
                 return DateTime.MinValue;
@@ -155,7 +155,7 @@ namespace LanriLia.IOHelpers
             return new DateTime(1970, 1, 1) + TimeSpan.FromSeconds(time_t);
         }
 
-        public static DateTime ConvertTime(long time_t)
+        public static DateTime ConvertTime(this long time_t)
         {
             if (time_t == Int64.MaxValue || time_t == -1)
                 return DateTime.MinValue;
@@ -199,7 +199,7 @@ namespace LanriLia.IOHelpers
             return (long)(t - new DateTime(1970, 1, 1)).TotalSeconds;
         }
 
-        public static NetworkBinaryReader ByteArrayToStream(byte[] packet, int offset)
+        public static NetworkBinaryReader ByteArrayToStream(this byte[] packet, int offset)
         {
 
             byte[] ba = new byte[(packet.Length - offset)];

@@ -12,16 +12,6 @@ namespace LanriLia.NetworkDataHandlers
         {
         }
 
-        public void writeByteEncodedPascalString(string str)
-        {
-            LanriLia.IOHelpers.IOHelpers.writeByteEncodedPascalString(this, str);
-        }
-
-        public void writeIntEncodedPascalString(string str)
-        {
-            LanriLia.IOHelpers.IOHelpers.writeIntEncodedPascalString(this, str);
-        }
-
         private void WriteReversed(byte[] bytes)
         {
             if (BitConverter.IsLittleEndian)

@@ -65,8 +65,8 @@ namespace com.dallezo.jmafkit.marketcenter
 		{
 			private void SetSessionInfo(DateTime weekBase)
 			{
-				TradingSession secondarySession = myTimeSeries.myExtendedSessions[mySession];
-				TradingSession primarySession = myTimeSeries.myTradingSessions[mySession];
+				CanonicalSession secondarySession = myTimeSeries.myExtendedSessions[mySession];
+				CanonicalSession primarySession = myTimeSeries.myTradingSessions[mySession];
 
 				{
 					mySessionLogicalLength = primarySession.LogicalLength;

@@ -195,6 +195,12 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary
 			return GetExchangeForSymbol(symbol);
 		}
 
+		/// <summary>The first exchange whose category filter takes the category and that serves the aggregation.</summary>
+		public virtual FlexExchange GetExchangeForCategory(string symbol, Aggregation aggregation, int category)
+		{
+			return myExchanges.FirstOrDefault(e => e.HasCategoryFilter() && e.MatchCategory(category) && e.IsAvailableFor(aggregation));
+		}
+
 		private FlexExchange GetExchangeForSymbol(string symbol)
 		{
 			return myExchanges.FirstOrDefault(e => e.ContainsExchangeBasedOnSymbolSuffix(symbol))
