@@ -190,7 +190,7 @@ namespace LanriLia.IOHelpers
             return t.Day + (t.Month * 100) + (t.Year * 10000);
         }
 
-        public static long GetEpochSeconds(DateTime t)
+        public static long GetEpochSeconds(this DateTime t)
         {
             if (t == DateTime.MinValue)
                 return 0;

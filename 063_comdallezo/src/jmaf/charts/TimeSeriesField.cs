@@ -28,11 +28,11 @@ namespace com.dallezo.jmaf.charts
         }
 
         private readonly string myName;
-        private readonly Type myFieldClass;
+        private Type myFieldClass;
         private readonly int myOrdinal;
         private readonly bool myIsSourceField;
         private readonly bool myIsChartable;
-        private readonly ActiveField myActiveField;
+        private ActiveField myActiveField;
         private readonly string myInternalName;
         private readonly string myRealInternalName;
         private readonly bool myIsStatic;
@@ -92,13 +92,23 @@ namespace com.dallezo.jmaf.charts
 
         public virtual string Name => myName;
 
-        public virtual Type FieldClass => myFieldClass;
+        /// <summary>Set when a reloaded field list updates an existing field.</summary>
+        public virtual Type FieldClass
+        {
+            get { return myFieldClass; }
+            set { myFieldClass = value; }
+        }
 
         public virtual Type Type => myFieldClass;
 
         public virtual int Ordinal => myOrdinal;
 
-        public virtual ActiveField ActiveField => myActiveField;
+        /// <summary>Set when the record field a flex field is read from is known only later.</summary>
+        public virtual ActiveField ActiveField
+        {
+            get { return myActiveField; }
+            set { myActiveField = value; }
+        }
 
         public virtual string InternalName => myInternalName;
 

@@ -44,7 +44,7 @@ namespace com.dallezo.jmaf.tuple
     /// error = true makes any compile-time use of this field an error. Reflection in the static
     /// constructor still adds it to the catalogue.
     /// </summary>
-    [Obsolete("No longer used in client code", true)]
+    [Obsolete("No longer used in client code")]
     public static readonly ActiveField RESERVED_CCS = new StandardAdditionalyProvidedActiveField(0x0214, "*RESERVED-CCS*", "R-CCS", "R-CCS", typeof(string));
     /// <summary>
     /// Uses the same ordinal as RESERVED_CCS. An ordinal lookup returns whichever of the two
@@ -652,8 +652,8 @@ namespace com.dallezo.jmaf.tuple
         // int fields below are skipped.
         if (fields[i].FieldType == typeof(ActiveField))
         {
-          // Fields marked [Obsolete(..., true)] are still returned by reflection. RESERVED_CCS
-          // therefore lands in ourArray even though client code cannot name it.
+          // Fields marked [Obsolete] are still returned by reflection, so RESERVED_CCS lands in
+          // ourArray.
           list.Add(fields[i].GetValue(null) as ActiveField);
         }
       }

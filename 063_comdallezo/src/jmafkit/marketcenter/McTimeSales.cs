@@ -1052,12 +1052,12 @@ namespace com.dallezo.jmafkit.marketcenter {
 
 	private void RequestCIDMapping() {
 		if (mySession.Connected) {
-			((MappingSession)mySession).GetMappingProviderFor(MappingProvider_MappingType.CID).AddMappingListener(this);
+			((MappingSession)mySession).GetMappingProviderFor(MappingSession_Fields.CID_MAPPING).AddMappingListener(this);
 		}
 	}
 
 	private void RemoveMappingListener() {
-		((MappingSession)mySession).GetMappingProviderFor(MappingProvider_MappingType.CID).RemoveMappingListener(this);
+		((MappingSession)mySession).GetMappingProviderFor(MappingSession_Fields.CID_MAPPING).RemoveMappingListener(this);
 	}
 
 	/**

@@ -415,7 +415,7 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary
 
 			fldIntId = maybeRedefinedInternalName + ((desc.AggregationType == FlexEnum.AggregationType.OHLA) ? "_average" : "_close");
 			string ohlcDesc = displayName + ((desc.AggregationType == FlexEnum.AggregationType.OHLA) ? " Average" : " Close");
-			SpecialChildTimeSeriesField.EType componentType = (desc.AggregationType == FlexEnum.AggregationType.OHLA) ? SpecialChildTimeSeriesField.EType.M_AVG : SpecialChildTimeSeriesField.EType.M_CLOSE;
+			SpecialChildTimeSeriesField.EType componentType = (desc.AggregationType == FlexEnum.AggregationType.OHLA) ? SpecialChildTimeSeriesField.EType.M_AVERAGE : SpecialChildTimeSeriesField.EType.M_CLOSE;
 			SpecialChildTimeSeriesField ra = new SpecialChildTimeSeriesField(ohlcDesc, type, ORDINAL++, true, af, fldIntId, componentType);
 			result.fields.Add(ra);
 			result.aggType.Add(desc.AggregationType);

@@ -325,7 +325,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator
 
             switch (evt.EventType)
             {
-                case ICQDatasetPushNotifier_PushNotificationEventType.newDatasetsReceived:
+                case ICQDatasetPushNotifier_EventType.newDatasetsReceived:
                     NewDatasetsReceived(((NewDatasetsReceivedEvent)evt).CqDictionary);
                     break;
             }

@@ -107,7 +107,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                 // The request is only sent once the record is ACTIVE and has either a category or
                 // a true EXPIRED flag. A null EXPIRED counts as false. Otherwise the request waits
                 // for OnFieldsChanged.
-                if (mySnapshotRecord.Status == (int)Statics.StatusConstants.ACTIVE && ((mySnapshotRecord.ReadField(StandardActiveFields.CATEGORY) != null) || ((bool?)expired).GetValueOrDefault()))
+                if (mySnapshotRecord.Status == StatusListener_Fields.OK && ((mySnapshotRecord.ReadField(StandardActiveFields.CATEGORY) != null) || ((bool?)expired).GetValueOrDefault()))
                 {
                     //if record already active when request added, make the request NOW
                     RequestRecordDatasets();
@@ -177,7 +177,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                 if (source != mySnapshotRecord) return;
 
                 // Losing the snapshot record ends the request without delivering a value.
-                if (newStatus == (int)Statics.StatusConstants.LOST)
+                if (newStatus == StatusListener_Fields.DISCONNECTED)
                 {
                     //if connection is lost indicate we are done with this provider
                     MarkDone();

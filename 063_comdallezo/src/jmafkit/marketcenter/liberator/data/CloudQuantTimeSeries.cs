@@ -877,7 +877,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                 NotifyTimeSeriesObserversOnTimeLineChange();
                 Ok();
             }
-            else if (evt.EventType == ICQRecordDataLoader_EventType.errorData)
+            else if (evt.EventType == ICQRecordDataLoader_EventType.errorDataEvent)
             {
                 var errorEvent = (ErrorDataEvent)evt;
                 if (sLogger.DebugEnabled)

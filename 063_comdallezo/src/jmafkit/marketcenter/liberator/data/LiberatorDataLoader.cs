@@ -1124,7 +1124,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                 else if (field.IsSpecialChildField)
                 {
                     SpecialChildTimeSeriesField scts = (SpecialChildTimeSeriesField)field;
-                    if (scts.ChildType == SpecialChildTimeSeriesField.EType.M_FIRST)
+                    if (scts.ChildType == SpecialChildTimeSeriesField.EType.M_OPEN)
                     {
                         StoreValueFor(scts, recData, $"{prefixed}_first", queryId, barData);
                     }
