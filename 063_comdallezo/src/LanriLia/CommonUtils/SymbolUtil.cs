@@ -4,7 +4,7 @@ using com.dallezo.jmafkit.marketcenter;
 
 namespace LanriLia.CommonUtils {
 
-    public class SymbolUtil {
+    public static class SymbolUtil {
         /// <summary>
         /// The pattern is unanchored, so a match anywhere in the text is enough, for example a
         /// suffix such as "-IUS".
@@ -18,7 +18,7 @@ namespace LanriLia.CommonUtils {
         private static string ignoredFuturePattern = @"[A-Za-z0-9\.]{1,} {1,}(SW|SR|GY|D)(([1-4][0-9]{1,2})|([0-9]{1,4}\!))(-[A-Za-z]{1,})?";
         
         private static readonly string idirPattern = "((\\w+\\.{0,1}\\w+\\s{0,1}[\\!\\w]+|\\w+)|(\\w+\\.\\w+))\\-(IDIR)";
-        public static bool IsS2FSymbol(String symbol){
+        public static bool IsS2FSymbol(this String symbol){
             if(symbol == null){
                 return false;
             }
@@ -32,7 +32,7 @@ namespace LanriLia.CommonUtils {
          /// A monthly S2F future must pass the S2F check and must also match the period pattern.
          /// The two regexes are tested against different casings.
          /// </summary>
-         public static bool IsS2FMonthlyFuture(String symbol) {
+         public static bool IsS2FMonthlyFuture(this String symbol) {
                 if(!IsS2FSymbol(symbol)) return false;
 
                 return Regex.IsMatch(symbol, monthlyFuturePattern);

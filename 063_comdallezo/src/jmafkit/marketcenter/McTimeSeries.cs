@@ -220,23 +220,23 @@ namespace com.dallezo.jmafkit.marketcenter {
             // Neither myUnadjustedSymbol nor myEODBidAskSymbol has been assigned by the time this
             // code runs. Each is set by tryFromHybridSymbol above only when its prefix is present.
             if (myUnadjustedSymbol != null /* we want to used the unadjusted version; this is unadjusted version's time series */) {
-                myGetUnadjusted = (symbolCategory == SymbolFundamentalsProvider.CATEGORY_STOCK);
+                myGetUnadjusted = (symbolCategory == StandardActiveFields.CATEGORY_STOCK);
             } else {
                 // Both flags are only true for daily-or-larger aggregations.
-                IsDWMStock = (symbolCategory == SymbolFundamentalsProvider.CATEGORY_STOCK) && Aggregation.IsDailyAndLarger(myAggregation);
-                IsDWMStkFutOrOpt = Aggregation.IsDailyAndLarger(myAggregation) && (symbolCategory == SymbolFundamentalsProvider.CATEGORY_STOCK || symbolCategory == SymbolFundamentalsProvider.CATEGORY_FUTURE || symbolCategory == SymbolFundamentalsProvider.CATEGORY_FUTUREOPTION || symbolCategory == SymbolFundamentalsProvider.CATEGORY_INDEX);
+                IsDWMStock = (symbolCategory == StandardActiveFields.CATEGORY_STOCK) && Aggregation.IsDailyAndLarger(myAggregation);
+                IsDWMStkFutOrOpt = Aggregation.IsDailyAndLarger(myAggregation) && (symbolCategory == StandardActiveFields.CATEGORY_STOCK || symbolCategory == StandardActiveFields.CATEGORY_FUTURE || symbolCategory == StandardActiveFields.CATEGORY_FUTUREOPTION || symbolCategory == StandardActiveFields.CATEGORY_INDICE);
                 // 20, 34, 37 and 38 are category codes used here without names, next to
                 // CATEGORY_STOCK.
-                IsFactSetCapable = symbolCategory == SymbolFundamentalsProvider.CATEGORY_STOCK || symbolCategory == 20 || symbolCategory == 34 || symbolCategory == 37 || symbolCategory == 38;
+                IsFactSetCapable = symbolCategory == StandardActiveFields.CATEGORY_STOCK || symbolCategory == 20 || symbolCategory == 34 || symbolCategory == 37 || symbolCategory == 38;
             }
 
             // When both branches below set the DWM flags, the second assignment simply repeats the
             // same values.
             if (myEODBidAskSymbol != null /* we want EOD Bid Ask: this is EOD Bid Ask symbol's time series should meet this cond*/) {
-                myGetEODBidAsk = (symbolCategory == SymbolFundamentalsProvider.CATEGORY_STOCK || symbolCategory == SymbolFundamentalsProvider.CATEGORY_FUTURE || symbolCategory == SymbolFundamentalsProvider.CATEGORY_FUTUREOPTION || symbolCategory == SymbolFundamentalsProvider.CATEGORY_INDEX);
+                myGetEODBidAsk = (symbolCategory == StandardActiveFields.CATEGORY_STOCK || symbolCategory == StandardActiveFields.CATEGORY_FUTURE || symbolCategory == StandardActiveFields.CATEGORY_FUTUREOPTION || symbolCategory == StandardActiveFields.CATEGORY_INDICE);
             } else {
-                IsDWMStock = (symbolCategory == SymbolFundamentalsProvider.CATEGORY_STOCK) && Aggregation.IsDailyAndLarger(myAggregation);
-                IsDWMStkFutOrOpt = Aggregation.IsDailyAndLarger(myAggregation) && (symbolCategory == SymbolFundamentalsProvider.CATEGORY_STOCK || symbolCategory == SymbolFundamentalsProvider.CATEGORY_FUTURE || symbolCategory == SymbolFundamentalsProvider.CATEGORY_FUTUREOPTION || symbolCategory == SymbolFundamentalsProvider.CATEGORY_INDEX);
+                IsDWMStock = (symbolCategory == StandardActiveFields.CATEGORY_STOCK) && Aggregation.IsDailyAndLarger(myAggregation);
+                IsDWMStkFutOrOpt = Aggregation.IsDailyAndLarger(myAggregation) && (symbolCategory == StandardActiveFields.CATEGORY_STOCK || symbolCategory == StandardActiveFields.CATEGORY_FUTURE || symbolCategory == StandardActiveFields.CATEGORY_FUTUREOPTION || symbolCategory == StandardActiveFields.CATEGORY_INDICE);
             }
 
             if (myAggregation == Aggregation.DAILY) {
