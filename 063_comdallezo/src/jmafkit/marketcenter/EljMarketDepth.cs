@@ -366,11 +366,11 @@ namespace com.dallezo.jmafkit.marketcenter
 					if (activeRecord != null)
 					{
 						lastTimeFieldValue = (DateTime)activeRecord.ReadField(StandardActiveFields.LAST_TIME);
-						lastFieldValue = activeRecord.ReadDoubleField((bonds ? (DataField)StandardActiveFields.FORMT : StandardActiveFields.LAST));
+						lastFieldValue = activeRecord.ReadDoubleField((bonds ? (ActiveField)StandardActiveFields.FORMT : StandardActiveFields.LAST));
 						tradeSizeFieldValue = activeRecord.ReadIntField(StandardActiveFields.TRADE_SIZE);
 					}
 					string lastTimeValue = outerInstance.symbolRecord.Format(StandardActiveFields.LAST_TIME);
-					string lastValue = outerInstance.symbolRecord.Format((bonds ? (DataField)StandardActiveFields.FORMT : StandardActiveFields.LAST));
+					string lastValue = outerInstance.symbolRecord.Format((bonds ? (ActiveField)StandardActiveFields.FORMT : StandardActiveFields.LAST));
 					string tradeSizeValue = outerInstance.symbolRecord.Format(StandardActiveFields.TRADE_SIZE);
 					foreach (MarketDepthListener l in outerInstance.myMarketDepthListeners)
 					{

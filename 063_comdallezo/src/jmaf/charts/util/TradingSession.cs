@@ -68,6 +68,13 @@ namespace com.dallezo.jmaf.charts.util
 			mySessionLength = (startingMinute < endingMinute) ? (endingMinute - startingMinute) : (endingMinute - startingMinute + minutesInADay);
 		}
 
+		/// <summary>Day maps for the day-map constructor.</summary>
+		public static class TradeType
+		{
+			/// <summary>Every day of the week.</summary>
+			public const int ALL = 0x7F;
+		}
+
 		public int SessionDayMap => mySessionDayMap;
 
 		public int StartingMinute => myStartingMinute;

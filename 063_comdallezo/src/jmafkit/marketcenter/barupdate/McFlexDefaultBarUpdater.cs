@@ -41,7 +41,7 @@ namespace com.dallezo.jmafkit.marketcenter.barupdate
         public virtual bool Update(TimeSeriesField tickField, DateTime lastUpdateTime, bool newTickUpdate, GenericBarData newBar)
         {
             ActiveRecord record = mySupplier.ActiveRecord;
-            ActiveSymbol symbol = mySupplier.Symbol;
+            string symbol = mySupplier.Symbol;
             Aggregation aggregation = mySupplier.Aggregation;
             int intra = mySupplier.Intraday;
             TimeSeriesField timeRefField = mySupplier.TimeSeriesReferenceField;
