@@ -635,7 +635,7 @@ namespace CU.ShMem
 
         private void addToActionQueue(NodeMsg msg)
         {
-            ICallback cb = new TCallback1<NodeMsg>(dispatch, msg);
+            ICallback cb = new TCallback1<NodeMsg>(new TCallback1<NodeMsg>.DCallback(dispatch), msg);
             myActionQueue.Add(cb);
         }
 

@@ -216,6 +216,31 @@ namespace CU.ShMem
          }
       }
 
+      unsafe void createNew(NodeInfo* nodeInfo, bool useWaitHandle)
+      {
+         myInfo = &nodeInfo->WaitHandleInfo;
+         myInfo->Init(useWaitHandle);
+         if (useWaitHandle)
+         {
+            myWaitHandle = createNewEvent(nodeInfo->ID);
+            if (myWaitHandle == null)
+               myInfo = null;
+         }
+      }
+      unsafe void openExisting(ushort nodeID)
+      {
+         NodeInfo* nodeInfo = GlobalStore.FindNodeExt(nodeID);
+         if (nodeInfo == null)
+            return;
+         myInfo = &nodeInfo->WaitHandleInfo;
+         if (myInfo->UseWaitHandle)
+         {
+            myWaitHandle = openExistingEvent(nodeID);
+            if (myWaitHandle == null)
+               myInfo = null;
+         }
+      }
+
       unsafe void deinitEvent()
       {
          if (myWaitHandle != null)

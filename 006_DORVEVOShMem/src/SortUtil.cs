@@ -626,6 +626,36 @@ namespace CU.ShMem
             SortUtil.IndexOfGE(ptr, ptr + count, value, UnmanagedComparer<int>.Compare);
         }
                 
+        // Sorted input 1 3 5 7 with values below, inside, between and above it.
+        static unsafe void verifyIndexOfLE() {
+            int* ptr = stackalloc int[] { 1, 3, 5, 7 };
+            verifyIndexOfLE(ptr, 4, 0, -1);
+            verifyIndexOfLE(ptr, 4, 4, 1);
+            verifyIndexOfLE(ptr, 4, 7, 3);
+            verifyIndexOfLE(ptr, 4, 9, 3);
+        }
+
+        static unsafe void verifyIndexOfEQ() {
+            int* ptr = stackalloc int[] { 1, 3, 5, 7 };
+            verifyIndexOfEQ(ptr, 4, 0, -1);
+            verifyIndexOfEQ(ptr, 4, 5, 2);
+            verifyIndexOfEQ(ptr, 4, 6, -1);
+        }
+
+        static unsafe void verifyIndexOfGE() {
+            int* ptr = stackalloc int[] { 1, 3, 5, 7 };
+            verifyIndexOfGE(ptr, 4, 0, 0);
+            verifyIndexOfGE(ptr, 4, 4, 2);
+            verifyIndexOfGE(ptr, 4, 9, -1);
+        }
+
+        static unsafe void testSort() {
+            int* ptr = stackalloc int[] { 5, 1, 4, 1, 9, 2, 6, 3 };
+            SortUtil.Sort(ptr, 8, UnmanagedComparer<int>.Compare);
+            if (!SortUtil.IsSorted(ptr, 8, UnmanagedComparer<int>.Compare))
+                CU.Core.DebugUtil.Failed("SortUtil.Sort left the items unsorted");
+        }
+
         public static void Execute() {
             verifyIndexOfLE();
             verifyIndexOfEQ();

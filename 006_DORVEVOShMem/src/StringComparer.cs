@@ -7,9 +7,10 @@ namespace CU.ShMem
   {
   /// <summary>
   /// Case-aware string comparisons across views, managed strings and handles. Handles are read
-  /// through TStringView first.
+  /// through TStringView first. (Not named StringComparer: in one assembly that name would hide
+  /// System.StringComparer from every file that takes CU.ShMem.)
   /// </summary>
-  internal class StringComparer
+  internal class ShMemStringComparer
     {
     public static int  Compare(TStringView s1, TStringView s2, bool ignoreCase)  => s1.CompareTo               (s2, ignoreCase);
     public static bool IsEqual(TStringView s1, TStringView s2, bool ignoreCase)  => s1.IsEqual                 (s2, ignoreCase);

@@ -9,28 +9,28 @@ namespace CU.ShMem
   internal class StringComparerCI
     {
     // TStringView vs TStringView
-    public static int  Compare(TStringView s1, TStringView s2)  => StringComparer.Compare(s1, s2, true);
-    public static bool IsEqual(TStringView s1, TStringView s2)  => StringComparer.IsEqual(s1, s2, true);
+    public static int  Compare(TStringView s1, TStringView s2)  => ShMemStringComparer.Compare(s1, s2, true);
+    public static bool IsEqual(TStringView s1, TStringView s2)  => ShMemStringComparer.IsEqual(s1, s2, true);
     //
     // String vs String
-    public static int  Compare(string s1, string s2)            => StringComparer.Compare(s1, s2, true);
-    public static bool IsEqual(string s1, string s2)            => StringComparer.IsEqual(s1, s2, true);
+    public static int  Compare(string s1, string s2)            => ShMemStringComparer.Compare(s1, s2, true);
+    public static bool IsEqual(string s1, string s2)            => ShMemStringComparer.IsEqual(s1, s2, true);
     //
     // Handle vs Handle
-    public static int  Compare(FlatHandle h1, FlatHandle h2)    => StringComparer.Compare(h1, h2, true);
-    public static bool IsEqual(FlatHandle h1, FlatHandle h2)    => StringComparer.IsEqual(h1, h2, true);
+    public static int  Compare(FlatHandle h1, FlatHandle h2)    => ShMemStringComparer.Compare(h1, h2, true);
+    public static bool IsEqual(FlatHandle h1, FlatHandle h2)    => ShMemStringComparer.IsEqual(h1, h2, true);
     //
     // TStringView vs String [union]
-    public static int  Compare(TStringView s1, string s2)       => StringComparer.Compare(s1, s2, true);
-    public static bool IsEqual(TStringView s1, string s2)       => StringComparer.IsEqual(s1, s2, true);
+    public static int  Compare(TStringView s1, string s2)       => ShMemStringComparer.Compare(s1, s2, true);
+    public static bool IsEqual(TStringView s1, string s2)       => ShMemStringComparer.IsEqual(s1, s2, true);
     //
     // TStringView vs Handle [union]
-    public static int  Compare(TStringView s1, FlatHandle h2)   => StringComparer.Compare(s1, h2, true);
-    public static bool IsEqual(TStringView s1, FlatHandle h2)   => StringComparer.IsEqual(s1, h2, true);
+    public static int  Compare(TStringView s1, FlatHandle h2)   => ShMemStringComparer.Compare(s1, h2, true);
+    public static bool IsEqual(TStringView s1, FlatHandle h2)   => ShMemStringComparer.IsEqual(s1, h2, true);
     // 
     // Handle vs String [union]
-    public static int  Compare(FlatHandle h1, string s2)        => StringComparer.Compare (h1, s2,   true);
-    public static bool IsEqual(FlatHandle h1, string s2)        => StringComparer.IsEqual (h1, s2,   true);
+    public static int  Compare(FlatHandle h1, string s2)        => ShMemStringComparer.Compare (h1, s2,   true);
+    public static bool IsEqual(FlatHandle h1, string s2)        => ShMemStringComparer.IsEqual (h1, s2,   true);
     //
     public static void AddToRepository()
       {

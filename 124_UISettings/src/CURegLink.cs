@@ -24,7 +24,7 @@ namespace UI.Settings
         {
             get
             {
-                var dir = FileUtil.AppLogFolder;
+                var dir = CU.Core.FileUtil.AppLogFolder;
                 var file = "XLRegUtil.log";
                 return Path.Combine(dir, file);
             }

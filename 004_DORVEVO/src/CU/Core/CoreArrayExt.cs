@@ -151,4 +151,14 @@ public static class CoreArrayExt
   }
 
   #endregion
+
+  #region Set operations on sorted inputs
+
+  public static bool SortedUnion<T>(this ICoreArrayBuilderT<T> result, IEnumerable<ICoreArrayViewT<T>> inputs, IComparer<T> comparer = null)
+  { return CoreJoin.SortedUnion(result, inputs, comparer); }
+
+  public static bool SortedIntersection<T>(this ICoreArrayBuilderT<T> result, IEnumerable<ICoreArrayViewT<T>> inputs, IComparer<T> comparer = null)
+  { return CoreJoin.SortedIntersection(result, inputs, comparer); }
+
+  #endregion
 };

@@ -24,9 +24,9 @@ namespace CU.Core {
 		}
 		public CoreMatrixView_Convert(ICoreMatrixViewT<TSrc> src, Func<TSrc, TDst> dConvert = null) {
 			mySrc		= src;
-			// defaultConvert is defined in another part of this partial class.
 			myDConvert	= dConvert ?? defaultConvert;
 		}
+		static TDst	defaultConvert(TSrc value) { return CoreConvert.GetConverter<TDst, TSrc>().GetValue(value); }
 		#endregion // Construction
 		#region ICoreMatrixView Members
 		protected override int		getNRows() { return mySrc.NRows; }

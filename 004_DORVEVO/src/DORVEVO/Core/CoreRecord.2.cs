@@ -159,15 +159,15 @@ namespace CU.Core {
             if (index < 0 || index >= rec.Values.Count) {
                 return false;
             }
-            rec.Values.SetObjAt(index, objValue);
+            rec.SetValueAt(index, objValue);
             return true;
         }
         public static bool SetObjValue(this ICoreRecord rec, string name, object objValue) {
-            int index = rec.RecordDef.IndexOfName(name);
+            int index = rec.IndexOfName(name);
             if (index < 0) {
                 return false;
             }
-            rec.Values.SetObjAt(index, objValue);
+            rec.SetValueAt(index, objValue);
             return true;
         }
     }

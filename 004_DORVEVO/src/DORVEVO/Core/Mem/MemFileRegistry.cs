@@ -132,6 +132,16 @@ namespace CU.Core.Mem
 
         return id;
       }
+
+      public static unsafe byte GetCapacityIndexAt(SData* data, ushort fileID)
+      {
+        return (&data->CapacityIndexArray)[fileID];
+      }
+
+      public static unsafe void SetCapacityIndexAt(SData* data, ushort fileID, byte index)
+      {
+        (&data->CapacityIndexArray)[fileID] = index;
+      }
     }
 
     public static unsafe void OnCreateFile(MemFileByID file)

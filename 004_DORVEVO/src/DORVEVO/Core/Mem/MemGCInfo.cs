@@ -59,6 +59,10 @@ namespace CU.Core.Mem {
 		// ----- Queue Start Here ------
 		uint QueueBegin;
 
+		static uint* GetQueueBeginPtr(MemGCInfo* gcInfo) {
+			return &gcInfo->QueueBegin;
+		}
+
 		static MemRange GetTotalRange(MemGCInfo* gcInfo) {
 			return new MemRange(gcInfo, MemGCInfo.TotalSize);
 		}
@@ -159,6 +163,40 @@ namespace CU.Core.Mem {
 		#endregion
 
 		#region public functions
+
+		/// <summary>
+		/// Queues a block's offset for its owner to collect; a full queue counts an overrun instead.
+		/// Offsets are never 0 (blocks start after TotalSize), so 0 marks a slot not yet written.
+		/// </summary>
+		public static void GCAppend(MemGCInfo* gcInfo, uint offset) {
+			if (!CanAppendToQueue(gcInfo)) {
+				IncrementOverrunCount(gcInfo);
+				return;
+			}
+			long index = IncrementOutCounter(gcInfo) - 1;
+			var slot = (int*)(GetQueueBeginPtr(gcInfo) + (index & QueueIndexMask));
+			Volatile.Write(ref *slot, (int)offset);
+		}
+
+		/// <summary>
+		/// Hands every queued offset to cbCollect in order and returns how many were collected; stops at
+		/// a slot whose writer has not finished yet.
+		/// </summary>
+		public static int GCCollect(MemGCInfo* gcInfo, System.Action<uint> cbCollect) {
+			int count = 0;
+			var queue = GetQueueBeginPtr(gcInfo);
+			while (ReadCurrentQueueCount(gcInfo) > 0) {
+				var slot = (int*)(queue + (ReadInCounter(gcInfo) & QueueIndexMask));
+				var offset = (uint)Interlocked.Exchange(ref *slot, 0);
+				if (offset == 0) {
+					break;
+				}
+				IncrementInCounter(gcInfo);
+				cbCollect(offset);
+				++count;
+			}
+			return count;
+		}
 
 		public static void GCAppend(ushort fileID, uint offset) {
 			var gc = MemGCInfo.ResolveGCInfo(fileID);

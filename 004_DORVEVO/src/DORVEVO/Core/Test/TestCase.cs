@@ -11,7 +11,7 @@ namespace CU.Core.Test
     /// <summary>
     /// A test case holds its request text with its last and expected responses.
     /// </summary>
-    public interface ITestCaseRecord : ITestRecord, ICoreRecord {
+    public interface ITestCaseRecord : ITestRecord, ICoreRecord, INotifyPropertyChanged {
 
         string   RqStr           { get; }
         string   Description     { get; }

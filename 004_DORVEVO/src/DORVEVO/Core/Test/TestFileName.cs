@@ -290,7 +290,7 @@ namespace CU.Core.Test
     {
       StrView dst;
       StrView rightmost;
-      if (!src.SplitRightmost(out dst, out rightmost))
+      if (!src.SplitRightmost(out dst, out rightmost, '.'))
       {
         strRightmost = null;
         return false;
