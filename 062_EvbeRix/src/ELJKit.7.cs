@@ -11,8 +11,6 @@ namespace EvbeRix
     
     using com.dallezo.jmaf.session;
     using com.dallezo.jmaf.charts;
-    using com.dallezo.jmaf.messages;
-    using com.dallezo.jmaf.misc;
     
     using com.dallezo.jmafkit.marketcenter;
     using com.dallezo.jmafkit.marketcenter.flexdatadictionary;
@@ -21,16 +19,12 @@ namespace EvbeRix
     using CU;
     using CU.ShMem;
 
-    using FastJSON;
 
     using DL;
     using DORLABEX.Base;
-    using DORLABEX.Base.Record;
     using DORLABEX.Base.TimeSeries;
 
     using DORLABEX.IDAPI;
-    using DORLABEX.IDAPI.TimeSeries;
-    using DORLABEX.IDAPI.RecordSuite;
     using DORLABEX.IDAPI.Interfaces;
     
     using DalleZo.Avalanche;
@@ -44,33 +38,18 @@ namespace EvbeRix
     using DalleZo.Avalanche.TimeSeriesSuite;
 
     using DalleZo.Utility;
-    using RMFirstLevelFilter = com.dallezo.jmafkit.marketcenter.flexdatadictionary.first.RMFilter;
+    using HistoryTimeSeries = DalleZo.Avalanche.TimeSeriesSuite.HistoryTimeSeries;
 
-    using IDataSource = DORLABEX.Base.IDataSource;
-    using ITimeSeries = DalleZo.Avalanche.TimeSeriesSuite.ITimeSeries;
-    using ITimeSeriesFacet = DalleZo.Avalanche.TimeSeriesSuite.ITimeSeriesFacet;
 
-    using static com.dallezo.jmafkit.marketcenter.ESignalUtils;
-    using static com.dallezo.jmafkit.marketcenter.liberator.Constants;
-    using static com.dallezo.jmafkit.marketcenter.liberator.utils.LiberatorUtil;
-    using static com.dallezo.jmafkit.marketcenter.liberator.FormChecker;
-    using static com.dallezo.jmafkit.marketcenter.liberator.indices.IndicesConstants;
 
-    using static CU.Constants;
-    using static DalleZo.Avalanche.Common;
     using static DalleZo.Avalanche.RecordSuite.StandardRecordFields;
     using static DalleZo.Avalanche.TimeSeriesSuite.AggregationType;
     using static DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
-    using static DalleZo.Avalanche.IDAPIDataSource;
     
     using static CommonUtility.JavaPropertiesExtensions;
     using CQRuleCodes = System.Collections.Generic.Dictionary<int, string>;
     
-    using static EvbeRix.ESignalExpressionHelper;
-    using static EvbeRix.RecordFieldMapping;
     using LiberatorWrapper = com.dallezo.jmafkit.marketcenter.liberator.LiberatorService;
-    using dateTimeMS = DalleZo.Avalanche.DateTimeMS;
-    using FlexFields = com.dallezo.jmafkit.marketcenter.flexdatadictionary.FlexFields;
 
     using 
     System.ComponentModel;
@@ -420,6 +399,31 @@ namespace EvbeRix
         /// </value>
         public bool ThrottleTimeSeriesUpdates { get { return false; } set { } }
 
+        private Dictionary<string, com.dallezo.jmaf.symbolinfo.SymbolInfoProvider> mySymbolInfos = new Dictionary<string, com.dallezo.jmaf.symbolinfo.SymbolInfoProvider>();
+
+        /// <summary>
+        /// The symbol's nSession-th trading session from the server's symbol info. The first call for a symbol
+        /// requests that info and keeps it; until it has arrived, or for a session the symbol does not have,
+        /// all four times are zero.
+        /// </summary>
+        public SessionTimes GetSessionTimes(SymbolName symbol, int nSession)
+        {
+            if (mySession == null)
+                return new SessionTimes(0, 0, 0, 0);
+            string key = symbol.Decoded.Trim().ToUpperInvariant();
+            com.dallezo.jmaf.symbolinfo.SymbolInfoProvider info;
+            if (!mySymbolInfos.TryGetValue(key, out info))
+            {
+                info = mySession.GetSymbolInfoFor(key);
+                mySymbolInfos.Add(key, info);
+            }
+            if (!info.SymbolInfoValid || nSession < 0 || nSession >= info.SessionCount)
+                return new SessionTimes(0, 0, 0, 0);
+            var session = info.GetTradingSession(nSession);
+            int end = (session.StartingMinute + session.LengthInMinutes) % com.dallezo.jmaf.charts.util.TradingSession.minutesInADay;
+            return new SessionTimes(session.StartingMinute / 60, session.StartingMinute % 60, end / 60, end % 60);
+        }
+
         /// <summary>
         /// The number of updates per second a given hts may display. Always 1; setting it has no effect.
         /// </summary>
@@ -508,7 +512,7 @@ namespace EvbeRix
         {
             if (myUnitManager == null)
             {
-                myUnitManager = new ELJUnitManager(this);
+                myUnitManager = new MELVORIXUnitManager(this);
             }
             return myUnitManager;
         }

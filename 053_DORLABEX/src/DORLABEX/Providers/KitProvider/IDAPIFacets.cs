@@ -7,13 +7,10 @@ using DalleZo.Avalanche.Charts;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.TimeSeriesSuite;
-using DORLABEX.ConnectionManager.Factory;
 using DORLABEX.ConnectionManager.Factory.Common;
 using DORLABEX.ConnectionManager.Factory.IDAPI;
 using DORLABEX.IDAPI.Interfaces;
 using DORLABEX.Recognition.Data;
-using DORLABEX.Recognition.Presenter;
-using DORLABEX.Recognition.TimeSeries.DefaultFieldPresenters;
 
 namespace DORLABEX.Providers.KitProvider
 {
@@ -269,5 +266,12 @@ namespace DORLABEX.Providers.KitProvider
 		public event Action FieldsChanged;
 
 		#endregion
+
+		// Like the recognition facets, these time series queries are not served by this kit.
+		public string GetAdditionalFieldsForSymbol(string symbol, string exchange) => throw new NotImplementedException();
+		public ServerDataRange GetDataRangeFor(SymbolName symbol, Aggregation ag) => throw new NotImplementedException();
+		public string GetMultiTimeRefList() => throw new NotImplementedException();
+		public SessionTimes GetSessionTimes(SymbolName symbol, int nSession) => throw new NotImplementedException();
+		public string GetTickFieldsForSymbol(string symbol, string exchange) => throw new NotImplementedException();
 	}
 }
