@@ -46,6 +46,11 @@ public class Branding
     private const string CompanyOneDriveFolderName = "OneDrive - Fabrikam Corp";
     private const string AutomatedTestCasesFolderName = "Automated Test Cases";
 
+    /// <summary>
+    /// Folder name (not a path) of the FSXL add-in under Company.
+    /// </summary>
+    public const string FSXL = "FSXL";
+
     private static string Combine(params string[] paths) { return Path.Combine(paths); }
 
     static readonly string UserProfile = System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile);

@@ -1,16 +1,17 @@
 namespace CU.Core.Misc
 {
     /// <summary>
-    /// Members after EECNone are numbered 1 to 4 in order, so reordering changes their values.
+    /// Members after EECNone are numbered 1 to 5 in order, so reordering changes their values.
     /// </summary>
     public enum EExternalCommand
     {
         EECNone = 0,
 
         EECFocusLauncher,
-        EECStartAutoUpdate,
-        EECAutoUpdateSettingsChanged,
-        EECBlackScholesSettingsChanged
+        AutoUpdateStartManually,
+        AutoUpdateSettingsChanged,
+        ClearIV,
+        AutoUpdateCheckForUpdates
 
     } // end of enum EExternalCommand
 
