@@ -1,0 +1,89 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using CU.Core;
+using CU.Logger;
+using CU.RegUtil;
+using Xunit;
+
+namespace BackEnd.Tests.CUReg
+{
+    /// <summary>CUReg's jobs, run through its command line as Program.Main runs them.</summary>
+    public class TRegCmdLineTests
+    {
+        static bool Run(out string log, params string[] args)
+        {
+            var sw = new StringWriter();
+            var listener = new TextWriterTraceListener(sw);
+            Trace.Listeners.Add(listener);
+            try { return new TRegCmdLine().Execute("CUReg", args); }
+            finally { Trace.Listeners.Remove(listener); listener.Flush(); log = sw.ToString(); }
+        }
+
+        [Fact]
+        public void HiveSwitchSetsCmdLineHive()
+        {
+            Assert.True(Run(out _, "/LM", "TR"));
+            Assert.True(TRegUnit.CmdLineHive.IsLM);
+            Assert.True(Run(out _, "TR"));
+            Assert.True(TRegUnit.CmdLineHive.IsCU && !TRegUnit.CmdLineHive.IsLM);
+        }
+
+        [Fact]
+        public void RegisterAndClearSharedWebIceRtdServer()
+        {
+            var target = new TRegTarget_SharedWebIceRtdServer();
+            Run(out var log, "RSW");
+            Assert.Contains("SharedWebIceRtdServer => Registered", log);
+            Assert.True(target.IsRegistered());
+            Run(out log, "CSW");
+            Assert.Contains("SharedWebIceRtdServer => Cleared", log);
+            Assert.False(target.IsRegistered());
+        }
+
+        [Fact]
+        public void DiagnosticsVerbWritesLogFile()
+        {
+            var logPath = Path.Combine(Path.GetTempPath(), "CURegTest-" + Guid.NewGuid() + ".log");
+            int before = Trace.Listeners.Count;
+            ProcLogger.InitFileListener(logPath);
+            var listener = Trace.Listeners[before];
+            try { new TRegCmdLine().Execute("CUReg", new[] { "LT" }); }
+            finally { Trace.Listeners.Remove(listener); listener.Close(); }
+            var text = File.ReadAllText(logPath);
+            File.Delete(logPath);
+            Assert.Contains("Target Info", text);
+            Assert.Contains("ProgID: ICE.XL", text);
+        }
+
+        [Fact]
+        public void GlobalStoreTestInitializesStore()
+        {
+            Assert.True(Run(out var log, "GST"));
+            Assert.Contains("Success initializing global store", log);
+        }
+
+        [Fact]
+        public void ExtractAndRemoveTestExecutables()
+        {
+            var dir = AppDomain.CurrentDomain.BaseDirectory;
+            var src = Path.GetTempFileName();
+            File.WriteAllText(src, "test executable");
+            try
+            {
+                foreach (var name in new[] { "CalnoMex", "CalnoMexC" })
+                    Assert.True(CoreCompress.EncodedCompressFile(src, Path.Combine(dir, name + ".enc")));
+                Assert.True(Run(out _, "TE"));
+                Assert.Equal("test executable", File.ReadAllText(Path.Combine(dir, "CalnoMexC.exe")));
+                Assert.True(Run(out _, "TR"));
+                Assert.False(File.Exists(Path.Combine(dir, "CalnoMex.exe")));
+            }
+            finally
+            {
+                File.Delete(src);
+                foreach (var name in new[] { "CalnoMex.enc", "CalnoMexC.enc", "CalnoMex.exe", "CalnoMexC.exe" })
+                    File.Delete(Path.Combine(dir, name));
+            }
+        }
+    }
+}
