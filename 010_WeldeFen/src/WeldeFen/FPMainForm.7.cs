@@ -67,15 +67,16 @@ namespace WeldeFen
                 case EExternalCommand.EECFocusLauncher:
                     startOrFocusLauncher();
                     break;
-                case EExternalCommand.EECStartAutoUpdate:
+                case EExternalCommand.AutoUpdateStartManually:
+                case EExternalCommand.AutoUpdateCheckForUpdates:
                     if (_autoUpdateEnabled)
                         AutoUpgradeManager.Instance.StartUpdate();
                     break;
-                case EExternalCommand.EECAutoUpdateSettingsChanged:
+                case EExternalCommand.AutoUpdateSettingsChanged:
                     if (_autoUpdateEnabled)
                         AutoUpgradeManager.Instance.SettingsChanged();
                     break;
-                case EExternalCommand.EECBlackScholesSettingsChanged:
+                case EExternalCommand.ClearIV:
                     BSSettingsChanged();
                     break;
             }
