@@ -8,6 +8,16 @@ namespace CU.ShMem
         External,
         Leftmost,
         Union,
-        Intersection
+        Intersection,
+        /// <summary>Keys are left as they are.</summary>
+        None,
+
+        // The same modes under the names the reply builders use.
+        Base = Leftmost,
+        Any = Union,
+        Outer = Union,
+        All = Intersection,
+        Inner = Intersection,
+        FirstInter = Intersection
     }
 }

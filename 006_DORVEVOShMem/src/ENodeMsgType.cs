@@ -26,6 +26,7 @@ namespace CU.ShMem
         RemoteReleaseRq = 17,
         RefreshXLWorkbookRq = 18,
         RefreshXLWorksheetRq = 19,
-        RefreshXLSelectionRq = 20
+        RefreshXLSelectionRq = 20,
+        Callback = 21
     }
 }

@@ -9,6 +9,7 @@ namespace CU.ShMem
         Starting,
         Running,
         Stopping,
-        Error
+        Error,
+        Uninitialized
     }
 }

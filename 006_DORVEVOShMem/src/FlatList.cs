@@ -83,6 +83,12 @@ namespace CU.ShMem {
 		public TItemView  GetViewAt(uint index)    => ourItem.ConstructView(GetHandleAt(index));
 
 		public TFlatListReader<TItem, TItemView> GetReader() => new TFlatListReader<TItem, TItemView>(myView.FlatHandle);
+
+		/// <summary>The item views in order.</summary>
+		public System.Collections.Generic.IEnumerable<TItemView> AsEnumerable() {
+			for (uint i = 0; i < Count; i++)
+				yield return GetViewAt(i);
+		}
 	}
 
 	/// <summary>

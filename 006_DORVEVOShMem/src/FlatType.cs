@@ -35,6 +35,17 @@ namespace CU.ShMem {
         /// Does not describe a null-valued array
         /// </summary>
         public static readonly FlatType None = 0;
+        // Storage IDs of the predefined types, for switches on FlatType.StorageID.
+        public const byte StorageID_Bool = FlatStorageID.Bool;
+        public const byte StorageID_Byte = FlatStorageID.Byte;
+        public const byte StorageID_Short = FlatStorageID.Short;
+        public const byte StorageID_Int = FlatStorageID.Int;
+        public const byte StorageID_Long = FlatStorageID.Long;
+        public const byte StorageID_Date = FlatStorageID.Date;
+        public const byte StorageID_DateTime = FlatStorageID.DateTime;
+        public const byte StorageID_Double = FlatStorageID.Double;
+        public const byte StorageID_String = FlatStorageID.String;
+        public const byte StorageID_Error = FlatStorageID.Error;
         /// <summary>
         /// Every predefined constant such as Long = 5 goes through this conversion. The number is
         /// split like any other ID, so those constants carry user-id 0.

@@ -272,6 +272,11 @@ namespace CU.ShMem
             return NodeSvcUtil.WaitForReply(this, toutMs);
         }
 
+        public bool WaitForReply(int toutMs)
+        {
+            return NodeSvcUtil.WaitForReply(this, toutMs);
+        }
+
         // Common
         private bool initSvc()
         {

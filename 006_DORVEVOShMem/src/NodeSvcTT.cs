@@ -97,6 +97,7 @@ namespace CU.ShMem
         public event Action<TThis> OnReleasing;
 
         public NodeSvc InnerNodeSvc          => myNodeSvc;
+        public bool WaitForReply_TotalTimeOut(int toutMs) => NodeSvcUtil.WaitForReply_TotalTimeOut(myNodeSvc, toutMs);
 
         public uint    ID                    => myNodeSvc.ID;
         public bool    IsInitialized         => myNodeSvc.IsInitialized;

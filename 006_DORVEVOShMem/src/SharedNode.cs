@@ -16,6 +16,8 @@ public class SharedNode {
 
     public Node Node { get; private set; }
 
+    public bool IsNull => Node == null;
+
     public void Set(Node node) {
         if (Node == node) { return; }
         Node = node;

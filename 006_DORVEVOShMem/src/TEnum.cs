@@ -26,6 +26,7 @@ namespace CU.ShMem
 		public bool NotNull => myView.NotNull;
 
 		public T Value => (T)Enum.ToObject(typeof(T), myView.Value);
+		public T? NullableValue => IsNull ? (T?)null : Value;
 
 		public override string ToString() => IsNull ? null : Value.ToString();
 	}
@@ -50,6 +51,31 @@ namespace CU.ShMem
 		{
 			get { return GetView().Value; }
 			set { Set(value); }
+		}
+
+		public T Get() => Value;
+
+		/// <summary>
+		/// Null when no value is held; setting null releases the value.
+		/// </summary>
+		public T? NullableValue
+		{
+			get { return IsNull ? (T?)null : Value; }
+			set
+			{
+				if (value.HasValue)
+					Set(value.Value);
+				else
+					Clear();
+			}
+		}
+
+		public void Clear()
+		{
+			if (IsNull)
+				return;
+			Release();
+			OnChanged();
 		}
 
 		public bool Set(T value)

@@ -27,6 +27,8 @@ namespace CU.ShMem
 		public bool NotNull => myPtr.NotNull;
 
 		public T Value => TScalar<T>.Get(myPtr);
+		/// <summary>Null when no value (or a value of another type) is held.</summary>
+		public T? NullableValue => TScalar<T>.GetNullable(myPtr);
 
 		public override string ToString() => TScalar<T>.GetString(myPtr);
 	}
@@ -59,6 +61,23 @@ namespace CU.ShMem
 		}
 
 		public T Get() => Value;
+
+		/// <summary>
+		/// Null when no value is held; setting null releases the value.
+		/// </summary>
+		public T? NullableValue
+		{
+			get { return GetNullable(Ptr); }
+			set
+			{
+				if (value.HasValue)
+					Value = value.Value;
+				else if (NotNull) {
+					Release();
+					OnChanged();
+				}
+			}
+		}
 
 		public bool Set(T value)
 		{

@@ -122,6 +122,24 @@ namespace CU.ShMem
 			return true;
 		}
 
+		/// <summary>
+		/// Takes the items as they come, already in order and equal items kept (a forced key set);
+		/// count limits how many are taken (-1: all).
+		/// </summary>
+		public bool Force(System.Collections.Generic.IEnumerable<TItem> items, int count = -1)
+		{
+			RemoveAll();
+			if (count > 0 && !Reserve((uint)count))
+				return false;
+			foreach (var item in items) {
+				if (count-- == 0)
+					break;
+				if (!Append(item))
+					return false;
+			}
+			return true;
+		}
+
 		public bool Set(TSortedArrayView<TItem, TItemView, TXItem> other)
 		{
 			RemoveAll();

@@ -151,6 +151,8 @@ namespace CU.ShMem
 			return myInner.GetXAt(index);
 		}
 
+		public List<string> GetStringList() => GetView().GetStringList();
+
 		/// <summary>
 		/// Writes one list item per entry, and ai carries the item counter between calls.
 		/// </summary>

@@ -21,6 +21,7 @@ namespace CU.ShMem
 
         // IImplicitTypeConvertable
         public static implicit operator ushort(TSvcType svcType) => svcType.ID;
+        public static implicit operator TSvcType(ushort id) => new TSvcType(id);
 
         // Init
         public TSvcType(byte categoryID, byte serviceID)

@@ -91,6 +91,9 @@ namespace CU.ShMem
     public string GetErrorString() => myPtr.GetErrorString();
     public Error GetError() => myPtr.GetError();
     public TVarArrayView GetVarArrayView() => myPtr.GetVarArrayView();
+    /// <summary>The strings of a string array block; null for any other block.</summary>
+    public string[] GetStringArray() => myPtr.IsStringArray ? new TStringArrayView(myPtr).GetStringArray() : null;
+    public System.Collections.Generic.List<string> GetStringList() => myPtr.IsStringArray ? new TStringArrayView(myPtr).GetStringList() : null;
 
     /// <summary>
     /// The scalar when the block holds a T, else defaultValue.

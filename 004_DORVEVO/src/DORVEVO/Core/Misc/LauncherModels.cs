@@ -32,6 +32,17 @@ namespace CU.Core.Misc
     {
         public static ConnectionInfo CurrentConnectionInfo;
 
+        /// <summary>
+        /// RefDataIcon values as the ribbon draws them: 0 the plain icon, 1 the yellow warning;
+        /// any other value (Green) also gives the plain icon.
+        /// </summary>
+        public static class IconType
+        {
+            public const int Grey = 0;
+            public const int Yellow = 1;
+            public const int Green = 3;
+        }
+
         public static event Action ConnectionInfoChanged;
 
         public string Username { get; set; }
