@@ -49,7 +49,7 @@ namespace XL.Rtd
 
             Enums.EAggregation eAgg = Enums.EAggregationEnum.Decode(agg);
             // An aggregation that parses but has no EAggregation equivalent is rejected here.
-            if( eAgg == Enums.EAggregation.Undefined) {
+            if( eAgg == Enums.EAggregation.Unknown) {
                 return SetError( "Error decoding aggregation (CUAggregation => EAggregation)");
             }
                 

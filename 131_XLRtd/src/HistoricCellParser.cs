@@ -52,7 +52,7 @@ namespace XL.Rtd
         static bool parseAggregation(string sAgg, out EAggregation agg, out EFill fill, out int iMinutes, out int iIntervalCount,
             out string sTimeOfDayRange, out string sDayFilter, out string sMonthFilter)
         {
-            fill = EFill.UNDEFINED;
+            fill = EFill.None;
             iMinutes=iIntervalCount = 0;
             sTimeOfDayRange = null;
             sDayFilter = null;
@@ -76,10 +76,10 @@ namespace XL.Rtd
             { 
                 switch(agg)
                 {
-                    case EAggregation.MINUTE:
+                    case EAggregation.Minute:
                         iIntervalCount = iMinutes;
                         break;
-                    case EAggregation.HOUR:
+                    case EAggregation.Hour:
                         iIntervalCount = iMinutes / (int)EAggregationUtil.MinutesInHour;
                         break;
                     default:
@@ -151,9 +151,9 @@ namespace XL.Rtd
             // "Missing time".
             EDPTimeType timeType;
             if (!string.IsNullOrEmpty(date))
-                timeType = EDPTimeType.DATE;
+                timeType = EDPTimeType.DateTime;
             else if (!string.IsNullOrEmpty(index))
-                timeType = EDPTimeType.INDEX;
+                timeType = EDPTimeType.Index;
             else
                 return SetError("Missing time");
 
@@ -194,7 +194,7 @@ namespace XL.Rtd
 
             // Only a date request for a plain field that is not a snapshot becomes a time series.
             // Everything else becomes a data point request.
-            if (timeType == EDPTimeType.DATE && !isIntradayBidAsk && !hasFieldPriceIndex && !isSnapshot)
+            if (timeType == EDPTimeType.DateTime && !isIntradayBidAsk && !hasFieldPriceIndex && !isSnapshot)
             {
                 XLTimeSeriesCellParams rq = new XLTimeSeriesCellParams();
 
@@ -234,13 +234,13 @@ namespace XL.Rtd
                 if (iMinutes > 0)
                     rq.Minutes.Value = iMinutes;
 
-                if (timeType == EDPTimeType.DATE)
+                if (timeType == EDPTimeType.DateTime)
                 {
                     var dtParsed = SafeParseDateTime(date);
                     DateTime dtLocal = EAggregationUtil.IsIntraday(agg) ? dtParsed.ToUniversalTime() : dtParsed;
                     rq.Time.Value = dtLocal;
                 }
-                else if (timeType == EDPTimeType.INDEX)
+                else if (timeType == EDPTimeType.Index)
                 {
                     // int.Parse throws on a non-numeric index.
                     rq.Index.Value = int.Parse(index);

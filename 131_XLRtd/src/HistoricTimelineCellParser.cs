@@ -52,9 +52,9 @@ namespace XL.Rtd {
 				return SetError("Invalid index");
 			}
 
-			// A missing or unparsable time reference type falls back to the previous closing date
+			// A missing or unparsable time reference type falls back to Default
 			// without error.
-			var trt = ETimeRefType.PreviousClosingDate;
+			var trt = ETimeRefType.Default;
 			if (!string.IsNullOrEmpty(timeRefType)) {
 				try {
 					trt = (ETimeRefType)int.Parse(timeRefType);

@@ -66,9 +66,9 @@ namespace XL.Rtd
 			catch { return SetError("Invalid index"); }
 
 			// New optional parameter. If not provided = -1
-			Enums.ETimeRefType timeRefType = Enums.ETimeRefType.Undefined;
+			Enums.ETimeRefType timeRefType = Enums.ETimeRefType.Default;
 			// A present but non-numeric time reference type is ignored rather than reported, so
-			// the cell still subscribes with Undefined.
+			// the cell still subscribes with Default.
 			if (!String.IsNullOrEmpty(timeRefTypeTxt))
 			{
 				try { timeRefType = (Enums.ETimeRefType)int.Parse(timeRefTypeTxt); }
@@ -197,7 +197,7 @@ namespace XL.Rtd
 			try { index = int.Parse(indexTxt); }
 			catch { return SetError("Invalid index"); }
 
-			Enums.ETimeRefType timeRefType = Enums.ETimeRefType.Undefined;
+			Enums.ETimeRefType timeRefType = Enums.ETimeRefType.Default;
 			if (!String.IsNullOrEmpty(timeRefTypeTxt))
 			{
 				try { timeRefType = (Enums.ETimeRefType)int.Parse(timeRefTypeTxt); }

@@ -51,7 +51,7 @@ namespace XL.Rtd
             // Stop node and destroy all node threads and resources
             // Following invocations of NodeRunner.StartClient() will construct
             // new workers and re-initialize the worker node 
-            myNodeRunner.Stop();
+            myNodeRunner.Stop(5000);
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace XL.Rtd
             // Stop node and destroy all node threads and resources
             // Following invocations of NodeRunner.StartClient() will construct
             // new workers and re-initialize the worker node 
-            myNodeRunner.Stop();
+            myNodeRunner.Stop(5000);
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace XL.Rtd
         public void OnUpdateNotify(IRtdTopic topic)
         {
             int id = topic.TopicID;
-            FlatHandle valueHandle = topic.GetValueHandle();
+            FlatHandle valueHandle = topic.GetValueHandle(false);
             // Wraps the topic's value handle for the cache; the conversion to a cell value is left
             // to the cache.
             FlatPtr val = new FlatPtr(valueHandle);

@@ -85,7 +85,7 @@ namespace XL.Rtd
             // Stop node and destroy all node threads and resources
             // Following invocations of NodeRunner.StartClient() will construct
             // new workers and re-initialize the worker node 
-            myNodeRunner.Stop();
+            myNodeRunner.Stop(5000);
 
             // Stopped after the node, which assumes OnServerStart ran earlier and created the
             // manager.
@@ -161,7 +161,7 @@ namespace XL.Rtd
         public void OnUpdateNotify(IRtdTopic topic)
         {
             int id = topic.TopicID;
-            FlatHandle valueHandle = topic.GetValueHandle();
+            FlatHandle valueHandle = topic.GetValueHandle(false);
             // The raw value handle is passed to the cache, which turns it into a cell value.
             myValueCache.Update(id, valueHandle);
         }

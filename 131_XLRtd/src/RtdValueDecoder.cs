@@ -107,35 +107,35 @@ namespace XL.Rtd
             var storageID = valueView.FlatType.StorageID;
             switch (storageID)
             {
-                case FlatType.StorageID_Bool:
+                case FlatStorageID.Bool:
                     return decodeBool(valueView);
 
-                case FlatType.StorageID_Byte:
+                case FlatStorageID.Byte:
                     return decodeByte(valueView);
 
-                case FlatType.StorageID_Short:
+                case FlatStorageID.Short:
                     return decodeShort(valueView);
 
-                case FlatType.StorageID_Int:
+                case FlatStorageID.Int:
                     return decodeInt(valueView);
 
-                case FlatType.StorageID_Long:
+                case FlatStorageID.Long:
                     return decodeLong(valueView);
 
-                case FlatType.StorageID_Date:
+                case FlatStorageID.Date:
                     return decodeDate(valueView);
 
-                case FlatType.StorageID_DateTime:
+                case FlatStorageID.DateTime:
                     return decodeDateTime(valueView);
 
-                case FlatType.StorageID_Double:
+                case FlatStorageID.Double:
                     return decodeDouble(valueView);
 
 
-                case FlatType.StorageID_String:
+                case FlatStorageID.String:
                     return decodeString(valueView);
 
-                case FlatType.StorageID_Error:
+                case FlatStorageID.Error:
                     return decodeError(valueView);
 
                 default:
@@ -153,35 +153,35 @@ namespace XL.Rtd
 
             switch (t)
             {
-                case FlatType.StorageID_Bool:
+                case FlatStorageID.Bool:
                     return TVarValueView.FromValue(varView.GetBool());
 
-                case FlatType.StorageID_Byte:
+                case FlatStorageID.Byte:
                     return TVarValueView.FromValue(varView.GetByte());
 
-                case FlatType.StorageID_Short:
+                case FlatStorageID.Short:
                     return TVarValueView.FromValue(varView.GetShort());
 
-                case FlatType.StorageID_Int:
+                case FlatStorageID.Int:
                     return TVarValueView.FromValue(varView.GetInt());
 
-                case FlatType.StorageID_Long:
+                case FlatStorageID.Long:
                     return TVarValueView.FromValue(varView.GetLong());
 
-                case FlatType.StorageID_Date:
+                case FlatStorageID.Date:
                     return TVarValueView.FromValue(varView.GetDate());
 
-                case FlatType.StorageID_DateTime:
-                    return TVarValueView.FromValue(varView.GetDateTime(false));
+                case FlatStorageID.DateTime:
+                    return TVarValueView.FromValue(varView.GetDateTime());
 
 
-                case FlatType.StorageID_Double:
+                case FlatStorageID.Double:
                     return TVarValueView.FromValue(varView.GetDouble());
 
-                case FlatType.StorageID_String:
+                case FlatStorageID.String:
                     return TVarValueView.FromValue(varView.GetString());
 
-                case FlatType.StorageID_Error:
+                case FlatStorageID.Error:
                     return TVarValueView.FromValue(varView.GetError());
 
                 default:

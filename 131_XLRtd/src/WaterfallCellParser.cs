@@ -36,19 +36,19 @@ namespace XL.Rtd
             switch (input.ToLower())
             {
                 case "asks":
-                    return ETimeAndSalesTickTypeFilter.Ask;
+                    return ETimeAndSalesTickTypeFilter.ETSTFAsks;
                 case "bids":
-                    return ETimeAndSalesTickTypeFilter.Bid;
+                    return ETimeAndSalesTickTypeFilter.ETSTFBids;
                 case "bidsandasks":
-                    return ETimeAndSalesTickTypeFilter.BidAndAsk;
+                    return ETimeAndSalesTickTypeFilter.ETSTFQuotes;
                 case "trades":
-                    return ETimeAndSalesTickTypeFilter.RegularTradesNoBlock;
+                    return ETimeAndSalesTickTypeFilter.ETSTFTrades;
                 case "tradesnosettles":
-                    return ETimeAndSalesTickTypeFilter.RegularTradesNoBlockNoSetle;
+                    return ETimeAndSalesTickTypeFilter.ETSTFTradesNoSettles;
                 case "blocks":
-                    return ETimeAndSalesTickTypeFilter.Block;
+                    return ETimeAndSalesTickTypeFilter.ETSTFBlocks;
                 default:
-                    return ETimeAndSalesTickTypeFilter.All;
+                    return ETimeAndSalesTickTypeFilter.ETSTFAllData;
             }
         }
 

@@ -3,6 +3,8 @@ namespace DORLABEX.Base.Enums {
 	using CU;
 
 	public static class EAggregationUtil {
+		public const int MinutesInHour = 60;
+
 
 		/// <summary>
 		/// These tests depend on the order of members in EAggregation: everything declared before
