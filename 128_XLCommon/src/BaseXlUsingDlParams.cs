@@ -377,14 +377,14 @@ namespace XL.Common
             // unchanged direction adds nothing to the formula.
             if (!view.Base.VerticalAsDefault.Value)
             {
-                if (view.Base.Plot.Value == EPlotDirection.vertical)
+                if (view.Base.Plot.Value == EPlotDirection.Vertical)
                 {
                     rootStrings.Add("\"Plot=Vertical\"");
                 }
             }
             if (view.Base.VerticalAsDefault.Value)
             {
-                if (view.Base.Plot.Value == EPlotDirection.horizontal)
+                if (view.Base.Plot.Value == EPlotDirection.Horizontal)
                 {
                     rootStrings.Add("\"Plot=Horizontal\"");
                 }
@@ -547,8 +547,8 @@ namespace XL.Common
             if (computedRootFormula != null)
                 retVal.Add(computedRootFormula);
             // 6. Change direction if "Plot=Vertical"
-            if ((view.Base.Plot.Value == EPlotDirection.vertical && !view.Base.VerticalAsDefault.Value) ||
-                (view.Base.Plot.Value == EPlotDirection.horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
+            if ((view.Base.Plot.Value == EPlotDirection.Vertical && !view.Base.VerticalAsDefault.Value) ||
+                (view.Base.Plot.Value == EPlotDirection.Horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
             {
                 Transpose(retVal, blockAddress, view);
             }
@@ -1386,8 +1386,8 @@ namespace XL.Common
             if (computedRootFormula != null)
                 retVal.Add(computedRootFormula);
             // 6. Change direction if "Plot=Vertical"
-            if ((view.Base.Plot.Value == EPlotDirection.vertical && !view.Base.VerticalAsDefault.Value) ||
-                (view.Base.Plot.Value == EPlotDirection.horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
+            if ((view.Base.Plot.Value == EPlotDirection.Vertical && !view.Base.VerticalAsDefault.Value) ||
+                (view.Base.Plot.Value == EPlotDirection.Horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
             {
                 this.Transpose(retVal, blockAddress, view);
             }
@@ -1431,8 +1431,8 @@ namespace XL.Common
                 retVal.Add(valuesBlock);
 
             // 6. Change direction if "Plot=Vertical"
-            if ((view.Base.Plot.Value == EPlotDirection.vertical && !view.Base.VerticalAsDefault.Value) ||
-                (view.Base.Plot.Value == EPlotDirection.horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
+            if ((view.Base.Plot.Value == EPlotDirection.Vertical && !view.Base.VerticalAsDefault.Value) ||
+                (view.Base.Plot.Value == EPlotDirection.Horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
             {
                 this.Transpose(retVal, new CellAddress(root.Cell), view);
             }
@@ -1503,8 +1503,8 @@ namespace XL.Common
 
             if (retVal.Any())
             {
-                if ((view.Base.Plot.Value == EPlotDirection.vertical && !view.Base.VerticalAsDefault.Value) ||
-                (view.Base.Plot.Value == EPlotDirection.horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
+                if ((view.Base.Plot.Value == EPlotDirection.Vertical && !view.Base.VerticalAsDefault.Value) ||
+                (view.Base.Plot.Value == EPlotDirection.Horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
                 {
                     this.Transpose(retVal, new CellAddress(root.Cell), view);
                 }
@@ -1532,8 +1532,8 @@ namespace XL.Common
                 if (formatBlock != null)
                 {
                     retVal.Add(formatBlock);
-                    if ((view.Base.Plot.Value == EPlotDirection.vertical && !view.Base.VerticalAsDefault.Value) ||
-                        (view.Base.Plot.Value == EPlotDirection.horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
+                    if ((view.Base.Plot.Value == EPlotDirection.Vertical && !view.Base.VerticalAsDefault.Value) ||
+                        (view.Base.Plot.Value == EPlotDirection.Horizontal && view.Base.VerticalAsDefault.Value)) // vertical output
                     {
                         this.Transpose(retVal, new CellAddress(root.Cell), view);
                     }

@@ -32,8 +32,8 @@ namespace XL.Common
 
             // Both ends start as Static with Delta and Bars set to int.MinValue, which marks "not
             // set". Each early return below leaves them that way.
-            startPeriod.RangeType.Set(ETimeRangeType.Static);
-            endPeriod.RangeType.Set(ETimeRangeType.Static);
+            startPeriod.RangeType.Set(ETimeRangeType.Fixed);
+            endPeriod.RangeType.Set(ETimeRangeType.Fixed);
 
             startPeriod.Delta.Set(int.MinValue);
             startPeriod.Bars.Set(int.MinValue);
@@ -83,7 +83,7 @@ namespace XL.Common
                 }
 
                 startPeriod.Delta.Set(bars);
-                startPeriod.RangeType.Set(ETimeRangeType.Dynamic);
+                startPeriod.RangeType.Set(ETimeRangeType.RelativeToToday);
             }
             else
             {
@@ -109,7 +109,7 @@ namespace XL.Common
                     // throw.
                     ParseOffset(firstTS, ref unit, ref wt);
                     startPeriod.Bars.Set(wt);
-                    startPeriod.RangeType.Set(ETimeRangeType.Bars);
+                    startPeriod.RangeType.Set(ETimeRangeType.RelativeToOther);
                 }
             }
 
@@ -135,7 +135,7 @@ namespace XL.Common
                 }
 
                 endPeriod.Delta.Set(wt2);
-                endPeriod.RangeType.Set(ETimeRangeType.Dynamic);
+                endPeriod.RangeType.Set(ETimeRangeType.RelativeToToday);
             }
             else
             {
@@ -157,7 +157,7 @@ namespace XL.Common
                     int count = int.MinValue;
                     ParseOffset(lastTS, ref tsUnit, ref count);
                     endPeriod.Bars.Set(count);
-                    endPeriod.RangeType.Set(ETimeRangeType.Bars);
+                    endPeriod.RangeType.Set(ETimeRangeType.RelativeToOther);
                 }
             }
 
@@ -230,8 +230,8 @@ namespace XL.Common
         {
             // None marks an end that no parser classified. Those ends are resolved from unit and
             // fixedness near the end of this method.
-            startPeriod.RangeType.Set(ETimeRangeType.None);
-            endPeriod.RangeType.Set(ETimeRangeType.None);
+            startPeriod.RangeType.Set(ETimeRangeType.Empty);
+            endPeriod.RangeType.Set(ETimeRangeType.Empty);
             IBaseNode firstTS = formula[0];
             IBaseNode lastTS = formula[1];
             IBaseNode bars = formula[2];
@@ -302,29 +302,29 @@ namespace XL.Common
                 endPeriod.Unit.Set("D");
             }
 
-            if (startPeriod.RangeType.Value == ETimeRangeType.None)
+            if (startPeriod.RangeType.Value == ETimeRangeType.Empty)
             {
                 // An end not yet classified becomes Static when its formula has no TODAY or NOW.
                 // It becomes Dynamic when its unit is "T", or when it counts bars from a TODAY/NOW
                 // other end. Otherwise it is Bars. This reads lastTS directly, so a null lastTS
                 // with unit "B" would throw.
-                startPeriod.RangeType.Set(IsFixedFormula(firstTS) ? ETimeRangeType.Static : startPeriod.Unit.Value == "T" || (startPeriod.Unit.Value == "B" && (lastTS.IsNow || lastTS.IsToday)) ? ETimeRangeType.Dynamic : ETimeRangeType.Bars);
+                startPeriod.RangeType.Set(IsFixedFormula(firstTS) ? ETimeRangeType.Fixed : startPeriod.Unit.Value == "T" || (startPeriod.Unit.Value == "B" && (lastTS.IsNow || lastTS.IsToday)) ? ETimeRangeType.RelativeToToday : ETimeRangeType.RelativeToOther);
             }
 
-            if (endPeriod.RangeType.Value == ETimeRangeType.None)
+            if (endPeriod.RangeType.Value == ETimeRangeType.Empty)
             {
-                endPeriod.RangeType.Set(IsFixedFormula(lastTS) ? ETimeRangeType.Static : (endPeriod.Unit.Value == "T" || (endPeriod.Unit.Value == "B" && (firstTS.IsNow || firstTS.IsToday))) ? ETimeRangeType.Dynamic : ETimeRangeType.Bars);
+                endPeriod.RangeType.Set(IsFixedFormula(lastTS) ? ETimeRangeType.Fixed : (endPeriod.Unit.Value == "T" || (endPeriod.Unit.Value == "B" && (firstTS.IsNow || firstTS.IsToday))) ? ETimeRangeType.RelativeToToday : ETimeRangeType.RelativeToOther);
             }
                 
             // A Dynamic "T" end with no offset of either kind is normalised to zero days from
             // today.
-            if (endPeriod.RangeType.Value == ETimeRangeType.Dynamic && endPeriod.Unit.Value == "T" && endPeriod.Bars.Value == int.MinValue && endPeriod.Delta.Value == int.MinValue)
+            if (endPeriod.RangeType.Value == ETimeRangeType.RelativeToToday && endPeriod.Unit.Value == "T" && endPeriod.Bars.Value == int.MinValue && endPeriod.Delta.Value == int.MinValue)
             {
                 endPeriod.Delta.Set(0);
                 endPeriod.Unit.Set("D");
             }
 
-            if (startPeriod.RangeType.Value == ETimeRangeType.Dynamic && startPeriod.Unit.Value == "T" && startPeriod.Bars.Value == int.MinValue && startPeriod.Delta.Value == int.MinValue)
+            if (startPeriod.RangeType.Value == ETimeRangeType.RelativeToToday && startPeriod.Unit.Value == "T" && startPeriod.Bars.Value == int.MinValue && startPeriod.Delta.Value == int.MinValue)
             {
                 startPeriod.Delta.Set(0);
                 startPeriod.Unit.Set("D");
@@ -382,22 +382,22 @@ namespace XL.Common
                 {
                     if (((IListNodeTypes)anchorDateTimeList.Value[1]).IsToday)
                     {
-                        period.RangeType.Set(ETimeRangeType.Dynamic);
+                        period.RangeType.Set(ETimeRangeType.RelativeToToday);
                     }
                     else
                     {
-                        period.RangeType.Set(ETimeRangeType.Bars);
+                        period.RangeType.Set(ETimeRangeType.RelativeToOther);
                     }
                 }
                 else
                 {
                     if (((IStringNodeTypes)anchorDateTimeList.Value[1]).IsToday)
                     {
-                        period.RangeType.Set(ETimeRangeType.Dynamic);
+                        period.RangeType.Set(ETimeRangeType.RelativeToToday);
                     }
                     else
                     {
-                        period.RangeType.Set(ETimeRangeType.Bars);
+                        period.RangeType.Set(ETimeRangeType.RelativeToOther);
                     }
                 }
 
@@ -466,7 +466,7 @@ namespace XL.Common
                                 period.Unit.Set("D");
                             }
 
-                            period.RangeType.Set(ETimeRangeType.Bars);
+                            period.RangeType.Set(ETimeRangeType.RelativeToOther);
                             return true;
                         }
 
@@ -475,7 +475,7 @@ namespace XL.Common
                         if (anchorDateTimeList.Value[anchorDateTimeList.Count - 1].IsTime)
                         {
                             int sig = ((IStringNodeTypes)anchorDateTimeList.Value[anchorDateTimeList.Count - 2]).Value == "-" ? -1 : 1;
-                            period.RangeType.Set(ETimeRangeType.Bars);
+                            period.RangeType.Set(ETimeRangeType.RelativeToOther);
                             return ParseTimeOffset(anchorDateTimeList.Value[anchorDateTimeList.Count - 1], sig, period);
                         }
                     }
@@ -573,14 +573,14 @@ namespace XL.Common
                 if (anchorDateTimeList.IsDate)
                 {
                     period.Time.Set(anchorDateTimeList.GetDateValue);
-                    period.RangeType.Set(ETimeRangeType.Static);
+                    period.RangeType.Set(ETimeRangeType.Fixed);
                     return true;
                 }
 
                 if (anchorDateTimeList.IsDatePlusTime)
                 {
                     period.Time.Set(anchorDateTimeList.GetDatePlusTimeValue);
-                    period.RangeType.Set(ETimeRangeType.Static);
+                    period.RangeType.Set(ETimeRangeType.Fixed);
                     return true;
                 }
 
@@ -606,7 +606,7 @@ namespace XL.Common
                                     period.Delta.Set(sign * week);
                                 }
 
-                                period.RangeType.Set(ETimeRangeType.Dynamic);
+                                period.RangeType.Set(ETimeRangeType.RelativeToToday);
                                 return true;
                             }
                         }
@@ -616,7 +616,7 @@ namespace XL.Common
                     {
                         if (anchorDateTimeList.Value[2].IsNumeric)
                         {
-                            period.RangeType.Set(ETimeRangeType.Dynamic);
+                            period.RangeType.Set(ETimeRangeType.RelativeToToday);
 
                             // The same year, quarter and month reduction as in ParseDeltaDate,
                             // applied to EDATE(TODAY(), n).
@@ -649,7 +649,7 @@ namespace XL.Common
 
                         if (anchorDateTimeList.Value[2].IsTime && ParseTimeOffset(anchorDateTimeList.Value[2], sign, period))
                         {
-                            period.RangeType.Set(ETimeRangeType.Dynamic);
+                            period.RangeType.Set(ETimeRangeType.RelativeToToday);
                             return true;
                         }
 
@@ -667,7 +667,7 @@ namespace XL.Common
                     // A bare TODAY() or NOW() gets unit "T". ParseManualRefresh looks for that
                     // unit to turn bar counts into deltas.
                     period.Unit.Set("T");
-                    period.RangeType.Set(ETimeRangeType.Dynamic);
+                    period.RangeType.Set(ETimeRangeType.RelativeToToday);
                     return true;
                 }
 
@@ -675,7 +675,7 @@ namespace XL.Common
                 if (anchorDate.IsNow)
                 {
                     period.Unit.Set("T");
-                    period.RangeType.Set(ETimeRangeType.Dynamic);
+                    period.RangeType.Set(ETimeRangeType.RelativeToToday);
                     return true;
                 }
             }
@@ -694,7 +694,7 @@ namespace XL.Common
 
             switch (interval)
             {
-                case EAggregation.Tick:
+                case EAggregation.Second:
                     res = "S";
                     break;
 
@@ -718,7 +718,7 @@ namespace XL.Common
                     dateTime = dateTime.Date.AddHours(12);
                     break;
 
-                case EAggregation.RollingWeek:
+                case EAggregation.WeekAvg:
                     res = "WA";
                     dateTime = dateTime.Date.AddHours(12);
                     break;
@@ -728,7 +728,7 @@ namespace XL.Common
                     dateTime = dateTime.Date.AddHours(12);
                     break;
 
-                case EAggregation.RollingMonth:
+                case EAggregation.MonthAvg:
                     res = "MA";
                     dateTime = dateTime.Date.AddHours(12);
                     break;
@@ -745,7 +745,7 @@ namespace XL.Common
 
                 // Time-and-sales and unknown intervals give an empty code and leave the date
                 // unchanged.
-                case EAggregation.TimeNSales:
+                case EAggregation.Value:
                     res = string.Empty;
                     break;
 
@@ -799,7 +799,7 @@ namespace XL.Common
             switch (aggregationString)
             {
                 case "S":
-                    interval = EAggregation.Tick;
+                    interval = EAggregation.Second;
                     return;
 
                 case "D":
@@ -811,7 +811,7 @@ namespace XL.Common
                     return;
 
                 case "WA":
-                    interval = EAggregation.RollingWeek;
+                    interval = EAggregation.WeekAvg;
                     return;
 
                 case "M":
@@ -819,7 +819,7 @@ namespace XL.Common
                     return;
 
                 case "MA":
-                    interval = EAggregation.RollingMonth;
+                    interval = EAggregation.MonthAvg;
                     return;
 
                 case "Q":
@@ -843,8 +843,8 @@ namespace XL.Common
             XLTimeSeriesPeriod startPeriod = new XLTimeSeriesPeriod();
             XLTimeSeriesPeriod endPeriod = new XLTimeSeriesPeriod();
 
-            startPeriod.RangeType.Set(ETimeRangeType.None);
-            endPeriod.RangeType.Set(ETimeRangeType.None);
+            startPeriod.RangeType.Set(ETimeRangeType.Empty);
+            endPeriod.RangeType.Set(ETimeRangeType.Empty);
 
             IBaseNode firstTS = formula[0];
             IBaseNode lastTS = formula[1];
@@ -873,7 +873,7 @@ namespace XL.Common
 
                 if (bars != null)
                 {
-                    xlParams.StartPeriod.Period.Set(EAggregation.TimeNSales);
+                    xlParams.StartPeriod.Period.Set(EAggregation.Value);
                     if (firstTS == null && lastTS != null)
                     {
                         startPeriod.Bars.Set(Convert.ToInt32(((StringNode)bars).Value));
@@ -889,11 +889,11 @@ namespace XL.Common
 
                 // A fixed start sends a date, a time-and-sales start sends bars, and anything else
                 // sends the delta.
-                if (startPeriod.RangeType.Value == ETimeRangeType.Static || (startPeriod.RangeType.Value == ETimeRangeType.None && IsFixedFormula(firstTS)))
+                if (startPeriod.RangeType.Value == ETimeRangeType.Fixed || (startPeriod.RangeType.Value == ETimeRangeType.Empty && IsFixedFormula(firstTS)))
                 {
                     xlParams.StartPeriod.Date.Set(startPeriod.Time.Value);
                 }
-                else if (xlParams.StartPeriod.Period.Value == EAggregation.TimeNSales)
+                else if (xlParams.StartPeriod.Period.Value == EAggregation.Value)
                 {
                     xlParams.StartPeriod.Bars.Set(startPeriod.Bars.Value);
                 }
@@ -904,7 +904,7 @@ namespace XL.Common
 
                 // The end date is reset first, so a non-fixed end is sent as DateTime.MinValue.
                 xlParams.EndPeriod.Date.Set(DateTime.MinValue);
-                if (endPeriod.RangeType.Value == ETimeRangeType.Static || (endPeriod.RangeType.Value == ETimeRangeType.None && IsFixedFormula(lastTS)))
+                if (endPeriod.RangeType.Value == ETimeRangeType.Fixed || (endPeriod.RangeType.Value == ETimeRangeType.Empty && IsFixedFormula(lastTS)))
                 {
                     xlParams.EndPeriod.Date.Set(endPeriod.Time.Value);
                 }
@@ -920,7 +920,7 @@ namespace XL.Common
             switch (code)
             {
                 case "s":
-                    return EAggregation.Tick;
+                    return EAggregation.Second;
                 case "m":
                     return EAggregation.Minute;
                 case "h":
@@ -936,7 +936,7 @@ namespace XL.Common
                 case "Y":
                     return EAggregation.Year;
                 default:
-                    return EAggregation.TimeNSales;
+                    return EAggregation.Value;
             }
         }
 

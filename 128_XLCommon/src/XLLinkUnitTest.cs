@@ -1,3 +1,4 @@
+using CU.Core;
 using CU.Core.Test;
 using DORLABEX.Base;
 

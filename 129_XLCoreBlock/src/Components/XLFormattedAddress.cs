@@ -15,6 +15,12 @@ namespace XL.Core.Block.Components
             AbsoluteColumn = 1,
 
             AbsoluteRow = 2,
+
+            RelativeRowAndColumn = 0,
+
+            RowRelative = AbsoluteColumn,
+
+            ColumnRelative = AbsoluteRow,
         }
 
         private readonly string _format;

@@ -19,6 +19,11 @@ namespace XL.Core.Block.Components
 
         bool IXLCell.IsFormula => true;
 
+        public XLFunction(string functionName, params IXLArgument[] arguments)
+            : this(functionName, (IEnumerable<IXLArgument>) arguments)
+        {
+        }
+
         public XLFunction(string functionName, IEnumerable<IXLArgument> arguments)
         {
             _functionName = functionName;

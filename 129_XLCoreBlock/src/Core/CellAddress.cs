@@ -50,6 +50,9 @@ namespace XL.Core
         public static implicit operator CellAddress(string address) => address == null ? null : new CellAddress(address);
 
         public override string ToString() => Address;
+
+        /// <summary>The address through a template with the column name at {0} and the row at {1}, as "${0}{1}".</summary>
+        public string ToString(string format) => string.Format(format, ColumnName(ColumnIndex), RowIndex);
     }
 
     /// <summary>A rectangle of cells, "A1:C5" (a single cell "A1" is a 1 by 1 range).</summary>

@@ -79,8 +79,8 @@ namespace XL.Core
         public object Value => Com.Value2;
         public object Formula { get => Com.Formula; set => Com.Formula = value; }
         public Font Font => new Font(Com.Font);
-        public string NumberFormat { get => Com.NumberFormat as string; set => Com.NumberFormat = value; }
-        public string NumberFormatLocal { get => Com.NumberFormatLocal as string; set => Com.NumberFormatLocal = value; }
+        public object NumberFormat { get => Com.NumberFormat; set => Com.NumberFormat = value; }
+        public object NumberFormatLocal { get => Com.NumberFormatLocal; set => Com.NumberFormatLocal = value; }
         public Excel.XlHAlign HorizontalAlignment { get => (Excel.XlHAlign)Convert.ToInt32(Com.HorizontalAlignment); set => Com.HorizontalAlignment = value; }
         public Excel.XlVAlign VerticalAlignment { get => (Excel.XlVAlign)Convert.ToInt32(Com.VerticalAlignment); set => Com.VerticalAlignment = value; }
         public bool IsMerged => Com.MergeCells is bool b && b;
@@ -100,8 +100,18 @@ namespace XL.Core
         }
 
         public void Clear() => Com.Clear();
-        public void Merge() => Com.Merge();
-        public void UnMerge() => Com.UnMerge();
+        /// <summary>Excel's Merge and UnMerge return nothing; true says the call went through.</summary>
+        public bool Merge()
+        {
+            Com.Merge();
+            return true;
+        }
+
+        public bool UnMerge()
+        {
+            Com.UnMerge();
+            return true;
+        }
 
         public Range Find(object what, object after, Excel.XlFindLookIn lookIn, Excel.XlLookAt lookAt, Excel.XlSearchOrder searchOrder,
             Excel.XlSearchDirection searchDirection, bool matchCase, bool matchByte, object searchFormat)
