@@ -481,7 +481,7 @@ namespace RENNEZA
               object dummy9,
               object dummy10)
         {
-            return XLUdfInfo.QuoteTable.FNDef(new[] {
+            return XLUdfInfo.QuoteTable.FNDef.Invoke(new[] {
                                              dummy1,
                                              dummy2,
                                              dummy3,
@@ -500,7 +500,7 @@ namespace RENNEZA
           [ExcelArgument("Field")] string field,
           [ExcelArgument("NullDisplay")] object nullDisplay)
         {
-            return XLUdfInfo.QuoteTable.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.QuoteTable.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                 symbol,
                                                 field);
         }
@@ -510,7 +510,7 @@ namespace RENNEZA
           [ExcelArgument("Symbol")] string symbol,
           [ExcelArgument("Field")] string field)
         {
-            return XLUdfInfo.QuoteTable.FNCellSource(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.QuoteTable.FNCellSource.Invoke(new DRtdCallback(XlCall.RTD),
                                                       symbol,
                                                       field);
         }
@@ -582,7 +582,7 @@ namespace RENNEZA
               [ExcelArgument("Index")] int index,
               [ExcelArgument("DateType")] object dateType)
         {
-            return XLUdfInfo.TimeSeries.FNTimelineCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.TimeSeries.FNTimelineCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                         symbols,
                                                         aggregation,
                                                         timeRange,
@@ -601,7 +601,7 @@ namespace RENNEZA
           [ExcelArgument("DateType")] object dateType,
           [ExcelArgument("NullDisplay")] object nullDisplay)
         {
-            return XLUdfInfo.TimeSeries.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.TimeSeries.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                 symbol,
                                                 field,
                                                 aggregation,
@@ -619,7 +619,7 @@ namespace RENNEZA
           [ExcelArgument("BarTime")] DateTime barTime,
           [ExcelArgument("DateType")] object dateType)
         {
-            return XLUdfInfo.TimeSeries.FNCellByDateTime(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.TimeSeries.FNCellByDateTime.Invoke(new DRtdCallback(XlCall.RTD),
                                                           symbol,
                                                           field,
                                                           aggregation,
@@ -635,7 +635,7 @@ namespace RENNEZA
           [ExcelArgument("Index")] int index,
           [ExcelArgument("DateType")] object dateType)
         {
-            return XLUdfInfo.TimeSeries.FNCellByIndex(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.TimeSeries.FNCellByIndex.Invoke(new DRtdCallback(XlCall.RTD),
                                                        symbol,
                                                        field,
                                                        aggregation,
@@ -660,7 +660,7 @@ namespace RENNEZA
               object dummy11,
               object dummy12)
         {
-            return XLUdfInfo.MarketDepth.FNDef(new[] {
+            return XLUdfInfo.MarketDepth.FNDef.Invoke(new[] {
                                               dummy3,
                                               dummy4,
                                               dummy5,
@@ -681,7 +681,7 @@ namespace RENNEZA
           [ExcelArgument("Side")] string side,
           [ExcelArgument("Row")] int row)
         {
-            return XLUdfInfo.MarketDepth.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.MarketDepth.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                  symbol,
                                                  field,
                                                  type,
@@ -704,7 +704,7 @@ namespace RENNEZA
               object dummy8,
               object dummy9)
         {
-            return XLUdfInfo.IceChat.FNDef(new[] {
+            return XLUdfInfo.IceChat.FNDef.Invoke(new[] {
                                               dummy1,
                                               dummy2,
                                               dummy3,
@@ -725,7 +725,7 @@ namespace RENNEZA
           [ExcelArgument("Field")] string field,
           [ExcelArgument("Index")] int index)
         {
-            return XLUdfInfo.IceChat.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.IceChat.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                              symbols,
                                              fields,
                                              count,
@@ -758,7 +758,7 @@ namespace RENNEZA
                 strCell = "=" + strCell.Trim().Substring(2);
             }
 
-            List<string> args = XL.Common.XLGenParser.GetRootParams(EPluginType.XLTypeIcechat, strCell, ELegacyPluginType.XLLegacyTypeNone, EFsxlPluginType.XLTypeNone);
+            List<string> args = XL.Common.XLGenParser.GetRootParams(EPluginType.eRecognition, strCell, ELegacyPluginType.eNone, EFsxlPluginType.eNone);
             // The parser must return at least three items: the symbols reference, the fields
             // reference and the count. With fewer, the result is an empty string.
             if (args == null || args.Count < 3)
@@ -780,7 +780,7 @@ namespace RENNEZA
             if (!Int32.TryParse(args[2], out count))
                 return string.Empty;
 
-            return XLUdfInfo.IceChat.FNCell(new DRtdCallback(XlCall.RTD), reference, fields, count, field, index);
+            return XLUdfInfo.IceChat.FNCell.Invoke(new DRtdCallback(XlCall.RTD), reference, fields, count, field, index);
         }
 
         [ExcelFunction(Name = "ICEWaterfall", Description = "Waterfall Definition")]
@@ -805,7 +805,7 @@ namespace RENNEZA
               object dummy15,
               object dummy16)
         {
-            return XLUdfInfo.Waterfall.FNDef(new[] {
+            return XLUdfInfo.Waterfall.FNDef.Invoke(new[] {
                                               dummy1,
                                               dummy2,
                                               dummy3,
@@ -843,7 +843,7 @@ namespace RENNEZA
             // directly.
             if (!(symbols is ExcelReference))
                 // inherit the non-legacy behavior
-                return XLUdfInfo.Waterfall.FNCell(new DRtdCallback(XlCall.RTD),
+                return XLUdfInfo.Waterfall.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                     symbols,
                     field,
                     row,
@@ -865,7 +865,7 @@ namespace RENNEZA
             // symbol value.
             if (cellArray != null || (cellValue != null ? cellValue.ToString() : null) != "Waterfall")
                 // inherit the non-legacy behavior
-                return XLUdfInfo.Waterfall.FNCell(new DRtdCallback(XlCall.RTD),
+                return XLUdfInfo.Waterfall.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                     cellValue != null ? cellValue : cellArray,
                     field,
                     row,
@@ -892,7 +892,7 @@ namespace RENNEZA
 				strCell = "=" + strCell.Trim().Substring(2);
 			}
 
-            List<string> args = XLGenParser.GetRootParams(EPluginType.XLTypeWaterfall, strCell);
+            List<string> args = XLGenParser.GetRootParams(EPluginType.eWaterfall, strCell);
 
 			if (args == null)
 				return string.Empty;
@@ -954,7 +954,7 @@ namespace RENNEZA
             // ParseLongList.
             CommonUtility.WaterfallHelper.ParseLongList(ConditionsFilter.Replace(',', ';'));
 
-            return XLUdfInfo.Waterfall.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.Waterfall.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                               underlying,
                                               field,
                                               row,
@@ -988,7 +988,7 @@ namespace RENNEZA
         {
             // SortOrder and Snapshot come first in the forwarded array, ahead of the trailing
             // arguments.
-            return XLUdfInfo.QuoteBoard.FNDef(new[] {
+            return XLUdfInfo.QuoteBoard.FNDef.Invoke(new[] {
                                           sortOrder,
                                           snapshot,
                                           dummy1,
@@ -1065,7 +1065,7 @@ namespace RENNEZA
               object dummy15,
               object dummy16)
         {
-            return XLUdfInfo.TimeAndSales.FNDef(new[] {
+            return XLUdfInfo.TimeAndSales.FNDef.Invoke(new[] {
                                            dummy1,
                                            dummy2,
                                            dummy3,
@@ -1099,7 +1099,7 @@ namespace RENNEZA
               object dummy9,
               object dummy10)
         {
-            return XLUdfInfo.FixedIncome.FNDef(new[] {
+            return XLUdfInfo.FixedIncome.FNDef.Invoke(new[] {
                                                 dummy1,
                                                 dummy2,
                                                 dummy3,
@@ -1116,7 +1116,7 @@ namespace RENNEZA
         public static object FILimits(
           [ExcelArgument("Type")] string outputType)
         {
-            return XLUdfInfo.FixedIncome.FNLimits(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.FixedIncome.FNLimits.Invoke(new DRtdCallback(XlCall.RTD),
                                                    outputType != null ? outputType.ToString() : null);
         }
 
@@ -1128,7 +1128,7 @@ namespace RENNEZA
             // The caller's A1 address is passed with every cell request, so each cell subscription
             // is keyed by the place where it sits.
             string callerCell = GetCallerCell().ToStringA1();
-            return XLUdfInfo.FixedIncome.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.FixedIncome.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                  callerCell,
                                                  identifier,
                                                  field);
@@ -1159,7 +1159,7 @@ namespace RENNEZA
               object dummy15,
               object dummy16)
         {
-            return XLUdfInfo.ExpressionBuilder.FNDef(new[] {
+            return XLUdfInfo.ExpressionBuilder.FNDef.Invoke(new[] {
                                             descriptions,
                                             formulas,
                                             aggregation,
@@ -1191,7 +1191,7 @@ namespace RENNEZA
           [ExcelArgument("TimeRange")] string timeRange,
           [ExcelArgument("Index")] string barIndex)
         {
-            return XLUdfInfo.ExpressionBuilder.FNTimelineCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.ExpressionBuilder.FNTimelineCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                                 symbolList,
                                                                 aggregation,
                                                                 timeRange,
@@ -1204,7 +1204,7 @@ namespace RENNEZA
           [ExcelArgument("Aggregation")] string aggregation,
           [ExcelArgument("Time")] object time)
         {
-            return XLUdfInfo.ExpressionBuilder.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.ExpressionBuilder.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                        symbol,
                                                        aggregation,
                                                        time);
@@ -1235,7 +1235,7 @@ namespace RENNEZA
               object dummy15,
               object dummy16)
         {
-            return XLUdfInfo.FormulaBuilder.FNDef(new[] {
+            return XLUdfInfo.FormulaBuilder.FNDef.Invoke(new[] {
                                             dummy1,
                                             dummy2,
                                             dummy3,
@@ -1261,7 +1261,7 @@ namespace RENNEZA
 		  [ExcelArgument( "TimeRange" )] string timeRange,
 		  [ExcelArgument( "Index" )] object barIndex )
 		{
-			return XLUdfInfo.FormulaBuilder.FNTimelineCell( new DRtdCallback( XlCall.RTD ),
+			return XLUdfInfo.FormulaBuilder.FNTimelineCell.Invoke( new DRtdCallback( XlCall.RTD ),
 				formulas,
 				aggregation,
 				timeRange,
@@ -1274,7 +1274,7 @@ namespace RENNEZA
 		  [ExcelArgument("Aggregation")] string aggregation,
 		  [ExcelArgument("Time")] object time)
 		{
-			return XLUdfInfo.FormulaBuilder.FNCell(new DRtdCallback(XlCall.RTD),
+			return XLUdfInfo.FormulaBuilder.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                     symbol,
                                                     aggregation,
                                                     time);
@@ -1335,7 +1335,7 @@ namespace RENNEZA
             XLUdfInfo.IsSnapshot(args, false);
             // The definition is anchored to the formula's own cell.
             XLEasyCell XLGetCallerCell = GetCallerCell();
-            return XLUdfInfo.ForwardCurves.FNDef(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.ForwardCurves.FNDef.Invoke(new DRtdCallback(XlCall.RTD),
                                                   XLGetCallerCell,
                                                   args);
         }
@@ -1347,7 +1347,7 @@ namespace RENNEZA
           [ExcelArgument("TimeRange")] string timeRange,
           [ExcelArgument("Index")] object barIndex)
         {
-            return XLUdfInfo.ForwardCurves.FNTimelineCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.ForwardCurves.FNTimelineCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                            symbol,
                                                            aggregation,
                                                            timeRange,
@@ -1361,7 +1361,7 @@ namespace RENNEZA
           [ExcelArgument("Aggregation")] string aggregation,
           [ExcelArgument("Time")] object time)
         {
-            return XLUdfInfo.ForwardCurves.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.ForwardCurves.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                    symbol,
                                                    aggregation,
                                                    time);
@@ -1382,7 +1382,7 @@ namespace RENNEZA
               object dummy8,
               object dummy9)
         {
-            return XLUdfInfo.BondAnalytics.FNDefAnalytics(new[] {
+            return XLUdfInfo.BondAnalytics.FNDefAnalytics.Invoke(new[] {
                                                     dummy1,
                                                     dummy2,
                                                     dummy3,
@@ -1410,7 +1410,7 @@ namespace RENNEZA
             object dummy8,
             object dummy9)
         {
-            return XLUdfInfo.BondAnalytics.FNDef(new[] {
+            return XLUdfInfo.BondAnalytics.FNDef.Invoke(new[] {
                                                     dummy1,
                                                     dummy2,
                                                     dummy3,
@@ -1461,7 +1461,7 @@ namespace RENNEZA
             var calculateBool = String.Equals("Yes", calculateString, StringComparison.InvariantCultureIgnoreCase)
                                 || String.Equals("True", calculateString, StringComparison.InvariantCultureIgnoreCase);
 
-            return XLUdfInfo.BondAnalytics.FNCellAnalytics(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.BondAnalytics.FNCellAnalytics.Invoke(new DRtdCallback(XlCall.RTD),
                                                             symbol.ToString(),
                                                             field.ToString(),
                                                             date,
@@ -1502,7 +1502,7 @@ namespace RENNEZA
             var calculateBool = String.Equals("Yes", calculateString, StringComparison.InvariantCultureIgnoreCase)
                                 || String.Equals("True", calculateString, StringComparison.InvariantCultureIgnoreCase);
 
-            return XLUdfInfo.BondAnalytics.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.BondAnalytics.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                    symbol.ToString(),
                                                    field.ToString(),
                                                    date,
@@ -1655,7 +1655,7 @@ namespace RENNEZA
               object dummy19,
               object dummy20)
         {
-            return XLUdfInfo.Options.FNDef(new[] {
+            return XLUdfInfo.Options.FNDef.Invoke(new[] {
                                                      dummy5,
                                                      dummy6,
                                                      dummy7,
@@ -1698,7 +1698,7 @@ namespace RENNEZA
               object dummy15,
               object dummy16)
         {
-            return XLUdfInfo.TimeAndSales.FNDef(new[] {
+            return XLUdfInfo.TimeAndSales.FNDef.Invoke(new[] {
                                            dummy1,
                                            dummy2,
                                            dummy3,
@@ -1722,7 +1722,7 @@ namespace RENNEZA
             string aggregation,
           [ExcelArgument("Time")] String dateTime)
         {
-            return XLUdfInfo.FormulaBuilder.FNCell(new DRtdCallback(XlCall.RTD), symbol, aggregation, dateTime );
+            return XLUdfInfo.FormulaBuilder.FNCell.Invoke(new DRtdCallback(XlCall.RTD), symbol, aggregation, dateTime );
 		}
 
         [ExcelFunction(Name = "ICEOptions", Description = "Options Board")]
@@ -1748,7 +1748,7 @@ namespace RENNEZA
               object dummy19,
               object dummy20)
         {
-            return XLUdfInfo.Options.FNDef(new[] {
+            return XLUdfInfo.Options.FNDef.Invoke(new[] {
                                                      dummy5,
                                                      dummy6,
                                                      dummy7,
@@ -1776,7 +1776,7 @@ namespace RENNEZA
           [ExcelArgument("OptionPrice")] string optionPrice,
           [ExcelArgument("UnderlyingPrice")] string underlyingPrice)
         {
-            return XLUdfInfo.Options.FNCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.Options.FNCell.Invoke(new DRtdCallback(XlCall.RTD),
                                              symbol,
                                              field,
                                              interestRate,
@@ -1791,7 +1791,7 @@ namespace RENNEZA
           [ExcelArgument("Index")] object objIndex,
           [ExcelArgument("Type")] string type)
         {
-            return XLUdfInfo.Options.FNStrikeCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.Options.FNStrikeCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                    optionRoot,
                                                    objIndex,
                                                    type);
@@ -1804,7 +1804,7 @@ namespace RENNEZA
           [ExcelArgument("CallsOrPuts")] string callsOrPuts,
           [ExcelArgument("Strike")] string strike)
         {
-            return XLUdfInfo.Options.FNSymbolCell(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.Options.FNSymbolCell.Invoke(new DRtdCallback(XlCall.RTD),
                                                    optionRoot,
                                                    type,
                                                    callsOrPuts,
@@ -1816,7 +1816,7 @@ namespace RENNEZA
           [ExcelArgument("Symbol")] string symbol,
           [ExcelArgument("Field")] string field)
         {
-            return XLUdfInfo.Options.FNCell_BetaOnly(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.Options.FNCell_BetaOnly.Invoke(new DRtdCallback(XlCall.RTD),
                                                       symbol,
                                                       field
                                                       );
@@ -1831,7 +1831,7 @@ namespace RENNEZA
           [ExcelArgument("OptionPrice")] string optionPrice,
           [ExcelArgument("UnderlyingPrice")] string underlyingPrice)
         {
-            return XLUdfInfo.Options.FNSpecificCell_BetaOnly(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.Options.FNSpecificCell_BetaOnly.Invoke(new DRtdCallback(XlCall.RTD),
                                                               symbol,
                                                               field,
                                                               interestRate,
@@ -1846,7 +1846,7 @@ namespace RENNEZA
           [ExcelArgument("Index")] object objIndex,
           [ExcelArgument("Type")] string type)
         {
-            return XLUdfInfo.Options.FNStrikeCell_BetaOnly(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.Options.FNStrikeCell_BetaOnly.Invoke(new DRtdCallback(XlCall.RTD),
                                                             optionRoot,
                                                             objIndex,
                                                             type);
@@ -1859,7 +1859,7 @@ namespace RENNEZA
           [ExcelArgument("CallsOrPuts")] string callsOrPuts,
           [ExcelArgument("Strike")] string strike)
         {
-            return XLUdfInfo.Options.FNSymbolCell_BetaOnly(new DRtdCallback(XlCall.RTD),
+            return XLUdfInfo.Options.FNSymbolCell_BetaOnly.Invoke(new DRtdCallback(XlCall.RTD),
                                                             optionRoot,
                                                             type,
                                                             callsOrPuts,

@@ -50,12 +50,12 @@ namespace XL.Services
 
         protected override ELegacyPluginType ELegacyPluginType
         {
-            get { return ELegacyPluginType.XLTimeSeries; }
+            get { return ELegacyPluginType.eTimeSeries; }
         }
 
         protected override EFsxlPluginType EFsxlPluginType
         {
-            get { return EFsxlPluginType.XLTimeSeries; }
+            get { return EFsxlPluginType.eTimeSeries; }
         }
 
         #endregion

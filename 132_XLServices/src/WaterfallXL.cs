@@ -35,7 +35,7 @@ namespace XL.Services
         protected override bool IsSnapshotFixed => true;
         protected override EPluginType EPluginType => EPluginType.Waterfall;
         protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.Waterfall;
-        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.XLWaterfallList;
+        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eWaterfall;
 
         public WaterfallXL(IXLContextFactory xlContextFactory)
             : base(xlContextFactory)
