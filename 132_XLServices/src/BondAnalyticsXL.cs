@@ -47,7 +47,7 @@ namespace XL.Services
         {
             get
             {
-                return EPluginType.Analytics;
+                return EPluginType.eIPA;
             }
         }
 
@@ -55,7 +55,7 @@ namespace XL.Services
         {
             get
             {
-                return ELegacyPluginType.ANALYTICS;
+                return ELegacyPluginType.eIPA;
             }
         }
 
@@ -63,7 +63,7 @@ namespace XL.Services
         {
             get
             {
-                return EFsxlPluginType.Analytics;
+                return EFsxlPluginType.eIPA;
             }
         }
 
@@ -122,9 +122,9 @@ namespace XL.Services
             // With ShowNA, cells keep the default format so non-numeric placeholders display.
             // Otherwise they are formatted as floats.
             if (@params.Base.ShowNA.Value)
-                return ECellFormatType.Default;
+                return ECellFormatType.NA;
             else
-                return ECellFormatType.Float;
+                return ECellFormatType.None;
         }
 
         protected override IXLCell GetRootFormula(int rowOffset, int colOffset, XLIPATableParamsView @params)

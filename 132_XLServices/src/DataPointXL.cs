@@ -29,9 +29,9 @@ namespace XL.Services
 		// it is required by Field validation
 		private volatile IDictionary<string, IFieldInfo> _fieldDefinitions;
 
-		protected override EPluginType EPluginType => EPluginType.DataPoint;
-		protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.DataPoint;
-		protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.DataPoint;
+		protected override EPluginType EPluginType => EPluginType.eDataPoint;
+		protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eDataPoint;
+		protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eDataPoint;
 
 		public DataPointXL(IXLContextFactory xlContextFactory) : base(xlContextFactory)
 		{
@@ -99,8 +99,8 @@ namespace XL.Services
 		{
 			return isAnyNameMatch(funcName,
 				"ICEFormat", "ICEQuote", "ICEHistory",
-				XL.Common.Helpers.GetEnumDescription(ELegacyPluginType.DataPoint),
-				"ICEFORMAT", XL.Common.Helpers.GetEnumDescription(EFsxlPluginType.DataPoint));
+				XL.Common.Helpers.GetEnumDescription(ELegacyPluginType.eDataPoint),
+				"ICEFORMAT", XL.Common.Helpers.GetEnumDescription(EFsxlPluginType.eDataPoint));
 		}
 
 		/// <summary>
@@ -114,19 +114,19 @@ namespace XL.Services
 				if (ZeroFields.VolumeFields.Contains(@params.Field.Value))
 				{
 					if (!@params.Base.ShowNA.Value)
-						return ECellFormatType.NaAsBlankZeroAsZero;
-					return ECellFormatType.NaAsNaZeroAsZero;
+						return ECellFormatType.ZN;
+					return ECellFormatType.NZ;
 				}
 
 				if (!@params.Base.ShowNA.Value)
-					return ECellFormatType.EmptyValues;
-				return ECellFormatType.NaAsSuppressedZeroAsBlank;
+					return ECellFormatType.NoZ;
+				return ECellFormatType.NA;
 			}
 
 			if (@params.Base.ShowNA.Value)
-				return ECellFormatType.DefaultAndNa;
+				return ECellFormatType.NA;
 
-			return ECellFormatType.Default;
+			return ECellFormatType.None;
 		}
 
 		public string GetRootFormulaString(XLDataPointParamsView pList)
@@ -389,15 +389,15 @@ namespace XL.Services
 						{
 							switch (formatType)
 							{
-								case ECellFormatType.DefaultAndNa:
+								case ECellFormatType.NA:
 									pluginParams.Base.ShowNA.Value = true;
 									break;
-								case ECellFormatType.NaAsBlankZeroAsZero:
-								case ECellFormatType.EmptyValues:
+								case ECellFormatType.ZN:
+								case ECellFormatType.NoZ:
 									pluginParams.Base.ShowZero.Value = true;
 									break;
-								case ECellFormatType.NaAsSuppressedZeroAsBlank:
-								case ECellFormatType.NaAsNaZeroAsZero:
+								case ECellFormatType.NA:
+								case ECellFormatType.NZ:
 									pluginParams.Base.ShowNA.Value = true;
 									pluginParams.Base.ShowZero.Value = true;
 									break;
@@ -461,7 +461,7 @@ namespace XL.Services
 			// The checks are exclusive and ordered, so a name prefixed by another is matched only
 			// once. Legacy data point formulas are recognised but then rejected below.
 			var isLegacyPluginDataPoint = !isICEHistoryFunction && !isIceQuoteFunction &&
-				formula.TrimStart(new[] { '=', ' ' }).StartsWith(Common.Helpers.GetEnumDescription(ELegacyPluginType.DataPoint), StringComparison.OrdinalIgnoreCase);
+				formula.TrimStart(new[] { '=', ' ' }).StartsWith(Common.Helpers.GetEnumDescription(ELegacyPluginType.eDataPoint), StringComparison.OrdinalIgnoreCase);
 			#endregion
 
 			if (!(isICEHistoryFunction || isIceQuoteFunction || isLegacyPluginDataPoint))

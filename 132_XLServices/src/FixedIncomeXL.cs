@@ -24,9 +24,9 @@ namespace XL.Services
         protected override bool IsSnapshotDefault => true;
         protected override bool IsSnapshotFixed => false;
 
-        protected override EPluginType EPluginType => EPluginType.FixedIncome;
-        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.FixedIncome;
-        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.FixedIncome;
+        protected override EPluginType EPluginType => EPluginType.ePRD;
+        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eNone;
+        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eNone;
         
         private volatile IList<IList<object>> _snapshotValues;
         private volatile IDictionary<string, IFieldInfo> _fieldDefinitions;
@@ -110,16 +110,16 @@ namespace XL.Services
 
                 if (ZeroFields.VolumeFields.Contains(columnName))
                 {
-                    return ECellFormatType.ZeroType;
+                    return ECellFormatType.Zero;
                 }
             }
 
             if (@params.Base.ShowNA.Value)
             {
-                return ECellFormatType.NaType;
+                return ECellFormatType.NA;
             }
 
-            return ECellFormatType.Regular;
+            return ECellFormatType.None;
         }
 
         protected override IXLCell GetRootFormula(int rowOffset, int colOffset, XLFixedIncomeParamsView @params)

@@ -75,13 +75,13 @@ namespace XL.Services
         #endregion
 
         protected override EPluginType EPluginType
-            => EPluginType.Timeline;
+            => EPluginType.eFormula;
 
         protected override ELegacyPluginType ELegacyPluginType
-            => ELegacyPluginType.Formula;
+            => ELegacyPluginType.eFormula;
 
         protected override EFsxlPluginType EFsxlPluginType
-            => EFsxlPluginType.Formula;
+            => EFsxlPluginType.eFormula;
 
         public FormulaBuilderXL(IXLContextFactory xlContextFactory)
             : this(xlContextFactory, null, null)

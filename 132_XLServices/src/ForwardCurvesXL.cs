@@ -76,11 +76,11 @@ namespace XL.Services
         return FNCell.GetXLFunction(args);
     }
 
-    protected override EPluginType EPluginType { get { return EPluginType.ForwardCurves; } }
+    protected override EPluginType EPluginType { get { return EPluginType.eForwardCurve; } }
 
-    protected override ELegacyPluginType ELegacyPluginType { get { return ELegacyPluginType.ForwardCurves; } }
+    protected override ELegacyPluginType ELegacyPluginType { get { return ELegacyPluginType.eForwardCurve; } }
 
-    protected override EFsxlPluginType EFsxlPluginType { get { return EFsxlPluginType.ForwardCurves; } }
+    protected override EFsxlPluginType EFsxlPluginType { get { return EFsxlPluginType.eForwardCurve; } }
 
     public ForwardCurvesXL(IXLContextFactory xlContextFactory)
       : this(xlContextFactory, null, null)

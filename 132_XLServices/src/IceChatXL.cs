@@ -33,11 +33,11 @@ namespace XL.Services
 
         protected override bool IsSnapshotFixed => true;
 
-        protected override EPluginType EPluginType => EPluginType.eIceChat;
+        protected override EPluginType EPluginType => EPluginType.eRecognition;
 
-        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eIceChatDg;
+        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eRecognition;
 
-        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eIceChatFsxl;
+        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eRecognition;
 
         public IceChatXL(IXLContextFactory xlContextFactory) : base(xlContextFactory)
         {

@@ -29,9 +29,9 @@ namespace XL.Services
 
 		protected override EPluginType EPluginType => EPluginType.eMarketDepth;
 
-		protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eMarketDepthDg;
+		protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eMarketDepth;
 
-		protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eMarketDepthFsxl;
+		protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eMarketDepth;
 
 		public MarketDepthXL(IXLContextFactory xlContextFactory) : base(xlContextFactory)
 		{

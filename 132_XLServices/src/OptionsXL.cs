@@ -23,9 +23,9 @@ namespace XL.Services
         public const int DEFAULT_OPTIONS_PRECESION = 3;
         protected override bool IsSnapshotDefault => false;
         protected override bool IsSnapshotFixed => true;
-        protected override XL.Common.Enums.EPluginType EPluginType => XL.Common.Enums.EPluginType.Options;
-        protected override XL.Common.Enums.ELegacyPluginType ELegacyPluginType => XL.Common.Enums.ELegacyPluginType.Option;
-        protected override XL.Common.Enums.EFsxlPluginType EFsxlPluginType => XL.Common.Enums.EFsxlPluginType.Options;
+        protected override XL.Common.Enums.EPluginType EPluginType => XL.Common.Enums.EPluginType.eOptions;
+        protected override XL.Common.Enums.ELegacyPluginType ELegacyPluginType => XL.Common.Enums.ELegacyPluginType.eOptions;
+        protected override XL.Common.Enums.EFsxlPluginType EFsxlPluginType => XL.Common.Enums.EFsxlPluginType.eOptions;
         /// <summary>
         /// Set by Write before base.Write runs; lookups return null until then, so every field is
         /// treated as a plain quote field.
@@ -71,8 +71,8 @@ namespace XL.Services
 
         protected override ECellFormatType GetCellFormatType(int row, int column, XLOptionsParamsView @params)
         {
-            if (@params.Base.ShowNA.Value) return ECellFormatType.NaStyle;
-            return ECellFormatType.Empty;
+            if (@params.Base.ShowNA.Value) return ECellFormatType.NA;
+            return ECellFormatType.None;
         }
 
         protected override IXLCell GetRootFormula(int rowOffset, int colOffset, XLOptionsParamsView @params)

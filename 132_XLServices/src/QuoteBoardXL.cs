@@ -32,11 +32,11 @@ public class QuoteBoardXL : BaseXlUsingDlParams<XLCScreenTableParams, XLCScreenT
 
     protected override bool IsSnapshotFixed => false;
 
-    protected override EPluginType EPluginType => EPluginType.QuoteBoard;
+    protected override EPluginType EPluginType => EPluginType.eCScreen;
 
-    protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.QuoteBoard;
+    protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eCScreen;
 
-    protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.QuoteBoard;
+    protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eCScreen;
 
     public QuoteBoardXL(IXLContextFactory xlContextFactory)
         : this(xlContextFactory, null)
@@ -114,16 +114,16 @@ public class QuoteBoardXL : BaseXlUsingDlParams<XLCScreenTableParams, XLCScreenT
             // If it's a volume or rt-volume field -> populate cell with number format where 0 is displayed instead of the default 'N/A'
             if (ZeroFields.VolumeFields.Contains(colName))
             {
-                return ECellFormatType.Integer;
+                return ECellFormatType.Zero;
             }
         }
 
         if (@params.Base.ShowNA.Value)
         {
-            return ECellFormatType.Text;
+            return ECellFormatType.NA;
         }
 
-        return ECellFormatType.Default;
+        return ECellFormatType.None;
     }
 
     protected override IXLCell GetRootFormula(int rowOffset, int colOffset, XLCScreenTableParamsView @params)

@@ -27,9 +27,9 @@ namespace XL.Services
 
         protected override bool IsSnapshotDefault => false;
         protected override bool IsSnapshotFixed => false;
-        protected override EPluginType EPluginType => EPluginType.QuoteTable;
-        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.Unknown;
-        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.Unknown;
+        protected override EPluginType EPluginType => EPluginType.eQuote;
+        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eNone;
+        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eNone;
 
         public QuoteTableXL(IXLContextFactory xlContextFactory) : this(xlContextFactory, null)
         {

@@ -42,9 +42,9 @@ namespace XL.Services
         protected override bool IsSnapshotDefault => false;
         protected override bool IsSnapshotFixed => true;
 
-        protected override Enums.EPluginType EPluginType => Enums.EPluginType.TimeAndSales;
-        protected override Enums.ELegacyPluginType ELegacyPluginType => Enums.ELegacyPluginType.TimeAndSales;
-        protected override Enums.EFsxlPluginType EFsxlPluginType => Enums.EFsxlPluginType.TimeAndSales;
+        protected override Enums.EPluginType EPluginType => Enums.EPluginType.eTimeAndSales;
+        protected override Enums.ELegacyPluginType ELegacyPluginType => Enums.ELegacyPluginType.eTimeAndSales;
+        protected override Enums.EFsxlPluginType EFsxlPluginType => Enums.EFsxlPluginType.eTimeAndSales;
 
         public TimeAndSalesXL_V1(IXLContextFactory xlContextFactory) : base(xlContextFactory) { }
 
@@ -105,12 +105,12 @@ namespace XL.Services
                 var field = _symbolsWithFields.SelectMany(x => x.Value).ElementAt(column);
                 // Volume fields keep ZeroTime even when ShowNA is also set, because this return
                 // comes first.
-                if (ZeroFields.VolumeFields.Contains(field)) return Enums.ECellFormatType.ZeroTime;
+                if (ZeroFields.VolumeFields.Contains(field)) return Enums.ECellFormatType.Zero;
             }
 
             if (@params.Base.ShowNA.Value) return Enums.ECellFormatType.NA;
 
-            return Enums.ECellFormatType.Default;
+            return Enums.ECellFormatType.None;
         }
 
         protected override IXLCell GetRootFormula(int rowOffset, int colOffset, XLTimeAndSalesParamsView @params)

@@ -28,9 +28,9 @@ namespace XL.Services
         protected override bool IsSnapshotDefault => true; //NOTE: snapshots are only param for now.
         protected override bool IsSnapshotFixed => true;
 
-        protected override EPluginType EPluginType => EPluginType.TkrTimeAndSalesV2;
-        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.TkrTimeAndSalesV2;
-        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.TkrTimeAndSalesV2;
+        protected override EPluginType EPluginType => EPluginType.eTimeAndSales;
+        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eTimeAndSales;
+        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eTimeAndSales;
 
         public TimeAndSalesXL_V2(IXLContextFactory xlContextFactory) : base(xlContextFactory)
         {
@@ -95,16 +95,16 @@ namespace XL.Services
 
                 if (VolumeFields.Contains(fieldName))
                 {
-                    return ECellFormatType.Integer;
+                    return ECellFormatType.Zero;
                 }
             }
 
             if (@params.Base.ShowNA.Value)
             {
-                return ECellFormatType.Text;
+                return ECellFormatType.NA;
             }
 
-            return ECellFormatType.Default;
+            return ECellFormatType.None;
         }
 
         protected override IXLCell GetRootFormula(int rowOffset, int colOffset, XLTimeAndSalesParamsView @params)

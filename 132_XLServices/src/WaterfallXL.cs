@@ -33,8 +33,8 @@ namespace XL.Services
 
         protected override bool IsSnapshotDefault => false;
         protected override bool IsSnapshotFixed => true;
-        protected override EPluginType EPluginType => EPluginType.Waterfall;
-        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.Waterfall;
+        protected override EPluginType EPluginType => EPluginType.eWaterfall;
+        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eWaterfall;
         protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eWaterfall;
 
         public WaterfallXL(IXLContextFactory xlContextFactory)

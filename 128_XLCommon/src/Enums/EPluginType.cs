@@ -39,5 +39,7 @@ namespace XL.Common.Enums
     /// </summary>
     [Description("Unknown")]
     eNone,
+    [Description("RTD")]
+    eDataPoint,
   }
 }
