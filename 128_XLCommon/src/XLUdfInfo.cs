@@ -766,7 +766,7 @@ namespace XL.Common
 					return XLUdfInfo.SplitRtdCallback(cb, RtdServerID, "", parameters);
 				}
 				// HSFXL Overload
-				public static XLFunction GetXLFunction(params IXLArgument[] args) {
+				public static XLFunction GetXLFunction(IEnumerable<IXLArgument> args) {
 					return new XLFunction(Name, args);
 				}
 				public static string GetStrFunction(params string[] args) {
@@ -813,7 +813,7 @@ namespace XL.Common
 						parameters.Add(strike);
 					return XLUdfInfo.SplitRtdCallback(cb, RtdServerID, "", parameters.ToArray());
 				}
-				public static XLFunction GetXLFunction(params IXLArgument[] args) {
+				public static XLFunction GetXLFunction(IEnumerable<IXLArgument> args) {
 					return new XLFunction(Name, args);
 				}
 				public static string GetStrFunction(params string[] args) {
@@ -853,7 +853,7 @@ namespace XL.Common
 					return XLUdfInfo.SplitRtdCallback(cb, RtdServerID, "", parameters);
 				}
 				// HSFXL Overload
-				public static XLFunction GetXLFunction(params IXLArgument[] args) {
+				public static XLFunction GetXLFunction(IEnumerable<IXLArgument> args) {
 					return new XLFunction(Name, args);
 				}
 				public static string GetStrFunction(params string[] args) {

@@ -232,7 +232,7 @@ namespace XL.Services
                     TStringArrayView ipaHeaderOrder = @params.IPAHeaderOrder;
                     // Lookup is case-insensitive. If a header repeats, the later index wins, so
                     // both entries point at the same column.
-                    Dictionary<String, int> indexLookup = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                    Dictionary<String, int> indexLookup = new Dictionary<string, int>(System.StringComparer.OrdinalIgnoreCase);
                     for (int i = 0; i < iIPACount; i++)
                     {
                         indexLookup[ipaHeaderOrder.GetStringAt((uint)i)] = i;

@@ -119,8 +119,8 @@ namespace XL.Services
 				}
 
 				if (!@params.Base.ShowNA.Value)
-					return ECellFormatType.NoZ;
-				return ECellFormatType.NA;
+					return ECellFormatType.Zero;
+				return ECellFormatType.NoZ;
 			}
 
 			if (@params.Base.ShowNA.Value)
@@ -169,7 +169,7 @@ namespace XL.Services
 
             var symbol_1 = new XLStringArgument(RtdParamsCodec.SplitConstant(parameters.Symbol.Value));
             var field_2 = new XLStringArgument(parameters.Field.Value);
-            if (parameters.TimeType.Value != EDPTimeType.Multiple_Ranges)
+            if (parameters.TimeType.Value != EDPTimeType.Now)
             {
                 var minutes_3 = 0;
                 if (parameters.Interval.Value == DORLABEX.Base.Enums.EAggregation.Minute)
@@ -346,7 +346,7 @@ namespace XL.Services
 			bool parsedFormulaWasAnArray = false;
 
 			// Modify formula to strip the NA wrapper
-			var naFuncName = Common.Helpers.GetEnumDescription(EExcelFunction.NA_Func);
+			var naFuncName = Common.Helpers.GetEnumDescription(EExcelFunction.eNA);
 			if (naFuncName != null && formula != null)
 			{
 				// ShowNA is switched on whenever the formula starts with the NA function, even
@@ -367,7 +367,7 @@ namespace XL.Services
 			}
 
 			// ICEFormat
-			if (formula.TrimStart(new[] {'=', ' '}).StartsWith(Common.Helpers.GetEnumDescription(EExcelFunction.ICEFormat),
+			if (formula.TrimStart(new[] {'=', ' '}).StartsWith(Common.Helpers.GetEnumDescription(EExcelFunction.eIceFormat),
 					StringComparison.OrdinalIgnoreCase) ||
 				formula.TrimStart(new[] {'=', ' '}).StartsWith("ICEFormat", StringComparison.OrdinalIgnoreCase))
 			{
@@ -393,10 +393,10 @@ namespace XL.Services
 									pluginParams.Base.ShowNA.Value = true;
 									break;
 								case ECellFormatType.ZN:
-								case ECellFormatType.NoZ:
+								case ECellFormatType.Zero:
 									pluginParams.Base.ShowZero.Value = true;
 									break;
-								case ECellFormatType.NA:
+								case ECellFormatType.NoZ:
 								case ECellFormatType.NZ:
 									pluginParams.Base.ShowNA.Value = true;
 									pluginParams.Base.ShowZero.Value = true;
@@ -519,7 +519,7 @@ namespace XL.Services
 
 			if (isIceQuoteFunction)
 			{
-				pluginParams.TimeType.Set(EDPTimeType.Multiple_Ranges);
+				pluginParams.TimeType.Set(EDPTimeType.Now);
 				if (FParams.Count > 2) // Null display
 				{
 					var nullDisplay = StrView.Unquote(FParams[2]).ToString();
@@ -535,7 +535,7 @@ namespace XL.Services
 				DORLABEX.Base.Enums.EAggregation interval = default(DORLABEX.Base.Enums.EAggregation);
 				int minutes = 0;
 				EFill fill = default(EFill);
-				UtilityTimeRange.TryGetAggregationExt(fillOrAggregation, ref interval, ref minutes, ref fill);
+				UtilityTimeRange.TryGetAggregationExt(fillOrAggregation, out interval, out minutes, out fill);
 				pluginParams.Fill.Set(fill);
 				pluginParams.Interval.Set(interval);
 

@@ -31,7 +31,7 @@ namespace XL.Services
             FieldList = RqView.FieldList.GetStringList();
             // Any plot direction other than Vertical is treated as transposed, so symbols run
             // across columns and fields down rows.
-            IsTransposed = (PlotDirection != PlotDirection.Vertical);
+            IsTransposed = (PlotDirection != DORLABEX.Base.Enums.EPlotDirection.Vertical);
             myFieldListener = FIFieldListSvc.GetListener();
         }
 
@@ -408,8 +408,8 @@ namespace XL.Services
                 var   cell           = new XLLinkRange(outputBlock.GetCell(0, 0)) {Formula = formula};
                 var   row            = new XLLinkRange(outputBlock.GetRow(0));
 
-                cell.AutoFill(row,        AutofillType: Microsoft.Office.Interop.Excel.XlAutoFillType.xlFillSeries);
-                row.AutoFill(valuesRange, AutofillType: Microsoft.Office.Interop.Excel.XlAutoFillType.xlFillSeries);
+                cell.AutoFill(row,        Microsoft.Office.Interop.Excel.XlAutoFillType.xlFillSeries);
+                row.AutoFill(valuesRange, Microsoft.Office.Interop.Excel.XlAutoFillType.xlFillSeries);
                 return true;
             }
             catch			(Exception)

@@ -204,8 +204,8 @@ namespace XL.Services
         {
             // Row references keep the column absolute and the row relative, while column
             // references do the reverse, so each cell points at its own symbol and field headers.
-            const XLFormattedAddress.Format rowFormat = XLFormattedAddress.Format.AbsSheet_AbsCol_RelRow;
-            const XLFormattedAddress.Format colFormat = XLFormattedAddress.Format.AbsSheet_RelCol_AbsRow;
+            const XLFormattedAddress.Format rowFormat = XLFormattedAddress.Format.AbsoluteColumn;
+            const XLFormattedAddress.Format colFormat = XLFormattedAddress.Format.AbsoluteRow;
            
             var rowLast = (int)@params.SymbolList.Count + firstRow;
             var colLast = (int)@params.FieldList.Count + firstColumn;

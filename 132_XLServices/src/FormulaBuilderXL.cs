@@ -8,7 +8,6 @@ namespace XL.Services
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
-    using CommonUtility;
     using DORLABEX.Base;
     using DORLABEX.Base.DataPoint;
     using DORLABEX.Base.Enums;
@@ -182,7 +181,7 @@ namespace XL.Services
             // choice picks both the label pattern and the time-bearing number format.
             var intraDay = !string.IsNullOrWhiteSpace(rq.FullAggregationString.Value) && (rq.FullAggregationString.Value.StartsWith("I") || rq.FullAggregationString.Value.StartsWith("S"));
 
-            var desc = rq.Sort.Value == ESortDirection.Desc;
+            var desc = rq.Sort.Value == ESortDirection.Descending;
             var cells = values;
             if (rq.Seasonality.Value)
             {
@@ -193,7 +192,7 @@ namespace XL.Services
                 {
                     // The seasonal branch reverses unless Sort is Asc, while the snapshot branch
                     // below reverses only when Sort is Desc.
-                    dates[i, 0] = new XLValue<string>(_timeline[rq.Sort.Value == ESortDirection.Asc ? i : _timeline.Length - i - 1].ToString(intraDay ? "HH:mm" : "dd MMM"));
+                    dates[i, 0] = new XLValue<string>(_timeline[rq.Sort.Value == ESortDirection.Ascending ? i : _timeline.Length - i - 1].ToString(intraDay ? "HH:mm" : "dd MMM"));
                 }
 
                 blockCollection.Add(new XLPropertiesBlock(
@@ -258,7 +257,7 @@ namespace XL.Services
                         }
                         else
                         {
-                            var args = new XLStringArgument(StringUtility.BreakLongExcelString(ExpressionTimelineParserSvc.ToString(rq.Formulas.GetStringArray())));
+                            var args = new XLStringArgument(CommonUtility.StringUtility.BreakLongExcelString(ExpressionTimelineParserSvc.ToString(rq.Formulas.GetStringArray())));
 
                             fn = getXLTimelineFunction(
                               args,
@@ -374,7 +373,7 @@ namespace XL.Services
                         // seasonal date labels.
                         values[2, 1 + l] =
                           new XLValue<string>(rq.SeasonalityZones.GetStringArray()[
-                            rq.Sort.Value == ESortDirection.Asc ? k : rq.SeasonalityZones.Count - k - 1]);
+                            rq.Sort.Value == ESortDirection.Ascending ? k : rq.SeasonalityZones.Count - k - 1]);
                         l++;
                     }
                 }
@@ -406,10 +405,10 @@ namespace XL.Services
             // description reference keeps its column relative and points at header row 1, which
             // holds the formula text.
             const XLFormattedAddress.Format dataFormat
-              = XLFormattedAddress.Format.RelativeRow;
+              = XLFormattedAddress.Format.RowRelative;
 
             const XLFormattedAddress.Format descriptionFormat
-              = XLFormattedAddress.Format.RelativeColumn;
+              = XLFormattedAddress.Format.ColumnRelative;
 
             var fn1 = new XLStringArgument(rq.FullAggregationString.Value);
             var seasonsCount = rq.Seasonality.Value
@@ -445,7 +444,7 @@ namespace XL.Services
                             // With seasonality, the cell combines the timeline span from its
                             // sort-dependent first row down to the current row with the season
                             // label cell in the row above the data.
-                            var data = new XLConcatAddress((rq.Sort.Value == ESortDirection.Desc ? firstRow + _timeline.Length - 1 : firstRow), firstColumn - 1, rw, firstColumn - 1, firstRow - 1, ownColumn);
+                            var data = new XLConcatAddress((rq.Sort.Value == ESortDirection.Descending ? firstRow + _timeline.Length - 1 : firstRow), firstColumn - 1, rw, firstColumn - 1, firstRow - 1, ownColumn);
                             timeRange1 = data;
                         }
 
@@ -480,12 +479,12 @@ namespace XL.Services
                         IXLArgument timeRange1;
                         if (!rq.Seasonality.Value)
                         {
-                            var data = new XLFormattedAddress(XLFormattedAddress.Format.RelativeRow, rw, firstColumn - 1);
+                            var data = new XLFormattedAddress(XLFormattedAddress.Format.RowRelative, rw, firstColumn - 1);
                             timeRange1 = data;
                         }
                         else
                         {
-                            var data = new XLConcatAddress((rq.Sort.Value == ESortDirection.Desc ? firstRow + _timeline.Length - 1 : firstRow), firstColumn - 1, rw, firstColumn - 1, firstRow - 1, ownColumn);
+                            var data = new XLConcatAddress((rq.Sort.Value == ESortDirection.Descending ? firstRow + _timeline.Length - 1 : firstRow), firstColumn - 1, rw, firstColumn - 1, firstRow - 1, ownColumn);
                             timeRange1 = data;
                         }
 
@@ -538,7 +537,7 @@ namespace XL.Services
 
         private static XLStringArgument getAggregation(EAggregation aggType, int aggCount)
         {
-            if (aggType == EAggregation.None)
+            if (aggType == EAggregation.Unknown)
             {
                 // No aggregation is emitted as an empty string, so the argument positions stay
                 // fixed.
@@ -575,19 +574,19 @@ namespace XL.Services
             // From here on, an option is emitted only when it differs from its default, as a
             // quoted "Key=Value" string.
             var fill = rq.Fill.Value;
-            if (fill != EFill.NoFill)
+            if (fill != EFill.None)
             {
                 argList.Add(new XLStringArgument(string.Format("\"{0}={1}\"", "Fill", fill)));
             }
 
             var merge = rq.TimelineMerge.Value;
-            if (merge != EMergeOption.AllValues)
+            if (merge != EMergeOption.Union)
             {
                 argList.Add(new XLStringArgument(string.Format("\"{0}={1}\"", "TimelineMerge", merge)));
             }
 
             var sort = rq.Sort.Value;
-            if (sort != ESortDirection.Asc)
+            if (sort != ESortDirection.Ascending)
             {
                 argList.Add(new XLStringArgument(string.Format("\"{0}={1}\"", "Sort", sort)));
             }
@@ -691,7 +690,7 @@ namespace XL.Services
 
                     var strFunc = new string(function.TakeWhile(x => char.IsLetter(x)).ToArray());
 
-                    EAggregation type = EAggregation.None;
+                    EAggregation type = EAggregation.Unknown;
                     int count;
                     UtilityTimeRange.GetAggregation(strFunc, out type, out count);
                     // Only the leading letters are passed to GetAggregation. For example "I15"
@@ -730,7 +729,7 @@ namespace XL.Services
             }
             else
             {
-                pluginParams.AggregationType.Set(EAggregation.None);
+                pluginParams.AggregationType.Set(EAggregation.Unknown);
             }
             var aggIsIntraday = pluginParams.AggregationType.Value == EAggregation.Hour || pluginParams.AggregationType.Value == EAggregation.Minute;
 
@@ -789,8 +788,8 @@ namespace XL.Services
             {
                 // A timeline built with the XLDATES function switches on automatic refresh before
                 // the time range is parsed, because ParseTimeRange receives that flag.
-                if (arguments[3].Contains(Helpers.GetEnumDescription(EExcelFunction.XLDATES)) ||
-                    arguments[3].Contains(Helpers.GetEnumDescription(EFsxlExcelFunction.XLDATES)))
+                if (arguments[3].Contains(Helpers.GetEnumDescription(EExcelFunction.eRangeDef)) ||
+                    arguments[3].Contains(Helpers.GetEnumDescription(EFsxlExcelFunction.eRangeDef)))
                 {
                     pluginParams.AutomaticRefresh.Set(true);
                 }
@@ -822,7 +821,7 @@ namespace XL.Services
                     // At most timeline length × season count values are used per formula.
                     // Reversing follows the descending sort.
                     values = values.Take(_timeline.Length * seasonsCount).ToList();
-                    if (@params.Sort.Value == ESortDirection.Desc)
+                    if (@params.Sort.Value == ESortDirection.Descending)
                     {
                         values.Reverse();
                     }
@@ -867,7 +866,7 @@ namespace XL.Services
             var isPlottedVertically = wrParams.Base.Plot.Value == EPlotDirection.Vertical &&
                                       !wrParams.Base.VerticalAsDefault.Value ||
                                       wrParams.Base.VerticalAsDefault.Value &&
-                                      wrParams.Base.Plot.Value == EPlotDirection.Default;
+                                      wrParams.Base.Plot.Value == EPlotDirection.Horizontal;
 
             XLEasyCell toEvaluate;
             if (isPlottedVertically)
@@ -920,7 +919,7 @@ namespace XL.Services
             var isPlottedVertically = wrParams.Base.Plot.Value == EPlotDirection.Vertical &&
                                       !wrParams.Base.VerticalAsDefault.Value ||
                                       wrParams.Base.VerticalAsDefault.Value &&
-                                      wrParams.Base.Plot.Value == EPlotDirection.Default;
+                                      wrParams.Base.Plot.Value == EPlotDirection.Horizontal;
 
             var timelineLength = _timeline.Length;
             XLEasyBlock easyBlock;

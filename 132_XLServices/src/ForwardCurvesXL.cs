@@ -150,7 +150,7 @@ namespace XL.Services
     {
       // Bond-curve field groups are cached here because the view-based Validate and the header
       // overrides read _curvesWithFields.
-      if (@params.GetView().CurvesType.Value == EDLCurvesTypeID.BondCurves)
+      if (@params.GetView().CurvesType.Value == EDLCurvesTypeID.BCA)
         _curvesWithFields = GetCurvesWithFields(@params.GetView());
 
       return Validate(ref errorMessage, @params.GetView());
@@ -159,7 +159,7 @@ namespace XL.Services
     public override bool Validate(ref string errorMessage, XLForwardCurvesParamsView @params)
     {
       // Forward curves need at least one formula, while bond curves need at least one curve.
-      if (@params.CurvesType.Value == EDLCurvesTypeID.ForwardCurves)
+      if (@params.CurvesType.Value == EDLCurvesTypeID.FC)
       {
         if (@params.Formulas.Count == 0)
         {
@@ -182,7 +182,7 @@ namespace XL.Services
     /// </summary>
     protected override string GetColumnName(int index, XLForwardCurvesParamsView @params)
     {
-      if (@params.CurvesType.Value == EDLCurvesTypeID.ForwardCurves)
+      if (@params.CurvesType.Value == EDLCurvesTypeID.FC)
       {
         if (index < _columns.Count)
           return _columns[index];
@@ -223,7 +223,7 @@ namespace XL.Services
 
     protected override IEnumerable<IXLCell> GetColumnHeaders(out int count, out int headerSpan, XLForwardCurvesParamsView @params)
     {
-      if (@params.CurvesType.Value == EDLCurvesTypeID.ForwardCurves)
+      if (@params.CurvesType.Value == EDLCurvesTypeID.FC)
       {
         headerSpan = 1 + 2; // symbol, description, symbol
         count = _columns.Count;
@@ -239,7 +239,7 @@ namespace XL.Services
 
     protected override IEnumerable<IXLCell> GetRowHeaders(out int count, out int headerSpan, XLForwardCurvesParamsView @params)
     {
-      if (@params.CurvesType.Value == EDLCurvesTypeID.ForwardCurves)
+      if (@params.CurvesType.Value == EDLCurvesTypeID.FC)
       {
         headerSpan = 1 + 0; // time
         count = _timeline.Length;
@@ -262,7 +262,7 @@ namespace XL.Services
     protected override IXLBlock FillRowHeaders(XLContext xlContext, CellAddress blockAddress, XLPosition xlPosition, IXLCell[,] values, int headerSpan, int rowOffset, IEnumerable<IXLCell> headers,
       XLForwardCurvesParamsView rq)
     {
-      if (rq.CurvesType.Value == EDLCurvesTypeID.ForwardCurves)
+      if (rq.CurvesType.Value == EDLCurvesTypeID.FC)
       {
         var resultBlocks = new XLBlockCollection();
 
@@ -364,7 +364,7 @@ namespace XL.Services
     /// </summary>
     protected override IXLBlock FillColumnHeaders(XLContext xlContext, CellAddress blockAddress, XLPosition xlPosition, IXLCell[,] values, int headerSpan, int colOffset, IEnumerable<IXLCell> headers, XLForwardCurvesParamsView @params)
     {
-      if (@params.CurvesType.Value == EDLCurvesTypeID.ForwardCurves)
+      if (@params.CurvesType.Value == EDLCurvesTypeID.FC)
       {
         var resultBlocks = new XLBlockCollection();
 
@@ -506,10 +506,10 @@ namespace XL.Services
     /// </summary>
     protected override void FillReferenceValues(IXLCell[,] table, int firstRow, int firstColumn, XLForwardCurvesParamsView rq, CellAddress rootAddress)
     {
-      if (rq.CurvesType.Value == EDLCurvesTypeID.ForwardCurves)
+      if (rq.CurvesType.Value == EDLCurvesTypeID.FC)
       {
-        var f1 = XLFormattedAddress.Format.AbsWithinRelative;
-        var f2 = XLFormattedAddress.Format.Relative;
+        var f1 = XLFormattedAddress.Format.RowRelative;
+        var f2 = XLFormattedAddress.Format.RelativeRowAndColumn;
 
         var agg = new XLStringArgument(rq.FullAggregationString.Value);
 
@@ -527,8 +527,8 @@ namespace XL.Services
       }
       else
       {
-        var f1 = XLFormattedAddress.Format.AbsWithinRelative;
-        var f2 = XLFormattedAddress.Format.Relative;
+        var f1 = XLFormattedAddress.Format.RowRelative;
+        var f2 = XLFormattedAddress.Format.RelativeRowAndColumn;
 
         var flist_offset = _timeline.Length;
 
@@ -565,7 +565,7 @@ namespace XL.Services
       //Timeline can have different values.
       for (int i = firstRow; i < _timeline.Length + firstRow; i++)
       {
-        var rowAddr = new XLFormattedAddress(XLFormattedAddress.Format.AbsWithinRelative, i, firstColumn - 1);
+        var rowAddr = new XLFormattedAddress(XLFormattedAddress.Format.RowRelative, i, firstColumn - 1);
 
         for (int j = firstColumn; j < _columns.Count + firstColumn; j++)
         {
@@ -608,7 +608,7 @@ namespace XL.Services
         ), new XLAddress(rowOffset + 0, colOffset + _columns.Count)));
 
 
-      if (@params.CurvesType.Value == EDLCurvesTypeID.BondCurves)
+      if (@params.CurvesType.Value == EDLCurvesTypeID.BCA)
         a.Add(
                    new XLRange(new XLAddress(
                                             rowOffset + 2, colOffset + 1
@@ -622,7 +622,7 @@ namespace XL.Services
                           ), new XLAddress(rowOffset + 1, colOffset + _columns.Count)));
 
 
-      if (@params.AggregationType.Value != EAggregation.AggregationNone)
+      if (@params.AggregationType.Value != EAggregation.Unknown)
       {
         var dateTime = DateTime.Today;
         // DateTime.Today is passed by ref only to satisfy the translator signature; the local is
@@ -644,10 +644,10 @@ namespace XL.Services
 
       a.AddRange(GetBaseXlRootFormulaStrings(@params).Select(x => new XLValue<string>(x)));
 
-      if (@params.Fill.Value != EFill.Default)
+      if (@params.Fill.Value != EFill.None)
         a.Add(new XLStringArgument(string.Format("\"Fill={0}\"", @params.Fill.Value)));
 
-      if (@params.TimelineMerge.Value != EMergeOption.Auto)
+      if (@params.TimelineMerge.Value != EMergeOption.Calendar)
         a.Add(new XLStringArgument(string.Format("\"TimelineMerge={0}\"",
                                      @params.TimelineMerge.Value)));
 
@@ -689,11 +689,11 @@ namespace XL.Services
       if (@params.ContractRollingRelative.Value)
         a.Add(new XLStringArgument("\"ContractRolling=Relative\""));
 
-      if (@params.CurvesType.Value == EDLCurvesTypeID.BondCurves)
+      if (@params.CurvesType.Value == EDLCurvesTypeID.BCA)
       {
         a.Add(new XLStringArgument($"\"CurvesType={@params.CurvesType.Value}\""));
 
-        if (@params.BondCurvesAggregation.Value != EBondCurvesAggregation.Off)
+        if (@params.BondCurvesAggregation.Value != EBondCurvesAggregation.Days)
           a.Add(new XLStringArgument($"\"BCOutput={@params.BondCurvesAggregation.Value}\""));
 
         if (@params.AutomaticRefresh.Value)
@@ -751,7 +751,7 @@ namespace XL.Services
       // writes.
       if (arguments.Where(x => x.ToLower().Contains("curvestype=bca")).Any())
       {
-        pluginParams.CurvesType.Set(EDLCurvesTypeID.BondCurves);
+        pluginParams.CurvesType.Set(EDLCurvesTypeID.BCA);
         // Each symbol header carries how many field columns it spans. Fields are consumed in order
         // against that span, so the field row must have at least the sum of all spans or indexing
         // past fieldHeaders fails.
@@ -788,23 +788,23 @@ namespace XL.Services
         }
         else
         {
-          pluginParams.BondCurvesAggregation.Set(EBondCurvesAggregation.Off);
+          pluginParams.BondCurvesAggregation.Set(EBondCurvesAggregation.Days);
         }
 
         {
           // Bond curves always reset aggregation to none, so isEnhanced below is always false in
           // this branch.
-          pluginParams.AggregationType.Set(EAggregation.AggregationNone);
+          pluginParams.AggregationType.Set(EAggregation.Unknown);
 
           //for the time being, it is necessary to preserve the ability to handle ENH too when aggregationType period is specified
-          var isEnhanced = pluginParams.AggregationType.Value == EAggregation.Enhanced1Min
-              || pluginParams.AggregationType.Value == EAggregation.Enhanced1Sec;
+          var isEnhanced = pluginParams.AggregationType.Value == EAggregation.Minute
+              || pluginParams.AggregationType.Value == EAggregation.Second;
 
           var timeSpan = new List<IBaseNode>();
           // A from argument containing NOW maps to a fixed window from one month before today
           // until today, and the to argument is then ignored.
-          if ((arguments.Count > 3) && (arguments[3].Contains(Helpers.GetEnumDescription(EExcelFunction.Now)) ||
-                   arguments[3].Contains(Helpers.GetEnumDescription(EFsxlExcelFunction.Now))
+          if ((arguments.Count > 3) && (arguments[3].Contains(Helpers.GetEnumDescription(EExcelFunction.eRangeDef)) ||
+                   arguments[3].Contains(Helpers.GetEnumDescription(EFsxlExcelFunction.eRangeDef))
              ))
           {
             timeSpan.Add(XLGenParser.GetTimeParams("EDATE(TODAY(), -1)"));
@@ -883,7 +883,7 @@ namespace XL.Services
           {
             pluginParams.DataAggregationString.Set(aggregation);
             var aggregationString = new string(aggregation.TakeWhile(x => char.IsLetter(x)).ToArray());
-            var aggregationType = EAggregation.AggregationNone;
+            var aggregationType = EAggregation.Unknown;
             int aggregationCount;
             UtilityTimeRange.GetAggregation(aggregationString, out aggregationType, out aggregationCount);
             pluginParams.AggregationType.Set(aggregationType);
@@ -896,17 +896,17 @@ namespace XL.Services
                 if (int.TryParse(count, out aggregationTypeIndex))
                 {
                   // A numeric suffix is treated as seconds. Multiples of 60 become minutes, so
-                  // "X120" gives Enhanced1Min with count 2, while "X90" gives Enhanced1Sec with
+                  // "X120" gives Minute with count 2, while "X90" gives Second with
                   // count 90.
                   if (aggregationTypeIndex % 60 == 0)
                   {
                     pluginParams.AggregationCount.Set(aggregationTypeIndex / 60);
-                    pluginParams.AggregationType.Set(EAggregation.Enhanced1Min);
+                    pluginParams.AggregationType.Set(EAggregation.Minute);
                   }
                   else
                   {
                     pluginParams.AggregationCount.Set(aggregationTypeIndex);
-                    pluginParams.AggregationType.Set(EAggregation.Enhanced1Sec);
+                    pluginParams.AggregationType.Set(EAggregation.Second);
                   }
                 }
               }
@@ -915,12 +915,12 @@ namespace XL.Services
         }
         else
         {
-          pluginParams.AggregationType.Set(EAggregation.AggregationNone);
+          pluginParams.AggregationType.Set(EAggregation.Unknown);
         }
 
         //for the time being, it is necessary to preserve the ability to handle ENH too when aggregationType period is specified
-        var isEnhanced = pluginParams.AggregationType.Value == EAggregation.Enhanced1Min
-            || pluginParams.AggregationType.Value == EAggregation.Enhanced1Sec;
+        var isEnhanced = pluginParams.AggregationType.Value == EAggregation.Minute
+            || pluginParams.AggregationType.Value == EAggregation.Second;
 
         var timeSpan = new List<IBaseNode>();
         var timeParam0 = arguments.Count > 3 ? XLGenParser.GetTimeParams(arguments[3]) : null;
@@ -959,8 +959,8 @@ namespace XL.Services
 
         // A from argument containing NOW turns on automatic refresh, and this flag is passed into
         // ParseTimeRange.
-        if ((arguments.Count > 3) && (arguments[3].Contains(Helpers.GetEnumDescription(EExcelFunction.Now)) ||
-                     arguments[3].Contains(Helpers.GetEnumDescription(EFsxlExcelFunction.Now)))
+        if ((arguments.Count > 3) && (arguments[3].Contains(Helpers.GetEnumDescription(EExcelFunction.eRangeDef)) ||
+                     arguments[3].Contains(Helpers.GetEnumDescription(EFsxlExcelFunction.eRangeDef)))
          )
         {
           pluginParams.AutomaticRefresh.Set(true);
@@ -1026,9 +1026,9 @@ namespace XL.Services
       XLEasyCell nextCell;
       // && binds tighter than ||, so the timeline runs along a column when plotting horizontally
       // without the vertical default, or vertically down with it. Otherwise it runs along a row.
-      if (wrParams.Base.Plot.Value == EPlotDirection.Horizontally &&
+      if (wrParams.Base.Plot.Value == EPlotDirection.Horizontal &&
          !wrParams.Base.VerticalAsDefault.Value ||
-          wrParams.Base.Plot.Value == EPlotDirection.VerticallyDown &&
+          wrParams.Base.Plot.Value == EPlotDirection.Vertical &&
           wrParams.Base.VerticalAsDefault.Value)
       {
         firstCell.MoveRight(1);
@@ -1071,7 +1071,7 @@ namespace XL.Services
     /// </summary>
     public override bool Write(XLPosition wrPosition, XLForwardCurvesParamsView wrParams, IDictionary<string, IFieldInfo> fieldDefinitions = null, IList<IList<object>> snapshotValues = null)
     {
-      if (wrParams.CurvesType.Value == EDLCurvesTypeID.ForwardCurves)
+      if (wrParams.CurvesType.Value == EDLCurvesTypeID.FC)
       {
         _fieldDefinitions = fieldDefinitions;
 

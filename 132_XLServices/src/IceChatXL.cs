@@ -151,7 +151,7 @@ namespace XL.Services
         protected override void FillReferenceValues(IXLCell[,] table, int firstRow, int firstColumn, XLRecognitionTableParamsView @params, CellAddress rootAddress)
         {
             // Row-absolute field titles let every row in a column point at the same header row.
-            const XLFormattedAddress.Format defAddrStyle = XLFormattedAddress.Format.RowAbsolute;
+            const XLFormattedAddress.Format defAddrStyle = XLFormattedAddress.Format.AbsoluteRow;
 
             // The filter range is the column just left of the data, and the field range is the row
             // just above it, matching the root formula layout.

@@ -199,7 +199,7 @@ namespace XL.Services
 
 		protected override void FillReferenceValues(IXLCell[,] table, int firstRow, int firstColumn, XLMarketDepthParamsView @params, CellAddress rootAddress)
 		{
-			const XLFormattedAddress.Format sheetDefAddrStyle = XLFormattedAddress.Format.RowAbsolute;
+			const XLFormattedAddress.Format sheetDefAddrStyle = XLFormattedAddress.Format.AbsoluteRow;
 			const XLFormattedAddress.Format dataDefAddrStyle = XLFormattedAddress.Format.RowRelative;
 
 			var mdType = new XLStringArgument( @params.MDType.Value );

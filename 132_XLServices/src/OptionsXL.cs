@@ -158,8 +158,8 @@ namespace XL.Services
         {
             // The data rows refer back into the header, so firstRow - 5 is the symbol row and
             // firstRow - 1 is the field-name row.
-            const XLFormattedAddress.Format RELATIVE = XLFormattedAddress.Format.Relative;
-            const XLFormattedAddress.Format ABSOLUTE = XLFormattedAddress.Format.FullAbsolute;
+            const XLFormattedAddress.Format RELATIVE = XLFormattedAddress.Format.RelativeRowAndColumn;
+            const XLFormattedAddress.Format ABSOLUTE = XLFormattedAddress.Format.AbsoluteColumn | XLFormattedAddress.Format.AbsoluteRow;
 
             var type = new XLStringArgument(@params.IsStockOption.Value ? "S" : "F");
             var interestRate = new XLValue<double>(@params.InterestRate.Value);
@@ -289,8 +289,8 @@ namespace XL.Services
         }
         protected override IXLBlock FillColumnHeaders(XLContext xlContext, CellAddress blockAddress, XLPosition xlPosition, IXLCell[,] values, int headerSpan, int colOffset, IEnumerable<IXLCell> headers, XLOptionsParamsView @params)
         {
-            const XLFormattedAddress.Format ABSOLUTE = XLFormattedAddress.Format.FullAbsolute;
-            const XLFormattedAddress.Format RELATIVE = XLFormattedAddress.Format.Relative;
+            const XLFormattedAddress.Format ABSOLUTE = XLFormattedAddress.Format.AbsoluteColumn | XLFormattedAddress.Format.AbsoluteRow;
+            const XLFormattedAddress.Format RELATIVE = XLFormattedAddress.Format.RelativeRowAndColumn;
 
 
             var cBlocks = new XLBlockCollection();
@@ -317,7 +317,7 @@ namespace XL.Services
                 secondRow[1, 0] = XLUdfInfo.Options.FNSymbolCell.GetXLFunction(new List<IXLArgument>() { addr, new XLStringArgument("F") });
                 if (@params.Base.ShowNA.Value)
                 {
-                    secondRow[1, 0] = XLUdfInfo.XllUtil.FNFormat.GetXLFunction(new[] { secondRow[1, 0] as IXLArgument, new XLStringArgument(ECellFormatType.NaStyle.ToString().ToLower()) });
+                    secondRow[1, 0] = XLUdfInfo.XllUtil.FNFormat.GetXLFunction(new[] { secondRow[1, 0] as IXLArgument, new XLStringArgument(ECellFormatType.NA.ToString().ToLower()) });
                 }
             }
 
@@ -333,7 +333,7 @@ namespace XL.Services
 
                 if (@params.Base.ShowNA.Value)
                 {
-                    secondRow[1, i] = XLUdfInfo.XllUtil.FNFormat.GetXLFunction(new[] { secondRow[1, i] as IXLArgument, new XLStringArgument(ECellFormatType.NaStyle.ToString().ToLower()) });
+                    secondRow[1, i] = XLUdfInfo.XllUtil.FNFormat.GetXLFunction(new[] { secondRow[1, i] as IXLArgument, new XLStringArgument(ECellFormatType.NA.ToString().ToLower()) });
                 }
 
                 // Per-column formats are applied only to the value cells of columns 1 and up;

@@ -38,7 +38,7 @@ namespace XL.Services
         {
             SymbolList = RqView.SymbolList.GetStringList();
             FieldList = RqView.FieldList.GetStringList();
-            IsTransposed = (PlotDirection == EPlotDirection.Horz);
+            IsTransposed = (PlotDirection == DORLABEX.Base.Enums.EPlotDirection.Horizontal);
             myFieldListener = QuoteFieldListSvc.GetListener();
         }
         private int SymbolCount => SymbolList.Count;

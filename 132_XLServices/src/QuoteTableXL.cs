@@ -197,8 +197,8 @@ namespace XL.Services
         protected override void FillReferenceValues(IXLCell[,] table, int firstRow, int firstColumn, XLQuoteTableParamsView @params,
             CellAddress rootAddress)
         {
-            var rowAbsolute = XLFormattedAddress.Format.Absolute;
-            var columnAbsolute = XLFormattedAddress.Format.Relative;
+            var rowAbsolute = XLFormattedAddress.Format.AbsoluteColumn | XLFormattedAddress.Format.AbsoluteRow;
+            var columnAbsolute = XLFormattedAddress.Format.RelativeRowAndColumn;
 
             var maxRow = @params.SymbolList.Count + firstRow;
             var maxCol = @params.FieldList.Count + firstColumn;

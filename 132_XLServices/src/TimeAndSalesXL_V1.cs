@@ -383,12 +383,12 @@ namespace XL.Services
             }
             else if (paramList[2].IsTypeOf<DateTime>())
             {
-                list.Add(ListNode.CreateListNodeFromDateTime(paramList[2].AsTypeOf<DateTime>(), withTime: true));
+                list.Add(ListNode.CreateListNodeFromDateTime(paramList[2].AsTypeOf<DateTime>(), true));
             }
             else if (paramList[2].IsTypeOf<double>())
             {
                 list.Add(ListNode.CreateListNodeFromDateTime(DateTime.FromOADate(paramList[2].AsTypeOf<double>()),
-                    withTime: true));
+                    true));
             }
             else
             {
@@ -403,12 +403,12 @@ namespace XL.Services
             }
             else if (paramList[3].IsTypeOf<DateTime>())
             {
-                list.Add(ListNode.CreateListNodeFromDateTime(paramList[3].AsTypeOf<DateTime>(), withTime: true));
+                list.Add(ListNode.CreateListNodeFromDateTime(paramList[3].AsTypeOf<DateTime>(), true));
             }
             else if (paramList[3].IsTypeOf<double>())
             {
                 list.Add(ListNode.CreateListNodeFromDateTime(DateTime.FromOADate(paramList[3].AsTypeOf<double>()),
-                    withTime: true));
+                    true));
             }
             else
             {

@@ -347,7 +347,7 @@ namespace XL.Services
                     // is written in the first row.
                     IXLArgument xlIndex =
                         new XLStringArgument(@params.Sort.Value == ESortDirection.Ascending ? i.ToString() : (snapshotCount - i - 1).ToString());
-                    if (@params.DateType.Value == ETimelineDateType.None)
+                    if (@params.DateType.Value == ETimeRefType.Default)
                     {
                         table[i + rowOffset, 0] = FNTimelineCell.GetXLFunction(range,
                                                                                xlFullAggregationString,
@@ -450,7 +450,7 @@ namespace XL.Services
             
             args.Add(dataAddress);
             args.Add(fieldAddress);
-            if (@params.Aggregation.Value != EAggregation.TickHistory)
+            if (@params.Aggregation.Value != EAggregation.Day)
             {
                 var from = DateTime.Today;
                 // Hour granularity is passed in minutes, so the stored hour amount is multiplied
@@ -469,17 +469,17 @@ namespace XL.Services
 
             // Options are written only when they differ from their defaults, so FillParams and the
             // base class have to treat a missing option as its default.
-            if (@params.Fill.Value != EFill.Null)
+            if (@params.Fill.Value != EFill.None)
             {
                 args.Add(new XLStringArgument("\"Fill=" + @params.Fill.Value + "\""));
             }
 
-            if (@params.TimelineMerge.Value != EMergeOption.Intersect)
+            if (@params.TimelineMerge.Value != EMergeOption.Intersection)
             {
                 args.Add(new XLStringArgument("\"TimelineMerge=" + @params.TimelineMerge.Value + "\""));
             }
 
-            if (@params.DateType.Value != ETimelineDateType.None)
+            if (@params.DateType.Value != ETimeRefType.Default)
             {
                 args.Add(new XLStringArgument("\"DateType=" + @params.DateType.Value + "\""));
             }
@@ -546,8 +546,8 @@ namespace XL.Services
 
         protected override void FillReferenceValues(IXLCell[,] table, Int32 firstRow, Int32 firstColumn, XLTimeSeriesParamsView @params, CellAddress rootAddress)
         {
-            const XLFormattedAddress.Format rootFormat = XLFormattedAddress.Format.RowAndColumnAbsolute;
-            const XLFormattedAddress.Format headerFormat = XLFormattedAddress.Format.ColumnAbsolute;
+            const XLFormattedAddress.Format rootFormat = XLFormattedAddress.Format.AbsoluteColumn | XLFormattedAddress.Format.AbsoluteRow;
+            const XLFormattedAddress.Format headerFormat = XLFormattedAddress.Format.AbsoluteColumn;
 
             var timelineCount = _snapshotTimeline.Length;
             var seasonalityZones = @params.Seasonality.Value ? (uint)@params.SeasonalityZones.Count : 1;
@@ -584,7 +584,7 @@ namespace XL.Services
                                     }
                                 }
 
-                                if (@params.DateType.Value == ETimelineDateType.None)
+                                if (@params.DateType.Value == ETimeRefType.Default)
                                 {
                                     table[row, col] = FNCell.GetXLFunction(
                                         xlRootAddress,
@@ -636,7 +636,7 @@ namespace XL.Services
                                 {
                                     if (!@params.Seasonality.Value)
                                     {
-                                        xlOffsetString = new XLFormattedAddress(XLFormattedAddress.Format.RowAndColumnAbsolute, row, firstColumn - 1);
+                                        xlOffsetString = new XLFormattedAddress(XLFormattedAddress.Format.AbsoluteColumn | XLFormattedAddress.Format.AbsoluteRow, row, firstColumn - 1);
                                     }
                                     else
                                     {
@@ -772,10 +772,10 @@ namespace XL.Services
             }
             else
             {
-                // A missing or non-text aggregation argument means tick history; GetRootFormula
+                // A missing or non-text aggregation argument means Day; GetRootFormula
                 // writes an empty string for that case, so a save and re-read keep the same
                 // setting.
-                pluginParams.Aggregation.Set(EAggregation.TickHistory);
+                pluginParams.Aggregation.Set(EAggregation.Day);
             }
 
             var isIntraday = pluginParams.Aggregation.Value == EAggregation.Hour ||
@@ -836,8 +836,8 @@ namespace XL.Services
             {
                 // A start written as a TIME_RANGE call, in either function naming, marks the table
                 // for automatic refresh.
-                if (arguments[3].Contains(Helpers.GetEnumDescription(EExcelFunction.TIME_RANGE))
-                    || arguments[3].Contains(Helpers.GetEnumDescription(EFsxlExcelFunction.TIME_RANGE)))
+                if (arguments[3].Contains(Helpers.GetEnumDescription(EExcelFunction.eRangeDef))
+                    || arguments[3].Contains(Helpers.GetEnumDescription(EFsxlExcelFunction.eRangeDef)))
                 {
                     pluginParams.AutomaticRefresh.Set(true);
                 }
@@ -858,21 +858,21 @@ namespace XL.Services
                 case "I":
                     return EAggregation.Minute;
                 case "D":
-                    return EAggregation.TickHistory;
+                    return EAggregation.Day;
                 case "W":
                     return EAggregation.Week;
                 case "WA":
-                    return EAggregation.WeekAligned;
+                    return EAggregation.WeekAvg;
                 case "M":
                     return EAggregation.Month;
                 case "MA":
-                    return EAggregation.MonthAligned;
+                    return EAggregation.MonthAvg;
                 case "Q":
                     return EAggregation.Quarter;
                 case "Y":
                     return EAggregation.Year;
                 default:
-                    return EAggregation.TickHistory;
+                    return EAggregation.Day;
             }
         }
 

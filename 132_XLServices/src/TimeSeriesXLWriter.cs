@@ -82,7 +82,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
         {
             // Snapshot aggregation is sent as an empty argument to keep the position of the
             // parameters after it.
-            if (aggInfo.Type == EAggregation.Snapshot)
+            if (aggInfo.Type == EAggregation.Day)
             {
                 builder.AppendRawParam(null);
                 return;
@@ -125,7 +125,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
         private const string Name = "TimelineMerge";
         public void AppendTo(XLFunctionBuilder builder, EMergeOption merge)
         {
-            if (merge == EMergeOption.Join) return;
+            if (merge == EMergeOption.Union) return;
             builder.AppendNamedParam(Name, merge.ToString());
         }
     }
@@ -135,7 +135,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
         private const string Name = "DateType";
         public void AppendTo(XLFunctionBuilder builder, ETimeRefType dateType)
         {
-            if (dateType == ETimeRefType.Auto) return;
+            if (dateType == ETimeRefType.Default) return;
             builder.AppendNamedParam(Name, dateType.ToString());
         }
     }
@@ -795,7 +795,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
         {
             var block = Aligner.GetSymbolNameBlock(i);
             var action = XLEasyAction.Merge(block);
-            task.Add(action);
+            task.Add(action, null);
         }
         return task;
     }
@@ -1061,7 +1061,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
             var index = fieldIndex;
             task.Add(
                new Action(
-                   () => WriteDataColumnFormulas(timelineCount, index)));
+                   () => WriteDataColumnFormulas(timelineCount, index)), null);
 
         }
         return task;
@@ -1215,7 +1215,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
                 .AppendParam(FullAggregationString)
                 .AppendParam(RangeString)
                 .AppendParam(timelineIndex);
-        if (DateType != ETimeRefType.Auto)
+        if (DateType != ETimeRefType.Default)
             formulaBuilder.AppendParam((int)DateType);
         return formulaBuilder.ToString();
     }
@@ -1340,7 +1340,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
             .AppendParam(timelineRef);
         // A non-Auto DateType goes in the seventh argument position, so the two optional arguments
         // before it are passed empty.
-        if(DateType != ETimeRefType.Auto)
+        if(DateType != ETimeRefType.Default)
         {
             formulaBuilder
             .AppendRawParam(null)

@@ -90,8 +90,8 @@ namespace XL.Services
         {
             var argList = new List<IXLArgument>
             {
-            new XLRange(new XLAddress(rowOffset + 1, colOffset), new XLAddress(rowOffset + @params.SymbolList.Count, colOffset)),
-            new XLRange(new XLAddress(rowOffset, colOffset + 1), new XLAddress(rowOffset, colOffset + @params.FieldList.Count)),
+            new XLRange(new XLAddress(rowOffset + 1, colOffset), new XLAddress(rowOffset + (int)@params.SymbolList.Count, colOffset)),
+            new XLRange(new XLAddress(rowOffset, colOffset + 1), new XLAddress(rowOffset, colOffset + (int)@params.FieldList.Count)),
             new XLValue<int>(@params.RowCount.Value),
             };
 
@@ -176,7 +176,7 @@ namespace XL.Services
             headerSpan = 1;
             // The row block covers the larger of the symbol count and the requested row count, so
             // the data rows fit even when there are fewer symbols than rows.
-            count = Math.Max(@params.SymbolList.Count, @params.RowCount.Value);
+            count = Math.Max((int)@params.SymbolList.Count, @params.RowCount.Value);
             // Only the symbols are emitted as headers; the extra rows implied by count are given
             // no header here.
             return @params.SymbolList.GetStringList().Select(it => new XLValue<string>(it));
@@ -187,7 +187,7 @@ namespace XL.Services
             base.FillRowHeaders(xlContext, blockAddress, xlPosition, values, headerSpan, rowOffset, headers, @params);
             // The properties block spans only the symbol rows, one column wide, starting below the
             // header row offset.
-            return new XLPropertiesBlock(new XLProperties(), xlContext, new BlockSize(@params.SymbolList.Count, 1), blockAddress?.Add(rowOffset, 0), xlPosition.Worksheet, xlPosition.Workbook);
+            return new XLPropertiesBlock(new XLProperties(), xlContext, new BlockSize((int)@params.SymbolList.Count, 1), blockAddress?.Add(rowOffset, 0), xlPosition.Worksheet, xlPosition.Workbook);
         }
 
         /// <summary>
@@ -235,7 +235,7 @@ namespace XL.Services
         /// </summary>
         protected override void FillReferenceValues(IXLCell[,] table, int firstRow, int firstColumn, WaterfallParamsView @params, CellAddress rootAddress)
         {
-            var addressFormat = XLFormattedAddress.Format.Row | XLFormattedAddress.Format.Column;
+            var addressFormat = XLFormattedAddress.Format.AbsoluteRow | XLFormattedAddress.Format.AbsoluteColumn;
 
             var xlPriceFilter = new XLStringArgument(@params.PriceFilter.Value);
             var xlValueFilter = new XLStringArgument(@params.ValueFilter.Value);
@@ -250,7 +250,7 @@ namespace XL.Services
 
             // With firstRow 10, firstColumn 3 and four symbols, this range is rows 10 to 13 of
             // column 2.
-            var xlRange = new XLRange(new XLAddress(firstRow, firstColumn - 1), new XLAddress(firstRow + @params.SymbolList.Count - 1, firstColumn - 1));
+            var xlRange = new XLRange(new XLAddress(firstRow, firstColumn - 1), new XLAddress(firstRow + (int)@params.SymbolList.Count - 1, firstColumn - 1));
             // For each row build the function
             for (var currentRow = firstRow; currentRow < firstRow + @params.RowCount.Value; ++currentRow)
             {
