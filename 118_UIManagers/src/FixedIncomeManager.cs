@@ -22,7 +22,7 @@ using XL.Services;
 
 namespace UI.Managers
 {
-    public class FixedIncomeManager : IManager<XLFixedIncomeParams>
+    public class FixedIncomeManager : IManager<XLFixedIncomeParams>, IDisposable
     {
         private XLPosition _refreshCellPosition;
         private string _refreshCellFormula;

@@ -23,7 +23,7 @@ using DORLABEX.Base.Enums;
 
 namespace UI.Managers
 {
-    public class QuoteTableManager : IManager<XLQuoteTableParams>
+    public class QuoteTableManager : IManager<XLQuoteTableParams>, IDisposable
     {
         #region Members
         /// <summary> Are we a "refresh" (using an existing Excel cell) or a "new"?</summary>

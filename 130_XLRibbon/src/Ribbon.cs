@@ -179,7 +179,7 @@ namespace XL.Ribbon
                 return;
 
             if (CommonUtility.AutoUpgradeManagerSettings.Current.AllowAutomaticDownload)
-                SendCommandToPublisher(EExternalCommand.AutoUpdateCheckForUpdates);
+                SendCommandToPublisher(EExternalCommand.EECStartAutoUpdate);
         }
 
         private void onConnectionInfo(ConnectionInfoSvc svc)
@@ -388,22 +388,22 @@ namespace XL.Ribbon
 
         void IXLRefreshHandler.RefreshWorkbook()
         {
-            Refresh.Instance.RefreshData(ERefreshType.Workbook);
+            Refresh.Instance.RefreshData(ERefreshType.RefreshWorkbook);
         }
 
         void IXLRefreshHandler.RefreshWorksheet()
         {
-            Refresh.Instance.RefreshData(ERefreshType.Worksheet);
+            Refresh.Instance.RefreshData(ERefreshType.RefreshWorksheet);
         }
 
         void IXLRefreshHandler.RefreshSelection()
         {
-            Refresh. Instance.RefreshData(ERefreshType.Selection);
+            Refresh. Instance.RefreshData(ERefreshType.RefreshSelection);
         }
 
         void IXLRefreshHandler.RefreshLiveQuoteBoards(string workbook)
         {
-            Refresh.Instance.RefreshForWidget<XLCScreenTableParams, XLCScreenTableParamsView, QuoteBoardXL, QuoteBoardManager>(ERefreshType.Workbook, workbook, true);
+            Refresh.Instance.RefreshForWidget<XLCScreenTableParams, XLCScreenTableParamsView, QuoteBoardXL, QuoteBoardManager>(ERefreshType.RefreshWorkbook, workbook, true);
         }
 
         #endregion
@@ -621,7 +621,7 @@ namespace XL.Ribbon
                 // Bond curves open when the manager reports bond curves or when the forward item
                 // is greyed out, and then only if the bond item is enabled. Execution never falls
                 // through to forward curves in that case.
-                if (manager.IsBondCurves() || !miForwardCurves.Enabled)       // this test needed in case the menu items are greyed out
+                if (manager.IsBondCurves(false) || !miForwardCurves.Enabled)       // this test needed in case the menu items are greyed out
                 {
                     if (miBondCurves.Enabled)
                         manager.Execute(null);
@@ -796,7 +796,7 @@ namespace XL.Ribbon
                 return;
 
             // A non-blank error is shown, but the RTD refresh below still runs.
-            var error = Refresh.Instance.RefreshData(ERefreshType.Workbook);
+            var error = Refresh.Instance.RefreshData(ERefreshType.RefreshWorkbook);
             if (!string.IsNullOrWhiteSpace(error))
                 System.Windows.Forms.MessageBox.Show(error);
 
@@ -809,7 +809,7 @@ namespace XL.Ribbon
             if (!EnsureExcelReady())
                 return;
 
-            var error = Refresh.Instance.RefreshData(ERefreshType.Worksheet);
+            var error = Refresh.Instance.RefreshData(ERefreshType.RefreshWorksheet);
             if (!string.IsNullOrWhiteSpace(error))
                 System.Windows.Forms.MessageBox.Show(error);
 
@@ -824,7 +824,7 @@ namespace XL.Ribbon
 
             // Same sequence as the workbook refresh: data refresh, error box if non-blank, then
             // RTD refresh.
-            var error = Refresh. Instance.RefreshData(ERefreshType.Selection);
+            var error = Refresh. Instance.RefreshData(ERefreshType.RefreshSelection);
             if (!string.IsNullOrWhiteSpace(error))
                 System.Windows.Forms.MessageBox.Show(error);
             // Exceute RTD refresh
@@ -981,7 +981,7 @@ namespace XL.Ribbon
 
         private void btnDebug_Click(object sender, RibbonControlEventArgs e)
         {
-            DebugHandler.Execute();
+            XLLinkUnitTest.Execute();
             return;
         }
         #endregion
