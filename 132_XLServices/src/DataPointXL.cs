@@ -29,9 +29,9 @@ namespace XL.Services
 		// it is required by Field validation
 		private volatile IDictionary<string, IFieldInfo> _fieldDefinitions;
 
-		protected override EPluginType EPluginType => EPluginType.DataPoint;
-		protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.DataPoint;
-		protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.DataPoint;
+		protected override EPluginType EPluginType => EPluginType.eDataPoint;
+		protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eDataPoint;
+		protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eDataPoint;
 
 		public DataPointXL(IXLContextFactory xlContextFactory) : base(xlContextFactory)
 		{
@@ -99,8 +99,8 @@ namespace XL.Services
 		{
 			return isAnyNameMatch(funcName,
 				"ICEFormat", "ICEQuote", "ICEHistory",
-				XL.Common.Helpers.GetEnumDescription(ELegacyPluginType.DataPoint),
-				"ICEFORMAT", XL.Common.Helpers.GetEnumDescription(EFsxlPluginType.DataPoint));
+				XL.Common.Helpers.GetEnumDescription(ELegacyPluginType.eDataPoint),
+				"ICEFORMAT", XL.Common.Helpers.GetEnumDescription(EFsxlPluginType.eDataPoint));
 		}
 
 		/// <summary>
@@ -114,19 +114,19 @@ namespace XL.Services
 				if (ZeroFields.VolumeFields.Contains(@params.Field.Value))
 				{
 					if (!@params.Base.ShowNA.Value)
-						return ECellFormatType.NaAsBlankZeroAsZero;
-					return ECellFormatType.NaAsNaZeroAsZero;
+						return ECellFormatType.ZN;
+					return ECellFormatType.NZ;
 				}
 
 				if (!@params.Base.ShowNA.Value)
-					return ECellFormatType.EmptyValues;
-				return ECellFormatType.NaAsSuppressedZeroAsBlank;
+					return ECellFormatType.Zero;
+				return ECellFormatType.NoZ;
 			}
 
 			if (@params.Base.ShowNA.Value)
-				return ECellFormatType.DefaultAndNa;
+				return ECellFormatType.NA;
 
-			return ECellFormatType.Default;
+			return ECellFormatType.None;
 		}
 
 		public string GetRootFormulaString(XLDataPointParamsView pList)
@@ -169,7 +169,7 @@ namespace XL.Services
 
             var symbol_1 = new XLStringArgument(RtdParamsCodec.SplitConstant(parameters.Symbol.Value));
             var field_2 = new XLStringArgument(parameters.Field.Value);
-            if (parameters.TimeType.Value != EDPTimeType.Multiple_Ranges)
+            if (parameters.TimeType.Value != EDPTimeType.Now)
             {
                 var minutes_3 = 0;
                 if (parameters.Interval.Value == DORLABEX.Base.Enums.EAggregation.Minute)
@@ -346,7 +346,7 @@ namespace XL.Services
 			bool parsedFormulaWasAnArray = false;
 
 			// Modify formula to strip the NA wrapper
-			var naFuncName = Common.Helpers.GetEnumDescription(EExcelFunction.NA_Func);
+			var naFuncName = Common.Helpers.GetEnumDescription(EExcelFunction.eNA);
 			if (naFuncName != null && formula != null)
 			{
 				// ShowNA is switched on whenever the formula starts with the NA function, even
@@ -367,7 +367,7 @@ namespace XL.Services
 			}
 
 			// ICEFormat
-			if (formula.TrimStart(new[] {'=', ' '}).StartsWith(Common.Helpers.GetEnumDescription(EExcelFunction.ICEFormat),
+			if (formula.TrimStart(new[] {'=', ' '}).StartsWith(Common.Helpers.GetEnumDescription(EExcelFunction.eIceFormat),
 					StringComparison.OrdinalIgnoreCase) ||
 				formula.TrimStart(new[] {'=', ' '}).StartsWith("ICEFormat", StringComparison.OrdinalIgnoreCase))
 			{
@@ -389,15 +389,15 @@ namespace XL.Services
 						{
 							switch (formatType)
 							{
-								case ECellFormatType.DefaultAndNa:
+								case ECellFormatType.NA:
 									pluginParams.Base.ShowNA.Value = true;
 									break;
-								case ECellFormatType.NaAsBlankZeroAsZero:
-								case ECellFormatType.EmptyValues:
+								case ECellFormatType.ZN:
+								case ECellFormatType.Zero:
 									pluginParams.Base.ShowZero.Value = true;
 									break;
-								case ECellFormatType.NaAsSuppressedZeroAsBlank:
-								case ECellFormatType.NaAsNaZeroAsZero:
+								case ECellFormatType.NoZ:
+								case ECellFormatType.NZ:
 									pluginParams.Base.ShowNA.Value = true;
 									pluginParams.Base.ShowZero.Value = true;
 									break;
@@ -461,7 +461,7 @@ namespace XL.Services
 			// The checks are exclusive and ordered, so a name prefixed by another is matched only
 			// once. Legacy data point formulas are recognised but then rejected below.
 			var isLegacyPluginDataPoint = !isICEHistoryFunction && !isIceQuoteFunction &&
-				formula.TrimStart(new[] { '=', ' ' }).StartsWith(Common.Helpers.GetEnumDescription(ELegacyPluginType.DataPoint), StringComparison.OrdinalIgnoreCase);
+				formula.TrimStart(new[] { '=', ' ' }).StartsWith(Common.Helpers.GetEnumDescription(ELegacyPluginType.eDataPoint), StringComparison.OrdinalIgnoreCase);
 			#endregion
 
 			if (!(isICEHistoryFunction || isIceQuoteFunction || isLegacyPluginDataPoint))
@@ -519,7 +519,7 @@ namespace XL.Services
 
 			if (isIceQuoteFunction)
 			{
-				pluginParams.TimeType.Set(EDPTimeType.Multiple_Ranges);
+				pluginParams.TimeType.Set(EDPTimeType.Now);
 				if (FParams.Count > 2) // Null display
 				{
 					var nullDisplay = StrView.Unquote(FParams[2]).ToString();
@@ -535,7 +535,7 @@ namespace XL.Services
 				DORLABEX.Base.Enums.EAggregation interval = default(DORLABEX.Base.Enums.EAggregation);
 				int minutes = 0;
 				EFill fill = default(EFill);
-				UtilityTimeRange.TryGetAggregationExt(fillOrAggregation, ref interval, ref minutes, ref fill);
+				UtilityTimeRange.TryGetAggregationExt(fillOrAggregation, out interval, out minutes, out fill);
 				pluginParams.Fill.Set(fill);
 				pluginParams.Interval.Set(interval);
 

@@ -24,9 +24,9 @@ namespace XL.Services
         protected override bool IsSnapshotDefault => true;
         protected override bool IsSnapshotFixed => false;
 
-        protected override EPluginType EPluginType => EPluginType.FixedIncome;
-        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.FixedIncome;
-        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.FixedIncome;
+        protected override EPluginType EPluginType => EPluginType.ePRD;
+        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eNone;
+        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eNone;
         
         private volatile IList<IList<object>> _snapshotValues;
         private volatile IDictionary<string, IFieldInfo> _fieldDefinitions;
@@ -110,16 +110,16 @@ namespace XL.Services
 
                 if (ZeroFields.VolumeFields.Contains(columnName))
                 {
-                    return ECellFormatType.ZeroType;
+                    return ECellFormatType.Zero;
                 }
             }
 
             if (@params.Base.ShowNA.Value)
             {
-                return ECellFormatType.NaType;
+                return ECellFormatType.NA;
             }
 
-            return ECellFormatType.Regular;
+            return ECellFormatType.None;
         }
 
         protected override IXLCell GetRootFormula(int rowOffset, int colOffset, XLFixedIncomeParamsView @params)
@@ -204,8 +204,8 @@ namespace XL.Services
         {
             // Row references keep the column absolute and the row relative, while column
             // references do the reverse, so each cell points at its own symbol and field headers.
-            const XLFormattedAddress.Format rowFormat = XLFormattedAddress.Format.AbsSheet_AbsCol_RelRow;
-            const XLFormattedAddress.Format colFormat = XLFormattedAddress.Format.AbsSheet_RelCol_AbsRow;
+            const XLFormattedAddress.Format rowFormat = XLFormattedAddress.Format.AbsoluteColumn;
+            const XLFormattedAddress.Format colFormat = XLFormattedAddress.Format.AbsoluteRow;
            
             var rowLast = (int)@params.SymbolList.Count + firstRow;
             var colLast = (int)@params.FieldList.Count + firstColumn;

@@ -33,11 +33,11 @@ namespace XL.Services
 
         protected override bool IsSnapshotFixed => true;
 
-        protected override EPluginType EPluginType => EPluginType.eIceChat;
+        protected override EPluginType EPluginType => EPluginType.eRecognition;
 
-        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eIceChatDg;
+        protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eRecognition;
 
-        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eIceChatFsxl;
+        protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eRecognition;
 
         public IceChatXL(IXLContextFactory xlContextFactory) : base(xlContextFactory)
         {
@@ -151,7 +151,7 @@ namespace XL.Services
         protected override void FillReferenceValues(IXLCell[,] table, int firstRow, int firstColumn, XLRecognitionTableParamsView @params, CellAddress rootAddress)
         {
             // Row-absolute field titles let every row in a column point at the same header row.
-            const XLFormattedAddress.Format defAddrStyle = XLFormattedAddress.Format.RowAbsolute;
+            const XLFormattedAddress.Format defAddrStyle = XLFormattedAddress.Format.AbsoluteRow;
 
             // The filter range is the column just left of the data, and the field range is the row
             // just above it, matching the root formula layout.

@@ -29,9 +29,9 @@ namespace XL.Services
 
 		protected override EPluginType EPluginType => EPluginType.eMarketDepth;
 
-		protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eMarketDepthDg;
+		protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eMarketDepth;
 
-		protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eMarketDepthFsxl;
+		protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.eMarketDepth;
 
 		public MarketDepthXL(IXLContextFactory xlContextFactory) : base(xlContextFactory)
 		{
@@ -199,7 +199,7 @@ namespace XL.Services
 
 		protected override void FillReferenceValues(IXLCell[,] table, int firstRow, int firstColumn, XLMarketDepthParamsView @params, CellAddress rootAddress)
 		{
-			const XLFormattedAddress.Format sheetDefAddrStyle = XLFormattedAddress.Format.RowAbsolute;
+			const XLFormattedAddress.Format sheetDefAddrStyle = XLFormattedAddress.Format.AbsoluteRow;
 			const XLFormattedAddress.Format dataDefAddrStyle = XLFormattedAddress.Format.RowRelative;
 
 			var mdType = new XLStringArgument( @params.MDType.Value );

@@ -165,10 +165,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 }
             }
 
-            // Only an exact date switches to the unfiltered exchange chain.
-            myChainType = EOptionChainType.EXCHANGE_ALLOWED_BY_YEAR_N_MONTH;
+            // Only an exact date switches to the equity chain; month and year select a futures chain.
+            myChainType = EOptionChainType.EOCFutures;
             if (myExpDate != DateTime.MinValue)
-                myChainType = EOptionChainType.EXCHANGE_ALLOWED;
+                myChainType = EOptionChainType.EOCEquity;
 
             myChain = ocf.GetOptionChainFor(myRoot, myChainType);
             myChain.StatusChanged += OnChainStatusChanged;
@@ -242,13 +242,13 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // For an exact-date chain the root itself is the underlier. Otherwise the first item's
             // Underlying is used.
-            myUnderlierRecord = (myKit as RecordFacet).GetRecordFor((myChainType == EOptionChainType.EXCHANGE_ALLOWED ? new SymbolName(myRoot) : new SymbolName(myAllItems[0].Underlying)), true);
+            myUnderlierRecord = (myKit as RecordFacet).GetRecordFor((myChainType == EOptionChainType.EOCEquity ? new SymbolName(myRoot) : new SymbolName(myAllItems[0].Underlying)), true);
             myUnderlierRecord.ReadField(StandardRecordFields.LAST);
             ((StatusSource)myUnderlierRecord).StatusChangedEvent += OnUnderlierStatusChanged;
             myUnderlierRecord.FieldsChangedEvent += OnUnderlierFieldsChanged;
 
             // Same deferral as for the chain: an Ok record raises no status change of its own.
-            if (((StatusSource)myUnderlierRecord).StatusCode == StatusCode.StatusCodeOk)
+            if (((StatusSource)myUnderlierRecord).StatusCode == StatusCode.Ok)
                 MessageQueuePoster.Post(new DalleZo.Avalanche.StatusChanged(OnUnderlierStatusChanged), myUnderlierRecord);
         }
 
@@ -297,7 +297,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (myUnderlierRecord == null)
                 return;
 
-            if (((StatusSource)myUnderlierRecord).StatusCode != StatusCode.StatusCodeOk)
+            if (((StatusSource)myUnderlierRecord).StatusCode != StatusCode.Ok)
                 return;
 
             // Passing RECENT as the changed field runs the first selection as soon as the record

@@ -38,7 +38,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             IConnectionStatus connStatus = KitProvider.Instance.Kit;
-            if (connStatus.ConnectionStatus != EConnectionStatus.Ready)
+            if (connStatus.ConnectionStatus != EConnectionStatus.Connected)
                 return;
 
             string clientId = RqView.ClientID.Value?.Trim().ToLowerInvariant();
@@ -173,7 +173,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         static void initSvc()
         {
             // Creates a non-snapshot field-list service; Reinit releases any previous one first.
-            ourSvc = new QuoteFieldListSvc(new XLQuoteFieldListParams() { IsSnapshot = { Value = false } }, null, null);
+            ourSvc = new QuoteFieldListSvc(new DORLABEX.Base.XLQuoteFieldListParams() { IsSnapshot = { Value = false } }, null, null);
         }
         static void deinitSvc()
         {

@@ -45,7 +45,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             var kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.CONNECTED) return;
+            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected) return;
 
             // Symbols and fields are upper-cased and deduplicated, so "es" and "ES" share one row.
             List<string> symbols = RqView.SymbolList.GetStringList().Where(x => !String.IsNullOrEmpty(x)).Select(x => x.ToUpperInvariant()).Distinct().ToList();
@@ -126,7 +126,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     symbol.Record.ReadField(recordField.recordField);
                 }
 
-                if (symbol.Record.StatusCode == StatusCode.DATAPENDING)
+                if (symbol.Record.StatusCode == StatusCode.Downloading)
                 {
                     mySymbolsToProcess.Add(symbol.Record, symbol);
                     symbol.Record.StatusChangedEvent += onRecordStatusChanged;
@@ -147,7 +147,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             // Intermediate pending notifications are ignored; each record is counted once, when it
             // settles.
-            if (source.StatusCode == StatusCode.DATAPENDING)
+            if (source.StatusCode == StatusCode.Downloading)
                 return;
 
             // Unsubscribing here makes sure a record's later status changes cannot remove it
@@ -209,10 +209,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
                     object value;
 
-                    if (symbol.Record is Avalanche.ProxyKitSupport.ProxyRecord &&
-                        ((Avalanche.ProxyKitSupport.ProxyRecord)symbol.Record).BaseRecord is RecordUoM)
+                    if (symbol.Record is DalleZo.Avalanche.ProxyKitSupport.ProxyRecord &&
+                        ((DalleZo.Avalanche.ProxyKitSupport.ProxyRecord)symbol.Record).BaseRecord is RecordUoM)
                     {
-                        value = ((RecordUoM)((Avalanche.ProxyKitSupport.ProxyRecord)symbol.Record).BaseRecord).ReadField(recordField.Value);
+                        value = ((RecordUoM)((DalleZo.Avalanche.ProxyKitSupport.ProxyRecord)symbol.Record).BaseRecord).ReadField(recordField.Value);
                     }
                     else if (symbol.Record is RecordUoM)
                     {
