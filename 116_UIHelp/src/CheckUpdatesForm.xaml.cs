@@ -344,7 +344,7 @@ namespace UI.Help
             _notifySettingsChanged = true;
          }
 
-         SendCommandToPublisher( EExternalCommand.EECAutoUpdateSettingsChanged);
+         SendCommandToPublisher( EExternalCommand.AutoUpdateSettingsChanged);
          _notifySettingsChanged = false;
       }
 
@@ -456,7 +456,7 @@ namespace UI.Help
             SaveAutoUpdateSettings();
             NotifySettingsChanged();
          }
-         SendCommandToPublisher( EExternalCommand.EECStartAutoUpdate);
+         SendCommandToPublisher( EExternalCommand.AutoUpdateStartManually);
          _checkForUpdateStarted = false;
       }
 

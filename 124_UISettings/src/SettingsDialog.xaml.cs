@@ -852,7 +852,7 @@ namespace UI.Settings
                 FSSettingsManager.Instance.ProxySettings = proxySetting;
                 FSSettingsManager.Instance.SaveSettings();
                 // Sent after SaveSettings, so the publisher recomputes with the new parameters.
-                if (shouldClearIV) SendCommandToPublisher(EExternalCommand.EECBlackScholesSettingsChanged);
+                if (shouldClearIV) SendCommandToPublisher(EExternalCommand.ClearIV);
                 myFSSettingsChanged = false;
             }
 
