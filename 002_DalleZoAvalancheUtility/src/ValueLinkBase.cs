@@ -39,7 +39,7 @@ namespace DalleZo.Avalanche.Utility
 		{
 			get
 			{
-				return StatusCode.StatusCode_Pending;
+				return StatusCode.Downloading;
 			}
 		}
 

@@ -802,7 +802,7 @@ namespace DalleZo.Avalanche.Utility
 
 			do
 			{
-				string		item		= p.GetUpToDelimiterFromSet(mySet, true, ref delim);
+				string		item		= p.GetUpToDelimiterFromSet(mySet, true, out delim);
 				if (item == null)
 					return null;
 

@@ -54,6 +54,15 @@ namespace CommonUtility
         Initializing,
 		[Description("Shutting down")]
 		ShuttingDown,
+		// The settings dialog's connection-test states (124 SettingsDialog.GetEnabled/GetImage).
+		ConnectionInit,
+		ConnectionRestarting,
+		UpdatingConnection,
+		ConnectionSuccess,
+		ConnectionSuccessResilient,
+		ConnectionNoFallback,
+		ConnectionBlocked,
+		ConnectionCredError,
 	}
 
     /// <summary>
@@ -104,7 +113,9 @@ namespace CommonUtility
         [Description("Use HTTP tunneling port")]
         ESCTHTTP,
         [Description("Broadcast")]
-        ESCTBroadcast
+        ESCTBroadcast,
+        [Description("Use secure WebSocket")]
+        ESCTWSS
     }
 
     public interface IConnectionSettings

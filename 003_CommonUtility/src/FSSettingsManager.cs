@@ -73,9 +73,9 @@ namespace CommonUtility
         }
 
         /// <summary>
-        /// Reads the settings file. False when it is missing or unreadable: the settings in memory
-        /// stay as they were. A section missing from the file is null afterwards (Black-Scholes keeps
-        /// its defaults).
+        /// Reads the settings file. On first run (no file yet) the FS settings take their defaults.
+        /// False when the file is unreadable: the settings in memory stay as they were. A section
+        /// missing from the file is null afterwards (Black-Scholes keeps its defaults).
         /// </summary>
         public bool LoadSettings()
         {
@@ -85,7 +85,11 @@ namespace CommonUtility
                 try
                 {
                     if (!File.Exists(SettingsPath))
-                        return false;
+                    {
+                        FSSettings = FSSettings ?? FSSettings.CreateDefault();
+                        ApplyOverrides(FSSettings);
+                        return true;
+                    }
                     root = XDocument.Load(SettingsPath).Root;
                 }
                 catch (Exception ex)

@@ -48,7 +48,7 @@ namespace CommonUtility
     /// Support users can switch the quote board to a listed company; SupportUserSet reports the
     /// flag changing.
     /// </summary>
-    public interface IQuoteBoardSupportUser
+    public interface IQuoteBoardSupportUser : IConnectionStatus
     {
         event Action<bool> SupportUserSet;
         bool IsSupportUser { get; }

@@ -154,7 +154,7 @@ namespace DORLABEX.ConnectionManager.CScreen
 
         private void DataSource_ConnectionStatusChanged(IConnectionStatus source, EConnectionStatus status)
         {
-            if (status == EConnectionStatus.Authenticated)
+            if (status == EConnectionStatus.Connected)
             {
                 // Work is posted to the connection processor; the reference check drops
                 // Authenticated events from a source replaced in the meantime.
@@ -166,7 +166,7 @@ namespace DORLABEX.ConnectionManager.CScreen
                     }
                 });
             }
-            else if (status == EConnectionStatus.InvalidCredentials || status == EConnectionStatus.ConnectionError)
+            else if (status == EConnectionStatus.NotConnectedBadCredentials || status == EConnectionStatus.Error)
             {
                 // Failed sign-in or connection errors tear the session down; the manager stays
                 // Disconnected until something sets Initializing again.

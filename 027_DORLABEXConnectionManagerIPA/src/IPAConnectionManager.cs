@@ -109,7 +109,7 @@ namespace DORLABEX.ConnectionManager.IPA
                     }
                 });
             }
-            else if (status is EConnectionStatus.Reconnecting)
+            else if (status is EConnectionStatus.Connecting)
             {
                 // Skips a second reconnect while one is already in progress, so repeated
                 // Reconnecting events do not stack.

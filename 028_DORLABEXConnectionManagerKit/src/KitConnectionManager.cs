@@ -110,8 +110,8 @@ namespace DORLABEX.ConnectionManager.Kit
 			{
 				// Disconnected and Failed leave the status untouched; every other non-connected
 				// status triggers a disconnect.
-				case EConnectionStatus.Disconnected:
-				case EConnectionStatus.Failed:
+				case EConnectionStatus.NotConnected:
+				case EConnectionStatus.Error:
 					break;
 
 				default:

@@ -183,7 +183,7 @@ namespace DORLABEX.ConnectionManager.Zephyr
                 if (Int64.TryParse(ssoAttributes["icetfa.maxLife"].ToString(), out maxLifeMs))
                 {
                   logger.debug("ICE SSO Heartbeat valid for another " +
-                               TimeSpan.FromMilliseconds(maxLifeMs).ToString("dd\\.hh\\:mm\\:ss"), null);
+                               TimeSpan.FromMilliseconds(maxLifeMs).ToString("dd\\.hh\\:mm\\:ss"));
 
                   // For example, a maxLife of 7200000 means valid for two hours from this reply.
                   myTokenValidUntil = DateTime.UtcNow + TimeSpan.FromMilliseconds(maxLifeMs);

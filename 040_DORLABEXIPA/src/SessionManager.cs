@@ -52,14 +52,14 @@ namespace DORLABEX.IPA
                 // On success the new token replaces the data source's token before listeners are
                 // told of the change.
                 _dataSource.Token = authResult.Token;
-                _connStatus.ConnectionStatus = EConnectionStatus.Ok;
+                _connStatus.ConnectionStatus = EConnectionStatus.Connected;
                 _connStatus.ConnectionStatusDescription = "BA: Connected";
                 _connStatus.ConnectionStatusString = "BA: Connected";
                 _connStatus.FireStatusChanged();
             }
             else
             {
-                _connStatus.ConnectionStatus = EConnectionStatus.Disconnected;
+                _connStatus.ConnectionStatus = EConnectionStatus.NotConnected;
                 _connStatus.ConnectionStatusDescription = "BA: " + authResult.Message;
                 _connStatus.ConnectionStatusString = "BA: Not Connected";
                 _connStatus.FireStatusChanged();
@@ -98,7 +98,7 @@ namespace DORLABEX.IPA
         {
             public IPAConnectionStatus()
             {
-                ConnectionStatus = EConnectionStatus.Ok;
+                ConnectionStatus = EConnectionStatus.Connected;
                 ConnectionStatusDescription = "BA: Connected";
                 ConnectionStatusString = "BA: Connected";
             }

@@ -337,7 +337,7 @@ public class IPADataRequester : IDisposable
         if (string.IsNullOrWhiteSpace(this.Token))
             return;
 
-        if(ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Reconnecting)
+        if(ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Connecting)
             return;
 
         lock (myPendingSymbolRequests)
@@ -527,7 +527,7 @@ public class IPADataRequester : IDisposable
                                 }
                                 return;
                             }
-                            else if (ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Reconnecting)
+                            else if (ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Connecting)
                             {
                                 lock (myPendingSymbolRequests)
                                 {

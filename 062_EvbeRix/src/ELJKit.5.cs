@@ -251,7 +251,7 @@ namespace EvbeRix
                         {
                             myPort = svcparam.ServerPort;
                         }
-                        myConnType = EServerConnectionType.DalleZo;
+                        myConnType = EServerConnectionType.ESCTPort2812;
                         UseNewProtocol = true;
                         DisconnectAndReconnect();
                     }
@@ -367,7 +367,7 @@ namespace EvbeRix
             }
             // The status is set to Disconnected even when there was no session to close. No
             // ConnectionStatusChanged event is raised here.
-            myConnectionStatus = EConnectionStatus.Disconnected;
+            myConnectionStatus = EConnectionStatus.NotConnected;
             myConnectionStatusDescription = "Disconnected";
         }
 

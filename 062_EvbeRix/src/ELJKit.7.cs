@@ -361,7 +361,7 @@ namespace EvbeRix
             }
             else
             {
-                logger.debug("Creating HTS for " + key + ", " + endTime.ToString(), null);
+                logger.debug("Creating HTS for " + key + ", " + endTime.ToString());
                 // Averaged aggregations take precedence over IDFX currency-pair detection, so an
                 // averaged request on an IDFX pair is built as an averaged series.
                 if(timeSeriesProperties.Aggregation.AggregationType == Avg10Day ||
@@ -560,11 +560,11 @@ namespace EvbeRix
             // set.
             if(reason.StartsWith("Alternate"))
             {
-                myConnectionStatus = EConnectionStatus.AlternateConnectionError;
+                myConnectionStatus = EConnectionStatus.NotConnectedAltLogin;
             }
             else if (reason.StartsWith("Wrong Username"))
             {
-                myConnectionStatus = EConnectionStatus.WrongUsername;
+                myConnectionStatus = EConnectionStatus.NotConnectedBadCredentials;
             }
             else
             {

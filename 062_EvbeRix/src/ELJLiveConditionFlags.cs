@@ -51,7 +51,7 @@ namespace EvbeRix
         /// </summary>
         private void OnKitConnectionStatusChanged(CommonUtility.IConnectionStatus source, CommonUtility.EConnectionStatus status)
         {
-            if (status == CommonUtility.EConnectionStatus.ES_CONNECTED_TO_DATA)
+            if (status == CommonUtility.EConnectionStatus.Connected)
             {
                 RequestMapping();
             }

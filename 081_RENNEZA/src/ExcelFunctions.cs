@@ -758,7 +758,7 @@ namespace RENNEZA
                 strCell = "=" + strCell.Trim().Substring(2);
             }
 
-            List<string> args = XL.Common.XLGenParser.GetRootParams(EPluginType.XLTypeIcechat, strCell, ELegacyPluginType.XLLegacyTypeNone, EFsxlPluginType.XLTypeNone);
+            List<string> args = XL.Common.XLGenParser.GetRootParams(EPluginType.eRecognition, strCell, ELegacyPluginType.XLLegacyTypeNone, EFsxlPluginType.XLTypeNone);
             // The parser must return at least three items: the symbols reference, the fields
             // reference and the count. With fewer, the result is an empty string.
             if (args == null || args.Count < 3)
@@ -892,7 +892,7 @@ namespace RENNEZA
 				strCell = "=" + strCell.Trim().Substring(2);
 			}
 
-            List<string> args = XLGenParser.GetRootParams(EPluginType.XLTypeWaterfall, strCell);
+            List<string> args = XLGenParser.GetRootParams(EPluginType.eWaterfall, strCell);
 
 			if (args == null)
 				return string.Empty;

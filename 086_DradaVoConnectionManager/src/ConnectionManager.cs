@@ -1033,7 +1033,7 @@ namespace DradaVo.ConnectionManager
 								_launcherManagerStatus	= Launcher.Entities.Status.Disconnecting;
 								// A launcher disconnect does not restart the application while the
 								// combined status is waiting for credentials or has fallen back.
-								if (!(Output.ConnectionStatusCombiner?.ConnectionStatus == EConnectionStatus.WaitingForCredentialsToRestart || Output.ConnectionStatusCombiner?.ConnectionStatus == EConnectionStatus.Fallback))
+								if (!(Output.ConnectionStatusCombiner?.ConnectionStatus == EConnectionStatus.NoCredentials || Output.ConnectionStatusCombiner?.ConnectionStatus == EConnectionStatus.NotConnectedStandingBy))
 								{
 									_logger.warn(string.Format("Publisher will restart. Reason: {0}.", "Launcher has been disconnected"));
 									_logger.Flush();

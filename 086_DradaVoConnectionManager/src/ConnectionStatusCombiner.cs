@@ -63,7 +63,7 @@ namespace DradaVo.ConnectionManager {
 				lock (this) {
 					// ConnectionStatus takes the same lock again; this is allowed because Monitor
 					// locks are re-entrant on one thread.
-					if (myAltLoginState || ConnectionStatus == EConnectionStatus.ALT_LOGIN) {
+					if (myAltLoginState || ConnectionStatus == EConnectionStatus.NotConnectedAltLogin) {
 						return "Logged in from another machine";
 					} else if (myTokenExpiredState) {
 						return "Token expired";
@@ -88,7 +88,7 @@ namespace DradaVo.ConnectionManager {
 					// With no sources the text is the enum's description, or its name if there is
 					// no description.
 					if (!mySources.Any()) {
-						builder.Append(EConnectionStatus.NO_SOURCES.TryGetDescription() ?? EConnectionStatus.NO_SOURCES.ToString());
+						builder.Append(EConnectionStatus.NoCredentials.TryGetDescription() ?? EConnectionStatus.NoCredentials.ToString());
 					}
 					return builder.ToString();
 				}
@@ -97,7 +97,7 @@ namespace DradaVo.ConnectionManager {
 		public string ConnectionStatusDescription {
 			get {
 				lock (this) {
-					if (myAltLoginState || ConnectionStatus == EConnectionStatus.ALT_LOGIN) {
+					if (myAltLoginState || ConnectionStatus == EConnectionStatus.NotConnectedAltLogin) {
 						return "Logged in from another machine";
 					} else if (myTokenExpiredState) {
 						return "Token expired";
@@ -125,9 +125,9 @@ namespace DradaVo.ConnectionManager {
 			get {
 				lock (this) {
 					if (myAltLoginState) {
-						return EConnectionStatus.ALT_LOGIN;
+						return EConnectionStatus.NotConnectedAltLogin;
 					} else if (myTokenExpiredState) {
-						return EConnectionStatus.TOKEN_EXPIRED;
+						return EConnectionStatus.NotConnectedTokenExpired;
 					}
 					bool atLeastOneConnected = false;
 					bool atLeastOneConnecting = false;
@@ -135,12 +135,12 @@ namespace DradaVo.ConnectionManager {
 					bool atLeastOneAltLogin = false;
 					bool atLeastOneUnknown = false;
 					if (!mySources.Any()) {
-						return EConnectionStatus.NO_SOURCES;
+						return EConnectionStatus.NoCredentials;
 					}
 
 					// Holds the status of the last FSPKit visited. The second loop reuses it as it
 					// was at the end of the first loop.
-					var connectionStatus = EConnectionStatus.CONNECTING;
+					var connectionStatus = EConnectionStatus.Connecting;
 					// Holds the prefix of the last FSPKit whose base is not a DummyKit, or stays
 					// empty if there is none.
 					var baseKitPrefix = "";
@@ -155,22 +155,22 @@ namespace DradaVo.ConnectionManager {
 							// A failed kit while IsICERTD is set, or a connected kit whose prefix
 							// starts with "EJIR", does not count toward the combined status.
 							if (
-								(connectionStatus == EConnectionStatus.FAILED && IsICERTD) ||
-								(connectionStatus == EConnectionStatus.CONNECTED && baseKitPrefix.StartsWith("EJIR", System.StringComparison.OrdinalIgnoreCase))
+								(connectionStatus == EConnectionStatus.Error && IsICERTD) ||
+								(connectionStatus == EConnectionStatus.Connected && baseKitPrefix.StartsWith("EJIR", System.StringComparison.OrdinalIgnoreCase))
 								) {
 								// ignore kits
 								continue;
 							}
 						}
-						if (source.ConnectionStatus == EConnectionStatus.CONNECTING) {
+						if (source.ConnectionStatus == EConnectionStatus.Connecting) {
 							atLeastOneConnecting = true;
-						} else if (source.ConnectionStatus == EConnectionStatus.HALF_CONNECTED) {
+						} else if (source.ConnectionStatus == EConnectionStatus.PartiallyConnected) {
 							atLeastOneHalfConnected = true;
-						} else if (source.ConnectionStatus == EConnectionStatus.ALT_LOGIN) {
+						} else if (source.ConnectionStatus == EConnectionStatus.NotConnectedAltLogin) {
 							atLeastOneAltLogin = true;
-						} else if (source.ConnectionStatus == EConnectionStatus.UNKNOWN) {
+						} else if (source.ConnectionStatus == EConnectionStatus.Initializing) {
 							atLeastOneUnknown = true;
-						} else if (source.ConnectionStatus == EConnectionStatus.CONNECTED) {
+						} else if (source.ConnectionStatus == EConnectionStatus.Connected) {
 							atLeastOneConnected = true;
 						}
 					}
@@ -178,29 +178,29 @@ namespace DradaVo.ConnectionManager {
 					// Any counted source that is connected makes the whole result CONNECTED,
 					// whatever the others report.
 					if (atLeastOneConnected == true) {
-						return EConnectionStatus.CONNECTED;
+						return EConnectionStatus.Connected;
 					}
 
-					var retVal = EConnectionStatus.CONNECTING;
+					var retVal = EConnectionStatus.Connecting;
 
 					foreach (var source in mySources) {
 						if (source is FSPKit) {
 							// This test does not read each source. It uses connectionStatus and
 							// baseKitPrefix as the first loop left them, so it skips either every
 							// FSPKit or none.
-							if ((connectionStatus == EConnectionStatus.FAILED && IsICERTD) || (connectionStatus == EConnectionStatus.CONNECTED && baseKitPrefix.StartsWith("EJIR", System.StringComparison.OrdinalIgnoreCase))) {
+							if ((connectionStatus == EConnectionStatus.Error && IsICERTD) || (connectionStatus == EConnectionStatus.Connected && baseKitPrefix.StartsWith("EJIR", System.StringComparison.OrdinalIgnoreCase))) {
 								// ignore kits
 								continue;
 							}
 						}
-						if (source.ConnectionStatus == EConnectionStatus.DISCONNECTING) {
+						if (source.ConnectionStatus == EConnectionStatus.ShuttingDown) {
 							// The first DISCONNECTING source ends the scan. The result is
 							// HALF_CONNECTED if another source was connecting or half connected.
-							return (atLeastOneConnecting || atLeastOneHalfConnected) ? EConnectionStatus.HALF_CONNECTED : EConnectionStatus.DISCONNECTING;
-						} else if (source.ConnectionStatus == EConnectionStatus.CONNECTED || source.ConnectionStatus == EConnectionStatus.ALT_LOGIN || source.ConnectionStatus == EConnectionStatus.DISCONNECTED) {
+							return (atLeastOneConnecting || atLeastOneHalfConnected) ? EConnectionStatus.PartiallyConnected : EConnectionStatus.ShuttingDown;
+						} else if (source.ConnectionStatus == EConnectionStatus.Connected || source.ConnectionStatus == EConnectionStatus.NotConnectedAltLogin || source.ConnectionStatus == EConnectionStatus.NotConnected) {
 							// A DISCONNECTED source, or one in alternate login, also makes the
 							// fallback result CONNECTED.
-							retVal = EConnectionStatus.CONNECTED;
+							retVal = EConnectionStatus.Connected;
 						}
 					}
 
@@ -208,13 +208,13 @@ namespace DradaVo.ConnectionManager {
 					// not CONNECTED), then half connected, then connecting mixed with other
 					// states.
 					if (atLeastOneAltLogin) {
-						return EConnectionStatus.ALT_LOGIN;
-					} else if (atLeastOneUnknown && retVal != EConnectionStatus.CONNECTED) {
-						return EConnectionStatus.UNKNOWN;
+						return EConnectionStatus.NotConnectedAltLogin;
+					} else if (atLeastOneUnknown && retVal != EConnectionStatus.Connected) {
+						return EConnectionStatus.Initializing;
 					} else if (atLeastOneHalfConnected) {
-						return EConnectionStatus.HALF_CONNECTED;
-					} else if (atLeastOneConnecting && (retVal != EConnectionStatus.CONNECTING)) {
-						return EConnectionStatus.HALF_CONNECTED;
+						return EConnectionStatus.PartiallyConnected;
+					} else if (atLeastOneConnecting && (retVal != EConnectionStatus.Connecting)) {
+						return EConnectionStatus.PartiallyConnected;
 					}
 					return retVal;
 				}

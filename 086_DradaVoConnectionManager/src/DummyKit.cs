@@ -22,7 +22,7 @@ namespace DradaVo.ConnectionManager
         /// <summary>
         /// Starts as StandingBy with a matching text until SetConnectionStatus is called.
         /// </summary>
-        private EConnectionStatus myConnectionStatus = EConnectionStatus.StandingBy;
+        private EConnectionStatus myConnectionStatus = EConnectionStatus.NotConnectedStandingBy;
         private string myConnectionStatusString = "Not Connected (Standing By)";
         private string myConnectionStatusDescription = "Not Connected (Standing By)";
 

@@ -132,7 +132,7 @@ namespace DradaVo.ConnectionManager
         ELJKit.Disconnect();
       if (!(BaseKit is DummyKit))
         ((IConnectionStatus)BaseKit).ConnectionStatusChanged -= OnKitConnectionStatusChanged;
-      ConnectionStatusChanged?.Invoke(this, EConnectionStatus.EUndefined);
+      ConnectionStatusChanged?.Invoke(this, EConnectionStatus.Initializing);
       DestroyZERTDListener();
       StopSleepTimer();
       base.Dispose();
@@ -229,7 +229,7 @@ namespace DradaVo.ConnectionManager
         if (BaseKit is DummyKit)
           return false;
 
-        if (ELJKit == null || ELJKit.ConnectionStatus != EConnectionStatus.EConnected ||
+        if (ELJKit == null || ELJKit.ConnectionStatus != EConnectionStatus.Connected ||
           !myAllowHibernation)
         {
           return false;
@@ -265,7 +265,7 @@ namespace DradaVo.ConnectionManager
       ELJKit = null;
       JalriVia = null;
       if (fireStatusChanged && ConnectionStatusChanged != null)
-        ConnectionStatusChanged(this, EConnectionStatus.ESleeping);
+        ConnectionStatusChanged(this, EConnectionStatus.NotConnectedStandingBy);
     }
 
     public void ResumeConnection()
@@ -392,7 +392,7 @@ namespace DradaVo.ConnectionManager
       if (!forceLogin && !AutoConnect)
         return;
 
-      if (!forceLogin && (BaseKit as IConnectionStatus).ConnectionStatus == EConnectionStatus.EConnectionTerminated)
+      if (!forceLogin && (BaseKit as IConnectionStatus).ConnectionStatus == EConnectionStatus.NotConnectedAltLogin)
       {
         return;
       }
@@ -407,8 +407,8 @@ namespace DradaVo.ConnectionManager
       // Only retries after a plain disconnect or an expired token count toward the limit. With a
       // limit of 5, the sixth such wake-up returns without trying. SetELJKitParameters and
       // SetJalriViaParameters reset the count to zero.
-      if ((BaseKit as IConnectionStatus).ConnectionStatus == EConnectionStatus.EDisconnected ||
-        (BaseKit as IConnectionStatus).ConnectionStatus == EConnectionStatus.EConnectionTokenExpired)
+      if ((BaseKit as IConnectionStatus).ConnectionStatus == EConnectionStatus.NotConnected ||
+        (BaseKit as IConnectionStatus).ConnectionStatus == EConnectionStatus.NotConnectedTokenExpired)
       {
         if (myReconnectCount >= 5)
         {
@@ -424,8 +424,8 @@ namespace DradaVo.ConnectionManager
       // The sleep counter is also reset, so the idle timer cannot suspend a connection that is
       // still being set up.
       CreateZERTDListener();
-      ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.EConnecting, "Connecting");
-      ConnectionStatusChanged?.Invoke(this, EConnectionStatus.EConnecting);
+      ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.Connecting, "Connecting");
+      ConnectionStatusChanged?.Invoke(this, EConnectionStatus.Connecting);
       mySleepCounter = 0;
 
       List<Kit> kits = new List<Kit>();
@@ -446,21 +446,21 @@ namespace DradaVo.ConnectionManager
             if (myConnectionManager.ZephyrConnectionManager?.Input?.IsICERTD == true &&
               myConnectionManager.ZephyrConnectionManager?.Output?.Status == Zephyr.Entities.Status.Error)
             {
-              ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.ENotConnected, "Unable to connect");
+              ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnected, "Unable to connect");
             }
             else if (myConnectionManager.SSOConnectionManager != null && myConnectionManager.SSOConnectionManager.Output.Status == SSO.Entities.Status.Active && myConnectionManager.SSOConnectionManager.Output.Permissions != null && (!myConnectionManager.SSOConnectionManager.Output.Permissions.LorreTorAuthorized &&
               !myConnectionManager.SSOConnectionManager.Output.Permissions.ICERTDAuthorized &&
               !myConnectionManager.SSOConnectionManager.Output.Permissions.ConnectFlexAuthorized))
             {
-              ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.EConnected, "Inactive");
+              ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.Connected, "Inactive");
             }
             else
             {
-              ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.EDisconnected, "Missing Connection Parameters");
+              ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnected, "Missing Connection Parameters");
             }
             // Listeners always get EDisconnected here, even when the placeholder was just set to
             // ENotConnected or EConnected "Inactive".
-            ConnectionStatusChanged?.Invoke(this, EConnectionStatus.EDisconnected);
+            ConnectionStatusChanged?.Invoke(this, EConnectionStatus.NotConnected);
             myInsideWakeUp = false;
             return;
           }
@@ -480,8 +480,8 @@ namespace DradaVo.ConnectionManager
         else
         {
           log.warn("Missing Connection Parameters");
-          ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.EDisconnected, "Missing Connection Parameters"); // Disconnect
-          ConnectionStatusChanged?.Invoke(this, EConnectionStatus.EDisconnected);
+          ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnected, "Missing Connection Parameters"); // Disconnect
+          ConnectionStatusChanged?.Invoke(this, EConnectionStatus.NotConnected);
           myInsideWakeUp = false;
           return;
         }
@@ -490,7 +490,7 @@ namespace DradaVo.ConnectionManager
       // The ELJ kit joins the kit list only when its status is neither Undefined nor TokenExpired.
       // Symbol-count and session-statistics listeners are attached here, and SuspendConnection
       // removes the symbol-count handler again.
-      if (ELJKit != null && ELJKit.ConnectionStatus != EConnectionStatus.EUndefined && ELJKit.ConnectionStatus != EConnectionStatus.EConnectionTokenExpired)
+      if (ELJKit != null && ELJKit.ConnectionStatus != EConnectionStatus.Initializing && ELJKit.ConnectionStatus != EConnectionStatus.NotConnectedTokenExpired)
       {
         if (null != ELJKit.SymbolCountTracker)
           ELJKit.SymbolCountTracker.SymbolCountChanged += OnSymbolCountChanged;
@@ -499,19 +499,19 @@ namespace DradaVo.ConnectionManager
         ELJKit.ParentKit = this;
         kits.Add(ELJKit);
       }
-      else if (ELJKit != null && ELJKit.ConnectionStatus == EConnectionStatus.EConnectionTokenExpired)
+      else if (ELJKit != null && ELJKit.ConnectionStatus == EConnectionStatus.NotConnectedTokenExpired)
       {
-        ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.EConnectionTokenExpired, "Token Expired"); // Invalid token
-        ConnectionStatusChanged?.Invoke(this, EConnectionStatus.EConnectionTokenExpired);
+        ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnectedTokenExpired, "Token Expired"); // Invalid token
+        ConnectionStatusChanged?.Invoke(this, EConnectionStatus.NotConnectedTokenExpired);
         myInsideWakeUp = false;
         return;
       }
       else
       {
-        ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.EDisconnected, "Unable to connect"); // Disconnect
+        ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnected, "Unable to connect"); // Disconnect
         // The placeholder shows "Unable to connect" (EDisconnected), but listeners receive
         // EConnectionTokenExpired on this path.
-        ConnectionStatusChanged?.Invoke(this, EConnectionStatus.EConnectionTokenExpired);
+        ConnectionStatusChanged?.Invoke(this, EConnectionStatus.NotConnectedTokenExpired);
         myInsideWakeUp = false;
         return;
       }
@@ -615,7 +615,7 @@ namespace DradaVo.ConnectionManager
     {
       get
       {
-        return (null != myBaseKit) ? ((IConnectionStatus)myBaseKit).ConnectionStatus : EConnectionStatus.EUndefined;
+        return (null != myBaseKit) ? ((IConnectionStatus)myBaseKit).ConnectionStatus : EConnectionStatus.Initializing;
       }
     }
 
@@ -1147,16 +1147,16 @@ namespace DradaVo.ConnectionManager
     /// </summary>
     void OnKitConnectionStatusChanged(IConnectionStatus source, EConnectionStatus status)
     {
-      if (status == EConnectionStatus.EConnectionTerminated)
+      if (status == EConnectionStatus.NotConnectedAltLogin)
       {
         SuspendConnectionAndNotify(true);
-        ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.EConnectionTerminated, "Logged in from another location");
+        ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnectedAltLogin, "Logged in from another location");
       }
 
-      if (status == EConnectionStatus.EConnectionTokenExpired)
+      if (status == EConnectionStatus.NotConnectedTokenExpired)
       {
         SuspendConnectionAndNotify(true);
-        ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.EConnectionTokenExpired, "Connection Token Expired");
+        ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnectedTokenExpired, "Connection Token Expired");
       }
 
       ConnectionStatusChanged?.Invoke(this, status);
@@ -1387,7 +1387,7 @@ namespace DradaVo.ConnectionManager
       DateTime startTime = DateTime.UtcNow;
       while (true)
       {
-        if (ELJKit.ConnectionStatus != EConnectionStatus.EConnecting &&
+        if (ELJKit.ConnectionStatus != EConnectionStatus.Connecting &&
           ELJKit.GetLocalIP() != null)
         {
           break;
@@ -1440,14 +1440,14 @@ namespace DradaVo.ConnectionManager
     {
       if (ELJKit == null)
         return false;
-      return ELJKit.ConnectionStatus == EConnectionStatus.EConnected;
+      return ELJKit.ConnectionStatus == EConnectionStatus.Connected;
     }
 
     public bool IsAlternateLogin()
     {
       if (ELJKit == null)
         return false;
-      return ELJKit.ConnectionStatus == EConnectionStatus.EConnectionTerminated;
+      return ELJKit.ConnectionStatus == EConnectionStatus.NotConnectedAltLogin;
     }
 
     public bool HasActiveObjects()
@@ -1461,7 +1461,7 @@ namespace DradaVo.ConnectionManager
 
     public string GetSAMLEnvironment()
     {
-      if (ELJKit == null || ELJKit.ConnectionStatus != EConnectionStatus.EConnected)
+      if (ELJKit == null || ELJKit.ConnectionStatus != EConnectionStatus.Connected)
         return null;
       else
         return ELJKit.SAMLEnvironment;

@@ -40,7 +40,7 @@ namespace DradaVo.ConnectionManager.CScreen
 
         public Input Input => _input;
         public Output Output => _output;
-        public override bool IsConnected => Output?.Status?.ConnectionStatus == EConnectionStatus.eCS_AUTHENTICATED;
+        public override bool IsConnected => Output?.Status?.ConnectionStatus == EConnectionStatus.Connected;
 
         private readonly Input _input;
         private readonly Output _output;
@@ -158,7 +158,7 @@ namespace DradaVo.ConnectionManager.CScreen
                 Connect();
             }
 
-            if (Output.Status?.ConnectionStatus == EConnectionStatus.eCS_AUTHENTICATED && !Input.AutoRefreshEnabled && RecurringRefreshFrequency > 0)
+            if (Output.Status?.ConnectionStatus == EConnectionStatus.Connected && !Input.AutoRefreshEnabled && RecurringRefreshFrequency > 0)
             {
                 SessionManager instance = GetSessionManager();
                 // Subtracting before comparing to zero keeps the check right when TickCount wraps

@@ -46,7 +46,7 @@ namespace DradaVo.ConnectionManager.ELJ
             get { return Output?.Status?.ConnectionStatus == EConnectionStatus.Connected; }
         }
 
-        public ELJConnectionManager(IZephyrConnectionManager zephyr, EServerConnectionType connType = EServerConnectionType.TCP,
+        public ELJConnectionManager(IZephyrConnectionManager zephyr, EServerConnectionType connType = EServerConnectionType.ESCTDefault,
             bool useNewProtocol = false,
             DORLABEX.ConnectionManager.Factory.Recognition.IRecognitionConnector vallariaConnector = null,
             DORLABEX.ConnectionManager.Factory.WELSALIO.IITDSConnector welsalioConnector = null,

@@ -36,7 +36,7 @@ namespace DradaVo.ConnectionManager.ZE
         /// False until a kit exists and reports CONNECTED; a null kit or null status counts as
         /// disconnected.
         /// </summary>
-        public override bool IsConnected => Output?.Status?.ConnectionStatus == EConnectionStatus.CONNECTED;
+        public override bool IsConnected => Output?.Status?.ConnectionStatus == EConnectionStatus.Connected;
 
         public override void Connect()
         {

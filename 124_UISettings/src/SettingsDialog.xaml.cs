@@ -169,10 +169,10 @@ namespace UI.Settings
             tbFPPassword.PasswordChanged += OntbFPPassword_PasswordChanged;
 
             List<EServerConnectionType> oTypeList = new List<EServerConnectionType>();
-            oTypeList.Add(EServerConnectionType.LAYER_7);
-            oTypeList.Add(EServerConnectionType.XIGNITE);
-            oTypeList.Add(EServerConnectionType.RTS);
-            oTypeList.Add(EServerConnectionType.TTN);
+            oTypeList.Add(EServerConnectionType.ESCTDefault);
+            oTypeList.Add(EServerConnectionType.ESCTPort2812);
+            oTypeList.Add(EServerConnectionType.ESCTPort80);
+            oTypeList.Add(EServerConnectionType.ESCTPort443);
             
             myisAutoConnect = s.IsAutoConnect;
             myisAutoMinimize = s.IsAutoMinimize;
@@ -457,7 +457,7 @@ namespace UI.Settings
             else if (forceCheck == false && myPasswordHasChanged == false &&
                 CommonUtility.FSSettingsManager.Instance.FSSettings.Username == tbFPUsername.Text &&
                 CommonUtility.FSSettingsManager.Instance.FSSettings.ServerURL == tbFPServerURL.Text &&
-                CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType == EServerConnectionType.LAYER_7 && 
+                CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType == EServerConnectionType.ESCTDefault && 
                 CommonUtility.FSSettingsManager.Instance.ProxySettings.Equals(CreateProxySettingsFromUIValues()))
             {
                 // Nothing connection-related changed, but a changed auto-connect flag must still
@@ -496,7 +496,7 @@ namespace UI.Settings
                     // ends only on Pass, which saves the credentials, or when the user cancels
                     // either dialog. Every failure, including a demand for another code, shows a
                     // message and asks again.
-                    if (conValDialog.TestResult == EConnectionTestResult.TFACodeRequired)
+                    if (conValDialog.TestResult == EConnectionTestResult.ECTRRequireTFACode)
                     {
                         TFADialog tfaDiag;
                         while (true)
@@ -529,7 +529,7 @@ namespace UI.Settings
 
                             if (!dialogResult.Value) return false;
 
-                            if (oTestRes.TestResult == EConnectionTestResult.Pass)
+                            if (oTestRes.TestResult == EConnectionTestResult.ECTRSuccess)
                             {
                                 handleSuccessfulTest(oTestRes.SSOAttributes);
                                 return true;
@@ -537,14 +537,14 @@ namespace UI.Settings
 
                             switch (oTestRes.TestResult)
                             {
-                                case EConnectionTestResult.ServerError:
-                                case EConnectionTestResult.ConnectionError:
+                                case EConnectionTestResult.ECTRError:
+                                case EConnectionTestResult.ECTRNetworkError:
                                     MessageBoxEx.Show(this, "Unable to establish connection" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
-                                case EConnectionTestResult.InvalidCredentials:
+                                case EConnectionTestResult.ECTRInvalidParameters:
                                     MessageBoxEx.Show(this, "Invalid Parameters" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
-                                case EConnectionTestResult.TFACodeRequired:
+                                case EConnectionTestResult.ECTRRequireTFACode:
                                     MessageBoxEx.Show(this, "Another TFA Code Required" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
                                 default:
@@ -555,7 +555,7 @@ namespace UI.Settings
                             }
                         }
                     }
-                    else if (conValDialog.TestResult == EConnectionTestResult.Pass)
+                    else if (conValDialog.TestResult == EConnectionTestResult.ECTRSuccess)
                     {
                         handleSuccessfulTest(conValDialog.SSOAttributes);
                         return true;
@@ -566,11 +566,11 @@ namespace UI.Settings
                         // and the method returns false.
                         switch (conValDialog.TestResult)
                         {
-                            case EConnectionTestResult.ServerError:
-                            case EConnectionTestResult.ConnectionError:
+                            case EConnectionTestResult.ECTRError:
+                            case EConnectionTestResult.ECTRNetworkError:
                                 MessageBoxEx.Show(this, "Unable to establish connection" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
-                            case EConnectionTestResult.InvalidCredentials:
+                            case EConnectionTestResult.ECTRInvalidParameters:
                                 MessageBoxEx.Show(this, "Invalid Parameters" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
                             default:
@@ -649,7 +649,7 @@ namespace UI.Settings
             var rusername = tbFPUsername.Text;
             var rpassword = tbFPPassword.Password;
             var rserverURL = tbFPServerURL.Text;
-            var rconnType = EServerConnectionType.LAYER_7;
+            var rconnType = EServerConnectionType.ESCTDefault;
 
             bool restartProcess = false;
             // A test runs only when the credentials changed and both fields are non-blank. Setting
@@ -703,7 +703,7 @@ namespace UI.Settings
                     myFSSettingsChanged = true;
                     // New credentials are generated on restart only when the last credentials came
                     // from the validator.
-                    if (CommonUtility.FSSettingsManager.Instance.FSSettings.LastCredentialsSource == ECredentialsSource.Validator)
+                    if (CommonUtility.FSSettingsManager.Instance.FSSettings.LastCredentialsSource == ECredentialsSource.ECSDirect)
                         restartProcess = true;
                 }
                 // A blank username cannot use an override. SSO override is turned off and no
@@ -1044,7 +1044,7 @@ namespace UI.Settings
                     FSSettingsManager.Instance.FSSettings.SSOOverride = soOverride;
                     FSSettingsManager.Instance.FSSettings.Username = username;
                     FSSettingsManager.Instance.FSSettings.ServerURL = tbFPServerURL.Text;
-                    FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.LAYER_7;
+                    FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.ESCTDefault;
                 }
             }
 
@@ -1123,7 +1123,7 @@ namespace UI.Settings
             if (chkUseZE.IsChecked.Value)
                 FSSettingsManager.Instance.TestZEConnectionAsync(tbZEUsername.Text, tbZEPassword.Password, tbZECompanyURL.Text, tbZEQueryURL.Text, "SettingsDialog");
             else
-                Instance_ZEConnectionTested(EConnectionTestResult.Pass, "SettingsDialog", null, null);
+                Instance_ZEConnectionTested(EConnectionTestResult.ECTRSuccess, "SettingsDialog", null, null);
         }
 
         /// <summary>
@@ -1133,12 +1133,12 @@ namespace UI.Settings
         /// </summary>
         private void Instance_ZEConnectionTested(EConnectionTestResult testResult, string userKey, string message, Dictionary<string, string> dummy)
         {
-            if (testResult == EConnectionTestResult.Pass)
+            if (testResult == EConnectionTestResult.ECTRSuccess)
             {
                 SetPublisherRestartingZE();
                 SaveZECredentials();
             }
-            else if (testResult == EConnectionTestResult.InvalidCredentials)
+            else if (testResult == EConnectionTestResult.ECTRInvalidParameters)
             {
                 EnableConnectionControls(true);
                 MessageBox.Show(this, "Invalid credentials", "Error");
@@ -1252,7 +1252,7 @@ namespace UI.Settings
             CommonUtility.FSSettingsManager.Instance.FSSettings.SSOOverride = (bool)cbFPOverrideSSO.IsChecked;
             CommonUtility.FSSettingsManager.Instance.FSSettings.Username = tbFPUsername.Text;
             CommonUtility.FSSettingsManager.Instance.FSSettings.ServerURL = tbFPServerURL.Text;
-            CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.LAYER_7;
+            CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.ESCTDefault;
             SaveProxySettings();
 
             SetPublisherRestarting();
@@ -1407,7 +1407,7 @@ namespace UI.Settings
                     enabled = true;
                     break;
                 case EConnectionStatus.ConnectionCredError:
-                case EConnectionStatus.ConnectionError:
+                case EConnectionStatus.Error:
                 case EConnectionStatus.ConnectionInit:
                 case EConnectionStatus.ConnectionRestarting:
                 case EConnectionStatus.UpdatingConnection:
@@ -1431,7 +1431,7 @@ namespace UI.Settings
                     bmp = UI.Settings.Properties.Resources.Settings;
                     break;
                 case EConnectionStatus.ConnectionCredError:
-                case EConnectionStatus.ConnectionError:
+                case EConnectionStatus.Error:
                 case EConnectionStatus.ConnectionInit:
                 case EConnectionStatus.ConnectionNoFallback:
                 case EConnectionStatus.ConnectionRestarting:

@@ -47,7 +47,7 @@ namespace XL.Services
         {
             get
             {
-                return EPluginType.Analytics;
+                return EPluginType.eIPA;
             }
         }
 

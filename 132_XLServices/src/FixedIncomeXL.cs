@@ -24,7 +24,7 @@ namespace XL.Services
         protected override bool IsSnapshotDefault => true;
         protected override bool IsSnapshotFixed => false;
 
-        protected override EPluginType EPluginType => EPluginType.FixedIncome;
+        protected override EPluginType EPluginType => EPluginType.ePRD;
         protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.FixedIncome;
         protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.FixedIncome;
         

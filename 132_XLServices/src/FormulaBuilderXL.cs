@@ -75,7 +75,7 @@ namespace XL.Services
         #endregion
 
         protected override EPluginType EPluginType
-            => EPluginType.Timeline;
+            => EPluginType.eFormula;
 
         protected override ELegacyPluginType ELegacyPluginType
             => ELegacyPluginType.Formula;

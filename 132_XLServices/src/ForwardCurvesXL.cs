@@ -76,7 +76,7 @@ namespace XL.Services
         return FNCell.GetXLFunction(args);
     }
 
-    protected override EPluginType EPluginType { get { return EPluginType.ForwardCurves; } }
+    protected override EPluginType EPluginType { get { return EPluginType.eForwardCurve; } }
 
     protected override ELegacyPluginType ELegacyPluginType { get { return ELegacyPluginType.ForwardCurves; } }
 

@@ -33,7 +33,7 @@ namespace XL.Services
 
         protected override bool IsSnapshotFixed => true;
 
-        protected override EPluginType EPluginType => EPluginType.eIceChat;
+        protected override EPluginType EPluginType => EPluginType.eRecognition;
 
         protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.eIceChatDg;
 

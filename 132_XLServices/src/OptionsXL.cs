@@ -23,7 +23,7 @@ namespace XL.Services
         public const int DEFAULT_OPTIONS_PRECESION = 3;
         protected override bool IsSnapshotDefault => false;
         protected override bool IsSnapshotFixed => true;
-        protected override XL.Common.Enums.EPluginType EPluginType => XL.Common.Enums.EPluginType.Options;
+        protected override XL.Common.Enums.EPluginType EPluginType => XL.Common.Enums.EPluginType.eOptions;
         protected override XL.Common.Enums.ELegacyPluginType ELegacyPluginType => XL.Common.Enums.ELegacyPluginType.Option;
         protected override XL.Common.Enums.EFsxlPluginType EFsxlPluginType => XL.Common.Enums.EFsxlPluginType.Options;
         /// <summary>

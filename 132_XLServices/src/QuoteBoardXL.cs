@@ -32,7 +32,7 @@ public class QuoteBoardXL : BaseXlUsingDlParams<XLCScreenTableParams, XLCScreenT
 
     protected override bool IsSnapshotFixed => false;
 
-    protected override EPluginType EPluginType => EPluginType.QuoteBoard;
+    protected override EPluginType EPluginType => EPluginType.eCScreen;
 
     protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.QuoteBoard;
 

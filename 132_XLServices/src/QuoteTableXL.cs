@@ -27,7 +27,7 @@ namespace XL.Services
 
         protected override bool IsSnapshotDefault => false;
         protected override bool IsSnapshotFixed => false;
-        protected override EPluginType EPluginType => EPluginType.QuoteTable;
+        protected override EPluginType EPluginType => EPluginType.eQuote;
         protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.Unknown;
         protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.Unknown;
 

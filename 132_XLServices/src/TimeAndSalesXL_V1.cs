@@ -42,7 +42,7 @@ namespace XL.Services
         protected override bool IsSnapshotDefault => false;
         protected override bool IsSnapshotFixed => true;
 
-        protected override Enums.EPluginType EPluginType => Enums.EPluginType.TimeAndSales;
+        protected override Enums.EPluginType EPluginType => Enums.EPluginType.eTimeAndSales;
         protected override Enums.ELegacyPluginType ELegacyPluginType => Enums.ELegacyPluginType.TimeAndSales;
         protected override Enums.EFsxlPluginType EFsxlPluginType => Enums.EFsxlPluginType.TimeAndSales;
 

@@ -28,7 +28,7 @@ namespace XL.Services
         protected override bool IsSnapshotDefault => true; //NOTE: snapshots are only param for now.
         protected override bool IsSnapshotFixed => true;
 
-        protected override EPluginType EPluginType => EPluginType.TkrTimeAndSalesV2;
+        protected override EPluginType EPluginType => EPluginType.eTimeAndSales;
         protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.TkrTimeAndSalesV2;
         protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.TkrTimeAndSalesV2;
 

@@ -45,7 +45,7 @@ namespace XL.Services
 
         protected override EPluginType EPluginType
         {
-            get { return EPluginType.TIME_SERIES; }
+            get { return EPluginType.eTimeSeries; }
         }
 
         protected override ELegacyPluginType ELegacyPluginType

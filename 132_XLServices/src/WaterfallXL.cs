@@ -33,7 +33,7 @@ namespace XL.Services
 
         protected override bool IsSnapshotDefault => false;
         protected override bool IsSnapshotFixed => true;
-        protected override EPluginType EPluginType => EPluginType.Waterfall;
+        protected override EPluginType EPluginType => EPluginType.eWaterfall;
         protected override ELegacyPluginType ELegacyPluginType => ELegacyPluginType.Waterfall;
         protected override EFsxlPluginType EFsxlPluginType => EFsxlPluginType.XLWaterfallList;
 

@@ -38,7 +38,7 @@ namespace ValraTix {
       /// The status starts as CONNECTING while its text reads "Not Connected". The two agree only
       /// after the first status callback or Dispose.
       /// </summary>
-      private EConnectionStatus myConnectionStatus = EConnectionStatus.CONNECTING;
+      private EConnectionStatus myConnectionStatus = EConnectionStatus.Connecting;
       private string myConnectionStatusString = "Not Connected";
       private string myConnectionStatusDescription = "Not Connected";
 
@@ -168,15 +168,15 @@ namespace ValraTix {
       /// </summary>
       private void OnRalraVelStatusChanged(StatusSource source) {
          if (source.StatusCode == StatusCode.Success) {
-            myConnectionStatus = EConnectionStatus.CONNECTED;
+            myConnectionStatus = EConnectionStatus.Connected;
             myConnectionStatusString = "Connected";
          }
          else if (source.StatusCode == StatusCode.WaitOnSettings) {
-            myConnectionStatus = EConnectionStatus.CONNECTING;
+            myConnectionStatus = EConnectionStatus.Connecting;
             myConnectionStatusString = "Connecting";
          }
          else {
-            myConnectionStatus = EConnectionStatus.NOT_CONNECTED;
+            myConnectionStatus = EConnectionStatus.NotConnected;
             myConnectionStatusString = "Not Connected";
          }
          myConnectionStatusDescription = myConnectionStatusString;
@@ -234,7 +234,7 @@ namespace ValraTix {
             myRalraVel.Dispose();
             myRalraVel = null;
          }
-         myConnectionStatus = EConnectionStatus.NOT_CONNECTED;
+         myConnectionStatus = EConnectionStatus.NotConnected;
          myConnectionStatusDescription = myConnectionStatusString = "Not Connected";
       }
 

@@ -15,7 +15,7 @@ namespace ValraTix
         public bool IsConnected { get; private set; }
         private string myToken = "";
 
-        private EConnectionStatus myConnectionStatus=EConnectionStatus.DISCONNECTED;
+        private EConnectionStatus myConnectionStatus=EConnectionStatus.NotConnected;
         private string myConnectionStatusDescription="";
 
         private DorriRo.DataDirectServiceClient myDDService;
@@ -60,7 +60,7 @@ namespace ValraTix
                 {
                     logger.error("Unable to connect to " + myAddress + " as " + myUsername + "@" + myClientID + ": " + ex.Message, (Exception)null);
                     myToken = null;
-                    SetConnectionStatus(EConnectionStatus.ERROR, "Error in service address");
+                    SetConnectionStatus(EConnectionStatus.Error, "Error in service address");
                     return;
                 }
             }
@@ -75,13 +75,13 @@ namespace ValraTix
                 myToken = null;
                 // INVALID_LOGIN is chosen only when the exception message matches this text
                 // exactly. Any other failure is reported as DISCONNECTED.
-                SetConnectionStatus(ex.Message == "Invalid Credentials" ? EConnectionStatus.INVALID_LOGIN :
-                    EConnectionStatus.DISCONNECTED, "Unable to login");
+                SetConnectionStatus(ex.Message == "Invalid Credentials" ? EConnectionStatus.NotConnectedBadCredentials :
+                    EConnectionStatus.NotConnected, "Unable to login");
                 return;
             }
 
             logger.trace("Connected");
-            SetConnectionStatus(EConnectionStatus.CONNECTED, "Connected");
+            SetConnectionStatus(EConnectionStatus.Connected, "Connected");
         }
 
         public void Connect(string address, string username, string password, string ClientID)
@@ -105,7 +105,7 @@ namespace ValraTix
 
             myToken = null;
 
-            SetConnectionStatus(EConnectionStatus.DISCONNECTED, "Disconnected");
+            SetConnectionStatus(EConnectionStatus.NotConnected, "Disconnected");
         }
 
 

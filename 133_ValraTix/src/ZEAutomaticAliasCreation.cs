@@ -773,7 +773,7 @@ namespace ValraTix
 		{
 			// Clears the busy flag through the posted reset so a new creation can start after the
 			// error.
-			mylogger.debug(errorMessage, null);
+			mylogger.debug(errorMessage);
 
 			myKit.RalraVel.AutomaticCreationError(myZESymbolName, errorMessage);
 

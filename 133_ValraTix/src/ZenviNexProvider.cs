@@ -531,7 +531,7 @@ namespace ValraTix
                            continue;
                        }
                        // Only this method logs the full exception before reporting it.
-                       logger.debug("sendDataRequest Exception: " + e.ToString(), null);
+                       logger.debug("sendDataRequest Exception: " + e.ToString());
                        responseHandler.OnResponse(new SelvaLix<ValraTix.DorriRo.mainData>(reqID, e));
                    }
                    break;
@@ -553,16 +553,16 @@ namespace ValraTix
             }
             switch (myConnection.ConnectionStatus)
             {
-                case EConnectionStatus.CONNECTED:
+                case EConnectionStatus.Connected:
                     SetStatus(StatusCode.OPERATIONAL, new SimpleStatusDescription("Connected"));
                     break;
-                case EConnectionStatus.CONNECTING:
+                case EConnectionStatus.Connecting:
                     SetStatus(StatusCode.HALTED, new SimpleStatusDescription("Connecting"));
                     break;
-                case EConnectionStatus.ERROR:
+                case EConnectionStatus.Error:
                     SetStatus(StatusCode.LIMITED, new SimpleStatusDescription(myConnection.ConnectionStatusDescription));
                     break;
-                case EConnectionStatus.INVALID_CREDENTIALS:
+                case EConnectionStatus.NotConnectedBadCredentials:
                     SetStatus(StatusCode.LIMITED, new SimpleStatusDescription("Invalid Credentials"));
                     break;
                 default:

@@ -141,23 +141,23 @@ namespace WeldeFen
 
             switch (mySettings.ConnectionType)
             {
-                case EServerConnectionType.Automatic:
+                case EServerConnectionType.ESCTDefault:
                     rbConnAutomatic.Checked = true;
                     break;
 
-                case EServerConnectionType.Primary:
+                case EServerConnectionType.ESCTPort2812:
                     rbConnPrimary.Checked = true;
                     break;
 
-                case EServerConnectionType.Alt:
+                case EServerConnectionType.ESCTPort80:
                     rbConnAlt.Checked = true;
                     break;
 
-                case EServerConnectionType.HTTP:
+                case EServerConnectionType.ESCTHTTP:
                     rbConnHTTP.Checked = true;
                     break;
 
-                case EServerConnectionType.SSL:
+                case EServerConnectionType.ESCTPort443:
                     rbConnSSL.Checked = true;
                     break;
 
@@ -528,12 +528,12 @@ namespace WeldeFen
                 zephyrConnection.OnStatusChanged -= new StatusChanged(OnConnectionStatusChanged);
             }
             
-            UpdateConnectionSettingsStatus(EConnectionStatus.SHUTTING_DOWN, "Shutting down", true);
+            UpdateConnectionSettingsStatus(EConnectionStatus.ShuttingDown, "Shutting down", true);
 
             // The flag prevents a second session-ended usage record if shutdown runs again.
             if(!_weldeFenSessionEnddedSent)
             {
-                DoUsageTrackingForSessions(UsageTrackingSessionType.FSB, UsageTrackingSessionInterval.Ended);
+                DoUsageTrackingForSessions(UsageTrackingSessionType.WeldeFenSession, UsageTrackingSessionInterval.End);
                 _weldeFenSessionEnddedSent = true;
             }
 
@@ -582,7 +582,7 @@ namespace WeldeFen
             bool tokenExpired = false;
             bool isSAML = false;
             var ssoConnection = ConnectionManager.Instance.SSOConnectionManager;
-            if (myConnectionStatusCombiner != null && myConnectionStatusCombiner.ConnectionStatus == EConnectionStatus.CONNECTED_ANOTHER_PC)
+            if (myConnectionStatusCombiner != null && myConnectionStatusCombiner.ConnectionStatus == EConnectionStatus.NotConnectedAltLogin)
             {
                 platformStatus = 3; // Disconnected
                 tokenExpired = true;
@@ -591,30 +591,30 @@ namespace WeldeFen
                 // reauthenticate".
                 switch (FSSettingsManager.Instance.FSSettings.LastCredentialsSource)
                 {
-                    case CommonUtility.ECredentialsSource.Username:
-                    case CommonUtility.ECredentialsSource.SSOCredentials:
+                    case CommonUtility.ECredentialsSource.ECSDirect:
+                    case CommonUtility.ECredentialsSource.ECSDirectSSO:
                         reconnectTxt = "Please restart service";
                         break;
-                    case CommonUtility.ECredentialsSource.ExternalUsername:
-                    case CommonUtility.ECredentialsSource.ExternalSSOCredentials:
+                    case CommonUtility.ECredentialsSource.ECSConnect:
+                    case CommonUtility.ECredentialsSource.ECSConnectSSO:
                         reconnectTxt = "Please restart Connect application";
                         break;
                 }
                 platformStatusMessage = $"{reconnectTxt} (Logged in from another machine)";
             }
-            else if (myConnectionStatusCombiner != null && myConnectionStatusCombiner.ConnectionStatus == EConnectionStatus.TOKEN_EXPIRED)
+            else if (myConnectionStatusCombiner != null && myConnectionStatusCombiner.ConnectionStatus == EConnectionStatus.NotConnectedTokenExpired)
             {
                 platformStatus = 3; // Disconnected
                 tokenExpired = true;
                 string reconnectTxt = "Please reauthenticate";
                 switch (FSSettingsManager.Instance.FSSettings.LastCredentialsSource)
                 {
-                    case CommonUtility.ECredentialsSource.Username:
-                    case CommonUtility.ECredentialsSource.SSOCredentials:
+                    case CommonUtility.ECredentialsSource.ECSDirect:
+                    case CommonUtility.ECredentialsSource.ECSDirectSSO:
                         reconnectTxt = "Please restart service";
                         break;
-                    case CommonUtility.ECredentialsSource.ExternalUsername:
-                    case CommonUtility.ECredentialsSource.ExternalSSOCredentials:
+                    case CommonUtility.ECredentialsSource.ECSConnect:
+                    case CommonUtility.ECredentialsSource.ECSConnectSSO:
                         reconnectTxt = "Please restart Connect application";
                         break;
                 }
@@ -668,12 +668,12 @@ namespace WeldeFen
             }
             // Disconnected and hibernated states override any token message set above, but not the
             // tokenExpired flag.
-            if (myConnectionStatusCombiner != null && myConnectionStatusCombiner.ConnectionStatus == EConnectionStatus.Disconnected)
+            if (myConnectionStatusCombiner != null && myConnectionStatusCombiner.ConnectionStatus == EConnectionStatus.NotConnected)
             {
                 platformStatus = 3; // Disconnected
                 platformStatusMessage = "One or more services are not connected";
             }
-            else if (myConnectionStatusCombiner != null && myConnectionStatusCombiner.ConnectionStatus == EConnectionStatus.HIBERNATED)
+            else if (myConnectionStatusCombiner != null && myConnectionStatusCombiner.ConnectionStatus == EConnectionStatus.NotConnectedStandingBy)
             {
                 platformStatus = 1; // Connected; for the sake of this function, it's equivalent to connected via hibernation
                 platformStatusMessage = "Hibernated";
@@ -751,7 +751,7 @@ namespace WeldeFen
             mySettings.SSOCredentials = null;
             mySettings.SSOOverride = chkSSOOverride.Checked = false;
             mySettings.PreferLORRETOR = false;
-            mySettings.LastCredentialsSource = CommonUtility.ECredentialsSource.NotSet;
+            mySettings.LastCredentialsSource = CommonUtility.ECredentialsSource.ECSUnknown;
             mySettings.ExternalSSOCredentials = false;
             cbPreferLORRETOR.SelectedIndex = 0;
             FSSettingsManager.Instance.ResetSAMLConnectionInfo();
@@ -761,7 +761,7 @@ namespace WeldeFen
             SaveSettings();
             // Falls back to a not-connected combiner because Disconnect has already nulled
             // myConnectionStatusCombiner.
-            OnKitConnectionStatusChanged((IConnectionStatus)myConnectionStatusCombiner ?? new NotConnectedStatus(), EConnectionStatus.Disconnected);
+            OnKitConnectionStatusChanged((IConnectionStatus)myConnectionStatusCombiner ?? new NotConnectedStatus(), EConnectionStatus.NotConnected);
             FSXLBus.Instance.Dispose();
 
             Logger.warn($"Publisher will restart. Reason: {"Connection parameters reset"}.");
@@ -804,7 +804,7 @@ namespace WeldeFen
             }
 
             ConnectionManager.Instance.Disconnect();
-            UpdateConnectionSettingsStatus(EConnectionStatus.Disconnected, "Not connected", true);
+            UpdateConnectionSettingsStatus(EConnectionStatus.NotConnected, "Not connected", true);
             
             return Res;
         }

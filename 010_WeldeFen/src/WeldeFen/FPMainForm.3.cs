@@ -68,7 +68,7 @@ namespace WeldeFen
             XLGlobalSettings.Instance.SetLongAction(XLGlobalSettings.XLGlobalSettingsLongAction.Connecting);
             // With the SSO override checked no saved SAML connection info is passed. OnConnected
             // is also called on each token refresh, so it must tolerate repeat calls.
-            ConnectionManager.Instance.Start(overrideSSO ? null : FSSettingsManager.Instance.LoadSAMLConnectionInfo(), mySettings, myCSSettings, myIPASettings, myZESettings, mySettings?.SSODeviceIds, proxySettings: myProxySettings, overrideSSO: overrideSSO, useNewProtocol: myQAUseProto, connectionType: mySettings?.ConnectionType ?? EServerConnectionType.WebIceServer, callOnConnectedFromOnCredentialsSource: true, onTokenRefreshed: OnConnected);
+            ConnectionManager.Instance.Start(overrideSSO ? null : FSSettingsManager.Instance.LoadSAMLConnectionInfo(), mySettings, myCSSettings, myIPASettings, myZESettings, mySettings?.SSODeviceIds, proxySettings: myProxySettings, overrideSSO: overrideSSO, useNewProtocol: myQAUseProto, connectionType: mySettings?.ConnectionType ?? EServerConnectionType.ESCTDefault, callOnConnectedFromOnCredentialsSource: true, onTokenRefreshed: OnConnected);
 
             ConnectionManager.Instance.OnStatusChanged += OnConnectionStatusChanged;
             ConnectionManager.Instance.OnCredentialsSourceSet += connectionManager_OnCredentialsSourceSet;
@@ -446,9 +446,9 @@ namespace WeldeFen
                 // An expired SSO credential ends the whole session, but not while the top-level
                 // manager is Authenticating, so the expiry seen during a fresh sign-in does not
                 // tear that sign-in down.
-                if (ConnectionManager.Instance.SSOConnectionManager.Output.Status == Status.CredentialsExpiredError && ConnectionManager.Instance.Output.Status != EConnectionStatus.Authenticating)
+                if (ConnectionManager.Instance.SSOConnectionManager.Output.Status == Status.CredentialsExpiredError && ConnectionManager.Instance.Output.Status != EConnectionStatus.Connecting)
                 {
-                    var webIceToken = mySettings.LastCredentialsSource == ECredentialsSource.WebIce || mySettings.LastCredentialsSource == ECredentialsSource.WebIceAll;
+                    var webIceToken = mySettings.LastCredentialsSource == ECredentialsSource.ECSLauncher || mySettings.LastCredentialsSource == ECredentialsSource.ECSConnectSSO;
                     myConnectionStatusCombiner?.SetTokenExpiredState(true);
                     ConnectionManager.Instance.Disconnect();
                     // A WebIce credential source gets a listener so the session can resume when a
@@ -470,7 +470,7 @@ namespace WeldeFen
 
             // With a WebIce credential source, Zephyr events never fall through to the common
             // refresh below; they only drive the token-expiry handling.
-            if (sender != null && sender == ConnectionManager.Instance?.ZephyrConnectionManager && mySettings.LastCredentialsSource == ECredentialsSource.WebIce)
+            if (sender != null && sender == ConnectionManager.Instance?.ZephyrConnectionManager && mySettings.LastCredentialsSource == ECredentialsSource.ECSLauncher)
             {
                 // myTokenExpiredState guards against running the expiry sequence twice while
                 // Zephyr keeps reporting AccessTokenExpired.
@@ -542,8 +542,8 @@ namespace WeldeFen
                 if (!String.IsNullOrWhiteSpace(_cachedLastStatusString) && !String.IsNullOrWhiteSpace(statusString) && _cachedLastStatusString != statusString && _cachedLastStatus != status)
                 {
                     DoUsageTrackingForSessions(UsageTrackingSessionType.LanriLia, null, statusString, "EJ:Connected");
-                    DoUsageTrackingForSessions(UsageTrackingSessionType.CScreen, null, statusString, "CS:Connected");
-                    DoUsageTrackingForSessions(UsageTrackingSessionType.IPA, null, statusString, "BA:Connected");
+                    DoUsageTrackingForSessions(UsageTrackingSessionType.CScreenSession, null, statusString, "CS:Connected");
+                    DoUsageTrackingForSessions(UsageTrackingSessionType.IpaSession, null, statusString, "BA:Connected");
                 }
 
                 // A status entry is logged only when there is a description and the text differs
@@ -596,7 +596,7 @@ namespace WeldeFen
                     // swallowed.
                     if (_cachedLastStatusString.Contains(pattern) && !newStatus.Contains(pattern))
                     {
-                        sessionInterval = UsageTrackingSessionInterval.Stop;
+                        sessionInterval = UsageTrackingSessionInterval.End;
                     }
                     if (!_cachedLastStatusString.Contains(pattern) && newStatus.Contains(pattern))
                     {

@@ -104,17 +104,17 @@ namespace WeldeFen
             {
                 switch (mySettings.ConnectionType)
                 {
-                case EServerConnectionType.Auto:
+                case EServerConnectionType.ESCTDefault:
                     return -1;
-                case EServerConnectionType.Primary:
+                case EServerConnectionType.ESCTPort2812:
                     return 0;
-                case EServerConnectionType.Alternate:
+                case EServerConnectionType.ESCTPort80:
                     return 1;
-                case EServerConnectionType.HTTP:
+                case EServerConnectionType.ESCTHTTP:
                     return 2;
-                case EServerConnectionType.SSL:
+                case EServerConnectionType.ESCTPort443:
                     return 3;
-                case EServerConnectionType.WSS:
+                case EServerConnectionType.ESCTWSS:
                     return 4;
                 default:
                     return 0;
@@ -219,7 +219,7 @@ namespace WeldeFen
             }
 
             //If previous and current status are both logged in, don't update UI and return
-            if (status == EConnectionStatus.LOGGED_IN && myPreviousKitConnectionStatus == EConnectionStatus.LOGGED_IN)
+            if (status == EConnectionStatus.NotConnectedAltLogin && myPreviousKitConnectionStatus == EConnectionStatus.NotConnectedAltLogin)
                 return;
 
             Logger.info(String.Format("Connection status changed to {0}", status));
@@ -228,12 +228,12 @@ namespace WeldeFen
             // ignored.
             myInsideKitConnectionChanged = true;
 
-            if (status == EConnectionStatus.LOGGED_IN && ConnectionManager.Instance.IsConnected)
+            if (status == EConnectionStatus.NotConnectedAltLogin && ConnectionManager.Instance.IsConnected)
             {
                 // The WebSocket listener is only created when the last credentials came from ICE
                 // SSO, either entered or stored.
-                bool createWSListener = this.mySettings.LastCredentialsSource == ECredentialsSource.ICESSO ||
-                                        this.mySettings.LastCredentialsSource == ECredentialsSource.ICESSOSTORED;
+                bool createWSListener = this.mySettings.LastCredentialsSource == ECredentialsSource.ECSDirectSSO ||
+                                        this.mySettings.LastCredentialsSource == ECredentialsSource.ECSConnectSSO;
 
                 myConnectionStatusCombiner?.SetAltLoginState(true);
                 // With no WELSALIO connection manager available, the disconnect is queued on the
@@ -263,11 +263,11 @@ namespace WeldeFen
             // The icon follows the source's current status, not the status argument. The two can
             // differ once the call has been queued through BeginInvoke.
             status = source.ConnectionStatus;
-            if (status == EConnectionStatus.CONNECTED)
+            if (status == EConnectionStatus.Connected)
             {
                 myNotifyIcon.Icon = MakeConnectedNotifyIcon();
             }
-            else if (status == EConnectionStatus.CONNECTING || status == EConnectionStatus.CONNECTION_FAILED)
+            else if (status == EConnectionStatus.Connecting || status == EConnectionStatus.Error)
             {
                 myNotifyIcon.Icon = MakeConnectingNotifyIcon();
             }
@@ -279,7 +279,7 @@ namespace WeldeFen
             // Update Quick-View
             if (myKit != null
                 && myKit.ELJKit != null
-                && myKit.ELJKit.ConnectionStatus == EConnectionStatus.CONNECTED)
+                && myKit.ELJKit.ConnectionStatus == EConnectionStatus.Connected)
             {
                 this.laInfoUsername.Text = myKit.ELJCurrentAuthUsername;
                 this.laInfoConnectedSince.Text = DateTime.Now.ToString("HH:mm:ss MM/dd/yyyy");
@@ -849,22 +849,22 @@ namespace WeldeFen
                 }
 
                 // When no radio button is checked the connection type is Auto.
-                EServerConnectionType connType = EServerConnectionType.Auto;
+                EServerConnectionType connType = EServerConnectionType.ESCTDefault;
                 if (rbConnPrimary.Checked)
                 {
-                    connType = EServerConnectionType.Primary;
+                    connType = EServerConnectionType.ESCTPort2812;
                 }
                 else if (rbConnAlt.Checked)
                 {
-                    connType = EServerConnectionType.Alternate;
+                    connType = EServerConnectionType.ESCTPort80;
                 }
                 else if (rbConnHTTP.Checked)
                 {
-                    connType = EServerConnectionType.HTTP;
+                    connType = EServerConnectionType.ESCTHTTP;
                 }
                 else if (rbConnSSL.Checked)
                 {
-                    connType = EServerConnectionType.SSL;
+                    connType = EServerConnectionType.ESCTPort443;
                 }
 
                 if (connType != mySettings.ConnectionType)

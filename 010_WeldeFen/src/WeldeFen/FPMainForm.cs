@@ -62,7 +62,7 @@ namespace WeldeFen
 		private NotificationSvc myNotificationSvc;
 		private UsageTrackingDataCrashReport myUTCrashReport;
 		private string _cachedLastStatusString = null;
-		private CommonUtility.EConnectionStatus _cachedLastStatus = EConnectionStatus.NoConfiguration;
+		private CommonUtility.EConnectionStatus _cachedLastStatus = EConnectionStatus.NoCredentials;
 		private bool _weldeFenSessionEnddedSent = false;
 		private string myConnStats = "";
 		/// <summary>
@@ -395,7 +395,7 @@ namespace WeldeFen
 				myTabs.TabPages.Remove(tpQA);
 
 			DoUsageTrackingForSessions(UsageTrackingSessionType.WeldeFenSession,
-				UsageTrackingSessionInterval.Begin);
+				UsageTrackingSessionInterval.Start);
 
 			if(!TestMode)
 				myTabs.TabPages.Remove(tpTest);

@@ -23,7 +23,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks {
 
     public void APIConnected() {
       IDAPIDataSource idapiDataSource = IDAPIProvider.Instance.DataSource;
-      if (idapiDataSource.ConnectionStatus != CommonUtility.EConnectionStatus.Valid) {
+      if (idapiDataSource.ConnectionStatus != CommonUtility.EConnectionStatus.Connected) {
         return;
       }
 

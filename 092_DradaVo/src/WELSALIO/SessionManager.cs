@@ -98,7 +98,7 @@ namespace DradaVo.WELSALIO
             {
                 ConnectionStatusString = "WELSALIO: Connecting";
                 ConnectionStatusDescription = "WELSALIO: Connecting";
-                ConnectionStatus = EConnectionStatus.Reconnecting;
+                ConnectionStatus = EConnectionStatus.Connecting;
                 FireStatusChanged();
             }
 

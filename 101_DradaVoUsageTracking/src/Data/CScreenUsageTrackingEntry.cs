@@ -44,7 +44,7 @@ namespace DradaVo.UsageTracking.Data
                                     UsageTrackingEntryType entryType,
                                     IList<string> parameters)
 
-      : base(PluginHelper.GetEnumDescription(EPluginType.CScreen), entryType, CSCREEN_SOURCE, symbols, parameters, null)
+      : base(PluginHelper.GetEnumDescription(EPluginType.eCScreen), entryType, CSCREEN_SOURCE, symbols, parameters, null)
     {
       // Stored by reference; later changes to the list show up when the entry is serialized.
       _fields = fields;

@@ -38,7 +38,7 @@ namespace DradaVo.UsageTracking.Data
                                             UsageTrackingEntryType entryType,
                                             IList<string> parameters)
 
-      : base(PluginHelper.GetEnumDescription(EPluginType.FixedIncome), entryType, identifiers, parameters)
+      : base(PluginHelper.GetEnumDescription(EPluginType.ePRD), entryType, identifiers, parameters)
     {
       // Stored by reference, like the identifiers passed to the base.
       _fields = fields;

@@ -38,7 +38,7 @@ namespace DradaVo.UsageTracking.Data
                                             IList<string> symbols,
                                             IList<string> parameters)
 
-      : base(PluginHelper.GetEnumDescription(EPluginType.Formulas), entryType, symbols, parameters)
+      : base(PluginHelper.GetEnumDescription(EPluginType.eFormula), entryType, symbols, parameters)
     {
       // Stored by reference; the base receives the symbols and the option parameters.
       _formulas = formulas;

@@ -22,7 +22,7 @@ namespace DradaVo.UsageTracking.Data
         public IList<string> Formulas => _formulas;
 
         public ForwardCurvesUsageTrackingEntry(IList<string> formulas, UsageTrackingEntryType entryType, IList<string> symbols, IList<string> parameters)
-            : base(PluginHelper.GetEnumDescription(EPluginType.ForwardCurve), entryType, symbols, parameters)
+            : base(PluginHelper.GetEnumDescription(EPluginType.eForwardCurve), entryType, symbols, parameters)
         {
             _formulas = formulas;
         }

@@ -26,7 +26,7 @@ namespace DradaVo.UsageTracking.Data
         public IList<string> HeaderInputFields => _headerInputFields;
 
         public IpaUsageTrackingEntry(IList<string> symbols, IList<string> fields, IList<string> headerInputFields, UsageTrackingEntryType entryType, IList<string> parameters)
-            : base(PluginHelper.GetEnumDescription(EPluginType.IPA), entryType, IPA_SOURCE, symbols, parameters)
+            : base(PluginHelper.GetEnumDescription(EPluginType.eIPA), entryType, IPA_SOURCE, symbols, parameters)
         {
             _fields = fields;
             _headerInputFields = headerInputFields;

@@ -24,7 +24,7 @@ namespace DradaVo.UsageTracking.Data
         public string MDType => _mdType;
 
         public MarketDepthUsageTrackingEntry(string symbol, IList<string> fields, string mdType, UsageTrackingEntryType entryType, IList<string> parameters)
-            : base(PluginHelper.GetEnumDescription(EPluginType.MarketDepth), entryType, new List<string> { symbol }, parameters)
+            : base(PluginHelper.GetEnumDescription(EPluginType.eMarketDepth), entryType, new List<string> { symbol }, parameters)
         {
             _fields = fields;
             _mdType = mdType;

@@ -33,7 +33,7 @@ namespace DradaVo.UsageTracking.Data
         /// two lists would still compile, because both are IList&lt;string&gt;.
         /// </summary>
         public OptionsUsageTrackingEntry(string symbol, string selectedExpiryDate, IList<string> underlierFields, IList<string> optionsFields, UsageTrackingEntryType entryType, IList<string> parameters)
-            : base(PluginHelper.GetEnumDescription(EPluginType.Options), entryType, new List<string> { symbol }, parameters)
+            : base(PluginHelper.GetEnumDescription(EPluginType.eOptions), entryType, new List<string> { symbol }, parameters)
         {
             _selectedExpiryDate = selectedExpiryDate;
             _underlineFields = underlierFields;

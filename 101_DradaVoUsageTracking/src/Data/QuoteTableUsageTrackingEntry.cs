@@ -17,7 +17,7 @@ namespace DradaVo.UsageTracking.Data
         public IList<string> Fields => _fields;
 
         public QuoteTableUsageTrackingEntry(IList<string> symbols, IList<string> fields, UsageTrackingEntryType entryType, IList<string> parameters)
-            : base(PluginHelper.GetEnumDescription(EPluginType.QuoteTable), entryType, symbols, parameters)
+            : base(PluginHelper.GetEnumDescription(EPluginType.eQuote), entryType, symbols, parameters)
         {
             _fields = fields;
         }

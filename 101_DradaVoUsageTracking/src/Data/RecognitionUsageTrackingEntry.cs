@@ -17,7 +17,7 @@ namespace DradaVo.UsageTracking.Data
         public IList<string> Fields => _fields;
         
         public RecognitionUsageTrackingEntry(IList<string> symbols, IList<string> fields, UsageTrackingEntryType entryType, IList<string> parameters)
-            : base(PluginHelper.GetEnumDescription(EPluginType.Recognition), entryType, symbols, parameters)
+            : base(PluginHelper.GetEnumDescription(EPluginType.eRecognition), entryType, symbols, parameters)
         {
             _fields = fields;
         }

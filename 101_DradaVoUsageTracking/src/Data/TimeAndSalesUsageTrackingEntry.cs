@@ -22,7 +22,7 @@ namespace DradaVo.UsageTracking.Data
         /// throws before the entry exists.
         /// </summary>
         public TimeAndSalesUsageTrackingEntry(IList<KeyValuePair<string, List<string>>> symbolsWithFields, UsageTrackingEntryType entryType, IList<string> parameters)
-            : base(PluginHelper.GetEnumDescription(EPluginType.TimeAndSales), entryType, symbolsWithFields.Select(x => x.Key).ToList(), parameters)
+            : base(PluginHelper.GetEnumDescription(EPluginType.eTimeAndSales), entryType, symbolsWithFields.Select(x => x.Key).ToList(), parameters)
         {
             _symbolsWithFields = symbolsWithFields;
         }

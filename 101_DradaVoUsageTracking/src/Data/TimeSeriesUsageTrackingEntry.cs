@@ -29,7 +29,7 @@ namespace DradaVo.UsageTracking.Data
         /// list before the constructor body runs; an empty list gives an empty Symbol array.
         /// </summary>
         public TimeSeriesUsageTrackingEntry(IList<KeyValuePair<string, List<string>>> symbolsWithFields, UsageTrackingEntryType entryType, IList<string> parameters)
-            : base(PluginHelper.GetEnumDescription(EPluginType.TimeSeriesPlugin), entryType, symbolsWithFields.Select(x => x.Key).ToList(), parameters)
+            : base(PluginHelper.GetEnumDescription(EPluginType.eTimeSeries), entryType, symbolsWithFields.Select(x => x.Key).ToList(), parameters)
         {
             _symbolsWithFields = symbolsWithFields;
         }

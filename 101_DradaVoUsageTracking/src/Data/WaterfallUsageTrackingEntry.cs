@@ -15,7 +15,7 @@ namespace DradaVo.UsageTracking.Data
         public IList<string> Fields => _fields;
 
         public WaterfallUsageTrackingEntry(IList<string> symbols, IList<string> fields, UsageTrackingEntryType entryType, IList<string> parameters)
-            : base(EPluginType.Waterfall.GetEnumDescription(), entryType, symbols, parameters)
+            : base(EPluginType.eWaterfall.GetEnumDescription(), entryType, symbols, parameters)
         {
             _fields = fields;
         }

@@ -14,7 +14,7 @@ namespace DradaVo.UsageTracking.Data
         public IList<string> Fields => _fields;
 
         public WebICERTDUsageTrackingEntry(IList<string> symbols, IList<string> fields)
-            : base(EPluginType.WebICERTD.GetEnumDescription(), UsageTrackingEntryType.NewIceXlRequest, DEFAULT_SOURCE, symbols, null, null)
+            : base(EPluginType.eWebICERTD.GetEnumDescription(), UsageTrackingEntryType.NewIceXlRequest, DEFAULT_SOURCE, symbols, null, null)
         {
             _fields = fields;
         }

@@ -88,7 +88,7 @@ namespace DradaVo.UsageTracking.Data
         /// Field-list form: fields go to the base entry, and every time-series setting is null so
         /// it is dropped from the JSON.
         /// </summary>
-        public WeldeFenTrackingEntry(IList<string> symbols, string method, bool? isSnapshot, IList<string> fields) :
+        public WeldeFenTrackingEntry(IList<string> symbols, string method, bool? isSnapshot, IList<string> fields = null) :
             base(UsageTrackingEntryType.WeldeFenRequest, symbols, null, fields)
         {
             _method = method;

@@ -215,7 +215,7 @@ namespace DradaVo.EnablementsManager
             {
                 case EConnectionStatus.Connected:
                 // RequestNotStarted grants the same flags as Connected.
-                case EConnectionStatus.RequestNotStarted:
+                case EConnectionStatus.Initializing:
                     {
                         // OnlyLite and VBA are re-evaluated from EnablementsHandler on every
                         // event, while ELJ is always granted. This case can emit three

@@ -73,10 +73,10 @@ namespace DORLABEX.IDAPI.Data {
 
           DataCollector.Instance.AddLogEntry (
             new WeldeFenTrackingEntry (
-              identifiers: assetTypeCodes.ToList <string> (),
-              operationName: "GetPRDData",
-              successfulRequest: true,
-              fieldNames: myFields.Select (fld => fld.TreePath + "|" + fld.Name).ToList <string> ()
+              symbols: assetTypeCodes.ToList <string> (),
+              method: "GetPRDData",
+              isSnapshot: true,
+              fields: myFields.Select (fld => fld.TreePath + "|" + fld.Name).ToList <string> ()
             )
           );
         } catch (Exception) { }

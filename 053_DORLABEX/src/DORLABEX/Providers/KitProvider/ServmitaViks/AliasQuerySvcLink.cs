@@ -31,7 +31,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             IConnectionStatus kit = KitProvider.Instance.Kit;
             // Nothing is requested while disconnected; a later KitConnected call retries.
-            if(kit.ConnectionStatus != EConnectionStatus.CONNECTED)
+            if(kit.ConnectionStatus != EConnectionStatus.Connected)
             { return; }
 
             ((SymbolInfoFacet)kit).RequestAliasesFor(RqView.Symbols.GetStringList(), RqView.AreRoots.Value, onAliasesReply);

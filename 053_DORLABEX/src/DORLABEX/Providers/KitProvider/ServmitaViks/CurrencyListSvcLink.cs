@@ -42,7 +42,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             IConnectionStatus kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != EConnectionStatus.CONNECTED) { return; } 
+            if (kit.ConnectionStatus != EConnectionStatus.Connected) { return; } 
             
             GenerateReply(kit as Kit);
             FlushReply();

@@ -45,7 +45,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             CommonUtility.IConnectionStatus kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.CONNECTED) { return; }
+            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected) { return; }
 
             // Any link from an earlier connection is disposed before a new one is built, so only
             // one link feeds replies.

@@ -52,7 +52,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             IConnectionStatus connStatus = KitProvider.Instance.Kit;
-            if (connStatus.ConnectionStatus != EConnectionStatus.Ready)
+            if (connStatus.ConnectionStatus != EConnectionStatus.Connected)
                 return;
 
             // KitConnected can run again after a reconnect, so the previous record is released

@@ -42,7 +42,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             IConnectionStatus connStatus = KitProvider.Instance.Kit;
-            if (connStatus.ConnectionStatus != EConnectionStatus.Ready)
+            if (connStatus.ConnectionStatus != EConnectionStatus.Connected)
                 return;
 
             DisposeRecord();

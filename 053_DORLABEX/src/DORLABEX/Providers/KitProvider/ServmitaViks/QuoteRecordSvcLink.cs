@@ -44,7 +44,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             var kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.CONNECTED) return;
+            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected) return;
             // KitConnected can run again after a reconnect, so any earlier record and its handlers
             // are released first.
             DisposeRecord();

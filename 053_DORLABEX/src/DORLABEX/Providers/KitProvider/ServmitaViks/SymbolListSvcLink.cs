@@ -34,7 +34,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             var kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != EConnectionStatus.CONNECTED) return;
+            if (kit.ConnectionStatus != EConnectionStatus.Connected) return;
 
             var value = RqView as TStringView;
             string[] list = value.Value.Split(new char[]{ ',' }, StringSplitOptions.RemoveEmptyEntries);

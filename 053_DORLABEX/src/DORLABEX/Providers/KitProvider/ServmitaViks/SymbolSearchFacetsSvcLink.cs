@@ -37,7 +37,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
 
             var kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.CONNECTED) return;
+            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected) return;
 
             // An empty lookup is run only so that the facet list gets filled; its results are not
             // used.

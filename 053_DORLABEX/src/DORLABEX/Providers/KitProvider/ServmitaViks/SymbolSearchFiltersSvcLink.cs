@@ -27,7 +27,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 		/// </summary>
 		public void KitConnected()
 			{
-			if (KitProvider.Instance.Kit.ConnectionStatus != CommonUtility.EConnectionStatus.FullyConnected)
+			if (KitProvider.Instance.Kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected)
 				return;
 
 			myHandler = new BasicSymbolLookupHandler("", "", 0, 0);

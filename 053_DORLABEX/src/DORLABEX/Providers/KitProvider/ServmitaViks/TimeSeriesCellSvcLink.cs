@@ -49,7 +49,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // Only builds a record while connected; other notifications leave the current state
             // unchanged.
-            if (connectionStatus.ConnectionStatus != EConnectionStatus.connected) return;
+            if (connectionStatus.ConnectionStatus != EConnectionStatus.Connected) return;
 
             DisposeRecord();
 

@@ -33,7 +33,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             
 			IConnectionStatus connectionStatus = KitProvider.Instance.Kit;
 
-			if (connectionStatus.ConnectionStatus != EConnectionStatus.connected) return;
+			if (connectionStatus.ConnectionStatus != EConnectionStatus.Connected) return;
 
 			DisposeRecords();
 			DisposeTimeSeries();

@@ -22,7 +22,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             IConnectionStatus connectionStatus = KitProvider.Instance.Kit;
 
-            if (connectionStatus.ConnectionStatus != EConnectionStatus.connected) return;
+            if (connectionStatus.ConnectionStatus != EConnectionStatus.Connected) return;
 
             
             // Fetched once per connection; a reconnect appends the list again to the same reply.

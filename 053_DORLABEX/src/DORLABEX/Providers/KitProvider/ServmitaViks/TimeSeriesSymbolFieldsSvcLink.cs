@@ -26,7 +26,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             Kit kit = KitProvider.Instance.Kit as Kit;
-            if (kit.ConnectionStatus != EConnectionStatus.CONNECTED)
+            if (kit.ConnectionStatus != EConnectionStatus.Connected)
                 return;
             while (kit is ProxyKit)
                 kit = (kit as ProxyKit).BaseKit;

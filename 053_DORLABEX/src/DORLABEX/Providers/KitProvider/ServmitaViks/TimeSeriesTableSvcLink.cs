@@ -59,7 +59,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             var kit = KitProvider.Instance.Kit;
-            if (kit.ConnectionStatus != EConnectionStatus.CONNECTION_SUCCESS)
+            if (kit.ConnectionStatus != EConnectionStatus.Connected)
                 return;
 
             // Releases records from any earlier connection before new ones are built, so a

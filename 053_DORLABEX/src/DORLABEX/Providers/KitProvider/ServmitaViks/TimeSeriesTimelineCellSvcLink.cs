@@ -26,7 +26,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         public void KitConnected()
         {
-            if (KitProvider.Instance.Kit.ConnectionStatus == CommonUtility.EConnectionStatus.LoadCompleted)
+            if (KitProvider.Instance.Kit.ConnectionStatus == CommonUtility.EConnectionStatus.Connected)
             {
                 // Drops any record from an earlier connection first, so a reconnect never leaves
                 // two subscriptions feeding the same reply.

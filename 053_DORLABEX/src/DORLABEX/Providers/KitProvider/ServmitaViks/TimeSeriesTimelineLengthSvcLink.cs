@@ -25,7 +25,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         }
         public void KitConnected()
         {
-            if (KitProvider.Instance.Kit.ConnectionStatus == CommonUtility.EConnectionStatus.LoadCompleted)
+            if (KitProvider.Instance.Kit.ConnectionStatus == CommonUtility.EConnectionStatus.Connected)
             {
                 DisposeRecord();
 

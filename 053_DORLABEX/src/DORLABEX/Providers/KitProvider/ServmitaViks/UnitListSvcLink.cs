@@ -22,7 +22,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             var kit = KitProvider.Instance.Kit;
 
-            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.LoadCompleted)
+            if (kit.ConnectionStatus != CommonUtility.EConnectionStatus.Connected)
                 return;
 
             // Assumes the loaded kit implements the conversion facet; otherwise the next line
