@@ -12,6 +12,11 @@ namespace CommonUtility
 
 		public const string WeldeFenFolderName = "NewWeldeFen";
 
+		// Operating status codes of the market-data objects (records, series): 3 is disconnected.
+		public const int OPERATING_STATUS_OK = 0;
+		public const int OPERATING_STATUS_DOWNLOADING = 1;
+		public const int OPERATING_STATUS_ERROR = 2;
+
 		public enum FolderType
 		{
 			Default,

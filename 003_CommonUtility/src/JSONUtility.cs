@@ -34,6 +34,11 @@ namespace CommonUtility
             return Convert.ToInt32(Get(json, key), CultureInfo.InvariantCulture);
         }
 
+        public static int GetInt(IDictionary<string, object> json, string key, int defaultValue)
+        {
+            return OptInt(json, key, defaultValue);
+        }
+
         public static Dictionary<string, object> GetJSONObject(IDictionary<string, object> json, string key)
         {
             return (Dictionary<string, object>)Get(json, key);

@@ -157,7 +157,13 @@ namespace CommonUtility
             return props.GetSubProperties(propertyKey + ".").CreateNodes(new Dictionary<string, object>());
         }
 
-        public static string SafeGetString(this Dictionary<string, string> props, string key, string defaultval)
+        /// <summary>The whole set as one tree: "groups", "fields" and the keys under "&lt;group&gt;.".</summary>
+        public static Dictionary<string, object> GetPropertyAsTree(this Dictionary<string, string> props)
+        {
+            return props.CreateNodes(new Dictionary<string, object>());
+        }
+
+        public static string SafeGetString(this Dictionary<string, string> props, string key, string defaultval = null)
         {
             Param.NotNull(key);
             if (!props.ContainsKey(key))

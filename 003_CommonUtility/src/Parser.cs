@@ -423,7 +423,7 @@ namespace CommonUtility
         /// </summary>
         /// <param name="skipBlanks">Determines whether to skip any blanks before testing.</param>
         /// <returns>True if the next character is a digit.</returns>
-        public bool IsNextDigit(bool skipBlanks)
+        public bool IsNextDigit(bool skipBlanks = false)
         {
             return char.IsDigit(PeekChar(skipBlanks));
         }
@@ -560,7 +560,7 @@ namespace CommonUtility
         /// </summary>
         /// <param name="skipBlanks">Determines whether to skip any blanks before extraction of the content.</param>
         /// <returns>Remaining content.</returns>
-        public string GetRemainingContent(bool skipBlanks)
+        public string GetRemainingContent(bool skipBlanks = false)
         {
             string remCont = GetLiteral(int.MaxValue, skipBlanks);
             // This turns the null from an empty read into "", so the result is never null.
@@ -572,7 +572,7 @@ namespace CommonUtility
         /// </summary>
         /// <param name="skipBlanks">Determines whether to skip any blanks before testing.</param>
         /// <returns>The remaining content. If we are currently at the end of the content, the method returns null.</returns>
-        public string PeekRemainingContent(bool skipBlanks)
+        public string PeekRemainingContent(bool skipBlanks = false)
         {
             return PeekLiteral(int.MaxValue, skipBlanks);
         }
@@ -627,7 +627,7 @@ namespace CommonUtility
         /// <param name="ignoreCase">Expected case-sentitiveness of the test.</param>
         /// <param name="skipBlanks">Determines whether to skip any blanks before the test.</param>
         /// <returns>True if the literal is found and definitely skipped. False otherwise.</returns>
-        public bool SkipLiteral(string lit, bool ignoreCase, bool skipBlanks)
+        public bool SkipLiteral(string lit, bool ignoreCase = false, bool skipBlanks = false)
         {
             Param.NotNull(lit);
             using(PositionKeeper keeper = new PositionKeeper(this))
@@ -1105,7 +1105,7 @@ namespace CommonUtility
         /// </summary>
         /// <param name="skipBlanks">Determines whether to skip any blanks before extraction of the value.</param>
         /// <returns>The integer value in its string representation, or null if current pos is not a digit nor signed digit.</returns>
-        public string GetInt(bool skipBlanks)
+        public string GetInt(bool skipBlanks = false)
         {
             using(PositionKeeper keeper = new PositionKeeper(this))
             {
@@ -1143,7 +1143,7 @@ namespace CommonUtility
         /// </summary>
         /// <param name="skipBlanks">Determines whether to skip any blanks before extraction.</param>
         /// <returns>True if integer value skipped, false otherwise.</returns>
-        public bool SkipInt(bool skipBlanks)
+        public bool SkipInt(bool skipBlanks = false)
         {
             return (GetInt(skipBlanks)!=null);
         }
@@ -1285,7 +1285,7 @@ namespace CommonUtility
         /// <param name="skipBlanks">Determines whether to skip any blanks before extraction.</param>
         /// <returns>The string (may be empty) before the first (from the current position) occurance of the delimiter,
         /// or null if no delimiter found.</returns>
-        public string GetUpToDelimiter(char delimiter, bool skipBlanks)
+        public string GetUpToDelimiter(char delimiter, bool skipBlanks = false)
         {
             using(PositionKeeper keeper = new PositionKeeper(this))
             {

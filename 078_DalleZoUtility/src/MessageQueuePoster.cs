@@ -60,6 +60,18 @@ namespace DalleZo.Utility
 			}
 		}
 
+		/// <summary>True when called on the posting thread.</summary>
+		public static bool IsPostingThread
+		{
+			get { return !Target.InvokeRequired; }
+		}
+
+		/// <summary>Lets a timer raise its events on the posting thread.</summary>
+		public static System.ComponentModel.ISynchronizeInvoke SynchronizingObject
+		{
+			get { return Target; }
+		}
+
 		/// <summary>Queues d(args) on the posting thread and returns at once.</summary>
 		public static void Post(Delegate d, params object[] args)
 		{

@@ -50,7 +50,7 @@ namespace SeltaNia
         internal class PythonCommandUsageTrackingEntry : DradaVo.UsageTracking.Data.UsageTrackingEntry
         {
             public PythonCommandUsageTrackingEntry(IList<String> parameters)
-                : base("PythonAPI", DradaVo.UsageTracking.Enum.UsageTrackingEntryType.REQUEST, parameters)
+                : base("PythonAPI", DradaVo.UsageTracking.Enum.UsageTrackingEntryType.PythonRequest, parameters)
             {
             }
         }
@@ -821,12 +821,12 @@ namespace SeltaNia
             if (!string.IsNullOrWhiteSpace(TypeFilter))
                 switch (TypeFilter.ToLowerInvariant())
                 {
-                    case "trades": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.TRADE; break;
-                    case "quotes": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.QUOTE; break;
-                    case "asks": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ASK; break;
-                    case "bids": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.BID; break;
-                    case "blocks": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.BLOCKTRADE; break;
-                    case "tradesnosettles": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.TRADENOSETTLE; break;
+                    case "trades": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFTrades; break;
+                    case "quotes": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFQuotes; break;
+                    case "asks": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFAsks; break;
+                    case "bids": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFBids; break;
+                    case "blocks": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFBlocks; break;
+                    case "tradesnosettles": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFTradesNoSettles; break;
 
                     default:
                         return new Object[1, 2] { { "Error", "Unrecognized filter type" } };
@@ -1720,7 +1720,7 @@ namespace SeltaNia
         {
             try
             {
-                return new DradaVo.UsageTracking.Data.QuoteTableUsageTrackingEntry(symbols.ToList(), fields.ToList(), DradaVo.UsageTracking.Enum.UsageTrackingEntryType.REQUEST,
+                return new DradaVo.UsageTracking.Data.QuoteTableUsageTrackingEntry(symbols.ToList(), fields.ToList(), DradaVo.UsageTracking.Enum.UsageTrackingEntryType.PythonRequest,
                     new List<String> { "Subscribe = " + subscribe });
             }
             catch (Exception) { return null; }
@@ -1734,7 +1734,7 @@ namespace SeltaNia
                 foreach (String symbol in symbols)
                     symbolFields.Add(new KeyValuePair<String, List<String>>(symbol, fields.ToList()));
 
-                return new DradaVo.UsageTracking.Data.TimeSeriesUsageTrackingEntry(symbolFields, DradaVo.UsageTracking.Enum.UsageTrackingEntryType.REQUEST,
+                return new DradaVo.UsageTracking.Data.TimeSeriesUsageTrackingEntry(symbolFields, DradaVo.UsageTracking.Enum.UsageTrackingEntryType.PythonRequest,
                     new List<string> { "Granularity=" + granularity, "StartDate=" + startDate, "EndDate=" + endDate, "nBars=" + nBars + "timeline=" + timeline + "timeReference=" + timeReference });
             }
             catch (Exception) { return null; }
@@ -1748,7 +1748,7 @@ namespace SeltaNia
                 foreach (String symbol in symbols)
                     symbolFields.Add(new KeyValuePair<String, List<String>>(symbol, fields.ToList()));
 
-                return new DradaVo.UsageTracking.Data.TimeAndSalesUsageTrackingEntry(symbolFields, DradaVo.UsageTracking.Enum.UsageTrackingEntryType.REQUEST,
+                return new DradaVo.UsageTracking.Data.TimeAndSalesUsageTrackingEntry(symbolFields, DradaVo.UsageTracking.Enum.UsageTrackingEntryType.PythonRequest,
                     new List<String> { "StartDate=" + startDate, "EndDate=" + endDate, "nTicks=" + nTicks, "typeFilter=" + typeFilter, "conditions=" + conditions, "conditionsLogic", conditionsLogic });
             }
             catch (Exception) { return null; }

@@ -577,7 +577,7 @@ namespace UI.Managers
         /// </summary>
         private static UsageTrackingEntryType getEntryType(bool isRefresh)
         {
-            return isRefresh ? UsageTrackingEntryType.Refreshed : UsageTrackingEntryType.Normal;
+            return isRefresh ? UsageTrackingEntryType.Refresh : UsageTrackingEntryType.NewIceXlRequest;
         }
         
         /// <summary>

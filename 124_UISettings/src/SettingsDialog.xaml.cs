@@ -210,9 +210,9 @@ namespace UI.Settings
             }
 
             // Any ProxyType other than the two named ones is shown as a specific proxy.
-            if (x.ProxyType == EHPType.UseSystemSettings)
+            if (x.ProxyType == EHPType.EHPTUseSystem)
                 rbProxyUseSystemSettings.IsChecked = true;
-            else if (x.ProxyType == EHPType.NoProxy)
+            else if (x.ProxyType == EHPType.EHPTBypasss)
                 rbProxyBypass.IsChecked = true;
             else
                 rbProxyUseSpecific.IsChecked = true;
@@ -221,9 +221,9 @@ namespace UI.Settings
             tbProxyPort.Text = x.ProxyPort.ToString();
 
             // Any CredentialsType other than the two named ones is shown as specific credentials.
-            if (x.CredentialsType == EHPCredentials.DefaultCredentials)
+            if (x.CredentialsType == EHPCredentials.EHPCUseDefault)
                 rbProxyUseDefaultCredentials.IsChecked = true;
-            else if (x.CredentialsType == EHPCredentials.NetworkCredentials)
+            else if (x.CredentialsType == EHPCredentials.EHPCUseNetwork)
                 rbProxyUseNetworkCredentials.IsChecked = true;
             else
                 rbProxyUseSpecificCredentials.IsChecked = true;
@@ -964,12 +964,12 @@ namespace UI.Settings
 
         private void tbShowDataFolder_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(GetAddinFolderPath(FolderType.DataPath));
+            Process.Start(GetAddinFolderPath(FolderType.Data));
         }
 
         private void tbShowLogFolder_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(GetAddinFolderPath(FolderType.LogPath));
+            Process.Start(GetAddinFolderPath(FolderType.Log));
         }
 
         private void tbRefresh_Click(object sender, RoutedEventArgs e)
@@ -1072,7 +1072,7 @@ namespace UI.Settings
             SetPublisherRestarting();
             // The status is forced so that SetStatus re-evaluates the spinner and the control
             // states.
-            SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.Restarting), "");
+            SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.EFPSRestarting), "");
             FPRestarter.RestartPublisher(generateCredentials);
         }
 
@@ -1198,11 +1198,11 @@ namespace UI.Settings
         {
             var p = ProxySettings.CreateDefault();
 
-            p.ProxyType = EHPType.UseSystemSettings;
+            p.ProxyType = EHPType.EHPTUseSystem;
             if ((bool)rbProxyBypass.IsChecked)
-                p.ProxyType = EHPType.NoProxy;
+                p.ProxyType = EHPType.EHPTBypasss;
             else if ((bool)rbProxyUseSpecific.IsChecked)
-                p.ProxyType = EHPType.SpecificProxy;
+                p.ProxyType = EHPType.EHPTUseSpecific;
 
             if (!string.IsNullOrWhiteSpace(tbProxyAddress.Text))
             {
@@ -1220,18 +1220,18 @@ namespace UI.Settings
                     tbProxyPort.Text = 80.ToString();
                 }
             }
-            else if (p.ProxyType == EHPType.SpecificProxy)
+            else if (p.ProxyType == EHPType.EHPTUseSpecific)
             {
                 // No fallback, either no proxy or use system settings
-                p.ProxyType = EHPType.UseSystemSettings;
+                p.ProxyType = EHPType.EHPTUseSystem;
                 rbProxyUseSystemSettings.IsChecked = true;
             }
 
-            p.CredentialsType = EHPCredentials.DefaultCredentials;
+            p.CredentialsType = EHPCredentials.EHPCUseDefault;
             if ((bool)rbProxyUseNetworkCredentials.IsChecked)
-                p.CredentialsType = EHPCredentials.NetworkCredentials;
+                p.CredentialsType = EHPCredentials.EHPCUseNetwork;
             else if ((bool)rbProxyUseSpecificCredentials.IsChecked)
-                p.CredentialsType = EHPCredentials.SpecificCredentials;
+                p.CredentialsType = EHPCredentials.EHPCUseSpecific;
 
             p.ProxyUsername = tbProxyUsername.Text.Trim();
             p.ProxyPassword = tbProxyPassword.Password.Trim();
@@ -1475,12 +1475,12 @@ namespace UI.Settings
             if (Process.GetProcessesByName("BrariVan").Length == 0)
             {
                 if (myPublisherRunning)
-                    SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.Shutdown), string.Empty);
+                    SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.EFPSTerminated), string.Empty);
                 myPublisherRunning = false;
             }
             else if (!myPublisherRunning)
             {
-                SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.Running), string.Empty);
+                SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.EFPSOk), string.Empty);
                 _restartedByUser = false;
                 myPublisherRunning = true;
             }

@@ -274,21 +274,21 @@ namespace DORLABEX.Providers.KitProvider
             switch (type)
             {
                 case 1:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Trade;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFTrades;
                 case 2:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Quote;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFQuotes;
                 case 3:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Last;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFTradesNoSettles;
                 case 4:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Ask;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFAsks;
                 case 5:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.Bid;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFBids;
                 case 6:
-                    return CommonUtility.ETimeAndSalesTickTypeFilter.LastSale;
+                    return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFBlocks;
                 default:
                     break;
             }
-            return CommonUtility.ETimeAndSalesTickTypeFilter.All; 
+            return CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFAllData; 
         }
    
     }

@@ -439,37 +439,37 @@ namespace DORLABEX.Providers.KitProvider
                 switch (agg.AggregationType)
                 {
                     case AggregationType.Annually:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Annually;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Year;
                         break;
                     case AggregationType.SemiAnnually:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Quarterly;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Quarter;
                         break;
                     case AggregationType.Quarterly:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Quarterly;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Quarter;
                         break;
                     case AggregationType.MonthlyAverage:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.MonthlyAverage;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.MonthAvg;
                         break;
                     case AggregationType.Monthly:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Monthly;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Month;
                         break;
                     case AggregationType.WeeklyAverage:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.WeeklyAverage;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.WeekAvg;
                         break;
                     case AggregationType.Weekly:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Weekly;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Week;
                         break;
                     case AggregationType.Daily:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Daily;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Day;
                         break;
                     case AggregationType.Intraday:
                         // For intraday bars maxBars carries the bar length in minutes, not a
                         // count.
                         maxBars = agg.IntradayMinutes;
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Intraday;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Minute;
                         break;
                     case AggregationType.TickBar:
-                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Intraday;
+                        aggType = CommonUtility.CalculateNumberOfBars.Aggregation.Minute;
                         break;
                 }
 

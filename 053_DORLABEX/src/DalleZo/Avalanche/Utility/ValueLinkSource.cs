@@ -400,27 +400,27 @@ namespace DalleZo.Avalanche.Utility
                 switch (agg.AggregationType)
                 {
                     case AggregationType.Yearly:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Yearly; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Year; break;
                     case AggregationType.SemiAnnual:
                         // Semi-annual is counted as quarterly.
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Quarterly; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Quarter; break;
                     case AggregationType.Quarterly:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Quarterly; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Quarter; break;
                     case AggregationType.Monthly:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Monthly; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Month; break;
                     case AggregationType.MonthlyAverage:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.MonthlyAverage; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.MonthAvg; break;
                     case AggregationType.Weekly:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Weekly; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Week; break;
                     case AggregationType.WeeklyAverage:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.WeeklyAverage; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.WeekAvg; break;
                     case AggregationType.Daily:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Daily; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Day; break;
                     case AggregationType.Intraday:
                         minutes = agg.IntradayMinutes;
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Intraday; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Minute; break;
                     case AggregationType.TickBar1S:
-                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Intraday; break;
+                        aggregation = CommonUtility.CalculateNumberOfBars.Aggregation.Minute; break;
                 }
                 if (timeRange != null && aggregation != undefinedAggregation)
                 {

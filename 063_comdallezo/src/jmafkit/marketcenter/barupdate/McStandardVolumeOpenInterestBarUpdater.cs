@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CommonUtility;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
