@@ -66,7 +66,7 @@ namespace DalleZo.Utility
 			get { return !Target.InvokeRequired; }
 		}
 
-		/// <summary>Lets a timer raise its events on the posting thread.</summary>
+		/// <summary>The posting thread's control, for timers that raise their events there.</summary>
 		public static System.ComponentModel.ISynchronizeInvoke SynchronizingObject
 		{
 			get { return Target; }

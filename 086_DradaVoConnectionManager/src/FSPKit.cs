@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using DalleZo.Avalanche;
-using DalleZo.Avalanche.Analytics;
 using DalleZo.Avalanche.HistoricRecord;
 
 using DalleZo.Avalanche.KitSupport;
@@ -112,7 +111,7 @@ namespace DradaVo.ConnectionManager
 
     /// <summary>
     /// Order matters. Timers and servers stop first, then the kits are closed, and the status
-    /// handler is detached before the base kit is disposed. Listeners get EUndefined before
+    /// handler is detached before the base kit is disposed. Listeners get Initializing before
     /// teardown finishes.
     /// </summary>
     public override void Dispose()
@@ -448,7 +447,7 @@ namespace DradaVo.ConnectionManager
             {
               ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnected, "Unable to connect");
             }
-            else if (myConnectionManager.SSOConnectionManager != null && myConnectionManager.SSOConnectionManager.Output.Status == SSO.Entities.Status.Active && myConnectionManager.SSOConnectionManager.Output.Permissions != null && (!myConnectionManager.SSOConnectionManager.Output.Permissions.LorreTorAuthorized &&
+            else if (myConnectionManager.SSOConnectionManager != null && myConnectionManager.SSOConnectionManager.Output.Status == SSO.Entities.Status.Connected && myConnectionManager.SSOConnectionManager.Output.Permissions != null && (!myConnectionManager.SSOConnectionManager.Output.Permissions.LorreTorAuthorized &&
               !myConnectionManager.SSOConnectionManager.Output.Permissions.ICERTDAuthorized &&
               !myConnectionManager.SSOConnectionManager.Output.Permissions.ConnectFlexAuthorized))
             {
@@ -458,8 +457,8 @@ namespace DradaVo.ConnectionManager
             {
               ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnected, "Missing Connection Parameters");
             }
-            // Listeners always get EDisconnected here, even when the placeholder was just set to
-            // ENotConnected or EConnected "Inactive".
+            // Listeners always get NotConnected here, even when the placeholder was just set to
+            // Connected "Inactive".
             ConnectionStatusChanged?.Invoke(this, EConnectionStatus.NotConnected);
             myInsideWakeUp = false;
             return;
@@ -487,7 +486,7 @@ namespace DradaVo.ConnectionManager
         }
       }
 
-      // The ELJ kit joins the kit list only when its status is neither Undefined nor TokenExpired.
+      // The ELJ kit joins the kit list only when its status is neither Initializing nor NotConnectedTokenExpired.
       // Symbol-count and session-statistics listeners are attached here, and SuspendConnection
       // removes the symbol-count handler again.
       if (ELJKit != null && ELJKit.ConnectionStatus != EConnectionStatus.Initializing && ELJKit.ConnectionStatus != EConnectionStatus.NotConnectedTokenExpired)
@@ -509,8 +508,8 @@ namespace DradaVo.ConnectionManager
       else
       {
         ((DummyKit)BaseKit).SetConnectionStatus(EConnectionStatus.NotConnected, "Unable to connect"); // Disconnect
-        // The placeholder shows "Unable to connect" (EDisconnected), but listeners receive
-        // EConnectionTokenExpired on this path.
+        // The placeholder shows "Unable to connect" (NotConnected), but listeners receive
+        // NotConnectedTokenExpired on this path.
         ConnectionStatusChanged?.Invoke(this, EConnectionStatus.NotConnectedTokenExpired);
         myInsideWakeUp = false;
         return;
@@ -545,7 +544,7 @@ namespace DradaVo.ConnectionManager
       // wrapped directly. Either way a UoMProxyKit sits on top. The status handler is attached
       // only after BaseKit is replaced, so the placeholder's events are never watched.
       if (kits.Count > 1)
-        BaseKit = new UoMProxyKit(MultiKitCreator.Create(typeof(DalleZo.MultiKitHandlers.MultiKitCollection), kits.ToArray()));
+        BaseKit = new UoMProxyKit((Kit)MultiKitCreator.Create(typeof(DalleZo.MultiKitHandlers.MultiKitCollection), kits.ToArray()));
       else
         BaseKit = new UoMProxyKit(ELJKit);
 
@@ -1044,7 +1043,7 @@ namespace DradaVo.ConnectionManager
     {
       if (null == myRtdClient)
       {
-        myRtdClient = RtdLibProxy.Factory.CreateActiveClient(false, "FSPZE", "FSP ZE Listener") as RtdLibCLR.IRtdActiveSubscriberCLR;
+        myRtdClient = RtdLibProxy.Factory.CreateActiveClient(false, "FSPZE", "FSP ZE Listener", false) as RtdLibCLR.IRtdActiveSubscriberCLR;
         myRtdClient.EvConnected += OnRTDClient_Connected;
         myRtdClient.EvValue += OnRTDClient_Value;
       }
@@ -1302,7 +1301,7 @@ namespace DradaVo.ConnectionManager
       {
          DataCollector.Instance.AddLogEntry(new WeldeFenTrackingEntry(symbols,
           method,
-          isSnapshot));
+          isSnapshot, null));
       }
       catch (Exception)
       {
@@ -1343,7 +1342,7 @@ namespace DradaVo.ConnectionManager
 
     public bool IsSSOConnected()
     {
-      return myConnectionManager?.SSOConnectionManager?.Output?.Status == SSO.Entities.Status.Active;
+      return myConnectionManager?.SSOConnectionManager?.Output?.Status == SSO.Entities.Status.Connected;
     }
 
     public string GetSSOGlobalId()
@@ -1574,7 +1573,7 @@ namespace DradaVo.ConnectionManager
         myConnectionManager.SetSSOConnectionInfo(ssoGlobalId, ssoEnvironment, ssoCredentials, remoteEnvironment);
         myConnectionManager.Connect();
         myConnectionManager.Start();
-        if (myConnectionManager?.SSOConnectionManager?.Output?.Status == SSO.Entities.Status.Active)
+        if (myConnectionManager?.SSOConnectionManager?.Output?.Status == SSO.Entities.Status.Connected)
         {
           CommonUtility.FSSettingsManager.Instance.FSSettings.ExternalSSOCredentials = true;
           CommonUtility.FSSettingsManager.Instance.FSSettings.SSOEnvironment = ssoEnvironment;
@@ -1594,7 +1593,7 @@ namespace DradaVo.ConnectionManager
       myConnectionManager.Connect();
       myConnectionManager.Start();
 
-      if (myConnectionManager?.SSOConnectionManager?.Output?.Status == SSO.Entities.Status.Active)
+      if (myConnectionManager?.SSOConnectionManager?.Output?.Status == SSO.Entities.Status.Connected)
       {
         CommonUtility.FSSettingsManager.Instance.FSSettings.ExternalSSOCredentials = true;
         CommonUtility.FSSettingsManager.Instance.FSSettings.SSOEnvironment = ssoEnvironment;

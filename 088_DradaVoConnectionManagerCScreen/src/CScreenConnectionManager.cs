@@ -110,15 +110,15 @@ namespace DradaVo.ConnectionManager.CScreen
             if(Input.UseToken)
             {
                 Output.Status = Output.SessionManager.Initialize(
-                    url: Input.Url
+                    serverURL: Input.Url
                     , token: Input.Token
                     , autoRefreshEnabled: Input.AutoRefreshEnabled);
             }
             else
             {
                 Output.Status = Output.SessionManager.Initialize(
-                    url: Input.Url
-                    , user: Input.Username
+                    serverURL: Input.Url
+                    , username: Input.Username
                     , password: Input.Password
                     , autoRefreshEnabled: Input.AutoRefreshEnabled);
             }

@@ -92,7 +92,7 @@ namespace DradaVo.ConnectionManager.ELJ
         {
             // Connecting before Zephyr is authenticated would hand the kit a missing token, so
             // this returns quietly and Step retries on a later tick.
-            if (Input.Zephyr.Output.Status != Zephyr.Entities.Status.Authenticated)
+            if (Input.Zephyr.Output.Status != Zephyr.Entities.Status.Connected)
                 return;
             var cloudQuant = Input.CQConnector;
             Output.Kit = new ELJKit(Input.Zephyr.Input.Url, Input.Zephyr.Input.Username, Input.Zephyr.Input.Password, Input.Zephyr.Output.Token, Input.Zephyr.Output.ZephyrHandler,

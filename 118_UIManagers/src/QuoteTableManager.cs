@@ -8,7 +8,6 @@ using XL.Services;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
-using DORLABEX.Base.Snapshot;
 using UI.Common.Services;
 using UI.QuoteTable;
 using UI.Common.Data;
@@ -24,7 +23,7 @@ using DORLABEX.Base.Enums;
 
 namespace UI.Managers
 {
-    public class QuoteTableManager : IManager<XLQuoteTableParams>
+    public class QuoteTableManager : IManager<XLQuoteTableParams>, IDisposable
     {
         #region Members
         /// <summary> Are we a "refresh" (using an existing Excel cell) or a "new"?</summary>

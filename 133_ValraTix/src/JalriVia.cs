@@ -163,15 +163,15 @@ namespace ValraTix {
       }
 
       /// <summary>
-      /// Success maps to CONNECTED and WaitOnSettings to CONNECTING. Every other code maps to
-      /// NOT_CONNECTED. The description always mirrors the status string.
+      /// Ok maps to Connected and Downloading to Connecting. Every other code maps to
+      /// NotConnected. The description always mirrors the status string.
       /// </summary>
       private void OnRalraVelStatusChanged(StatusSource source) {
-         if (source.StatusCode == StatusCode.Success) {
+         if (source.StatusCode == StatusCode.Ok) {
             myConnectionStatus = EConnectionStatus.Connected;
             myConnectionStatusString = "Connected";
          }
-         else if (source.StatusCode == StatusCode.WaitOnSettings) {
+         else if (source.StatusCode == StatusCode.Downloading) {
             myConnectionStatus = EConnectionStatus.Connecting;
             myConnectionStatusString = "Connecting";
          }
@@ -316,7 +316,7 @@ namespace ValraTix {
       }
 
       public LiveFormatDef GetFormatDefFor(SymbolName s) {
-         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.StandardComma, 6, 1, 1, 0), StatusCode.Success);
+         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.Standard, 6, 1, 1, 0), StatusCode.Ok);
       }
 
       public ErgonomicName GetErgonomicNameFor(SymbolName s, bool isSnapshot) {
@@ -334,7 +334,7 @@ namespace ValraTix {
       }
 
       public LiveFormatDef GetFormatDefFor(SymbolName s, bool isSnapshot) {
-         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.StandardComma, 6, 1, 1, 0), StatusCode.Success);
+         return new SimpleLiveFormatDef(new FormatDefinition(PriceFormatType.Standard, 6, 1, 1, 0), StatusCode.Ok);
       }
 
       public TimeZoneOffset GetTimeZoneOffsetFor(SymbolName s, bool isSnapshot) {
@@ -357,10 +357,10 @@ namespace ValraTix {
          // EndTime. Requests with different multiples therefore share one series, for example
          // 2-week and 1-week.
          switch (timeSeriesProperties.Aggregation.AggregationType) {
-            case AggregationType.Weeks:
+            case AggregationType.Weekly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Weekly, timeSeriesProperties.EndTime);
                break;
-            case AggregationType.Months:
+            case AggregationType.Monthly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Monthly, timeSeriesProperties.EndTime);
                break;
          }
@@ -404,10 +404,10 @@ namespace ValraTix {
             symbol = new SymbolName("ZE@" + symbol.Decoded);
          }
          switch (timeSeriesProperties.Aggregation.AggregationType) {
-            case AggregationType.Weeks:
+            case AggregationType.Weekly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Weekly, timeSeriesProperties.EndTime);
                break;
-            case AggregationType.Months:
+            case AggregationType.Monthly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Monthly, timeSeriesProperties.EndTime);
                break;
          }
@@ -439,10 +439,10 @@ namespace ValraTix {
             symbol = new SymbolName("ZE@" + symbol.Decoded);
          }
          switch (timeSeriesProperties.Aggregation.AggregationType) {
-            case AggregationType.Weeks:
+            case AggregationType.Weekly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Weekly, timeSeriesProperties.EndTime);
                break;
-            case AggregationType.Months:
+            case AggregationType.Monthly:
                timeSeriesProperties = new SimpleTimeSeriesProperties(Monthly, timeSeriesProperties.EndTime);
                break;
          }
@@ -499,6 +499,16 @@ namespace ValraTix {
             return myPassword;
          }
       }
+
+      // Like the other data-source kits' facets, these queries are not served by the ZE kit.
+      public KitParametersEditor GetEditor(KitParameters kitParameters) => throw new NotImplementedException();
+      public KitParametersTester GetParametersTester() => throw new NotImplementedException();
+      public CurrencyCode GetCurrency(SymbolName s) => throw new NotImplementedException();
+      public Record GetHistoricRecordFor(SymbolName symbol, DateTime forWhen, Aggregation ag, bool exactTime) => throw new NotImplementedException();
+      public Record GetHistoricBidAskRecordFor(SymbolName symbol, Aggregation ag, DateTime forWhen, int index, bool fillForward) => throw new NotImplementedException();
+      public TimeSeriesField GetDefaultFieldFor(SymbolName symbol, TimeSeriesProperties timeSeriesProperties) => throw new NotImplementedException();
+      public TimeSeriesField[] GetFieldsFor(SymbolName symbol, TimeSeriesProperties timeSeriesProperties) => throw new NotImplementedException();
+      public SessionTimes GetSessionTimes(SymbolName symbol, int nSession) => throw new NotImplementedException();
       public EConnectionStatus ConnectionStatus {
          get {
             return myConnectionStatus;

@@ -74,7 +74,7 @@ namespace DalleZo.Avalanche.Utility
                 {
                     var ForexAndUnitConversionFacet = ((ForexAndUnitConversionFacet)CommonExpressionEngineValueLinkFactory.CurrentKit);
                     var unitconversion = ForexAndUnitConversionFacet.GetUnitConversion();
-                    var segmenter = new VelleMexSymbolNameSegmenter(symbol, false);
+                    var segmenter = new ESignalSymbolNameSegmenter(symbol, false);
 
                     scaleRate = unitconversion.GetScaleRate(parser.castUnit, un, false, segmenter.Root);
                 }
@@ -106,7 +106,7 @@ namespace DalleZo.Avalanche.Utility
                         myUnitScaleRates = UnitScaleRates.GetUnitScaleRate(CommonExpressionEngineValueLinkFactory.CurrentKit, new List<string> { mySymbol });
                         // The handler is attached only while loading. If the status is already
                         // Normal or Error, the direct call below handles it at once.
-                        if (myUnitScaleRates.StatusCode == StatusCode.Wait)
+                        if (myUnitScaleRates.StatusCode == StatusCode.Downloading)
                         {
                             myUnitScaleRates.StatusChangedEvent += myUnitScaleFactors_StatusChangedEvent;
                         }
@@ -153,9 +153,9 @@ namespace DalleZo.Avalanche.Utility
         {
             if(cdsv != null)
             { 
-                if (statusCode == StatusCode.Normal)
+                if (statusCode == StatusCode.Ok)
                 { 
-                    VelleMexSymbolNameSegmenter segmenter = new VelleMexSymbolNameSegmenter(mySymbol, false);
+                    ESignalSymbolNameSegmenter segmenter = new ESignalSymbolNameSegmenter(mySymbol, false);
                     IUnitRate scaleRate = myUnitScaleRates.GetScaleRate(mySymbol, myUnitOfMeasureString, segmenter.Root);
 
                     // The first loaded rate is stored for other calculators. A null rate is cached

@@ -135,7 +135,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
                 // Intraday bars default to the full trading day unless a range was given or the
                 // fill option is match.
-                if ((aggregation.IsIntraday) && timeOfDayRange == null && fillOption != EFillOption.match)
+                if ((aggregation.IsIntraday) && timeOfDayRange == null && fillOption != EFillOption.None)
                 {
                     timeOfDayRange = TimeOfDayRange.FULL;
                 }
