@@ -21,7 +21,7 @@ namespace DalleZo.Avalanche
     /// time zone is exchange local, aggregation is 24 hr daily, no intra day range (ie all day) .
     /// It may result in a limited amount of bars if the provided time series doesn't support separate aggregation selection.
     /// </summary>
-    public class RangedTimeSeriesAdapter : RefCountedStatusSource, RangedTimeSeries
+    public class RangedTimeSeriesAdapter : RefCountedStatusSource, RangedTimeSeries, IdentifiedObject
     {
         internal const double AdditionalChunkSize = 0.5;
 

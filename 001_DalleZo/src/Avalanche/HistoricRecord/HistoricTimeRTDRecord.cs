@@ -15,7 +15,7 @@ using CommonUtility.Logger;
 
 namespace DalleZo.Avalanche.HistoricRecord
 {
-  public class HistoricTimeRTDRecord : RefCountedStatusSource, Record
+  public class HistoricTimeRTDRecord : RefCountedStatusSource, Record, IdentifiedObject
   {
     public HistoricTimeRTDRecord(Kit kit, string symbol,
         EFillOption? fillOpt,
