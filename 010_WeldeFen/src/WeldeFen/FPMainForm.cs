@@ -663,7 +663,7 @@ namespace WeldeFen
 		private void LoadSettings()
 		{
 			// Instance settings are replaced only when loading succeeds. On failure they keep
-			// their previous values, which are null on first run, and the proxy code in the
+			// their previous values, which are null until a load succeeds, and the proxy code in the
 			// constructor then falls back to the system proxy.
 			if (FSSettingsManager.Instance.LoadSettings())
 			{
