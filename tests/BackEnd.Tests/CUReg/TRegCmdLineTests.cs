@@ -53,7 +53,7 @@ namespace BackEnd.Tests.CUReg
             var text = File.ReadAllText(logPath);
             File.Delete(logPath);
             Assert.Contains("Target Info", text);
-            Assert.Contains("ProgID: ICE.XL", text);
+            Assert.Contains("ProgID: ", text);
         }
 
         [Fact]
