@@ -169,10 +169,10 @@ namespace UI.Settings
             tbFPPassword.PasswordChanged += OntbFPPassword_PasswordChanged;
 
             List<EServerConnectionType> oTypeList = new List<EServerConnectionType>();
-            oTypeList.Add(EServerConnectionType.LAYER_7);
-            oTypeList.Add(EServerConnectionType.XIGNITE);
-            oTypeList.Add(EServerConnectionType.RTS);
-            oTypeList.Add(EServerConnectionType.TTN);
+            oTypeList.Add(EServerConnectionType.ESCTDefault);
+            oTypeList.Add(EServerConnectionType.ESCTPort2812);
+            oTypeList.Add(EServerConnectionType.ESCTPort80);
+            oTypeList.Add(EServerConnectionType.ESCTPort443);
             
             myisAutoConnect = s.IsAutoConnect;
             myisAutoMinimize = s.IsAutoMinimize;
@@ -457,7 +457,7 @@ namespace UI.Settings
             else if (forceCheck == false && myPasswordHasChanged == false &&
                 CommonUtility.FSSettingsManager.Instance.FSSettings.Username == tbFPUsername.Text &&
                 CommonUtility.FSSettingsManager.Instance.FSSettings.ServerURL == tbFPServerURL.Text &&
-                CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType == EServerConnectionType.LAYER_7 && 
+                CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType == EServerConnectionType.ESCTDefault && 
                 CommonUtility.FSSettingsManager.Instance.ProxySettings.Equals(CreateProxySettingsFromUIValues()))
             {
                 // Nothing connection-related changed, but a changed auto-connect flag must still
@@ -649,7 +649,7 @@ namespace UI.Settings
             var rusername = tbFPUsername.Text;
             var rpassword = tbFPPassword.Password;
             var rserverURL = tbFPServerURL.Text;
-            var rconnType = EServerConnectionType.LAYER_7;
+            var rconnType = EServerConnectionType.ESCTDefault;
 
             bool restartProcess = false;
             // A test runs only when the credentials changed and both fields are non-blank. Setting
@@ -703,7 +703,7 @@ namespace UI.Settings
                     myFSSettingsChanged = true;
                     // New credentials are generated on restart only when the last credentials came
                     // from the validator.
-                    if (CommonUtility.FSSettingsManager.Instance.FSSettings.LastCredentialsSource == ECredentialsSource.Validator)
+                    if (CommonUtility.FSSettingsManager.Instance.FSSettings.LastCredentialsSource == ECredentialsSource.ECSDirect)
                         restartProcess = true;
                 }
                 // A blank username cannot use an override. SSO override is turned off and no
@@ -1044,7 +1044,7 @@ namespace UI.Settings
                     FSSettingsManager.Instance.FSSettings.SSOOverride = soOverride;
                     FSSettingsManager.Instance.FSSettings.Username = username;
                     FSSettingsManager.Instance.FSSettings.ServerURL = tbFPServerURL.Text;
-                    FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.LAYER_7;
+                    FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.ESCTDefault;
                 }
             }
 
@@ -1252,7 +1252,7 @@ namespace UI.Settings
             CommonUtility.FSSettingsManager.Instance.FSSettings.SSOOverride = (bool)cbFPOverrideSSO.IsChecked;
             CommonUtility.FSSettingsManager.Instance.FSSettings.Username = tbFPUsername.Text;
             CommonUtility.FSSettingsManager.Instance.FSSettings.ServerURL = tbFPServerURL.Text;
-            CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.LAYER_7;
+            CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.ESCTDefault;
             SaveProxySettings();
 
             SetPublisherRestarting();
@@ -1407,7 +1407,7 @@ namespace UI.Settings
                     enabled = true;
                     break;
                 case EConnectionStatus.ConnectionCredError:
-                case EConnectionStatus.ConnectionError:
+                case EConnectionStatus.Error:
                 case EConnectionStatus.ConnectionInit:
                 case EConnectionStatus.ConnectionRestarting:
                 case EConnectionStatus.UpdatingConnection:
@@ -1431,7 +1431,7 @@ namespace UI.Settings
                     bmp = UI.Settings.Properties.Resources.Settings;
                     break;
                 case EConnectionStatus.ConnectionCredError:
-                case EConnectionStatus.ConnectionError:
+                case EConnectionStatus.Error:
                 case EConnectionStatus.ConnectionInit:
                 case EConnectionStatus.ConnectionNoFallback:
                 case EConnectionStatus.ConnectionRestarting:
