@@ -14,6 +14,7 @@ using DalleZo.Utility;
 using TimeSeries = DalleZo.Avalanche.TimeSeriesSuite.TimeSeries;
 using TimeSeriesField = DalleZo.Avalanche.TimeSeriesSuite.TimeSeriesField;
 using Aggregation = DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
+using StandardFields = DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
 
 namespace EvbeRix
 {

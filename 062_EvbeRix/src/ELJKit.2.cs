@@ -154,7 +154,7 @@ namespace EvbeRix
 			// and take precedence in the name map.
 			myAllTSFieldInfos.AddRange(myFlexTSFieldInfos);
 			myAllTSFieldInfos.AddRange(myCQTSFieldInfos);
-			myAllTSFieldsByName = new Dictionary<string, ELJTSFieldInfo>(StringComparer.OrdinalIgnoreCase);
+			myAllTSFieldsByName = new Dictionary<string, ELJTSFieldInfo>(System.StringComparer.OrdinalIgnoreCase);
 			foreach (ELJTSFieldInfo info in myAllTSFieldInfos) 
 			{
 				// The indexer overwrites rather than throws, so with the case-insensitive comparer
@@ -213,7 +213,7 @@ namespace EvbeRix
 			HashSet<JmafTimeSeriesField> additionalTickfields = new HashSet<JmafTimeSeriesField>();
 			List<TimeSeriesField> tsFields = new List<TimeSeriesField>();
 
-			Dictionary<string, string> factSetFieldTreePaths = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			Dictionary<string, string> factSetFieldTreePaths = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
 			// A FactSet exchange found for an ordinary symbol is dropped and only reported through
 			// hasFactSetFields, so the caller gets the four fallback fields below; the FactSet
 			// list itself is built only when symbol is "$FACTSET_FIELDS$".

@@ -26,6 +26,7 @@ using DORLABEX.Base;
 using DalleZo.Avalanche.ExpressionFunctions;
 using com.dallezo.jmaf.timebeacon;
 using DalleZo.Avalanche.SymbolSearch;
+using Aggregation = DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
 
 namespace EvbeRix
 {

@@ -28,6 +28,8 @@ namespace EvbeRix
     using DORLABEX.IDAPI.Interfaces;
     
     using DalleZo.Avalanche;
+    using StandardFields = DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
+    using Aggregation = DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
     using DalleZo.Avalanche.Expressions;
     using DalleZo.Avalanche.ExpressionFunctions;
     using DalleZo.Avalanche.MarketDepth;

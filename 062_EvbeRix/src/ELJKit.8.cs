@@ -278,7 +278,7 @@ namespace EvbeRix
 		/// <summary>
 		/// Symbol keys are compared ignoring case. Each list is sorted by RequestTime.
 		/// </summary>
-		private Dictionary<string, List<LTRequest>> myCache = new Dictionary<string, List<LTRequest>>(StringComparer.OrdinalIgnoreCase);
+		private Dictionary<string, List<LTRequest>> myCache = new Dictionary<string, List<LTRequest>>(System.StringComparer.OrdinalIgnoreCase);
 		private com.dallezo.jmafkit.marketcenter.McSession mySession;
 		private System.Timers.Timer myCheckerTimer;
 
@@ -384,7 +384,7 @@ namespace EvbeRix
 			myCache.Clear();
 		}
 
-		private static HashSet<string> ourCEPSuffixes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+		private static HashSet<string> ourCEPSuffixes = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>
 		/// Matches the text from the first dash onward against the CEP exchange suffixes, each

@@ -12,6 +12,8 @@ using DalleZo.Avalanche.TimeSeriesSuite;
 using CommonUtility;
 using DORLABEX.Base.TimeSeries;
 using TimeSeriesField = com.dallezo.jmaf.charts.TimeSeriesField;
+using StandardFields = com.dallezo.jmaf.charts.StandardFields;
+using Aggregation = com.dallezo.jmaf.charts.Aggregation;
 
 namespace EvbeRix
 {

@@ -31,6 +31,11 @@ using TimeIterator = DalleZo.Avalanche.TimeSeriesSuite.TimeIterator;
 using ErgonomicName = DalleZo.Avalanche.ErgonomicName;
 using EFillOption = com.dallezo.jmaf.charts.EFillOption;
 using TimeZoneOffset = com.dallezo.jmaf.TimeZoneOffset;
+using StandardFields = DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
+using SimpleStatusDescription = DalleZo.Avalanche.Utility.SimpleStatusDescription;
+using SimulatedTimeIterator = DalleZo.Avalanche.TimeSeriesSuite.SimulatedTimeIterator;
+using LiveFormatDef = com.dallezo.jmaf.LiveFormatDef;
+using FormatDefinition = com.dallezo.jmaf.util.FormatDefinition;
 
 namespace EvbeRix {
 	

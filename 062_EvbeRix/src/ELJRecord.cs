@@ -14,6 +14,8 @@ using DalleZo.Avalanche.TimeSeriesSuite;
 using StatusSource = DalleZo.Avalanche.StatusSource;
 using StatusDescription = DalleZo.Avalanche.StatusDescription;
 using Price = DalleZo.Avalanche.Price;
+using SimpleStatusDescription = DalleZo.Avalanche.Utility.SimpleStatusDescription;
+using FormatDefinition = com.dallezo.jmaf.util.FormatDefinition;
 
 namespace EvbeRix
 {

@@ -7,6 +7,7 @@ using LiveFormatDef = com.dallezo.jmaf.LiveFormatDef;
 using StatusSource = com.dallezo.jmaf.StatusSource;
 using TimeZoneOffset = com.dallezo.jmaf.TimeZoneOffset;
 using FormatDefinition = com.dallezo.jmaf.util.FormatDefinition;
+using Price = com.dallezo.jmaf.util.Price;
 
 namespace EvbeRix
 {
