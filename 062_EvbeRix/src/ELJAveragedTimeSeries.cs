@@ -28,7 +28,7 @@ namespace EvbeRix
 
         public ELJAveragedTimeSeries(ELJKit kit, com.dallezo.jmafkit.marketcenter.McSession session, SymbolName s, TimeSeriesProperties tsp,
             DateTime startTime, DateTime endTime, int nBars) :
-            base(StatusCode.RequestInProgress, new SimpleStatusDescription("Downloading"))
+            base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
         {
             Param.Check(tsp != null && (tsp.Aggregation == Aggregation.WeeklyAverage
                 || tsp.Aggregation == Aggregation.MonthlyAverage));
@@ -124,7 +124,7 @@ namespace EvbeRix
 
             // If the daily series already finished its request, the handlers would get no event,
             // so the same calls are queued to run later.
-            if (myTimeSeries.StatusCode != StatusCode.RequestInProgress)
+            if (myTimeSeries.StatusCode != StatusCode.Downloading)
             {
                 MessageQueuePoster.Post(new Action<StatusSource>(OnTimeSeries_StatusChanged), myTimeSeries);
 
@@ -235,16 +235,16 @@ namespace EvbeRix
             if (myTimeSeries == null || myTimeSeries != source) { return; }
 
             // A new download after data arrived puts this series back into the downloading state.
-            if (source.StatusCode == StatusCode.RequestInProgress)
+            if (source.StatusCode == StatusCode.Downloading)
             {
                 if (myGotData)
                 {
-                    SetStatus(StatusCode.RequestInProgress, new SimpleStatusDescription("Downloading"));
+                    SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                 }
             }
-            else if (source.StatusCode == StatusCode.Failed)
+            else if (source.StatusCode == StatusCode.Error)
             {
-                SetStatus(StatusCode.Failed, source.StatusDescription);
+                SetStatus(StatusCode.Error, source.StatusDescription);
             }
             else if (StatusCode != StatusCode.Ok)
             {

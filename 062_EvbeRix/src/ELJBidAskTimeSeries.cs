@@ -82,7 +82,7 @@ namespace EvbeRix
             // bars, so GetDataInfo returns an empty range.
             if (myTimeSeriesProperties.Aggregation.AggregationType != AggregationType.Intraday)
             {
-                setStatusDelayed(StatusCode.OK, new SimpleStatusDescription("OK"));
+                setStatusDelayed(StatusCode.Ok, new SimpleStatusDescription("OK"));
                 return;
             }
 
@@ -90,7 +90,7 @@ namespace EvbeRix
             // as OK and empty.
             if (myParentSeries.BarCount == 0)
             {
-                setStatusDelayed(StatusCode.OK, new SimpleStatusDescription("OK"));
+                setStatusDelayed(StatusCode.Ok, new SimpleStatusDescription("OK"));
                 return;
             }
 
@@ -290,7 +290,7 @@ namespace EvbeRix
             if (myParentSeries == null || myAmIDisposing)
                 return;
 
-            SetStatus(StatusCode.Connecting, new SimpleStatusDescription("Disconnected"));
+            SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Disconnected"));
         }
 
         public void OnStatusChanged(com.dallezo.jmaf.StatusSource source, int oldStatus, int newStatus)
@@ -731,7 +731,7 @@ namespace EvbeRix
 
                     // OK is reported only when nothing is pending and no bar is left unrequested.
                     if (myRequests.Count == 0)
-                        SetStatusAsync(StatusCode.OK, new SimpleStatusDescription("OK"));
+                        SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("OK"));
 
                 }
             }

@@ -17,7 +17,7 @@ namespace EvbeRix
 		private string myLongName;
 		
 		public ELJFRErgonomicNameProxy(ELJFuturesResolver resolver,SymbolName symbolName,bool isSnapshot = false)
-			: base(StatusCode.OPERATION_IN_PROGRESS,new SimpleStatusDescription("Resolving Expiration"))
+			: base(StatusCode.Downloading,new SimpleStatusDescription("Resolving Expiration"))
 		{
 			myResolver = resolver;
 			mySymbolName = symbolName;
@@ -42,7 +42,7 @@ namespace EvbeRix
 			}
 			else
 			{
-				SetStatus(StatusCode.OPERATION_IN_PROGRESS,new SimpleStatusDescription("Downloading"));
+				SetStatus(StatusCode.Downloading,new SimpleStatusDescription("Downloading"));
 				// Registered last, after status is set, so a resolution callback finds the proxy
 				// fully initialised.
 				myResolver.AddResolverListener(mySymbolName,segmenter,this);

@@ -16,7 +16,7 @@ namespace EvbeRix
 		private TimeZoneOffset myInnerObject;
 		
 		public ELJFRTimeZoneOffsetProxy(ELJFuturesResolver resolver,SymbolName symbolName,bool isSnapshot = false)
-			: base(StatusCode.OPERATION_IN_PROGRESS,new SimpleStatusDescription("Resolving Expiration"))
+			: base(StatusCode.Downloading,new SimpleStatusDescription("Resolving Expiration"))
 		{
 			myResolver = resolver;
 			mySymbolName = symbolName;
@@ -36,7 +36,7 @@ namespace EvbeRix
 			}
 			else
 			{
-				SetStatus(StatusCode.OPERATION_IN_PROGRESS,new SimpleStatusDescription("Downloading"));
+				SetStatus(StatusCode.Downloading,new SimpleStatusDescription("Downloading"));
 				// Registered last, after status is set, so the callback finds the proxy ready.
 				myResolver.AddResolverListener(mySymbolName,segmenter,this);
 			}

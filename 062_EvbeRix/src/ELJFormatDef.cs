@@ -25,7 +25,7 @@ namespace EvbeRix
         public event FormatDefChanged FormatDefChanged;
 
         public ELJFormatDef(ELJKit kit, McSession session, SymbolName s, bool isSnapshot)
-            : base(StatusCode.OK, new SimpleStatusDescription("Ok"))
+            : base(StatusCode.Ok, new SimpleStatusDescription("Ok"))
             {
                 myKit = kit;
                 mySession = session;
@@ -159,7 +159,7 @@ namespace EvbeRix
             // lookup itself failed.
             if (convertedSymbols == null || convertedSymbols.Length == 0)
             {
-                SetStatus(StatusCode.ERROR, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
                 return;
             }
 
@@ -181,7 +181,7 @@ namespace EvbeRix
                 myExtId = mySymbolName;
                 mySymbolName = new SymbolName(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols));
         
-                SetStatus(StatusCode.ERROR, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
             }
         }
 

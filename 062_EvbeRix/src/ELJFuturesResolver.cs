@@ -526,7 +526,7 @@ namespace EvbeRix
             myRecord.ReadField(StandardRecordFields.LAST);
             // A record that has already settled will not raise an event, so the handler is posted
             // by hand. The same handler then releases the record.
-            if (myRecord.StatusCode != StatusCode.PENDING)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 MessageQueuePoster.Post(new Action<StatusSource>(OnRecordStatusChanged), myRecord);
             }
@@ -536,13 +536,13 @@ namespace EvbeRix
         private void OnRecordStatusChanged(StatusSource source)
         {
             // A pending record is left alone; the handler runs again on the next status change.
-            if (myRecord != null && myRecord.StatusCode == StatusCode.PENDING)
+            if (myRecord != null && myRecord.StatusCode == StatusCode.Downloading)
                 return; // we are still dealing with this record
 
             myLastUpdateTime = DateTime.UtcNow;
 
             // Errors and unparsable forward symbols fall back to a front of 1/1.
-            if (myRecord == null || myRecord.StatusCode == StatusCode.ERROR || String.IsNullOrEmpty(myRecord.ShortName))
+            if (myRecord == null || myRecord.StatusCode == StatusCode.Error || String.IsNullOrEmpty(myRecord.ShortName))
             {
                 FrontMonth = 1;
                 FrontYear = 1;
@@ -594,7 +594,7 @@ namespace EvbeRix
 
             myRecord = kit.GetRecordFor(new SymbolName(rootString), true) as ELJRecord;
             myRecord.ReadField(StandardRecordFields.LAST);
-            if (myRecord.StatusCode != StatusCode.PENDING)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 MessageQueuePoster.Post(new Action<StatusSource>(OnRecordStatusChanged), myRecord);
             }

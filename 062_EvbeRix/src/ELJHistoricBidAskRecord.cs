@@ -317,7 +317,7 @@ namespace EvbeRix
             myGotBidAsk = true;
             if(myGotLast)
             {
-                SetStatus(DalleZo.Avalanche.StatusCode.OK, new SimpleStatusDescription("OK"));
+                SetStatus(DalleZo.Avalanche.StatusCode.Ok, new SimpleStatusDescription("OK"));
                 FieldsChangedEvent?.Invoke(this, new[] {
                     StandardRecordFields.BID,
                     StandardRecordFields.ASK,
@@ -344,7 +344,7 @@ namespace EvbeRix
             myGotLast = true;
             if (myGotBidAsk)
             {
-                SetStatus(DalleZo.Avalanche.StatusCode.OK, new SimpleStatusDescription("OK"));
+                SetStatus(DalleZo.Avalanche.StatusCode.Ok, new SimpleStatusDescription("OK"));
                 FieldsChangedEvent?.Invoke(this, new[] {
                     StandardRecordFields.BID,
                     StandardRecordFields.ASK,
@@ -431,7 +431,7 @@ namespace EvbeRix
             if (convertedSymbols == null || convertedSymbols.Length == 0)
             {
                 // Failure
-                SetStatus(DalleZo.Avalanche.StatusCode.InError, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
+                SetStatus(DalleZo.Avalanche.StatusCode.Error, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
                 return;
             }
             else if (convertedSymbols.Length == 1)
@@ -458,7 +458,7 @@ namespace EvbeRix
 
                 // Since we postpone the connection, display the disambiguation message
                 // in the record, with an error status code
-                SetStatus(DalleZo.Avalanche.StatusCode.InError, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
+                SetStatus(DalleZo.Avalanche.StatusCode.Error, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
             }
 
         }

@@ -311,7 +311,7 @@ namespace EvbeRix
             if (convertedSymbols == null || convertedSymbols.Length == 0)
             {
                 // Failure
-                SetStatus(DalleZo.Avalanche.StatusCode.InError, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
+                SetStatus(DalleZo.Avalanche.StatusCode.Error, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
                 return;
             }
             else if (convertedSymbols.Length == 1)
@@ -342,7 +342,7 @@ namespace EvbeRix
 
                 // Since we postpone the connection, display the disambiguation message
                 // in the record, with an error status code
-                SetStatus(DalleZo.Avalanche.StatusCode.InError, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
+                SetStatus(DalleZo.Avalanche.StatusCode.Error, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
             }
         }
         #endregion

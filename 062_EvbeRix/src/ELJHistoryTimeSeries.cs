@@ -138,7 +138,7 @@ namespace EvbeRix
 
 		public ELJHistoryTimeSeries(ELJKit kit, McSession session, SymbolName s, TimeSeriesProperties tsp,
 			DateTime startTime, DateTime endTime, int nBars, bool searchForward)
-			: base(StatusCode.Working, new SimpleStatusDescription("Downloading"))
+			: base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
 		{
 			myKit = kit;
 			mySession = session;
@@ -303,7 +303,7 @@ namespace EvbeRix
 			// An inner series that has already finished will raise no further status event for the
 			// handlers attached above. Its state is therefore replayed through the message queue,
 			// so the handlers run after this constructor or Reconnect returns.
-			if (myTimeSeries.StatusCode != StatusCode.Working)
+			if (myTimeSeries.StatusCode != StatusCode.Downloading)
 			{
 				MessageQueuePoster.Post(new Action<StatusSource>(OnTimeSeries_StatusChanged), myTimeSeries);
 
@@ -384,13 +384,13 @@ namespace EvbeRix
 
 			// Before data is complete, this series stays in its own Working "Downloading" state.
 			// Inner Working descriptions are surfaced only after the first completion.
-			if (source.StatusCode == StatusCode.Working)
+			if (source.StatusCode == StatusCode.Downloading)
 			{
 				if (myGotData)
-					SetStatus(StatusCode.Working, source.StatusDescription);
+					SetStatus(StatusCode.Downloading, source.StatusDescription);
 			}
-			else if (source.StatusCode == StatusCode.Waiting)
-				SetStatus(StatusCode.Waiting, source.StatusDescription);
+			else if (source.StatusCode == StatusCode.Downloading)
+				SetStatus(StatusCode.Downloading, source.StatusDescription);
 			else if (myTimeSeries.GetDataInfo().IsExhausted)
 			{
 				SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));

@@ -27,7 +27,7 @@ namespace EvbeRix
 		public event FirstTimeChanged FirstTimeChanged;
 		
 		internal ELJIDFXTimeSeries(ELJKit kit, SymbolName symbol, TimeSeriesProperties tsp)
-			: base(StatusCode.BUSY, new SimpleStatusDescription("Downloading"))
+			: base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
 		{
 			myKit = kit;
 			mySymbol = symbol.Decoded;

@@ -32,7 +32,7 @@ namespace EvbeRix
 
 
         public ELJIRHistoricBidAskRecordProxy(ELJKit kit, IIDAPIDataSource dataSource, SymbolName symbolName, Aggregation ag, DateTime forWhen, int index, bool fillForward)
-            : base(StatusCode.InProgress, new SimpleStatusDescription("Resolving"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Resolving"))
         {
             myKit = kit;
             myDataSource = dataSource;
@@ -47,7 +47,7 @@ namespace EvbeRix
             // Reading the key starts the record load. A record that has already settled may raise
             // no event, so the handler is posted.
             myRecord.ReadField(StandardRecordFields.RESERVED_ESIGNAL_KEY);
-            if (myRecord.StatusCode != StatusCode.InProgress)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 MessageQueuePoster.Post(new Action<StatusSource>(onRecord_StatusChanged), myRecord);
             }
@@ -70,14 +70,14 @@ namespace EvbeRix
             {
                 return; //sono onlu per my circumstances
             }
-            if (myRecord.StatusCode == StatusCode.InProgress)
+            if (myRecord.StatusCode == StatusCode.Downloading)
             {
                 return;
             }
 
             // Set on error as well, so that the lookup falls back to the requested symbol.
             myGotRecordFields = true;
-            if (myRecord.StatusCode == StatusCode.NoError)
+            if (myRecord.StatusCode == StatusCode.Ok)
             {
                 string eSignalKey = myRecord.ReadField(StandardRecordFields.RESERVED_ESIGNAL_KEY)?.ToString();
                 if (ELJBidAskRequester.IsCEPSymbol(eSignalKey))
@@ -99,7 +99,7 @@ namespace EvbeRix
         /// </summary>
         private void checkAndSubscribe()
         {
-            if (myResolver != null && myResolver.StatusCode == StatusCode.InProgress)
+            if (myResolver != null && myResolver.StatusCode == StatusCode.Downloading)
             {
                 return;
             }
@@ -129,7 +129,7 @@ namespace EvbeRix
             OnInnerObjectStatusChanged(null);
             // Fields are announced right away only when the inner record has already settled.
             // Otherwise its own event will deliver them.
-            if (myInnerObject.StatusCode != StatusCode.InProgress)
+            if (myInnerObject.StatusCode != StatusCode.Downloading)
             {
                 OnInnerObjectFieldsChanged(myInnerObject, myInnerObject.GetFields());
             }

@@ -51,7 +51,7 @@ namespace EvbeRix
         private bool myIsHistoryRequest = true;
 
         public ELJIRTimeSeriesProxy(ELJKit kit, IIDAPIDataSource dataSource, SymbolName symbolName, TimeSeriesProperties tsProperties, DateTime startTime, DateTime endTime, int nBars,bool isHistoryRequest = true)
-            : base(StatusCode.InProgress, new SimpleStatusDescription("Resolving IDAPI Symbol"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Resolving IDAPI Symbol"))
         {
             myKit = kit;
             myDataSource = dataSource;
@@ -68,7 +68,7 @@ namespace EvbeRix
             // Reading the key starts the record load. If the record has already settled, no status
             // event may follow, so the handler is posted to run later.
             myRecord.ReadField(StandardRecordFields.RESERVED_ESIGNAL_KEY);
-            if (myRecord.StatusCode != StatusCode.InProgress)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 MessageQueuePoster.Post(new Action<StatusSource>(onRecord_StatusChanged), myRecord);
             }
@@ -93,7 +93,7 @@ namespace EvbeRix
             {
                 return; //sono onlu per my circumstances
             }
-            if (myRecord.StatusCode == StatusCode.InProgress)
+            if (myRecord.StatusCode == StatusCode.Downloading)
             {
                 return;
             }
@@ -101,7 +101,7 @@ namespace EvbeRix
             // Set even when the record ends in error, so that resolution can still go ahead
             // without an eSignal key.
             myGotRecordFields = true;
-            if (myRecord.StatusCode == StatusCode.NoError)
+            if (myRecord.StatusCode == StatusCode.Ok)
             {
                 string eSignalKey = myRecord.ReadField(StandardRecordFields.RESERVED_ESIGNAL_KEY)?.ToString();
                 // The key is kept only when it is a CEP symbol. Otherwise myeSignalName stays
@@ -126,7 +126,7 @@ namespace EvbeRix
         /// </summary>
         private void checkAndSubscribe()
         {
-            if (myResolver != null && myResolver.StatusCode == StatusCode.InProgress)
+            if (myResolver != null && myResolver.StatusCode == StatusCode.Downloading)
             {
                 return;
             }

@@ -28,7 +28,7 @@ namespace EvbeRix
         private string[] myCodes = new string[0];
 
 		public ELJLiveConditionFlags(ELJKit kit, McSession session)
-            : base(StatusCode.PENDING, new SimpleStatusDescription("Donwnloading"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Donwnloading"))
         {
 			myKit = kit;
             mySession = session;
@@ -157,7 +157,7 @@ namespace EvbeRix
             // do not rebuild them.
             myMappingProvider.RemoveMappingListener(this);
 
-            SetStatusAsync(StatusCode.OK, new SimpleStatusDescription("Ok"));
+            SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("Ok"));
         }
     }
 }

@@ -122,7 +122,7 @@ namespace EvbeRix {
 		/// The base starts Pending with "Downloading". It only leaves that state through SetStatus,
 		/// called from Connect, InitialSetStatus, the status callbacks or ext id conversion.
 		/// </summary>
-		public ELJPlainTimeSeries(ELJKit kit, McSession session, SymbolName s, TimeSeriesProperties tsp, DateTime startTime, DateTime endTime, int nBars, bool searchForward=false) : base(StatusCode.Pending, new SimpleStatusDescription("Downloading")) {
+		public ELJPlainTimeSeries(ELJKit kit, McSession session, SymbolName s, TimeSeriesProperties tsp, DateTime startTime, DateTime endTime, int nBars, bool searchForward=false) : base(StatusCode.Downloading, new SimpleStatusDescription("Downloading")) {
 			myKit = kit;
 			mySession = session;
 			mySymbolName = s;
@@ -249,7 +249,7 @@ namespace EvbeRix {
 		/// </summary>
 		private void onIDAPIResolver_StatusChangedEvent(StatusSource source)
 		{
-			if (source.StatusCode == StatusCode.Pending) {
+			if (source.StatusCode == StatusCode.Downloading) {
 				return;
 			}
 			
@@ -323,7 +323,7 @@ namespace EvbeRix {
 				return;
 			}
 			
-			if (myIDAPIResolver != null && myIDAPIResolver.StatusCode == StatusCode.Pending) {
+			if (myIDAPIResolver != null && myIDAPIResolver.StatusCode == StatusCode.Downloading) {
 				//wait for IDAPI Resolver to Resolve before setting symbol
 				return;
 			}
@@ -623,7 +623,7 @@ namespace EvbeRix {
 					// The name is treated as unresolved while the record is Pending and its short
 					// and long names still match. The reference is kept until the change event
 					// arrives.
-					if (myVallariaErgonomicName.StatusCode == StatusCode.Pending && myVallariaErgonomicName.ShortName == myVallariaErgonomicName.LongName) {
+					if (myVallariaErgonomicName.StatusCode == StatusCode.Downloading && myVallariaErgonomicName.ShortName == myVallariaErgonomicName.LongName) {
 						myVallariaErgonomicName.ErgonomicNameChanged += VallariaErgonomicName_ErgonomicNameChanged;
 						return null;
 					} else {
@@ -1458,7 +1458,7 @@ namespace EvbeRix {
 					LastTimeChanged(this);
 				}
 			}
-			SetStatus(StatusCode.CriticalError, new SimpleStatusDescription("Disconnected"));
+			SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
 		}
 		
 		public void OnStatusChanged(com.dallezo.jmaf.StatusSource source, int oldStatus, int newStatus)
@@ -1498,7 +1498,7 @@ namespace EvbeRix {
 			// Any Pending source makes the result Pending. Otherwise the main series' status alone
 			// is reported, so a non-pending error in an auxiliary series does not show.
 			int finalStatus = mainStatus;
-			if (finalStatus == StatusPending || unadjStatus == StatusPending || idapiStatus == StatusCode.Pending || bidAskStatus == StatusCode.Pending || eodBidAskStatus == StatusPending || factSetStatus == StatusPending) {
+			if (finalStatus == StatusPending || unadjStatus == StatusPending || idapiStatus == StatusCode.Downloading || bidAskStatus == StatusCode.Downloading || eodBidAskStatus == StatusPending || factSetStatus == StatusPending) {
 				//final status has to be pending, we're still loading a status..
 				finalStatus = StatusPending;
 			}
@@ -1544,7 +1544,7 @@ namespace EvbeRix {
 			// A null error with no results reports "Symbol not found". Any error text reports
 			// "Error resolving symbol".
 			if (convertedSymbols == null || convertedSymbols.Length == 0) {
-				SetStatus(StatusCode.CriticalError, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol") );
+				SetStatus(StatusCode.Error, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol") );
 				return;
 			}
 			
@@ -1562,7 +1562,7 @@ namespace EvbeRix {
 			if (convertedSymbols.Length > 1) {
 				myExtId = mySymbolName;
 				mySymbolName = new SymbolName(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols));
-				SetStatus(StatusCode.CriticalError, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
+				SetStatus(StatusCode.Error, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
 				return;
 			}
 		}

@@ -237,12 +237,12 @@ namespace EvbeRix
 
 			// The first non-Initialization report pushes the WELSALIO fields so listeners re-read
 			// them.
-			if (myWELSALIORecord.StatusCode != StatusCode.Initialization)
+			if (myWELSALIORecord.StatusCode != StatusCode.Downloading)
 			{
 				FieldsChangedEvent?.Invoke(this, myWELSALIORecord.GetFields());
 			}
 
-			if (myWELSALIORecord.StatusCode == StatusCode.NotFound) 
+			if (myWELSALIORecord.StatusCode == StatusCode.Error) 
 			{
 				// Once WELSALIO reports NotFound, later reads skip WELSALIO fields for this record.
 				mySkipReadingWELSALIOFields = true;
@@ -258,11 +258,11 @@ namespace EvbeRix
 				}
 			}
 
-			if (myWELSALIORecord.StatusCode != StatusCode.Initialization)
+			if (myWELSALIORecord.StatusCode != StatusCode.Downloading)
 			{
 				// Leaves Initialization only when both reserved downloads are finished and no
 				// history record is pending. This is the same rule the other status handlers use.
-				if (StatusCode == StatusCode.Initialization)
+				if (StatusCode == StatusCode.Downloading)
 				{ 
 					if (myRecord.ReadField(StandardActiveFields.RESERVED_CCS) as string != "downloading" &&
 					    myRecord.ReadField(StandardActiveFields.RESERVED_FACTSET) as string != "downloading" &&
@@ -288,7 +288,7 @@ namespace EvbeRix
 		{
 			// Ignores history records that are still loading, and any callback before the active
 			// record exists.
-			if (src.StatusCode == StatusCode.Initialization || myRecord == null)
+			if (src.StatusCode == StatusCode.Downloading || myRecord == null)
 			{
 				return;
 			}
@@ -300,9 +300,9 @@ namespace EvbeRix
 			    myRecord.ReadField(StandardActiveFields.RESERVED_FACTSET) as string != "downloading")
 			{
 				// Does not finish loading while an WELSALIO record is still initializing.
-				if (myWELSALIORecord == null || myWELSALIORecord.StatusCode != StatusCode.Initialization)
+				if (myWELSALIORecord == null || myWELSALIORecord.StatusCode != StatusCode.Downloading)
 				{
-					if (StatusCode == StatusCode.Initialization)
+					if (StatusCode == StatusCode.Downloading)
 					{
 						SetStatus(StatusCodeConverter.StatusCodeFromStatusListenerCode(myRecord.Status), new SimpleStatusDescription(myRecord.StatusDescription.ToString()));
 					}
@@ -444,7 +444,7 @@ namespace EvbeRix
 
 			// Status goes to Initialization before every path below, including the external id
 			// path and the NotFound path.
-			SetStatus(StatusCode.Initialization, new SimpleStatusDescription("Downloading"));
+			SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 
 			// A symbol that looks like an external id is resolved first. myRecord stays null until
 			// the callback arrives with a real symbol.
@@ -513,7 +513,7 @@ namespace EvbeRix
 			{
 				
 				// Status 2 is reported as NotFound, and no listeners are added.
-				SetStatus(StatusCode.NotFound, new SimpleStatusDescription( myRecord.StatusDescription.ToString() ));
+				SetStatus(StatusCode.Error, new SimpleStatusDescription( myRecord.StatusDescription.ToString() ));
 				return;
 			}
 
@@ -530,7 +530,7 @@ namespace EvbeRix
 			if (myRecord != null && myRecord.ReadField(StandardActiveFields.RESERVED_CCS) as string != "downloading" && myRecord.ReadField(StandardActiveFields.RESERVED_FACTSET) as string != "downloading")
 			{
 				// Stays in Initialization while an WELSALIO record is still loading.
-				if(myWELSALIORecord == null || myWELSALIORecord.StatusCode != StatusCode.Initialization)
+				if(myWELSALIORecord == null || myWELSALIORecord.StatusCode != StatusCode.Downloading)
 				{
 					SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
 					FieldsChangedEvent?.Invoke(this, AllFields);
@@ -694,7 +694,7 @@ namespace EvbeRix
 
 				// Stays in Initialization while an WELSALIO record is still loading. Its own status
 				// handler finishes the transition later.
-				if (myWELSALIORecord != null && myWELSALIORecord.StatusCode == StatusCode.Initialization)
+				if (myWELSALIORecord != null && myWELSALIORecord.StatusCode == StatusCode.Downloading)
 				{
 					return;
 				}
@@ -723,7 +723,7 @@ namespace EvbeRix
 		{
 			// True while any history record has not finished loading. With no history records it
 			// is false.
-			return myHistoricRecords.Values.Any(x => x.StatusCode == StatusCode.Initialization);
+			return myHistoricRecords.Values.Any(x => x.StatusCode == StatusCode.Downloading);
 		}
 		#endregion
 
@@ -763,7 +763,7 @@ namespace EvbeRix
 				// error.
 				mySymbolName = new SymbolName(error == null ? "Symbol not found" : "Error resolving symbol");
 				SetErgonomicNames(mySymbolName.Value, mySymbolName.Value);
-				SetStatus(StatusCode.NotFound, new SimpleStatusDescription(mySymbolName.ToString()));
+				SetStatus(StatusCode.Error, new SimpleStatusDescription(mySymbolName.ToString()));
 			}
 			else if (convertedSymbols.Length == 1)
 			{
@@ -781,7 +781,7 @@ namespace EvbeRix
 				// status is NotFound.
 				mySymbolName = new SymbolName(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols));
 				SetErgonomicNames(mySymbolName.Value, mySymbolName.Value);
-				SetStatus(StatusCode.NotFound, new SimpleStatusDescription(mySymbolName.ToString()));
+				SetStatus(StatusCode.Error, new SimpleStatusDescription(mySymbolName.ToString()));
 			}
 		}
 		#endregion

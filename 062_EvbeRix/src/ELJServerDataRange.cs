@@ -69,7 +69,7 @@ namespace EvbeRix
 			if (myMinIntradayTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.Downloading || myMaxIntradayTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.Downloading)
 				return;
 
-			if (myMinIntradayTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.OK && myMaxIntradayTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.OK)
+			if (myMinIntradayTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.Ok && myMaxIntradayTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.Ok)
 			{
 				// Walk back to the head, then one step forward, and take that bar's time as the
 				// first time.
@@ -96,7 +96,7 @@ namespace EvbeRix
 					myMonthlyTimeSeries.StatusChangedEvent += new StatusChanged(OnMonthlyBeginningTimeSeriesStatusChanged);
 					return;
 				}
-				myStatusCode = DalleZo.Avalanche.StatusCode.OK;
+				myStatusCode = DalleZo.Avalanche.StatusCode.Ok;
 				myStatusDescription = new SimpleStatusDescription("Ok");
 				if (StatusChangedEvent != null)
 					StatusChangedEvent(this);
@@ -106,7 +106,7 @@ namespace EvbeRix
 				// If either hourly series fails, fall back to the full monthly series.
 				myMonthlyTimeSeries = myKit.GetTimeSeriesFor(mySymbol, new SimpleTimeSeriesProperties(Aggregation.Monthly));			
 				
-				if (myMonthlyTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.OK)
+				if (myMonthlyTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.Ok)
 					OnMonthlyTimeSeriesStatusChanged(null);
 				else
 					myMonthlyTimeSeries.StatusChangedEvent += new StatusChanged(OnMonthlyTimeSeriesStatusChanged);
@@ -209,7 +209,7 @@ namespace EvbeRix
 			{
 				// Only the first time moves; the last time still comes from the hourly series.
 				myFirstTime = timeSeriesDataInfo.FirstBarTime;
-				myStatusCode = DalleZo.Avalanche.StatusCode.OK;
+				myStatusCode = DalleZo.Avalanche.StatusCode.Ok;
 				myStatusDescription = new SimpleStatusDescription("Ok");				
 				if (StatusChangedEvent != null)
 					StatusChangedEvent(this);
@@ -230,7 +230,7 @@ namespace EvbeRix
 			if (myMinDailyTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.Downloading || (myMaxDailyTimeSeries != null && myMaxDailyTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.Downloading))
 				return;
 
-			if (myMinDailyTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.OK && myMaxDailyTimeSeries != null && myMaxDailyTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.OK)
+			if (myMinDailyTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.Ok && myMaxDailyTimeSeries != null && myMaxDailyTimeSeries.StatusCode == DalleZo.Avalanche.StatusCode.Ok)
 			{
 				TimeSeriesIterator it = myMinDailyTimeSeries.GetSmallerOrEqualIterator(myMinDailyTimeSeries.LastTime);
 
@@ -241,12 +241,12 @@ namespace EvbeRix
 				myFirstTime = it.Time;
 				if (myMaxDailyTimeSeries != null)
 					myLastTime = myMaxDailyTimeSeries.LastTime;
-				myStatusCode = DalleZo.Avalanche.StatusCode.OK;
+				myStatusCode = DalleZo.Avalanche.StatusCode.Ok;
 				myStatusDescription = new SimpleStatusDescription("Ok");
 			}
 			else if (myFirstTime != DateTime.MinValue && myLastTime != DateTime.MinValue)
 			{
-				myStatusCode = DalleZo.Avalanche.StatusCode.OK;
+				myStatusCode = DalleZo.Avalanche.StatusCode.Ok;
 				myStatusDescription = new SimpleStatusDescription("Ok");
 			}
 			else

@@ -21,7 +21,7 @@ namespace EvbeRix
         /// during connection reads myCommonFilter.
         /// </summary>
         public ELJTimeAndSalesSeries(ELJKit kit, McSession session, SymbolName s, DateTime startTime, DateTime endTime, Boolean snapshot, Boolean combine, int nBars, TimeAndSalesFilter valueFilter, String clientID)
-            : base(StatusCode.DOWNLOADING, new SimpleStatusDescription("Downloading"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
         {
             myKit = kit;
             mySession = session;
@@ -46,7 +46,7 @@ namespace EvbeRix
         /// segment size, a debug callback, an options string and a byte order for the request.
         /// </summary>
         public ELJTimeAndSalesSeries(ELJKit kit, McSession session, SymbolName s, DateTime startTime, DateTime endTime, Boolean snapshot, Boolean combine, int nBars, int segmentSize, Action<string> debugCallback, string optionsString, bool littleEndian)
-            : base(StatusCode.DOWNLOADING, new SimpleStatusDescription("Downloading"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
         {
             myKit = kit;
             mySession = session;
@@ -199,7 +199,7 @@ namespace EvbeRix
                 // While the table is still downloading, this registers for its status change and
                 // returns without creating a provider; OnConditionFlags_StatusChanged calls back
                 // in here once the status leaves DOWNLOADING.
-                if (myConditionFlags.StatusCode == StatusCode.DOWNLOADING)
+                if (myConditionFlags.StatusCode == StatusCode.Downloading)
                 {
                     // Wait until the condition lookup table query is complete.
                     myConditionFlags.StatusChangedEvent +=
@@ -362,7 +362,7 @@ namespace EvbeRix
 
         void OnConditionFlags_StatusChanged(DalleZo.Avalanche.StatusSource source)
         {
-            if (source.StatusCode != StatusCode.DOWNLOADING)
+            if (source.StatusCode != StatusCode.Downloading)
                 SubscribeToInnerTimeAndSales();
         }
 
@@ -407,7 +407,7 @@ namespace EvbeRix
                 return;
 
             // Losing the provider's source connection puts the whole series into ERROR.
-            this.SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Disconnected"));
+            this.SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
         }
 
         private partial class RecordTzoStatusListener : StatusListener
@@ -462,7 +462,7 @@ namespace EvbeRix
             // "Symbol not found". Any error text is reported as a resolution error.
             if (convertedSymbols == null || convertedSymbols.Length == 0)
             {
-                this.SetStatus(StatusCode.ERROR, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
+                this.SetStatus(StatusCode.Error, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
                 return;
             }
             else if (convertedSymbols.Length == 1)
@@ -479,7 +479,7 @@ namespace EvbeRix
                 // connection is made.
                 myExtId = mySymbolName;
                 mySymbolName = new SymbolName(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols));
-                this.SetStatus(StatusCode.ERROR, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
+                this.SetStatus(StatusCode.Error, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
                 return;
             }
         }

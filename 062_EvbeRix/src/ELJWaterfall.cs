@@ -15,7 +15,7 @@ namespace EvbeRix
     public event Action<WaterfallSeries> WaterfallDisposed;
 
     public ELJWaterfall(ELJKit kit, SymbolName[] symbols, int nBars, TimeAndSalesFilter valueFilter)
-      : base(StatusCode.Wait, new SimpleStatusDescription("Downloading"))
+      : base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
     {
       myKit = kit;
       mySymbols = new List<SymbolName>(symbols);
@@ -23,7 +23,7 @@ namespace EvbeRix
       myFilter = valueFilter;
 
       myAmIDirty = true;
-      myStatus = new SimpleStatusSource(StatusCode.Wait, new SimpleStatusDescription("Downloading"));
+      myStatus = new SimpleStatusSource(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
 
       myThrottlingTicker = SharedNode.Provider.StartTicker(onThrottlingTicker, THROTTLING_INTERVAL);
 
@@ -39,13 +39,13 @@ namespace EvbeRix
 
       myStatus.StatusChangedEvent += OnStatusChanged;
 
-      if (myStatus.StatusCode != StatusCode.Wait)
+      if (myStatus.StatusCode != StatusCode.Downloading)
         OnStatusChanged(myStatus);
     }
 
     private void onThrottlingTicker(SharedNodeTicker ticker)
     {
-      if (myShouldInvalidate && myStatus.StatusCode == StatusCode.OK)
+      if (myShouldInvalidate && myStatus.StatusCode == StatusCode.Ok)
       {
         myAmIDirty = true;
         myShouldInvalidate = false;
@@ -58,18 +58,18 @@ namespace EvbeRix
       bool isOK = false;
       foreach (var ats in mySeries)
       {
-        if (ats.StatusCode == StatusCode.Wait)
+        if (ats.StatusCode == StatusCode.Downloading)
         {
-          myStatus.SetStatus(StatusCode.Wait, new SimpleStatusDescription("Downloading"));
+          myStatus.SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
           return;
         }
 
-        if (ats.StatusCode == StatusCode.OK)
+        if (ats.StatusCode == StatusCode.Ok)
           isOK = true;
       }
 
       if (isOK)
-        myStatus.SetStatus(StatusCode.OK, new SimpleStatusDescription("OK"));
+        myStatus.SetStatus(StatusCode.Ok, new SimpleStatusDescription("OK"));
       else
         myStatus.SetStatus(StatusCode.Error, new SimpleStatusDescription("Error"));
     }

@@ -22,7 +22,7 @@ namespace EvbeRix
         /// nBars of -1 and MinValue times come from the live constructor, which also passes
         /// isHistoryRequest false, so these values are never sent to GetHistoryTimeSeriesFor.
         /// </summary>
-        public ELJFRTimeSeriesProxy(ELJFuturesResolver resolver, SymbolName symbolName, TimeSeriesProperties tsProperties, DateTime startTime, DateTime endTime, int nBars, bool isHistoryRequest = true): base(StatusCode.INITIALIZING, new SimpleStatusDescription("Resolving Expiration"))
+        public ELJFRTimeSeriesProxy(ELJFuturesResolver resolver, SymbolName symbolName, TimeSeriesProperties tsProperties, DateTime startTime, DateTime endTime, int nBars, bool isHistoryRequest = true): base(StatusCode.Downloading, new SimpleStatusDescription("Resolving Expiration"))
         {
             myResolver = resolver;
             myIsHistoryRequest = isHistoryRequest;
@@ -58,7 +58,7 @@ namespace EvbeRix
             {
                 // This status replaces the base "Resolving Expiration" text while the proxy waits
                 // for FuturesResolved.
-                SetStatus(StatusCode.INITIALIZING, new SimpleStatusDescription("Resolving symbol"));
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
                 myResolver.AddResolverListener(mySymbolName, segmenter, this);
             }
         }
@@ -378,7 +378,7 @@ namespace EvbeRix
         private bool myFillForward;
 
         public ELJFRRecordProxy(ELJFuturesResolver resolver, SymbolName symbolName, bool isSnapshot)
-            : base(StatusCode.INITIALIZING, new SimpleStatusDescription("Resolving Expiration"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Resolving Expiration"))
         {
             mySymbolName = symbolName;
             myIsSnapshot = isSnapshot;
@@ -396,7 +396,7 @@ namespace EvbeRix
             }
             else
             {
-                SetStatus(StatusCode.INITIALIZING, new SimpleStatusDescription("Resolving symbol"));
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
                 // This registration uses the overload without a segmenter, unlike the time series
                 // proxy.
                 myResolver.AddResolverListener(mySymbolName, this);
@@ -405,7 +405,7 @@ namespace EvbeRix
         }
 
         public ELJFRRecordProxy(ELJFuturesResolver resolver, SymbolName symbolName, DateTime forWhen, Aggregation ag, bool exactTime) :
-            base(StatusCode.INITIALIZING, new SimpleStatusDescription("Resolving Expiration"))
+            base(StatusCode.Downloading, new SimpleStatusDescription("Resolving Expiration"))
         {
             myResolver = resolver;
             mySymbolName = symbolName;
@@ -428,14 +428,14 @@ namespace EvbeRix
             }
             else
             {
-                SetStatus(StatusCode.INITIALIZING, new SimpleStatusDescription("Resolving symbol"));
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
                 myResolver.AddResolverListener(mySymbolName, this);
             }
         }
 
         public ELJFRRecordProxy(ELJFuturesResolver resolver, SymbolName symbolName,
             Aggregation ag, DateTime forWhen, int index, bool fillForward)
-            : base(StatusCode.INITIALIZING, new SimpleStatusDescription("Resolving Expiration"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Resolving Expiration"))
         {
             myResolver = resolver;
             mySymbolName = symbolName;
@@ -458,7 +458,7 @@ namespace EvbeRix
             }
             else
             {
-                SetStatus(StatusCode.INITIALIZING, new SimpleStatusDescription("Resolving symbol"));
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
                 myResolver.AddResolverListener(mySymbolName, this);
             }
         }
@@ -603,7 +603,7 @@ namespace EvbeRix
         FormatDefinition myFormatDef = FormatDefinition.Create(2, 1, 1);
 
         public ELJFRFormatDefProxy(ELJFuturesResolver resolver, SymbolName symbolName, bool isSnapshot = false)
-            : base(StatusCode.INITIALIZING, new SimpleStatusDescription("Resolving Expiration"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Resolving Expiration"))
         {
             myResolver = resolver;
             mySymbolName = symbolName;
@@ -624,7 +624,7 @@ namespace EvbeRix
             {
                 // The unresolved state shows "Downloading" here, where the other proxies show
                 // "Resolving symbol".
-                SetStatus(StatusCode.INITIALIZING, new SimpleStatusDescription("Downloading"));
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                 myResolver.AddResolverListener(mySymbolName, this);
             }
         }

@@ -17,7 +17,7 @@ namespace EvbeRix
 		Record myInnerObject;
 		SymbolName mySymbolName;
 		bool myIsSnapshot;
-		public ELJIRRecordProxy(ELJKit kit, IIDAPIDataSource dataSource, SymbolName symbolName, bool isSnapshot) : base(StatusCode.BUSY, new SimpleStatusDescription("Resolving Expiration"))
+		public ELJIRRecordProxy(ELJKit kit, IIDAPIDataSource dataSource, SymbolName symbolName, bool isSnapshot) : base(StatusCode.Downloading, new SimpleStatusDescription("Resolving Expiration"))
 		{
 			mySymbolName = symbolName;
 			myIsSnapshot = isSnapshot;
@@ -37,7 +37,7 @@ namespace EvbeRix
 			}
 			else
 			{
-				SetStatus(StatusCode.BUSY, new SimpleStatusDescription("Resolving symbol"));
+				SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
 				myResolver = myDataSource.GetIDAPIResolver(mySymbolName.Decoded);
 				myResolver.StatusChangedEvent += new StatusChanged(onResolver_StatusChanged);
 			}
@@ -47,7 +47,7 @@ namespace EvbeRix
 		{
 			// BUSY means the resolver has not finished; any other status, success or failure, goes
 			// on to the resolved check below.
-			if (myResolver.StatusCode == StatusCode.BUSY)
+			if (myResolver.StatusCode == StatusCode.Downloading)
 				return;
 			// If resolution ended without the symbol being resolved, the proxy gets no inner
 			// object and keeps its BUSY "Resolving symbol" status.
@@ -143,7 +143,7 @@ namespace EvbeRix
 		ErgonomicName myInnerObject;
 		SymbolName mySymbolName;
 		bool myIsSnapshot;
-		public ELJIRErgonomicNameProxy(ELJKit kit, IIDAPIDataSource dataSource, SymbolName symbolName, bool isSnapshot) : base(StatusCode.BUSY, new SimpleStatusDescription("Resolving Expiration"))
+		public ELJIRErgonomicNameProxy(ELJKit kit, IIDAPIDataSource dataSource, SymbolName symbolName, bool isSnapshot) : base(StatusCode.Downloading, new SimpleStatusDescription("Resolving Expiration"))
 		{
 			mySymbolName = symbolName;
 			myIsSnapshot = isSnapshot;
@@ -159,7 +159,7 @@ namespace EvbeRix
 			}
 			else
 			{
-				SetStatus(StatusCode.BUSY, new SimpleStatusDescription("Resolving symbol"));
+				SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
 				myResolver = myDataSource.GetIDAPIResolver(mySymbolName.Decoded);
 				myResolver.StatusChangedEvent += new StatusChanged(onResolver_StatusChanged);
 			}
@@ -167,7 +167,7 @@ namespace EvbeRix
 
 		private void onResolver_StatusChanged(StatusSource source)
 		{
-			if (myResolver.StatusCode == StatusCode.BUSY)
+			if (myResolver.StatusCode == StatusCode.Downloading)
 				return;
 			if (myDataSource.IsIDAPISymbolResolved(mySymbolName.Decoded))
 			{

@@ -44,7 +44,7 @@ namespace EvbeRix
         }
 
         public MELVORIXUnitManager(ELJKit kit) :
-            base(DalleZo.Avalanche.StatusCode.NOT_INITIALIZED,
+            base(DalleZo.Avalanche.StatusCode.Downloading,
                  new SimpleStatusDescription("Not Initialized"))
         {
             // Each flag is set below only if its cache file exists, so a missing file keeps the
@@ -88,7 +88,7 @@ namespace EvbeRix
             // status waits for RefreshUnits.
             if (IsInitialized)
             {
-                SetStatus(DalleZo.Avalanche.StatusCode.OK, new SimpleStatusDescription("OK"));
+                SetStatus(DalleZo.Avalanche.StatusCode.Ok, new SimpleStatusDescription("OK"));
             }
         }
 
@@ -203,7 +203,7 @@ namespace EvbeRix
         {
             myUCRetries = 0;
             myCCRetries = 0;
-            SetStatus(DalleZo.Avalanche.StatusCode.NOT_INITIALIZED, new SimpleStatusDescription("Not Initialized"));
+            SetStatus(DalleZo.Avalanche.StatusCode.Downloading, new SimpleStatusDescription("Not Initialized"));
             crossInitialized = unitInitialized = false;
             GetUnitConversionSnapshot();
             GetCrossConversionSnapshot();
@@ -488,7 +488,7 @@ namespace EvbeRix
         private void SetCompleted()
         {
             UnitsfMeasureCollection.Instance.myAllUnits = myUnits.Select(x => x.code).ToList();
-            SetStatus(DalleZo.Avalanche.StatusCode.OK, new SimpleStatusDescription("OK"));
+            SetStatus(DalleZo.Avalanche.StatusCode.Ok, new SimpleStatusDescription("OK"));
         }
         private void GetCrossConversionSnapshot()
         {

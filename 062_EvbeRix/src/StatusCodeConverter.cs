@@ -14,7 +14,7 @@ namespace EvbeRix
 			switch (code)
 			{
 				case 0:
-					return DalleZo.Avalanche.StatusCode.OK;
+					return DalleZo.Avalanche.StatusCode.Ok;
 
 				case 1:
 					return DalleZo.Avalanche.StatusCode.Downloading;
@@ -27,7 +27,7 @@ namespace EvbeRix
 					return DalleZo.Avalanche.StatusCode.Error;
 
 				case 4:
-					return DalleZo.Avalanche.StatusCode.OK;
+					return DalleZo.Avalanche.StatusCode.Ok;
 
 				case 5:
 				case 6:
