@@ -503,14 +503,14 @@ namespace EvbeRix
             DateTime tm = myBars[pos].RequestTime;
             if (tm < myTarget)
             {
-                return ComparisonResult.FIRST_SMALLER;
+                return ComparisonResult.SmallerThanTarget;
             }
 
             if (tm > myTarget)
             {
-                return ComparisonResult.FIRST_LARGER;
+                return ComparisonResult.GreaterThanTarget;
             }
-            return ComparisonResult.EQUAL;
+            return ComparisonResult.EqualToTarget;
         }
 
         public void SetTarget(DateTime target)

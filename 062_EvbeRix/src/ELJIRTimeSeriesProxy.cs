@@ -169,7 +169,7 @@ namespace EvbeRix
                             {
                                 isKnownIDAPISymbol = true;
                             }
-                        } else if (myTimeSeriesProperties.Aggregation.AggregationType == AggregationType.Minutes)
+                        } else if (myTimeSeriesProperties.Aggregation.AggregationType == AggregationType.Intraday)
                         {
                             mySymbolName = new SymbolName(myeSignalName);
                         }

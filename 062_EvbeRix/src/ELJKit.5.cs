@@ -368,7 +368,7 @@ namespace EvbeRix
             }
             // The status is set to Disconnected even when there was no session to close. No
             // ConnectionStatusChanged event is raised here.
-            myConnectionStatus = EConnectionStatus.Disconnected;
+            myConnectionStatus = EConnectionStatus.NotConnected;
             myConnectionStatusDescription = "Disconnected";
         }
 

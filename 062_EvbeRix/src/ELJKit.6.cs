@@ -682,7 +682,7 @@ namespace EvbeRix
             {
                 // Weighted and composite aggregations skip resolving and rewriting, so their names
                 // are used exactly as given.
-                if (timeSeriesProperties.Aggregation.AggregationType != AggregationType.Weighted && timeSeriesProperties.Aggregation.AggregationType != AggregationType.Composite)
+                if (timeSeriesProperties.Aggregation.AggregationType != AggregationType.WeeklyAverage && timeSeriesProperties.Aggregation.AggregationType != AggregationType.MonthlyAverage)
                 {
                     ESignalSymbolNameSegmenter segmenter = new ESignalSymbolNameSegmenter(symbol.Decoded, false);
                     if (Resolver.ShouldResolve(segmenter))
@@ -733,7 +733,7 @@ namespace EvbeRix
                 logger.debug("TS for Expression... (fail): " + key, null);
             }
 
-            if (timeSeriesProperties.Aggregation.AggregationType == AggregationType.Weighted || timeSeriesProperties.Aggregation.AggregationType == AggregationType.Composite)
+            if (timeSeriesProperties.Aggregation.AggregationType == AggregationType.WeeklyAverage || timeSeriesProperties.Aggregation.AggregationType == AggregationType.MonthlyAverage)
             {
                 // With no end time (MinValue), -1 is passed in place of 200.
                 retVal = new ELJAveragedTimeSeries(this, mySession, symbol, timeSeriesProperties, DateTime.MinValue, timeSeriesProperties.EndTime, timeSeriesProperties.EndTime != DateTime.MinValue ? 200 : -1);

@@ -562,11 +562,11 @@ namespace EvbeRix
             // set.
             if(reason.StartsWith("Alternate"))
             {
-                myConnectionStatus = EConnectionStatus.AlternateConnectionError;
+                myConnectionStatus = EConnectionStatus.NotConnectedAltLogin;
             }
             else if (reason.StartsWith("Wrong Username"))
             {
-                myConnectionStatus = EConnectionStatus.WrongUsername;
+                myConnectionStatus = EConnectionStatus.NotConnectedBadCredentials;
             }
             else
             {

@@ -577,10 +577,10 @@ namespace EvbeRix
 		{
 			DateTime t = myBars[pos].RequestTime;
 			if (t < myTarget)
-				return ComparisonResult.SMALLER;
+				return ComparisonResult.SmallerThanTarget;
 			else if (t > myTarget)
-				return ComparisonResult.GREATER;
-			return ComparisonResult.EQUAL;
+				return ComparisonResult.GreaterThanTarget;
+			return ComparisonResult.EqualToTarget;
 		}
 
 		public void SetTarget(DateTime target)

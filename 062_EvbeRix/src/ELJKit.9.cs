@@ -407,7 +407,7 @@ namespace EvbeRix
             // This falls back to the plain spot symbol when there is no expiry, no conversion
             // mode, or the currency is not an IDFX currency. IDFX currencies are empty unless the
             // enablement allows them.
-            if (Value.IsUndefined(expDate) || cMode == ECurrencyConversionMode.None || !IDFXCurrencyCodes().Contains(currencyCode))
+            if (Value.IsUndefined(expDate) || cMode == ECurrencyConversionMode.ECMSpot || !IDFXCurrencyCodes().Contains(currencyCode))
             {
                 return GetCurrencySymbol(currencyCode);
             }
@@ -419,7 +419,7 @@ namespace EvbeRix
             char futMonthCode = futMonthCodes[date.Month - 1];
             // Converting to base keeps the expiry's own day. Any other mode uses the last day of
             // the expiry month, with the same month letter.
-            if (cMode == ECurrencyConversionMode.ConvertToBase)
+            if (cMode == ECurrencyConversionMode.ECMExpDay)
             {
                 return string.Format("{0} {1:yy}{2}{3:dd}-IDFX", currencyCode, date, futMonthCode, date);
             }

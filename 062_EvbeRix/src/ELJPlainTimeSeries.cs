@@ -136,11 +136,11 @@ namespace EvbeRix {
 			// Every fill code that starts with F or E maps to forward fill. Any code not listed
 			// here, including null, leaves EFillOption.None.
 			if (tsp.Fill == "F" || tsp.Fill == "E" || tsp.Fill == "FE" || tsp.Fill == "FC" || tsp.Fill == "EC") {
-				myFillOption = EFillOption.ForwardOnly;
+				myFillOption = EFillOption.Forward;
 			} else if (tsp.Fill == "B") {
-				myFillOption = EFillOption.BackwardOnly;
+				myFillOption = EFillOption.Backward;
 			} else if (tsp.Fill == "I") {
-				myFillOption = EFillOption.InterpolateOnly;
+				myFillOption = EFillOption.Interpolate;
 			}
 			
 			// When the recognition facet exists, myRecognitionFields is never null, though it may
@@ -332,7 +332,7 @@ namespace EvbeRix {
 			bool isIntraday = myTimeSeriesProperties.Aggregation.AggregationType == AggregationType.Intraday;
 			// Intraday bars and tick-count tick bars carry an interval for the chart properties.
 			// Every other aggregation passes 0.
-			bool isTickBar = isIntraday || (myTimeSeriesProperties.Aggregation.AggregationType == AggregationType.Tick && myTimeSeriesProperties.Aggregation.TickBarType == TickBarType.Tick);
+			bool isTickBar = isIntraday || (myTimeSeriesProperties.Aggregation.AggregationType == AggregationType.Tick && myTimeSeriesProperties.Aggregation.TickBarType == TickBarType.Ticks);
 			myChartProps = new SimpleChartProperties(ELJTimeSeriesUtils.EJAggFromAgg(myTimeSeriesProperties.Aggregation), isTickBar ? (isIntraday ? myTimeSeriesProperties.Aggregation.IntradayMinutes : myTimeSeriesProperties.Aggregation.TickBarMultiplier) : 0, true, false, 0, myTimeSeriesProperties.TimeRefType);
 			myChartProps.SearchForward = mySearchForward;
 			
@@ -1803,7 +1803,7 @@ namespace EvbeRix {
 			//otherwise, add it on the innertimeseries and store it so that we can add it once something changes
 			if (fieldName == "LAST") {
 				//honor the rules on Daily/Weekly/Monthly by Minute when doing Last fields
-				if (myTimeSeriesProperties.Aggregation.AggregationType != AggregationType.Minute) {
+				if (myTimeSeriesProperties.Aggregation.AggregationType != AggregationType.Intraday) {
 					fieldName = ELJTimeSeriesIterator.ELJFieldFromTSField(StandardFields.Close).Name;
 				}
 			} else if (fieldName == "OPENINT" || fieldName == "OPEN INTEREST") {

@@ -119,27 +119,27 @@ namespace EvbeRix
                 myCommonFilter.BrokerIdFilterValue = myFilter.BrokerIDFilter;
             switch (myFilter.TickTypeFilter)
             {
-                case ETimeAndSalesTickTypeFilter.ALL:
+                case ETimeAndSalesTickTypeFilter.ETSTFAllData:
                     // ALL sets the tick type filter to null, and null tells the request code that
                     // no tick type filtering applies.
                     myCommonFilter.TickTypeFilter = null;
                     break;
-                case ETimeAndSalesTickTypeFilter.TRADES:
+                case ETimeAndSalesTickTypeFilter.ETSTFTrades:
                     myCommonFilter.TickTypeFilter = new TimeSalesTradeFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.TRADES_NO_SETTLE:
+                case ETimeAndSalesTickTypeFilter.ETSTFTradesNoSettles:
                     myCommonFilter.TickTypeFilter = new TimeSalesTradeNoSettleFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.BLOCKS:
+                case ETimeAndSalesTickTypeFilter.ETSTFBlocks:
                     myCommonFilter.TickTypeFilter = new TimeSalesBlocksFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.QUOTES:
+                case ETimeAndSalesTickTypeFilter.ETSTFQuotes:
                     myCommonFilter.TickTypeFilter = new TimeSalesQuoteFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.BID:
+                case ETimeAndSalesTickTypeFilter.ETSTFBids:
                     myCommonFilter.TickTypeFilter = new TimeSalesBidFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.ASK:
+                case ETimeAndSalesTickTypeFilter.ETSTFAsks:
                     myCommonFilter.TickTypeFilter = new TimeSalesAskFilter();
                     break;
             }

@@ -46,26 +46,26 @@ namespace EvbeRix
             {
                 case AggregationType.Intraday:
                     return com.dallezo.jmaf.charts.Aggregation.INTRADAY;
-                case AggregationType.EOD:
+                case AggregationType.Daily:
                     return com.dallezo.jmaf.charts.Aggregation.DAILY;
                 case AggregationType.Weekly:
                     return com.dallezo.jmaf.charts.Aggregation.WEEKLY;
                 case AggregationType.Monthly:
                     return com.dallezo.jmaf.charts.Aggregation.MONTHLY;
-                case AggregationType.TickByTick:
+                case AggregationType.Tick:
                     return com.dallezo.jmaf.charts.Aggregation.TICK;
                 case AggregationType.TickBar:
                     // Tick bars are told apart by what closes a bar: elapsed seconds, tick count,
                     // volume or price movement. An unknown bar type gives NONE.
                     switch(a.TickBarType)
                     {
-                        case TickBarType.Time:
+                        case TickBarType.Seconds:
                             return com.dallezo.jmaf.charts.Aggregation.SECONDSPERBAR;
-                        case TickBarType.Tick:
+                        case TickBarType.Ticks:
                             return com.dallezo.jmaf.charts.Aggregation.TICKSPERBAR;
                         case TickBarType.Volume:
                             return com.dallezo.jmaf.charts.Aggregation.VOLUMESPERBAR;
-                        case TickBarType.Price:
+                        case TickBarType.PriceChange:
                             return com.dallezo.jmaf.charts.Aggregation.PRICESPERBAR;
                     }
                     return com.dallezo.jmaf.charts.Aggregation.NONE;
@@ -80,11 +80,11 @@ namespace EvbeRix
         /// </summary>
         public static TimeSeriesField[] GetFieldsFor(Aggregation ag)
         {
-            if(ag.AggregationType == AggregationType.TickByTick)
+            if(ag.AggregationType == AggregationType.Tick)
             {
                 return TICK_FIELD_STORAGE;
             }
-            if(ag.AggregationType == AggregationType.BidAskSettleOrTrade)
+            if(ag.AggregationType == AggregationType.BidsAsksAndTrades)
             {
                 return BATE_FIELD_STORAGE;
             }
@@ -128,11 +128,11 @@ namespace EvbeRix
         /// </summary>
         public static TimeSeriesField GetDefaultFieldFor(Aggregation ag)
         {
-            if(ag.AggregationType == AggregationType.TickByTick)
+            if(ag.AggregationType == AggregationType.Tick)
             {
                 return StandardFields.Price;
             }
-            if(ag.AggregationType == AggregationType.BidAskSettleOrTrade)
+            if(ag.AggregationType == AggregationType.BidsAsksAndTrades)
             {
                 return StandardFields.None;
             }

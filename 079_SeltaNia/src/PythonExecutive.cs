@@ -161,30 +161,30 @@ namespace SeltaNia {
 			var i = 0;
 			for (; i < agg.Length && Char.IsLetter(agg[i]); i++) { }
 			if (i == 0)
-				return (EAggregation.Daily, 1);
+				return (EAggregation.Day, 1);
 			var strAgg = agg.Substring(0, i);
 			var num = 1;
 			if (i >= agg.Length || !int.TryParse(agg.Substring(i), out num) || num <= 0)
 				num = 1;
 			switch (strAgg.ToUpperInvariant()) {
 				case "D":
-					return (EAggregation.Daily, 1);
+					return (EAggregation.Day, 1);
 				case "W":
-					return (EAggregation.Weekly, 1);
+					return (EAggregation.Week, 1);
 				case "WA":
-					return (EAggregation.WeeklyAligned, 1);
+					return (EAggregation.WeekAvg, 1);
 				case "M":
-					return (EAggregation.Monthly, 1);
+					return (EAggregation.Month, 1);
 				case "MA":
-					return (EAggregation.MonthlyAligned, 1);
+					return (EAggregation.MonthAvg, 1);
 				case "Y":
-					return (EAggregation.Yearly, 1);
+					return (EAggregation.Year, 1);
 				case "I":
-					return (EAggregation.Intraday, num);
+					return (EAggregation.Minute, num);
 				case "S":
-					return (EAggregation.Tick, num);
+					return (EAggregation.Second, num);
 			}
-			return (EAggregation.Daily, 1);
+			return (EAggregation.Day, 1);
 		}
 
 		/// <summary>
@@ -192,15 +192,15 @@ namespace SeltaNia {
 		/// </summary>
 		EAggregation CastAggregation(AggregationType aggregationType) {
 			switch (aggregationType) {
-				case AggregationType.atDaily: return EAggregation.Daily;
-				case AggregationType.atWeekly: return EAggregation.Weekly;
-				case AggregationType.atWeeklyAligned: return EAggregation.WeeklyAligned;
-				case AggregationType.atMonthly: return EAggregation.Monthly;
-				case AggregationType.atMonthlyAligned: return EAggregation.MonthlyAligned;
-				case AggregationType.atYearly: return EAggregation.Yearly;
-				case AggregationType.atIntraday: return EAggregation.Intraday;
-				case AggregationType.atTick: return EAggregation.Tick;
-				default: return EAggregation.Daily;
+				case AggregationType.Daily: return EAggregation.Day;
+				case AggregationType.Weekly: return EAggregation.Week;
+				case AggregationType.WeeklyAverage: return EAggregation.WeekAvg;
+				case AggregationType.Monthly: return EAggregation.Month;
+				case AggregationType.MonthlyAverage: return EAggregation.MonthAvg;
+				case AggregationType.Annually: return EAggregation.Year;
+				case AggregationType.Intraday: return EAggregation.Minute;
+				case AggregationType.Tick: return EAggregation.Second;
+				default: return EAggregation.Day;
 			}
 		}
 
@@ -209,11 +209,11 @@ namespace SeltaNia {
 		/// </summary>
 		EFill CastFill(EFillOption eFillOption) {
 			switch (eFillOption) {
-				case EFillOption.eNoFill: return EFill.None;
-				case EFillOption.eFillNonTrading: return EFill.Nontrading;
-				case EFillOption.eFillNonDisplay: return EFill.NotDisplayed;
-				case EFillOption.eFillMissingBars: return EFill.MissingBars;
-				case EFillOption.eAllFills: return EFill.All;
+				case EFillOption.None: return EFill.None;
+				case EFillOption.Forward: return EFill.Forward;
+				case EFillOption.Backwards: return EFill.Backward;
+				case EFillOption.Interpolate: return EFill.Interpolate;
+				case EFillOption.ForwardEnd: return EFill.End;
 				default: return EFill.None;
 			}
 		}
@@ -248,7 +248,7 @@ namespace SeltaNia {
 				req.StartPeriod.Time.Value = rq.StartTime;
 			}
 			else if (rq.NBars > 0) {
-				req.StartPeriod.RangeType.Value = ETimeRangeType.Dynamic;
+				req.StartPeriod.RangeType.Value = ETimeRangeType.RelativeToOther;
 				req.StartPeriod.Unit.Value = "B";
 				req.StartPeriod.Bars.Value = rq.NBars;
 			}
@@ -273,7 +273,7 @@ namespace SeltaNia {
 			req.Aggregation.Value = CastAggregation(agg.AggregationType);
 			// A count is sent only for intraday, taken from the parsed minutes. Every other
 			// aggregation, tick included, gets a count of 1.
-			if (req.Aggregation.Value == EAggregation.Intraday) {
+			if (req.Aggregation.Value == EAggregation.Minute) {
 				req.AggregationCount.Value = agg.IntradayMinutes;
 			}
 			else {
@@ -281,7 +281,7 @@ namespace SeltaNia {
 			}
 			// A null fill means the spec named no fill, so the request gets EFill.None.
 			req.Fill.Value = fill == null ? EFill.None : CastFill(fill.Value);
-			req.TimelineMerge.Value = EMergeOption.None;
+			req.TimelineMerge.Value = EMergeOption.Union;
 			if (rq.Timeline == "LEFTMOST") {
 				req.TimelineMerge.Value = EMergeOption.Leftmost;
 			}
@@ -296,19 +296,19 @@ namespace SeltaNia {
 			req.DateType.Value = (ETimeRefType)(-1);
 			// 0 = Eastern Time
 			if (rq.TimeRefType == 0) {
-				req.DateType.Value = ETimeRefType.Eastern;
+				req.DateType.Value = ETimeRefType.ExchangeTime;
 			}
 			// 1 = Exchange Time
 			else if (rq.TimeRefType == 1) {
-				req.DateType.Value = ETimeRefType.Exchange;
+				req.DateType.Value = ETimeRefType.IntervalStart;
 			}
 			// 2 = Local Time
 			else if (rq.TimeRefType == 2) {
-				req.DateType.Value = ETimeRefType.Local;
+				req.DateType.Value = ETimeRefType.IntervalEnd;
 			}
 			// 3 = Session Time
 			else if (rq.TimeRefType == 3) {
-				req.DateType.Value = ETimeRefType.Session;
+				req.DateType.Value = ETimeRefType.IntervalStartEnd;
 			}
 			if (!String.IsNullOrEmpty(rq.IntradayFilter))
 				req.IntradayTimeRange.Value = rq.IntradayFilter;
@@ -346,7 +346,7 @@ namespace SeltaNia {
 			myTimeSeriesFieldsRequests[rq] = rspcb;
 			// These params are not disposed after the service is created, unlike most requests
 			// here. The field list is always asked for with daily aggregation.
-			var req = new TTimeSeriesSymbolFieldsParams() { Symbol = { Value = rq.Symbol }, Aggregation = { Value = EAggregation.Daily } };
+			var req = new TTimeSeriesSymbolFieldsParams() { Symbol = { Value = rq.Symbol }, Aggregation = { Value = EAggregation.Day } };
 			var svc = new TimeSeriesSymbolFieldsSvc(req, svc => {
 				if (myTimeSeriesFieldsRequests.ContainsKey(rq))
 					myTimeSeriesFieldsRequests[rq](svc.RpView);

@@ -821,12 +821,12 @@ namespace SeltaNia
             if (!string.IsNullOrWhiteSpace(TypeFilter))
                 switch (TypeFilter.ToLowerInvariant())
                 {
-                    case "trades": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.TRADE; break;
-                    case "quotes": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.QUOTE; break;
-                    case "asks": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ASK; break;
-                    case "bids": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.BID; break;
-                    case "blocks": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.BLOCKTRADE; break;
-                    case "tradesnosettles": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.TRADENOSETTLE; break;
+                    case "trades": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFTrades; break;
+                    case "quotes": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFQuotes; break;
+                    case "asks": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFAsks; break;
+                    case "bids": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFBids; break;
+                    case "blocks": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFBlocks; break;
+                    case "tradesnosettles": TypeFilterValue = CommonUtility.ETimeAndSalesTickTypeFilter.ETSTFTradesNoSettles; break;
 
                     default:
                         return new Object[1, 2] { { "Error", "Unrecognized filter type" } };
