@@ -252,7 +252,7 @@ namespace EvbeRix
                         {
                             myPort = svcparam.ServerPort;
                         }
-                        myConnType = EServerConnectionType.DalleZo;
+                        myConnType = EServerConnectionType.ESCTDefault;
                         UseNewProtocol = true;
                         DisconnectAndReconnect();
                     }

@@ -725,12 +725,12 @@ namespace EvbeRix
                 return retVal;
             }
 
-            logger.debug("Creating TS for " + key, null);
+            logger.debug("Creating TS for " + key, (System.Exception)null);
             // Names containing " - " are expressions. They are only logged here and are still
             // created like other series.
             if(symbol.Decoded.Contains(" - "))
             {
-                logger.debug("TS for Expression... (fail): " + key, null);
+                logger.debug("TS for Expression... (fail): " + key, (System.Exception)null);
             }
 
             if (timeSeriesProperties.Aggregation.AggregationType == AggregationType.WeeklyAverage || timeSeriesProperties.Aggregation.AggregationType == AggregationType.MonthlyAverage)
@@ -821,12 +821,12 @@ namespace EvbeRix
             // after the fact. Missing keys are only logged.
             if(myTimeSeries.ContainsKey(ts.Key))
             {
-                logger.debug("Disposed TS for " + ts.Key, null);
+                logger.debug("Disposed TS for " + ts.Key, (System.Exception)null);
                 myTimeSeries.Remove(ts.Key);
             }
             else
             {
-                logger.debug("Disposed TS for " + ts.Key + " not found!", null);
+                logger.debug("Disposed TS for " + ts.Key + " not found!", (System.Exception)null);
             }
         }
 
@@ -847,12 +847,12 @@ namespace EvbeRix
             string key = ((ELJTimeSeries)ts).Key;
             if(myHistoryTimeSeries.ContainsKey(key))
             {
-                logger.debug("Disposed HTS for " + key, null);
+                logger.debug("Disposed HTS for " + key, (System.Exception)null);
                 myHistoryTimeSeries.Remove(key);
             }
             else
             {
-                logger.debug("Disposed HTS for " + key + " not found!", null);
+                logger.debug("Disposed HTS for " + key + " not found!", (System.Exception)null);
             }
         }
 

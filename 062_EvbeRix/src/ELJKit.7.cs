@@ -363,11 +363,11 @@ namespace EvbeRix
             }
             else
             {
-                logger.debug("Creating HTS for " + key + ", " + endTime.ToString(), null);
+                logger.debug("Creating HTS for " + key + ", " + endTime.ToString(), (System.Exception)null);
                 // Averaged aggregations take precedence over IDFX currency-pair detection, so an
                 // averaged request on an IDFX pair is built as an averaged series.
-                if(timeSeriesProperties.Aggregation.AggregationType == Avg10Day ||
-                   timeSeriesProperties.Aggregation.AggregationType == Avg1Min)
+                if(timeSeriesProperties.Aggregation.AggregationType == AggregationType.WeeklyAverage ||
+                   timeSeriesProperties.Aggregation.AggregationType == AggregationType.MonthlyAverage)
                 {
                     result = new ELJAveragedTimeSeries(this, mySession, symbol,
                                 timeSeriesProperties, beginTime, endTime, nBars);

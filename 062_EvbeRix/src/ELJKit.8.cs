@@ -374,7 +374,7 @@ namespace EvbeRix
 				if ((DateTime.UtcNow - req.TimeOfRequestSent).TotalSeconds > 10 && mySourcesByRequest.ContainsKey(req))
 				{
 					log.warn(string.Format("Request for {0} at {1} timed out", req.Symbol, req.RequestTime));
-					OnStatusChanged(mySourcesByRequest[req], 1, com.dallezo.jmaf.StatusSource.STATUS_ERROR);
+					OnStatusChanged(mySourcesByRequest[req], 1, com.dallezo.jmaf.StatusListener_Fields.ERROR);
 				}
 			}
 		}
@@ -503,7 +503,7 @@ namespace EvbeRix
 				// An error or an empty provider both resolve the request with NaN and
 				// DateTime.MinValue, and that empty result is still cached, so a later identical
 				// request is answered from the cache without asking the server again.
-				if (newStatus == com.dallezo.jmaf.StatusSource.STATUS_ERROR || tsp.Count == 0)
+				if (newStatus == com.dallezo.jmaf.StatusListener_Fields.ERROR || tsp.Count == 0)
 				{
 					rq.SetValues(double.NaN, DateTime.MinValue);
 				}
@@ -666,23 +666,23 @@ namespace EvbeRix
 		private IMarketDepthTypeInfo [] myDisplayTypes;
 
 		/// <summary>
-		/// Starts in UPDATING state. If the provider is already satisfied or failed, the status is
+		/// Starts in Downloading state. If the provider is already satisfied or failed, the status is
 		/// set at once. Otherwise the object waits for the provider's status events.
 		/// </summary>
 		public ELJMarketDepthInfo(DalleZo.Avalanche.SymbolName symbol, com.dallezo.jmaf.marketdepth.MarketDepthInfoProvider infoProvider) : 
-			base(UPDATING, new SimpleStatusDescription("Downloading"))
+			base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
 		{
 			mySymbol = symbol;
 			myMDInfoProvider = infoProvider;
 
-			if (infoProvider.Status == com.dallezo.jmaf.StatusSource.STATUS_SATISFIED)
+			if (infoProvider.Status == com.dallezo.jmaf.StatusListener_Fields.OK)
 			{
 				UpdateWithInfo(infoProvider.MarketDepthInfo);
-				SetStatus (OK, new SimpleStatusDescription ("OK"));
+				SetStatus (StatusCode.Ok, new SimpleStatusDescription ("OK"));
 			}
-			else if (infoProvider.Status == com.dallezo.jmaf.StatusSource.STATUS_ERROR)
+			else if (infoProvider.Status == com.dallezo.jmaf.StatusListener_Fields.ERROR)
 			{
-				SetStatus(ERROR, new SimpleStatusDescription(infoProvider.StatusDescription.ToString()));
+				SetStatus(StatusCode.Error, new SimpleStatusDescription(infoProvider.StatusDescription.ToString()));
 			}
 			else
 			{
@@ -779,15 +779,15 @@ namespace EvbeRix
 			if (source.Status == 1)
 				return;
 
-			if (source.Status == com.dallezo.jmaf.StatusSource.STATUS_SATISFIED)
+			if (source.Status == com.dallezo.jmaf.StatusListener_Fields.OK)
 			{
 				UpdateWithInfo(((com.dallezo.jmaf.marketdepth.MarketDepthInfoProvider)source).MarketDepthInfo);
-				SetStatus(OK, new SimpleStatusDescription ("OK"));
+				SetStatus(StatusCode.Ok, new SimpleStatusDescription ("OK"));
 				source.RemoveStatusListener (this);
 			}
-			else if (source.Status == com.dallezo.jmaf.StatusSource.STATUS_ERROR)
+			else if (source.Status == com.dallezo.jmaf.StatusListener_Fields.ERROR)
 			{
-				SetStatus(ERROR, new SimpleStatusDescription(source.StatusDescription.ToString()));
+				SetStatus(StatusCode.Error, new SimpleStatusDescription(source.StatusDescription.ToString()));
 				source.RemoveStatusListener(this);
 			}
 		}

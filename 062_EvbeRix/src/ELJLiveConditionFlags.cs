@@ -47,11 +47,11 @@ namespace EvbeRix
 		}
 
         /// <summary>
-        /// Only ES_CONNECTED_TO_DATA triggers a request; other status changes are ignored.
+        /// Only Connected triggers a request; other status changes are ignored.
         /// </summary>
         private void OnKitConnectionStatusChanged(CommonUtility.IConnectionStatus source, CommonUtility.EConnectionStatus status)
         {
-            if (status == CommonUtility.EConnectionStatus.ES_CONNECTED_TO_DATA)
+            if (status == CommonUtility.EConnectionStatus.Connected)
             {
                 RequestMapping();
             }

@@ -19,7 +19,7 @@ namespace EvbeRix
     {
         public ErrorEmptyRecord(String errorDescription)
         {
-            SetStatus(Status.ERROR, errorDescription);
+            SetStatus(StatusListener_Fields.ERROR, errorDescription);
         }
 
         public override Object ReadField(ActiveField field)

@@ -50,7 +50,7 @@ namespace SeltaNia
         internal class PythonCommandUsageTrackingEntry : DradaVo.UsageTracking.Data.UsageTrackingEntry
         {
             public PythonCommandUsageTrackingEntry(IList<String> parameters)
-                : base("PythonAPI", DradaVo.UsageTracking.Enum.UsageTrackingEntryType.REQUEST, parameters)
+                : base("PythonAPI", DradaVo.UsageTracking.Enum.UsageTrackingEntryType.PythonRequest, parameters)
             {
             }
         }
@@ -1720,7 +1720,7 @@ namespace SeltaNia
         {
             try
             {
-                return new DradaVo.UsageTracking.Data.QuoteTableUsageTrackingEntry(symbols.ToList(), fields.ToList(), DradaVo.UsageTracking.Enum.UsageTrackingEntryType.REQUEST,
+                return new DradaVo.UsageTracking.Data.QuoteTableUsageTrackingEntry(symbols.ToList(), fields.ToList(), DradaVo.UsageTracking.Enum.UsageTrackingEntryType.PythonRequest,
                     new List<String> { "Subscribe = " + subscribe });
             }
             catch (Exception) { return null; }
@@ -1734,7 +1734,7 @@ namespace SeltaNia
                 foreach (String symbol in symbols)
                     symbolFields.Add(new KeyValuePair<String, List<String>>(symbol, fields.ToList()));
 
-                return new DradaVo.UsageTracking.Data.TimeSeriesUsageTrackingEntry(symbolFields, DradaVo.UsageTracking.Enum.UsageTrackingEntryType.REQUEST,
+                return new DradaVo.UsageTracking.Data.TimeSeriesUsageTrackingEntry(symbolFields, DradaVo.UsageTracking.Enum.UsageTrackingEntryType.PythonRequest,
                     new List<string> { "Granularity=" + granularity, "StartDate=" + startDate, "EndDate=" + endDate, "nBars=" + nBars + "timeline=" + timeline + "timeReference=" + timeReference });
             }
             catch (Exception) { return null; }
@@ -1748,7 +1748,7 @@ namespace SeltaNia
                 foreach (String symbol in symbols)
                     symbolFields.Add(new KeyValuePair<String, List<String>>(symbol, fields.ToList()));
 
-                return new DradaVo.UsageTracking.Data.TimeAndSalesUsageTrackingEntry(symbolFields, DradaVo.UsageTracking.Enum.UsageTrackingEntryType.REQUEST,
+                return new DradaVo.UsageTracking.Data.TimeAndSalesUsageTrackingEntry(symbolFields, DradaVo.UsageTracking.Enum.UsageTrackingEntryType.PythonRequest,
                     new List<String> { "StartDate=" + startDate, "EndDate=" + endDate, "nTicks=" + nTicks, "typeFilter=" + typeFilter, "conditions=" + conditions, "conditionsLogic", conditionsLogic });
             }
             catch (Exception) { return null; }
