@@ -438,6 +438,52 @@ namespace EvbeRix
             }
         }
 
+        /// <summary>
+        /// Runs from the constructors, after an ext id conversion and from Reconnect. While a
+        /// conversion is outstanding it returns, and OnExtIdSymbolConverted calls it again. The
+        /// provider is created once the symbol's time zone record has loaded, either at once or
+        /// through RecordTzoStatusListener.
+        /// </summary>
+        void Connect()
+        {
+            if (myExtResolutionInProgress)
+                return;
+
+            if (myExtId.Value == null && myKit.ExtIdHandler.IsValidCandidate(mySymbolName.Decoded))
+            {
+                myExtResolutionInProgress = true;
+                myKit.ExtIdHandler.ConvertExtId(mySymbolName.Decoded, this);
+                return;
+            }
+
+            // Without a session the series stays Downloading until Reconnect brings one.
+            if (mySession == null)
+                return;
+
+            myResolvedSymbolName = mySymbolName.Decoded;
+
+            // A reconnect replaces the provider of the previous session.
+            if (myTimeAndSalesProvider != null)
+            {
+                myTimeAndSalesProvider.RemoveStatusListener(this);
+                myTimeAndSalesProvider.RemoveTimeSalesListener(this);
+                myTimeAndSalesProvider.Dispose();
+                myTimeAndSalesProvider = null;
+            }
+
+            TimeZoneOffset tzo = mySession.GetTimeZoneOffsetFor(new RawSymbolName(mySymbolName.Decoded), true);
+            ActiveRecord record = (ActiveRecord)tzo;
+            if (record.Status == StatusListener_Fields.OK)
+            {
+                SubscribeToInnerTimeAndSales();
+                record.Dispose();
+            }
+            else
+            {
+                record.AddStatusListener(new RecordTzoStatusListener(this, tzo, record));
+            }
+        }
+
         internal void Reconnect(McSession session)
         {
             mySession = session;
