@@ -108,7 +108,7 @@ namespace EvbeRix
 
             // A bounded request asks for a fixed count of daily bars (500 for weekly, 2000 for
             // monthly); otherwise the live daily series is used.
-            if (RequestedEndTime.IsDefined() || RequestedNBars > 0)
+            if (Value.IsDefined(RequestedEndTime) || RequestedNBars > 0)
             {
                 myTimeSeries = myKit.GetHistoryTimeSeriesFor(mySymbolName, props,
                     DateTime.MinValue, RequestedEndTime, (myProps.Aggregation == Aggregation.WeeklyAverage) ?
@@ -143,7 +143,7 @@ namespace EvbeRix
             if (myTimeSeries == null || IsDynamic && myTimeSeries.StatusCode != StatusCode.Ok) { return; }
 
             // from == to marks an update to one time, so only the bar holding it is rebuilt.
-            if (from.IsDefined() && (from == to))
+            if (Value.IsDefined(from) && (from == to))
             {
                 MergeLastBarData(from);
             }
@@ -193,7 +193,7 @@ namespace EvbeRix
                     }
                 }
             }
-            else if (RequestedStartTime.IsDefined())
+            else if (Value.IsDefined(RequestedStartTime))
             {
                 // Done once the first bar reaches back to the bar holding the requested start, or
                 // no older history exists.
@@ -334,7 +334,7 @@ namespace EvbeRix
                 if (fld.FieldType == typeof(double))
                 {
                     bar.Values[fld] = it.ReadDoubleField(fld);
-                    if (bar.Values[fld].IsDefined())
+                    if (Value.IsDefined(bar.Values[fld]))
                     {
                         bar.NumVals[fld] = 1;
                     }
@@ -342,7 +342,7 @@ namespace EvbeRix
                 else if (fld.FieldType == typeof(int))
                 {
                     int value = it.ReadIntField(fld);
-                    if (value.IsDefined())
+                    if (Value.IsDefined(value))
                     {
                         bar.Values[fld] = value;
                         bar.NumVals[fld] = 1;
@@ -355,7 +355,7 @@ namespace EvbeRix
                 else if (fld.FieldType == typeof(long))
                 {
                     long value = it.ReadLongField(fld);
-                    if (value.IsDefined())
+                    if (Value.IsDefined(value))
                     {
                         bar.Values[fld] = value;
                         bar.NumVals[fld] = 1;
@@ -408,15 +408,15 @@ namespace EvbeRix
         /// </summary>
         private double MergeDoubleField(double prevVal, ref int count, double newVal)
         {
-            if (prevVal.IsUndefined())
+            if (Value.IsUndefined(prevVal))
             {
-                if (newVal.IsDefined())
+                if (Value.IsDefined(newVal))
                 {
                     count = 1;
                 }
                 return newVal;
             }
-            if (newVal.IsUndefined())
+            if (Value.IsUndefined(newVal))
             {
                 return prevVal;
             }
@@ -429,15 +429,15 @@ namespace EvbeRix
 
         private double MergeIntField(double prevVal, ref int count, int newVal)
         {
-            if (prevVal.IsUndefined())
+            if (Value.IsUndefined(prevVal))
             {
-                if (newVal.IsDefined())
+                if (Value.IsDefined(newVal))
                 {
                     count = 1;
                 }
                 return newVal;
             }
-            if (newVal.IsUndefined())
+            if (Value.IsUndefined(newVal))
             {
                 return prevVal;
             }
@@ -447,15 +447,15 @@ namespace EvbeRix
 
         private double MergeLongField(double prevVal, ref int count, long newVal)
         {
-            if (prevVal.IsUndefined())
+            if (Value.IsUndefined(prevVal))
             {
-                if (newVal.IsDefined())
+                if (Value.IsDefined(newVal))
                 {
                     count = 1;
                 }
                 return newVal;
             }
-            if (newVal.IsUndefined())
+            if (Value.IsUndefined(newVal))
             {
                 return prevVal;
             }

@@ -96,7 +96,7 @@ namespace EvbeRix
             // is not later, so the equality test rejects earlier times.
             if (myCache.ContainsKey(symbol))
             {
-                List<BARequest> cached = myCache.SafeGet(symbol);
+                List<BARequest> cached = CommonUtility.DictionaryUtility.SafeGet(myCache, symbol);
                 if (cached != null)
                 {
                     Finder f = new Finder(cached);

@@ -82,7 +82,7 @@ namespace EvbeRix
             // bars, so GetDataInfo returns an empty range.
             if (myTimeSeriesProperties.Aggregation.AggregationType != AggregationType.Intraday)
             {
-                setStatusDelayed(StatusCode.Ok, new SimpleStatusDescription("OK"));
+                SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("OK"));
                 return;
             }
 
@@ -90,7 +90,7 @@ namespace EvbeRix
             // as OK and empty.
             if (myParentSeries.BarCount == 0)
             {
-                setStatusDelayed(StatusCode.Ok, new SimpleStatusDescription("OK"));
+                SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("OK"));
                 return;
             }
 
@@ -866,8 +866,8 @@ namespace EvbeRix
                 if (session == -1)
                 {
                     mySession = canonSessions.Length - 1;
-                    minuteInWeek += Extensions.MinutesInWeek;
-                    weekBase -= TimeSpan.FromDays(Extensions.DaysInWeek);
+                    minuteInWeek += com.dallezo.jmaf.charts.util.CanonicalSession.MinutesPerWeek;
+                    weekBase -= TimeSpan.FromDays(7);
                 }
                 else
                 {

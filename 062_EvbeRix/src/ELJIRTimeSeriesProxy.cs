@@ -361,7 +361,7 @@ namespace EvbeRix
         {
             if (myInnerObject == null)
             {
-                return Utilities.EmptyTimeSeriesIterator.Instance;
+                return DalleZo.Avalanche.TimeSeriesSuite.Utilities.EmptyTimeSeriesIterator.Instance;
             }
             else
             {

@@ -481,7 +481,7 @@ namespace EvbeRix
             // extended when it starts with "+". Any other content is ignored. For example, "+-XX"
             // gives "-MM;-EB;-XX".
             NotExpiringRoots = InitParams.SafeGetString("fsxl.notexpiringroots", "-MM;-EB");
-            string notExpiringRootsFile = Path.Combine(Folder.Data, "notexpiringroots.txt");
+            string notExpiringRootsFile = Path.Combine(CU.Core.Branding.Folder.Data, "notexpiringroots.txt");
             if (File.Exists(notExpiringRootsFile)) {
                 try {
                     string txt = File.ReadAllText(notExpiringRootsFile).Trim();

@@ -326,7 +326,7 @@ namespace EvbeRix
 			// different RequestTime does not count as a hit, and a new request is queued.
 			if (myCache.ContainsKey(symbol))
 			{
-				List<LTRequest> ticks = myCache.SafeGet(symbol);
+				List<LTRequest> ticks = CommonUtility.DictionaryUtility.SafeGet(myCache, symbol);
 				if (ticks != null)
 				{
 					LTFinder finder = new LTFinder(ticks);

@@ -21,7 +21,7 @@ namespace EvbeRix
 {
 	public partial class ELJRecord 
 		: RefCountedStatusSource
-		, Record, ActiveRecordListener, StatusListener, ExtIdListener, CurrencyCode
+		, Record, DalleZo.Avalanche.ErgonomicName, ActiveRecordListener, StatusListener, ExtIdListener, CurrencyCode
     {
         public ELJRecord(ELJKit kit, McSession session, SymbolName symbolName, bool isSnapshot)
 			: base(StatusCode.Ok, new SimpleStatusDescription(""))
@@ -274,7 +274,7 @@ namespace EvbeRix
 					}
 				}
 
-				FieldsChangedEvent?.Invoke(this, this.AllFields);
+				FieldsChangedEvent?.Invoke(this, AllFields);
 			}
 		}
 

@@ -29,7 +29,7 @@ namespace EvbeRix
 
       foreach (var symbol in mySymbols)
       {
-        var ats = myKit.GetTimeAndSalesFor(symbol, DateTime.MinValue, DateTime.MinValue, IHAVENTFIXEDTHIS_includePartsOfTheDayWhereNoTradeIsMade: false, IHAVENTFIXEDTHIS_useCalendarTimeForHistory: true, numberOfBarsLimit_unlessStartTimespanIsGiven: nBars, filter: valueFilter) as ELJTimeAndSalesSeries;
+        var ats = myKit.GetTimeAndSalesFor(symbol, DateTime.MinValue, DateTime.MinValue, snapshot: false, combineTicks: true, nBars: nBars, valueFilter: valueFilter) as ELJTimeAndSalesSeries;
         ats.TimeAndSalesContentChanged += OnTimeAndSalesContentChanged;
         ats.TimeAndSalesContentInvalidated += OnTimeAndSalesContentInvalidated;
         ats.StatusChangedEvent += OnTSStatusChanged;

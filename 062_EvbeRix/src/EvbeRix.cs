@@ -46,7 +46,7 @@ namespace EvbeRix
                 }
                 else
                 {
-                    myInnerObject = myResolver.Kit.GetTimeSeriesFor(myResolver.GetResolvedSymbolName(mySymbolName, segmenter), myTimeSeriesProperties, true, true);
+                    myInnerObject = myResolver.Kit.GetTimeSeriesFor(myResolver.GetResolvedSymbolName(mySymbolName, segmenter), myTimeSeriesProperties, true, true, false);
                 }
 
                 // The inner series may already be ready, so its status is copied once right away.
@@ -145,7 +145,7 @@ namespace EvbeRix
 
         public TimeSeriesIterator GetSmallerOrEqualIterator(DateTime d)
         {
-            return myInnerObject == null ? Utilities.EmptyTimeSeriesIterator.Instance : myInnerObject.GetSmallerOrEqualIterator(d);
+            return myInnerObject == null ? DalleZo.Avalanche.TimeSeriesSuite.Utilities.EmptyTimeSeriesIterator.Instance : myInnerObject.GetSmallerOrEqualIterator(d);
         }
 
         public CanonicalSession[] GetSessions()
@@ -288,7 +288,7 @@ namespace EvbeRix
             }
             else
             {
-                myInnerObject = myResolver.Kit.GetTimeSeriesFor(resolvedsn, myTimeSeriesProperties, true, true);
+                myInnerObject = myResolver.Kit.GetTimeSeriesFor(resolvedsn, myTimeSeriesProperties, true, true, false);
             }
 
             // Fields requested while unresolved were only stored locally. They are replayed here
