@@ -47,7 +47,7 @@ namespace XL.Services
         {
             get
             {
-                return EPluginType.Analytics;
+                return EPluginType.eIPA;
             }
         }
 
@@ -55,7 +55,7 @@ namespace XL.Services
         {
             get
             {
-                return ELegacyPluginType.ANALYTICS;
+                return ELegacyPluginType.eIPA;
             }
         }
 
@@ -63,7 +63,7 @@ namespace XL.Services
         {
             get
             {
-                return EFsxlPluginType.Analytics;
+                return EFsxlPluginType.eIPA;
             }
         }
 
@@ -122,9 +122,9 @@ namespace XL.Services
             // With ShowNA, cells keep the default format so non-numeric placeholders display.
             // Otherwise they are formatted as floats.
             if (@params.Base.ShowNA.Value)
-                return ECellFormatType.Default;
+                return ECellFormatType.NA;
             else
-                return ECellFormatType.Float;
+                return ECellFormatType.None;
         }
 
         protected override IXLCell GetRootFormula(int rowOffset, int colOffset, XLIPATableParamsView @params)
@@ -232,7 +232,7 @@ namespace XL.Services
                     TStringArrayView ipaHeaderOrder = @params.IPAHeaderOrder;
                     // Lookup is case-insensitive. If a header repeats, the later index wins, so
                     // both entries point at the same column.
-                    Dictionary<String, int> indexLookup = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+                    Dictionary<String, int> indexLookup = new Dictionary<string, int>(System.StringComparer.OrdinalIgnoreCase);
                     for (int i = 0; i < iIPACount; i++)
                     {
                         indexLookup[ipaHeaderOrder.GetStringAt((uint)i)] = i;

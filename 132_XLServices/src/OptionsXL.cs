@@ -23,9 +23,9 @@ namespace XL.Services
         public const int DEFAULT_OPTIONS_PRECESION = 3;
         protected override bool IsSnapshotDefault => false;
         protected override bool IsSnapshotFixed => true;
-        protected override XL.Common.Enums.EPluginType EPluginType => XL.Common.Enums.EPluginType.Options;
-        protected override XL.Common.Enums.ELegacyPluginType ELegacyPluginType => XL.Common.Enums.ELegacyPluginType.Option;
-        protected override XL.Common.Enums.EFsxlPluginType EFsxlPluginType => XL.Common.Enums.EFsxlPluginType.Options;
+        protected override XL.Common.Enums.EPluginType EPluginType => XL.Common.Enums.EPluginType.eOptions;
+        protected override XL.Common.Enums.ELegacyPluginType ELegacyPluginType => XL.Common.Enums.ELegacyPluginType.eOptions;
+        protected override XL.Common.Enums.EFsxlPluginType EFsxlPluginType => XL.Common.Enums.EFsxlPluginType.eOptions;
         /// <summary>
         /// Set by Write before base.Write runs; lookups return null until then, so every field is
         /// treated as a plain quote field.
@@ -71,8 +71,8 @@ namespace XL.Services
 
         protected override ECellFormatType GetCellFormatType(int row, int column, XLOptionsParamsView @params)
         {
-            if (@params.Base.ShowNA.Value) return ECellFormatType.NaStyle;
-            return ECellFormatType.Empty;
+            if (@params.Base.ShowNA.Value) return ECellFormatType.NA;
+            return ECellFormatType.None;
         }
 
         protected override IXLCell GetRootFormula(int rowOffset, int colOffset, XLOptionsParamsView @params)
@@ -158,8 +158,8 @@ namespace XL.Services
         {
             // The data rows refer back into the header, so firstRow - 5 is the symbol row and
             // firstRow - 1 is the field-name row.
-            const XLFormattedAddress.Format RELATIVE = XLFormattedAddress.Format.Relative;
-            const XLFormattedAddress.Format ABSOLUTE = XLFormattedAddress.Format.FullAbsolute;
+            const XLFormattedAddress.Format RELATIVE = XLFormattedAddress.Format.RelativeRowAndColumn;
+            const XLFormattedAddress.Format ABSOLUTE = XLFormattedAddress.Format.AbsoluteColumn | XLFormattedAddress.Format.AbsoluteRow;
 
             var type = new XLStringArgument(@params.IsStockOption.Value ? "S" : "F");
             var interestRate = new XLValue<double>(@params.InterestRate.Value);
@@ -289,8 +289,8 @@ namespace XL.Services
         }
         protected override IXLBlock FillColumnHeaders(XLContext xlContext, CellAddress blockAddress, XLPosition xlPosition, IXLCell[,] values, int headerSpan, int colOffset, IEnumerable<IXLCell> headers, XLOptionsParamsView @params)
         {
-            const XLFormattedAddress.Format ABSOLUTE = XLFormattedAddress.Format.FullAbsolute;
-            const XLFormattedAddress.Format RELATIVE = XLFormattedAddress.Format.Relative;
+            const XLFormattedAddress.Format ABSOLUTE = XLFormattedAddress.Format.AbsoluteColumn | XLFormattedAddress.Format.AbsoluteRow;
+            const XLFormattedAddress.Format RELATIVE = XLFormattedAddress.Format.RelativeRowAndColumn;
 
 
             var cBlocks = new XLBlockCollection();
@@ -317,7 +317,7 @@ namespace XL.Services
                 secondRow[1, 0] = XLUdfInfo.Options.FNSymbolCell.GetXLFunction(new List<IXLArgument>() { addr, new XLStringArgument("F") });
                 if (@params.Base.ShowNA.Value)
                 {
-                    secondRow[1, 0] = XLUdfInfo.XllUtil.FNFormat.GetXLFunction(new[] { secondRow[1, 0] as IXLArgument, new XLStringArgument(ECellFormatType.NaStyle.ToString().ToLower()) });
+                    secondRow[1, 0] = XLUdfInfo.XllUtil.FNFormat.GetXLFunction(new[] { secondRow[1, 0] as IXLArgument, new XLStringArgument(ECellFormatType.NA.ToString().ToLower()) });
                 }
             }
 
@@ -333,7 +333,7 @@ namespace XL.Services
 
                 if (@params.Base.ShowNA.Value)
                 {
-                    secondRow[1, i] = XLUdfInfo.XllUtil.FNFormat.GetXLFunction(new[] { secondRow[1, i] as IXLArgument, new XLStringArgument(ECellFormatType.NaStyle.ToString().ToLower()) });
+                    secondRow[1, i] = XLUdfInfo.XllUtil.FNFormat.GetXLFunction(new[] { secondRow[1, i] as IXLArgument, new XLStringArgument(ECellFormatType.NA.ToString().ToLower()) });
                 }
 
                 // Per-column formats are applied only to the value cells of columns 1 and up;
