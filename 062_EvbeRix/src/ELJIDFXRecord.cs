@@ -9,9 +9,10 @@ namespace EvbeRix
 	/// <summary>
 	/// Live values for an IDFX currency pair, built from the formula the parser gives for it (as
 	/// ELJIDFXTimeSeries does for history); fields, values, status and updates come from the record
-	/// of that formula.
+	/// of that formula. The kit also hands it out as the pair's ergonomic name, which is the pair
+	/// symbol itself.
 	/// </summary>
-	public class ELJIDFXRecord : RefCountedStatusSource, Record
+	public class ELJIDFXRecord : RefCountedStatusSource, Record, ErgonomicName
 	{
 		ELJKit myKit;
 		string mySymbol;
@@ -52,6 +53,21 @@ namespace EvbeRix
 		{
 			get { return mySymbol; }
 		}
+
+		public string ShortName
+		{
+			get { return mySymbol; }
+		}
+
+		public string LongName
+		{
+			get { return mySymbol; }
+		}
+
+		// The names never change.
+#pragma warning disable 67
+		public event ErgonomicNameChanged ErgonomicNameChanged;
+#pragma warning restore 67
 
 		void OnRecord_StatusChangedEvent(StatusSource source)
 		{
