@@ -28,6 +28,8 @@ namespace EvbeRix
     using DORLABEX.IDAPI.Interfaces;
     
     using DalleZo.Avalanche;
+    using StandardFields = DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
+    using Aggregation = DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
     using DalleZo.Avalanche.Expressions;
     using DalleZo.Avalanche.ExpressionFunctions;
     using DalleZo.Avalanche.MarketDepth;
@@ -364,8 +366,8 @@ namespace EvbeRix
                 logger.debug("Creating HTS for " + key + ", " + endTime.ToString());
                 // Averaged aggregations take precedence over IDFX currency-pair detection, so an
                 // averaged request on an IDFX pair is built as an averaged series.
-                if(timeSeriesProperties.Aggregation.AggregationType == Avg10Day ||
-                   timeSeriesProperties.Aggregation.AggregationType == Avg1Min)
+                if(timeSeriesProperties.Aggregation.AggregationType == AggregationType.WeeklyAverage ||
+                   timeSeriesProperties.Aggregation.AggregationType == AggregationType.MonthlyAverage)
                 {
                     result = new ELJAveragedTimeSeries(this, mySession, symbol,
                                 timeSeriesProperties, beginTime, endTime, nBars);

@@ -7,6 +7,7 @@ using LiveFormatDef = com.dallezo.jmaf.LiveFormatDef;
 using StatusSource = com.dallezo.jmaf.StatusSource;
 using TimeZoneOffset = com.dallezo.jmaf.TimeZoneOffset;
 using FormatDefinition = com.dallezo.jmaf.util.FormatDefinition;
+using Price = com.dallezo.jmaf.util.Price;
 
 namespace EvbeRix
 {
@@ -18,7 +19,7 @@ namespace EvbeRix
     {
         public ErrorEmptyRecord(String errorDescription)
         {
-            SetStatus(Status.ERROR, errorDescription);
+            SetStatus(StatusListener_Fields.ERROR, errorDescription);
         }
 
         public override Object ReadField(ActiveField field)
