@@ -37,5 +37,22 @@ namespace JaltaZa.Interfaces
         /// Value is probably not calculated yet
         /// </summary>
         NotCalculated,
+
+        /// <summary>
+        /// a date and time
+        /// </summary>
+        DateTime,
+        /// <summary>
+        /// a date given relative to today, shown as text
+        /// </summary>
+        DynamicDate,
+        /// <summary>
+        /// a currency amount, shown as text
+        /// </summary>
+        Currency,
+        /// <summary>
+        /// a value of the host's own type (e.g. a chart data source)
+        /// </summary>
+        CustomType,
     }
 }

@@ -26,6 +26,7 @@ namespace JaltaZa.Interfaces
         bool AsBool { get; }
         IExpValue[] AsArray { get; }
         string AsError { get; }
+        DateTime AsDateTime { get; }
 
     }
 }

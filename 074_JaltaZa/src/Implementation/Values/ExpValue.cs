@@ -120,6 +120,14 @@ namespace JaltaZa.Implementation.Values
             }
         }
 
+        public DateTime AsDateTime
+        {
+            get
+            {
+                return Convert.ToDateTime(this.ObjectValue, CultureInfo.InvariantCulture);
+            }
+        }
+
         public IExpValue[] AsArray
         {
             get
@@ -212,6 +220,11 @@ namespace JaltaZa.Implementation.Values
                     return this.AsBool.ToString();
                 case ExpressionValueType.Array:
                     return string.Format("({0})", string.Join(",", this.AsArray.Select(v => v.ToString())));
+                case ExpressionValueType.DateTime:
+                    return this.AsDateTime.ToString();
+                case ExpressionValueType.DynamicDate:
+                case ExpressionValueType.Currency:
+                    return this.AsString;
                 case ExpressionValueType.Error:
                     string result = this.AsString;
                     // SpecialFormatError shows the message without the "Error: " prefix.
