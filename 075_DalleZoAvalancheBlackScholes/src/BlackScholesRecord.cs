@@ -176,7 +176,7 @@ namespace DalleZo.Avalanche.BlackScholes
 		public override void OnBaseStatusChanged(StatusSource s)
 		{
 			Record record = s as Record;
-			if (s.StatusCode == StatusCode.OK)
+			if (s.StatusCode == StatusCode.Ok)
 				CreateUnderlyingInstrument(record);
 
 			FireStatusChanged();
@@ -235,12 +235,12 @@ namespace DalleZo.Avalanche.BlackScholes
 					return ((StatusSource) myBaseRecord).StatusCode;
 
 				if (myUnderlying == null)
-					return StatusCode.Pending;
+					return StatusCode.Downloading;
 
-				if (((StatusSource) myBaseRecord).StatusCode != StatusCode.Pending)
+				if (((StatusSource) myBaseRecord).StatusCode != StatusCode.Downloading)
 					return ((StatusSource) myUnderlying).StatusCode;
 
-				return StatusCode.Pending;
+				return StatusCode.Downloading;
 			}
 		}
 
@@ -292,7 +292,7 @@ namespace DalleZo.Avalanche.BlackScholes
 
 			if (double.IsNaN(myCalculator.Output.ImpVol.SafeValue))
 			{
-				if (((StatusSource) myBaseRecord).StatusCode != StatusCode.OK)
+				if (((StatusSource) myBaseRecord).StatusCode != StatusCode.Ok)
 					return;
 
 				if (myUnderlying == null)

@@ -20,7 +20,7 @@ namespace DalleZo.MultiKitHandlers
         /// New instances start with status OK.
         /// </summary>
         protected DisposableStatusSource()
-            : base(DalleZo.Avalanche.StatusCode.OK, new SimpleStatusDescription("OK"))
+            : base(DalleZo.Avalanche.StatusCode.Ok, new SimpleStatusDescription("OK"))
         { }
 
         protected DisposableStatusSource(StatusCode status, StatusDescription statusDescription)

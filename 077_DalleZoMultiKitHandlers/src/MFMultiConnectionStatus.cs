@@ -79,49 +79,49 @@ namespace DalleZo.MultiKitHandlers
                 // second pass needs foundGood to choose between a partial and a full disconnect.
                 foreach (IConnectionStatus kit in myKits)
                 {
-                    if (kit.ConnectionStatus == EConnectionStatus.FeedConnected)
+                    if (kit.ConnectionStatus == EConnectionStatus.Connected)
                     {
                         foundGood = true;
                     }
-                    else if (kit.ConnectionStatus == EConnectionStatus.Downloading)
+                    else if (kit.ConnectionStatus == EConnectionStatus.Connecting)
                     {
                         foundBad = true;
                     }
                 }
 
-                // With no kits, neither loop runs and the result is FeedConnected.
-                EConnectionStatus   ret = EConnectionStatus.FeedConnected;
+                // With no kits, neither loop runs and the result is Connected.
+                EConnectionStatus   ret = EConnectionStatus.Connected;
                 foreach(IConnectionStatus kit in myKits)
                 {
-                    if (kit.ConnectionStatus == EConnectionStatus.FeedDisconnected)
+                    if (kit.ConnectionStatus == EConnectionStatus.NotConnected)
                     {
                         if (foundGood)
                         {
                             // This early return comes before the foundBad check, so a disconnected
                             // kit hides a downloading kit listed after it.
-                            return EConnectionStatus.PartlyDisconnected;
+                            return EConnectionStatus.PartiallyConnected;
                         }
                         else
                         {
-                            return EConnectionStatus.FeedDisconnected;
+                            return EConnectionStatus.NotConnected;
                         }
                     }
-                    else if (kit.ConnectionStatus == EConnectionStatus.Implied
-                             || kit.ConnectionStatus == EConnectionStatus.Downloading
-                             || kit.ConnectionStatus == EConnectionStatus.Bypassed)
+                    else if (kit.ConnectionStatus == EConnectionStatus.Initializing
+                             || kit.ConnectionStatus == EConnectionStatus.Connecting
+                             || kit.ConnectionStatus == EConnectionStatus.NotConnectedStandingBy)
                     {
-                        ret = EConnectionStatus.Implied;
+                        ret = EConnectionStatus.Initializing;
                     }
                 }
 
                 if (foundBad)
                 {
-                    return EConnectionStatus.Downloading;
+                    return EConnectionStatus.Connecting;
                 }
 
-                if (foundGood && (ret != EConnectionStatus.FeedConnected))
+                if (foundGood && (ret != EConnectionStatus.Connected))
                 {
-                    return EConnectionStatus.PartlyDisconnected;
+                    return EConnectionStatus.PartiallyConnected;
                 }
 
                 return ret;

@@ -45,7 +45,7 @@ namespace DalleZo.MultiKitHandlers
             private volatile CompositeStatus myStatus;
 
             public MultiEnablementsSearch(Kit[] kits, string category)
-                : base(StatusCode.Loading, new SimpleStatusDescription("Downloading"))
+                : base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
             {
                 ArrayList searches = new ArrayList();
                 myStatus = new CompositeStatus();
@@ -72,7 +72,7 @@ namespace DalleZo.MultiKitHandlers
                 {
                     // Until every inner search is ready, or after dispose, an empty array is
                     // returned, never null.
-                    if (myStatus.StatusCode != StatusCode.Ready
+                    if (myStatus.StatusCode != StatusCode.Ok
                         || mySearches == null)
                     {
                         return new EnablementInfo[0];
@@ -164,7 +164,7 @@ namespace DalleZo.MultiKitHandlers
                     return;
                 }
                 // Loading is not passed on, because the base status already starts as Loading.
-                if (myStatus.StatusCode == StatusCode.Loading)
+                if (myStatus.StatusCode == StatusCode.Downloading)
                 {
                     return;
                 }

@@ -88,7 +88,7 @@ namespace DalleZo.MultiKitHandlers
             }
             else
             {
-                SetStatus( StatusCode.Partial, new SimpleStatusDescription( "Downloading" ) );
+                SetStatus( StatusCode.Downloading, new SimpleStatusDescription( "Downloading" ) );
                 mySymbolResolver.SymbolResolvedEvent += OnSymbolResolved;
             }
         }

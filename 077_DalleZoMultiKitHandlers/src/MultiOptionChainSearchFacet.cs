@@ -133,7 +133,7 @@ namespace DalleZo.MultiKitHandlers
             }
             if (!mySymbolResolver.Resolved)
             {
-                setStatus(StatusCode.Loading, "Resolving Symbol");
+                setStatus(StatusCode.Downloading, "Resolving Symbol");
                 return;
             }
             if (myInnerSearch == null)
@@ -165,7 +165,7 @@ namespace DalleZo.MultiKitHandlers
         {
             get
             {
-                return StatusCode == StatusCode.Ready;
+                return StatusCode == StatusCode.Ok;
             }
         }
 

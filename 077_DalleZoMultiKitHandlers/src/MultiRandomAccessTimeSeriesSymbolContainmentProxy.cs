@@ -77,7 +77,7 @@ class MultiRandomAccessTimeSeriesSymbolContainmentProxy : DisposableStatusSource
 				/// If the symbol is not resolved yet there may be symbol resolvers (ie. IG12345,Base2@XYZ needing resolution) - we set up an event to fire when they are resolved.
 				/// remember that resolving a symbol with a IGBaseX kit could involve GUITHREAD events - ig these are used for the first time at any time, and resolving is done at a context switch.
 				/// getting the context switch right in the long initializing subroutine of a kit is not possible.
-				SetStatus(StatusCode.Warning, new SimpleStatusDescription("Resolving symbol"));
+				SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
 				// The handler unsubscribes itself on first call, so the series is built at most
 				// once.
 				this.mySymbolResolver.SymbolResolvedEvent += new SymbolResolved(OnSymbolResolved);
@@ -121,7 +121,7 @@ class MultiRandomAccessTimeSeriesSymbolContainmentProxy : DisposableStatusSource
 		{
 			// Resolution finished without a kit; the proxy stays empty and reports a configuration
 			// error.
-			SetStatus(StatusCode.ConfigError, new SimpleStatusDescription("Symbol does not belong to any kit"));
+			SetStatus(StatusCode.Error, new SimpleStatusDescription("Symbol does not belong to any kit"));
 		}
 	}
 

@@ -321,7 +321,7 @@ namespace DalleZo.MultiKitHandlers
             }
             else
             {
-                SetStatus(StatusCode.Warning, new SimpleStatusDescription("Resolving symbol"));
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
                 mySymbolResolver.SymbolResolvedEvent 
                     += new SymbolResolved(OnSymbolResolved);
             }
@@ -369,7 +369,7 @@ namespace DalleZo.MultiKitHandlers
             }
             else
             {
-                SetStatus(StatusCode.Warning, new SimpleStatusDescription("Resolving symbol"));
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
                 mySymbolResolver.SymbolResolvedEvent 
                     += new SymbolResolved(OnSymbolResolved);
             }
@@ -517,7 +517,7 @@ namespace DalleZo.MultiKitHandlers
             }
             else
             {
-                SetStatus(StatusCode.ConfigError, new SimpleStatusDescription("Symbol does not belong to any kit"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Symbol does not belong to any kit"));
             }
         }
 

@@ -279,7 +279,7 @@ namespace DalleZo.MultiKitHandlers
 					return;
 				}
 			}
-			else if (mySBT.StatusCode==StatusCode.Failure)
+			else if (mySBT.StatusCode==StatusCode.Error)
 			{
 				mySBT.StatusChangedEvent-=new StatusChanged(OnSBTStatusChanged);
 				mySBT.DecrementRefCount();

@@ -61,7 +61,7 @@ namespace DalleZo.MultiKitHandlers
             {
                 // The status stays PROCESSING until OnSymbolResolved runs; readers see empty data
                 // meanwhile.
-                SetStatus(StatusCode.PROCESSING, new SimpleStatusDescription("Resolving symbol"));
+                SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
                 mySymbolResolver.SymbolResolvedEvent += OnSymbolResolved;
             }
         }
@@ -170,7 +170,7 @@ namespace DalleZo.MultiKitHandlers
                 ConnectEvents();
             }
             else
-                SetStatus(StatusCode.BADPARAM, new SimpleStatusDescription("Symbol does not belong to any kit"));
+                SetStatus(StatusCode.Error, new SimpleStatusDescription("Symbol does not belong to any kit"));
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace DalleZo.MultiKitHandlers
 		SimpleStatusSource, TimeSeriesSnapshot 
 	{
 		public MultiTimeSeriesSnapshotSymbolContainmentProxy(Kit[] kits, SymbolName symbolName, Aggregation aggregation, int count, DateTime from, DateTime to)
-			: base(StatusCode.Initializing, new SimpleStatusDescription("Downloading"))
+			: base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
 		{
 			if (!MultiSymbolResolver.Instance.IsInitialized)
 				MultiSymbolResolver.Instance.Init(kits);
@@ -48,7 +48,7 @@ namespace DalleZo.MultiKitHandlers
 			}
 			else
 			{
-				this.SetStatus(StatusCode.Initializing, new SimpleStatusDescription("Resolving symbol"));
+				this.SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
 				mySymbolResolver.SymbolResolvedEvent += new SymbolResolved(OnSymbolResolved);
 			}
 		}

@@ -74,7 +74,7 @@ namespace DalleZo.MultiKitHandlers
 			{
 				// Until resolution, the members below answer from the resolver's default kit or
 				// from fixed defaults.
-				SetStatus(StatusCode.Initializing, new SimpleStatusDescription("Resolving symbol"));
+				SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
 				mySymbolResolver.SymbolResolvedEvent += new SymbolResolved(OnSymbolResolved);
 			}
 		}

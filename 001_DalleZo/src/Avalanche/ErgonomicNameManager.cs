@@ -28,7 +28,7 @@ namespace DalleZo.Avalanche
             if (!ergonomicNames.ContainsKey(symbolName))
                 return null;
             var ergonomicName = ergonomicNames[symbolName];
-            if (ergonomicName.StatusCode != StatusCode.OK)
+            if (ergonomicName.StatusCode != StatusCode.Ok)
                 return null;
 
             return new SymbolName(ergonomicName.LongName);

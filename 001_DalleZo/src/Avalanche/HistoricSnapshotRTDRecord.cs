@@ -29,7 +29,7 @@ namespace DalleZo.Avalanche
 	/// The lifetime of this record is limited: Once the snapshot is complete, the record
 	/// releases the underlying historic record.
 	/// </summary>
-	public class HistoricSnapshotRTDRecord : RefCountedStatusSource, Record
+	public class HistoricSnapshotRTDRecord : RefCountedStatusSource, Record, IdentifiedObject
 	{
 		[LoggableInvariant]
 		Aggregation myAggregation;

@@ -21,7 +21,7 @@ namespace DalleZo.Avalanche
     /// time zone is exchange local, aggregation is 24 hr daily, no intra day range (ie all day) .
     /// It may result in a limited amount of bars if the provided time series doesn't support separate aggregation selection.
     /// </summary>
-    public class RangedTimeSeriesAdapter : RefCountedStatusSource, RangedTimeSeries
+    public class RangedTimeSeriesAdapter : RefCountedStatusSource, RangedTimeSeries, IdentifiedObject
     {
         internal const double AdditionalChunkSize = 0.5;
 
@@ -207,7 +207,7 @@ namespace DalleZo.Avalanche
             // Bar-count and all-bars requests scroll from a fixed end when the start is undefined,
             // or forward from the start otherwise. A start/end pair is a plain period.
             if (IsBarCountValid() || IsRequestAllBars())
-                rangeType = Value.IsUndefined(startTime) ? TimeRangeType.ScrollBack : TimeRangeType.ScrollForward;
+                rangeType = Value.IsUndefined(startTime) ? TimeRangeType.EndBackward : TimeRangeType.StartForward;
             else
                 rangeType = TimeRangeType.Period;
                 
@@ -1306,7 +1306,7 @@ namespace DalleZo.Avalanche
 
         private void requestData()
         {
-            if (rangeType == TimeRangeType.ScrollForward)
+            if (rangeType == TimeRangeType.StartForward)
                 handler = new ForwardHandler();
             else if (IsRealTime())
                 handler = new RealTimeHandler();

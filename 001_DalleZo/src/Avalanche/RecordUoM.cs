@@ -115,7 +115,7 @@ namespace DalleZo.Avalanche
                     securityForexPlaceholder.StatusCode = StatusCode.Downloading;
                     Add(securityForexPlaceholder);
                 }
-                else if (mySecurityRecord.StatusCode == StatusCode.OK)
+                else if (mySecurityRecord.StatusCode == StatusCode.Ok)
                 {
                     securityReceived();
                 }
@@ -465,7 +465,7 @@ namespace DalleZo.Avalanche
         /// <see cref="DalleZo.Avalanche.RecordSuite.Record" /> interface method.
         /// For compliance with <see cref="DalleZo.Avalanche.RecordSuite.Record" /> interface, this method returns values directly,
         /// not wrapped in the <see cref="Value" />/<see cref="ErgonomicValue" /> wrappers.
-        /// Until the <see cref="Record">Record's</see> <see cref="StatusCode" /> == <see cref="DalleZo.Avalanche.StatusCode.OK">StatusCode.OK</see>, the result is unstable and original fieldset (erst returned on corresponding OnStatusChange event) should be considered.
+        /// Until the <see cref="Record">Record's</see> <see cref="StatusCode" /> == <see cref="DalleZo.Avalanche.StatusCode.Ok">StatusCode.Ok</see>, the result is unstable and original fieldset (erst returned on corresponding OnStatusChange event) should be considered.
         /// </summary>
         /// <returns>An array of supported <see cref="RecordField" />s.</returns>
         public RecordField[] GetFields()

@@ -32,7 +32,7 @@ namespace DalleZo.Avalanche {
         }
 
         private void createGarbageCollectorThread() {
-            Logger.Log.Debug("Creating garbage collector thread for class " + typeof(T));
+            CommonUtility.Logger.Log.Debug("Creating garbage collector thread for class " + typeof(T));
             shutdownGarbageCollector = false;
             garbageCollectorThreadFinished = false;
             garbageCollectorThread = new BackgroundWorker();
@@ -62,7 +62,7 @@ namespace DalleZo.Avalanche {
 
                 Thread.Sleep(100);
             }
-            Logger.Log.Debug("Exiting garbage collector thread for class " + typeof(T));
+            CommonUtility.Logger.Log.Debug("Exiting garbage collector thread for class " + typeof(T));
             // waitForGarbageCollectorThreadToFinish spins on this flag. It must be set only after
             // the loop has exited.
             garbageCollectorThreadFinished = true;
@@ -80,7 +80,7 @@ namespace DalleZo.Avalanche {
                     // to be deleted on the next pass.
                     foreach (string key in unusedElements.Keys) {
                         T element = unusedElements[key];
-                        Logger.Log.Debug("Deleting element for key " + key);
+                        CommonUtility.Logger.Log.Debug("Deleting element for key " + key);
                         // Releases the reference the cache took in Add. Anything reintroduced
                         // since the last pass has already been removed from this dictionary.
                         element.DecrementRefCount();
@@ -91,14 +91,14 @@ namespace DalleZo.Avalanche {
                         if (element.RefCount == 1) {
                             // We have a key that's only holding a reference to it,
                             // lets remove it now.
-                            Logger.Log.Debug("Moving to unused for key " + key);
+                            CommonUtility.Logger.Log.Debug("Moving to unused for key " + key);
                             unusedElements.Add(key, element);
                         }
                     }
                     // Removal happens in a separate loop because elements cannot be modified while
                     // it is being enumerated above.
                     foreach (string key in unusedElements.Keys) {
-                        Logger.Log.Debug("Removing from active elements for key " + key);
+                        CommonUtility.Logger.Log.Debug("Removing from active elements for key " + key);
                         elements.Remove(key);
                     }
                 } finally {
@@ -188,7 +188,7 @@ namespace DalleZo.Avalanche {
         /// again by RefCount.
         /// </summary>
         private T reintroduceElement(string key) {
-            Logger.Log.Debug("Reintroducing element for key " + key);
+            CommonUtility.Logger.Log.Debug("Reintroducing element for key " + key);
             T element = unusedElements[key];
             unusedElements.Remove(key);
             elements.Add(key, element);

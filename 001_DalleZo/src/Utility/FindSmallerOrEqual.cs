@@ -23,7 +23,7 @@ namespace DalleZo.Utility
 
 				ComparisonResult cmpResult = CompareElementAt(mid);
 
-				if (cmpResult == ComparisonResult.Equal)
+				if (cmpResult == ComparisonResult.EqualToTarget)
 					return mid;
 
 				// A greater value discards mid and everything above it, so the largest value not

@@ -21,7 +21,7 @@ namespace DalleZo.Avalanche.Expressions
 		/// front-contract symbol built here.
 		/// </summary>
 		public SeasonAverageSymbolsResolver(Kit kit, string root, int year, ESeason season)
-			: base(StatusCode.SC_PENDING, new SimpleStatusDescription("Resolving"))
+			: base(StatusCode.Downloading, new SimpleStatusDescription("Resolving"))
 		{
 			myKit = kit;
 			myRoot = new SymbolName(root.ToUpper(CultureInfo.InvariantCulture)).Decoded.Trim();
@@ -110,7 +110,7 @@ namespace DalleZo.Avalanche.Expressions
 
 			// Resolves at once only when the record and the chain are both ready; otherwise the
 			// status and chain handlers call InitializeResolver later.
-			if (myOneBangRecord.StatusCode == StatusCode.SC_OK && myFuturesChain.IsReady)
+			if (myOneBangRecord.StatusCode == StatusCode.Ok && myFuturesChain.IsReady)
 				InitializeResolver();
 		}
 
@@ -152,7 +152,7 @@ namespace DalleZo.Avalanche.Expressions
 		void InitializeResolver()
 		{
 			if (myFuturesChain == null || !myFuturesChain.IsReady ||
-				myOneBangRecord.StatusCode != StatusCode.SC_OK)
+				myOneBangRecord.StatusCode != StatusCode.Ok)
 				return;
 
 			// A DTE equal to the last seen value means nothing changed; a lower value is only
@@ -346,7 +346,7 @@ namespace DalleZo.Avalanche.Expressions
 				myExpiredSymbols[i] = '\'' + frontRootSecondPart + ' ' + (string) expiredSymbols[i] +
 					frontRootMya + frontRootMeq + '\'';
 
-			SetStatus(StatusCode.SC_OK, new SimpleStatusDescription("Ok"));
+			SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
 
 			if (SymbolsChanged != null)
 				SymbolsChanged();
@@ -406,7 +406,7 @@ namespace DalleZo.Avalanche.Expressions
 		void OnFuturesChainStatusChanged(object sender, EventArgs e)
 		{
 			if (myFuturesChain.IsError)
-				SetStatus(StatusCode.SC_ERROR, new SimpleStatusDescription("Unable to get futures chain for " + myRoot));
+				SetStatus(StatusCode.Error, new SimpleStatusDescription("Unable to get futures chain for " + myRoot));
 			else
 				InitializeResolver();
 		}
@@ -423,8 +423,8 @@ namespace DalleZo.Avalanche.Expressions
 
 		void OnOneBangRecordStatusChanged(StatusSource source)
 		{
-			if (myOneBangRecord.StatusCode == StatusCode.SC_ERROR)
-				SetStatus(StatusCode.SC_ERROR, new SimpleStatusDescription("Unable to resolve symbols"));
+			if (myOneBangRecord.StatusCode == StatusCode.Error)
+				SetStatus(StatusCode.Error, new SimpleStatusDescription("Unable to resolve symbols"));
 		}
 
 

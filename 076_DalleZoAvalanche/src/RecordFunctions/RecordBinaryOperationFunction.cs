@@ -49,7 +49,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 			// Recalculation is posted rather than run inline, so a handler attached after
 			// construction still receives the first value.
-			if (myStatus.StatusCode == StatusCode.OK)
+			if (myStatus.StatusCode == StatusCode.Ok)
 			{
 				MessageQueuePoster.Post(new VoidFunction(Recalculate));
 			}
@@ -194,7 +194,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 			// Recalculates only when the composite status becomes OK; other transitions just
 			// forward the status event.
-			if (source.StatusCode == StatusCode.OK)
+			if (source.StatusCode == StatusCode.Ok)
 			{
 				MessageQueuePoster.Post(new VoidFunction(Recalculate));
 			}
@@ -233,7 +233,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 			myStatus.StatusChangedEvent += OnStatusChanged;
 			myOperandRecord.FieldsChangedEvent += OnFieldsChanged;
 
-			if (myStatus.StatusCode == StatusCode.OK)
+			if (myStatus.StatusCode == StatusCode.Ok)
 			{
 				MessageQueuePoster.Post(new VoidFunction(Recalculate));
 			}			
@@ -365,7 +365,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 			if (StatusChangedEvent != null)
 				StatusChangedEvent(this);
 
-			if (source.StatusCode == StatusCode.OK)
+			if (source.StatusCode == StatusCode.Ok)
 			{
 				MessageQueuePoster.Post(new VoidFunction(Recalculate));
 			}

@@ -754,7 +754,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 			ErgonomicName operand = myOperand.GetErgonomicName();
 			var retVal = new CompoundErgonomicName();
 			// The position puts the constant on the matching side, for example "3 - A" or "A - 3".
-			if (myParameterPosition == ParameterPosition.First)
+			if (myParameterPosition == ParameterPosition.Left)
 			{
 				retVal.Append(myConstant.ToString(CultureInfo.InvariantCulture) + " " + myOperator + " ").Append(
 					operand);

@@ -46,7 +46,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 		/// resolver reports SC_SUCCESS, either right away below or later through the resolver
 		/// events.
 		/// </summary>
-		public SeasonAverageRecordDataSource(Kit kit, string root, int year, ESeason season, bool useExpired) : base(StatusCode.SC_PENDING, new SimpleStatusDescription("Resolving"))
+		public SeasonAverageRecordDataSource(Kit kit, string root, int year, ESeason season, bool useExpired) : base(StatusCode.Downloading, new SimpleStatusDescription("Resolving"))
         {
             myKit = kit;
 			// The root is upper-cased with the invariant culture and then decoded, so the same
@@ -62,7 +62,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 			// If the resolver already succeeded, its status event may not fire again, so the
 			// record has to be built here or the source would stay pending.
-			if(myResolver.StatusCode == StatusCode.SC_SUCCESS)
+			if(myResolver.StatusCode == StatusCode.Ok)
 				InitializeDataSource();
         }
 
@@ -92,7 +92,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 			// The name is built once, and InitializeDataSource later replaces both of its texts
 			// with SetNames. Each call hands out a reference that the caller must release.
 			if(myErgonomicName == null)
-				myErgonomicName = new SimpleErgonomicName(SeasonAverageSymbolsResolver.SeasonToFunctionName(mySeason, myUseExpired) + "(" + myRoot + ", " + myYear.ToString() + ")", SeasonAverageSymbolsResolver.SeasonToFunctionName(mySeason, myUseExpired) + "(" + myRoot + ", " + myYear.ToString() + ")", StatusCode.SC_SUCCESS);
+				myErgonomicName = new SimpleErgonomicName(SeasonAverageSymbolsResolver.SeasonToFunctionName(mySeason, myUseExpired) + "(" + myRoot + ", " + myYear.ToString() + ")", SeasonAverageSymbolsResolver.SeasonToFunctionName(mySeason, myUseExpired) + "(" + myRoot + ", " + myYear.ToString() + ")", StatusCode.Ok);
 
 			
 			myErgonomicName.IncrementRefCount();
@@ -150,7 +150,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 		{
 			// this function creates the record, and sets it in the proxy.
 			// So, it should never be called unless the myResolver.StatusCode is SC_SUCCESS
-			if(myResolver.StatusCode != StatusCode.SC_SUCCESS)
+			if(myResolver.StatusCode != StatusCode.Ok)
 				return;
 
 			DalleZo.Avalanche.RecordSuite.Record seasonAverageRecord;
@@ -162,7 +162,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 				// first check if any of our symbols available
 				if(myResolver.ActiveSymbols.Length == 0 && myResolver.ExpiredSymbols.Length == 0)
 				{
-					SetStatus(StatusCode.SC_ERROR, new SimpleStatusDescription("No mathcing symbols"));
+					SetStatus(StatusCode.Error, new SimpleStatusDescription("No mathcing symbols"));
 					return;
 				}
 
@@ -215,7 +215,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 					// Without expired symbols nothing can be averaged once every active contract
 					// has gone, so the source reports an error and leaves any previous record in
 					// place.
-					SetStatus(StatusCode.SC_ERROR, new SimpleStatusDescription("All symbols have expired"));
+					SetStatus(StatusCode.Error, new SimpleStatusDescription("All symbols have expired"));
 					return;
 				}
 				
@@ -254,8 +254,8 @@ namespace DalleZo.Avalanche.RecordFunctions
         /// </summary>
         private void OnResolverStatusChanged(StatusSource source)
         {
-			if(myResolver.StatusCode == StatusCode.SC_ERROR)
-				SetStatus(StatusCode.SC_ERROR, myResolver.StatusDescription);
+			if(myResolver.StatusCode == StatusCode.Error)
+				SetStatus(StatusCode.Error, myResolver.StatusDescription);
 			else
 				InitializeDataSource();
         }
@@ -317,7 +317,7 @@ namespace DalleZo.Avalanche.RecordFunctions
         private double myRecent;
         private DateTime myLastTime;
 
-        public SeasonAverageRecord(Kit kit, string[] expiredSymbols, string[] activeSymbols) : base(StatusCode.SC_PENDING, new SimpleStatusDescription(StatusCode.SC_PENDING))
+        public SeasonAverageRecord(Kit kit, string[] expiredSymbols, string[] activeSymbols) : base(StatusCode.Downloading, new SimpleStatusDescription(StatusCode.Downloading))
         {
             myKit = kit;
             myExpiredSymbols = expiredSymbols;
@@ -350,7 +350,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 			// If every member is already available, compute now, because no later status change
 			// may arrive to trigger it.
-			if(myStatus.StatusCode == StatusCode.SC_SUCCESS)
+			if(myStatus.StatusCode == StatusCode.Ok)
 			{
 				OnRecordFieldsChangedEvent(null, null);
 				OnCompositeStatusChanged(myStatus);
@@ -399,7 +399,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 		{
 			// Until every member record succeeds, each field reads as undefined rather than as an
 			// average of partial data.
-			if(myStatus.StatusCode != StatusCode.SC_SUCCESS)
+			if(myStatus.StatusCode != StatusCode.Ok)
 				return Value.GetUndefinedFor(field.FieldType);
 
 			if(field == StandardRecordFields.OPEN)
@@ -432,7 +432,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 		private void OnRecordFieldsChangedEvent(DalleZo.Avalanche.RecordSuite.Record record, RecordField[] changedFields)
 		{
-			if(myStatus.StatusCode != StatusCode.SC_SUCCESS)
+			if(myStatus.StatusCode != StatusCode.Ok)
 				return;
 
             // RECENT is summed into last, so LAST and RECENT both carry the average of RECENT.
@@ -532,7 +532,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 			// A missing inner record counts as SC_ERROR, so the first record fires a status event
 			// unless it too is in error.
-			StatusCode prevStatusCode = (myInnerObject == null) ? StatusCode.SC_ERROR : myInnerObject.StatusCode;
+			StatusCode prevStatusCode = (myInnerObject == null) ? StatusCode.Error : myInnerObject.StatusCode;
 
 			// remvove old inner object
 			if(myInnerObject != null)

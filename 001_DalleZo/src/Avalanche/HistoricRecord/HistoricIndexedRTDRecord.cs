@@ -547,7 +547,7 @@ namespace DalleZo.Avalanche.HistoricRecord
         {
             int jump = myIndex;
             TimeSeriesIterator it;
-            if (myFillOption == EFillOption.FillWithEmpties)
+            if (myFillOption == EFillOption.None)
             {
                 // With FillWithEmpties, gaps are not counted, so the index steps over stored bars
                 // only. If the history is shorter than the index, nothing is published.
@@ -630,7 +630,7 @@ namespace DalleZo.Avalanche.HistoricRecord
             }
             if (it.Time == newDate)
                 CheckAndFireFieldsChangedIfNeeded(it);
-            else if (myFillOption == EFillOption.FillWithEmpties)
+            else if (myFillOption == EFillOption.None)
                 FireEventForEmptyBar(newDate);
             else if (myFillOption == EFillOption.Backwards)
             {

@@ -15,7 +15,7 @@ using CommonUtility.Logger;
 
 namespace DalleZo.Avalanche.HistoricRecord
 {
-  public class HistoricTimeRTDRecord : RefCountedStatusSource, Record
+  public class HistoricTimeRTDRecord : RefCountedStatusSource, Record, IdentifiedObject
   {
     public HistoricTimeRTDRecord(Kit kit, string symbol,
         EFillOption? fillOpt,
@@ -857,7 +857,7 @@ namespace DalleZo.Avalanche.HistoricRecord
       {
         // A fixed-count range that produced fewer rows than requested triggers a reload with more
         // bars, as long as any series can still go further back.
-        if (myTimeRange.RangeType == TimeRangeType.Number && myCalculatedTimes != null && myCalculatedTimes.Count < myTimeRange.BarCount)
+        if (myTimeRange.RangeType == TimeRangeType.EndBackward && myCalculatedTimes != null && myCalculatedTimes.Count < myTimeRange.BarCount)
         {
           // today bar
           var todayBar = myAggregation.TruncateDateTime(DateTime.UtcNow, DayOfWeek.Friday);
@@ -1122,7 +1122,7 @@ namespace DalleZo.Avalanche.HistoricRecord
     public string CacheKey;
     private Kit myKit;
 
-    private List<FilledTimeSeriesAdapter> myFilteredTimeSeriesList = new List<FilledTimeSeriesAdapter>();
+    private SynchronizedCollection<FilledTimeSeriesAdapter> myFilteredTimeSeriesList = new SynchronizedCollection<FilledTimeSeriesAdapter>();
     private bool myForceLoadSeriesForCalendar = false;
     private List<DateTime> currentTimes = new List<DateTime>();
     /// <summary>

@@ -62,7 +62,7 @@ namespace DalleZo.Avalanche.HistoricRecord
                 if (actualDataOnly)    return filled.CalculateBarsArrivedTimeline();
                 // Without a timeline, or when the status is not Success, the current timeline is
                 // worked out again.
-                if (filled.Timeline == null || filled.StatusCode != StatusCode.Success) return filled.CalculateCurrentTimeline();
+                if (filled.Timeline == null || filled.StatusCode != StatusCode.Ok) return filled.CalculateCurrentTimeline();
                 return filled.Timeline;
             }
             else

@@ -436,7 +436,7 @@ namespace DalleZo.Avalanche.HistoricRecord
             }
             else
             {
-                if (source.StatusCode == StatusCode.Complete)
+                if (source.StatusCode == StatusCode.Ok)
                 {
                     // Paging stops once the row limit is reached, or once the loaded data spans
                     // more than 62 days, and the current result is delivered.

@@ -76,6 +76,7 @@ namespace DalleZo.Avalanche.InstrumentSuite
   using DalleZo.Avalanche.Utility;
   using DalleZo.Avalanche.ProxyKitSupport;
   using DalleZo.Avalanche.PlugIn;
+  using DalleZo.Utility;
   using System;
   using System.Runtime.Serialization;
   using System.IO;

@@ -31,7 +31,7 @@ namespace DalleZo.Avalanche.SingleDayHistoricRecord
 	/// </summary>
 	public class SingleDayHistoricRecord :
 		RefCountedStatusSource ,
-		Record
+		Record, CommonUtility.IdentifiedObject
 	{
 		// Unique record identifier used for diagnostic purposes.
 		public int ID { get; private set; }

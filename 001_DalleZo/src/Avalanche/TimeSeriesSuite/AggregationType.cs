@@ -17,7 +17,15 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
     Semiannually,
     Annually,
     WeeklyAverage,
-    MonthlyAverage
+    MonthlyAverage,
+    /// <summary>
+    /// No aggregation asked for; served like Tick.
+    /// </summary>
+    None,
+    /// <summary>
+    /// Whatever aggregation the source can give; never reused from a cached collection.
+    /// </summary>
+    BestEffort
   }
 
 }

@@ -12,5 +12,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
     /// This FLAG instructs the TimeSeriesIterator that if neither OHLC have data, then we shoud returnn the settle.
     /// </summary>
     ETSCKUseSettleWhereNoOHLC, // Input value should be a bool. true -- use no data for o,h,l,c if all have no data; false the default same as if this context key is not set in the context.
+    /// <summary>
+    /// Set (bool true) by a function iterator that reads its input through a custom iterator.
+    /// </summary>
+    ETSCustomIteratorHack,
   }
 }

@@ -35,7 +35,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
 			this.MonthMask = monthMask;
 			this.TimeRefType = timeRefType;
 
-			Logger.Log.Invariants(this, "Created");
+			CommonUtility.Logger.Log.Invariants(this, "Created");
 
 			SetStatus(myRangedTimeSeries.StatusCode, myRangedTimeSeries.StatusDescription);
 
@@ -233,7 +233,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
 
 		void myRangedTimeSeries_DataReady(object sender, EventArgs e) {
 
-			Logger.Log.Event(this, "RTS DataReady");
+			CommonUtility.Logger.Log.Event(this, "RTS DataReady");
 
 			updateTimeline();
 
@@ -276,7 +276,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
 
 				createValues();
 
-				Logger.Log.State(this, "Updated timeline and values");
+				CommonUtility.Logger.Log.State(this, "Updated timeline and values");
 			}
 
 			// Tick bars are not refreshed here; every other aggregation refreshes the bar that is
@@ -373,7 +373,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
 			if( Aggregation.TruncateDateTime(smallerOrEqual.Time, myRangedTimeSeries.WeeklyBarDay) != myRangedTimeSeries.LastBarArrived 
 				&& ContainsDateTimeInRange(myRangedTimeSeries.LastBarArrived) && !ContainsDateTimeInBars(myRangedTimeSeries.LastBarArrived) ) {
 				
-				Logger.Log.Debug(this,"Iter not in the bars");
+				CommonUtility.Logger.Log.Debug(this,"Iter not in the bars");
 			}
 
 			// Only bars on the timeline get values; filled-out gaps have none from the raw
@@ -513,7 +513,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
 		public event EventHandler BarsArrived;
 
 		protected override void dispose() {
-			Logger.Log.Debug(this, "Dispose");
+			CommonUtility.Logger.Log.Debug(this, "Dispose");
 
 			if (this.myRangedTimeSeries != null) {
 				this.myRangedTimeSeries.StatusChangedEvent -= myRangedTimeSeries_StatusChangedEvent;
@@ -730,7 +730,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
 		void createTimeline() {
 			this.Timeline = null;
 			this.Timeline = calculateTimeline();
-			Logger.Log.Debug("Created FTS timeline with {0} values", this.Timeline.Count);
+			CommonUtility.Logger.Log.Debug("Created FTS timeline with {0} values", this.Timeline.Count);
 		}
 
 		List<DateTime> filterTimeline(List<DateTime> timeline) {

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using DalleZo.Utility;
 
 namespace DalleZo.Avalanche.TimeSeriesSuite
 {

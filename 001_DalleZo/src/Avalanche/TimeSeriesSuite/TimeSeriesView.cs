@@ -219,7 +219,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                         // Once the series reaches FirstTime, the whole requested range is present.
                         if (timeSeriesIterator.Time <= this.FirstTime)
                         {
-                            Logger.Log.Info("Reached first specified time (at {0}) after {1} iterations", new object[] { this.FirstReadyTime, dataCount });
+                            CommonUtility.Logger.Log.Info("Reached first specified time (at {0}) after {1} iterations", new object[] { this.FirstReadyTime, dataCount });
                             this.DataReady = true;
                             RaiseBarsInRangeChanged(source, from, to, changedField);
                             return;
@@ -233,7 +233,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 {
                     if (!this.DataReady)
                     {
-                        Logger.Log.Info("Source exhausted at {0} with {1} data items", new object[] { this.FirstReadyTime, dataCount });
+                        CommonUtility.Logger.Log.Info("Source exhausted at {0} with {1} data items", new object[] { this.FirstReadyTime, dataCount });
                     }
                     this.DataReady = true;
                 }

@@ -43,20 +43,20 @@ namespace DalleZo.Avalanche.Charts.Expressions
             // the text as entered, the common name and the individual name.
             switch (kind)
             {
-                case KindOfName.Friendly:
-                case KindOfName.Formula:
-                case KindOfName.JoinName:
+                case KindOfName.ShortAsEntered:
+                case KindOfName.ShortAsDisplayed:
+                case KindOfName.LongAsDisplayed:
                     return GetNameAsEntered();
 
                 // The exact formula is the entered text with a leading "=", e.g. "GC,2" becomes
                 // "=GC,2".
-                case KindOfName.ExactFormula:
+                case KindOfName.LongAsEntered:
                     return "=" + GetNameAsEntered();
 
-                case KindOfName.FriendlyCommon:
+                case KindOfName.Common:
                     return GetCommonName();
 
-                case KindOfName.FriendlyIndividual:
+                case KindOfName.Individual:
                     return GetIndividualName();
             }
 

@@ -49,7 +49,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
 
 			// Format used when the result is not linear; a linear result takes the format of
 			// operand 1 instead.
-			myLiveFormatDef = new SimpleLiveFormatDef(FormatDefinition.Create((byte)2, 1, (byte)1), StatusCode.OK);
+			myLiveFormatDef = new SimpleLiveFormatDef(FormatDefinition.Create((byte)2, 1, (byte)1), StatusCode.Ok);
 		
 			DetermineOperandFields();
 		}
@@ -61,7 +61,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
 			myOperand2 = (ChartDataSourceAndField)info.GetValue("myOperand2", typeof(object));
 			myOperator = (char)info.GetValue("myOperator", typeof(char));
 			myComputeFunction = (TimeSeriesComputeFunction)info.GetValue("myComputeFunction", typeof(object));
-			myLiveFormatDef = new SimpleLiveFormatDef(FormatDefinition.Create((byte)2, 1, (byte)1), StatusCode.OK);
+			myLiveFormatDef = new SimpleLiveFormatDef(FormatDefinition.Create((byte)2, 1, (byte)1), StatusCode.Ok);
 			DetermineOperandFields();
 		}
 		

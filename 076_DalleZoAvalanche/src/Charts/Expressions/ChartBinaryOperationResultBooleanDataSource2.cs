@@ -73,7 +73,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
                     throw new ExpressionException("Field "+fieldName+" not found", new InputPosition(0,0));
                     }
                 }
-            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Okay)
+            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Ok)
                 {
                 // The first computation is queued rather than run inline, so no
                 // BooleanValueUpdated fires before the caller can subscribe.
@@ -112,7 +112,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             // for example, "5 > name" or "name > 5", with the constant in invariant culture.
             if(myErgonomicNameAsFunction)
                 {
-                if(myParameterPosition == ParameterPosition.First)
+                if(myParameterPosition == ParameterPosition.Left)
                     {
                     result.Append(myOperator + "(" + myConstant.ToString(CultureInfo.InvariantCulture) + ", ").Append(otherName).Append(")");
                     }
@@ -121,7 +121,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
                     result.Append(myOperator + "(").Append(otherName).Append(", " + myConstant.ToString(CultureInfo.InvariantCulture) + ")");
                     }
                 }
-            else if(myParameterPosition == ParameterPosition.First)
+            else if(myParameterPosition == ParameterPosition.Left)
                 {
                 result.Append(myConstant.ToString(CultureInfo.InvariantCulture)+" " + myOperator + " ").Append(otherName);
                 }
@@ -162,7 +162,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
                 {
                 StatusChangedEvent(this);
                 }
-            if(source.StatusCode == DalleZo.Avalanche.StatusCode.Okay)
+            if(source.StatusCode == DalleZo.Avalanche.StatusCode.Ok)
                 {
                 // Returning to Okay can follow missed data, so the cached bar values are dropped
                 // and reread.
@@ -208,7 +208,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
                 }
             // While the status is not Okay no recalculation is queued; OnStatusChanged queues one
             // when the status returns to Okay.
-            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Okay && !myDisposed)
+            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Ok && !myDisposed)
                 {
                 DalleZo.Utility.MessageQueuePoster.Post(new DalleZo.Utility.VoidFunction(Recalculate));
                 }
@@ -267,7 +267,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             if(mySeriesValid)
                 {
                 double[] parms;
-                if(myParameterPosition == ParameterPosition.First)
+                if(myParameterPosition == ParameterPosition.Left)
                     {
                     // Order is (current A, current B, previous A, previous B). For example,
                     // constant 5 in first position gives {5, v0, 5, v1}.

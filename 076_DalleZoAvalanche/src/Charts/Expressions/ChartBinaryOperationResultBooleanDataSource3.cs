@@ -71,7 +71,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
                     throw new ExpressionException("Field "+fieldName+" not found", new InputPosition(0,0));
                     }
                 }
-            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Okay)
+            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Ok)
                 {
                 // Queued, not inline, so subscribers can attach before the first
                 // BooleanValueUpdated.
@@ -110,7 +110,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             DalleZo.Avalanche.Utility.CompoundErgonomicName result = new DalleZo.Avalanche.Utility.CompoundErgonomicName();
             if(myErgonomicNameAsFunction)
                 {
-                if(myParameterPosition == ParameterPosition.First)
+                if(myParameterPosition == ParameterPosition.Left)
                     {
                     // Function form puts the record's name first when constantPos is First. For
                     // example, "op(record, chart)".
@@ -121,7 +121,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
                     result.Append(myOperator + "(").Append(ChartName).Append(", ").Append(RecordName).Append(")");
                     }
                 }
-            else if(myParameterPosition == ParameterPosition.First)
+            else if(myParameterPosition == ParameterPosition.Left)
                 {
                 result.Append(RecordName).Append(" " + myOperator + " ").Append(ChartName);
                 }
@@ -167,7 +167,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
                 }
             // A return to Okay invalidates only the series cache. myRecordValid stays as it is
             // unless a field-change event arrives.
-            if(source.StatusCode == DalleZo.Avalanche.StatusCode.Okay)
+            if(source.StatusCode == DalleZo.Avalanche.StatusCode.Ok)
                 {
                 mySeriesValid = false;
                 DalleZo.Utility.MessageQueuePoster.Post(new DalleZo.Utility.VoidFunction(Recalculate));
@@ -209,7 +209,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
                 {
                 CommonUtility.Param.Check(false, "Invalid TimeSeries in InvalidateSource");
                 }
-            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Okay && !myDisposed)
+            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Ok && !myDisposed)
                 {
                 DalleZo.Utility.MessageQueuePoster.Post(new DalleZo.Utility.VoidFunction(Recalculate));
                 }
@@ -219,7 +219,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             // Any field change invalidates the cached price, even a change to a field other than
             // LAST.
             myRecordValid = false;
-            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Okay && !myDisposed)
+            if(myStatus.StatusCode == DalleZo.Avalanche.StatusCode.Ok && !myDisposed)
                 {
                 DalleZo.Utility.MessageQueuePoster.Post(new DalleZo.Utility.VoidFunction(Recalculate));
                 }
@@ -288,7 +288,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             if(mySeriesValid && myRecordValid)
                 {
                 double[] parms;
-                if(myParameterPosition == ParameterPosition.First)
+                if(myParameterPosition == ParameterPosition.Left)
                     {
                     // Order is (current A, current B, previous A, previous B). The record price
                     // stands in for both the current and the previous slot.

@@ -102,7 +102,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
         /// <returns></returns>
         public override string ToString()
         {
-            String s = myDataSource.GetName(KindOfName.Friendly);
+            String s = myDataSource.GetName(KindOfName.ShortAsDisplayed);
             // An offset of -1 means none; any other value is shown in brackets, e.g. "GC(3)".
             if (myTimeSeriesOffset != -1)
             {

@@ -124,11 +124,11 @@ namespace DalleZo.Avalanche.Charts.Expressions
         {
             switch (kind)
             {
-                case KindOfName.RawPublic:
-                case KindOfName.ColumnDisplaceablePublic:
-                case KindOfName.TimeSeriesStorageKey:
+                case KindOfName.ShortAsEntered:
+                case KindOfName.ShortAsDisplayed:
+                case KindOfName.LongAsDisplayed:
                     return GetNameAsEntered();
-                case KindOfName.ChartPublic:
+                case KindOfName.LongAsEntered:
                     // The chart-facing name is the entered name prefixed with "=".
                     return "=" + GetNameAsEntered();
                 default:
@@ -144,11 +144,11 @@ namespace DalleZo.Avalanche.Charts.Expressions
         {
             if (myField == StandardFields.DefaultDoubleField)
             {
-                return myDataSource.GetName(KindOfName.RawPublic);
+                return myDataSource.GetName(KindOfName.ShortAsEntered);
             }
             else
             {
-                return myDataSource.GetName(KindOfName.RawPublic) + "." + myField.Name;
+                return myDataSource.GetName(KindOfName.ShortAsEntered) + "." + myField.Name;
             }
         }
 

@@ -35,7 +35,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             TimeSeries ts = new ConstDoubleTimeSeries(kit, myValue, tsp);
             ErgonomicName name = new SimpleErgonomicName(myValue.ToString(), myValue.ToString());
             LiveFormatDef def = new SimpleLiveFormatDef(
-                new FormatDefinition(PriceFormatType.DOUBLE, 2, 1, 1, 1), StatusCode.OK);
+                new FormatDefinition(PriceFormatType.DOUBLE, 2, 1, 1, 1), StatusCode.Ok);
             TimeZoneOffset gmtOffset = new SimpleTimeZoneOffset(0);
 
             // SetAll is handed each object before the local references are released below; each
@@ -60,13 +60,13 @@ namespace DalleZo.Avalanche.Charts.Expressions
         {
             switch (kind)
             {
-                case KindOfName.AS_ENTERED:
-                case KindOfName.SEMI_PRETTY:
-                case KindOfName.SHORT_NAME:
-                case KindOfName.INDIVIDUAL_NAME:
-                case KindOfName.ALIAS:
+                case KindOfName.ShortAsEntered:
+                case KindOfName.ShortAsDisplayed:
+                case KindOfName.LongAsEntered:
+                case KindOfName.Individual:
+                case KindOfName.LongAsDisplayed:
                     return myValue.ToString();
-                case KindOfName.COMMON_NAME:
+                case KindOfName.Common:
                     return "";
             }
             return "";
@@ -127,7 +127,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
         TimeSeriesProperties myTimeSeriesProperties;
         Kit myKit;
 
-        public ConstDoubleTimeSeries(Kit kit, double value, TimeSeriesProperties tsp): base(StatusCode.OK, new SimpleStatusDescription("Ok"))
+        public ConstDoubleTimeSeries(Kit kit, double value, TimeSeriesProperties tsp): base(StatusCode.Ok, new SimpleStatusDescription("Ok"))
         {
             myTimeSeriesProperties = tsp;
             myKit = kit;

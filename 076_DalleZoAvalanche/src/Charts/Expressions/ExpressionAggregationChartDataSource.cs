@@ -62,17 +62,17 @@ namespace DalleZo.Avalanche.Charts.Expressions
 
         public override String GetNameAsEntered()
         {
-            return myDataSource.GetName(KindOfName.AS_ENTERED);
+            return myDataSource.GetName(KindOfName.ShortAsEntered);
         }
 
         public override String GetCommonName()
         {
-            return myDataSource.GetName(KindOfName.COMMON_NAME);
+            return myDataSource.GetName(KindOfName.Common);
         }
 
         public override String GetIndividualName()
         {
-            return myDataSource.GetName(KindOfName.INDIVIDUAL_NAME);
+            return myDataSource.GetName(KindOfName.Individual);
         }
 
         public override ErgonomicName GetErgonomicName()

@@ -220,7 +220,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             }
             if (myActive)
             {
-                SetStatus(StatusCode.OK, new SimpleStatusDescription("Ok"));
+                SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
             }
             // Listeners are told everything changed when the mode turns on, off, or stays on.
             if (myActive || wasActive)
@@ -245,7 +245,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
         {
             // Ticks arrive every 60 seconds; the first three are skipped, the fourth (about four
             // minutes in) only fires a full refresh, and the fifth trims and resets the count.
-            if (StatusCode == StatusCode.ERROR)
+            if (StatusCode == StatusCode.Error)
             {
                 return;
             }

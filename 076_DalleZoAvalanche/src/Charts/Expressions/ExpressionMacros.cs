@@ -127,13 +127,13 @@ namespace DalleZo.Avalanche.Charts.Expressions
         {
             if (myField == DalleZo.Avalanche.TimeSeriesSuite.StandardFields.DefaultDoubleField)
             {
-                return myDataSource.GetName(KindOfName.RawPublic);
+                return myDataSource.GetName(KindOfName.ShortAsEntered);
             }
             else
             {
                 // A non-default field is appended after a dot. For example, a source named "X" and
                 // a field named "Bid" give "X.Bid".
-                return myDataSource.GetName(KindOfName.RawPublic) + "." + myField.Name;
+                return myDataSource.GetName(KindOfName.ShortAsEntered) + "." + myField.Name;
             }
         }
 
@@ -142,7 +142,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
         /// </summary>
         public String GetCommonName()
         {
-            return myDataSource.GetName(KindOfName.CommonReference);
+            return myDataSource.GetName(KindOfName.Common);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
         /// </summary>
         public String GetIndividualName()
         {
-            return myDataSource.GetName(KindOfName.IndividualReference);
+            return myDataSource.GetName(KindOfName.Individual);
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             myDecimalPlaces = decimalPlaces;
 
             // The format comes only from the decimal places; the input's own format is not used.
-            myLiveFormatDef = new SimpleLiveFormatDef(FormatDefinition.Create(myDecimalPlaces, 1, 1), StatusCode.None);
+            myLiveFormatDef = new SimpleLiveFormatDef(FormatDefinition.Create(myDecimalPlaces, 1, 1), StatusCode.Ok);
             // By default the operand is just the chosen field of the input.
             myOperandFields = new TimeSeriesField[] { myInput.GetField() };
 
@@ -138,7 +138,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             // the input's reference is taken back in OnDeserialization.
             myInput = (ChartDataSourceAndField)info.GetValue("myInput", typeof(ChartDataSourceAndField));
             myDecimalPlaces = info.GetInt32("myDecimalPlaces");
-            myLiveFormatDef = new SimpleLiveFormatDef(FormatDefinition.Create(myDecimalPlaces, 1, 1), StatusCode.None);
+            myLiveFormatDef = new SimpleLiveFormatDef(FormatDefinition.Create(myDecimalPlaces, 1, 1), StatusCode.Ok);
         }
         /// <summary>
         /// implement ISerializable

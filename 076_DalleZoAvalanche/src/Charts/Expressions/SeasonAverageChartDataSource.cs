@@ -16,7 +16,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
   public class SeasonAverageChartDataSource : RefCountedStatusSource, ChartDataSource, FieldCollection
   {
     public SeasonAverageChartDataSource(Kit kit, TimeSeriesProperties timeSeriesProperties, string root, int year, ESeason season, bool useExpired)
-      : base(StatusCode.Loading, new SimpleStatusDescription("Resolving"))
+      : base(StatusCode.Downloading, new SimpleStatusDescription("Resolving"))
     {
       myKit = kit;
       myTimeSeriesProperties = timeSeriesProperties;

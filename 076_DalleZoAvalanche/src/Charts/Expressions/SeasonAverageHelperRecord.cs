@@ -11,7 +11,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
   /// </summary>
   internal class SeasonAverageHelperRecord : RefCountedStatusSource, Record
   {
-    public SeasonAverageHelperRecord(Kit kit, string[] symbols) : base(StatusCode.Loading, new SimpleStatusDescription(StatusCode.Loading))
+    public SeasonAverageHelperRecord(Kit kit, string[] symbols) : base(StatusCode.Downloading, new SimpleStatusDescription(StatusCode.Downloading))
     {
       myKit = kit;
       mySymbols = symbols;
