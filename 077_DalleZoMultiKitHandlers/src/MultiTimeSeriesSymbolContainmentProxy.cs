@@ -134,7 +134,7 @@ namespace DalleZo.MultiKitHandlers
 		public TimeSeriesIterator GetSmallerOrEqualIterator(DateTime d)
 		{
 			if (myInnerObject == null)
-				return Utilities.EmptyTimeSeriesIterator.Instance;
+				return DalleZo.Avalanche.TimeSeriesSuite.Utilities.EmptyTimeSeriesIterator.Instance;
 			return myInnerObject.GetSmallerOrEqualIterator(d);
 		}
 

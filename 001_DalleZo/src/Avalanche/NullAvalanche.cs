@@ -181,7 +181,7 @@ namespace DalleZo.Avalanche
 
         public TimeSeriesIterator GetSmallerOrEqualIterator(DateTime d)
         {
-            return Utilities.EmptyTimeSeriesIterator.Instance;
+            return DalleZo.Avalanche.TimeSeriesSuite.Utilities.EmptyTimeSeriesIterator.Instance;
         }
 
         public TimeSeriesDataInfo GetDataInfo()

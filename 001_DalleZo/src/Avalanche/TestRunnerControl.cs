@@ -75,12 +75,12 @@ namespace DalleZo.Avalanche
 
 
             int assemblySelection = 0;
-            DalleZo.Utility.Serialization.NamedValues Tests = new Utility.Serialization.NamedValues("");
+            DalleZo.Utility.Serialization.NamedValues Tests = new DalleZo.Utility.Serialization.NamedValues("");
             // Every exception is swallowed here. A short or mismatched stream keeps the fields
             // already read, and the rest stay at index 0, an empty filter and an empty test list.
             try
             {
-                DalleZo.Utility.Serialization.HierarchicalAdapter adapter = new Utility.Serialization.HierarchicalAdapter(formatter, stream);
+                DalleZo.Utility.Serialization.HierarchicalAdapter adapter = new DalleZo.Utility.Serialization.HierarchicalAdapter(formatter, stream);
                 adapter.BeginRead();
                 // Fields are read back in exactly the order Serialize writes them, so reorder or
                 // add fields in both places together.
@@ -128,16 +128,16 @@ namespace DalleZo.Avalanche
         readonly char nameSeparator = '|';
         public void Serialize(IFormatter formatter, Stream stream)
         {
-            DalleZo.Utility.Serialization.HierarchicalAdapter adapter = new Utility.Serialization.HierarchicalAdapter(formatter, stream);
+            DalleZo.Utility.Serialization.HierarchicalAdapter adapter = new DalleZo.Utility.Serialization.HierarchicalAdapter(formatter, stream);
             adapter.BeginWrite();
             adapter.Formatter.Serialize(cbSelection.SelectedIndex, "cbSelection.SelectedIndex");
             adapter.Formatter.Serialize(cbFilter.Checked, "cbFilter.Checked");
             adapter.Formatter.Serialize(tbFilter.Text, "tbFilter.Text");
             adapter.Formatter.Serialize(cbAssemblies.SelectedIndex, "cbAssemblies.SelectedIndex");
-            DalleZo.Utility.Serialization.NamedValues selectedTests = new Utility.Serialization.NamedValues("selectedTests");
+            DalleZo.Utility.Serialization.NamedValues selectedTests = new DalleZo.Utility.Serialization.NamedValues("selectedTests");
             // Every grid row's Tag must be a TestMethodRun whose ClassRun and AssemblyRun are set,
             // or this line throws.
-            gridTests.Items.OfType<ListViewItem>().Select(item => new Utility.Serialization.NamedValue("Item" + item.Index, ((TestMethodRun)item.Tag).ClassRun.AssemblyRun.TestAssembly.GetName().Name + nameSeparator + ((TestMethodRun)item.Tag).ClassRun.TestClass.Name  + nameSeparator + ((TestMethodRun)item.Tag).TestName + nameSeparator + item.Checked)).ToList().ForEach(item => selectedTests.Add(item));
+            gridTests.Items.OfType<ListViewItem>().Select(item => new DalleZo.Utility.Serialization.NamedValue("Item" + item.Index, ((TestMethodRun)item.Tag).ClassRun.AssemblyRun.TestAssembly.GetName().Name + nameSeparator + ((TestMethodRun)item.Tag).ClassRun.TestClass.Name  + nameSeparator + ((TestMethodRun)item.Tag).TestName + nameSeparator + item.Checked)).ToList().ForEach(item => selectedTests.Add(item));
             adapter.Formatter.Serialize(selectedTests, "SelectedTests");
             adapter.EndWrite();
         }

@@ -100,7 +100,7 @@ namespace DalleZo.Avalanche {
         }
 
 		private void SymbolChanged(object sender, EventArgs e) {
-			Avalanche.Utility.LiveFormatDef tmp;
+			LiveFormatDef tmp;
 			if (mySymbol.IsReady) {
                 tmp = mySymbolInfoFacet.GetFormatDefFor(new SymbolName(mySymbol.SymbolName));                
 			} else if (mySymbol.IsError) {
@@ -144,7 +144,7 @@ namespace DalleZo.Avalanche {
         }
 	
 		private void SymbolChanged(object sender, EventArgs e) {
-			Avalanche.Utility.ErgonomicName tmp;
+			ErgonomicName tmp;
 			if (mySymbol.IsReady) {
                 tmp = mySymbolInfoFacet.GetErgonomicNameFor(new SymbolName(mySymbol.SymbolName));                
 			} else if (mySymbol.IsError) {
@@ -192,7 +192,7 @@ namespace DalleZo.Avalanche {
         }
 		
 		private void SymbolChanged(object sender, EventArgs e) {
-			Avalanche.Utility.TimeZoneOffset tmp;
+			TimeZoneOffset tmp;
 			if (mySymbol.IsReady) {
                 tmp = mySymbolInfoFacet.GetTimeZoneOffsetFor(new SymbolName(mySymbol.SymbolName));                
 			} else if (mySymbol.IsError) {

@@ -57,6 +57,11 @@ namespace DalleZo.Utility
 		public static bool operator ==(Date a, Date b) { return a.myDays == b.myDays; }
 		public static bool operator !=(Date a, Date b) { return a.myDays != b.myDays; }
 
+		// Day arithmetic: a date shifted by a number of days, and the number of days between two dates.
+		public static Date operator +(Date d, int days) { return new Date(d.myDays + days); }
+		public static Date operator -(Date d, int days) { return new Date(d.myDays - days); }
+		public static int operator -(Date a, Date b) { return a.myDays - b.myDays; }
+
 		public override string ToString()
 		{
 			return IsUndefined ? "" : ToDateTime().ToString("d", CultureInfo.CurrentCulture);

@@ -57,7 +57,7 @@ namespace DalleZo.Avalanche.Charts
 		/// </summary>
 		public TimeSeriesIterator GetSmallerOrEqualIterator(DateTime d) 
 		{
-			return Utilities.EmptyTimeSeriesIterator.Instance;
+			return DalleZo.Avalanche.TimeSeriesSuite.Utilities.EmptyTimeSeriesIterator.Instance;
 		}
 
 		/// <summary>

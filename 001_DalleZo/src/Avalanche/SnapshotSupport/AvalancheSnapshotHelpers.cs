@@ -4,6 +4,7 @@ using System.Reflection;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Avalanche.Utility;
+using DalleZo.Utility;
 
 namespace DalleZo.Avalanche.SnapshotSupport
 {

@@ -131,7 +131,7 @@ namespace DalleZo.Avalanche.SnapshotSupport
                 return false;
             }
 
-            if (myErgonomicName.StatusCode != StatusSource.STATUS_SUCCESS)
+            if (myErgonomicName.StatusCode != StatusCode.Ok)
 			{
 				return false;
 			}

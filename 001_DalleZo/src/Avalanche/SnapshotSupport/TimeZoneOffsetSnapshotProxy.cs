@@ -111,7 +111,7 @@ namespace DalleZo.Avalanche.SnapshotSupport
                 return false;
             }
 
-            if (myTimeZoneOffset.StatusCode != StatusSource.STATUS_SUCCESS)
+            if (myTimeZoneOffset.StatusCode != StatusCode.Ok)
 			{
 				return false;
 			}

@@ -108,12 +108,12 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
 		private TimeRangeSpecExpressionParserException Error(string description, string near = "")
 		{
-			return new TimeRangeSpecExpressionParserException(description, this.Expression, !String.IsNullOrEmpty(near) ? near: (Parser.IsEOS() ? "<end>" : Parser.GetRemainingContent()));
+			return new TimeRangeSpecExpressionParserException(description, this.Expression, !String.IsNullOrEmpty(near) ? near: (Parser.IsEOS() ? "<end>" : Parser.GetRemainingContent(false)));
 		}
 
 		private TimeRangeSpecExpressionParser.ExpressionElement ParseRootExpression()
 		{
-			var content = Parser.PeekRemainingContent();
+			var content = Parser.PeekRemainingContent(false);
 
 			// Empty input means TODAY, so a blank specification starts the range at the current
 			// truncated date.
@@ -142,11 +142,11 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 				return null;
 
 			char delimiter;
-			var handle = Parser.GetUpToDelimiterFromSet(Delimiters, ignoreCase: true, delimiter: out delimiter);
+			var handle = Parser.GetUpToDelimiterFromSet(Delimiters, skipBlanks: true, delimiterFound: out delimiter);
 			// The delimiter is pushed back so that the sign, bracket, comma or dot is still there
 			// for the checks that follow; at end of input the whole remainder becomes the handle.
 			if (delimiter != Parser.EosChar) Parser.SkipBackChar();
-			else handle = Parser.GetRemainingContent();
+			else handle = Parser.GetRemainingContent(false);
 
 			if (String.IsNullOrWhiteSpace(handle))
 			{
@@ -162,7 +162,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 			
 			if (element!=null && !Parser.IsEOS())
 			{
-				if (Parser.IsNextChar(ch: '-', ignoreCase: true, trimFirst: true) || Parser.IsNextChar(ch: '+', ignoreCase: true, trimFirst: true))
+				if (Parser.IsNextChar(ch: '-', ignoreCase: true, skipBlanks: true) || Parser.IsNextChar(ch: '+', ignoreCase: true, skipBlanks: true))
 				{
 					DateTimeExpression Delta = new DateTimeExpression();
 					Delta.DeltaParam = new IntExpression();
@@ -174,13 +174,13 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 					element = Delta;
 					
 
-					while ((!Parser.IsEOS()) && (Parser.IsNextChar(ch: '-', ignoreCase: true, trimFirst: true) || Parser.IsNextChar(ch: '+', ignoreCase: true, trimFirst: true)))
+					while ((!Parser.IsEOS()) && (Parser.IsNextChar(ch: '-', ignoreCase: true, skipBlanks: true) || Parser.IsNextChar(ch: '+', ignoreCase: true, skipBlanks: true)))
 					{
-						var sign = Parser.GetChar(trimFirst: true);
+						var sign = Parser.GetChar(skipBlanks: true);
 
-						handle = Parser.GetUpToDelimiterFromSet(Delimiters, ignoreCase: true, delimiter: out delimiter);
+						handle = Parser.GetUpToDelimiterFromSet(Delimiters, skipBlanks: true, delimiterFound: out delimiter);
 						if (delimiter != Parser.EosChar) Parser.SkipBackChar();
-						else handle = Parser.GetRemainingContent();
+						else handle = Parser.GetRemainingContent(false);
 
 						var subElement = ParseInt(handle);
 						if (subElement != null)
@@ -236,8 +236,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 				var function = new TimeRangeSpecExpressionParser.Function() { Name = handle };
 				// Function syntax requires parentheses even with no arguments, as in "TODAY()".
 				Expect('(');
-				Parser.GetChar(trimFirst: true);
-				while (!Parser.IsNextChar(ch: ')', ignoreCase: true, trimFirst: true))
+				Parser.GetChar(skipBlanks: true);
+				while (!Parser.IsNextChar(ch: ')', ignoreCase: true, skipBlanks: true))
 				{
 					var param = ParseExpression();
 					if (param == null) break;
@@ -245,7 +245,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 					ExpectAny(')', ',');
 				}
 				Expect(')');
-				Parser.GetChar(trimFirst: true);
+				Parser.GetChar(skipBlanks: true);
 				return function;
 			}
 
@@ -262,14 +262,14 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
 		private DateTimeWithModifier ParseDateTimeModifier()
 		{
-			if (Parser.IsEOS() || !Parser.IsNextChar(ch: '.', ignoreCase: true, trimFirst: true))
+			if (Parser.IsEOS() || !Parser.IsNextChar(ch: '.', ignoreCase: true, skipBlanks: true))
 			{
 				return null;
 			}
-			Parser.SkipChar(ch: '.', ignoreCase: true, trimFirst: true);
-			if (Parser.IsNextLiteralFromSet(DateTimeModifiers, ignoreCase: true))
+			Parser.SkipChar(ch: '.', ignoreCase: true, skipBlanks: true);
+			if (Parser.IsNextLiteralFromSet(DateTimeModifiers, skipBlanks: true))
 			{
-				var func = Parser.GetLiteralFromSet(DateTimeModifiers, ignoreCase: true);
+				var func = Parser.GetLiteralFromSet(DateTimeModifiers, skipBlanks: true);
 				
 				return new DateTimeWithModifier() { Modifier = func };
 			}
@@ -284,15 +284,15 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
 		private void Expect(char expected, string actual = "")
 		{
-			if (Parser.PeekChar(skipWhitespace: true) == expected) return;
-			if (String.IsNullOrEmpty(actual)) actual = Parser.IsEOS() ? "<end>" : Parser.PeekChar(skipWhitespace: true).ToString();
+			if (Parser.PeekChar(skipBlanks: true) == expected) return;
+			if (String.IsNullOrEmpty(actual)) actual = Parser.IsEOS() ? "<end>" : Parser.PeekChar(skipBlanks: true).ToString();
 			throw Error("Expected " + expected.ToString() + ", found " + actual);
 		}
 
 		private void ExpectAny(params char[] chars)
 		{
-			if (Parser.IsNextCharFromSet(new CharacterSet(chars), ignoreCase: true)) return;
-			var actual = Parser.IsEOS() ? "<end>" : Parser.PeekChar(skipWhitespace: true).ToString();
+			if (Parser.IsNextCharFromSet(new CharacterSet(chars), skipBlanks: true)) return;
+			var actual = Parser.IsEOS() ? "<end>" : Parser.PeekChar(skipBlanks: true).ToString();
 			throw Error("Expected " + chars[0].ToString() + ", found " + actual);
 		}
 

@@ -24,8 +24,8 @@ namespace DalleZo.Avalanche.Utility {
 
 
 		private bool IsNextSymbolNameChar() {
-			if (IsNextCSym()) return true;
-			if (IsNextCharFromSet(mySymbolExtraSet)) return true;
+			if (IsNextCSym(false)) return true;
+			if (IsNextCharFromSet(mySymbolExtraSet, false)) return true;
 			return false;
 		}
 
@@ -34,7 +34,7 @@ namespace DalleZo.Avalanche.Utility {
 			using (PositionKeeper pk = new PositionKeeper(this)) {
 				// A symbol name must start with a letter. On any other start the position is
 				// restored and null is returned.
-				if (!IsNextAlpha()) return null;
+				if (!IsNextAlpha(false)) return null;
 				string s = "";
 				do {
 					s += GetChar().ToString();
@@ -50,8 +50,8 @@ namespace DalleZo.Avalanche.Utility {
 			using (PositionKeeper pk = new PositionKeeper(this)) {
 				string s = GetSymbolName();
 				if (s == null) return null;
-				if (SkipChar('.')) {
-						string f = GetNameToken();
+				if (SkipChar('.', false, false)) {
+						string f = GetNameToken(false);
 						// A dot with no field name after it fails the whole parse, and the symbol
 						// is un-consumed as well.
 						if (f != null) return s + "." + f;
@@ -68,8 +68,8 @@ namespace DalleZo.Avalanche.Utility {
 		public bool ExtractSymbolAndFieldName(out string symName, out string fldName) {
 			symName = GetSymbolName();
 			if (symName != null) {
-				if (SkipChar('.')) {
-					fldName = GetNameToken();
+				if (SkipChar('.', false, false)) {
+					fldName = GetNameToken(false);
 				} else {
 					fldName = myDefaultFieldName;
 				}
