@@ -322,7 +322,7 @@ namespace DalleZo.Avalanche.HistoricRecord
 
                     if (res is Price)
                     {
-                        val = (Price)res;
+                        val = (double)(Price)res;
                     }
                     else if (res is double)
                     {

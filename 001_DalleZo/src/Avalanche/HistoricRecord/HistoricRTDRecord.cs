@@ -313,11 +313,11 @@ namespace DalleZo.Avalanche.HistoricRecord
                 if (myIndexTime.Date > DateTime.UtcNow.Date)
                 {
                     frontAdapter = FilledTimeSeriesCache.Instance.GetFilledTimeSeries(myKit, DecodedSymbol, myAggregation, myFillOption, !myAggregation.IsDailyOrGreater ? myIndexTime.Date.AddDays(1.0).AddMinutes(-1) 
-                        : new DateTime(myIndexTime.Year, 12, 31), myIntradayTimeRange ?? TimeOfDayRange.FULL, myDowMask ?? DayOfWeekMask.ALL, myMonthMask, myTimeRefType);
+                        : new DateTime(myIndexTime.Year, 12, 31), myIntradayTimeRange ?? TimeOfDayRange.FULL, myDowMask ?? DayOfWeekMask.ALL, myMonthMask, myTimeRefType, null, false);
                 }
 
                 myFilteredTimeSeries = FilledTimeSeriesCache.Instance.GetFilledTimeSeries(myKit, DecodedSymbol, myAggregation, myFillOption, myIndexTime,
-                    myIntradayTimeRange ?? TimeOfDayRange.FULL, myDowMask ?? DayOfWeekMask.ALL, myMonthMask, myTimeRefType);
+                    myIntradayTimeRange ?? TimeOfDayRange.FULL, myDowMask ?? DayOfWeekMask.ALL, myMonthMask, myTimeRefType, null, false);
 
                 if (myFilteredTimeSeries != null)
                 {
@@ -799,7 +799,7 @@ namespace DalleZo.Avalanche.HistoricRecord
         {
             // This walks back index allowed days from the last allowed day on or before lastDate.
             // Index 0 gives that day itself.
-            DayTraverser traverser = new DayTraverser(dowMask.BitMask);
+            DayTraverser traverser = new DayTraverser(dowMask.BitMask, null);
             DateTime temp;
             int rem = 0;
             traverser.SetToSmallerOrEqualTime(out temp, lastDate);

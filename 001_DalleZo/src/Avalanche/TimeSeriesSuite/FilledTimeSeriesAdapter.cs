@@ -43,7 +43,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
 				// Data that is already Ok raises no new DataReady from the wrapped series, so one
 				// is posted through the message queue to build the timeline and notify listeners
 				// after construction has finished.
-				MessageQueuePoster.Post(new EventHandler(myRangedTimeSeries_DataReady), new[] { myRangedTimeSeries, EventArgs.Empty });
+				MessageQueuePoster.Post(new EventHandler(myRangedTimeSeries_DataReady), new object[] { myRangedTimeSeries, EventArgs.Empty });
 			}			
 		}
 

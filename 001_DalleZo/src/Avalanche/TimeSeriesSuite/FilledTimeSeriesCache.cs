@@ -170,7 +170,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 dayOfWeekMask, 
                 monthMask, 
                 timeRefType, 
-                fillRange: fill != null,
+                isVirtual: fill != null,
                             fields: fields, 
                             manualMode: manualMode);
 
@@ -242,7 +242,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 dayOfWeekMask,
                 monthMask, 
                 timeRefType, 
-                fillRange: fill != null,
+                isVirtual: fill != null,
                 fields: fields, 
                 manualMode: manualMode);
 
@@ -367,14 +367,14 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 }
                 else
                 {
-                    rangedTimeSeries = RangedTimeSeriesCache.Instance.GetRangedTimeSeries(myKit, symbol, indexTime, aggregation, fill == null ? EFillOption.None : fill.Value, intradayTimeRange, dayOfWeekMask, monthMask, timeRefType, fillRange: fill != null, fields: fields, manualMode: manualMode);
+                    rangedTimeSeries = RangedTimeSeriesCache.Instance.GetRangedTimeSeries(myKit, symbol, indexTime, aggregation, fill == null ? EFillOption.None : fill.Value, intradayTimeRange, dayOfWeekMask, monthMask, timeRefType, isVirtual: fill != null, fields: fields, manualMode: manualMode);
                 }
 
                 // The filled adapter takes the range the ranged series was actually requested
                 // with, not just the single index time.
                 TimeRangeSpec actualTimeRange = new TimeRangeSpec(rangedTimeSeries.RequestedStartTime, rangedTimeSeries.RequestedEndTime, rangedTimeSeries.RequestedBarCount);
 
-                filledTimeSeries = new FilledTimeSeriesAdapter(rangedTimeSeries, actualTimeRange, fill, intradayTimeRange, dayOfWeekMask, monthMask, timeRefType);
+                filledTimeSeries = new FilledTimeSeriesAdapter(rangedTimeSeries, actualTimeRange, fill, intradayTimeRange, dayOfWeekMask, monthMask, timeRefType, null);
                 rangedTimeSeries.DecrementRefCount();
 
                 // Keyed by the ranged series' requested times and bar count, so later exact-key

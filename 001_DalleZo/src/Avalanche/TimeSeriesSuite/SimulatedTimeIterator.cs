@@ -107,7 +107,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 					// sessions.
 					return new SimulatedTimeIterator(d, new IntradayTraverser(1, ourDefaultCanonicalSessions, null, ourTimeZoneOffset));
 				case AggregationType.Intraday:
-					return new SimulatedTimeIterator(d, new IntradayTraverser(aggregation.IntradayMinutes, ourDefaultCanonicalSessions, offsetFromUtc: ourTimeZoneOffset));
+					return new SimulatedTimeIterator(d, new IntradayTraverser(aggregation.IntradayMinutes, ourDefaultCanonicalSessions, null, ourTimeZoneOffset));
 				case AggregationType.Daily:
 					return new SimulatedTimeIterator(d, ourDayTraverser);
 				case AggregationType.Weekly:
