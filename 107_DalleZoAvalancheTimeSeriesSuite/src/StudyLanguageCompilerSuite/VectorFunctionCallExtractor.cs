@@ -49,7 +49,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageCompilerSuite
 
 		public Expression Visiting(Identifier id)
 		{
-			Resolved resolved = this.myIdentifierResolver.Resolve(id.Name);
+			VariableLocation resolved = this.myIdentifierResolver.Resolve(id.Name);
 			if (resolved.Value != null)
 			{
                 // Records where the identifier's value lives so the compiler can load it from
