@@ -368,8 +368,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageCompilerSuite
 	}
 
 	/// <summary>
-	/// Decides whether an expression reads indexed vector data and so cannot be evaluated once and
-	/// kept in a field. Stops walking once the flag is set.
+	/// Decides whether an expression reads indexed vector data (or the per-bar "initial" flag) and so
+	/// cannot be evaluated once and kept in a field. Stops walking once the flag is set.
 	/// </summary>
 	public class VectorIndexingDetector:
 		ExpressionVisitor
@@ -390,7 +390,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageCompilerSuite
 
 		public Expression Visiting(Identifier id)
 		{
-			if(this.myIdentifiersContainingIndexingStack.Contains(id.Name))
+			if(this.myIdentifiersContainingIndexingStack.Contains(id.Name) || id.Name == "initial")
 			{
 				this.myContainsVectorIndexing = true;
 			}
