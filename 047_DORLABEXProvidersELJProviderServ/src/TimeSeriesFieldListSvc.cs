@@ -1,5 +1,4 @@
 using com.dallezo.jmaf.charts;
-using com.dallezo.jmaf.collections;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Clients.Common.Interfaces;
@@ -7,7 +6,6 @@ using DORLABEX.Clients.Common.Responses;
 using DORLABEX.Clients.MELVORIX.Requests;
 using DORLABEX.ConnectionManager.Factory.ELJ;
 using DORLABEX.Core;
-using DORLABEX.Providers.Common.Responses;
 using DORLABEX.Providers.Common.Services;
 
 namespace DORLABEX.Providers.ELJProvider.Services

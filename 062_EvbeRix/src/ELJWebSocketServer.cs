@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Win32;
 using static CU.Core.Branding;
-using CU.CommonConfig;
 using CU.ShMem;
 using System.Security.Principal;
 using ServerInfoConfigurations;
