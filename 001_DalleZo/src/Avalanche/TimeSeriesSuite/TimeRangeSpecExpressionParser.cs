@@ -266,7 +266,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 			{
 				return null;
 			}
-			Parser.SkipChar(ch: '.', ignoreCase: true, skipBlanks: true);
+			Parser.SkipChar(ch: '.', ignoreCase: true, skipWhitespace: true);
 			if (Parser.IsNextLiteralFromSet(DateTimeModifiers, skipBlanks: true))
 			{
 				var func = Parser.GetLiteralFromSet(DateTimeModifiers, skipBlanks: true);
@@ -284,15 +284,15 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
 		private void Expect(char expected, string actual = "")
 		{
-			if (Parser.PeekChar(skipBlanks: true) == expected) return;
-			if (String.IsNullOrEmpty(actual)) actual = Parser.IsEOS() ? "<end>" : Parser.PeekChar(skipBlanks: true).ToString();
+			if (Parser.PeekChar(skipWhitespace: true) == expected) return;
+			if (String.IsNullOrEmpty(actual)) actual = Parser.IsEOS() ? "<end>" : Parser.PeekChar(skipWhitespace: true).ToString();
 			throw Error("Expected " + expected.ToString() + ", found " + actual);
 		}
 
 		private void ExpectAny(params char[] chars)
 		{
 			if (Parser.IsNextCharFromSet(new CharacterSet(chars), skipBlanks: true)) return;
-			var actual = Parser.IsEOS() ? "<end>" : Parser.PeekChar(skipBlanks: true).ToString();
+			var actual = Parser.IsEOS() ? "<end>" : Parser.PeekChar(skipWhitespace: true).ToString();
 			throw Error("Expected " + chars[0].ToString() + ", found " + actual);
 		}
 

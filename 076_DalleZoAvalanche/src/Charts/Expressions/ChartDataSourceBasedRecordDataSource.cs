@@ -116,7 +116,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
         /// <returns></returns>
         public ErgonomicName GetErgonomicName()
         {
-            var c = new CompoundErgonomicName();
+            var c = new DalleZo.Avalanche.Utility.CompoundErgonomicName();
             var e = myDataSource.GetErgonomicName();
             c.Append(e);
             e.DecrementRefCount();

@@ -101,7 +101,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
 					// wrapper exists.
 					if( cp is ArithmeticResultChartDataSource )
 					{
-						ExpressionChartDataSource new_cp = new ExpressionChartDataSource(cp, ((TimeSeries)cp).GetName(KindOfName.ShortAsEntered), myTimeSeriesProperties);
+						ExpressionChartDataSource new_cp = new ExpressionChartDataSource(cp, cp.GetName(KindOfName.ShortAsEntered), myTimeSeriesProperties);
 						study_properties[property.Name] = new_cp;
 						cp.DecrementRefCount();
 					}
