@@ -169,7 +169,7 @@ namespace DalleZo.Avalanche.ExpressionFunctions
 				// Daily aggregation is used only to have some properties for building; the result
 				// is released at once.
 				TimeSeriesProperties props = new SimpleTimeSeriesProperties(Aggregation.Daily); // any props
-				ChartDataSource exp= ChartDataSourceCreator.Create(ChartDataSourceCreator.GetLayerObjectExpressionFunctions(myKit, props), expandedExpression, myKit, props, false);
+				Charts.ChartDataSource exp= ChartDataSourceCreator.Create(ChartDataSourceCreator.GetLayerObjectExpressionFunctions(myKit, props), expandedExpression, myKit, props, false);
 				exp.DecrementRefCount();
 				return InputValidationResult.Ok;
 			}

@@ -99,10 +99,10 @@ namespace DalleZo.Avalanche.Expressions
 
 			myOneBangSymbolName = new SymbolName(oneBangDef);
 
-			myFuturesChain = myKit.GetFuturesChainFor(mainRoot, true);
+			myFuturesChain = ((IFuturesChainFacet)myKit).GetFuturesChainFor(mainRoot, true);
 			myFuturesChain.StatusChanged += new EventHandler(OnFuturesChainStatusChanged);
 
-			myOneBangRecord = myKit.GetRecordFor(myOneBangSymbolName, false);
+			myOneBangRecord = ((RecordSuite.RecordFacet)myKit).GetRecordFor(myOneBangSymbolName, false);
 			myOneBangRecord.StatusChangedEvent += new StatusChanged(OnOneBangRecordStatusChanged);
 			myOneBangRecord.FieldsChangedEvent += new FieldsChangedDelegate(OnOneBangRecordFieldsChanged);
 		
@@ -123,12 +123,12 @@ namespace DalleZo.Avalanche.Expressions
 
 		public LiveFormatDef GetFormatDef()
 		{
-			return myKit.GetFormatDefFor(myOneBangSymbolName);
+			return ((SymbolInfoFacet)myKit).GetFormatDefFor(myOneBangSymbolName);
 		}
 
 		public TimeZoneOffset GetTimeZoneOffset()
 		{
-			return myKit.GetTimeZoneOffsetFor(myOneBangSymbolName);
+			return ((SymbolInfoFacet)myKit).GetTimeZoneOffsetFor(myOneBangSymbolName);
 		}
 
 
@@ -171,7 +171,7 @@ namespace DalleZo.Avalanche.Expressions
 
 			// for the current contract we need to have a year appended to it
 			// 'RA' becomes 'RA01', 'RF' becomes 'RF02' (no rollover)
-			ErgonomicName ergItem = myKit.GetErgonomicNameFor(myOneBangSymbolName, false);
+			ErgonomicName ergItem = ((SymbolInfoFacet)myKit).GetErgonomicNameFor(myOneBangSymbolName, false);
 			string frontSymbol = ergItem.ShortName;
 			ergItem.DecrementRefCount();
 

@@ -169,7 +169,7 @@ namespace DalleZo.Avalanche.RecordFunctions
                 // now we need to make sure that the text before the ? is indeed an aggregation.  We could be in the third parameter of an IFF function
                 // could call a custom method, but would basically end up with the same logic as parsing an aggregation.  Best just to catch the error
                 string agString = expression.Substring(0, colonIndex);
-                Aggregation ag = null;
+                Aggregation ag = default(Aggregation);
                 // If the text before the colon is not a bar period, Parse throws and the catch
                 // leaves the expression as it was. That case covers colons that belong to the
                 // formula itself.
@@ -191,7 +191,7 @@ namespace DalleZo.Avalanche.RecordFunctions
                     }
 
 					// now all we need to do is wrap the expression after the colon in the corisponding function
-					if(ag.AggregationType == AggregationType.Min)
+					if(ag.AggregationType == AggregationType.Intraday)
 					{
 						// Minute periods map to INTRADAY with the minute count as the first
 						// argument.
@@ -334,14 +334,14 @@ namespace DalleZo.Avalanche.RecordFunctions
                 // now we need to make sure that the text before the ? is indeed an aggregation.  We could be in the third parameter of an IFF function
                 // could call a custom method, but would basically end up with the same logic as parsing an aggregation.  Best just to catch the error
                 string agString = expression.Substring(0, colonIndex);
-                Aggregation ag = null;
+                Aggregation ag = default(Aggregation);
                 try
                 {
                     ag = Aggregation.Parse(agString);
 
 					
 					// now all we need to do is wrap the expression after the colon in the corisponding function
-					if(ag.AggregationType == AggregationType.Min)
+					if(ag.AggregationType == AggregationType.Intraday)
 					{
 						expression = "INTRADAY(" + ag.IntradayMinutes.ToString() + ", " + expression.Substring(colonIndex + 1) + ")";
 					}

@@ -442,11 +442,11 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 			for(int i = 0; i < myRecords.Length; i++)
 			{
-				open += (Price)myRecords[i].ReadField(StandardRecordFields.OPEN);
-				high += (Price)myRecords[i].ReadField(StandardRecordFields.HIGH);
-				low += (Price)myRecords[i].ReadField(StandardRecordFields.LOW);
-				last += (Price)myRecords[i].ReadField(StandardRecordFields.RECENT);
-				change += (Price)myRecords[i].ReadField(StandardRecordFields.NET_CHANGE);
+				open += (double)(Price)myRecords[i].ReadField(StandardRecordFields.OPEN);
+				high += (double)(Price)myRecords[i].ReadField(StandardRecordFields.HIGH);
+				low += (double)(Price)myRecords[i].ReadField(StandardRecordFields.LOW);
+				last += (double)(Price)myRecords[i].ReadField(StandardRecordFields.RECENT);
+				change += (double)(Price)myRecords[i].ReadField(StandardRecordFields.NET_CHANGE);
 				// An undefined time on any record is skipped, so LAST_TIME is the latest defined
 				// time among the members.
 				lastTime = maxDateTime(lastTime, (DateTime)myRecords[i].ReadField(StandardRecordFields.LAST_TIME));

@@ -403,8 +403,8 @@ using DalleZo.Avalanche.RecordSuite;
         if (myKit != null)
         {
           // The kit serves as both the record facet and the symbol-info facet.
-          myRecordFacet   = myKit;
-          mySymbolInfoFacet = myKit;
+          myRecordFacet   = (RecordFacet)myKit;
+          mySymbolInfoFacet = (SymbolInfoFacet)myKit;
 				
           myFieldDictionary.AddRange(myRecordFacet.GetFields());
         }

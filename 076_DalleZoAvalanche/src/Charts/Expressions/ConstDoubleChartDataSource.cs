@@ -35,7 +35,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             TimeSeries ts = new ConstDoubleTimeSeries(kit, myValue, tsp);
             ErgonomicName name = new SimpleErgonomicName(myValue.ToString(), myValue.ToString());
             LiveFormatDef def = new SimpleLiveFormatDef(
-                new FormatDefinition(PriceFormatType.DOUBLE, 2, 1, 1, 1), StatusCode.Ok);
+                new FormatDefinition(PriceFormatType.Standard, 2, 1, 1, 1), StatusCode.Ok);
             TimeZoneOffset gmtOffset = new SimpleTimeZoneOffset(0);
 
             // SetAll is handed each object before the local references are released below; each

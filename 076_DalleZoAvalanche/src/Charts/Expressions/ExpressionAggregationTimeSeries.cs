@@ -51,7 +51,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             // Only intervals above one minute need re-aggregation; one-minute or non-intraday
             // parents pass straight through.
             myActive = tsp.SpecialIntradayHandling &&
-                          tsp.ParentAggregation.AggregationType == AggregationType.INTRADAY &&
+                          tsp.ParentAggregation.AggregationType == AggregationType.Intraday &&
                           tsp.ParentAggregation.IntradayMinutes > 1;
             if (myActive)
             {
@@ -201,7 +201,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             // Recomputed exactly as in the constructor; bars are cleared only when active, since
             // the interval may have changed.
             myActive = myTimeSeriesProperties.SpecialIntradayHandling &&
-                          myTimeSeriesProperties.ParentAggregation.AggregationType == AggregationType.INTRADAY &&
+                          myTimeSeriesProperties.ParentAggregation.AggregationType == AggregationType.Intraday &&
                           myTimeSeriesProperties.ParentAggregation.IntradayMinutes > 1;
             if (myActive)
             {

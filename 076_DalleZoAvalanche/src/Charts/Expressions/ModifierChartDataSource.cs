@@ -105,7 +105,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             TimeSeries opTimeSeries = csoperand.GetTimeSeries();
             // Wraps the operand with PlusFunction over a single series, so values pass through
             // unchanged.
-            FunctionSeries ts = new FunctionSeries(new TimeSeries[] { opTimeSeries }, new TimeSeriesField[][] { Fields }, PlusFunction.Instance);
+            FunctionSeries ts = new FunctionSeries(new TimeSeries[] { opTimeSeries }, new TimeSeriesField[][] { Fields }, DataSourceFunctions.PlusFunction.Instance);
             // FunctionSeries is assumed to hold its own references, so the temporary ones taken
             // above are released here.
             DecrementRefCounts(opTimeSeries, csoperand);

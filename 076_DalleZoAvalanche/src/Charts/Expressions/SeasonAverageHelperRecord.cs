@@ -23,7 +23,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
 
       for(int k = 0; k < mySymbols.Length;k++)
       {
-        myRecords[k] = myKit.GetHistoricRecordFor(new SymbolName(mySymbols[k]), Value.UndefinedDateTime, Aggregation.Daily, false);
+        myRecords[k] = ((RecordFacet)myKit).GetHistoricRecordFor(new SymbolName(mySymbols[k]), Value.UndefinedDateTime, Aggregation.Daily, false);
         myStatus.Add(myRecords[k]);
         myRecords[k].FieldsChangedEvent += OnRecordFieldsChangedEvent;
       }
