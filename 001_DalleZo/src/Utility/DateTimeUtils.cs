@@ -29,6 +29,20 @@ namespace DalleZo.Utility
 		}
 
 		/// <summary>
+		/// The first day at or after value falling on one of daysOfWeek (value itself when none is
+		/// given); the time of day is kept.
+		/// </summary>
+		public static DateTime NextDoW(this DateTime value, System.Collections.Generic.ICollection<DayOfWeek> daysOfWeek)
+		{
+			if (daysOfWeek == null || daysOfWeek.Count == 0)
+				return value;
+			DateTime day = value;
+			while (!daysOfWeek.Contains(day.DayOfWeek))
+				day = day.AddDays(1);
+			return day;
+		}
+
+		/// <summary>
 		/// The last day falling on dayOfWeek at or before value (value itself when it falls on it);
 		/// the time of day is kept.
 		/// </summary>
