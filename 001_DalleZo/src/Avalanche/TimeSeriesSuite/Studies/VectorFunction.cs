@@ -41,11 +41,14 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies
 
         /// <summary>
         /// The constructor compiled study functions call; the list is the creation context that
-        /// the compiled code hands on to the functions it creates, the base keeps nothing of it.
+        /// the compiled code hands on to the functions it creates. The new function joins it, so
+        /// a later call with the same parameters (see the compiled static factory) shares it.
         /// </summary>
         public VectorFunction(ArrayList context, int history, int settle)
             : this(history, settle)
         {
+            if (context != null)
+                context.Add(this);
         }
 
         public override object InitializeLifetimeService()
