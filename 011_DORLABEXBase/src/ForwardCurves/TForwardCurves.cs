@@ -14,7 +14,7 @@ namespace DORLABEX.Base.ForwardCurves
     public class ForwardCurvesTableSvc : NodeSvcTT<ForwardCurvesTableSvc, XLForwardCurvesParams, XLForwardCurvesParamsView, TForwardCurvesReplyView, TVarRecordView>
     {
         #region static
-        public static readonly TSvcType SvcType = new TSvcType(TSvcTypeEnum.RtForwardCurvesTable);
+        public static readonly TSvcType SvcType = new TSvcType((ushort)ESvcTypeID.ForwardCurvesTable);
         #endregion
 
         #region construcion
@@ -279,7 +279,7 @@ namespace DORLABEX.Base.ForwardCurves
         {
             if (myKeyMerge != EKeyMerge.None)
                 return false;
-            return myKeys.Set(keys, -1);
+            return myKeys.SetX(keys, -1);
         }
 
         public void SetFormulas(IEnumerable<string> formulas)
@@ -320,7 +320,7 @@ namespace DORLABEX.Base.ForwardCurves
                 case EKeyMerge.Base:
                     {
                         var baseTimeline = getColumnAt(0).Keys.GetArray();
-                        myKeys.Set(baseTimeline, -1);
+                        myKeys.SetX(baseTimeline, -1);
                         break;
                     }
                 case EKeyMerge.All:

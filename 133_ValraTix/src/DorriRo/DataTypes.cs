@@ -151,8 +151,14 @@ namespace ValraTix.DorriRo {
         public int displayOrder;
         public string label;
         public string[] labels;
+        public order sortOrder;
         public string value;
         public string[] values;
+    }
+
+    public enum order {
+        ASCENDING,
+        DESCENDING
     }
 
     public partial class reportInformation {
@@ -230,7 +236,13 @@ namespace ValraTix.DorriRo {
         Annual
     }
 
-    public partial class dataRequest {
+    public partial class dataRequest : System.ComponentModel.INotifyPropertyChanged {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName) {
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+
         public options options;
         public weekStartDay weekStart;
         public bool weekStartSpecified;
@@ -289,7 +301,13 @@ namespace ValraTix.DorriRo {
         public labelValue[] properties;
     }
 
-    public partial class seriesOutputSetting { }
+    public partial class seriesOutputSetting : System.ComponentModel.INotifyPropertyChanged {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged(string propertyName) {
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+    }
 
     public partial class series { }
 
