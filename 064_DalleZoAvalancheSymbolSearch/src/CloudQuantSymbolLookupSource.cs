@@ -88,7 +88,7 @@ namespace DalleZo.Avalanche.SymbolSearch
             {
                 // With no filter, every remaining dataset is loaded including inactive symbols,
                 // and then all count as fetched.
-                myResult.AddRange(LiberatorService.Instance.DataSetsLoader.LoadSymbolsFor(mySymbolsNotFetchedForDataSets, includeInactive: true));
+                myResult.AddRange(LiberatorService.Instance.DataSetsLoader.LoadSymbolsFor(mySymbolsNotFetchedForDataSets, allRemaining: true));
                 mySymbolsNotFetchedForDataSets.Clear();
             }
             else if (mySymbolsNotFetchedForDataSets.Count > 0)
@@ -98,7 +98,7 @@ namespace DalleZo.Avalanche.SymbolSearch
                 var notFetchedDataSets = new HashSet<string>(mySymbolsNotFetchedForDataSets.Where(x => filter.Contains(cqInternalNameToFilterTitle[x])));
                 if (notFetchedDataSets.Count != 0)
                 {
-                    myResult.AddRange(LiberatorService.Instance.DataSetsLoader.LoadSymbolsFor(notFetchedDataSets));
+                    myResult.AddRange(LiberatorService.Instance.DataSetsLoader.LoadSymbolsFor(notFetchedDataSets, false));
                     mySymbolsNotFetchedForDataSets.RemoveWhere(x => notFetchedDataSets.Contains(x));
                 }
             }

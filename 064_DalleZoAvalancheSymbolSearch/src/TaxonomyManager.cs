@@ -44,7 +44,7 @@ namespace DalleZo.Avalanche.SymbolSearch
 
         public void Initialize(Dictionary<String, String> initProps)
         {
-            myTaxonomyUrl = initProps.SafeGetString("taxonomy.url");
+            myTaxonomyUrl = initProps.SafeGetString("taxonomy.url", null);
             if (!String.IsNullOrEmpty(myTaxonomyUrl))
             {
                 // At most ten taxonomy requests run at once; with no URL no pool is made and every
@@ -55,7 +55,7 @@ namespace DalleZo.Avalanche.SymbolSearch
             int count = initProps.SafeGetInt("taxonomy.requestheaders.count", 0);
             for (int i = 0; i < count; i++)
             {
-                String key = initProps.SafeGetString("taxonomy.requestheaders.item" + i + ".key");
+                String key = initProps.SafeGetString("taxonomy.requestheaders.item" + i + ".key", null);
                 // A header with an empty key is skipped; a missing value becomes an empty string.
                 String val = initProps.SafeGetString("taxonomy.requestheaders.item" + i + ".value", "");
 
