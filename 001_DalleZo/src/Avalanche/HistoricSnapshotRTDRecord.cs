@@ -752,7 +752,7 @@ namespace DalleZo.Avalanche
 					var timeOrderedByTimeLst =
 						times.OrderBy(dt => dt);
 					TimeRangeSpec timeRange =
-						new TimeRangeSpec(timeOrderedByTimeLst.First(), timeOrderedByTimeLst.Last());
+						new TimeRangeSpec(timeOrderedByTimeLst.First(), timeOrderedByTimeLst.Last(), 0);
 
 					List<string> symbols = new List<string>();
 					Dictionary<string, List<string>> symbolFieldNames = new Dictionary<string, List<string>>();
@@ -1118,7 +1118,7 @@ namespace DalleZo.Avalanche
 			if (times.Count > 0)
 			{
 				var timeOrderedByTimeLst = times.OrderBy(dt => dt);
-				TimeRangeSpec timeRange = new TimeRangeSpec(timeOrderedByTimeLst.First(), timeOrderedByTimeLst.Last());
+				TimeRangeSpec timeRange = new TimeRangeSpec(timeOrderedByTimeLst.First(), timeOrderedByTimeLst.Last(), 0);
 
 				List<string> symbols = new List<string>();
 				Dictionary<string, List<string>> symbolFieldNames = new Dictionary<string, List<string>>();

@@ -39,6 +39,8 @@ namespace DalleZo.Avalanche
     {
         public ItemWithUnitOfMeasure(string itemNameExtended) : base(itemNameExtended) { }
 
+        public bool hasCastUnit { get { return !string.IsNullOrWhiteSpace(castUnit); } }
+
         //castCurr,unitCast can be null
         public ItemWithUnitOfMeasure(string item, string postfixCurr, string postfixUnit, string castCurr = null, string castUnit = null) : base(item, postfixCurr, postfixUnit, castCurr, castUnit) { }
 

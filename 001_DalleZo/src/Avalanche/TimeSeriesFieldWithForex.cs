@@ -18,7 +18,7 @@ namespace DalleZo.Avalanche
         public TimeSeriesFieldWithForex(TimeSeriesField tsf, string forexCode) : base(tsf.Name, tsf.FieldType, tsf.DisplayName, false, forexCode != null? forexCode : "")
         {
             this.myUnderlyingField = tsf.Underlying;
-            this.NameWithForex = new ItemWithUnitOfMeasure(tsf.Name, forexCode).itemWithUoM;
+            this.NameWithForex = new ItemWithUnitOfMeasure(tsf.Name, forexCode, null).itemWithUoM;
             this.ForexCode = forexCode;
         }
 
