@@ -68,7 +68,7 @@ namespace DalleZo.Avalanche
             IsLive = Is.Between(DateTime.UtcNow, FirstTime, traits.UpperBound(LastTime));
             IsReady = false;
             IsError = false;
-            ID = IdentifiedObjectHelpers<ServerPageRequest>.GetNextID();
+            ID = IdentifiedObjectHelpers<ServerMultiplePageRequest>.GetNextID();
             Log.Info(this, "Created");
         }
         

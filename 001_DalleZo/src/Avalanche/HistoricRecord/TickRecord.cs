@@ -77,7 +77,7 @@ namespace DalleZo.Avalanche.HistoricRecord
 
         public TickRecord(TimeSeriesFacet kit, TimeAndSalesFacet altKit, string symbol, string fields, List<object> recFields, string start, string end, string barCount)
         {
-            ID = IdentifiedObjectHelpers<TimeAndSalesRecord>.GetNextID();
+            ID = CommonUtility.IdentifiedObjectHelpers<TickRecord>.GetNextID();
             Symbol = symbol.StartsWith(ALT_PREFIX) ? symbol.Substring(ALT_PREFIX.Length).ToUpper() : symbol.ToUpper();
             Fields = fields.ToUpper().Split(';').Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
             this.kit = kit;
@@ -268,7 +268,7 @@ namespace DalleZo.Avalanche.HistoricRecord
                     return myAltSymbol;
                 }
 
-                var r = kit.GetRecordFor(new SymbolName(Symbol));
+                var r = ((RecordFacet)kit).GetRecordFor(new SymbolName(Symbol));
                 r.ReadField(StandardRecordFields.LAST);
                 if (r is ProxyRecord)
                 {
@@ -663,7 +663,7 @@ namespace DalleZo.Avalanche.HistoricRecord
                 if (RequestedEndTime != null)
                     StartTimeToRequest = applyDelta(RequestedEndTime.Value, -delta, unit).AddSeconds(-1d);
                 else
-                    StartTimeToRequest = applyDelta(Intraday1min.TruncateDateTime(DateTime.UtcNow, DayOfWeek.Friday), -delta, unit).AddSeconds(-1d);
+                    StartTimeToRequest = applyDelta(Aggregation.Intraday1min.TruncateDateTime(DateTime.UtcNow, DayOfWeek.Friday), -delta, unit).AddSeconds(-1d);
             }
 
             if (RequestedStartTime == null && RequestedEndTime == null)

@@ -364,6 +364,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
         /// </summary>
         public static readonly Aggregation BidsAsksAndTrades = new Aggregation(AggregationType.BidsAsksAndTrades);
         public static readonly Aggregation Tick = new Aggregation(AggregationType.Tick);
+        public static readonly Aggregation Intraday1min = new Aggregation(AggregationType.Intraday, 1);
 
         public static readonly Aggregation Daily = new Aggregation(AggregationType.Daily);
         public static readonly Aggregation Weekly = new Aggregation(AggregationType.Weekly);
