@@ -374,6 +374,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
         public static readonly Aggregation Semiannually = new Aggregation(AggregationType.Semiannually);
         public static readonly Aggregation Annually = new Aggregation(AggregationType.Annually);
 
+        public static readonly Aggregation Intraday1min = new Aggregation(AggregationType.Intraday, 1);
         public static readonly Aggregation Intraday2min = new Aggregation(AggregationType.Intraday, 2);
         public static readonly Aggregation Intraday3min = new Aggregation(AggregationType.Intraday, 3);
         public static readonly Aggregation Intraday4min = new Aggregation(AggregationType.Intraday, 4);
