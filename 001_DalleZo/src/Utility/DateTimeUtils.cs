@@ -78,6 +78,28 @@ namespace DalleZo.Utility
 	}
 
 	/// <summary>
+	/// The "defined" tests of DalleZo.Avalanche.Value as extensions: NaN, Int32.MinValue and
+	/// Int64.MinValue mean no value.
+	/// </summary>
+	public static class ValueExtensions
+	{
+		public static bool IsDefined(this double value)
+		{
+			return DalleZo.Avalanche.Value.IsDefined(value);
+		}
+
+		public static bool IsDefined(this int value)
+		{
+			return DalleZo.Avalanche.Value.IsDefined(value);
+		}
+
+		public static bool IsDefined(this long value)
+		{
+			return DalleZo.Avalanche.Value.IsDefined(value);
+		}
+	}
+
+	/// <summary>
 	/// Small readable tests: Is.Between (bounds included) and Is.OneOf.
 	/// </summary>
 	public static class Is
