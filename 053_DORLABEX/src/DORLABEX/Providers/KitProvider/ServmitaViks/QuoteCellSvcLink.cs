@@ -12,6 +12,8 @@ using DalleZo.Avalanche.KitSupport;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Utility;
 using DalleZo.Avalanche.BlackScholes;
+using DalleZo.Avalanche.PlugIn;
+using DalleZo.Avalanche.ProxyKitSupport;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {
@@ -42,7 +44,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public void KitConnected()
         {
             IConnectionStatus connStatus = KitProvider.Instance.Kit;
-            if (connStatus.ConnectionStatus != EConnectionStatus.Ready)
+            if (connStatus.ConnectionStatus != EConnectionStatus.Connected)
                 return;
 
             DisposeRecord();
@@ -112,7 +114,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             myRecord = modifiedSymbol.Record;
             mySymbolName = modifiedSymbol.item;
             myRecord.ReadField(myUoMRecordField.recordField);
-            if (myRecord.StatusCode != StatusCode.Pending)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 // An invalid symbol in snapshot mode is final, so the record is released at once
                 // rather than waiting for status events.
@@ -165,7 +167,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 return;
             // During a pending snapshot, unit-convertible fields wait so that an unconverted value
             // is not sent.
-            if (myIsSnapshot && record.StatusCode == StatusCode.Pending && myUoMRecordField.recordField.IsUnitConvertible())
+            if (myIsSnapshot && record.StatusCode == StatusCode.Downloading && myUoMRecordField.recordField.IsUnitConvertible())
                 return;
             if (!containsMyRecordField(changedFields))
                 return;

@@ -4,13 +4,14 @@ using DORLABEX.Base;
 using DORLABEX.Base.TimeSeries;
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.KitSupport;
+using DalleZo.Avalanche.HistoricRecord;
 using DalleZo.Avalanche.PlugIn;
 using DalleZo.Avalanche.RecordSuite;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using DalleZo.Utility;
 using System;
 using System.Collections.Generic;
-using ValueHelpers = CU.ValueHelpers;
+using ValueHelpers = DORLABEX.Providers.KitProvider.ValueHelpers;
 
 namespace DORLABEX.Providers.KitProvider.ServmitaViks
 {
@@ -49,7 +50,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // Only builds a record while connected; other notifications leave the current state
             // unchanged.
-            if (connectionStatus.ConnectionStatus != EConnectionStatus.connected) return;
+            if (connectionStatus.ConnectionStatus != EConnectionStatus.Connected) return;
 
             DisposeRecord();
 
@@ -162,16 +163,16 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             DayOfWeekMask dayFilter = ParamsConversionUtility.DayOfWeekMaskFromString(RqView.DayFilter.Value);
             MonthMask monthFilter = RqView.MonthFilter.IsNull ? null : new MonthMask(RqView.MonthFilter.Value);
 
-            new TimelineSpec(MergingStrategy.Interpolate, ""); ;
+            new TimelineSpec(MergingStrategy.Calendar, ""); ;
 
             // Intraday and tick-bar requests that fill gaps default to the full day when no range
             // is given.
             if (aggregation.IsIntraday || aggregation.IsTickBar)
             {
-                if (timeOfDayRange == null && fillOption != EFillOption.NONE)
+                if (timeOfDayRange == null && fillOption != EFillOption.None)
                     timeOfDayRange = TimeOfDayRange.FULL;
             }
-            bool isExpressionCalcDependent = aggregation.IsIntraday || aggregation.TickBarType == TickBarType.VOLUME;
+            bool isExpressionCalcDependent = aggregation.IsIntraday || aggregation.TickBarType == TickBarType.Volume;
             DateTime effectiveDateTime = Value.UndefinedDateTime;
 
             effectiveDateTime = RqView.Time.Value;
@@ -204,7 +205,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             // A record that is not in progress may already hold its value, so it is read now
             // rather than waiting for an event.
-            if (myRecord.StatusCode != StatusCode.progress)
+            if (myRecord.StatusCode != StatusCode.Downloading)
             {
                 // record might be ready
                 SetValue();
@@ -218,7 +219,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (!ReferenceEquals(source, myRecord))
                 return;
 
-            if (myRecord.StatusCode == StatusCode.error)
+            if (myRecord.StatusCode == StatusCode.Error)
             {
                 SetError(source.StatusDescription.ToString());
             }
@@ -233,7 +234,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         private void SetValue()
         {
-            if (myRecord.StatusCode == StatusCode.error)
+            if (myRecord.StatusCode == StatusCode.Error)
             {
                 SetError(myRecord.StatusDescription.ToString());
                 return;
@@ -243,7 +244,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (myRecord is RecordUoM ||
                 myRecord is HistoricIndexedRTDRecord)
             {
-                if (myRecord.StatusCode == StatusCode.progress)
+                if (myRecord.StatusCode == StatusCode.Downloading)
                 {
                     //Indicates record that still is not ready
                     return;
@@ -280,7 +281,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             else if (value is DalleZo.Utility.Date)
             {
                 var d = (DalleZo.Utility.Date) value;
-                value = new CU.Date(d.Year, d.Month, d.Day);
+                value = new CU.Date(d.ToDateTime());
             }
 
 
