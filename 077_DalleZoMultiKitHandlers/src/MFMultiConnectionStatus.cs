@@ -63,10 +63,10 @@ namespace DalleZo.MultiKitHandlers
         }
 
         /// <summary>
-        /// Precedence: any Downloading kit gives Downloading; otherwise any disconnected kit gives
-        /// PartlyDisconnected if some kit is connected, else FeedDisconnected. For example, a
-        /// connected kit and a Bypassed kit give PartlyDisconnected, while two Implied kits give
-        /// Implied.
+        /// Precedence: any Connecting kit gives Connecting; otherwise any disconnected kit gives
+        /// PartiallyConnected if some kit is connected, else NotConnected. For example, a
+        /// connected kit and a standing-by kit give PartiallyConnected, while two Initializing kits
+        /// give Initializing.
         /// </summary>
         public EConnectionStatus ConnectionStatus
         {
