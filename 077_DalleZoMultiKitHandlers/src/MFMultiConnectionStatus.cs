@@ -65,8 +65,8 @@ namespace DalleZo.MultiKitHandlers
         /// <summary>
         /// Precedence: any Connecting kit gives Connecting; otherwise any disconnected kit gives
         /// PartiallyConnected if some kit is connected, else NotConnected. For example, a
-        /// connected kit and a standing-by kit give PartiallyConnected, while two Initializing kits
-        /// give Initializing.
+        /// connected kit and a kit without credentials give PartiallyConnected, while two standing-by
+        /// kits give NotConnectedStandingBy.
         /// </summary>
         public EConnectionStatus ConnectionStatus
         {
@@ -106,11 +106,11 @@ namespace DalleZo.MultiKitHandlers
                             return EConnectionStatus.NotConnected;
                         }
                     }
-                    else if (kit.ConnectionStatus == EConnectionStatus.Initializing
+                    else if (kit.ConnectionStatus == EConnectionStatus.NotConnectedStandingBy
                              || kit.ConnectionStatus == EConnectionStatus.Connecting
-                             || kit.ConnectionStatus == EConnectionStatus.NotConnectedStandingBy)
+                             || kit.ConnectionStatus == EConnectionStatus.NoCredentials)
                     {
-                        ret = EConnectionStatus.Initializing;
+                        ret = EConnectionStatus.NotConnectedStandingBy;
                     }
                 }
 
