@@ -74,7 +74,7 @@ namespace DalleZo.MultiKitHandlers
 			{
 				// Until resolution, the members below answer from the resolver's default kit or
 				// from fixed defaults.
-				SetStatus(StatusCode.Initializing, new SimpleStatusDescription("Resolving symbol"));
+				SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Resolving symbol"));
 				mySymbolResolver.SymbolResolvedEvent += new SymbolResolved(OnSymbolResolved);
 			}
 		}
@@ -134,7 +134,7 @@ namespace DalleZo.MultiKitHandlers
 		public TimeSeriesIterator GetSmallerOrEqualIterator(DateTime d)
 		{
 			if (myInnerObject == null)
-				return Utilities.EmptyTimeSeriesIterator.Instance;
+				return DalleZo.Avalanche.TimeSeriesSuite.Utilities.EmptyTimeSeriesIterator.Instance;
 			return myInnerObject.GetSmallerOrEqualIterator(d);
 		}
 

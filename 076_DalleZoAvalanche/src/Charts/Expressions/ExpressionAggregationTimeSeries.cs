@@ -51,7 +51,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             // Only intervals above one minute need re-aggregation; one-minute or non-intraday
             // parents pass straight through.
             myActive = tsp.SpecialIntradayHandling &&
-                          tsp.ParentAggregation.AggregationType == AggregationType.INTRADAY &&
+                          tsp.ParentAggregation.AggregationType == AggregationType.Intraday &&
                           tsp.ParentAggregation.IntradayMinutes > 1;
             if (myActive)
             {
@@ -201,7 +201,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             // Recomputed exactly as in the constructor; bars are cleared only when active, since
             // the interval may have changed.
             myActive = myTimeSeriesProperties.SpecialIntradayHandling &&
-                          myTimeSeriesProperties.ParentAggregation.AggregationType == AggregationType.INTRADAY &&
+                          myTimeSeriesProperties.ParentAggregation.AggregationType == AggregationType.Intraday &&
                           myTimeSeriesProperties.ParentAggregation.IntradayMinutes > 1;
             if (myActive)
             {
@@ -220,7 +220,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
             }
             if (myActive)
             {
-                SetStatus(StatusCode.OK, new SimpleStatusDescription("Ok"));
+                SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
             }
             // Listeners are told everything changed when the mode turns on, off, or stays on.
             if (myActive || wasActive)
@@ -245,7 +245,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
         {
             // Ticks arrive every 60 seconds; the first three are skipped, the fourth (about four
             // minutes in) only fires a full refresh, and the fifth trims and resets the count.
-            if (StatusCode == StatusCode.ERROR)
+            if (StatusCode == StatusCode.Error)
             {
                 return;
             }
