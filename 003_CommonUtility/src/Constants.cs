@@ -12,6 +12,11 @@ namespace CommonUtility
 
 		public const string WeldeFenFolderName = "NewWeldeFen";
 
+		// Status codes of the data objects (time series, records), as the market-data library's classes number them.
+		public const int OPERATING_STATUS_OK = 0;
+		public const int OPERATING_STATUS_DOWNLOADING = 1;
+		public const int OPERATING_STATUS_ERROR = 2;
+
 		public enum FolderType
 		{
 			Default,

@@ -8,7 +8,7 @@ namespace CommonUtility
     public static class DictionaryUtility
     {
         /// <summary>The value under key; defaultValue when the dictionary is null or lacks the key.</summary>
-        public static TValue SafeGet<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default(TValue))
+        public static TValue SafeGet<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue = default(TValue))
         {
             TValue value;
             return dictionary != null && key != null && dictionary.TryGetValue(key, out value) ? value : defaultValue;

@@ -66,6 +66,16 @@ namespace DalleZo.Utility
 			get { return Target; }
 		}
 
+		/// <summary>True on the posting thread; false elsewhere and while there is no posting thread yet.</summary>
+		public static bool IsPostingThread
+		{
+			get
+			{
+				var target = ourTarget;
+				return target != null && !target.InvokeRequired;
+			}
+		}
+
 		/// <summary>Queues d(args) on the posting thread and returns at once.</summary>
 		public static void Post(Delegate d, params object[] args)
 		{

@@ -83,7 +83,7 @@ namespace com.dallezo.jmaf.marketdepth
 		/// </summary>
 		private void NotifyStatusListeners(int oldStatus, int newStatus)
 		{
-			logger.debug("notifyStatusListeners, oldStatus: " + oldStatus + ", newStatus: " + newStatus, null);
+			logger.debug("notifyStatusListeners, oldStatus: " + oldStatus + ", newStatus: " + newStatus);
 			foreach (StatusListener statusListener in statusListeners)
 			{
 				statusListener.OnStatusChanged(this, oldStatus, newStatus);
@@ -159,7 +159,7 @@ namespace com.dallezo.jmaf.marketdepth
 		{
 			set
 			{
-				logger.debug("setTimeDisplayType : " + value, null);
+				logger.debug("setTimeDisplayType : " + value);
 				myTimeDisplayType = value;
       
 				foreach (SymbolRecord symbolRecord in symbolRecordList)
@@ -311,7 +311,7 @@ namespace com.dallezo.jmaf.marketdepth
 			DateTime bidTime = (DateTime)symbolRecord.GetValue(StandardActiveFields.LAST_TIME);
 
 			MarketDepthData bidData = new MarketDepthData(bidExchange, null, null, bidTime, true, bidVol, bid, null, myTimeDisplayType, symbolRecord.TimeZoneOffset);
-			logger.debug("created Bid : " + bidExchange + ", " + bid + ", " + bidVol + ", " + bidTime, null);
+			logger.debug("created Bid : " + bidExchange + ", " + bid + ", " + bidVol + ", " + bidTime);
 
 			MarketDepthData oldBidData;
 			bidMap.TryGetValue(symbol, out oldBidData);
@@ -348,7 +348,7 @@ namespace com.dallezo.jmaf.marketdepth
 			DateTime askTime = (DateTime)symbolRecord.GetValue(StandardActiveFields.LAST_TIME);
 
 			MarketDepthData askData = new MarketDepthData(askExchange, null, null, askTime, false, askVol, ask, null, myTimeDisplayType, symbolRecord.TimeZoneOffset);
-			logger.debug("created Ask : " + askExchange + ", " + ask + ", " + askVol + ", " + askTime, null);
+			logger.debug("created Ask : " + askExchange + ", " + ask + ", " + askVol + ", " + askTime);
 
 			MarketDepthData oldAskData;
 			askMap.TryGetValue(symbol, out oldAskData);

@@ -176,7 +176,7 @@ namespace com.dallezo.jmaf.timesales
 		    lastUsedBlock = null;
 
 		    DateTime now = DateTime.UtcNow;
-		    logger.debug("Sort time: " + (now - utc).TotalMilliseconds + "ms", null);
+		    logger.debug("Sort time: " + (now - utc).TotalMilliseconds + "ms");
 
 		    sorting = false;
 		    PercentDone = 100;

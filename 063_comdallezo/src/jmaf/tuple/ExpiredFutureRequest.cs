@@ -168,7 +168,7 @@ namespace com.dallezo.jmaf.tuple
         {
             if (ExpiredFutureSymbolValueProvider.m_logger.DebugEnabled)
             {
-                ExpiredFutureSymbolValueProvider.m_logger.debug("Request for symbol " + mySymbol + " , root " + myRoot + " , finished with no fields retreived! " + msgInfo, null);
+                ExpiredFutureSymbolValueProvider.m_logger.debug("Request for symbol " + mySymbol + " , root " + myRoot + " , finished with no fields retreived! " + msgInfo);
             }
             PropagateDataToProvider(EmptyValues, false);
             myIsFinished = true;

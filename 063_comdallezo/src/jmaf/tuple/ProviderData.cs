@@ -123,7 +123,7 @@ namespace com.dallezo.jmaf.tuple
 
         public virtual void PrintStatistics(Logger logger)
         {
-            logger.debug("Cached values size: " + myValues.Count.ToString() + ", Listeners size: " + myListeners.Count.ToString(), null);
+            logger.debug("Cached values size: " + myValues.Count.ToString() + ", Listeners size: " + myListeners.Count.ToString());
             int c = 0;
             StringBuilder s = new StringBuilder();
             foreach (string root in myListeners.Keys)
@@ -138,7 +138,7 @@ namespace com.dallezo.jmaf.tuple
             }
             if (s.Length > 0)
             {
-                logger.debug(s.ToString(), null);
+                logger.debug(s.ToString());
             }
         }
 

@@ -146,7 +146,7 @@ namespace com.dallezo.jmaf.tuple
 
         public virtual void PrintStatistics(Logger logger)
         {
-            logger.debug("Request queue: " + myRequestsQueue.Count.ToString() + ", Pending queue: " + myPendingRequests.Count.ToString(), null);
+            logger.debug("Request queue: " + myRequestsQueue.Count.ToString() + ", Pending queue: " + myPendingRequests.Count.ToString());
         }
 
     }

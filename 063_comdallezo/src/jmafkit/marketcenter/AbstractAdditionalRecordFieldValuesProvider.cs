@@ -121,7 +121,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
             if (sLogger.DebugEnabled)
             {
-                sLogger.debug("readField() -> sending request for symbol: " + symbol + ", field: " + field.Name + ", isSnapshot: " + isSnapshot, null);
+                sLogger.debug("readField() -> sending request for symbol: " + symbol + ", field: " + field.Name + ", isSnapshot: " + isSnapshot);
             }
 
             HashSet<ActiveRecordListener> listeners;

@@ -338,7 +338,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			public SymbolRecordAnonymousInnerClassHelper(com.dallezo.jmaf.session.Session session, EljMarketDepth outerInstance, string symbol)
 				: base(session, symbol)
 			{
-				logger.debug("Creating SymbolRecord for symbol " + symbol, null);
+				logger.debug("Creating SymbolRecord for symbol " + symbol);
 				this.outerInstance = outerInstance;
 			}
 
@@ -771,7 +771,7 @@ namespace com.dallezo.jmafkit.marketcenter
 				}
 				else
 				{
-					logger.debug("Assert error in market depth update: " + mdData.MMID + ", " + mdData.Price.ToString(), null);
+					logger.debug("Assert error in market depth update: " + mdData.MMID + ", " + mdData.Price.ToString());
 					// An update for an unknown row is inserted as if it were new. It is not
 					// formatted first, unlike in Add.
 					quotes.Insert(-index - 1, mdData);
@@ -811,7 +811,7 @@ namespace com.dallezo.jmafkit.marketcenter
 				}
 				else
 				{
-					logger.debug("Assert error in market depth delete: " + mdData.MMID + ", " + mdData.Price.ToString() + ", " + mdData.OrderId, null);
+					logger.debug("Assert error in market depth delete: " + mdData.MMID + ", " + mdData.Price.ToString() + ", " + mdData.OrderId);
 				}
 			}
 		}

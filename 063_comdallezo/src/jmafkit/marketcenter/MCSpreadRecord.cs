@@ -188,7 +188,7 @@ namespace com.dallezo.jmafkit.marketcenter
 					{
 						if (record == myParentRecord.myLeftSpreadRecord && myParentRecord.mySymbol1Name != null && !string.ReferenceEquals(myParentRecord.mySymbol1Name, null) && !string.IsNullOrEmpty(myParentRecord.mySymbol1Name) && !myParentRecord.mySymbol1Name.Equals(newSymbol,StringComparison.CurrentCultureIgnoreCase))
 						{
-							logger.debug("reinit for spread record " + myParentRecord.mySymbol1Name + " new record creation for: " + newSymbol, null);
+							logger.debug("reinit for spread record " + myParentRecord.mySymbol1Name + " new record creation for: " + newSymbol);
 							myParentRecord.mySymbol1Name = newSymbol;
 							myParentRecord.ReinitSpreadRecord();
 							if (!fieldsToPublish.Contains(StandardActiveFields.SpreadForwardRetSym))
@@ -198,7 +198,7 @@ namespace com.dallezo.jmafkit.marketcenter
 						}
 						if (record == myParentRecord.myRightSpreadRecord && myParentRecord.mySymbol2Name != null && !string.ReferenceEquals(myParentRecord.mySymbol2Name, null) && !string.IsNullOrEmpty(myParentRecord.mySymbol2Name) && !myParentRecord.mySymbol2Name.Equals(newSymbol, StringComparison.CurrentCultureIgnoreCase))
 						{
-							logger.debug("reinit for spread record " + myParentRecord.mySymbol2Name + " new record creation for: " + newSymbol, null);
+							logger.debug("reinit for spread record " + myParentRecord.mySymbol2Name + " new record creation for: " + newSymbol);
 							myParentRecord.mySymbol2Name = newSymbol;
 							myParentRecord.ReinitSpreadRecord();
 							if (!fieldsToPublish.Contains(StandardActiveFields.SpreadForwardRetSym))
@@ -587,7 +587,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			// Teardown happens only when the last reference is released.
 			if (myRefCount == 0)
 			{
-				logger.debug("Disposing Record for spread " + (AmISnapshotRecord() ? "snapshot " : " ") + "symbol" + mySymbol + " at status " + this.Status, null);
+				logger.debug("Disposing Record for spread " + (AmISnapshotRecord() ? "snapshot " : " ") + "symbol" + mySymbol + " at status " + this.Status);
 
 				myLeftSpreadRecord.Dispose();
 				myRightSpreadRecord.Dispose();
@@ -966,7 +966,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			{
 				return;
 			}
-			logger.debug((this is McSnapshotSpreadRecord? "McSnapshotSpreadRecord" : "McSpreadRecord") + ".SetState for " + mySymbol + ": " + myStatus + " -> " + code, null);
+			logger.debug((this is McSnapshotSpreadRecord? "McSnapshotSpreadRecord" : "McSpreadRecord") + ".SetState for " + mySymbol + ": " + myStatus + " -> " + code);
 			int oldStatus = myStatus;
 			myStatus = code;
 			myStatusDescription = new SimpleStatusDescription(description);

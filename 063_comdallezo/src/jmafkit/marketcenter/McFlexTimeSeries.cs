@@ -1489,7 +1489,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
         public virtual void Dispose()
         {
-            logger.debug("Disposing FlexTimeSeries for " + StringUtility.ShortSymbol(mySymbol), null);
+            logger.debug("Disposing FlexTimeSeries for " + StringUtility.ShortSymbol(mySymbol));
             myRefCounter--;
             if (myRefCounter == 0)
             {
@@ -3474,7 +3474,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
                 if (logger.DebugEnabled)
                 {
-                    logger.debug("sendTickRequest() -> symbol: " + StringUtility.ShortSymbol(mySymbol) + ", clientData: " + myClientData + ", endTime: " + endDateTime + ", TIMESERIESREF: " + myTimeSeriesReferenceField.InternalName + ", fldTimeRes: " + timeResolution, null);
+                    logger.debug("sendTickRequest() -> symbol: " + StringUtility.ShortSymbol(mySymbol) + ", clientData: " + myClientData + ", endTime: " + endDateTime + ", TIMESERIESREF: " + myTimeSeriesReferenceField.InternalName + ", fldTimeRes: " + timeResolution);
                 }
 
                 Dictionary<string, string> parms = new Dictionary<string, string>();
@@ -3864,7 +3864,7 @@ namespace com.dallezo.jmafkit.marketcenter
             Tuple<bool, bool> result = isElec && !Price.IsUndefined(flags) ? new Tuple<bool, bool>((flags & 4096) == 0, (flags & 8192) == 0) : new Tuple<bool, bool>(false, false);
             if (logger.DebugEnabled)
             {
-                logger.debug("McFlexTimeSeries.shouldApplyVolumeOpenIntShift() -> sym: " + StringUtility.ShortSymbol(mySymbol) + ", agg: " + myAggregation + myIntraday + ", volShift: " + result.Item1 + ", oiShift: " + result.Item2, null);
+                logger.debug("McFlexTimeSeries.shouldApplyVolumeOpenIntShift() -> sym: " + StringUtility.ShortSymbol(mySymbol) + ", agg: " + myAggregation + myIntraday + ", volShift: " + result.Item1 + ", oiShift: " + result.Item2);
             }
             return result;
         }
@@ -4086,7 +4086,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 }
                 if (logger.DebugEnabled)
                 {
-                    logger.debug("preRealTimeUpdate() -> ROLLOVER EVENT -> symbol: " + StringUtility.ShortSymbol(mySymbol) + ", agg: " + myAggregation + myIntraday + ", delay: " + myRolloverDelay, null);
+                    logger.debug("preRealTimeUpdate() -> ROLLOVER EVENT -> symbol: " + StringUtility.ShortSymbol(mySymbol) + ", agg: " + myAggregation + myIntraday + ", delay: " + myRolloverDelay);
                 }
                 SynchronizedTimer.DefaultTimer.InvokeAfter(myRolloverDelay * 1000, new DelayedRolloverHelper(this));
                 return false;
@@ -4255,7 +4255,7 @@ namespace com.dallezo.jmafkit.marketcenter
                         {
                             if (logger.DebugEnabled)
                             {
-                                logger.debug("onFieldsChanged() BAR FILTERED -> symbol: " + StringUtility.ShortSymbol(mySymbol) + ", field: " + tickField + ", updateTime: " + lastUpdateTime + ", barTime: " + bar.DateTime + ", agg: " + myAggregation + myIntraday, null);
+                                logger.debug("onFieldsChanged() BAR FILTERED -> symbol: " + StringUtility.ShortSymbol(mySymbol) + ", field: " + tickField + ", updateTime: " + lastUpdateTime + ", barTime: " + bar.DateTime + ", agg: " + myAggregation + myIntraday);
                             }
                             bar = null;
                             isNewBar = false;
@@ -4821,7 +4821,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 }
                 if (logger.DebugEnabled && result.Count > 0)
                 {
-                    logger.debug("Fields with data at or after " + dt.ToString() + ": " + string.Join(", ", result.Select(x => x.Name)), null);
+                    logger.debug("Fields with data at or after " + dt.ToString() + ": " + string.Join(", ", result.Select(x => x.Name)));
                 }
                 return result;
             }

@@ -466,7 +466,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
 					if (logger.DebugEnabled)
 					{
-						logger.debug("sendTickRequest() -> symbol: " + mySymbol + ", fldTimeRes: " + timeResolution + ", infoField: " + tickField + ", helperFld: " + informationHelperField.InternalName, null);
+						logger.debug("sendTickRequest() -> symbol: " + mySymbol + ", fldTimeRes: " + timeResolution + ", infoField: " + tickField + ", helperFld: " + informationHelperField.InternalName);
 					}
 					SendTickRequest(tickFields, timeResolution);
 					return;

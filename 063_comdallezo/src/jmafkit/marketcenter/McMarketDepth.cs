@@ -624,7 +624,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 }
                 else
                 {
-                    logger.debug("Assert error in market depth update: " + mdData.MMID + ", " + mdData.Price, null);
+                    logger.debug("Assert error in market depth update: " + mdData.MMID + ", " + mdData.Price);
                     // An update for an unknown key falls back to an add. Listeners are still told
                     // of an update as well as, possibly, an add.
                     Add(mdData);
@@ -665,7 +665,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 }
                 else
                 {
-                    logger.debug("Assert error in market depth delete: " + mdData.MMID + ", " + mdData.Price + ", " + mdData.OrderId, null);
+                    logger.debug("Assert error in market depth delete: " + mdData.MMID + ", " + mdData.Price + ", " + mdData.OrderId);
                 }
             }
         }

@@ -122,7 +122,7 @@ namespace com.dallezo.jmafkit.marketcenter
 		/// </summary>
 		private void SetState(int code, string description)
 		{
-			logger.debug("SetState - " + description + "; " + code, null);
+			logger.debug("SetState - " + description + "; " + code);
 
 			int prevCode = myStatus;
 			myStatus = code;
@@ -225,7 +225,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			{
 				return;
 			}
-			logger.debug("OptionInfo: " + optionInfo.Length, null);
+			logger.debug("OptionInfo: " + optionInfo.Length);
 			if (optionInfo.Length == 0)
 			{
 				SetState(2, "no data");
@@ -278,7 +278,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			// Parts accumulate until hasMoreData is false; nothing is grouped until the last part
 			// arrives.
 			myPendingOptions.AddRange(optionList);
-			logger.debug("OptionChain: [" + symbol + "/" + type + "] " + optionList.Length + ", total " + myPendingOptions.Count, null);
+			logger.debug("OptionChain: [" + symbol + "/" + type + "] " + optionList.Length + ", total " + myPendingOptions.Count);
 			if (hasMoreData)
 			{
 				return;

@@ -214,7 +214,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			{
 				if (logger.DebugEnabled)
 				{
-					logger.debug("SF sendHistoryRequest() -> symbol: " + mySymbol + ", forField: " + requestInfo.GetRequestFieldInternalName(tickField) + ", aggregation: " + myAggregation + myIntraday + ", endTime: " + (requestInfo.GetEndDateTime(tickField) != DateTime.MinValue ? (requestInfo.GetEndDateTime(tickField)).ToString() : "current"), null);
+					logger.debug("SF sendHistoryRequest() -> symbol: " + mySymbol + ", forField: " + requestInfo.GetRequestFieldInternalName(tickField) + ", aggregation: " + myAggregation + myIntraday + ", endTime: " + (requestInfo.GetEndDateTime(tickField) != DateTime.MinValue ? (requestInfo.GetEndDateTime(tickField)).ToString() : "current"));
 				}
 
 				// The client data is recorded on the request before the series exists, so a
@@ -404,7 +404,7 @@ namespace com.dallezo.jmafkit.marketcenter
 				TimeSeriesField forField = myRequestInfo.GetUpdateField(clientData);
 				if (logger.DebugEnabled)
 				{
-					logger.debug("onTimelineChanged() -> symbol: " + mySymbol + ", source: " + source + ", isComplete: " + source.Complete + ", aggregation: " + myAggregation + myIntraday + ", forField: " + forField.RealInternalName + ", clientData: " + clientData, null);
+					logger.debug("onTimelineChanged() -> symbol: " + mySymbol + ", source: " + source + ", isComplete: " + source.Complete + ", aggregation: " + myAggregation + myIntraday + ", forField: " + forField.RealInternalName + ", clientData: " + clientData);
 				}
 				myRequestInfo.RemoveClientData(clientData);
 				mySeriesToClientData.Remove(source);
@@ -414,7 +414,7 @@ namespace com.dallezo.jmafkit.marketcenter
 				TimeSeriesField field = myMcSeriesToFieldsMap[source];
 				if (logger.DebugEnabled)
 				{
-					logger.debug("onTimelineChanged() -> symbol: " + mySymbol + ", source: " + source + ", isComplete: " + source.Complete + ", aggregation: " + myAggregation + myIntraday + ", forField: " + field.RealInternalName, null);
+					logger.debug("onTimelineChanged() -> symbol: " + mySymbol + ", source: " + source + ", isComplete: " + source.Complete + ", aggregation: " + myAggregation + myIntraday + ", forField: " + field.RealInternalName);
 				}
 				if (source.Complete)
 				{

@@ -462,7 +462,7 @@ namespace com.dallezo.jmafkit.marketcenter
             public virtual void SendPacket(byte[] packet)
             {
                 // packet[0] is read here and below, so an empty packet throws before it is queued.
-                logger.debug("SendPacket, code = " + Convert.ToString(packet[0]), null);
+                logger.debug("SendPacket, code = " + Convert.ToString(packet[0]));
                 lock (McSession.ourStatsLockerOut)
                 {
                     // ourOutStats is indexed by the first byte of the packet, used as a packet
@@ -873,7 +873,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
             public virtual void SendPacket(byte[] packet)
             {
-                logger.debug($"SendPacket, code = {packet[0]}", null);
+                logger.debug($"SendPacket, code = {packet[0]}");
                 lock (McSession.ourStatsLockerOut)
                 {
                     ++McSession.ourOutStats[packet[0], 0];

@@ -825,7 +825,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
             public override void SendPacket(byte[] packet)
             {
-                logger.debug("Send Packet over HTTP, code = " + Convert.ToString(packet[0]), null);
+                logger.debug("Send Packet over HTTP, code = " + Convert.ToString(packet[0]));
                 lock (mySendQueueSync)
                 {
                     mySendQueue.Add(packet);

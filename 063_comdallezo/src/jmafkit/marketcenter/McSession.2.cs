@@ -879,7 +879,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 McSymbolStatusRecord symbolStatusRecord = new McSymbolStatusRecord(this, key, activeRecord);
                 mySymbolStatusRecords[key] = symbolStatusRecord;
                 
-                logger.debug("McSymbolStatusRecord created for " + key +", number of records: " + mySymbolStatusRecords.Count, null);
+                logger.debug("McSymbolStatusRecord created for " + key +", number of records: " + mySymbolStatusRecords.Count);
                 return symbolStatusRecord;
             }
         }

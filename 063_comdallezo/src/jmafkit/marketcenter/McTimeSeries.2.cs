@@ -35,7 +35,7 @@ namespace com.dallezo.jmafkit.marketcenter
             if (aChangedFields.Contains(StandardActiveFields.RESERVED_ROLLOVER))
             {
                 if (logger.DebugEnabled) {
-                    logger.debug("preRealTimeUpdate() -> ROLLOVER EVENT -> symbol: " + mySymbol + ", agg: " + ((myAggregation != null) ? myAggregation.ToString() : "") + ((myAggregation != null) ? myAggregation.ToString() : ""), null);
+                    logger.debug("preRealTimeUpdate() -> ROLLOVER EVENT -> symbol: " + mySymbol + ", agg: " + ((myAggregation != null) ? myAggregation.ToString() : "") + ((myAggregation != null) ? myAggregation.ToString() : ""));
                 }
                 MessageQueuePoster.Post((Action)OnConnected);
                 return;
@@ -65,7 +65,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 return;
             }
             if (setForContains.Contains(StandardActiveFields.RESERVED)) {
-                logger.debug("Received quote snapshot for " + mySymbol, null);
+                logger.debug("Received quote snapshot for " + mySymbol);
             }
             // int.MaxValue is the "offset not yet known" marker. The offset is read only once, and
             // sessions are processed then, but only if symbol info has already arrived and the
@@ -263,7 +263,7 @@ namespace com.dallezo.jmafkit.marketcenter
                     }
                     candidateTime = GetCleanedDateTimeForDWM(candidateTime);
                     string candidateBarString = candidateTime.ToInvariantShortDateString();
-                    logger.debug("Local SnapShot Time = " + candidateBarString, null);
+                    logger.debug("Local SnapShot Time = " + candidateBarString);
                     // The refresh goes ahead when the date differs from the last bar, for daily
                     // bars taking a volume shift, and always for weekly, monthly, quarterly and
                     // yearly bars.

@@ -249,7 +249,7 @@ namespace com.dallezo.jmafkit.marketcenter {
             if (logger.DebugEnabled) {
                 logger.debug("McTimeSeries.updateVOIShiftFlags() -> sym: " + mySymbol + ", agg: " + myAggregation + (myAggregation == Aggregation.INTRADAY ? myIntradayAggregation.ToString() : "") +
                     ", volShift: " + myIsCandidateForVolumeShift +
-                    ", oiShift: " + myIsCandidateForOpenInterestShift, null);
+                    ", oiShift: " + myIsCandidateForOpenInterestShift);
             }
         }
 

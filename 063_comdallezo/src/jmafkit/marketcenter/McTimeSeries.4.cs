@@ -16,7 +16,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 		{
 			if (symbol.Equals(mySymbol) && clientData == myClientData) {
 				if (UseNewProtocol || myPeriodicity == periodicity) {
-					logger.debug("----- OnBars for symbol: " + mySymbol + (myFlexRequestField != null ? ("; field: " + myFlexRequestField.RealInternalName) : "") + "; aggregation: " + myPeriodicity + (myRequestedEndTime == DateTime.MinValue ? "" : ("; endTime: " + myRequestedEndTime.ToString("yyyy-MM-ddTHH:mm:ss"))) + " [" + bars.Length + " bars]" + (UseNewProtocol ? " NP " : " ") + (bars.Length == 0 ? "<0 bars received>" : (bars[0].StartTime.ToString("yyyy-MM-ddTHH:mm:ss") + "-" + bars[bars.Length - 1].StartTime.ToString("yyyy-MM-ddTHH:mm:ss"))), null);
+					logger.debug("----- OnBars for symbol: " + mySymbol + (myFlexRequestField != null ? ("; field: " + myFlexRequestField.RealInternalName) : "") + "; aggregation: " + myPeriodicity + (myRequestedEndTime == DateTime.MinValue ? "" : ("; endTime: " + myRequestedEndTime.ToString("yyyy-MM-ddTHH:mm:ss"))) + " [" + bars.Length + " bars]" + (UseNewProtocol ? " NP " : " ") + (bars.Length == 0 ? "<0 bars received>" : (bars[0].StartTime.ToString("yyyy-MM-ddTHH:mm:ss") + "-" + bars[bars.Length - 1].StartTime.ToString("yyyy-MM-ddTHH:mm:ss"))));
 
 					myEODRetries = 0;
 

@@ -232,7 +232,7 @@ namespace com.dallezo.jmafkit.marketcenter
                     cidShortMap = mp.GetMappingFor(0);
                     if (cidShortMap != null && cidShortMap.Count > 0)
                     {
-                        logger.debug(cidShortMap.ToString(), null);
+                        logger.debug(cidShortMap.ToString());
                         CreateUniqueQualifiers();
                     }
                     cidLongMap = mp.GetMappingFor(1);
@@ -277,8 +277,8 @@ namespace com.dallezo.jmafkit.marketcenter
                     {
                         // Bad keys are logged and skipped so that one bad entry does not stop the
                         // scan.
-                        logger.debug(e.ToString(), null);
-                        logger.debug(e.StackTrace, null);
+                        logger.debug(e.ToString());
+                        logger.debug(e.StackTrace);
                     }
                 }
                 uniqueQualifierConditions = new List<string>(set);

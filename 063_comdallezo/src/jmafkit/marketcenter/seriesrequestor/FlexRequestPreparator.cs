@@ -219,7 +219,7 @@ namespace com.dallezo.jmafkit.marketcenter.seriesrequestor
 
             // The debug string is built whether or not logging is on. Only the logging call itself
             // is guarded.
-            if ( m_logger.DebugEnabled ) m_logger.debug ( "FlexRequestPreparator: BAR -> " + debugSb.ToString (), null );
+            if ( m_logger.DebugEnabled ) m_logger.debug ( "FlexRequestPreparator: BAR -> " + debugSb.ToString ());
 
             writer.Flush();
             writer.Close();
@@ -343,7 +343,7 @@ namespace com.dallezo.jmafkit.marketcenter.seriesrequestor
             }
             debugSb.Append ( "]" );
 
-            if ( m_logger.DebugEnabled ) m_logger.debug ( "FlexRequestPreparator: TICK -> " + debugSb.ToString (), null );
+            if ( m_logger.DebugEnabled ) m_logger.debug ( "FlexRequestPreparator: TICK -> " + debugSb.ToString ());
 
             writer.Flush();
             writer.Close();

@@ -35,7 +35,7 @@ namespace com.dallezo.jmafkit.marketcenter.seriesrequestor
         //-----------------------------------------------------------------
         public virtual void AppendPropertyRule ( string configurationRules )
         {
-            if ( sLogger.DebugEnabled ) sLogger.debug ( "RequestPreparatorFactory.appendPropertyRule() -> rule: " + configurationRules, null );
+            if ( sLogger.DebugEnabled ) sLogger.debug ( "RequestPreparatorFactory.appendPropertyRule() -> rule: " + configurationRules);
 
             // A blank rule is ignored. A rule that fails to parse is written to the console and
             // leaves the factories as they were.
@@ -301,7 +301,7 @@ namespace com.dallezo.jmafkit.marketcenter.seriesrequestor
                     {
                         if (RequestPreparatorFactory.sLogger.DebugEnabled)
                         {
-                            RequestPreparatorFactory.sLogger.debug("RequestPreparatorFactory.appendPropertyRule() -> " + e.Message, null);
+                            RequestPreparatorFactory.sLogger.debug("RequestPreparatorFactory.appendPropertyRule() -> " + e.Message);
                         }
                     }
                 }

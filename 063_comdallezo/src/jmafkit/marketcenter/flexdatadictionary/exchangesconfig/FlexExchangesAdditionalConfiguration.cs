@@ -78,7 +78,7 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchangesconfig
 			// The guard keeps the config string from being concatenated when debug logging is off.
 			if (sLogger.DebugEnabled)
 			{
-				sLogger.debug("FlexExchangesAdditionalConfiguration.loadConfiguration() -> config: " + config, null);
+				sLogger.debug("FlexExchangesAdditionalConfiguration.loadConfiguration() -> config: " + config);
 			}
 			try
 			{

@@ -317,7 +317,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
         {
             if (sLogger.DebugEnabled)
             {
-                sLogger.debug("CloudQuantTimeSeries.onDispose() -> Time series disposed: " + this.ToString(), null);
+                sLogger.debug("CloudQuantTimeSeries.onDispose() -> Time series disposed: " + this.ToString());
             }
 
             myRemoveFromRegistry(Symbol, this);
@@ -384,7 +384,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
 
             if (sLogger.DebugEnabled)
             {
-                sLogger.debug("CloudQuantTimeSeries.initialize() -> Creating time series: " + this.ToString(), null);
+                sLogger.debug("CloudQuantTimeSeries.initialize() -> Creating time series: " + this.ToString());
             }
 
             // With no dataset the series still gets empty request information, so members that
@@ -618,7 +618,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                 return;
             }
 
-            sLogger.debug("Requesting more data for field " + field.Name, null);
+            sLogger.debug("Requesting more data for field " + field.Name);
 
             bool goBackwards = false;
             // The request goes through the scheduler, which can merge several field requests into
@@ -686,7 +686,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
             if (sLogger.DebugEnabled)
             {
                 sLogger.debug("CloudQuantTimeSeries.prepareTickRequest() -> cd: " + clientDataId.ToString() + ", series: " + this.ToString() +
-                                               ", fromDate: " + fromDate.ToString() + ", fields: " + string.Join(", ", tickFields), null);
+                                               ", fromDate: " + fromDate.ToString() + ", fields: " + string.Join(", ", tickFields));
             }
 
             Aggregation agg = Aggregation;
@@ -812,7 +812,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
             if (sLogger.DebugEnabled)
             {
                 sLogger.debug(string.Format("CloudQuantTimeSeries.onSuccess() -> clientDataId: {0}, series: {1}, barsSize: {2}, tickFields: {3}",
-                                            seriesEvt.ClientDataId, this.ToString(), newBars.Count, string.Join(",", tickFields)), null);
+                                            seriesEvt.ClientDataId, this.ToString(), newBars.Count, string.Join(",", tickFields)));
             }
 
             if (newBars.Count > 0)
@@ -863,7 +863,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                 if (sLogger.DebugEnabled)
                 {
                     sLogger.debug(string.Format("CloudQuantTimeSeries.onFailure() -> No data response, clientDataId: {0}, tickFields: {1}, series: {2}",
-                                                evt.ClientDataId, string.Join(",", noDataResponseEvent.TickFields), this.ToString()), null);
+                                                evt.ClientDataId, string.Join(",", noDataResponseEvent.TickFields), this.ToString()));
                 }
 
                 foreach (TimeSeriesField tf in noDataResponseEvent.TickFields)
@@ -883,7 +883,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                 if (sLogger.DebugEnabled)
                 {
                     sLogger.debug(string.Format("CloudQuantTimeSeries.onFailure() -> Error: {0}, clientDataId: {1}, series: {2}",
-                                                errorEvent.ErrorMessage, evt.ClientDataId, this.ToString()), null);
+                                                errorEvent.ErrorMessage, evt.ClientDataId, this.ToString()));
                 }
                 Error(errorEvent.ErrorMessage);
             }
@@ -897,7 +897,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
         {
             if (sLogger.DebugEnabled)
             {
-                sLogger.debug("CloudQuantTimeSeries.onDisconnected() -> series: " + this.ToString(), null);
+                sLogger.debug("CloudQuantTimeSeries.onDisconnected() -> series: " + this.ToString());
             }
             Disconnected();
         }
@@ -906,7 +906,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
         {
             if (sLogger.DebugEnabled)
             {
-                sLogger.debug("CloudQuantTimeSeries.onConnected() -> record: " + this.ToString(), null);
+                sLogger.debug("CloudQuantTimeSeries.onConnected() -> record: " + this.ToString());
             }
             // A reconnect rebuilds the series from scratch through Initialize, including resolving
             // the dataset again.
@@ -926,7 +926,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
 
             if (sLogger.DebugEnabled)
             {
-                sLogger.debug("CloudQuantTimeSeries.datasetDeleted() -> dataset " + myCloudQuantSet + " has been deleted for series: " + this + ".", null);
+                sLogger.debug("CloudQuantTimeSeries.datasetDeleted() -> dataset " + myCloudQuantSet + " has been deleted for series: " + this + ".");
             }
             Initialize();
         }
@@ -941,7 +941,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
             if (sLogger.DebugEnabled)
             {
                 sLogger.debug("CloudQuantTimeSeries.datasetUpdated() -> dataset: " + myCloudQuantSet + " has been updated. " +
-                              "New dataset: " + evt.UpdatedSet + ", for series: " + this + ".", null);
+                              "New dataset: " + evt.UpdatedSet + ", for series: " + this + ".");
             }
             // The new dataset is stored before Initialize, so fields and request information are
             // built from it.
