@@ -17,6 +17,10 @@ namespace com.dallezo.jmaf.timesales
 		private const int TICKTYPE_ASK = 1;
 		private const int TICKTYPE_TRADE = 2;
 
+		/// <summary>Quote types of bid and ask ticks (BarData.TicType).</summary>
+		public const sbyte QUOTE_BID = TICKTYPE_BID;
+		public const sbyte QUOTE_ASK = TICKTYPE_ASK;
+
 		/// <summary>
 		/// Range types order a trade from below the bid (-2) to above the ask (2); quotes get the
 		/// unknown value -9.

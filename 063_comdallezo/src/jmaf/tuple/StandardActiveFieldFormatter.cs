@@ -659,8 +659,8 @@ public class StandardActiveFieldFormatter
         public static System.String Format(ActiveRecord record, ActiveField field, FormatDefinition formatDefinition, bool showFullPricePrecision)
         {
             int conditionFlag = record.ReadIntField(StandardActiveFields.CONDITION_FLAG);
-            bool isClosed = (conditionFlag & FieldValueMap.CONDITION_LAST_IS_CLOSING_OR_SETTLEMENT) != 0;
-            bool isSettle = (conditionFlag & FieldValueMap.CONDITION_CLOSING_IS_SETTLEMENT) != 0;
+            bool isClosed = (conditionFlag & StandardActiveFields.CONDITION_BIT_CLEARDOWN) != 0;
+            bool isSettle = (conditionFlag & StandardActiveFields.CONDITION_BIT_SETTLE) != 0;
 			
             System.String formatted = PriceFormatter.Format(record, field, formatDefinition, conditionFlag, showFullPricePrecision);
 			
@@ -682,14 +682,14 @@ public class StandardActiveFieldFormatter
                     {
                         indicator += "s";
                     }
-                    else if ((conditionFlag & FieldValueMap.CONDITION_LAST_IS_FIRM) != 0)
+                    else if ((conditionFlag & StandardActiveFields.CONDITION_BIT_FAST) != 0)
                     {
                         indicator += "f";
                     }
                 }
                 if (field == StandardActiveFields.ASK || field == StandardActiveFields.BID)
                 {
-                    if ((conditionFlag & FieldValueMap.CONDITION_LAST_IS_FIRM) != 0)
+                    if ((conditionFlag & StandardActiveFields.CONDITION_BIT_FAST) != 0)
                     {
                         indicator += "f";
                     }
@@ -796,9 +796,9 @@ public class StandardActiveFieldFormatter
             int conditionFlag = record.ReadIntField(StandardActiveFields.CONDITION_FLAG);
             if (!"".Equals(formatted))
             {
-                // The "e" suffix marks volume or open interest whose ENHANCED condition bit is
+                // The "e" suffix marks volume or open interest whose ACTUAL condition bit is
                 // clear. Unset values get no suffix.
-                if ((field == StandardActiveFields.VOLUME && ((conditionFlag & FieldValueMap.CONDITION_VOLUME_IS_ENHANCED) == 0)) || (field == StandardActiveFields.OPEN_INT && ((conditionFlag & FieldValueMap.CONDITION_OPEN_INTEREST_IS_ENHANCED) == 0)))
+                if ((field == StandardActiveFields.VOLUME && ((conditionFlag & StandardActiveFields.CONDITION_BIT_VOLUMEACTUAL) == 0)) || (field == StandardActiveFields.OPEN_INT && ((conditionFlag & StandardActiveFields.CONDITION_BIT_OPENINTACTUAL) == 0)))
                     indicator = "e";
             }
             return formatted + indicator;

@@ -121,7 +121,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			// The sort type is fixed here from the constructor's sourceId. SendRequest may later
 			// replace sourceId with a default, but sortType and isVariableBroker are not
 			// recomputed.
-			sortType = CanadianSource ? MarketDepthSortType.CANADIAN : MarketDepthSortType.US;
+			sortType = CanadianSource ? MarketDepthSortType.price_time_size : MarketDepthSortType.price_size_time;
 			isVariableBroker = VariableBrokerSource;
 			// Assigning Symbol creates symbolRecord. That is why the record status listener below
 			// can only be attached after this line.

@@ -1350,7 +1350,8 @@ namespace com.dallezo.jmafkit.marketcenter {
 	}
 
 	public virtual void OnMappingChanged(int mappingType, int mappingID) {
-		if (mappingID == MappingProvider_Mapping.CID_REFRESHED) {
+		// The condition map publishes mapping 0 (short qualifiers) on each refresh.
+		if (mappingID == MappingProvider_Fields.CID_QUALIFIER_SHORT) {
 			NotifyListenersOnTSInvalidated();
 		}
 	}

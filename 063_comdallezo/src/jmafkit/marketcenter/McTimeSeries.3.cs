@@ -417,7 +417,7 @@ namespace com.dallezo.jmafkit.marketcenter {
             // pass or when a new bar appears, and only for plain futures with at least two bars.
             if (UseVolumeShiftLogic &&
                 ((!firstVolumeProcessed) | foundBar)
-                && myBars.Count > 1 && category == (int)SymbolCategory.FUTURE) {
+                && myBars.Count > 1 && category == StandardActiveFields.CATEGORY_FUTURE) {
                 BarData currentBar = myBars[myBars.Count - 1];
                 BarData prevBar = myBars[myBars.Count - 2];
                 if (!firstVolumeProcessed && myAggregation == Aggregation.DAILY) {

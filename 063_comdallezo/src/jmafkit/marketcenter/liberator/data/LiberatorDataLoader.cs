@@ -1314,7 +1314,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                 var metaFieldsConfigJson = JSON.Instance.Parse(metaFieldsConfig) as Dictionary<string, object>;
                 sMetaSymbolColumn = CommonUtility.JSONUtility.GetString(metaFieldsConfigJson, "symbol_column", "symbol");
                 sMetaDatasetColumn = CommonUtility.JSONUtility.GetString(metaFieldsConfigJson, "dataset_column", "dataset");
-                sNumberOfMetadataFields = CommonUtility.JSONUtility.GetInt(metaFieldsConfigJson, "number_of_metadata_fields", 5);
+                sNumberOfMetadataFields = CommonUtility.JSONUtility.OptInt(metaFieldsConfigJson, "number_of_metadata_fields", 5);
 
             }
             catch (Exception e)
