@@ -96,7 +96,7 @@ namespace EvbeRix
             // is not later, so the equality test rejects earlier times.
             if (myCache.ContainsKey(symbol))
             {
-                List<BARequest> cached = myCache.SafeGet(symbol);
+                List<BARequest> cached = CommonUtility.DictionaryUtility.SafeGet(myCache, symbol);
                 if (cached != null)
                 {
                     Finder f = new Finder(cached);
@@ -503,14 +503,14 @@ namespace EvbeRix
             DateTime tm = myBars[pos].RequestTime;
             if (tm < myTarget)
             {
-                return ComparisonResult.FIRST_SMALLER;
+                return ComparisonResult.SmallerThanTarget;
             }
 
             if (tm > myTarget)
             {
-                return ComparisonResult.FIRST_LARGER;
+                return ComparisonResult.GreaterThanTarget;
             }
-            return ComparisonResult.EQUAL;
+            return ComparisonResult.EqualToTarget;
         }
 
         public void SetTarget(DateTime target)

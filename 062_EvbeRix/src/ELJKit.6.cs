@@ -682,7 +682,7 @@ namespace EvbeRix
             {
                 // Weighted and composite aggregations skip resolving and rewriting, so their names
                 // are used exactly as given.
-                if (timeSeriesProperties.Aggregation.AggregationType != AggregationType.Weighted && timeSeriesProperties.Aggregation.AggregationType != AggregationType.Composite)
+                if (timeSeriesProperties.Aggregation.AggregationType != AggregationType.WeeklyAverage && timeSeriesProperties.Aggregation.AggregationType != AggregationType.MonthlyAverage)
                 {
                     ESignalSymbolNameSegmenter segmenter = new ESignalSymbolNameSegmenter(symbol.Decoded, false);
                     if (Resolver.ShouldResolve(segmenter))
@@ -725,15 +725,15 @@ namespace EvbeRix
                 return retVal;
             }
 
-            logger.debug("Creating TS for " + key, null);
+            logger.debug("Creating TS for " + key);
             // Names containing " - " are expressions. They are only logged here and are still
             // created like other series.
             if(symbol.Decoded.Contains(" - "))
             {
-                logger.debug("TS for Expression... (fail): " + key, null);
+                logger.debug("TS for Expression... (fail): " + key);
             }
 
-            if (timeSeriesProperties.Aggregation.AggregationType == AggregationType.Weighted || timeSeriesProperties.Aggregation.AggregationType == AggregationType.Composite)
+            if (timeSeriesProperties.Aggregation.AggregationType == AggregationType.WeeklyAverage || timeSeriesProperties.Aggregation.AggregationType == AggregationType.MonthlyAverage)
             {
                 // With no end time (MinValue), -1 is passed in place of 200.
                 retVal = new ELJAveragedTimeSeries(this, mySession, symbol, timeSeriesProperties, DateTime.MinValue, timeSeriesProperties.EndTime, timeSeriesProperties.EndTime != DateTime.MinValue ? 200 : -1);
@@ -821,12 +821,12 @@ namespace EvbeRix
             // after the fact. Missing keys are only logged.
             if(myTimeSeries.ContainsKey(ts.Key))
             {
-                logger.debug("Disposed TS for " + ts.Key, null);
+                logger.debug("Disposed TS for " + ts.Key);
                 myTimeSeries.Remove(ts.Key);
             }
             else
             {
-                logger.debug("Disposed TS for " + ts.Key + " not found!", null);
+                logger.debug("Disposed TS for " + ts.Key + " not found!");
             }
         }
 
@@ -847,12 +847,12 @@ namespace EvbeRix
             string key = ((ELJTimeSeries)ts).Key;
             if(myHistoryTimeSeries.ContainsKey(key))
             {
-                logger.debug("Disposed HTS for " + key, null);
+                logger.debug("Disposed HTS for " + key);
                 myHistoryTimeSeries.Remove(key);
             }
             else
             {
-                logger.debug("Disposed HTS for " + key + " not found!", null);
+                logger.debug("Disposed HTS for " + key + " not found!");
             }
         }
 

@@ -28,6 +28,8 @@ namespace EvbeRix
     using DORLABEX.IDAPI.Interfaces;
     
     using DalleZo.Avalanche;
+    using StandardFields = DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
+    using Aggregation = DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
     using DalleZo.Avalanche.Expressions;
     using DalleZo.Avalanche.ExpressionFunctions;
     using DalleZo.Avalanche.MarketDepth;
@@ -361,11 +363,11 @@ namespace EvbeRix
             }
             else
             {
-                logger.debug("Creating HTS for " + key + ", " + endTime.ToString(), null);
+                logger.debug("Creating HTS for " + key + ", " + endTime.ToString());
                 // Averaged aggregations take precedence over IDFX currency-pair detection, so an
                 // averaged request on an IDFX pair is built as an averaged series.
-                if(timeSeriesProperties.Aggregation.AggregationType == Avg10Day ||
-                   timeSeriesProperties.Aggregation.AggregationType == Avg1Min)
+                if(timeSeriesProperties.Aggregation.AggregationType == AggregationType.WeeklyAverage ||
+                   timeSeriesProperties.Aggregation.AggregationType == AggregationType.MonthlyAverage)
                 {
                     result = new ELJAveragedTimeSeries(this, mySession, symbol,
                                 timeSeriesProperties, beginTime, endTime, nBars);
@@ -560,11 +562,11 @@ namespace EvbeRix
             // set.
             if(reason.StartsWith("Alternate"))
             {
-                myConnectionStatus = EConnectionStatus.AlternateConnectionError;
+                myConnectionStatus = EConnectionStatus.NotConnectedAltLogin;
             }
             else if (reason.StartsWith("Wrong Username"))
             {
-                myConnectionStatus = EConnectionStatus.WrongUsername;
+                myConnectionStatus = EConnectionStatus.NotConnectedBadCredentials;
             }
             else
             {

@@ -60,20 +60,16 @@ namespace DalleZo.Utility
 			}
 		}
 
+		/// <summary>True when called on the posting thread.</summary>
+		public static bool IsPostingThread
+		{
+			get { return !Target.InvokeRequired; }
+		}
+
 		/// <summary>The posting thread's control, for timers that raise their events there.</summary>
 		public static System.ComponentModel.ISynchronizeInvoke SynchronizingObject
 		{
 			get { return Target; }
-		}
-
-		/// <summary>True on the posting thread; false elsewhere and while there is no posting thread yet.</summary>
-		public static bool IsPostingThread
-		{
-			get
-			{
-				var target = ourTarget;
-				return target != null && !target.InvokeRequired;
-			}
 		}
 
 		/// <summary>Queues d(args) on the posting thread and returns at once.</summary>

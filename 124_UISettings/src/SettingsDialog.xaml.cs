@@ -169,10 +169,10 @@ namespace UI.Settings
             tbFPPassword.PasswordChanged += OntbFPPassword_PasswordChanged;
 
             List<EServerConnectionType> oTypeList = new List<EServerConnectionType>();
-            oTypeList.Add(EServerConnectionType.LAYER_7);
-            oTypeList.Add(EServerConnectionType.XIGNITE);
-            oTypeList.Add(EServerConnectionType.RTS);
-            oTypeList.Add(EServerConnectionType.TTN);
+            oTypeList.Add(EServerConnectionType.ESCTDefault);
+            oTypeList.Add(EServerConnectionType.ESCTPort2812);
+            oTypeList.Add(EServerConnectionType.ESCTPort80);
+            oTypeList.Add(EServerConnectionType.ESCTPort443);
             
             myisAutoConnect = s.IsAutoConnect;
             myisAutoMinimize = s.IsAutoMinimize;
@@ -210,9 +210,9 @@ namespace UI.Settings
             }
 
             // Any ProxyType other than the two named ones is shown as a specific proxy.
-            if (x.ProxyType == EHPType.UseSystemSettings)
+            if (x.ProxyType == EHPType.EHPTUseSystem)
                 rbProxyUseSystemSettings.IsChecked = true;
-            else if (x.ProxyType == EHPType.NoProxy)
+            else if (x.ProxyType == EHPType.EHPTBypasss)
                 rbProxyBypass.IsChecked = true;
             else
                 rbProxyUseSpecific.IsChecked = true;
@@ -221,9 +221,9 @@ namespace UI.Settings
             tbProxyPort.Text = x.ProxyPort.ToString();
 
             // Any CredentialsType other than the two named ones is shown as specific credentials.
-            if (x.CredentialsType == EHPCredentials.DefaultCredentials)
+            if (x.CredentialsType == EHPCredentials.EHPCUseDefault)
                 rbProxyUseDefaultCredentials.IsChecked = true;
-            else if (x.CredentialsType == EHPCredentials.NetworkCredentials)
+            else if (x.CredentialsType == EHPCredentials.EHPCUseNetwork)
                 rbProxyUseNetworkCredentials.IsChecked = true;
             else
                 rbProxyUseSpecificCredentials.IsChecked = true;
@@ -457,7 +457,7 @@ namespace UI.Settings
             else if (forceCheck == false && myPasswordHasChanged == false &&
                 CommonUtility.FSSettingsManager.Instance.FSSettings.Username == tbFPUsername.Text &&
                 CommonUtility.FSSettingsManager.Instance.FSSettings.ServerURL == tbFPServerURL.Text &&
-                CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType == EServerConnectionType.LAYER_7 && 
+                CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType == EServerConnectionType.ESCTDefault && 
                 CommonUtility.FSSettingsManager.Instance.ProxySettings.Equals(CreateProxySettingsFromUIValues()))
             {
                 // Nothing connection-related changed, but a changed auto-connect flag must still
@@ -496,7 +496,7 @@ namespace UI.Settings
                     // ends only on Pass, which saves the credentials, or when the user cancels
                     // either dialog. Every failure, including a demand for another code, shows a
                     // message and asks again.
-                    if (conValDialog.TestResult == EConnectionTestResult.TFACodeRequired)
+                    if (conValDialog.TestResult == EConnectionTestResult.ECTRRequireTFACode)
                     {
                         TFADialog tfaDiag;
                         while (true)
@@ -529,7 +529,7 @@ namespace UI.Settings
 
                             if (!dialogResult.Value) return false;
 
-                            if (oTestRes.TestResult == EConnectionTestResult.Pass)
+                            if (oTestRes.TestResult == EConnectionTestResult.ECTRSuccess)
                             {
                                 handleSuccessfulTest(oTestRes.SSOAttributes);
                                 return true;
@@ -537,25 +537,25 @@ namespace UI.Settings
 
                             switch (oTestRes.TestResult)
                             {
-                                case EConnectionTestResult.ServerError:
-                                case EConnectionTestResult.ConnectionError:
-                                    MessageBoxEx.Show(this, "Unable to establish connection" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
+                                case EConnectionTestResult.ECTRError:
+                                case EConnectionTestResult.ECTRNetworkError:
+                                    MessageBox.Show(this, "Unable to establish connection" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
-                                case EConnectionTestResult.InvalidCredentials:
-                                    MessageBoxEx.Show(this, "Invalid Parameters" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
+                                case EConnectionTestResult.ECTRInvalidParameters:
+                                    MessageBox.Show(this, "Invalid Parameters" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
-                                case EConnectionTestResult.TFACodeRequired:
-                                    MessageBoxEx.Show(this, "Another TFA Code Required" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
+                                case EConnectionTestResult.ECTRRequireTFACode:
+                                    MessageBox.Show(this, "Another TFA Code Required" + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
                                 default:
                                     // The numeric value is shown because an unexpected result has
                                     // no text of its own.
-                                    MessageBoxEx.Show(this, "Unknown Test Result: " + (int)oTestRes.TestResult + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
+                                    MessageBox.Show(this, "Unknown Test Result: " + (int)oTestRes.TestResult + (oTestRes.Message != null ? ": " + oTestRes.Message : ""), "Error");
                                     continue;
                             }
                         }
                     }
-                    else if (conValDialog.TestResult == EConnectionTestResult.Pass)
+                    else if (conValDialog.TestResult == EConnectionTestResult.ECTRSuccess)
                     {
                         handleSuccessfulTest(conValDialog.SSOAttributes);
                         return true;
@@ -566,15 +566,15 @@ namespace UI.Settings
                         // and the method returns false.
                         switch (conValDialog.TestResult)
                         {
-                            case EConnectionTestResult.ServerError:
-                            case EConnectionTestResult.ConnectionError:
-                                MessageBoxEx.Show(this, "Unable to establish connection" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
+                            case EConnectionTestResult.ECTRError:
+                            case EConnectionTestResult.ECTRNetworkError:
+                                MessageBox.Show(this, "Unable to establish connection" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
-                            case EConnectionTestResult.InvalidCredentials:
-                                MessageBoxEx.Show(this, "Invalid Parameters" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
+                            case EConnectionTestResult.ECTRInvalidParameters:
+                                MessageBox.Show(this, "Invalid Parameters" + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
                             default:
-                                MessageBoxEx.Show(this, "Unknown Test Result: " + (int)conValDialog.TestResult + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
+                                MessageBox.Show(this, "Unknown Test Result: " + (int)conValDialog.TestResult + (conValDialog.Message != null ? ": " + conValDialog.Message : ""), "Error");
                                 break;
                         }
                     }
@@ -649,7 +649,7 @@ namespace UI.Settings
             var rusername = tbFPUsername.Text;
             var rpassword = tbFPPassword.Password;
             var rserverURL = tbFPServerURL.Text;
-            var rconnType = EServerConnectionType.LAYER_7;
+            var rconnType = EServerConnectionType.ESCTDefault;
 
             bool restartProcess = false;
             // A test runs only when the credentials changed and both fields are non-blank. Setting
@@ -703,7 +703,7 @@ namespace UI.Settings
                     myFSSettingsChanged = true;
                     // New credentials are generated on restart only when the last credentials came
                     // from the validator.
-                    if (CommonUtility.FSSettingsManager.Instance.FSSettings.LastCredentialsSource == ECredentialsSource.Validator)
+                    if (CommonUtility.FSSettingsManager.Instance.FSSettings.LastCredentialsSource == ECredentialsSource.ECSDirect)
                         restartProcess = true;
                 }
                 // A blank username cannot use an override. SSO override is turned off and no
@@ -964,12 +964,12 @@ namespace UI.Settings
 
         private void tbShowDataFolder_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(GetAddinFolderPath(FolderType.DataPath));
+            Process.Start(GetAddinFolderPath(FolderType.Data));
         }
 
         private void tbShowLogFolder_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(GetAddinFolderPath(FolderType.LogPath));
+            Process.Start(GetAddinFolderPath(FolderType.Log));
         }
 
         private void tbRefresh_Click(object sender, RoutedEventArgs e)
@@ -1044,7 +1044,7 @@ namespace UI.Settings
                     FSSettingsManager.Instance.FSSettings.SSOOverride = soOverride;
                     FSSettingsManager.Instance.FSSettings.Username = username;
                     FSSettingsManager.Instance.FSSettings.ServerURL = tbFPServerURL.Text;
-                    FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.LAYER_7;
+                    FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.ESCTDefault;
                 }
             }
 
@@ -1072,7 +1072,7 @@ namespace UI.Settings
             SetPublisherRestarting();
             // The status is forced so that SetStatus re-evaluates the spinner and the control
             // states.
-            SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.Restarting), "");
+            SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.EFPSRestarting), "");
             FPRestarter.RestartPublisher(generateCredentials);
         }
 
@@ -1123,7 +1123,7 @@ namespace UI.Settings
             if (chkUseZE.IsChecked.Value)
                 FSSettingsManager.Instance.TestZEConnectionAsync(tbZEUsername.Text, tbZEPassword.Password, tbZECompanyURL.Text, tbZEQueryURL.Text, "SettingsDialog");
             else
-                Instance_ZEConnectionTested(EConnectionTestResult.Pass, "SettingsDialog", null, null);
+                Instance_ZEConnectionTested(EConnectionTestResult.ECTRSuccess, "SettingsDialog", null, null);
         }
 
         /// <summary>
@@ -1133,12 +1133,12 @@ namespace UI.Settings
         /// </summary>
         private void Instance_ZEConnectionTested(EConnectionTestResult testResult, string userKey, string message, Dictionary<string, string> dummy)
         {
-            if (testResult == EConnectionTestResult.Pass)
+            if (testResult == EConnectionTestResult.ECTRSuccess)
             {
                 SetPublisherRestartingZE();
                 SaveZECredentials();
             }
-            else if (testResult == EConnectionTestResult.InvalidCredentials)
+            else if (testResult == EConnectionTestResult.ECTRInvalidParameters)
             {
                 EnableConnectionControls(true);
                 MessageBox.Show(this, "Invalid credentials", "Error");
@@ -1198,11 +1198,11 @@ namespace UI.Settings
         {
             var p = ProxySettings.CreateDefault();
 
-            p.ProxyType = EHPType.UseSystemSettings;
+            p.ProxyType = EHPType.EHPTUseSystem;
             if ((bool)rbProxyBypass.IsChecked)
-                p.ProxyType = EHPType.NoProxy;
+                p.ProxyType = EHPType.EHPTBypasss;
             else if ((bool)rbProxyUseSpecific.IsChecked)
-                p.ProxyType = EHPType.SpecificProxy;
+                p.ProxyType = EHPType.EHPTUseSpecific;
 
             if (!string.IsNullOrWhiteSpace(tbProxyAddress.Text))
             {
@@ -1220,18 +1220,18 @@ namespace UI.Settings
                     tbProxyPort.Text = 80.ToString();
                 }
             }
-            else if (p.ProxyType == EHPType.SpecificProxy)
+            else if (p.ProxyType == EHPType.EHPTUseSpecific)
             {
                 // No fallback, either no proxy or use system settings
-                p.ProxyType = EHPType.UseSystemSettings;
+                p.ProxyType = EHPType.EHPTUseSystem;
                 rbProxyUseSystemSettings.IsChecked = true;
             }
 
-            p.CredentialsType = EHPCredentials.DefaultCredentials;
+            p.CredentialsType = EHPCredentials.EHPCUseDefault;
             if ((bool)rbProxyUseNetworkCredentials.IsChecked)
-                p.CredentialsType = EHPCredentials.NetworkCredentials;
+                p.CredentialsType = EHPCredentials.EHPCUseNetwork;
             else if ((bool)rbProxyUseSpecificCredentials.IsChecked)
-                p.CredentialsType = EHPCredentials.SpecificCredentials;
+                p.CredentialsType = EHPCredentials.EHPCUseSpecific;
 
             p.ProxyUsername = tbProxyUsername.Text.Trim();
             p.ProxyPassword = tbProxyPassword.Password.Trim();
@@ -1252,7 +1252,7 @@ namespace UI.Settings
             CommonUtility.FSSettingsManager.Instance.FSSettings.SSOOverride = (bool)cbFPOverrideSSO.IsChecked;
             CommonUtility.FSSettingsManager.Instance.FSSettings.Username = tbFPUsername.Text;
             CommonUtility.FSSettingsManager.Instance.FSSettings.ServerURL = tbFPServerURL.Text;
-            CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.LAYER_7;
+            CommonUtility.FSSettingsManager.Instance.FSSettings.ConnectionType = EServerConnectionType.ESCTDefault;
             SaveProxySettings();
 
             SetPublisherRestarting();
@@ -1407,7 +1407,7 @@ namespace UI.Settings
                     enabled = true;
                     break;
                 case EConnectionStatus.ConnectionCredError:
-                case EConnectionStatus.ConnectionError:
+                case EConnectionStatus.Error:
                 case EConnectionStatus.ConnectionInit:
                 case EConnectionStatus.ConnectionRestarting:
                 case EConnectionStatus.UpdatingConnection:
@@ -1431,7 +1431,7 @@ namespace UI.Settings
                     bmp = UI.Settings.Properties.Resources.Settings;
                     break;
                 case EConnectionStatus.ConnectionCredError:
-                case EConnectionStatus.ConnectionError:
+                case EConnectionStatus.Error:
                 case EConnectionStatus.ConnectionInit:
                 case EConnectionStatus.ConnectionNoFallback:
                 case EConnectionStatus.ConnectionRestarting:
@@ -1475,12 +1475,12 @@ namespace UI.Settings
             if (Process.GetProcessesByName("BrariVan").Length == 0)
             {
                 if (myPublisherRunning)
-                    SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.Shutdown), string.Empty);
+                    SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.EFPSTerminated), string.Empty);
                 myPublisherRunning = false;
             }
             else if (!myPublisherRunning)
             {
-                SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.Running), string.Empty);
+                SetStatus(CommonUtility.Reflection.GetEnumDescription(EFPStates.EFPSOk), string.Empty);
                 _restartedByUser = false;
                 myPublisherRunning = true;
             }

@@ -62,7 +62,7 @@ namespace WeldeFen
 		private NotificationSvc myNotificationSvc;
 		private UsageTrackingDataCrashReport myUTCrashReport;
 		private string _cachedLastStatusString = null;
-		private CommonUtility.EConnectionStatus _cachedLastStatus = EConnectionStatus.NoConfiguration;
+		private CommonUtility.EConnectionStatus _cachedLastStatus = EConnectionStatus.NoCredentials;
 		private bool _weldeFenSessionEnddedSent = false;
 		private string myConnStats = "";
 		/// <summary>
@@ -395,7 +395,7 @@ namespace WeldeFen
 				myTabs.TabPages.Remove(tpQA);
 
 			DoUsageTrackingForSessions(UsageTrackingSessionType.WeldeFenSession,
-				UsageTrackingSessionInterval.Begin);
+				UsageTrackingSessionInterval.Start);
 
 			if(!TestMode)
 				myTabs.TabPages.Remove(tpTest);
@@ -663,7 +663,7 @@ namespace WeldeFen
 		private void LoadSettings()
 		{
 			// Instance settings are replaced only when loading succeeds. On failure they keep
-			// their previous values, which are null on first run, and the proxy code in the
+			// their previous values, which are null until a load succeeds, and the proxy code in the
 			// constructor then falls back to the system proxy.
 			if (FSSettingsManager.Instance.LoadSettings())
 			{
