@@ -110,6 +110,9 @@ namespace com.dallezo.jmaf.charts
             set { myActiveField = value; }
         }
 
+        /// <summary>The format type of the active field the series is fed from; null when it has none.</summary>
+        public virtual Type FormatType => myActiveField?.FormatType;
+
         public virtual string InternalName => myInternalName;
 
         /// <summary>The name the server knows the field by; the internal name may be redefined locally.</summary>
