@@ -238,7 +238,7 @@ namespace com.dallezo.jmafkit.marketcenter {
             // counts as not expired.
             bool? expired = record.ReadField( StandardActiveFields.EXPIRED ) as bool?;
             int category = expired == true ? record.ReadIntField(StandardActiveFields.CATEGORY_IF_EXPIRED) : record.ReadIntField(StandardActiveFields.CATEGORY);
-            bool isFutures = (Price.IsUndefined(category)) ? false : ((category == (int)SymbolCategory.FUTURE)
+            bool isFutures = (Price.IsUndefined(category)) ? false : ((category == StandardActiveFields.CATEGORY_FUTURE)
                         || (category == (int)SymbolCategory.SINGLE_STOCK_FUTURE)
                         || (category == (int)SymbolCategory.INDEX_FUTURE));
             int optionFlags = record.ReadIntField(StandardActiveFields.OPTION_FLAGS);
