@@ -399,7 +399,7 @@ namespace DORLABEX.CScreen
         {
             // When the source is not connected, nothing is sent, and the server-side listener and
             // subscription for the handle are left as they are.
-            if (_dataSource != null && _dataSource?.ConnectionStatus == EConnectionStatus.eConnStatus_connected)
+            if (_dataSource != null && _dataSource?.ConnectionStatus == EConnectionStatus.Connected)
             {
                 _dataSource.RemoveListener(handle);
                 _dataSource.UnsubscribeFrom(handle);

@@ -29,7 +29,7 @@ namespace DORLABEX.CScreen.Data
             myUsername = username;
             myPassword = password;
             mySSOToken = null;
-            SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+            SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
         }
         public CSApiConnection(string address, string ssoToken)
         {
@@ -98,7 +98,7 @@ namespace DORLABEX.CScreen.Data
         /// </summary>
         private void ResubscribeAsCompany()
         {
-            if (myConnectionStatus != EConnectionStatus.eOpen)
+            if (myConnectionStatus != EConnectionStatus.Connected)
                 return;
 
             logger.info("UnsubscribeAllMarketData");
@@ -165,7 +165,7 @@ namespace DORLABEX.CScreen.Data
                 }
             }
 
-            SetConnectionStatus(EConnectionStatus.eDoRestart, "Connecting");
+            SetConnectionStatus(EConnectionStatus.Connecting, "Connecting");
             logger.info("Connecting to " + (myAddress ?? "<null>") + " as " + (myUsername ?? "<null>"));
 
             try
@@ -189,7 +189,7 @@ namespace DORLABEX.CScreen.Data
                              (myUsername ?? "<null>") + ": " +
                              ex.Message);
                 mySessionID = null;
-                SetConnectionStatus(EConnectionStatus.eClosed, "Error in service address");
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Error in service address");
                 StartReconnectTimer();
                 return;
             }
@@ -216,7 +216,7 @@ namespace DORLABEX.CScreen.Data
             {
                 logger.error("BeginLoginRequest Error for " + (myAddress ?? "<null>") + " as " +
                              (myUsername ?? "<null>") + ": " + ex.Message);
-                SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                 StartReconnectTimer();
             }
         }
@@ -234,7 +234,7 @@ namespace DORLABEX.CScreen.Data
                 {
                     logger.error("EndLoginRequest Error for " + (myAddress ?? "<null>") + " as " +
                                  (myUsername ?? "<null>") + ": Wrong Username or Password");
-                    SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                    SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                     StartReconnectTimer();
                     return;
                 }
@@ -264,7 +264,7 @@ namespace DORLABEX.CScreen.Data
                 }
                 catch (Exception)
                 {
-                    SetConnectionStatus(EConnectionStatus.eClosed, "Login error");
+                    SetConnectionStatus(EConnectionStatus.NotConnected, "Login error");
                     StartReconnectTimer();
                 }
             }
@@ -273,7 +273,7 @@ namespace DORLABEX.CScreen.Data
                 logger.error("EndLoginRequest Error for " + (myAddress ?? "<null>") + " as " +
                              (myUsername ?? "<null>") + ": " + ex.Message);
                 mySessionID = null;
-                SetConnectionStatus(EConnectionStatus.eClosed, "Unable to login: " + ex.Message);
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Unable to login: " + ex.Message);
                 StartReconnectTimer();
                 return;
             }
@@ -299,7 +299,7 @@ namespace DORLABEX.CScreen.Data
                 if (string.IsNullOrWhiteSpace(mySessionID))
                 {
                     logger.error("EndLoginSSORequest Error for " + (myAddress ?? "<null>") + ": Wrong Token");
-                    SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                    SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                     StartReconnectTimer();
                     return;
                 }
@@ -330,7 +330,7 @@ namespace DORLABEX.CScreen.Data
                 catch (Exception ex)
                 {
                     logger.error("EndLoginSSORequest Error for " + (myAddress ?? "<null>") + ": " + ex.Message);
-                    SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                    SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                     StartReconnectTimer();
                 }
             }
@@ -338,7 +338,7 @@ namespace DORLABEX.CScreen.Data
             {
                 logger.error("EndLoginSSORequest Error for " + (myAddress ?? "<null>") + ": " + ex.Message);
                 mySessionID = null;
-                SetConnectionStatus(EConnectionStatus.eClosed, "Unable to SSO login: " + ex.Message);
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Unable to SSO login: " + ex.Message);
                 StartReconnectTimer();
                 return;
             }
@@ -372,7 +372,7 @@ namespace DORLABEX.CScreen.Data
             StopRefresh();
             StopReconnectTimer();
             // Logout is sent only while the connection is open, and any error from it is ignored.
-            if (ConnectionStatus == EConnectionStatus.eOpen)
+            if (ConnectionStatus == EConnectionStatus.Connected)
             {
                 logout logout = new logout();
                 try
@@ -383,7 +383,7 @@ namespace DORLABEX.CScreen.Data
                 {
                 }
             }
-            SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+            SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
         }
 
         public event ProcessMarketDataDelegate ProcessMarketData;
@@ -429,7 +429,7 @@ namespace DORLABEX.CScreen.Data
             myRefreshTimer.Enabled = true;
 
             // Fetches data right away instead of waiting one interval for the first tick.
-            if (ConnectionStatus == EConnectionStatus.eOpen)
+            if (ConnectionStatus == EConnectionStatus.Connected)
                 RefreshMarketData();
         }
 
@@ -470,7 +470,7 @@ namespace DORLABEX.CScreen.Data
 
         private void MyReconnectTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if (ConnectionStatus == EConnectionStatus.eClosed)
+            if (ConnectionStatus == EConnectionStatus.NotConnected)
             {
                 ConnectInternal();
             }
@@ -478,7 +478,7 @@ namespace DORLABEX.CScreen.Data
 
         private void MyRefreshTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if (ConnectionStatus == EConnectionStatus.eOpen)
+            if (ConnectionStatus == EConnectionStatus.Connected)
                 RefreshMarketData();
         }
 
@@ -512,7 +512,7 @@ namespace DORLABEX.CScreen.Data
             catch (FaultException ex)
             {
                 logger.error("EndGetMarketData #" + res.AsyncState?.ToString(), ex);
-                SetConnectionStatus(EConnectionStatus.eClosed, "Not connected: " + ex.Code?.ToString() + ", " + ex.Message);
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected: " + ex.Code?.ToString() + ", " + ex.Message);
                 StartReconnectTimer();
                 return;
             }
@@ -533,7 +533,7 @@ namespace DORLABEX.CScreen.Data
                     {
                         myOnGotMDRetryCount = myGetMDRetryCount = 0;
                         logger.error("EndGetMarketData", ex);
-                        SetConnectionStatus(EConnectionStatus.eClosed, "Not connected: " + ex.Message);
+                        SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected: " + ex.Message);
                         StartReconnectTimer();
                     }
                 }
@@ -603,7 +603,7 @@ namespace DORLABEX.CScreen.Data
             {
                 //An exception was encountered, so log the error, give up and try to reconnect in one minute (see timer)
                 logger.error("BeginGetUnderlyingList", ex);
-                SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                 StartReconnectTimer();
             }
         }
@@ -648,7 +648,7 @@ namespace DORLABEX.CScreen.Data
             catch (FaultException ex)
             {
                 logger.error("EndGetUnderlyingList", ex);
-                SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                 StartReconnectTimer();
             }
             catch (Exception ex)
@@ -663,7 +663,7 @@ namespace DORLABEX.CScreen.Data
                 }
                 else
                 {
-                    SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                    SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                     StartReconnectTimer();
                 }
             }
@@ -681,7 +681,7 @@ namespace DORLABEX.CScreen.Data
             {
                 //An exception was encountered, so log the error, give up and try to reconnect in one minute (see timer)
                 logger.error("BeginGetCompanies", ex);
-                SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                 StartReconnectTimer();
             }
         }
@@ -711,7 +711,7 @@ namespace DORLABEX.CScreen.Data
             catch (FaultException ex)
             {
                 logger.error("EndGetCompanies", ex);
-                SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                 StartReconnectTimer();
             }
             catch (Exception ex)
@@ -724,7 +724,7 @@ namespace DORLABEX.CScreen.Data
                 }
                 else
                 {
-                    SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                    SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                     StartReconnectTimer();
                 }
             }
@@ -768,7 +768,7 @@ namespace DORLABEX.CScreen.Data
                     else
                     {
                         myOnGotMDRetryCount = myGetMDRetryCount = 0;
-                        SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                        SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                         StartReconnectTimer();
                     }
                 }
@@ -789,7 +789,7 @@ namespace DORLABEX.CScreen.Data
             {
                 //An exception was encountered, so log the error, give up and try to reconnect in one minute (see timer)
                 logger.error("BeginGetStrategyList", ex);
-                SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                 StartReconnectTimer();
             }
         }
@@ -809,7 +809,7 @@ namespace DORLABEX.CScreen.Data
             catch (FaultException ex)
             {
                 logger.error("EndGetUnderlyingList", ex);
-                SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                 StartReconnectTimer();
             }
             catch (Exception)
@@ -821,7 +821,7 @@ namespace DORLABEX.CScreen.Data
                 }
                 else
                 {
-                    SetConnectionStatus(EConnectionStatus.eClosed, "Not connected");
+                    SetConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
                     StartReconnectTimer();
                 }
             }
@@ -842,10 +842,10 @@ namespace DORLABEX.CScreen.Data
 
             // Prevents a second Open transition, refresh start and SupportUserSet event when late
             // or retried replies call CheckReady again.
-            if (ConnectionStatus == EConnectionStatus.eOpen)
+            if (ConnectionStatus == EConnectionStatus.Connected)
                 return;
 
-            SetConnectionStatus(EConnectionStatus.eOpen, "Connected");
+            SetConnectionStatus(EConnectionStatus.Connected, "Connected");
 
             SupportUserSet?.Invoke(myAmISupportUser);
 
@@ -926,7 +926,7 @@ namespace DORLABEX.CScreen.Data
         string mySSOToken = null;
 
         string mySessionID = string.Empty;
-        EConnectionStatus myConnectionStatus = EConnectionStatus.eClosed;
+        EConnectionStatus myConnectionStatus = EConnectionStatus.NotConnected;
         string myConnectionStatusDescription = string.Empty;
         Cscreen_PortTypeClient myCSService = null;
 

@@ -626,7 +626,7 @@ namespace DORLABEX.CScreen.Data
         /// </summary>
         public void ForceRefresh()
         {
-            if (myConnection.ConnectionStatus == EConnectionStatus.Ready)
+            if (myConnection.ConnectionStatus == EConnectionStatus.Connected)
                 myConnection.Refresh();
         }
 
@@ -784,8 +784,8 @@ namespace DORLABEX.CScreen.Data
 
         private void OnConnectionStatusChanged(IConnectionStatus source, EConnectionStatus status)
         {
-            // Data is kept while Ready or Reconnecting, and cleared for every other status.
-            if (status != EConnectionStatus.Ready && status != EConnectionStatus.Reconnecting)
+            // Data is kept while Connected or Connecting, and cleared for every other status.
+            if (status != EConnectionStatus.Connected && status != EConnectionStatus.Connecting)
             {
                 ClearAllData();
             }
@@ -795,7 +795,7 @@ namespace DORLABEX.CScreen.Data
             if (ReadyChanged != null) ReadyChanged(IsReady);
         }
 
-        public bool IsReady { get { return ConnectionStatus == EConnectionStatus.Ready; } }
+        public bool IsReady { get { return ConnectionStatus == EConnectionStatus.Connected; } }
 
         #endregion
 

@@ -19,7 +19,7 @@ namespace DORLABEX.IDAPI
 
             public IDAPIConnectionStatus()
             {
-                ConnectionStatus = EConnectionStatus.CONNECTED;
+                ConnectionStatus = EConnectionStatus.Connected;
                 ConnectionStatusDescription = "IDAPI: Connected";
                 ConnectionStatusString = "IDAPI: Connected";
             }
@@ -35,7 +35,7 @@ namespace DORLABEX.IDAPI
             {
                 ConnectionStatusString = "IDAPI: Connecting";
                 ConnectionStatusDescription = "IDAPI: Connecting";
-                ConnectionStatus = EConnectionStatus.RECONNECTING;
+                ConnectionStatus = EConnectionStatus.Connecting;
                 FireStatusChanged();
             }
 

@@ -27,22 +27,38 @@ namespace DORLABEX.IPA
         /// Tears down any earlier session first. The status returned starts as Connecting and is
         /// updated in place by OnAuthenticated.
         /// </summary>
-        public IConnectionStatus Initialize(string serverURL, string username, string token)
+        public IConnectionStatus Initialize(string serverURL, string token)
         {
             Deinitialize();
             _authenticator = new IPAAuthenticator();
             // The callback reads _dataSource and _connStatus, which are only assigned after this
             // call; a callback that runs at once would find them unset.
-            _authenticator.AuthenticateTokenAsync(serverURL, username, token, null, OnAuthenticated);
+            _authenticator.AuthenticateTokenAsync(serverURL, token, null, OnAuthenticated);
             _connStatus = new IPAConnectionStatus(EConnectionStatus.Connecting, "BA: Connecting", "BA: Connecting");
             _dataSource = new IPADataSource(serverURL, token, _connStatus, null);
             return _connStatus;
         }
 
-        public void Reconnect(string serverURL, string username, string token)
+        public IConnectionStatus Initialize(string serverURL, string username, string password)
+        {
+            Deinitialize();
+            _authenticator = new IPAAuthenticator();
+            _authenticator.AuthenticateAsync(serverURL, username, password, null, OnAuthenticated);
+            _connStatus = new IPAConnectionStatus(EConnectionStatus.Connecting, "BA: Connecting", "BA: Connecting");
+            // No token yet; OnAuthenticated hands it to the data source once sign-in succeeds.
+            _dataSource = new IPADataSource(serverURL, (string)null, _connStatus, null);
+            return _connStatus;
+        }
+
+        public void Reconnect(string serverURL, string token)
         {
             // Reuses the current authenticator and status; Initialize must have run first.
-            _authenticator.AuthenticateTokenAsync(serverURL, username, token, null, OnAuthenticated);
+            _authenticator.AuthenticateTokenAsync(serverURL, token, null, OnAuthenticated);
+        }
+
+        public void Reconnect(string serverURL, string username, string password)
+        {
+            _authenticator.AuthenticateAsync(serverURL, username, password, null, OnAuthenticated);
         }
 
         private void OnAuthenticated(IIPAAuthenticationResult authResult)
@@ -52,14 +68,14 @@ namespace DORLABEX.IPA
                 // On success the new token replaces the data source's token before listeners are
                 // told of the change.
                 _dataSource.Token = authResult.Token;
-                _connStatus.ConnectionStatus = EConnectionStatus.Ok;
+                _connStatus.ConnectionStatus = EConnectionStatus.Connected;
                 _connStatus.ConnectionStatusDescription = "BA: Connected";
                 _connStatus.ConnectionStatusString = "BA: Connected";
                 _connStatus.FireStatusChanged();
             }
             else
             {
-                _connStatus.ConnectionStatus = EConnectionStatus.Disconnected;
+                _connStatus.ConnectionStatus = EConnectionStatus.NotConnected;
                 _connStatus.ConnectionStatusDescription = "BA: " + authResult.Message;
                 _connStatus.ConnectionStatusString = "BA: Not Connected";
                 _connStatus.FireStatusChanged();
@@ -98,7 +114,7 @@ namespace DORLABEX.IPA
         {
             public IPAConnectionStatus()
             {
-                ConnectionStatus = EConnectionStatus.Ok;
+                ConnectionStatus = EConnectionStatus.Connected;
                 ConnectionStatusDescription = "BA: Connected";
                 ConnectionStatusString = "BA: Connected";
             }

@@ -337,7 +337,7 @@ public class IPADataRequester : IDisposable
         if (string.IsNullOrWhiteSpace(this.Token))
             return;
 
-        if(ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Reconnecting)
+        if(ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Connecting)
             return;
 
         lock (myPendingSymbolRequests)
@@ -508,9 +508,9 @@ public class IPADataRequester : IDisposable
                         if (response.StatusCode == HttpStatusCode.Unauthorized)
                         {
                             // Only the first 401 seen while Connected switches the status to
-                            // Reconnecting; later 401s arriving while already Reconnecting take
+                            // Connecting; later 401s arriving while already Connecting take
                             // the re-queue branch below. ProcessMoreSymbols sends nothing until
-                            // the status leaves Reconnecting.
+                            // the status leaves Connecting.
                             if (ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Connected)
                             {
                                 logger.warn("Token expired, trying to re-authenticate");
@@ -527,7 +527,7 @@ public class IPADataRequester : IDisposable
                                 }
                                 return;
                             }
-                            else if (ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Reconnecting)
+                            else if (ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Connecting)
                             {
                                 lock (myPendingSymbolRequests)
                                 {

@@ -17,13 +17,13 @@ namespace DORLABEX.Recognition.TimeSeries
         {
             switch( aggregation.ID )
             {
-                case EDLAggregationID.EDLYear:
+                case EDLAggregationID.Year:
                     return dateTime.AddYears(negative ? -1 : 1);
-                case EDLAggregationID.EDLMonth:
+                case EDLAggregationID.Month:
                     return dateTime.AddMonths(negative ? -1 : 1);
-                case EDLAggregationID.EDLWeek:
+                case EDLAggregationID.Week:
                     return dateTime.AddDays(negative ? -7 : 7);
-                case EDLAggregationID.EDLDay:
+                case EDLAggregationID.Day:
                     return dateTime.AddDays(negative ? -1 : 1);
                 default:
                     // Stepping back past the session open lands on the last bucket of the previous
@@ -32,10 +32,10 @@ namespace DORLABEX.Recognition.TimeSeries
                     if( negative )
                     {
                         var openTime = dateTime.GetOpenSessionTime(symbol);
-                        var nextTime = ( aggregation.ID == EDLAggregationID.EDLSecond ) ? dateTime.AddSeconds(-aggregation.Count) : dateTime.AddMinutes(-aggregation.Count);
+                        var nextTime = ( aggregation.ID == EDLAggregationID.Second ) ? dateTime.AddSeconds(-aggregation.Count) : dateTime.AddMinutes(-aggregation.Count);
                         if( DateTime.Compare(nextTime, openTime) < 0 )
                         {
-                            return ( aggregation.ID == EDLAggregationID.EDLSecond ? openTime.AddSeconds(-1) : openTime.AddMinutes(-1) ).ToAggregationDateTime(aggregation, symbol);
+                            return ( aggregation.ID == EDLAggregationID.Second ? openTime.AddSeconds(-1) : openTime.AddMinutes(-1) ).ToAggregationDateTime(aggregation, symbol);
                         }
                         else
                         {
@@ -47,7 +47,7 @@ namespace DORLABEX.Recognition.TimeSeries
                         // Forward steps never pass the session close; with 7-minute bars from
                         // 23:55 the next value is clamped to midnight of the next day.
                         var closeTime = dateTime.GetCloseSessionTime(symbol);
-                        var nextTime = ( aggregation.ID == EDLAggregationID.EDLSecond ) ? dateTime.AddSeconds(aggregation.Count) : dateTime.AddMinutes(aggregation.Count);
+                        var nextTime = ( aggregation.ID == EDLAggregationID.Second ) ? dateTime.AddSeconds(aggregation.Count) : dateTime.AddMinutes(aggregation.Count);
                         return ( DateTime.Compare(nextTime, closeTime) >= 0 ) ? closeTime : nextTime;
                     }
             }
@@ -67,17 +67,17 @@ namespace DORLABEX.Recognition.TimeSeries
         {
             switch( aggregation.ID )
             {
-                case EDLAggregationID.EDLYear:
+                case EDLAggregationID.Year:
                     return new DateTime(dateTime.Year, 1, 1);
-                case EDLAggregationID.EDLMonth:
+                case EDLAggregationID.Month:
                     return new DateTime(dateTime.Year, dateTime.Month, 1);
-                case EDLAggregationID.EDLWeek:
+                case EDLAggregationID.Week:
                     // Moves to the Friday of the same Sunday-started week: Sunday goes forward
                     // five days, Saturday back one day. The time of day is dropped.
                     return dateTime.Date.AddDays((int)DayOfWeek.Friday - (int)dateTime.DayOfWeek);
-                case EDLAggregationID.EDLDay:
+                case EDLAggregationID.Day:
                     return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day);
-                case EDLAggregationID.EDLMinute:
+                case EDLAggregationID.Minute:
                     {
                         var openTime = dateTime.GetOpenSessionTime(symbol);
                         // The cast truncates partial minutes before dividing, and integer division
@@ -85,7 +85,7 @@ namespace DORLABEX.Recognition.TimeSeries
                         var elapsedAggs = (long)( dateTime - openTime ).TotalMinutes / aggregation.Count;
                         return openTime.AddMinutes(elapsedAggs * aggregation.Count);
                     }
-                case EDLAggregationID.EDLSecond:
+                case EDLAggregationID.Second:
                     {
                         var openTime = dateTime.GetOpenSessionTime(symbol);
                         var elapsedAggs = (long)( dateTime - openTime ).TotalSeconds / aggregation.Count;
@@ -146,19 +146,19 @@ namespace DORLABEX.Recognition.TimeSeries
         {
             switch( aggregation.ID )
             {
-                case EDLAggregationID.EDLYear:
+                case EDLAggregationID.Year:
                     return DateTimeComparisons.YearComparison;
-                case EDLAggregationID.EDLMonth:
+                case EDLAggregationID.Month:
                     return DateTimeComparisons.MonthComparison;
-                case EDLAggregationID.EDLWeek:
+                case EDLAggregationID.Week:
                     return DateTimeComparisons.WeekComparison;
-                case EDLAggregationID.EDLDay:
+                case EDLAggregationID.Day:
                     return DateTimeComparisons.DayComparison;
-                case EDLAggregationID.EDLSecond:
+                case EDLAggregationID.Second:
                     // With Count above 1, both times are aligned to their buckets before
                     // comparing, so all times inside one multi-second bucket compare equal.
                     return aggregation.Count == 1 ? (Comparison<DateTime>)DateTimeComparisons.SecondComparison : ( fst, snd) => DateTime.Compare(fst.ToAggregationDateTime(aggregation, symbol), snd.ToAggregationDateTime(aggregation, symbol));
-                case EDLAggregationID.EDLMinute:
+                case EDLAggregationID.Minute:
                     return aggregation.Count == 1 ? (Comparison<DateTime>)DateTimeComparisons.MinuteComparison : (fst, snd) => DateTime.Compare(fst.ToAggregationDateTime(aggregation, symbol), snd.ToAggregationDateTime(aggregation, symbol));
                 default:
                     return null;

@@ -20,7 +20,7 @@ namespace DORLABEX.IDAPI.Data
         private HashSet<string> myIdentifiers = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
 
         public IDAPIAggregateResolver(string identifier, IEnumerable<IIDAPIField> fields)
-            : base(StatusCode.Waiting, new SimpleStatusDescription("Downloading"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
         {
             myIdentifiers.Add(identifier);
             myFields = fields.ToArray();

@@ -15,7 +15,7 @@ namespace DORLABEX.IDAPI.Data {
   public class IDAPIBondCurveRequest : RefCountedStatusSource, IIDAPIBondCurveRequest {
 
     public IDAPIBondCurveRequest (IDAPIConnection connection, IEnumerable <string> curveIds, IEnumerable<IIDAPIField> fields, DateTime startDate, DateTime endDate, ECurveDataRequestType rqType) : 
-    base (DalleZo.Avalanche.StatusCode.StatusPending, new SimpleStatusDescription ("Downloading")) {
+    base (DalleZo.Avalanche.StatusCode.Downloading, new SimpleStatusDescription ("Downloading")) {
       myIdentifiers = curveIds.Where (x => !string.IsNullOrWhiteSpace (x)).Select (x => new Identifier (x.Trim ().ToUpperInvariant (), "CURVEPLACEHOLDER")).ToArray ();
       // Null fields are passed through as null rather than an empty array.
       myFields = fields != null ? fields.ToArray () : null;
@@ -46,11 +46,11 @@ namespace DORLABEX.IDAPI.Data {
       myHeaderValues = hdrValues;
 
       if (!string.IsNullOrWhiteSpace (errMsg)) {
-        SetStatus (DalleZo.Avalanche.StatusCode.StatusError, new SimpleStatusDescription (errMsg));
+        SetStatus (DalleZo.Avalanche.StatusCode.Error, new SimpleStatusDescription (errMsg));
         return;
       }
 
-      SetStatus (DalleZo.Avalanche.StatusCode.StatusOK, new SimpleStatusDescription ("OK"));
+      SetStatus (DalleZo.Avalanche.StatusCode.Ok, new SimpleStatusDescription ("OK"));
     }
 
     /// <summary>

@@ -146,8 +146,7 @@ namespace DORLABEX.IDAPI.Data
                 var idsToLog = identifiers.Select(id => IsIDAPISymbolResolved(id) ?
                                                                 id + "::" + GetResolverDataFor(id).AssetTypeCode.ToString() :
                                                                 id);
-                DataCollector.Instance.AddLogEntry(new WeldeFenTrackingEntry(identifierList: idsToLog.ToList(), requestType: "GetPRDHistoricData", multiple: true,
-                                                message: null, startDate: null, endDate: null, pageNumber: null, version: null, service: null, errResponse: null, usePlugins: null));
+                DataCollector.Instance.AddLogEntry(new WeldeFenTrackingEntry(symbols: idsToLog.ToList(), method: "GetPRDHistoricData", isSnapshot: null, fields: null));
             }
             catch (Exception) { } // Don't fail to get data if logging fails.
 
@@ -159,9 +158,8 @@ namespace DORLABEX.IDAPI.Data
             // Usage statistics
             try
             {
-                DataCollector.Instance.AddLogEntry(new WeldeFenTrackingEntry(identifierList: curves.ToList(),
-                requestType: "GetPRDCurvesData", multiple: true, message: null, startDate: null, endDate: null,
-                pageNumber: null, version: null, service: null, errResponse: null, usePlugins: null));
+                DataCollector.Instance.AddLogEntry(new WeldeFenTrackingEntry(symbols: curves.ToList(),
+                method: "GetPRDCurvesData", isSnapshot: null, fields: null));
             }
             catch (Exception) { } // Don't fail to get data if logging fails.
 
@@ -173,7 +171,7 @@ namespace DORLABEX.IDAPI.Data
         {
             EIdentifierType type = IDAPIIdentifierTypeCalculator.CheckIdentifierType(identifier);
             // Cusip and unrecognised identifiers are not treated as candidates.
-            return type != EIdentifierType.Undefined && type != EIdentifierType.Cusip;
+            return type != EIdentifierType.Unknown && type != EIdentifierType.CUSIP;
         }
 
         public IIDAPIResolver GetIDAPIResolver(string symbol)
@@ -394,7 +392,7 @@ namespace DORLABEX.IDAPI.Data
         {
             // The timed-actions timer runs only while the status is OK and is stopped on any other
             // status.
-            if (status == EConnectionStatus.OK)
+            if (status == EConnectionStatus.Connected)
             {
                 startTimedActionsTimer();
             }
@@ -448,7 +446,7 @@ namespace DORLABEX.IDAPI.Data
 
         public event ConnectionStatusChangedEvent ConnectionStatusChanged;
 
-        public EConnectionStatus ConnectionStatus => myConnection != null ? ((IConnectionStatus)myConnection).ConnectionStatus : EConnectionStatus.Disconnected;
+        public EConnectionStatus ConnectionStatus => myConnection != null ? ((IConnectionStatus)myConnection).ConnectionStatus : EConnectionStatus.NotConnected;
 
         public string ConnectionStatusString => myConnection != null ? ((IConnectionStatus)myConnection).ConnectionStatusString : "NULL";
 

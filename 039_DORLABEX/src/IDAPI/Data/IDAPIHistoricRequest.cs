@@ -14,7 +14,7 @@ namespace DORLABEX.IDAPI.Data {
   public class IDAPIHistoricRequest : RefCountedStatusSource, IIDAPIHistoricRequest {
 
     public IDAPIHistoricRequest (IDAPIConnection connection, IEnumerable<string> identifiers, IEnumerable<IIDAPIField> fields, DateTime startDate, DateTime endDate, EHistoricDataRequestType rqType) : 
-    base (DalleZo.Avalanche.StatusCode.StatusPending, new SimpleStatusDescription ("Downloading")) {
+    base (DalleZo.Avalanche.StatusCode.Downloading, new SimpleStatusDescription ("Downloading")) {
       // Same normalisation as snapshot requests: trimmed, upper-cased, typed identifiers only.
       myIdentifiers = identifiers.Where (x => !string.IsNullOrWhiteSpace (x)).Select (x => x.Trim ().ToUpperInvariant ()).Select (x => new Identifier (x, IDAPIIdentifierTypeCalculator.CheckIdentifierType (x).ToString ())).Where (x => x.identifier.securityIdentifierType != "Unknown").ToArray ();
 
@@ -39,11 +39,11 @@ namespace DORLABEX.IDAPI.Data {
       myValues = values;
 
       if (!string.IsNullOrWhiteSpace (errMsg)) {
-        SetStatus (DalleZo.Avalanche.StatusCode.StatusError, new SimpleStatusDescription (errMsg));
+        SetStatus (DalleZo.Avalanche.StatusCode.Error, new SimpleStatusDescription (errMsg));
         return;
       }
 
-      SetStatus (DalleZo.Avalanche.StatusCode.StatusOK, new SimpleStatusDescription ("OK"));
+      SetStatus (DalleZo.Avalanche.StatusCode.Ok, new SimpleStatusDescription ("OK"));
     }
 
     #region IIDAPIHistoricRequest implementation

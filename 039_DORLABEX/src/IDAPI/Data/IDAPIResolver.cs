@@ -47,10 +47,10 @@ namespace DORLABEX.IDAPI.Data {
     /// Runs once the request leaves pending; every outcome, failure included, yields resolver data.
     /// </summary>
     private void onRequest_StatusChanged (StatusSource source) {
-      if (myRequest.StatusCode == StatusCode.StatusPending)
+      if (myRequest.StatusCode == StatusCode.Downloading)
         return;
 
-      if (myRequest.StatusCode == StatusCode.StatusOK) {
+      if (myRequest.StatusCode == StatusCode.Ok) {
 
         var rqV = myRequest.GetValues (mySymbol);
         // An asset type in the reply is taken as the sign the symbol is known; otherwise it is
@@ -112,7 +112,7 @@ namespace DORLABEX.IDAPI.Data {
     /// Once resolver data exists the status is OK whatever the request reports; after release
     /// without data it reads as error.
     /// </summary>
-    public StatusCode StatusCode => myResolverData != null ? StatusCode.StatusOK : myRequest?.StatusCode ?? StatusCode.StatusError;
+    public StatusCode StatusCode => myResolverData != null ? StatusCode.Ok : myRequest?.StatusCode ?? StatusCode.Error;
     public StatusDescription StatusDescription => myResolverData != null ? new SimpleStatusDescription ("OK") : myRequest?.StatusDescription ?? new SimpleStatusDescription ("Error");
     public event DalleZo.Avalanche.StatusChanged StatusChangedEvent;
     #endregion

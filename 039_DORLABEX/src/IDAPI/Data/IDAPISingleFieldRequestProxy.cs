@@ -12,7 +12,7 @@ namespace DORLABEX.IDAPI.Data {
   public class IDAPISingleFieldRequestProxy : RefCountedStatusSource, Interfaces.IIDAPIRequest {
 
     public IDAPISingleFieldRequestProxy (String identifier, Interfaces.IIDAPIField field) : 
-    base (StatusCode.StatusPending, new SimpleStatusDescription ("Downloading")) {
+    base (StatusCode.Downloading, new SimpleStatusDescription ("Downloading")) {
 
       myIdentifier = identifier;
       myField = field;

@@ -19,5 +19,7 @@ namespace DORLABEX.IDAPI.Interfaces
         IIDAPIResolverData GetResolverDataFor(string symbol);
         bool? IsIDAPISymbol(string symbol);
         bool? HasTimeSeriesFields(string symbol);
+        event Action AccountingInfoChanged;
+        string GetAccountingInfo(int infoType);
     }
 }

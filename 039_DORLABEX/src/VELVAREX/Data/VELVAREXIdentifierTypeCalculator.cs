@@ -86,22 +86,22 @@ namespace DORLABEX.IDAPI.Data
         {
             if (string.IsNullOrWhiteSpace(identifier))
             {
-                return EIdentifierType.None;
+                return EIdentifierType.Unknown;
             }
 
             // RTS is tested first, so an RTS match wins even when trailing text holds a space or
             // another AutoApp separator.
             if (isRTS(identifier))
             {
-                return EIdentifierType.RTSTicker;
+                return EIdentifierType.RTSTICKER;
             }
 
             /* Auto application */
             if (identifier.IndexOfAny(new char[] { '-', '_', ' ', ';' }) >= 0)
             {
                 // Any of -, _, space or ; marks an auto application token string, and the checksum
-                // tests are skipped.
-                return EIdentifierType.AutoApp;
+                // tests are skipped; it is typed ICECONNECTSYMBOL.
+                return EIdentifierType.ICECONNECTSYMBOL;
             }
 
             // FIGI is tried before ISIN. Both are 12 characters with a two-letter prefix, so a
@@ -126,8 +126,8 @@ namespace DORLABEX.IDAPI.Data
                 return EIdentifierType.SEDOL;
             }
 
-            // Anything that fails every check falls back to AutoApp.
-            return EIdentifierType.AutoApp;
+            // Anything that fails every check falls back to ICECONNECTSYMBOL, as auto application tokens do.
+            return EIdentifierType.ICECONNECTSYMBOL;
         }
 
         private static bool isRTS(string identifier)
