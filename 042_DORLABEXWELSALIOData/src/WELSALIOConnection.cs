@@ -42,7 +42,7 @@ namespace DORLABEX.WELSALIO.Data
     private int myNumOfReconnections = 0;
     private Timer myReconnectTimer;
     private Timer myDelayedConnectTimer;
-    private EConnectionStatus myConnectionStatus = EConnectionStatus.DISCONNECTED;
+    private EConnectionStatus myConnectionStatus = EConnectionStatus.NotConnected;
     private String myConnectionStatusDescription = "Not Connected";
     private String myAddress;
     private String mySSOToken;
@@ -93,7 +93,7 @@ namespace DORLABEX.WELSALIO.Data
     /// </summary>
     public void Connect()
     {
-      if (ConnectionStatus == EConnectionStatus.CONNECTED)
+      if (ConnectionStatus == EConnectionStatus.Connected)
       {
         logger.warn("Connect while already connected");
         Disconnect();
@@ -125,7 +125,7 @@ namespace DORLABEX.WELSALIO.Data
         if (!myShouldConnect)
           return false;
 
-        setConnectionStatus(EConnectionStatus.CONNECTING, "Connecting");
+        setConnectionStatus(EConnectionStatus.Connecting, "Connecting");
 
         logger.info("Connecting to " + (myAddress ?? "<null>"));
 
@@ -172,7 +172,7 @@ namespace DORLABEX.WELSALIO.Data
           }
 
           // Transport failures always retry after 5 s while a connection is still wanted.
-          setConnectionStatus(EConnectionStatus.DISCONNECTED, "Error in establishing connection");
+          setConnectionStatus(EConnectionStatus.NotConnected, "Error in establishing connection");
           if (myShouldConnect)
             StartReconnectTimer();
 
@@ -187,7 +187,7 @@ namespace DORLABEX.WELSALIO.Data
         if (smlogin.ContentCase != ServerMessage.ContentOneofCase.LoginResponse)
         {
           logger.error("Received message of type " + smlogin.ContentCase + " instead of LoginResponse");
-          setConnectionStatus(EConnectionStatus.DISCONNECTED, "Received wrong message type " + smlogin.ContentCase.ToString());
+          setConnectionStatus(EConnectionStatus.NotConnected, "Received wrong message type " + smlogin.ContentCase.ToString());
           ws.Dispose();
           return false;
         }
@@ -195,7 +195,7 @@ namespace DORLABEX.WELSALIO.Data
         if (smlogin.LoginResponse.Status != LoginResponse.Types.Status.Success)
         {
           logger.warn("Received login response " + smlogin.LoginResponse.Status.ToString());
-          setConnectionStatus(EConnectionStatus.DISCONNECTED, "Error in login response: " + smlogin.LoginResponse.Status.ToString());
+          setConnectionStatus(EConnectionStatus.NotConnected, "Error in login response: " + smlogin.LoginResponse.Status.ToString());
 
           // Only a transient refusal is retried. Any other status stops further attempts until
           // Connect is called again.
@@ -234,7 +234,7 @@ namespace DORLABEX.WELSALIO.Data
             }
           }
 
-          setConnectionStatus(EConnectionStatus.DISCONNECTED, "Disconnected");
+          setConnectionStatus(EConnectionStatus.NotConnected, "Disconnected");
 
           // Disconnect cancels the token before the socket drops, so a requested shutdown does not
           // schedule a reconnect.
@@ -423,7 +423,7 @@ namespace DORLABEX.WELSALIO.Data
             if (onceActive)
             {
               logger.info("A silo became inactive, disconnecting.");
-              setConnectionStatus(EConnectionStatus.DISCONNECTED, "Market data inactive");
+              setConnectionStatus(EConnectionStatus.NotConnected, "Market data inactive");
             }
             else if (bothActive)
             {
@@ -437,7 +437,7 @@ namespace DORLABEX.WELSALIO.Data
               else
               {
                 logger.info("Connected.");
-                setConnectionStatus(EConnectionStatus.CONNECTED, "Connected");
+                setConnectionStatus(EConnectionStatus.Connected, "Connected");
                 requestAfterConnecting();
               }
             }
@@ -965,7 +965,7 @@ namespace DORLABEX.WELSALIO.Data
 
       myShouldConnect = false;
 
-      if (ConnectionStatus == EConnectionStatus.CONNECTED)
+      if (ConnectionStatus == EConnectionStatus.Connected)
       {
         // Only queued here. The 1 s sleep below gives the sender loop time to send the logout
         // before the stop flag ends it.
@@ -1002,7 +1002,7 @@ namespace DORLABEX.WELSALIO.Data
       logger.debug(delay.ToString());
       logger.debug("Disconnect: senderRunning=" + mySenderRunning + " receiverRunning=" + myReceiverRunning);
 
-      setConnectionStatus(EConnectionStatus.DISCONNECTED, "Not connected");
+      setConnectionStatus(EConnectionStatus.NotConnected, "Not connected");
     }
 
     private void fireConnectionStatusChanged()
@@ -1237,9 +1237,9 @@ namespace DORLABEX.WELSALIO.Data
 
     private void MyReconnectTimer_Elapsed(object sender, ElapsedEventArgs e)
     {
-      // Skipped unless the status is DISCONNECTED. Because of this, a timer that fires during a
+      // Skipped unless the status is NotConnected. Because of this, a timer that fires during a
       // connect or after a new session has started does not start a second one.
-      if (ConnectionStatus == EConnectionStatus.DISCONNECTED)
+      if (ConnectionStatus == EConnectionStatus.NotConnected)
         mySenderTask = Task.Run(() => ConnectInternal());
     }
 
@@ -1280,7 +1280,7 @@ namespace DORLABEX.WELSALIO.Data
       {
         // Connects only if status is not already CONNECTED, at least one silo is known, and all
         // known silos are still ACTIVE. An empty map never connects.
-        allActive = (ConnectionStatus != EConnectionStatus.CONNECTED) && mySiloConnectionStates.Count > 0 && mySiloConnectionStates.Values.All(s => s == ConnectionState.ACTIVE);
+        allActive = (ConnectionStatus != EConnectionStatus.Connected) && mySiloConnectionStates.Count > 0 && mySiloConnectionStates.Values.All(s => s == ConnectionState.ACTIVE);
       }
 
       if (allActive)
@@ -1290,7 +1290,7 @@ namespace DORLABEX.WELSALIO.Data
         {
           StopDelayedConnectTimer();
           logger.info("Connected (delayed).");
-          setConnectionStatus(EConnectionStatus.CONNECTED, "Connected");
+          setConnectionStatus(EConnectionStatus.Connected, "Connected");
           requestAfterConnecting();
         }));
       }

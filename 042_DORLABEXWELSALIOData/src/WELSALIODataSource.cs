@@ -250,7 +250,7 @@ namespace DORLABEX.WELSALIO.Data
 
             // Any state other than connected or connecting counts as a loss. All ids issued by the
             // old session are dropped so that nothing stale is matched after reconnecting.
-            if( ( status != EConnectionStatus.CONNECTED ) && ( status != EConnectionStatus.CONNECTING ) )
+            if( ( status != EConnectionStatus.Connected ) && ( status != EConnectionStatus.Connecting ) )
             {
                 // first disconnect all the past records
                 List<WELSALIORecord> pastRecords;
@@ -290,7 +290,7 @@ namespace DORLABEX.WELSALIO.Data
                 myReceivedReferenceDataProductIds.Clear();
                 myRefDataRequests.Clear();
             }
-            if( status == EConnectionStatus.CONNECTED )
+            if( status == EConnectionStatus.Connected )
             {
                 // The timer that flushes batched requests only runs while connected.
                 startTimedActionsTimer();
@@ -437,7 +437,7 @@ namespace DORLABEX.WELSALIO.Data
                 }
                 else
                 {
-                    return EConnectionStatus.DISCONNECTED;
+                    return EConnectionStatus.NotConnected;
                 }
             }
         }

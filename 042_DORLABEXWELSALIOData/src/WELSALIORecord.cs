@@ -127,7 +127,7 @@ namespace DORLABEX.WELSALIO.Data
             myESignalSymbol = eSignalSymbol;
             MarketKey = marketKey;
             // A non-positive market key never subscribes and keeps the Downloading status.
-            if (myDataSource.ConnectionStatus == EConnectionStatus.DataAvailable && MarketKey > 0)
+            if (myDataSource.ConnectionStatus == EConnectionStatus.Connected && MarketKey > 0)
             {
                 subscribe();
             }
@@ -185,7 +185,7 @@ namespace DORLABEX.WELSALIO.Data
 
         public virtual void DataSourceConnected()
         {
-            if (myDataSource.ConnectionStatus == EConnectionStatus.DataAvailable && MarketKey > 0)
+            if (myDataSource.ConnectionStatus == EConnectionStatus.Connected && MarketKey > 0)
             {
                 this.SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));
                 subscribe();

@@ -21,7 +21,7 @@ namespace DORLABEX.WELSALIO.Data
 		{
 			this.myWebICESymbol = webIceSymbol;
 					
-			if (this.myDataSource.ConnectionStatus == EConnectionStatus.ONLINE && this.MarketKey < 0)
+			if (this.myDataSource.ConnectionStatus == EConnectionStatus.Connected && this.MarketKey < 0)
 			{
 				this.subscribeSymbolMapping();			
 			}				
@@ -67,7 +67,7 @@ namespace DORLABEX.WELSALIO.Data
 			this.MarketKey = marketKey;
 			
 			// Subscribes only for keys above zero, so a key of 0 is stored but never subscribed.
-			if (this.myDataSource.ConnectionStatus == EConnectionStatus.ONLINE && this.MarketKey > 0)
+			if (this.myDataSource.ConnectionStatus == EConnectionStatus.Connected && this.MarketKey > 0)
 			{
 				this.subscribe();
 			}
