@@ -28,7 +28,7 @@ namespace EvbeRix
         private string[] myCodes = new string[0];
 
 		public ELJLiveConditionFlags(ELJKit kit, McSession session)
-            : base(StatusCode.PENDING, new SimpleStatusDescription("Donwnloading"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Donwnloading"))
         {
 			myKit = kit;
             mySession = session;
@@ -47,11 +47,11 @@ namespace EvbeRix
 		}
 
         /// <summary>
-        /// Only ES_CONNECTED_TO_DATA triggers a request; other status changes are ignored.
+        /// Only Connected triggers a request; other status changes are ignored.
         /// </summary>
         private void OnKitConnectionStatusChanged(CommonUtility.IConnectionStatus source, CommonUtility.EConnectionStatus status)
         {
-            if (status == CommonUtility.EConnectionStatus.ES_CONNECTED_TO_DATA)
+            if (status == CommonUtility.EConnectionStatus.Connected)
             {
                 RequestMapping();
             }
@@ -157,7 +157,7 @@ namespace EvbeRix
             // do not rebuild them.
             myMappingProvider.RemoveMappingListener(this);
 
-            SetStatusAsync(StatusCode.OK, new SimpleStatusDescription("Ok"));
+            SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("Ok"));
         }
     }
 }

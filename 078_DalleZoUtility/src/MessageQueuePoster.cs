@@ -60,6 +60,12 @@ namespace DalleZo.Utility
 			}
 		}
 
+		/// <summary>True when called on the posting thread.</summary>
+		public static bool IsPostingThread
+		{
+			get { return !Target.InvokeRequired; }
+		}
+
 		/// <summary>The posting thread's control, for timers that raise their events there.</summary>
 		public static System.ComponentModel.ISynchronizeInvoke SynchronizingObject
 		{

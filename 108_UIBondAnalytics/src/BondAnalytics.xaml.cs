@@ -55,21 +55,21 @@ namespace UI.BondAnalytics
         private readonly ReadDefaultParamsService readDefaultParamsService = new ReadDefaultParamsService();
         private readonly ReadDefaultService readDefaultFieldsService = new ReadDefaultService();
         private readonly ReadIPAFieldDFFRListService readFrequentFieldsService =
-            new ReadIPAFieldDFFRListService(ReadIPAFieldDFFRListService.SvcType.ReadIPAFieldFrequentList);
+            new ReadIPAFieldDFFRListService(ReadIPAFieldDFFRListService.SvcType.ReadFrequent);
         private readonly ReadIPAFieldDFFRListService readRecentFieldsService =
-            new ReadIPAFieldDFFRListService(ReadIPAFieldDFFRListService.SvcType.ReadIPAFieldRecentList);
+            new ReadIPAFieldDFFRListService(ReadIPAFieldDFFRListService.SvcType.ReadRecent);
         private readonly ReadSymbolFFRListService readFrequentSymbolsService =
-            new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadSymbolFrequentList);
+            new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadFrequent);
         private readonly ReadSymbolFFRListService readRecentSymbolsService =
-            new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadSymbolRecentList);
+            new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadRecent);
         private readonly UpdateIPAFieldDFFRListService updateFrequentFieldsService =
-            new UpdateIPAFieldDFFRListService(UpdateIPAFieldDFFRListService.SvcType.UpdateIPAFieldFrequentList);
+            new UpdateIPAFieldDFFRListService(UpdateIPAFieldDFFRListService.SvcType.UpdateFrequent);
         private readonly UpdateIPAFieldDFFRListService updateRecentFieldsService =
-            new UpdateIPAFieldDFFRListService(UpdateIPAFieldDFFRListService.SvcType.UpdateIPAFieldRecentList);
+            new UpdateIPAFieldDFFRListService(UpdateIPAFieldDFFRListService.SvcType.UpdateRecent);
         private readonly UpdateSymbolFFRListService updateFrequentSymbolsService =
-            new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateSymbolFrequentList);
+            new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateFrequent);
         private readonly UpdateSymbolFFRListService updateRecentSymbolsService =
-            new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateSymbolRecentList);
+            new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateRecent);
         private readonly Action retrieveDataCallback;
         private XLIPATableParams parameters;
 
@@ -87,24 +87,24 @@ namespace UI.BondAnalytics
                                         ? System.Windows.WindowStartupLocation.CenterScreen
                                         : System.Windows.WindowStartupLocation.CenterOwner;
 
-            fieldSideBar.LoadFavouritesSideBar(ItemType.IpaField, null, DragDropFormat.IPAField.ToString(),
-                                             DragDropFormat.IPAFieldItem.ToString());
+            fieldSideBar.LoadFavouritesSideBar(ItemType.Field, null, DragDropFormat.FieldSideBar.ToString(),
+                                             DragDropFormat.FieldContainer.ToString());
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
 
-            fieldContainer.LoadItemContainer(ItemType.IpaField, DragDropFormat.IPAFieldItem.ToString(),
-                                          DragDropFormat.IPAField.ToString(), false, false, false);
-            fieldSearch.LoadItemSearch(ItemType.IpaField, SearchFieldCallback, true, true, false);
+            fieldContainer.LoadItemContainer(ItemType.Field, DragDropFormat.FieldContainer.ToString(),
+                                          DragDropFormat.FieldSideBar.ToString(), false, false, false);
+            fieldSearch.LoadItemSearch(ItemType.Field, SearchFieldCallback, true, true, false);
             fieldSearch.AddData += AddFieldData;
             fieldSearch.SetAutoSuggestData += SetAutoSuggestFieldData;
 
             symbolSideBar.LoadFavouritesSideBar(ItemType.Symbol, null,
-                                             DragDropFormat.FullDefinition.ToString(),
-                                             DragDropFormat.FullDefinitionItem.ToString());
+                                             DragDropFormat.SymbolSideBar.ToString(),
+                                             DragDropFormat.SymbolContainer.ToString());
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
 
-            symbolContainerBA.LoadItemContainerBA(DragDropFormat.FullDefinitionItem.ToString(),
-                                                  DragDropFormat.FullDefinition.ToString());
+            symbolContainerBA.LoadItemContainerBA(DragDropFormat.SymbolContainer.ToString(),
+                                                  DragDropFormat.SymbolSideBar.ToString());
             // This is subscribed before SetData, so symbols loaded from the parameters also raise
             // SymbolDataChanged.
             symbolContainerBA.ItemList.CollectionChanged += SymbolDataChanged;
@@ -533,7 +533,7 @@ namespace UI.BondAnalytics
         private void SearchFieldCallback(string pattern)
         {
             FieldSelection selection =
-                new FieldSelection(FieldType.IpafieldTable, fieldContainer.GetData(), null, defaultFieldsFileName,
+                new FieldSelection(FieldType.BondAnalytics, fieldContainer.GetData(), null, defaultFieldsFileName,
                                    resetDefaultFields, false, false, false, false, false, false, null, pattern,
                                    false, false)
                 {

@@ -57,10 +57,10 @@ namespace UI.BondCurves {
         private readonly DORLABEX.Common.Services.CreateDefaultParamsService createDefaultParamsService = new DORLABEX.Common.Services.CreateDefaultParamsService();
         private readonly DORLABEX.Common.Services.ReadDefaultParamsService readSymbolFoldersService = new DORLABEX.Common.Services.ReadDefaultParamsService();
         private readonly DORLABEX.Common.Services.ReadDefaultParamsService readDefaultParamsService = new DORLABEX.Common.Services.ReadDefaultParamsService();
-        private readonly DORLABEX.Common.Services.ReadSymbolFFRListService readFrequentSymbolsService = new DORLABEX.Common.Services.ReadSymbolFFRListService(DORLABEX.Common.Services.ReadSymbolFFRListService.SvcType.FrequentBondCurvesSymbols);
-        private readonly DORLABEX.Common.Services.ReadSymbolFFRListService readRecentSymbolsService = new DORLABEX.Common.Services.ReadSymbolFFRListService(DORLABEX.Common.Services.ReadSymbolFFRListService.SvcType.RecentBondCurvesSymbols);
-        private readonly DORLABEX.Common.Services.UpdateSymbolFFRListService updateFrequentSymbolsService = new DORLABEX.Common.Services.UpdateSymbolFFRListService(DORLABEX.Common.Services.UpdateSymbolFFRListService.SvcType.FrequentBondCurvesSymbols);
-        private readonly DORLABEX.Common.Services.UpdateSymbolFFRListService updateRecentSymbolsService = new DORLABEX.Common.Services.UpdateSymbolFFRListService(DORLABEX.Common.Services.UpdateSymbolFFRListService.SvcType.RecentBondCurvesSymbols);
+        private readonly DORLABEX.Common.Services.ReadSymbolFFRListService readFrequentSymbolsService = new DORLABEX.Common.Services.ReadSymbolFFRListService(DORLABEX.Common.Services.ReadSymbolFFRListService.SvcType.ReadFrequent);
+        private readonly DORLABEX.Common.Services.ReadSymbolFFRListService readRecentSymbolsService = new DORLABEX.Common.Services.ReadSymbolFFRListService(DORLABEX.Common.Services.ReadSymbolFFRListService.SvcType.ReadRecent);
+        private readonly DORLABEX.Common.Services.UpdateSymbolFFRListService updateFrequentSymbolsService = new DORLABEX.Common.Services.UpdateSymbolFFRListService(DORLABEX.Common.Services.UpdateSymbolFFRListService.SvcType.UpdateFrequent);
+        private readonly DORLABEX.Common.Services.UpdateSymbolFFRListService updateRecentSymbolsService = new DORLABEX.Common.Services.UpdateSymbolFFRListService(DORLABEX.Common.Services.UpdateSymbolFFRListService.SvcType.UpdateRecent);
 
         public BondCurves(System.Windows.Window owner, DORLABEX.Base.XLForwardCurvesParams data, System.Action callback) {
             this.InitializeComponent();
@@ -73,16 +73,16 @@ namespace UI.BondCurves {
             }
             UI.Common.Controls.ItemRow.DefaultRowItemsFileName = defaultFieldsFileName;
             UI.Common.Controls.ItemRow.ResetDefaultRowItems = this.resetDefaultFields;
-            this.symbolSideBar.LoadFavouritesSideBar(UI.Common.Data.ItemType.Symbol, null, UI.Common.Data.DragDropFormat.FavouriteItem.ToString(), UI.Common.Data.DragDropFormat.SymbolSearchItem.ToString(), null);
-            this.symbolSideBar.ShowDescriptionMode = RepoDocUtils.RepoDocUtils.ResourceIdMode.ShortName;
+            this.symbolSideBar.LoadFavouritesSideBar(UI.Common.Data.ItemType.Symbol, null, UI.Common.Data.DragDropFormat.SymbolSideBar.ToString(), UI.Common.Data.DragDropFormat.SymbolContainer.ToString(), null);
+            this.symbolSideBar.ShowDescriptionMode = UI.Common.Controls.FavouritesSideBar.ShowDescriptionType.SymbolOnly;
             this.symbolSideBar.SelectedItemDoubleClick += new System.EventHandler<UI.Common.Interfaces.SelectedItemEventArgs>(this.FavouritesSideBar_SelectedItemDoubleClick);
-            this.symbolRowContainer.LoadItemRowContainer(UI.Common.Data.ItemType.Symbol, UI.Common.Data.DragDropFormat.SymbolSearchItem.ToString(), UI.Common.Data.DragDropFormat.FavouriteItem.ToString(), defaultFieldsFileName, this.resetDefaultFields, false);
-            this.symbolRowContainer.FieldType = UI.Common.Data.FieldType.BondCurve;
+            this.symbolRowContainer.LoadItemRowContainer(UI.Common.Data.ItemType.Symbol, UI.Common.Data.DragDropFormat.SymbolContainer.ToString(), UI.Common.Data.DragDropFormat.SymbolSideBar.ToString(), defaultFieldsFileName, this.resetDefaultFields, false);
+            this.symbolRowContainer.FieldType = UI.Common.Data.FieldType.BondCurves;
             this.symbolRowContainer.ItemButtonWidth = 268;
             this.symbolRowContainer.ItemTextWidth = 235;
-            this.symbolRowContainer.ShowDescriptionMode = RepoDocUtils.RepoDocUtils.ResourceIdMode.ShortName;
+            this.symbolRowContainer.ShowDescriptionMode = UI.Common.Controls.ItemRow.ShowDescriptionType.SymbolOnly;
             this.symbolSearch.LoadItemSearch(UI.Common.Data.ItemType.Symbol, null, true, false, true);
-            this.symbolSearch.FieldType = UI.Common.Data.FieldType.BondCurve;
+            this.symbolSearch.FieldType = UI.Common.Data.FieldType.BondCurves;
             this.symbolSearch.MaxWidth = 280;
             this.symbolSearch.AddData += new System.Action<System.Collections.Generic.IList<string>>(this.AddSymbolData);
             this.symbolSearch.SetAutoSuggestData += new System.Action(this.SetAutoSuggestSymbolData);
@@ -378,9 +378,9 @@ namespace UI.BondCurves {
                 fields.AppendRange(symbolRowContainer.ItemRowList[i].ItemList.GetAllNames().ToArray());
                 parameters.CurveFieldsList.Append(fields);
             }
-            if (this.parameters.Base.ShowNA.Value || this.parameters.Fill.Value == DORLABEX.Base.Enums.EFill.EDLNA) {
+            if (this.parameters.Base.ShowNA.Value || this.parameters.Fill.Value == DORLABEX.Base.Enums.EFill.ShowNA) {
                 this.parameters.Base.ShowNA.Value = true;
-                this.parameters.Fill.Clear();
+                this.parameters.Fill.Set(DORLABEX.Base.Enums.EFill.None);
             } 
             else {
                 this.parameters.Base.ShowNA.Value = false;

@@ -66,17 +66,17 @@ namespace UI.QuoteBoard
 
         readonly ReadDefaultService readDefaultFieldsService = new ReadDefaultService();
 
-        readonly ReadCScreenFieldDFFRListService readFrequentFieldsService = new ReadCScreenFieldDFFRListService(ReadCScreenFieldDFFRListService.SvcType.FREQUENT);
-        readonly ReadCScreenFieldDFFRListService readRecentFieldsService = new ReadCScreenFieldDFFRListService(ReadCScreenFieldDFFRListService.SvcType.RECENT);
+        readonly ReadCScreenFieldDFFRListService readFrequentFieldsService = new ReadCScreenFieldDFFRListService(ReadCScreenFieldDFFRListService.SvcType.ReadFrequent);
+        readonly ReadCScreenFieldDFFRListService readRecentFieldsService = new ReadCScreenFieldDFFRListService(ReadCScreenFieldDFFRListService.SvcType.ReadRecent);
 
-        readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.FREQUENT);
-        readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.RECENT);
+        readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadFrequent);
+        readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadRecent);
 
-        readonly UpdateCScreenFieldDFFRListService updateFrequentFieldsService = new UpdateCScreenFieldDFFRListService(UpdateCScreenFieldDFFRListService.SvcType.FREQUENT);
-        readonly UpdateCScreenFieldDFFRListService updateRecentFieldsService = new UpdateCScreenFieldDFFRListService(UpdateCScreenFieldDFFRListService.SvcType.RECENT);
+        readonly UpdateCScreenFieldDFFRListService updateFrequentFieldsService = new UpdateCScreenFieldDFFRListService(UpdateCScreenFieldDFFRListService.SvcType.UpdateFrequent);
+        readonly UpdateCScreenFieldDFFRListService updateRecentFieldsService = new UpdateCScreenFieldDFFRListService(UpdateCScreenFieldDFFRListService.SvcType.UpdateRecent);
 
-        readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.FREQUENT);
-        readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.RECENT);
+        readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateFrequent);
+        readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateRecent);
 
         #endregion
 
@@ -101,19 +101,19 @@ namespace UI.QuoteBoard
             Owner = owner;
             WindowStartupLocation = Owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen;
 
-            fieldSideBar.LoadFavouritesSideBar(ItemType.FIELD, null, DragDropFormat.ITEM_CONTAINER_FIELD.ToString(), DragDropFormat.FIELD_ITEM.ToString());
+            fieldSideBar.LoadFavouritesSideBar(ItemType.Field, null, DragDropFormat.FieldSideBar.ToString(), DragDropFormat.FieldContainer.ToString());
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
-            fieldContainer.LoadItemContainer(ItemType.FIELD, DragDropFormat.FIELD_ITEM.ToString(), DragDropFormat.ITEM_CONTAINER_FIELD.ToString());
-            fieldSearch.LoadItemSearch(ItemType.FIELD, SearchFieldCallback, true, true);
+            fieldContainer.LoadItemContainer(ItemType.Field, DragDropFormat.FieldContainer.ToString(), DragDropFormat.FieldSideBar.ToString());
+            fieldSearch.LoadItemSearch(ItemType.Field, SearchFieldCallback, true, true);
             fieldSearch.AddData += AddFieldData;
             fieldSearch.SetAutoSuggestData += SetAutoSuggestFieldData;
 
-            symbolSideBar.LoadFavouritesSideBar(ItemType.SYMBOL, null, DragDropFormat.ITEM_CONTAINER_SYMBOL.ToString(), DragDropFormat.SYMBOL_ITEM.ToString());
+            symbolSideBar.LoadFavouritesSideBar(ItemType.Symbol, null, DragDropFormat.SymbolSideBar.ToString(), DragDropFormat.SymbolContainer.ToString());
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
-            symbolContainer.LoadItemContainer(ItemType.SYMBOL, DragDropFormat.SYMBOL_ITEM.ToString(), DragDropFormat.ITEM_CONTAINER_SYMBOL.ToString());
+            symbolContainer.LoadItemContainer(ItemType.Symbol, DragDropFormat.SymbolContainer.ToString(), DragDropFormat.SymbolSideBar.ToString());
             symbolContainer.DataChanged += SymbolDataChanged;
-            symbolSearch.LoadItemSearch(ItemType.SYMBOL, SearchSymbolCallback, true, true);
+            symbolSearch.LoadItemSearch(ItemType.Symbol, SearchSymbolCallback, true, true);
             symbolSearch.AddData += AddSymbolData;
             symbolSearch.SetAutoSuggestData += SetAutoSuggestSymbolData;
             
@@ -133,19 +133,19 @@ namespace UI.QuoteBoard
             Owner = owner;
             WindowStartupLocation = Owner != null ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen;
 
-            fieldSideBar.LoadFavouritesSideBar(ItemType.FIELD, null, DragDropFormat.ITEM_CONTAINER_FIELD.ToString(), DragDropFormat.FIELD_ITEM.ToString());
+            fieldSideBar.LoadFavouritesSideBar(ItemType.Field, null, DragDropFormat.FieldSideBar.ToString(), DragDropFormat.FieldContainer.ToString());
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
-            fieldContainer.LoadItemContainer(ItemType.FIELD, DragDropFormat.FIELD_ITEM.ToString(), DragDropFormat.ITEM_CONTAINER_FIELD.ToString());
-            fieldSearch.LoadItemSearch(ItemType.FIELD, SearchFieldCallback, true, true);
+            fieldContainer.LoadItemContainer(ItemType.Field, DragDropFormat.FieldContainer.ToString(), DragDropFormat.FieldSideBar.ToString());
+            fieldSearch.LoadItemSearch(ItemType.Field, SearchFieldCallback, true, true);
             fieldSearch.AddData += AddFieldData;
             fieldSearch.SetAutoSuggestData += SetAutoSuggestFieldData;
 
-            symbolSideBar.LoadFavouritesSideBar(ItemType.SYMBOL, null, DragDropFormat.ITEM_CONTAINER_SYMBOL.ToString(), DragDropFormat.SYMBOL_ITEM.ToString());
+            symbolSideBar.LoadFavouritesSideBar(ItemType.Symbol, null, DragDropFormat.SymbolSideBar.ToString(), DragDropFormat.SymbolContainer.ToString());
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
-            symbolContainer.LoadItemContainer(ItemType.SYMBOL, DragDropFormat.SYMBOL_ITEM.ToString(), DragDropFormat.ITEM_CONTAINER_SYMBOL.ToString());
+            symbolContainer.LoadItemContainer(ItemType.Symbol, DragDropFormat.SymbolContainer.ToString(), DragDropFormat.SymbolSideBar.ToString());
             symbolContainer.DataChanged += SymbolDataChanged;
-            symbolSearch.LoadItemSearch(ItemType.SYMBOL, SearchSymbolCallback, true, true);
+            symbolSearch.LoadItemSearch(ItemType.Symbol, SearchSymbolCallback, true, true);
             symbolSearch.AddData += AddSymbolData;
             symbolSearch.SetAutoSuggestData += SetAutoSuggestSymbolData;
 
@@ -634,7 +634,7 @@ namespace UI.QuoteBoard
         // Pop-up a window for add fields
         void SearchFieldCallback(string pattern)
         {
-            FieldSelection fs = new FieldSelection(FieldType.TREE, fieldContainer.GetData(), null, defaultFieldsFileName, resetDefaultFields, pattern: pattern);
+            FieldSelection fs = new FieldSelection(FieldType.CScreen, fieldContainer.GetData(), null, defaultFieldsFileName, resetDefaultFields, field: pattern);
             fs.Owner = this;
             fs.SetAsDefault += SetAsDefaultFields;
             fs.ResetDefault += ResetDefaultFields;
@@ -715,7 +715,7 @@ namespace UI.QuoteBoard
             // Default fields are added only when there are symbols and no fields yet. Saved
             // Defaults are used first, then resetDefaultFields, so a symbol selection is never
             // left without fields.
-            if (symbolContainer.ItemList.Any() && fieldContainer.ItemList.Count == 0)
+            if (symbolContainer.ItemList.Count > 0 && fieldContainer.ItemList.Count == 0)
             {
                 var f = folderDefaultFields?.GetItemNames();
 

@@ -146,7 +146,8 @@ namespace DORLABEX.IDAPI.Data
                 var idsToLog = identifiers.Select(id => IsIDAPISymbolResolved(id) ?
                                                                 id + "::" + GetResolverDataFor(id).AssetTypeCode.ToString() :
                                                                 id);
-                DataCollector.Instance.AddLogEntry(new WeldeFenTrackingEntry(symbols: idsToLog.ToList(), method: "GetPRDHistoricData", isSnapshot: null, fields: null));
+                DataCollector.Instance.AddLogEntry(new WeldeFenTrackingEntry(symbols: idsToLog.ToList(), method: "GetPRDHistoricData", isSnapshot: true,
+                                                aggregation: null, startTime: null, endTime: null, nBars: null, timeAndSalesValueFilter: null, futuresOptionsChainRoot: null, futuresChainLiveOnly: null, optionsChainType: null));
             }
             catch (Exception) { } // Don't fail to get data if logging fails.
 
@@ -159,7 +160,8 @@ namespace DORLABEX.IDAPI.Data
             try
             {
                 DataCollector.Instance.AddLogEntry(new WeldeFenTrackingEntry(symbols: curves.ToList(),
-                method: "GetPRDCurvesData", isSnapshot: null, fields: null));
+                method: "GetPRDCurvesData", isSnapshot: true, aggregation: null, startTime: null, endTime: null,
+                nBars: null, timeAndSalesValueFilter: null, futuresOptionsChainRoot: null, futuresChainLiveOnly: null, optionsChainType: null));
             }
             catch (Exception) { } // Don't fail to get data if logging fails.
 
@@ -171,7 +173,7 @@ namespace DORLABEX.IDAPI.Data
         {
             EIdentifierType type = IDAPIIdentifierTypeCalculator.CheckIdentifierType(identifier);
             // Cusip and unrecognised identifiers are not treated as candidates.
-            return type != EIdentifierType.Unknown && type != EIdentifierType.CUSIP;
+            return type != EIdentifierType.Undefined && type != EIdentifierType.Cusip;
         }
 
         public IIDAPIResolver GetIDAPIResolver(string symbol)
