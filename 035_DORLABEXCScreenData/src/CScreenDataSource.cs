@@ -784,7 +784,7 @@ namespace DORLABEX.CScreen.Data
 
         private void OnConnectionStatusChanged(IConnectionStatus source, EConnectionStatus status)
         {
-            // Data is kept while Ready or Reconnecting, and cleared for every other status.
+            // Data is kept while Connected or Connecting, and cleared for every other status.
             if (status != EConnectionStatus.Connected && status != EConnectionStatus.Connecting)
             {
                 ClearAllData();

@@ -173,7 +173,7 @@ namespace DORLABEX.IDAPI.Data
         {
             EIdentifierType type = IDAPIIdentifierTypeCalculator.CheckIdentifierType(identifier);
             // Cusip and unrecognised identifiers are not treated as candidates.
-            return type != EIdentifierType.Undefined && type != EIdentifierType.Cusip;
+            return type != EIdentifierType.Unknown && type != EIdentifierType.CUSIP;
         }
 
         public IIDAPIResolver GetIDAPIResolver(string symbol)

@@ -17,7 +17,7 @@ namespace DORLABEX.IDAPI.Data {
   public class IDAPIRequest : RefCountedStatusSource, IIDAPIRequest {
 
     public IDAPIRequest (IDAPIConnection connection, IEnumerable<string> identifiers, IEnumerable<IIDAPIField> fields, bool preventCounting, IIDAPIDataSource dataSource) : 
-    base (DalleZo.Avalanche.StatusCode.StatusPending, new SimpleStatusDescription ("Downloading")) {
+    base (DalleZo.Avalanche.StatusCode.Downloading, new SimpleStatusDescription ("Downloading")) {
 
       // Keeps the identifiers exactly as passed, blanks included, so usage logging covers every
       // requested identifier and not just the ones sent.
@@ -48,7 +48,7 @@ namespace DORLABEX.IDAPI.Data {
       myValues = values;
 
       if (!string.IsNullOrWhiteSpace (errMsg)) {
-        SetStatus (DalleZo.Avalanche.StatusCode.StatusError, new SimpleStatusDescription (errMsg));
+        SetStatus (DalleZo.Avalanche.StatusCode.Error, new SimpleStatusDescription (errMsg));
         return;
       }
 
@@ -82,7 +82,7 @@ namespace DORLABEX.IDAPI.Data {
         } catch (Exception) { }
       }
 
-      SetStatus (DalleZo.Avalanche.StatusCode.StatusOK, new SimpleStatusDescription ("OK"));
+      SetStatus (DalleZo.Avalanche.StatusCode.Ok, new SimpleStatusDescription ("OK"));
     }
 
     #region IRequest implementation
