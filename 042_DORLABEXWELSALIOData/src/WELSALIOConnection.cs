@@ -1237,7 +1237,7 @@ namespace DORLABEX.WELSALIO.Data
 
     private void MyReconnectTimer_Elapsed(object sender, ElapsedEventArgs e)
     {
-      // Skipped unless the status is DISCONNECTED. Because of this, a timer that fires during a
+      // Skipped unless the status is NotConnected. Because of this, a timer that fires during a
       // connect or after a new session has started does not start a second one.
       if (ConnectionStatus == EConnectionStatus.NotConnected)
         mySenderTask = Task.Run(() => ConnectInternal());
