@@ -508,9 +508,9 @@ public class IPADataRequester : IDisposable
                         if (response.StatusCode == HttpStatusCode.Unauthorized)
                         {
                             // Only the first 401 seen while Connected switches the status to
-                            // Reconnecting; later 401s arriving while already Reconnecting take
+                            // Connecting; later 401s arriving while already Connecting take
                             // the re-queue branch below. ProcessMoreSymbols sends nothing until
-                            // the status leaves Reconnecting.
+                            // the status leaves Connecting.
                             if (ConnectionStatus != null && ConnectionStatus.ConnectionStatus == CommonUtility.EConnectionStatus.Connected)
                             {
                                 logger.warn("Token expired, trying to re-authenticate");

@@ -63,10 +63,10 @@ namespace DalleZo.MultiKitHandlers
         }
 
         /// <summary>
-        /// Precedence: any Downloading kit gives Downloading; otherwise any disconnected kit gives
-        /// PartlyDisconnected if some kit is connected, else FeedDisconnected. For example, a
-        /// connected kit and a Bypassed kit give PartlyDisconnected, while two Implied kits give
-        /// Implied.
+        /// Precedence: any Connecting kit gives Connecting; otherwise any disconnected kit gives
+        /// PartiallyConnected if some kit is connected, else NotConnected. For example, a
+        /// connected kit and a kit without credentials give PartiallyConnected, while two standing-by
+        /// kits give NotConnectedStandingBy.
         /// </summary>
         public EConnectionStatus ConnectionStatus
         {
@@ -89,7 +89,7 @@ namespace DalleZo.MultiKitHandlers
                     }
                 }
 
-                // With no kits, neither loop runs and the result is FeedConnected.
+                // With no kits, neither loop runs and the result is Connected.
                 EConnectionStatus   ret = EConnectionStatus.Connected;
                 foreach(IConnectionStatus kit in myKits)
                 {

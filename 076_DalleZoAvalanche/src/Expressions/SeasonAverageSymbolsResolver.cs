@@ -21,7 +21,7 @@ namespace DalleZo.Avalanche.Expressions
 		/// front-contract symbol built here.
 		/// </summary>
 		public SeasonAverageSymbolsResolver(Kit kit, string root, int year, ESeason season)
-			: base(StatusCode.SC_PENDING, new SimpleStatusDescription("Resolving"))
+			: base(StatusCode.Downloading, new SimpleStatusDescription("Resolving"))
 		{
 			myKit = kit;
 			myRoot = new SymbolName(root.ToUpper(CultureInfo.InvariantCulture)).Decoded.Trim();
@@ -99,10 +99,10 @@ namespace DalleZo.Avalanche.Expressions
 
 			myOneBangSymbolName = new SymbolName(oneBangDef);
 
-			myFuturesChain = myKit.GetFuturesChainFor(mainRoot, true);
+			myFuturesChain = ((IFuturesChainFacet)myKit).GetFuturesChainFor(mainRoot, true);
 			myFuturesChain.StatusChanged += new EventHandler(OnFuturesChainStatusChanged);
 
-			myOneBangRecord = myKit.GetRecordFor(myOneBangSymbolName, false);
+			myOneBangRecord = ((RecordSuite.RecordFacet)myKit).GetRecordFor(myOneBangSymbolName, false);
 			myOneBangRecord.StatusChangedEvent += new StatusChanged(OnOneBangRecordStatusChanged);
 			myOneBangRecord.FieldsChangedEvent += new FieldsChangedDelegate(OnOneBangRecordFieldsChanged);
 		
@@ -110,7 +110,7 @@ namespace DalleZo.Avalanche.Expressions
 
 			// Resolves at once only when the record and the chain are both ready; otherwise the
 			// status and chain handlers call InitializeResolver later.
-			if (myOneBangRecord.StatusCode == StatusCode.SC_OK && myFuturesChain.IsReady)
+			if (myOneBangRecord.StatusCode == StatusCode.Ok && myFuturesChain.IsReady)
 				InitializeResolver();
 		}
 
@@ -123,12 +123,12 @@ namespace DalleZo.Avalanche.Expressions
 
 		public LiveFormatDef GetFormatDef()
 		{
-			return myKit.GetFormatDefFor(myOneBangSymbolName);
+			return ((SymbolInfoFacet)myKit).GetFormatDefFor(myOneBangSymbolName);
 		}
 
 		public TimeZoneOffset GetTimeZoneOffset()
 		{
-			return myKit.GetTimeZoneOffsetFor(myOneBangSymbolName);
+			return ((SymbolInfoFacet)myKit).GetTimeZoneOffsetFor(myOneBangSymbolName);
 		}
 
 
@@ -152,7 +152,7 @@ namespace DalleZo.Avalanche.Expressions
 		void InitializeResolver()
 		{
 			if (myFuturesChain == null || !myFuturesChain.IsReady ||
-				myOneBangRecord.StatusCode != StatusCode.SC_OK)
+				myOneBangRecord.StatusCode != StatusCode.Ok)
 				return;
 
 			// A DTE equal to the last seen value means nothing changed; a lower value is only
@@ -171,7 +171,7 @@ namespace DalleZo.Avalanche.Expressions
 
 			// for the current contract we need to have a year appended to it
 			// 'RA' becomes 'RA01', 'RF' becomes 'RF02' (no rollover)
-			ErgonomicName ergItem = myKit.GetErgonomicNameFor(myOneBangSymbolName, false);
+			ErgonomicName ergItem = ((SymbolInfoFacet)myKit).GetErgonomicNameFor(myOneBangSymbolName, false);
 			string frontSymbol = ergItem.ShortName;
 			ergItem.DecrementRefCount();
 
@@ -346,7 +346,7 @@ namespace DalleZo.Avalanche.Expressions
 				myExpiredSymbols[i] = '\'' + frontRootSecondPart + ' ' + (string) expiredSymbols[i] +
 					frontRootMya + frontRootMeq + '\'';
 
-			SetStatus(StatusCode.SC_OK, new SimpleStatusDescription("Ok"));
+			SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
 
 			if (SymbolsChanged != null)
 				SymbolsChanged();
@@ -406,7 +406,7 @@ namespace DalleZo.Avalanche.Expressions
 		void OnFuturesChainStatusChanged(object sender, EventArgs e)
 		{
 			if (myFuturesChain.IsError)
-				SetStatus(StatusCode.SC_ERROR, new SimpleStatusDescription("Unable to get futures chain for " + myRoot));
+				SetStatus(StatusCode.Error, new SimpleStatusDescription("Unable to get futures chain for " + myRoot));
 			else
 				InitializeResolver();
 		}
@@ -423,8 +423,8 @@ namespace DalleZo.Avalanche.Expressions
 
 		void OnOneBangRecordStatusChanged(StatusSource source)
 		{
-			if (myOneBangRecord.StatusCode == StatusCode.SC_ERROR)
-				SetStatus(StatusCode.SC_ERROR, new SimpleStatusDescription("Unable to resolve symbols"));
+			if (myOneBangRecord.StatusCode == StatusCode.Error)
+				SetStatus(StatusCode.Error, new SimpleStatusDescription("Unable to resolve symbols"));
 		}
 
 

@@ -76,6 +76,7 @@ namespace DalleZo.Avalanche.InstrumentSuite
   using DalleZo.Avalanche.Utility;
   using DalleZo.Avalanche.ProxyKitSupport;
   using DalleZo.Avalanche.PlugIn;
+  using DalleZo.Utility;
   using System;
   using System.Runtime.Serialization;
   using System.IO;
@@ -402,8 +403,8 @@ using DalleZo.Avalanche.RecordSuite;
         if (myKit != null)
         {
           // The kit serves as both the record facet and the symbol-info facet.
-          myRecordFacet   = myKit;
-          mySymbolInfoFacet = myKit;
+          myRecordFacet   = (RecordFacet)myKit;
+          mySymbolInfoFacet = (SymbolInfoFacet)myKit;
 				
           myFieldDictionary.AddRange(myRecordFacet.GetFields());
         }

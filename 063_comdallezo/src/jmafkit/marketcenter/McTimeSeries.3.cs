@@ -238,7 +238,7 @@ namespace com.dallezo.jmafkit.marketcenter {
             // counts as not expired.
             bool? expired = record.ReadField( StandardActiveFields.EXPIRED ) as bool?;
             int category = expired == true ? record.ReadIntField(StandardActiveFields.CATEGORY_IF_EXPIRED) : record.ReadIntField(StandardActiveFields.CATEGORY);
-            bool isFutures = (Price.IsUndefined(category)) ? false : ((category == (int)SymbolCategory.FUTURE)
+            bool isFutures = (Price.IsUndefined(category)) ? false : ((category == StandardActiveFields.CATEGORY_FUTURE)
                         || (category == (int)SymbolCategory.SINGLE_STOCK_FUTURE)
                         || (category == (int)SymbolCategory.INDEX_FUTURE));
             int optionFlags = record.ReadIntField(StandardActiveFields.OPTION_FLAGS);
@@ -417,7 +417,7 @@ namespace com.dallezo.jmafkit.marketcenter {
             // pass or when a new bar appears, and only for plain futures with at least two bars.
             if (UseVolumeShiftLogic &&
                 ((!firstVolumeProcessed) | foundBar)
-                && myBars.Count > 1 && category == (int)SymbolCategory.FUTURE) {
+                && myBars.Count > 1 && category == StandardActiveFields.CATEGORY_FUTURE) {
                 BarData currentBar = myBars[myBars.Count - 1];
                 BarData prevBar = myBars[myBars.Count - 2];
                 if (!firstVolumeProcessed && myAggregation == Aggregation.DAILY) {

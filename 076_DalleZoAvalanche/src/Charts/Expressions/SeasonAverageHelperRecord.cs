@@ -11,7 +11,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
   /// </summary>
   internal class SeasonAverageHelperRecord : RefCountedStatusSource, Record
   {
-    public SeasonAverageHelperRecord(Kit kit, string[] symbols) : base(StatusCode.Loading, new SimpleStatusDescription(StatusCode.Loading))
+    public SeasonAverageHelperRecord(Kit kit, string[] symbols) : base(StatusCode.Downloading, new SimpleStatusDescription(StatusCode.Downloading))
     {
       myKit = kit;
       mySymbols = symbols;
@@ -23,7 +23,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
 
       for(int k = 0; k < mySymbols.Length;k++)
       {
-        myRecords[k] = myKit.GetHistoricRecordFor(new SymbolName(mySymbols[k]), Value.UndefinedDateTime, Aggregation.Daily, false);
+        myRecords[k] = ((RecordFacet)myKit).GetHistoricRecordFor(new SymbolName(mySymbols[k]), Value.UndefinedDateTime, Aggregation.Daily, false);
         myStatus.Add(myRecords[k]);
         myRecords[k].FieldsChangedEvent += OnRecordFieldsChangedEvent;
       }
