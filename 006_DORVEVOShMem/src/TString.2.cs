@@ -65,6 +65,10 @@ namespace CU.ShMem
 		{
 			return TStringUtil.IsEqual(GetRange(), s, ignoreCase);
 		}
+		public bool IsEqual(string s)
+		{
+			return IsEqual(s, false);
+		}
 
 		//-------------------------------------------------------------------------
 		public int Compare(TRange<byte> r, bool ignoreCase)

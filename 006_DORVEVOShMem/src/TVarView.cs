@@ -81,6 +81,10 @@ namespace CU.ShMem
     public long GetLong() => myPtr.GetLong();
     public Date GetDate() => myPtr.GetDate();
     public DateTime GetDateTime() => myPtr.GetDateTime();
+    /// <summary>
+    /// The stored DateTime; asLocalTime converts it to local time.
+    /// </summary>
+    public DateTime GetDateTime(bool asLocalTime) => asLocalTime ? GetDateTime().ToLocalTime() : GetDateTime();
     public double GetDouble() => myPtr.GetDouble();
     public FlatType GetFlatType() => myPtr.GetFlatType();
     public TBlobView GetBlobView() => myPtr.GetBlobView();
@@ -138,6 +142,14 @@ namespace CU.ShMem
       }
     }
     public object GetObjValue() => ToValueObject();
+
+    /// <summary>
+    /// As ToValueObject(); asLocalTime gives a DateTime value in local time.
+    /// </summary>
+    public object ToValueObject(bool asLocalTime) {
+      var obj = ToValueObject();
+      return asLocalTime && obj is DateTime dt ? dt.ToLocalTime() : obj;
+    }
 
     /// <summary>
     /// Items of an array value; a non-array value has none.

@@ -99,6 +99,16 @@ namespace CU.ShMem
         }
 
         /// <summary>
+        /// Adds the name with no value (a null handle), or clears the value of an existing name.
+        /// </summary>
+        /// <param name="name">Name to set.</param>
+        /// <returns>True iff the operation successful.</returns>
+        public bool Set(TStringParam name)
+        {
+            return Set(name, FlatHandle.Null);
+        }
+
+        /// <summary>
         /// Removes a value, if exists.
         /// </summary>
         /// <param name="name">Name of the value to remove.</param>

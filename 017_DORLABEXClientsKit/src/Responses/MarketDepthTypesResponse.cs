@@ -55,12 +55,12 @@ namespace DORLABEX.Clients.Kit.Responses
 			}
 
 			var marketDepthInfo = m_MarketDepthInfo;
-			// Initialized means no data yet, so nothing is reported until the status moves on.
-			if(marketDepthInfo == null || marketDepthInfo.StatusCode == StatusCode.Initialized) {
+			// Downloading means no data yet, so nothing is reported until the status moves on.
+			if(marketDepthInfo == null || marketDepthInfo.StatusCode == StatusCode.Downloading) {
 				return;
 			}
 
-			if(marketDepthInfo.StatusCode == StatusCode.Valid) {
+			if(marketDepthInfo.StatusCode == StatusCode.Ok) {
 				var displayTypesIter = marketDepthInfo.GetDisplayTypes();
 				var typeDescriptions = from typeInfo in displayTypesIter
 														 let isDefault = typeInfo.IsDefault ? "*" : ""

@@ -23,9 +23,9 @@ namespace DORLABEX.Clients.Kit.Statuses
 
         public virtual bool IsIdle => false;
 
-        public virtual bool IsOK => GetStatusCode() == StatusCode.OK;
+        public virtual bool IsOK => GetStatusCode() == StatusCode.Ok;
 
-        public virtual bool IsBusy => GetStatusCode() == StatusCode.Busy;
+        public virtual bool IsBusy => GetStatusCode() == StatusCode.Downloading;
 
         /// <summary>
         /// A message set via SetError forces the error state whatever the source's code says.
