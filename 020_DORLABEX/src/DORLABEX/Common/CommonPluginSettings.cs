@@ -569,6 +569,18 @@ namespace DORLABEX.Common
                         }
 
             public static bool IsChanged => ourChangeCount != ourSharedFile.GetChangeCount();
+
+            /// <summary>
+            /// Re-reads this instance from the shared file, whatever its change count. Returns
+            /// false if the file has no text or the XML cannot be applied.
+            /// </summary>
+            public bool LoadPluginSettings()
+                        { string text = getSharedFile().GetText();
+                          if (text == null) return false;
+                          if (!setXML(text)) return false;
+                          if (this == ourCurrentSettings) ourChangeCount = ourSharedFile.GetChangeCount();
+                          return true;
+                        }
     //----------------------------------------------------------------------------  
 
         private static string getDefaultText()
