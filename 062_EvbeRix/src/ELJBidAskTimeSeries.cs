@@ -14,6 +14,7 @@ using DalleZo.Utility;
 using TimeSeries = DalleZo.Avalanche.TimeSeriesSuite.TimeSeries;
 using TimeSeriesField = DalleZo.Avalanche.TimeSeriesSuite.TimeSeriesField;
 using Aggregation = DalleZo.Avalanche.TimeSeriesSuite.Aggregation;
+using StandardFields = DalleZo.Avalanche.TimeSeriesSuite.StandardFields;
 
 namespace EvbeRix
 {
@@ -81,7 +82,7 @@ namespace EvbeRix
             // bars, so GetDataInfo returns an empty range.
             if (myTimeSeriesProperties.Aggregation.AggregationType != AggregationType.Intraday)
             {
-                setStatusDelayed(StatusCode.OK, new SimpleStatusDescription("OK"));
+                SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("OK"));
                 return;
             }
 
@@ -89,7 +90,7 @@ namespace EvbeRix
             // as OK and empty.
             if (myParentSeries.BarCount == 0)
             {
-                setStatusDelayed(StatusCode.OK, new SimpleStatusDescription("OK"));
+                SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("OK"));
                 return;
             }
 
@@ -289,7 +290,7 @@ namespace EvbeRix
             if (myParentSeries == null || myAmIDisposing)
                 return;
 
-            SetStatus(StatusCode.Connecting, new SimpleStatusDescription("Disconnected"));
+            SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Disconnected"));
         }
 
         public void OnStatusChanged(com.dallezo.jmaf.StatusSource source, int oldStatus, int newStatus)
@@ -730,7 +731,7 @@ namespace EvbeRix
 
                     // OK is reported only when nothing is pending and no bar is left unrequested.
                     if (myRequests.Count == 0)
-                        SetStatusAsync(StatusCode.OK, new SimpleStatusDescription("OK"));
+                        SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("OK"));
 
                 }
             }
@@ -865,8 +866,8 @@ namespace EvbeRix
                 if (session == -1)
                 {
                     mySession = canonSessions.Length - 1;
-                    minuteInWeek += Extensions.MinutesInWeek;
-                    weekBase -= TimeSpan.FromDays(Extensions.DaysInWeek);
+                    minuteInWeek += com.dallezo.jmaf.charts.util.CanonicalSession.MinutesPerWeek;
+                    weekBase -= TimeSpan.FromDays(7);
                 }
                 else
                 {

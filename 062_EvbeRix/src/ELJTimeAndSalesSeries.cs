@@ -21,7 +21,7 @@ namespace EvbeRix
         /// during connection reads myCommonFilter.
         /// </summary>
         public ELJTimeAndSalesSeries(ELJKit kit, McSession session, SymbolName s, DateTime startTime, DateTime endTime, Boolean snapshot, Boolean combine, int nBars, TimeAndSalesFilter valueFilter, String clientID)
-            : base(StatusCode.DOWNLOADING, new SimpleStatusDescription("Downloading"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
         {
             myKit = kit;
             mySession = session;
@@ -46,7 +46,7 @@ namespace EvbeRix
         /// segment size, a debug callback, an options string and a byte order for the request.
         /// </summary>
         public ELJTimeAndSalesSeries(ELJKit kit, McSession session, SymbolName s, DateTime startTime, DateTime endTime, Boolean snapshot, Boolean combine, int nBars, int segmentSize, Action<string> debugCallback, string optionsString, bool littleEndian)
-            : base(StatusCode.DOWNLOADING, new SimpleStatusDescription("Downloading"))
+            : base(StatusCode.Downloading, new SimpleStatusDescription("Downloading"))
         {
             myKit = kit;
             mySession = session;
@@ -119,27 +119,27 @@ namespace EvbeRix
                 myCommonFilter.BrokerIdFilterValue = myFilter.BrokerIDFilter;
             switch (myFilter.TickTypeFilter)
             {
-                case ETimeAndSalesTickTypeFilter.ALL:
+                case ETimeAndSalesTickTypeFilter.ETSTFAllData:
                     // ALL sets the tick type filter to null, and null tells the request code that
                     // no tick type filtering applies.
                     myCommonFilter.TickTypeFilter = null;
                     break;
-                case ETimeAndSalesTickTypeFilter.TRADES:
+                case ETimeAndSalesTickTypeFilter.ETSTFTrades:
                     myCommonFilter.TickTypeFilter = new TimeSalesTradeFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.TRADES_NO_SETTLE:
+                case ETimeAndSalesTickTypeFilter.ETSTFTradesNoSettles:
                     myCommonFilter.TickTypeFilter = new TimeSalesTradeNoSettleFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.BLOCKS:
+                case ETimeAndSalesTickTypeFilter.ETSTFBlocks:
                     myCommonFilter.TickTypeFilter = new TimeSalesBlocksFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.QUOTES:
+                case ETimeAndSalesTickTypeFilter.ETSTFQuotes:
                     myCommonFilter.TickTypeFilter = new TimeSalesQuoteFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.BID:
+                case ETimeAndSalesTickTypeFilter.ETSTFBids:
                     myCommonFilter.TickTypeFilter = new TimeSalesBidFilter();
                     break;
-                case ETimeAndSalesTickTypeFilter.ASK:
+                case ETimeAndSalesTickTypeFilter.ETSTFAsks:
                     myCommonFilter.TickTypeFilter = new TimeSalesAskFilter();
                     break;
             }
@@ -199,7 +199,7 @@ namespace EvbeRix
                 // While the table is still downloading, this registers for its status change and
                 // returns without creating a provider; OnConditionFlags_StatusChanged calls back
                 // in here once the status leaves DOWNLOADING.
-                if (myConditionFlags.StatusCode == StatusCode.DOWNLOADING)
+                if (myConditionFlags.StatusCode == StatusCode.Downloading)
                 {
                     // Wait until the condition lookup table query is complete.
                     myConditionFlags.StatusChangedEvent +=
@@ -362,7 +362,7 @@ namespace EvbeRix
 
         void OnConditionFlags_StatusChanged(DalleZo.Avalanche.StatusSource source)
         {
-            if (source.StatusCode != StatusCode.DOWNLOADING)
+            if (source.StatusCode != StatusCode.Downloading)
                 SubscribeToInnerTimeAndSales();
         }
 
@@ -407,7 +407,7 @@ namespace EvbeRix
                 return;
 
             // Losing the provider's source connection puts the whole series into ERROR.
-            this.SetStatus(StatusCode.ERROR, new SimpleStatusDescription("Disconnected"));
+            this.SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
         }
 
         private partial class RecordTzoStatusListener : StatusListener
@@ -438,6 +438,52 @@ namespace EvbeRix
             }
         }
 
+        /// <summary>
+        /// Runs from the constructors, after an ext id conversion and from Reconnect. While a
+        /// conversion is outstanding it returns, and OnExtIdSymbolConverted calls it again. The
+        /// provider is created once the symbol's time zone record has loaded, either at once or
+        /// through RecordTzoStatusListener.
+        /// </summary>
+        void Connect()
+        {
+            if (myExtResolutionInProgress)
+                return;
+
+            if (myExtId.Value == null && myKit.ExtIdHandler.IsValidCandidate(mySymbolName.Decoded))
+            {
+                myExtResolutionInProgress = true;
+                myKit.ExtIdHandler.ConvertExtId(mySymbolName.Decoded, this);
+                return;
+            }
+
+            // Without a session the series stays Downloading until Reconnect brings one.
+            if (mySession == null)
+                return;
+
+            myResolvedSymbolName = mySymbolName.Decoded;
+
+            // A reconnect replaces the provider of the previous session.
+            if (myTimeAndSalesProvider != null)
+            {
+                myTimeAndSalesProvider.RemoveStatusListener(this);
+                myTimeAndSalesProvider.RemoveTimeSalesListener(this);
+                myTimeAndSalesProvider.Dispose();
+                myTimeAndSalesProvider = null;
+            }
+
+            TimeZoneOffset tzo = mySession.GetTimeZoneOffsetFor(new RawSymbolName(mySymbolName.Decoded), true);
+            ActiveRecord record = (ActiveRecord)tzo;
+            if (record.Status == StatusListener_Fields.OK)
+            {
+                SubscribeToInnerTimeAndSales();
+                record.Dispose();
+            }
+            else
+            {
+                record.AddStatusListener(new RecordTzoStatusListener(this, tzo, record));
+            }
+        }
+
         internal void Reconnect(McSession session)
         {
             mySession = session;
@@ -462,7 +508,7 @@ namespace EvbeRix
             // "Symbol not found". Any error text is reported as a resolution error.
             if (convertedSymbols == null || convertedSymbols.Length == 0)
             {
-                this.SetStatus(StatusCode.ERROR, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
+                this.SetStatus(StatusCode.Error, new SimpleStatusDescription(error == null ? "Symbol not found" : "Error resolving symbol"));
                 return;
             }
             else if (convertedSymbols.Length == 1)
@@ -479,7 +525,7 @@ namespace EvbeRix
                 // connection is made.
                 myExtId = mySymbolName;
                 mySymbolName = new SymbolName(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols));
-                this.SetStatus(StatusCode.ERROR, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
+                this.SetStatus(StatusCode.Error, new SimpleStatusDescription(myKit.ExtIdHandler.CreateExtIdMessage(convertedSymbols)));
                 return;
             }
         }

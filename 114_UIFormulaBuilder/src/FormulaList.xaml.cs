@@ -52,8 +52,8 @@ namespace UI.FormulaBuilder
         /// Rows dragged out of this grid carry _dragFormat. Items dragged from the side bar carry
         /// _dropFormat.
         /// </summary>
-        private readonly string _dragFormat = DragDropFormat.DragFormula.ToString();
-        private readonly string _dropFormat = DragDropFormat.SidebarDragItem.ToString();
+        private readonly string _dragFormat = DragDropFormat.FormulaContiner.ToString();
+        private readonly string _dropFormat = DragDropFormat.FormulaSideBar.ToString();
         private bool _canDrag;
         private bool isCtrlPressed;
 
@@ -604,12 +604,12 @@ namespace UI.FormulaBuilder
             SaveFavourites(Formulas.ToList());
             _favouritesSaved = true;
 
-            // If ShowNA is on or Fill is NoneOpt6, ShowNA is forced on and Fill is cleared.
+            // If ShowNA is on or Fill is ShowNA, ShowNA is forced on and Fill is cleared.
             // Otherwise ShowNA is forced off.
-            if (_params.Base.ShowNA.Value || _params.Fill.Value == EFill.NoneOpt6)
+            if (_params.Base.ShowNA.Value || _params.Fill.Value == EFill.ShowNA)
             {
                 _params.Base.ShowNA.Value = true;
-                _params.Fill.Clear();
+                _params.Fill.Set(EFill.None);
             }
             else
             {

@@ -259,7 +259,7 @@ namespace UI.Managers
         private static XLServiceType ourXLService;
 
         public BondCurvesManager() :
-            base ("BondCurvesDefaultParams.json", FieldType.DV_Union)
+            base ("BondCurvesDefaultParams.json", FieldType.BondCurves)
         {
         }
 
@@ -271,7 +271,7 @@ namespace UI.Managers
         {
             if (ReadExcelData())
             {
-                return _params.CurvesType.Value == EDLCurvesTypeID.DL_CURVES_TYPE_BOND_CURVES;
+                return _params.CurvesType.Value == EDLCurvesTypeID.BCA;
             }
             return isBondCurvesWidgetClicked;
         }
@@ -282,7 +282,7 @@ namespace UI.Managers
         /// </summary>
         protected override void DoAfterParametersCreated(ParamsType parameters)
         {
-            parameters.CurvesType.Set(EDLCurvesTypeID.DL_CURVES_TYPE_BOND_CURVES);
+            parameters.CurvesType.Set(EDLCurvesTypeID.BCA);
             parameters.Title.Set("Bond Curves Analysis");
             parameters.BondCurvesAggregation.Set(EBondCurvesAggregation.DL_BONDCURVES_SINGLE_MONTH);
         }
@@ -292,7 +292,7 @@ namespace UI.Managers
         /// </summary>
         protected override CU.ShMem.INodeSvc ConstructActiveService()
         {
-            if (_params.CurvesType.Value != EDLCurvesTypeID.DL_CURVES_TYPE_BOND_CURVES)
+            if (_params.CurvesType.Value != EDLCurvesTypeID.BCA)
             {
                 return null;
             }
@@ -359,9 +359,9 @@ namespace UI.Managers
         {
             // Non-bond-curve requests complete at once. refreshDone is still invoked through the
             // node so callers are always notified.
-            if (xlParams.CurvesType.Value != EDLCurvesTypeID.DL_CURVES_TYPE_BOND_CURVES)
+            if (xlParams.CurvesType.Value != EDLCurvesTypeID.BCA)
             {
-                CU.ShMem.Node.Instance.Invoke(refreshDone);
+                CU.ShMem.Node.Instance.Invoke(new CU.ShMem.TCallback0.DCallback(refreshDone));
             }
             else
             {
@@ -403,7 +403,7 @@ namespace UI.Managers
                 string descriptions = rpView.Properties.GetValue("CurveDescriptions").GetString();
                 if (!string.IsNullOrEmpty(descriptions))
                 {
-                    Dictionary<string, string> dicDescriptions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    Dictionary<string, string> dicDescriptions = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
                     foreach (var descr in descriptions.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         var parts = descr.Split(new string[] { "::" }, StringSplitOptions.RemoveEmptyEntries);
@@ -438,14 +438,14 @@ namespace UI.Managers
                 // Merge-last-contract results have their timestamps converted to local time. They
                 // are also always emitted newest first, regardless of Sort.
                 bool toLocal = rq.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
-                bool reverse = rq.Sort.Value == ESortDirection.SD_DESCENDING || rq.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
+                bool reverse = rq.Sort.Value == ESortDirection.Descending || rq.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
                 for (UInt32 rowIdx = 0; rowIdx < rpView.RowCount; ++rowIdx)
                 {
                     // With reverse set and RowCount 5, output row 0 takes key 4. The key order is
                     // reversed, but the row data below is still read by rowIdx.
                     timeline[rowIdx] = (toLocal ?
-                        rpView.Data.Keys.GetAt(reverse ? rpView.RowCount - rowIdx - 1 : rowIdx).ToLocalTime() :
-                        rpView.Data.Keys.GetAt(reverse ? rpView.RowCount - rowIdx - 1 : rowIdx));
+                        rpView.Data.Keys.GetAt(reverse ? (uint)(rpView.RowCount - rowIdx - 1) : rowIdx).ToLocalTime() :
+                        rpView.Data.Keys.GetAt(reverse ? (uint)(rpView.RowCount - rowIdx - 1) : rowIdx));
 
                     var item = new List<object>();
                     object[] row = new object[service.ColumnCount];
@@ -494,7 +494,7 @@ namespace UI.Managers
             string descriptions = rpView.Properties.GetValue("CurveDescriptions").GetString();
             if (!string.IsNullOrEmpty(descriptions))
             {
-                Dictionary<string, string> dicDescriptions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                Dictionary<string, string> dicDescriptions = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
                 foreach (var descr in descriptions.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     var parts = descr.Split(new string[] { "::" }, StringSplitOptions.RemoveEmptyEntries);
@@ -524,12 +524,12 @@ namespace UI.Managers
 
             var timeline = new DateTime[rpView.RowCount];
             bool toLocal = _params.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
-            bool reverse = _params.Sort.Value == ESortDirection.SD_DESCENDING || _params.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
+            bool reverse = _params.Sort.Value == ESortDirection.Descending || _params.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
             for (UInt32 rowIdx = 0; rowIdx < rpView.RowCount; ++rowIdx)
             {
                 timeline[rowIdx] = (toLocal ?
-                    rpView.Data.Keys.GetAt(reverse ? rpView.RowCount - rowIdx - 1 : rowIdx).ToLocalTime() :
-                    rpView.Data.Keys.GetAt(reverse ? rpView.RowCount - rowIdx - 1 : rowIdx));
+                    rpView.Data.Keys.GetAt(reverse ? (uint)(rpView.RowCount - rowIdx - 1) : rowIdx).ToLocalTime() :
+                    rpView.Data.Keys.GetAt(reverse ? (uint)(rpView.RowCount - rowIdx - 1) : rowIdx));
 
                 var item = new List<object>();
                 object[] row = new object[service.ColumnCount];

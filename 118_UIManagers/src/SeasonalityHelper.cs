@@ -332,10 +332,10 @@ namespace UI.Managers
                     // Absolute bounds, or a relative end with zero delta, cut the year down to the
                     // chosen month and day range. The range wraps back a year when the end comes
                     // before the start, and 29 Feb is always kept.
-                    if (startPeriod.RangeType.Value == ETimeRangeType.Absolute)
+                    if (startPeriod.RangeType.Value == ETimeRangeType.Fixed)
                     {
-                        if (endPeriod.RangeType.Value == ETimeRangeType.Absolute ||
-                            (endPeriod.RangeType.Value == ETimeRangeType.Relative && endPeriod.Delta.Value == 0)
+                        if (endPeriod.RangeType.Value == ETimeRangeType.Fixed ||
+                            (endPeriod.RangeType.Value == ETimeRangeType.RelativeToToday && endPeriod.Delta.Value == 0)
                             )
                         {
                             DateTime start = new DateTime(result.First().Year, startPeriod.Time.Value.Month, startPeriod.Time.Value.Day);

@@ -58,15 +58,15 @@ namespace UI.TimeAndSales
         private readonly ReadDefaultParamsService readFieldFoldersService = new ReadDefaultParamsService();
         private readonly ReadDefaultParamsService readSymbolFoldersService = new ReadDefaultParamsService();
         private readonly ReadDefaultParamsService readDefaultParamsService = new ReadDefaultParamsService();
-        private readonly ReadTimeAndSalesFieldDFFRListService readDefaultFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.DEFAULTREAD);
-        private readonly ReadTimeAndSalesFieldDFFRListService readFrequentFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.FREQUENTREAD);
-        private readonly ReadTimeAndSalesFieldDFFRListService readRecentFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.RECENTREAD);
-        private readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.FREQUENTREAD);
-        private readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.RECENTREAD);
-        private readonly UpdateTimeAndSalesFieldDFFRListService updateFrequentFieldsService = new UpdateTimeAndSalesFieldDFFRListService(UpdateTimeAndSalesFieldDFFRListService.SvcType.FREQUENTUPDATE);
-        private readonly UpdateTimeAndSalesFieldDFFRListService updateRecentFieldsService = new UpdateTimeAndSalesFieldDFFRListService(UpdateTimeAndSalesFieldDFFRListService.SvcType.RECENTUPDATE);
-        private readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.FREQUENTUPDATE);
-        private readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.RECENTUPDATE);
+        private readonly ReadTimeAndSalesFieldDFFRListService readDefaultFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.ReadDefault);
+        private readonly ReadTimeAndSalesFieldDFFRListService readFrequentFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.ReadFrequent);
+        private readonly ReadTimeAndSalesFieldDFFRListService readRecentFieldsService = new ReadTimeAndSalesFieldDFFRListService(ReadTimeAndSalesFieldDFFRListService.SvcType.ReadRecent);
+        private readonly ReadSymbolFFRListService readFrequentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadFrequent);
+        private readonly ReadSymbolFFRListService readRecentSymbolsService = new ReadSymbolFFRListService(ReadSymbolFFRListService.SvcType.ReadRecent);
+        private readonly UpdateTimeAndSalesFieldDFFRListService updateFrequentFieldsService = new UpdateTimeAndSalesFieldDFFRListService(UpdateTimeAndSalesFieldDFFRListService.SvcType.UpdateFrequent);
+        private readonly UpdateTimeAndSalesFieldDFFRListService updateRecentFieldsService = new UpdateTimeAndSalesFieldDFFRListService(UpdateTimeAndSalesFieldDFFRListService.SvcType.UpdateRecent);
+        private readonly UpdateSymbolFFRListService updateFrequentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateFrequent);
+        private readonly UpdateSymbolFFRListService updateRecentSymbolsService = new UpdateSymbolFFRListService(UpdateSymbolFFRListService.SvcType.UpdateRecent);
         private const int toutMs = 5000;
 
         private const string frequentSymbolsFileName = "FrequentTimeAndSalesSymbols";
@@ -105,20 +105,18 @@ namespace UI.TimeAndSales
             ItemRow.SetAsDefault += SetAsDefaultFields;
             fieldsLoadingTracker.Attach();
             fieldSideBar.LoadFavouritesSideBar(
-                type: ItemType.EDL_AwesomeField,
-                defaultCategories: null,
-                dragDropFormatToSideBar: nameof(DragDropFormat.EDL_AwesomeField), 
-                dragDropFormatFromSideBar: nameof(DragDropFormat.EDL_Field), 
-                mergeFormatToCategory: null);
+                type: ItemType.Field,
+                target: null,
+                dragFormatName: nameof(DragDropFormat.FieldSideBar), 
+                dropFormatName: nameof(DragDropFormat.FieldContainer));
             fieldSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
             fieldSideBar.SaveDefaults += SaveDefaultFields;
 
             symbolSideBar.LoadFavouritesSideBar(
-                type: ItemType.EDL_Symbol,
-                defaultCategories: null,
-                dragDropFormatToSideBar: nameof(DragDropFormat.EDL_Symbol),
-                dragDropFormatFromSideBar: nameof(DragDropFormat.EDL_FavouriteSymbol),
-                mergeFormatToCategory: null);
+                type: ItemType.Symbol,
+                target: null,
+                dragFormatName: nameof(DragDropFormat.SymbolSideBar),
+                dropFormatName: nameof(DragDropFormat.SymbolContainer));
             symbolSideBar.ShowDescriptionMode =
                 DORLABEX.Common.CommonPluginSettings.CurrentSettings.ShowSymbolsDescription
                 ? FavouritesSideBar.ShowDescriptionType.FullDescription
@@ -126,9 +124,9 @@ namespace UI.TimeAndSales
             symbolSideBar.SelectedItemDoubleClick += FavouritesSideBar_SelectedItemDoubleClick;
 
             symbolRowContainer.LoadItemRowContainer(
-                type: ItemType.EDL_Symbol,
-                dragDropFormatToTargetRow: DragDropFormat.EDL_FavouriteSymbol.ToString(),
-                dragDropFormatFromTargetRow: DragDropFormat.EDL_Symbol.ToString(),
+                type: ItemType.Symbol,
+                dragDropFormatToTargetRow: DragDropFormat.SymbolContainer.ToString(),
+                dragDropFormatFromTargetRow: DragDropFormat.SymbolSideBar.ToString(),
                 defaultRowItemsFileName: defaultFieldsFileName,
                 resetDefaultRowItems: resetDefaultFields,
                 showClearAllButton: false);
@@ -136,11 +134,8 @@ namespace UI.TimeAndSales
                 DORLABEX.Common.CommonPluginSettings.CurrentSettings.ShowSymbolsDescription
                 ? ItemRow.ShowDescriptionType.FullDescription
                 : ItemRow.ShowDescriptionType.SymbolOnly;
-            symbolSearch.LoadItemSearch(ItemType.EDL_Symbol, 
-                SearchSymbolCallback, 
-                showGoogleOption: true, 
-                showAdvancedOption: true, 
-                showQuickOption: true);
+            symbolSearch.LoadItemSearch(ItemType.Symbol, 
+                SearchSymbolCallback);
             symbolSearch.AddData += AddSymbolData;
             symbolSearch.SetAutoSuggestData += SetAutoSuggestSymbolData;
 
@@ -232,7 +227,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Count > 0)
@@ -252,7 +247,7 @@ namespace UI.TimeAndSales
         private CoreNameCategoryList ReadFieldSideBar()
         {
             var returnList = new CoreNameCategoryList();
-            using (var readFields = new XLReadFrequentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.LONG))
+            using (var readFields = new XLReadFrequentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.Long))
             {
                 using (var svc = new ReadTimeAndSalesFieldDFFRListService(readFields, _ => { }))
                 {
@@ -260,7 +255,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -269,7 +264,7 @@ namespace UI.TimeAndSales
                 }
             }
 
-            using (var readFields = new XLReadRecentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.LONG))
+            using (var readFields = new XLReadRecentTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.Long))
             {
                 using (var svc = new ReadTimeAndSalesFieldDFFRListService(readFields, _ => { }))
                 {
@@ -277,7 +272,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -286,7 +281,7 @@ namespace UI.TimeAndSales
                 }
             }
 
-            using (var readFields = new XLReadDefaultTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.LONG))
+            using (var readFields = new XLReadDefaultTimeAndSalesFieldListParams(EDLTimeAndSalesFieldTypeID.Long))
             {
                 using (var svc = new ReadTimeAndSalesFieldDFFRListService(readFields, _ => { }))
                 {
@@ -294,7 +289,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -316,7 +311,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -333,7 +328,7 @@ namespace UI.TimeAndSales
                     {
                         MessageBox.Show(svc.ErrorView.GetString());
                     }
-                    else if (svc.InnerNodeSvc.WaitForReply(toutMs))
+                    else if (svc.InnerNodeSvc.Wait(toutMs))
                     {
                         var view = svc.RpView;
                         if (view.Names.NotNull)
@@ -593,15 +588,15 @@ namespace UI.TimeAndSales
                 // elsewhere.
                 switch (viewType)
                 {
-                    case EDLTimeAndSalesFieldTypeID.LONG:
+                    case EDLTimeAndSalesFieldTypeID.Long:
                         frequentLongFields = frequentFields;
                         recentLongFields = recentFields;
                         break;
-                    case EDLTimeAndSalesFieldTypeID.SHORT:
+                    case EDLTimeAndSalesFieldTypeID.Short:
                         frequentShortFields = frequentFields;
                         recentShortFields = recentFields;
                         break;
-                    case EDLTimeAndSalesFieldTypeID.TICK:
+                    case EDLTimeAndSalesFieldTypeID.Tick:
                         frequentTickFields = frequentFields;
                         recentTickFields = recentFields;
                         break;
@@ -744,21 +739,21 @@ namespace UI.TimeAndSales
             FieldType fieldType;
             switch (viewType)
             {
-                case EDLTimeAndSalesFieldTypeID.LONG:
-                    fieldType = FieldType.Long;
+                case EDLTimeAndSalesFieldTypeID.Long:
+                    fieldType = FieldType.TimeAndSalesLong;
                     defaultFieldsFileName = defaultFieldsLongFileName;
                     resetDefaultFields = resetDefaultLongFields;
                     frequentFields = frequentLongFields;
                     recentFields = recentLongFields;
                     break;
-                case EDLTimeAndSalesFieldTypeID.SHORT:
-                    fieldType = FieldType.Short;
+                case EDLTimeAndSalesFieldTypeID.Short:
+                    fieldType = FieldType.TimeAndSalesShort;
                     defaultFieldsFileName = defaultFieldsShortFileName;
                     resetDefaultFields = resetDefaultShortFields;
                     frequentFields = frequentShortFields;
                     recentFields = recentShortFields;
                     break;
-                case EDLTimeAndSalesFieldTypeID.TICK:
+                case EDLTimeAndSalesFieldTypeID.Tick:
                     fieldType = FieldType.Tick;
                     defaultFieldsFileName = defaultFieldsTickFileName;
                     resetDefaultFields = resetDefaultTickFields;
@@ -766,7 +761,7 @@ namespace UI.TimeAndSales
                     recentFields = recentTickFields;
                     break;
                 default:
-                    fieldType = FieldType.Long;
+                    fieldType = FieldType.TimeAndSalesLong;
                     defaultFieldsFileName = defaultFieldsLongFileName;
                     resetDefaultFields = resetDefaultLongFields;
                     frequentFields = frequentLongFields;
