@@ -179,7 +179,7 @@ namespace XL.Ribbon
                 return;
 
             if (CommonUtility.AutoUpgradeManagerSettings.Current.AllowAutomaticDownload)
-                SendCommandToPublisher(EExternalCommand.EECStartAutoUpdate);
+                SendCommandToPublisher(EExternalCommand.AutoUpdateCheckForUpdates);
         }
 
         private void onConnectionInfo(ConnectionInfoSvc svc)

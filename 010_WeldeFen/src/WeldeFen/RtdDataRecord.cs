@@ -50,9 +50,9 @@ internal class RtdDataRecord : IDisposable {
   }
 
   private void OnStatusChanged(StatusSource source) {
-    // Any status other than Unknown resends the current value, so listeners see status changes as
-    // value updates.
-    if (EvValueChanged != null && source.StatusCode != StatusCode.Unknown)
+    // Every status change resends the current value (StatusCode has no Unknown state), so
+    // listeners see status changes as value updates.
+    if (EvValueChanged != null)
       EvValueChanged(myHandle, myLink.Value);
   }
 
