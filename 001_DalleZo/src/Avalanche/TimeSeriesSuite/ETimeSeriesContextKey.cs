@@ -16,5 +16,11 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
     /// Set (bool true) by a function iterator that reads its input through a custom iterator.
     /// </summary>
     ETSCustomIteratorHack,
+    /// <summary>Set (bool true) with no further meaning; iterators that know no key ignore it.</summary>
+    None,
+    /// <summary>Set (bool true) to ask for no forward fill across negative gaps.</summary>
+    NoForwardFillForNegativeGaps,
+    /// <summary>Set (bool true) to ask the iterator to step back by itself.</summary>
+    Decrement,
   }
 }

@@ -195,6 +195,19 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary
 			return GetExchangeForSymbol(symbol);
 		}
 
+		/// <summary>As GetExchangeFor(symbol, exchange), among the exchanges that serve the aggregation.</summary>
+		public virtual FlexExchange GetExchangeFor(string symbol, Aggregation aggregation, string exchange)
+		{
+			if (!string.IsNullOrEmpty(exchange))
+			{
+				FlexExchange byExchange = myExchanges.FirstOrDefault(e => e.ContainsExchange(exchange) && e.IsAvailableFor(aggregation));
+				if (byExchange != null)
+					return byExchange;
+			}
+			return myExchanges.FirstOrDefault(e => e.ContainsExchangeBasedOnSymbolSuffix(symbol) && e.IsAvailableFor(aggregation))
+				?? myExchanges.FirstOrDefault(e => e.HasSymbolRegex() && e.MatchSymbolRegexFor(symbol) && e.IsAvailableFor(aggregation));
+		}
+
 		/// <summary>The first exchange whose category filter takes the category and that serves the aggregation.</summary>
 		public virtual FlexExchange GetExchangeForCategory(string symbol, Aggregation aggregation, int category)
 		{
