@@ -1,5 +1,4 @@
 using System;
-using DL;
 using CU;
 using CU.Core;
 using CU.ShMem;

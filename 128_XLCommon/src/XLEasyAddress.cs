@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using CU;
-using DL;
 using Ex = Microsoft.Office.Interop.Excel;
 
 namespace XL.Common

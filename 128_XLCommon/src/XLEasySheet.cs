@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using Ex = Microsoft.Office.Interop.Excel;
 using System.IO;
 using CU;
-using DL;
 
 namespace XL.Common
 {

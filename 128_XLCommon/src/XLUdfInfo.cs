@@ -1,6 +1,5 @@
 using CU.Seasonality;
 using CU.ShMem;
-using DL;
 using DORLABEX.IPA;
 using DORLABEX.IPA.Interfaces;
 using System;
