@@ -17,7 +17,11 @@ namespace com.dallezo.jmaf.tuple
             M_ANNUAL = 'A',
             M_DAILY = 'D',
             M_MONTHLY = 'M',
-            M_HOURLY = 'H'
+            M_HOURLY = 'H',
+            M_HISTORICAL = 'I',
+            S_NDFD_FORECAST = 'S',
+            M_NDFD_FORECAST = 'F',
+            L_NDFD_FORECAST = 'L'
         }
 
         /// <summary>

@@ -20,6 +20,13 @@ namespace com.dallezo.jmaf.tuple
 		/// </summary>
 		public static readonly double DBL_CLEAR = Price.undefined;
 
+		/// <summary>
+		/// Values of the record's TYPE field, the symbol type codes of DalleZo.Avalanche.SymbolType.
+		/// </summary>
+		public const int FUTURES_TYPE = DalleZo.Avalanche.SymbolType.FUTURE;
+		public const int SPREAD_TYPE = DalleZo.Avalanche.SymbolType.SPREAD;
+		public const int SPOT_TYPE = DalleZo.Avalanche.SymbolType.FOREX;
+
 		protected internal Hashtable myMap = new Hashtable();
 
 		public FieldValueMap(ActiveField[] fields)

@@ -12,6 +12,7 @@ using DalleZo.Utility;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.charts.util;
+using com.dallezo.jmaf.symbolcategory;
 using com.dallezo.jmaf.symbolinfo;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmaf.util;
