@@ -17,6 +17,9 @@ namespace CU.ShMem
         /// </summary>
         public static    DGetName CBGetName;
 
+        /// <summary> Category 1, the market-data services (numbered from 0x101); the request record's type picks the service. </summary>
+        public static readonly TSvcType MarketData = new TSvcType(1, 0);
+
 
 
         // IImplicitTypeConvertable

@@ -28,7 +28,7 @@ namespace UI.ConnectionSettings {
     }
 
     public static void Execute(Window owner = null) {
-      var wnd = new Publisher {
+      var wnd = new CUPublisher.PubMain {
         Owner = owner
       };
 
@@ -95,7 +95,7 @@ namespace UI.ConnectionSettings {
     }
 
     private void btnSettings_Click(object sender, RoutedEventArgs e) {
-      var connWindows = new Publisher();
+      var connWindows = new CUPublisher.PubMain();
       connWindows.ShowDialog();
     }
   }

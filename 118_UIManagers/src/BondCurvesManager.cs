@@ -277,14 +277,14 @@ namespace UI.Managers
         }
 
         /// <summary>
-        /// New parameter sets are forced to bond curves with a single-month aggregation and a
+        /// New parameter sets are forced to bond curves with the Days aggregation and a
         /// default title.
         /// </summary>
         protected override void DoAfterParametersCreated(ParamsType parameters)
         {
             parameters.CurvesType.Set(EDLCurvesTypeID.BCA);
             parameters.Title.Set("Bond Curves Analysis");
-            parameters.BondCurvesAggregation.Set(EBondCurvesAggregation.DL_BONDCURVES_SINGLE_MONTH);
+            parameters.BondCurvesAggregation.Set(EBondCurvesAggregation.Days);
         }
 
         /// <summary>
@@ -435,10 +435,10 @@ namespace UI.Managers
                 }
 
                 timeline = new DateTime[rpView.RowCount];
-                // Merge-last-contract results have their timestamps converted to local time. They
+                // Intraday results have their timestamps converted to local time. They
                 // are also always emitted newest first, regardless of Sort.
-                bool toLocal = rq.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
-                bool reverse = rq.Sort.Value == ESortDirection.Descending || rq.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
+                bool toLocal = rq.BondCurvesAggregation.Value == EBondCurvesAggregation.Intraday;
+                bool reverse = rq.Sort.Value == ESortDirection.Descending || rq.BondCurvesAggregation.Value == EBondCurvesAggregation.Intraday;
                 for (UInt32 rowIdx = 0; rowIdx < rpView.RowCount; ++rowIdx)
                 {
                     // With reverse set and RowCount 5, output row 0 takes key 4. The key order is
@@ -523,8 +523,8 @@ namespace UI.Managers
             }
 
             var timeline = new DateTime[rpView.RowCount];
-            bool toLocal = _params.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
-            bool reverse = _params.Sort.Value == ESortDirection.Descending || _params.BondCurvesAggregation.Value == EBondCurvesAggregation.DL_BONDCURVES_MERGE_LAST_CONTRACT;
+            bool toLocal = _params.BondCurvesAggregation.Value == EBondCurvesAggregation.Intraday;
+            bool reverse = _params.Sort.Value == ESortDirection.Descending || _params.BondCurvesAggregation.Value == EBondCurvesAggregation.Intraday;
             for (UInt32 rowIdx = 0; rowIdx < rpView.RowCount; ++rowIdx)
             {
                 timeline[rowIdx] = (toLocal ?

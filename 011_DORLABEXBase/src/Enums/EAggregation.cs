@@ -125,6 +125,9 @@ namespace DORLABEX.Base.Enums {
 		Quarter,
 		Year,
 		Value,
+		Highest,
+		Lowest,
+		TimeStamp,
 	}
 
 	/// <summary>

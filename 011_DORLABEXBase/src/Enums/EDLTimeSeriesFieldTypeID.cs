@@ -8,6 +8,9 @@ namespace DORLABEX.Base.Enums
         None,
         Intraday,
         DWM,
-        Flex
+        Flex,
+        Standard,
+        Security,
+        EDLBondCurveField
     }
 }
