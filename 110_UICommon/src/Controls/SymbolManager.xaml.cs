@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using DL;
 using DORLABEX.Base;
 using UI.Common.Data;
 using UI.Common.Interfaces;
