@@ -192,14 +192,14 @@ namespace DORLABEX.WELSALIO.Data
           return false;
         }
 
-        if (smlogin.LoginResponse.Status != LoginResponse.Types.Status.Success)
+        if (smlogin.LoginResponse.Status != LoginResponse.Types.Status.LoginStatusAccepted)
         {
           logger.warn("Received login response " + smlogin.LoginResponse.Status.ToString());
           setConnectionStatus(EConnectionStatus.NotConnected, "Error in login response: " + smlogin.LoginResponse.Status.ToString());
 
           // Only a transient refusal is retried. Any other status stops further attempts until
           // Connect is called again.
-          if (smlogin.LoginResponse.Status == LoginResponse.Types.Status.FailedTransient)
+          if (smlogin.LoginResponse.Status == LoginResponse.Types.Status.LoginStatusFailedTransient)
             StartReconnectTimer();
           else
             myShouldConnect = false;
@@ -387,20 +387,20 @@ namespace DORLABEX.WELSALIO.Data
 
                 if (mySiloConnectionStates.ContainsKey(siloStatus.TradingSilo))
                 {
-                  if (mySiloConnectionStates[siloStatus.TradingSilo] == ConnectionState.ACTIVE &&
-                      siloStatus.MarketData == ConnectionState.INACTIVE)
+                  if (mySiloConnectionStates[siloStatus.TradingSilo] == ConnectionState.ConnectionActive &&
+                      siloStatus.MarketData == ConnectionState.ConnectionInactive)
                   {
                     onceActive = true;
                   }
-                  else if (mySiloConnectionStates[siloStatus.TradingSilo] == ConnectionState.INACTIVE &&
-                           siloStatus.MarketData == ConnectionState.ACTIVE)
+                  else if (mySiloConnectionStates[siloStatus.TradingSilo] == ConnectionState.ConnectionInactive &&
+                           siloStatus.MarketData == ConnectionState.ConnectionActive)
                   {
                     onceInactive = true;
                   }
                 }
                 else
                 {
-                  if (siloStatus.MarketData == ConnectionState.ACTIVE)
+                  if (siloStatus.MarketData == ConnectionState.ConnectionActive)
                     bothActive = true;
                 }
 
@@ -411,7 +411,7 @@ namespace DORLABEX.WELSALIO.Data
               {
                 // A recovery counts only when every stored silo is ACTIVE, not just the one that
                 // changed.
-                if (mySiloConnectionStates.Values.All(s => s == ConnectionState.ACTIVE))
+                if (mySiloConnectionStates.Values.All(s => s == ConnectionState.ConnectionActive))
                 {
                   logger.info("All silos are active.");
                   bothActive = true;
@@ -474,9 +474,6 @@ namespace DORLABEX.WELSALIO.Data
 
           case ServerMessage.ContentOneofCase.TradeSupport:
             processTradeSupport(rcvmsg.TradeSupport);
-            break;
-
-          case ServerMessage.ContentOneofCase.News:
             break;
 
           default:
@@ -563,7 +560,7 @@ namespace DORLABEX.WELSALIO.Data
       LoginRequest r = new LoginRequest();
 
       r.IceUserId = "";
-      r.AppType = LoginRequest.Types.ClientAppType.Web;
+      r.AppType = LoginRequest.Types.ClientAppType.Webice;
       // The client version comes from the product branding. The protocol version is fixed here.
       r.ClientVersion = Product.Version.Full;
       r.ProtoVersion = "5.5.0";
@@ -635,7 +632,7 @@ namespace DORLABEX.WELSALIO.Data
         e.ElementId = i++;
         e.FromSymbol = new MarketSymbolsFromSymbolRequest();
         e.FromSymbol.Symbol = s;
-        e.FromSymbol.SymbolType = MarketSymbolType.WebIce;
+        e.FromSymbol.SymbolType = MarketSymbolType.SymbolContract;
 
         msreq.Elements.Add(e);
       }
@@ -658,7 +655,7 @@ namespace DORLABEX.WELSALIO.Data
 
       MarketDataInterest mdint = new MarketDataInterest();
       mdint.ClientInterestId = interestId;
-      mdint.RequestMode = RequestMode.Snapshot;
+      mdint.RequestMode = RequestMode.SnapshotOnly;
 
       mdint.Match = new MarketDataMatchCriteria();
       mdint.Match.Keys = new MarketKeyList();
@@ -739,7 +736,7 @@ namespace DORLABEX.WELSALIO.Data
 
       MarketDataInterest mdint = new MarketDataInterest();
       mdint.ClientInterestId = interestId;
-      mdint.RequestMode = RequestMode.Real;
+      mdint.RequestMode = RequestMode.SnapshotAndSubscription;
 
       mdint.Match = new MarketDataMatchCriteria();
       mdint.Match.Keys = new MarketKeyList();
@@ -812,7 +809,7 @@ namespace DORLABEX.WELSALIO.Data
 
       MarketDataInterest mdint = new MarketDataInterest();
       mdint.ClientInterestId = interestId;
-      mdint.RequestMode = RequestMode.ModifyReal;
+      mdint.RequestMode = RequestMode.SubscriptionOnly;
 
       mdint.Match = new MarketDataMatchCriteria();
       mdint.Match.Keys = new MarketKeyList();
@@ -898,7 +895,7 @@ namespace DORLABEX.WELSALIO.Data
 
       ReferenceDataInterest mdint = new ReferenceDataInterest();
       mdint.ClientInterestId = interestId;
-      mdint.RequestMode = RequestMode.Snapshot;
+      mdint.RequestMode = RequestMode.SnapshotOnly;
 
       mdint.Match = new ReferenceDataMatchCriteria();
       mdint.Match.ProductIds = new ListInt32();
@@ -1061,7 +1058,7 @@ namespace DORLABEX.WELSALIO.Data
 
           switch (rrsp.State)
           {
-            case RequestState.Complete:
+            case RequestState.Processed:
               ProcessCompleteReferenceDataInterestID?.Invoke(rrsp.Correlation.ReferenceDataInterestId);
               break;
 
@@ -1073,7 +1070,7 @@ namespace DORLABEX.WELSALIO.Data
         case ResponseCorrelation.TypeOneofCase.MarketDataInterestId:
           switch (rrsp.State)
           {
-            case RequestState.ErrorInRequest:
+            case RequestState.Error:
               if (rrsp.ErrorMessage != null)
               {
                 var msg = rrsp.ErrorMessage;
@@ -1109,7 +1106,7 @@ namespace DORLABEX.WELSALIO.Data
               }
               break;
 
-            case RequestState.Complete:
+            case RequestState.Processed:
               ProcessCompleteMarketDataInterestID?.Invoke(rrsp.Correlation.MarketDataInterestId);
               break;
 
@@ -1122,7 +1119,7 @@ namespace DORLABEX.WELSALIO.Data
           break;
       }
 
-      var errorMessage = (rrsp.State == RequestState.ErrorInRequest) ? (" [" + rrsp.ErrorMessage?.ToString()) + "]" : "";
+      var errorMessage = (rrsp.State == RequestState.Error) ? (" [" + rrsp.ErrorMessage?.ToString()) + "]" : "";
       logger.debug("RequestResponse state: " + rrsp.State + errorMessage + " Correlation: " + rrsp.Correlation);
 
       ProcessRequestResponse?.Invoke(rrsp);
@@ -1280,7 +1277,7 @@ namespace DORLABEX.WELSALIO.Data
       {
         // Connects only if status is not already CONNECTED, at least one silo is known, and all
         // known silos are still ACTIVE. An empty map never connects.
-        allActive = (ConnectionStatus != EConnectionStatus.Connected) && mySiloConnectionStates.Count > 0 && mySiloConnectionStates.Values.All(s => s == ConnectionState.ACTIVE);
+        allActive = (ConnectionStatus != EConnectionStatus.Connected) && mySiloConnectionStates.Count > 0 && mySiloConnectionStates.Values.All(s => s == ConnectionState.ConnectionActive);
       }
 
       if (allActive)

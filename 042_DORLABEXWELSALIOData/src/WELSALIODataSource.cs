@@ -1356,10 +1356,10 @@ namespace DORLABEX.WELSALIO.Data
                                 EvdaTia.DealStatus status = pDS.PublicDealInfo.Status;
                                 // Only the buy side is checked when both sides are present, so a
                                 // deal is counted at most once. It is counted only when the side
-                                // is flagged IsFlow.
+                                // is flagged Yes.
                                 if (pDS.BuyPrivateDealSideSummary != null)
                                 {
-                                    if (pDS.BuyPrivateDealSideSummary.IsMyDeal == PrivateDealSideSummary.Types.MyDealType.IsFlow)
+                                    if (pDS.BuyPrivateDealSideSummary.IsMyDeal == PrivateDealSideSummary.Types.MyDealType.Yes)
                                     {
                                         if (HandleDeal(marketId, sysId, price, size, status, false))
                                         {
@@ -1369,7 +1369,7 @@ namespace DORLABEX.WELSALIO.Data
                                 }
                                 else if (pDS.SellPrivateDealSideSummary != null)
                                 {
-                                    if (pDS.SellPrivateDealSideSummary.IsMyDeal == PrivateDealSideSummary.Types.MyDealType.IsFlow)
+                                    if (pDS.SellPrivateDealSideSummary.IsMyDeal == PrivateDealSideSummary.Types.MyDealType.Yes)
                                     {
                                         if (HandleDeal(marketId, sysId, price, size, status, true))
                                         {

@@ -233,7 +233,7 @@ namespace DORLABEX.WELSALIO.Data
             // only for records opened by WebICE symbol.
             if (MessageQueuePoster.IsPostingThread)
             {
-                if (StatusCode == StatusCode.OK || !string.IsNullOrEmpty(myWebICESymbol))
+                if (StatusCode == StatusCode.Ok || !string.IsNullOrEmpty(myWebICESymbol))
                 {
                     FieldsChanged?.Invoke(this, fields);
                 }
@@ -336,7 +336,7 @@ namespace DORLABEX.WELSALIO.Data
                     && (!myValues.ContainsKey(WELSALIOFields.ProductId) || myHaveReferenceData)
                     && (myUnderlyingID == -1 || myHaveUnderlyingData))
                 {
-                    this.SetStatusAsync(StatusCode.OK, new SimpleStatusDescription("OK"));
+                    this.SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("OK"));
                     fireFieldsChangedAsync(new HashSet<IITDSField>(myValues.Keys));
                 }
             }
@@ -456,8 +456,8 @@ namespace DORLABEX.WELSALIO.Data
             }
 
 
-            myUnderlyingRecord = myDataSource.GetRecordFor(new SymbolName(myUnderlyingID.ToString()), false);
-            if (myUnderlyingRecord.StatusCode == StatusCode.OK)
+            myUnderlyingRecord = myDataSource.GetRecordFor(new SymbolName(myUnderlyingID.ToString()), false, null);
+            if (myUnderlyingRecord.StatusCode == StatusCode.Ok)
             {
                 processUnderlyingRecord();
             }
@@ -478,7 +478,7 @@ namespace DORLABEX.WELSALIO.Data
 
         private void onUnderlyingRecord_StatusChangedEvent(StatusSource source)
         {
-            if (myUnderlyingRecord != null && myUnderlyingRecord.StatusCode == StatusCode.OK)
+            if (myUnderlyingRecord != null && myUnderlyingRecord.StatusCode == StatusCode.Ok)
             {
                 processUnderlyingRecord();
             }
@@ -491,7 +491,7 @@ namespace DORLABEX.WELSALIO.Data
         /// </summary>
         private void processUnderlyingRecord()
         {
-            if (myUnderlyingRecord != null && myUnderlyingRecord.StatusCode == StatusCode.OK)
+            if (myUnderlyingRecord != null && myUnderlyingRecord.StatusCode == StatusCode.Ok)
             {
                 // copy values
                 lock (myValues)
@@ -509,7 +509,7 @@ namespace DORLABEX.WELSALIO.Data
                 myHaveUnderlyingData = true;
                 // Before this record is OK, the status check is re-run, because the underlying
                 // data may be the last thing missing.
-                if (StatusCode == StatusCode.OK)
+                if (StatusCode == StatusCode.Ok)
                 {
                     fireFieldsChangedAsync(new HashSet<IITDSField>
                     {

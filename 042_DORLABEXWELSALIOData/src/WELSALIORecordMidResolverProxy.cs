@@ -33,7 +33,7 @@ namespace DORLABEX.WELSALIO.Data
 		public override void DataSourceConnected()
 		{
 						
-			this.SetStatusAsync(StatusCode.Progress, new SimpleStatusDescription("Downloading"));			
+			this.SetStatusAsync(StatusCode.Downloading, new SimpleStatusDescription("Downloading"));			
 
 			if (this.MarketKey >= 0)
 			{
@@ -80,7 +80,7 @@ namespace DORLABEX.WELSALIO.Data
 
 			// A record still in progress has nothing to copy yet; its later updates arrive through
 			// the handlers attached below.
-			if (this.myBaseRecord.StatusCode != StatusCode.Progress)
+			if (this.myBaseRecord.StatusCode != StatusCode.Downloading)
 			{
 				this.SetStatusAsync(this.myBaseRecord.StatusCode, this.myBaseRecord.StatusDescription);	
 							

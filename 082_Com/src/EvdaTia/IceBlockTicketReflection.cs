@@ -248,7 +248,7 @@ namespace EvdaTia {
             "aW5nEjQKB2FjY291bnQYASABKAsyIy5jb20udGhlaWNlLml0ZHMucHJvdG8u",
             "Q2xlYXJpbmdJbmZvEhkKDWNvbXBsaWFuY2VLZXkYAiABKANCAjABEhYKDmlz",
             "Umlza1JlZHVjaW5nGAMgASgIIvMBChZJY2VCbG9ja0VudGl0eVNldHRpbmdz",
-            "EgwKBG1lbW8YASABKAkSFgoOcmF0ZUlkZW50aWZpZXIYAiABKAkSQwoVallaRia9z",
+            "EgwKBG1lbW8YASABKAkSFgoOcmF0ZUlkZW50aWZpZXIYAiABKAkSQwoRcG9z",
             "aXRpb25JbmRpY2F0b3IYAyABKA4yKC5jb20udGhlaWNlLml0ZHMucHJvdG8u",
             "UG9zaXRpb25JbmRpY2F0b3ISLQoGc3RwZklkGAQgASgLMh0uY29tLnRoZWlj",
             "ZS5pdGRzLnByb3RvLlN0cGZJZBI/Cg9zdHBmSW5zdHJ1Y3Rpb24YBSABKA4y",
@@ -340,7 +340,7 @@ namespace EvdaTia {
             "SVJNEANCMAohY29tLnRoZWljZS5pdGRzLnByb3RvLm1hcmtldC5kYXRhUAGq",
             "AghJY2UuSXRkc2IGcHJvdG8z"));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
-          new pbr::FileDescriptor[] { global::Ice.Common.CommonReflection.Descriptor, global::ApiCommonReflection.Descriptor, global::CommonReflection.Descriptor, global::MarketDataDefinitionsReflection.Descriptor, global::TradeSupportDefinitionsReflection.Descriptor, global::MarketDataPrivateReflection.Descriptor, },
+          new pbr::FileDescriptor[] { global::Ice.Common.CommonReflection.Descriptor, global::EvdaTia.ApiCommonReflection.Descriptor, global::EvdaTia.CommonReflection.Descriptor, global::EvdaTia.MarketDataDefinitionsReflection.Descriptor, global::EvdaTia.TradeSupportDefinitionsReflection.Descriptor, global::EvdaTia.MarketDataPrivateReflection.Descriptor, },
           new pbr::GeneratedClrTypeInfo(new[] {typeof(global::EvdaTia.IceBlockTicketField), typeof(global::EvdaTia.IceBlockStructureField), typeof(global::EvdaTia.IceBlockLegField), typeof(global::EvdaTia.IceBlockCounterpartyField), typeof(global::EvdaTia.IceBlockLegType), typeof(global::EvdaTia.IceBlockTicketConfirmationType), typeof(global::EvdaTia.IceBlockHalfTradeStatus), typeof(global::EvdaTia.IceBlockHalfTradeSide), typeof(global::EvdaTia.IceBlockRequestType), }, null, new pbr::GeneratedClrTypeInfo[] {
             new pbr::GeneratedClrTypeInfo(typeof(global::EvdaTia.IceBlockTicketState), global::EvdaTia.IceBlockTicketState.Parser, new[]{ "UserCompanyId", "Structure", "Flags", "Settings", "Counterparties", "RequestType", "HalfTradeInfo" }, new[]{ "MaybeHalfTrade" }, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::EvdaTia.IceBlockTicketAction), global::EvdaTia.IceBlockTicketAction.Parser, new[]{ "Start", "Structure", "Leg", "Refresh" }, new[]{ "Content" }, null, null, null),

@@ -168,7 +168,7 @@ namespace EvdaTia {
     /// Unspecified acts as the default. A field holding it is neither written, hashed nor merged
     /// over another value.
     /// </summary>
-    private global::EvdaTia.OrderAppType orderAppType_ = global::EvdaTia.OrderAppType.OrderApplicationTypeUnspecified;
+    private global::EvdaTia.OrderAppType orderAppType_ = global::EvdaTia.OrderAppType.Unknown;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public global::EvdaTia.OrderAppType OrderAppType {
@@ -222,7 +222,7 @@ namespace EvdaTia {
 
     /// <summary>Field number for the "stpf_instruction" field.</summary>
     public const int StpfInstructionFieldNumber = 9;
-    private global::EvdaTia.StpfInstruction stpfInstruction_ = global::EvdaTia.StpfInstruction.StpfUndefined;
+    private global::EvdaTia.StpfInstruction stpfInstruction_ = global::EvdaTia.StpfInstruction.None;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public global::EvdaTia.StpfInstruction StpfInstruction {
@@ -258,10 +258,10 @@ namespace EvdaTia {
 
     /// <summary>Field number for the "original_quantity" field.</summary>
     public const int OriginalQuantityFieldNumber = 12;
-    private global::GarnoZo.DecimalValue originalQuantity_;
+    private global::Ice.Common.DecimalValue originalQuantity_;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
-    public global::GarnoZo.DecimalValue OriginalQuantity {
+    public global::Ice.Common.DecimalValue OriginalQuantity {
       get { return originalQuantity_; }
       set {
         originalQuantity_ = value;
@@ -569,11 +569,11 @@ namespace EvdaTia {
       if (clearingInfo_ != null) hash ^= ClearingInfo.GetHashCode();
       // Default scalars are left out to match the wire form, where defaults are not written
       // either.
-      if (OrderAppType != global::EvdaTia.OrderAppType.OrderApplicationTypeUnspecified) hash ^= OrderAppType.GetHashCode();
+      if (OrderAppType != global::EvdaTia.OrderAppType.Unknown) hash ^= OrderAppType.GetHashCode();
       if (maybeMemoCase_ == MaybeMemoOneofCase.Memo) hash ^= Memo.GetHashCode();
       if (maybeComplianceKeyCase_ == MaybeComplianceKeyOneofCase.ComplianceKey) hash ^= ComplianceKey.GetHashCode();
       if (maybeStpfIdCase_ == MaybeStpfIdOneofCase.StpfId) hash ^= StpfId.GetHashCode();
-      if (StpfInstruction != global::EvdaTia.StpfInstruction.StpfUndefined) hash ^= StpfInstruction.GetHashCode();
+      if (StpfInstruction != global::EvdaTia.StpfInstruction.None) hash ^= StpfInstruction.GetHashCode();
       if (maybeRateIdentifierCase_ == MaybeRateIdentifierOneofCase.RateIdentifier) hash ^= RateIdentifier.GetHashCode();
       if (maybeGiveUpInfoCase_ == MaybeGiveUpInfoOneofCase.GiveUpInfo) hash ^= GiveUpInfo.GetHashCode();
       if (originalQuantity_ != null) hash ^= OriginalQuantity.GetHashCode();
@@ -633,7 +633,7 @@ namespace EvdaTia {
       }
       // A non-oneof enum at its default value is left out, so a receiver sees Unspecified whether
       // or not the sender set it.
-      if (OrderAppType != global::EvdaTia.OrderAppType.OrderApplicationTypeUnspecified) {
+      if (OrderAppType != global::EvdaTia.OrderAppType.Unknown) {
         output.WriteRawTag(32);
         output.WriteEnum((int) OrderAppType);
       }
@@ -650,7 +650,7 @@ namespace EvdaTia {
         output.WriteRawTag(66);
         output.WriteMessage(StpfId);
       }
-      if (StpfInstruction != global::EvdaTia.StpfInstruction.StpfUndefined) {
+      if (StpfInstruction != global::EvdaTia.StpfInstruction.None) {
         output.WriteRawTag(72);
         output.WriteEnum((int) StpfInstruction);
       }
@@ -706,7 +706,7 @@ namespace EvdaTia {
       if (clearingInfo_ != null) {
         size += 1 + pb::CodedOutputStream.ComputeMessageSize(ClearingInfo);
       }
-      if (OrderAppType != global::EvdaTia.OrderAppType.OrderApplicationTypeUnspecified) {
+      if (OrderAppType != global::EvdaTia.OrderAppType.Unknown) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) OrderAppType);
       }
       if (maybeMemoCase_ == MaybeMemoOneofCase.Memo) {
@@ -718,7 +718,7 @@ namespace EvdaTia {
       if (maybeStpfIdCase_ == MaybeStpfIdOneofCase.StpfId) {
         size += 1 + pb::CodedOutputStream.ComputeMessageSize(StpfId);
       }
-      if (StpfInstruction != global::EvdaTia.StpfInstruction.StpfUndefined) {
+      if (StpfInstruction != global::EvdaTia.StpfInstruction.None) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) StpfInstruction);
       }
       if (maybeRateIdentifierCase_ == MaybeRateIdentifierOneofCase.RateIdentifier) {
@@ -772,15 +772,15 @@ namespace EvdaTia {
       }
       // Scalars are copied only when the source holds a non-default value. A merge can therefore
       // never reset OrderAppType, StpfInstruction or UserFlag back to their defaults.
-      if (other.OrderAppType != global::EvdaTia.OrderAppType.OrderApplicationTypeUnspecified) {
+      if (other.OrderAppType != global::EvdaTia.OrderAppType.Unknown) {
         OrderAppType = other.OrderAppType;
       }
-      if (other.StpfInstruction != global::EvdaTia.StpfInstruction.StpfUndefined) {
+      if (other.StpfInstruction != global::EvdaTia.StpfInstruction.None) {
         StpfInstruction = other.StpfInstruction;
       }
       if (other.originalQuantity_ != null) {
         if (originalQuantity_ == null) {
-          OriginalQuantity = new global::GarnoZo.DecimalValue();
+          OriginalQuantity = new global::Ice.Common.DecimalValue();
         }
         OriginalQuantity.MergeFrom(other.OriginalQuantity);
       }
@@ -947,7 +947,7 @@ namespace EvdaTia {
           }
           case 98: {
             if (originalQuantity_ == null) {
-              OriginalQuantity = new global::GarnoZo.DecimalValue();
+              OriginalQuantity = new global::Ice.Common.DecimalValue();
             }
             input.ReadMessage(OriginalQuantity);
             break;

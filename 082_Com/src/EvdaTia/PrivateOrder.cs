@@ -8,7 +8,7 @@ using scg = global::System.Collections.Generic;
 namespace EvdaTia {
 
   #region Messages
-  public sealed class PrivateOrder : pb::IMessage<PrivateOrder> {
+  public sealed class PrivateOrder : pb::IMessage<PrivateOrder>, pb::IBufferMessage {
     private static readonly pb::MessageParser<PrivateOrder> _parser = new pb::MessageParser<PrivateOrder>(() => new PrivateOrder());
     private pb::UnknownFieldSet _unknownFields;
 
@@ -217,7 +217,7 @@ namespace EvdaTia {
   /// <summary>
   ///ContingencyOrderAction
   /// </summary>
-  public sealed class ContingencyOrderDetails : pb::IMessage<ContingencyOrderDetails> {
+  public sealed class ContingencyOrderDetails : pb::IMessage<ContingencyOrderDetails>, pb::IBufferMessage {
     private static readonly pb::MessageParser<ContingencyOrderDetails> _parser = new pb::MessageParser<ContingencyOrderDetails>(() => new ContingencyOrderDetails());
     private pb::UnknownFieldSet _unknownFields;
 

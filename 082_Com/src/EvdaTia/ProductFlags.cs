@@ -47,7 +47,7 @@ namespace EvdaTia {
 
     /// <summary>Field number for the "mifid_enforcement" field.</summary>
     public const int MifidEnforcementFieldNumber = 1;
-    private global::EvdaTia.FieldMandate mifidEnforcement_ = global::EvdaTia.FieldMandate.Undefined;
+    private global::EvdaTia.FieldMandate mifidEnforcement_ = global::EvdaTia.FieldMandate.MandateNone;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public global::EvdaTia.FieldMandate MifidEnforcement {
       get { return mifidEnforcement_; }
@@ -88,7 +88,7 @@ namespace EvdaTia {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public override int GetHashCode() {
       int hash = 1;
-      if (MifidEnforcement != global::EvdaTia.FieldMandate.Undefined) hash ^= MifidEnforcement.GetHashCode();
+      if (MifidEnforcement != global::EvdaTia.FieldMandate.MandateNone) hash ^= MifidEnforcement.GetHashCode();
       if (UseUnitQuantityForHedgeDelta != false) hash ^= UseUnitQuantityForHedgeDelta.GetHashCode();
       if (_unknownFields != null) {
         hash ^= _unknownFields.GetHashCode();
@@ -108,7 +108,7 @@ namespace EvdaTia {
 
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (MifidEnforcement != global::EvdaTia.FieldMandate.Undefined) {
+      if (MifidEnforcement != global::EvdaTia.FieldMandate.MandateNone) {
         output.WriteRawTag(8);
         output.WriteEnum((int) MifidEnforcement);
       }
@@ -124,7 +124,7 @@ namespace EvdaTia {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public int CalculateSize() {
       int size = 0;
-      if (MifidEnforcement != global::EvdaTia.FieldMandate.Undefined) {
+      if (MifidEnforcement != global::EvdaTia.FieldMandate.MandateNone) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) MifidEnforcement);
       }
       if (UseUnitQuantityForHedgeDelta != false) {
@@ -141,7 +141,7 @@ namespace EvdaTia {
       if (other == null) {
         return;
       }
-      if (other.MifidEnforcement != global::EvdaTia.FieldMandate.Undefined) {
+      if (other.MifidEnforcement != global::EvdaTia.FieldMandate.MandateNone) {
         MifidEnforcement = other.MifidEnforcement;
       }
       if (other.UseUnitQuantityForHedgeDelta != false) {
