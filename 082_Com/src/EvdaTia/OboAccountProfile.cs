@@ -46,7 +46,7 @@ namespace EvdaTia
             {
                 // The index is this message's position among the file's message types and must
                 // follow their declaration order.
-                return IceBlockDefinitionsReflection.Descriptor.MessageTypes[9];
+                return IceBlockDefinitionsReflection.Descriptor.MessageTypes[6];
             }
         }
 
