@@ -320,7 +320,7 @@ namespace DalleZo.Avalanche
 
 			// Only the Current and MinRows parts are refreshed here. Total and the message part
 			// are carried over from the previous progress string.
-			if (record.Timeline.Merge == MergeTimelines.Timeline && !String.IsNullOrEmpty(myProgressString))
+			if (record.Timeline.Merge == MergingStrategy.Calendar && !String.IsNullOrEmpty(myProgressString))
 			{
 				string[] progressInfo = myProgressString.Split(new char[] {'|'});
 
@@ -422,7 +422,7 @@ namespace DalleZo.Avalanche
 						: (record.DateTimes ?? record.CurrentTimes).Where(dt => dt >= firstBar).ToList();
 			}
             
-			if (record.Timeline.Merge == MergeTimelines.Timeline && !String.IsNullOrEmpty(myProgressString))
+			if (record.Timeline.Merge == MergingStrategy.Calendar && !String.IsNullOrEmpty(myProgressString))
 			{
 				var currentDist =
 					firstBar == DateTime.MinValue || times.Count == 0

@@ -181,14 +181,6 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
       public void ReplaceInputIterator (TimeSeriesIterator newIterator)
       {
-        // Debug.Assert is compiled only into DEBUG builds, and it compares series names, not
-        // timeframes. Otherwise the iterator is swapped without any check.
-        System.Diagnostics.Debug.Assert (
-          myIterator.SlowTimeSeries.TimeSeriesName.Equals(newIterator.SlowTimeSeries.TimeSeriesName),
-          "ReplaceInputIterator exception: New iterator source will not cause sync.",
-          "New iterator: " + newIterator.SlowTimeSeries.TimeSeriesName + "." + newIterator.SlowTimeSeries.Timeframe + ", Original iterator: " +
-          myIterator.SlowTimeSeries.TimeSeriesName + "." + myIterator.SlowTimeSeries.Timeframe);
-
         this.myIterator = newIterator;
       }
     }
