@@ -37,10 +37,10 @@ namespace XL.Rtd {
 			using (var fb = new FormulaBuilderXL(null)) {
 				var frb = new XLFormulaBuilderParams();
 
-				var caller = args[1];
+				var caller = Args[1];
 				// Everything from index 2 onward is handed to the builder as the formula, with
 				// index 1 as the caller.
-				var formula = args.Skip(2).ToList();
+				var formula = Args.Skip(2).ToList();
 
 				fb.FillParams(frb, formula, caller);
 				UI.Common.Utility.ManagersSharedHelper.ConvertToSvcParams(frb, rq);

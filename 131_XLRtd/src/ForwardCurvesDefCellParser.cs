@@ -22,8 +22,8 @@ namespace XL.Rtd {
 			}
 
 			return new ForwardCurvesDefCellRtdParams() {
-				CallerStr = args[1],
-				Title = args[2],
+				CallerStr = Args[1],
+				Title = Args[2],
 			};
 		}
 
