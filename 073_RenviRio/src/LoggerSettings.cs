@@ -55,7 +55,10 @@ namespace RenviRio
             }
         }
 
-        public string FolderName { get; set; }
+        /// <summary>
+        /// Where the Connection_yyyyMMdd files go; nothing else sets it, so it starts at the log folder.
+        /// </summary>
+        public string FolderName { get; set; } = CU.Core.Branding.Folder.Log;
 
         private static LoggerSettings ourInstance = null;
         /// <summary>

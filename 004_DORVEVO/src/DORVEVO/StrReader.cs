@@ -188,12 +188,18 @@ namespace CU {
       return Skip(r.Recognize(myView));
     }
 
+    /// <summary>
+    /// Null when the recognizer matches nothing (as IStrRecognizerExt.Peek/Read give), so TryPeek,
+    /// TryRead and the callers' IsNull checks see a failed match.
+    /// </summary>
     public StrView Peek(IStrRecognizer r) {
-      return Peek(r.Recognize(myView));
+      int count = r.Recognize(myView);
+      return count > 0 ? Peek(count) : StrView.Null;
     }
 
     public StrView Read(IStrRecognizer r) {
-      return Read(r.Recognize(myView));
+      int count = r.Recognize(myView);
+      return count > 0 ? Read(count) : StrView.Null;
     }
 
     public bool TryPeek(IStrRecognizer r, out StrView s) {

@@ -1,0 +1,42 @@
+using System.IO;
+using CommonUtility;
+using Xunit;
+
+namespace BackEnd.Tests.Core
+{
+    /// <summary>Text forms the publisher reads: server session properties and escaped formula lists.</summary>
+    public class TextRuleTests
+    {
+        [Fact]
+        public void SessionPropertiesReadTheJavaFormatAndStoreBack()
+        {
+            // McSession and FSPKit load the server's session strings as Java properties.
+            var p = new JavaProperties();
+            p.Load("# comment\nhost=md.example\nuser : trader one\nlist=a,\\\n    b\nc\\:d=\\u0041\\tB\n! other comment\n".ToStream());
+            Assert.Equal(4, p.Count);
+            Assert.Equal("md.example", p["host"]);
+            Assert.Equal("trader one", p["user"]);
+            Assert.Equal("a,b", p["list"]);
+            Assert.Equal("A\tB", p["c:d"]);
+
+            var stored = new MemoryStream();
+            p.Store(stored, "saved");
+            stored.Position = 0;
+            var back = new JavaProperties();
+            back.Load(stored);
+            Assert.Equal(p, back);
+        }
+
+        [Fact]
+        public void EscapedFormulaComesBackAsWritten()
+        {
+            // Formulas travel inside ';'-separated lists with their own separators escaped.
+            const string formula = "=ICEHistory(\"CL 1!;NG 1!\",\"Last,Bid\",\"D|W\")";
+            var escaped = formula.EscapePunctuation();
+            Assert.DoesNotContain(";", escaped);
+            Assert.DoesNotContain(",", escaped);
+            Assert.DoesNotContain("|", escaped);
+            Assert.Equal(formula, EncryptionManager.DecodeSeparatorString(escaped));
+        }
+    }
+}
