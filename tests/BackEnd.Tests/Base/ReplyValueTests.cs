@@ -1,5 +1,6 @@
 using System;
 using CU.ShMem;
+using DORLABEX.Base;
 using DORLABEX.Common;
 using Xunit;
 
@@ -28,6 +29,23 @@ namespace BackEnd.Tests.Base
             Assert.Equal(42, TVarView.FromHandle("42".ParseFlatHandle(typeof(int))).GetInt());
             Assert.True(" ".ParseFlatHandle(typeof(int)).IsNull);
             Assert.StartsWith("4x2 - ERROR:", TVarView.FromHandle("4x2".ParseFlatHandle(typeof(int))).GetString());
+        }
+
+        [Fact]
+        public void SymbolXRefReplySplitsIntoEntriesAndTheirFields()
+        {
+            // The symbol cross-reference service's reply, as the provider splits it and the RTD
+            // XRef cell reads one field of an entry.
+            const string reply = "{\"results\":[{\"t\":\"CL 1!\",\"d\":\"Crude\",\"e\":\"IFEU\",\"n\":5},{\"t\":\"NG 1!\",\"d\":\"Gas\"}]}";
+            var entries = SymbolXRefParser.SplitResultList(reply);
+            Assert.Equal(2, entries.Count);
+            Assert.Equal("CL 1!", SymbolXRefParser.ExtractSymbol(entries[0]));
+            Assert.Equal("IFEU", SymbolXRefParser.ExtractExchange(entries[0]));
+            Assert.Null(SymbolXRefParser.ExtractStrValue(entries[0], "n"));
+            Assert.Equal("Gas", SymbolXRefParser.ExtractDescription(entries[1]));
+            Assert.Null(SymbolXRefParser.ExtractExchange(entries[1]));
+
+            Assert.Null(SymbolXRefParser.SplitResultList("{\"results\":[{\"t\":\"CL 1!\""));
         }
     }
 }
