@@ -901,9 +901,13 @@ namespace DORLABEX.ConnectionManager
 
         #region IDisposable
 
+        /// <summary>
+        /// As in the base class, the connectors are torn down only when disposing: the finalizer
+        /// thread has no node to unsubscribe them through.
+        /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (!_disposedValue)
+            if (!_disposedValue && disposing)
             {
                 _zephyrFileConfiguration?.Dispose();
 

@@ -50,9 +50,14 @@ namespace DORLABEX.ConnectionManager.Factory
         private volatile IConnector _connector;
         private void Initialize(string connector)
         {
-            // Empty or whitespace setting falls back to the default module.
+            // Empty or whitespace setting falls back to the default module, DL.ConnectionManager.dll
+            // (DORLABEX.ConnectionManager, part 021), which is built into this assembly: its hub is
+            // the connector.
             if (string.IsNullOrWhiteSpace(connector))
-                connector = "DL.ConnectionManager.dll";
+            {
+                _connector = DORLABEX.ConnectionManager.ConnectionManager.Instance;
+                return;
+            }
 
             // LoadFrom throws if the file is missing or not an assembly; no fallback happens in
             // that case.
@@ -83,9 +88,7 @@ namespace DORLABEX.ConnectionManager.Factory
             }
             else
             {
-                // No matching type: retry once with the default module. The null argument becomes
-                // the default name, so a default module without a match is loaded again on each
-                // call and never stops.
+                // No matching type: fall back to the default connector.
                 if (!string.IsNullOrWhiteSpace(connector))
                     Initialize(null);
             }

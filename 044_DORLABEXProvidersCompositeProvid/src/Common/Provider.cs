@@ -97,8 +97,13 @@ namespace DORLABEX.Providers.Common
 
         public bool IsRunning => _isRunning;
 
+        /// <summary>
+        /// The node starts its provider here: Start initializes it (CompositeProvider builds its
+        /// providers then), as Stop undoes it.
+        /// </summary>
         public virtual bool Start()
         {
+            Initialize();
             return _isRunning = true;
         }
 

@@ -1,0 +1,38 @@
+using DORLABEX.Common.Processors;
+using DORLABEX.Common.Services;
+using DORLABEX.Providers.CompositeProvider;
+using Xunit;
+
+namespace BackEnd.Tests.SeltaNia
+{
+    /// <summary>
+    /// The Python facade's job: a call on the COM object goes out from its client node over the
+    /// shared-memory bus to the provider node that runs the CompositeProvider (started here in the
+    /// same process, as the publisher starts it), and the provider's reply comes back to the caller.
+    /// No data server is connected.
+    /// </summary>
+    public class SeltaNiaTests
+    {
+        [Fact]
+        public void DeltasRequestIsAnsweredByCompositeProvider()
+        {
+            Assert.True(ProviderNode.Instance.Start(CompositeProvider.Construct));
+            var py = new LorreTor.SeltaNia();
+            try
+            {
+                // No subscribed symbol, so no deltas; a timeout would answer "Error: Timeout".
+                Assert.Empty(py.GetDeltas(new object[] { "Last" }));
+                // Blank fields are sent as none: the provider's own error reply comes back.
+                Assert.Equal(new object[] { "Error: No fields specified" }, py.GetDeltas(new object[] { " " }));
+                // Starting the CompositeProvider built its providers, whose services (conditions
+                // among them) are now served rather than refused as not supported.
+                Assert.True(ServiceProcessor.Instance.IsServiceRegistered(BsType.XLConditions));
+            }
+            finally
+            {
+                py.Dispose();
+                ProviderNode.Instance.Stop(1000);
+            }
+        }
+    }
+}
