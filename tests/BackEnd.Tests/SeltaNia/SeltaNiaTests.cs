@@ -8,8 +8,8 @@ namespace BackEnd.Tests.SeltaNia
     /// <summary>
     /// The Python facade's job: a call on the COM object goes out from its client node over the
     /// shared-memory bus to the provider node that runs the CompositeProvider (started here in the
-    /// same process, as the publisher starts it), and the provider's reply comes back to the caller.
-    /// No data server is connected.
+    /// same process as CompositeProviderRunner starts it, less the sign-in: no data server is
+    /// connected), and the provider's reply comes back to the caller.
     /// </summary>
     public class SeltaNiaTests
     {
