@@ -7,6 +7,7 @@ using ExpressionEngine.Parameters;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace ExpressionEngine
@@ -282,6 +283,18 @@ namespace ExpressionEngine
                     innerException: null);
         }
 
+
+        /// <summary>
+        /// The assembly's types that derive from baseType, less those that cannot be loaded: the back end is one
+        /// assembly, and under Mono its WPF types do not load; the engine needs only its functions and parameters.
+        /// </summary>
+        internal static IEnumerable<Type> GetTypesOf(this System.Reflection.Assembly assembly, Type baseType)
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (System.Reflection.ReflectionTypeLoadException e) { types = e.Types; }
+            return types.Where(it => { try { return it != null && baseType.IsAssignableFrom(it); } catch (TypeLoadException) { return false; } }).ToArray();
+        }
 
         internal static string GetTermName(this ParseTreeNode parseTreeNode)
         {

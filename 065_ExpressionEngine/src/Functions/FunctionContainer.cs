@@ -89,7 +89,7 @@ namespace ExpressionEngine.Functions
             var functionType = typeof(IFunction);
             // Only concrete, closed IFunction types are considered, since abstract or open generic
             // types cannot be constructed.
-            var types = assembly.GetTypes().Where(type => !type.IsAbstract && functionType.IsAssignableFrom(type) && !type.ContainsGenericParameters);
+            var types = assembly.GetTypesOf(functionType).Where(type => !type.IsAbstract && !type.ContainsGenericParameters);
             // Types without a parameterless constructor are skipped without an error.
             ConstructorInfo[] constructors = types.
                 Select(type => type.GetConstructor(new Type[] { })).
@@ -112,7 +112,7 @@ namespace ExpressionEngine.Functions
             var engineInterfaceType = new Type[] { typeof(IExpressionEngine) };
             // A constructor taking the engine's concrete type is preferred over one taking
             // IExpressionEngine.
-            var types = assembly.GetTypes().Where(type => !type.IsAbstract && functionType.IsAssignableFrom(type) && !type.ContainsGenericParameters);
+            var types = assembly.GetTypesOf(functionType).Where(type => !type.IsAbstract && !type.ContainsGenericParameters);
             ConstructorInfo[] constructors = types.
                 Select(type => type.GetConstructor(engineType) ?? type.GetConstructor(engineInterfaceType)).
                 Where(it => it != null).

@@ -27,7 +27,7 @@ namespace ExpressionEngine.Parameters
         {
             var parameterType = typeof(IParameter);
             // Registers every concrete IParameter type in the assembly.
-            var types = assembly.GetTypes().Where(it => !it.IsAbstract && parameterType.IsAssignableFrom(it));
+            var types = assembly.GetTypesOf(parameterType).Where(it => !it.IsAbstract);
             foreach (var type in types)
             {
                 if (type.IsGenericType)

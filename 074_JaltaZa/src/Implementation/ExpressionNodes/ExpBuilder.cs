@@ -293,7 +293,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
                     {
                         string name = string.Empty;
 
-                        name = "And";
+                        name = "Or";
 
                         IExpFunction function = myParentFactory.Functions.Get(name);
 
@@ -383,7 +383,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
                         rightExpression.Dispose();
                     }
 
-                    return ParseAdditionListExpression(expression);
+                    return ParseAndListExpression(expression);
                 }
 
             }

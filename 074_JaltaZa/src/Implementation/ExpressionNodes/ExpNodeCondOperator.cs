@@ -20,8 +20,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
         {
             FireValueChanging();
 
-            // This checks the node's own current value, not the condition.
-            if (ExpValue.IsNotCalculated(Value))
+            if (ExpValue.IsNotCalculated(FirstNode.Value))
             {
                 Value = ExpValue.NotCalculatedValue;
             }
@@ -33,10 +32,6 @@ namespace JaltaZa.Implementation.ExpressionNodes
             {
                 // Picks the value of one branch; both branch nodes are still held as parameters.
                 Value = FirstNode.Value.AsBool ? SecondNode.Value : ThirdNode.Value;
-
-                // This path returns before IsCalculationNeeded is cleared and before
-                // FireValueChanged is raised.
-                return;
             }
 
             IsCalculationNeeded = false;

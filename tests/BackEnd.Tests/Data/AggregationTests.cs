@@ -1,0 +1,40 @@
+using System;
+using DalleZo.Avalanche.TimeSeriesSuite;
+using Xunit;
+
+namespace BackEnd.Tests.Data
+{
+    /// <summary>
+    /// 001's aggregation codes and bar boundaries, which the time-series requests of the historic and
+    /// formula cells are built and merged on.
+    /// </summary>
+    public class AggregationTests
+    {
+        [Fact]
+        public void CodesParseAndBarsCloseOnTheirBoundaries()
+        {
+            var five = Aggregation.Parse("5 min.");
+            Assert.Equal(Aggregation.Intraday5min, five);
+            Assert.Equal(five, Aggregation.Parse(five.ToString()));
+            Assert.Equal("I5", five.ToCode());
+            Assert.Equal(new DateTime(2024, 3, 6, 10, 10, 0), five.IncrementDateTime(new DateTime(2024, 3, 6, 10, 5, 0)));
+            Assert.True(five.IsInsideBar(new DateTime(2024, 3, 6, 10, 5, 0), new DateTime(2024, 3, 6, 10, 9, 59)));
+            Assert.False(five.IsInsideBar(new DateTime(2024, 3, 6, 10, 5, 0), new DateTime(2024, 3, 6, 10, 10, 0)));
+
+            Assert.Equal(Aggregation.TickBar10T, Aggregation.Parse("10t"));
+            Assert.Equal(Aggregation.Semiannually, Aggregation.Parse("s"));
+            Assert.Throws<ArgumentException>(() => Aggregation.Parse("1440"));
+            Assert.Throws<ArgumentException>(() => Aggregation.Parse("x"));
+
+            // Weekly bars are stamped with their Friday and cover the six days before it.
+            var friday = Aggregation.Weekly.TruncateDateTime(new DateTime(2024, 3, 6, 15, 0, 0));
+            Assert.Equal(new DateTime(2024, 3, 8), friday);
+            Assert.True(Aggregation.Weekly.IsInsideBar(friday, new DateTime(2024, 3, 2)));
+            Assert.False(Aggregation.Weekly.IsInsideBar(friday, new DateTime(2024, 3, 9)));
+
+            var daily = new DailyAggregationTraits();
+            Assert.Equal(new DateTime(2024, 2, 29), daily.LastTimeForBar(new DateTime(2024, 2, 10), Aggregation.Monthly));
+            Assert.Equal(new DateTime(2024, 7, 1), Aggregation.Quarterly.TruncateDateTime(new DateTime(2024, 8, 20)));
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using DalleZo.Avalanche;
+using Xunit;
+
+namespace BackEnd.Tests.Data
+{
+    /// <summary>
+    /// 001's symbol-name segmenter and kit-name parser, which the futures chains, forward curves and
+    /// unit-of-measure conversions split every symbol with.
+    /// </summary>
+    public class SymbolNameTests
+    {
+        [Fact]
+        public void SegmenterSplitsFuturesOptionQuarterAndSpreadNames()
+        {
+            var cl = new ESignalSymbolNameSegmenter("cl h24-nym");
+            Assert.Equal(("CL", "H", "24", "NYM"), (cl.BareRoot, cl.MonthChar, cl.YearChar, cl.ExchangeCode));
+            Assert.Equal((2024, 3, "CL-NYM"), (cl.ExpYear, cl.ExpMonth, cl.Root));
+
+            // ICE writes year before month.
+            var brn = new ESignalSymbolNameSegmenter("BRN 24H-ICE");
+            Assert.True(brn.ReverseMonthYear);
+            Assert.Equal(("H", 2024, "ICE"), (brn.MonthChar, brn.ExpYear, brn.ExchangeCode));
+
+            var option = new ESignalSymbolNameSegmenter("ES H24C5000-CME");
+            Assert.Equal(("C", "5000", 3), (option.CallPutChar, option.StrikeInt, option.ExpMonth));
+
+            var quarter = new ESignalSymbolNameSegmenter("NG Q124-NYM");
+            Assert.Equal(("1", (string)null, 3, 2024), (quarter.QuarterChar, quarter.MonthChar, quarter.ExpMonth, quarter.ExpYear));
+
+            var spread = new ESignalSymbolNameSegmenter("CL H24:M24-NYM");
+            Assert.Equal((":M24", (string)null, "NYM"), (spread.SpreadSegment, spread.MonthChar, spread.ExchangeCode));
+
+            var forward = new ESignalSymbolNameSegmenter("CL 2!");
+            Assert.Equal(("2", (string)null), (forward.ForwardChar, forward.MonthChar));
+        }
+
+        [Fact]
+        public void KitNameCarriesCurrencyAndUnitCasts()
+        {
+            var p = KitSymbolNameParser.Parse("CL H24-NYM[EUR:%USD,GBP#EUR|:%BBL#MT]");
+            Assert.Equal("CL H24-NYM", p.Symbol);
+            Assert.Equal(("EUR", "EUR"), (p.castCurrencyCode, p.uniqueOutCurrency));
+            Assert.Equal(new[] { "EUR", "USD", "GBP" }, p.currencyCodes);
+            Assert.Equal(new[] { "BBL" }, p.units);
+            Assert.Equal("MT", p.uniqueOutUnit);
+
+            var name = p.CreateKitSymbolUoMName();
+            Assert.Equal("CL H24-NYM[EUR:%EUR,GBP,USD#EUR|:%BBL#MT]", name);
+            Assert.Equal(name, KitSymbolNameParser.Parse(name).CreateKitSymbolUoMName());
+
+            // Without the currency/unit separator the brackets are part of the symbol.
+            Assert.Equal("CL H24-NYM[EUR]", KitSymbolNameParser.Parse("CL H24-NYM[EUR]").Symbol);
+            Assert.False(KitSymbolNameParser.Parse("'IBM'").hasUnitsOfMeasure);
+        }
+    }
+}

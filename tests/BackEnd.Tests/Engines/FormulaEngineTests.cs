@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DORTANEX.FormulaValue;
+using ExpressionEngine.Exceptions;
+using ExpressionEngine.Functions;
+using ExpressionEngine.Interfaces;
+using Integer = ExpressionEngine.Parameters.Integer;
+using NULL = ExpressionEngine.Parameters.NULL;
+using Xunit;
+using FormulaEngine = DORTANEX.FormulaValue.ExpressionEngine;
+
+namespace BackEnd.Tests.Engines
+{
+    /// <summary>
+    /// The study provider's formula engine (060 on 065's parser and evaluator), which the publisher's formula,
+    /// formula-cell and snapshot services build once and feed the RTD server's formula cells through.
+    /// </summary>
+    public class FormulaEngineTests
+    {
+        static readonly Lazy<FormulaEngine> Engine = new Lazy<FormulaEngine>(() => new FormulaEngine());
+
+        /// <summary>A column of daily bars, newest first, as the TS node hands it to the studies; the history
+        /// extension starts with the oldest bar of the column (the shared anchor) and runs further back.</summary>
+        static IParameter Column(double[] bars, double[] history = null)
+        {
+            var type = typeof(TimeSeriesRecord).Assembly.GetType("DORTANEX.FormulaValue.Parameters.TimeSeriesColumnParameter");
+            var last = new DateTime(2024, 1, 31);
+            var items = bars.Select((v, i) => new TimeSeriesRecord(last.AddDays(-i), v)).ToList();
+            if (history == null)
+                return (IParameter)Activator.CreateInstance(type, new object[] { items });
+            var ext = history.Select((v, i) => new TimeSeriesRecord(last.AddDays(-(bars.Length - 1 + i)), v)).ToList();
+            return (IParameter)Activator.CreateInstance(type, new object[] { (IEnumerable<TimeSeriesRecord>)items, (IEnumerable<TimeSeriesRecord>)ext, history.Length });
+        }
+
+        static object[] Values(object column) => ((IEnumerable<TimeSeriesRecord>)column).Select(r => r.Value?.Value).ToArray();
+
+        [Fact]
+        public void FormulasEvaluateWithSpreadsheetPrecedence()
+        {
+            var engine = Engine.Value;
+            Assert.Equal(7L, engine.Get("1+2*3").GetValue());
+            Assert.Equal(9L, engine.Get("(1+2)*3").GetValue());
+            Assert.Equal(5L, engine.Get("10-3-2").GetValue());
+            Assert.Equal(8.0, engine.Get("2^3").GetValue());
+            Assert.Equal(true, engine.Get("1+2<4").GetValue());
+        }
+
+        [Fact]
+        public void FormulaErrorsComeBackAsEngineErrors()
+        {
+            var engine = Engine.Value;
+            Assert.Contains("\"FOO\"", Assert.Throws<CreationNodeEEException>(() => engine.Get("FOO(1)")).Message);
+            Assert.Contains("Column 2", Assert.Throws<SyntaxError>(() => engine.Get("1+")).Message);
+            Assert.Contains("position 3", Assert.Throws<SyntaxError>(() => engine.Get("1+2)")).Message);
+        }
+
+        [Fact]
+        public void MovingAverageReachesIntoTheHistoryExtension()
+        {
+            var engine = Engine.Value;
+            IValue Ma(IParameter ts) => engine.Get(engine.GetFunction("MA"), new[] { (IValue)Constant.Invoke(ts), (IValue)Constant.Invoke(new Integer(3)) });
+
+            Assert.Equal(new object[] { 4.0, 3.0, 2.0 }, Values(Ma(Column(new double[] { 5, 4, 3 }, new double[] { 3, 2, 1 })).GetValue()));
+            // Less history than the period: every bar is empty rather than a partial average.
+            Assert.All(Values(engine.GetFunction("MA").Invoke(new[] { Column(new double[] { 5, 4, 3 }, new double[] { 3, 2 }), new Integer(3) }).Value), Assert.Null);
+            Assert.Contains("NULL", Assert.Throws<ArgumentEEException>(() => engine.GetFunction("MA").Invoke(new IParameter[] { NULL.Instance, new Integer(3) })).Message);
+        }
+
+        [Fact]
+        public void SeriesArithmeticPairsBarsByTime()
+        {
+            var engine = Engine.Value;
+            var close = Column(new double[] { 5, 4, 3 });
+            var other = Column(new double[] { 1, 2, 3 });
+            Assert.Equal(new object[] { 4.0, 2.0, 0.0 }, Values(engine.GetFunction("-").Invoke(new[] { close, other }).Value));
+            Assert.Equal(new object[] { 10.0, 8.0, 6.0 }, Values(engine.GetFunction("*").Invoke(new[] { close, new Integer(2) }).Value));
+        }
+    }
+}
