@@ -47,6 +47,18 @@ namespace BackEnd.Tests.Engines
         }
 
         [Fact]
+        public void RequestedFormulasTurnSymbolsIntoSeriesOfOneCall()
+        {
+            var request = new DORLABEX.Base.XLFormulaValueParams();
+            request.Formulas.AppendRange("CL H24-NYM.Close - BRN.Settle", "MA(CL H24-NYM.Close, 5)", "2*3");
+            var values = Engine.Value.Get(request.GetView(), out var symbolFields);
+
+            Assert.Equal(3, values.Count);
+            Assert.Equal(new[] { "BRN.Settle", "CL H24-NYM.Close" }, symbolFields.Distinct().OrderBy(it => it));
+            Assert.Equal(6L, values[2].GetValue());
+        }
+
+        [Fact]
         public void FormulaErrorsComeBackAsEngineErrors()
         {
             var engine = Engine.Value;
