@@ -75,7 +75,7 @@ namespace DORLABEX.Recognition.Context.Entities {
                         else if (propInfo.PropertyType == typeof(DateTime) || propInfo.PropertyType == typeof(DateTime?)) {
                             // Times are read as universal time to match the invariant format
                             // written by ToString.
-                            if (DateTime.TryParse(items[1], CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out var value)) {
+                            if (DateTime.TryParse(items[1], CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var value)) {
                                 propInfo.SetValue(this, value);
                             }
                         } else if (propInfo.PropertyType == typeof(bool)) {

@@ -13,7 +13,8 @@ namespace BackEnd.Tests.Data
     /// <summary>
     /// 056's DBProvider on 106's SQLite glue: the chat-quote (recognition) store that VallariaContext saves
     /// and reloads per owner. It runs in an application domain of its own whose local application data (and
-    /// the data-protection key store) point at a temporary folder, with the Data folder the installation has.
+    /// the data-protection key store) point at a temporary folder, with the Data folder the installation has,
+    /// and whose local time zone is not UTC.
     /// </summary>
     [Collection(nameof(RecognitionStoreTests))]
     public class RecognitionStoreTests
@@ -24,18 +25,21 @@ namespace BackEnd.Tests.Data
             var root = Path.Combine(Path.GetTempPath(), "backend-tests-" + Guid.NewGuid().ToString("N"));
             var domain = AppDomain.CreateDomain("RecognitionStore", null,
                 new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(RecognitionStoreTests).Assembly.Location) });
-            var saved = new[] { "XDG_DATA_HOME", "XDG_CONFIG_HOME" }.Select(Environment.GetEnvironmentVariable).ToArray();
+            var saved = new[] { "XDG_DATA_HOME", "XDG_CONFIG_HOME", "TZ" }.Select(Environment.GetEnvironmentVariable).ToArray();
             try
             {
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(root, "share"));
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(root, "config"));
+                // A user away from UTC: the quotes' times must come back as they were sent.
+                Environment.SetEnvironmentVariable("TZ", "America/New_York");
                 domain.DoCallBack(SaveAndRead);
-                Assert.Equal("1|CL H24-NYM|Bid|81.25|trader1|True|True", domain.GetData("result"));
+                Assert.Equal("1|CL H24-NYM|Bid|81.25|trader1|2024-03-06 10:00:00Z|True|True", domain.GetData("result"));
             }
             finally
             {
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", saved[0]);
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", saved[1]);
+                Environment.SetEnvironmentVariable("TZ", saved[2]);
                 AppDomain.Unload(domain);
                 if (Directory.Exists(root)) Directory.Delete(root, true);
             }
@@ -52,7 +56,7 @@ namespace BackEnd.Tests.Data
             var back = DBProvider.ReadAll("trader1").ToList();
 
             var r = back.Single();
-            AppDomain.CurrentDomain.SetData("result", string.Join("|", back.Count, r.Symbol, r.Type, r.Value, r.Message.Owner, r.IsSaved && mine.IsSaved,
+            AppDomain.CurrentDomain.SetData("result", string.Join("|", back.Count, r.Symbol, r.Type, r.Value, r.Message.Owner, r.SentDate.ToUniversalTime().ToString("u"), r.IsSaved && mine.IsSaved,
                 File.Exists(Path.Combine(CU.Core.Branding.Folder.Data, DBProvider.DATABASE))));
         }
     }
