@@ -40,8 +40,9 @@ namespace DORLABEX.Providers.ConfigurationProvider
     {
       var asm = Assembly.GetExecutingAssembly();
       var configType = typeof(DefaultParameters);
-      return asm.GetTypes()
-                .Where(type => !type.IsAbstract && configType.IsAssignableFrom(type))
+      // GetTypesOf (065) skips the one back-end assembly's types that do not load (its WPF types under Mono).
+      return ExpressionEngine.Extensions.GetTypesOf(asm, configType)
+                .Where(type => !type.IsAbstract)
                 .Select(type => type.GetConstructor(Type.EmptyTypes))
                 .Where(it => it != null)
                 .Select(it => (DefaultParameters)it?.Invoke(null))
