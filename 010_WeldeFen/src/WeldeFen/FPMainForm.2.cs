@@ -622,12 +622,12 @@ namespace WeldeFen
             }
             else if (ConnectionManager.Instance.LauncherConnectionManager == null && ssoConnection != null)
             {
-                if (ssoConnection.Output.Status == Status.SSO_WARNING_EXPIRING_TOKEN)
+                if (ssoConnection.Output.Status == Status.ReauthenticationAdvised)
                 {
                     platformStatus = 4; // reauthenticate 
                     platformStatusMessage = "Reauthentication advised, token expiring soon";
                 }
-                else if (ssoConnection.Output.Status == Status.SSO_TOKEN_EXPIRED)
+                else if (ssoConnection.Output.Status == Status.TokenExpired)
                 {
                     tokenExpired = true;
                     platformStatus = 3; // Disconnected
@@ -645,12 +645,12 @@ namespace WeldeFen
             }
             else if (ConnectionManager.Instance.LauncherConnectionManager != null && ssoConnection != null)
             {
-                if (ssoConnection.Output.Status == Status.SSO_WARNING_EXPIRING_TOKEN)
+                if (ssoConnection.Output.Status == Status.ReauthenticationAdvised)
                 {
                     platformStatus = 4; // reauthenticate 
                     platformStatusMessage = "Reauthentication advised, token expiring soon";
                 }
-                else if (ssoConnection.Output.Status == Status.SSO_TOKEN_EXPIRED)
+                else if (ssoConnection.Output.Status == Status.TokenExpired)
                 {
                     tokenExpired = true;
                     platformStatus = 3; // Disconnected
@@ -682,7 +682,7 @@ namespace WeldeFen
             // created.
             if (ConnectionManager.Instance.LauncherConnectionManager != null && ssoConnection != null)
             {
-                if (ssoConnection.Output?.Status == Status.SSO_TOKEN_CREATED)
+                if (ssoConnection.Output?.Status == Status.TokenRetrieved)
                 {
                     isSAML = true;
                 }
@@ -719,7 +719,7 @@ namespace WeldeFen
                 return;
             }
 
-            bool isSAML = ConnectionManager.Instance.LauncherConnectionManager != null && ConnectionManager.Instance.SSOConnectionManager?.Output?.Status == Status.SSO_TOKEN_CREATED;
+            bool isSAML = ConnectionManager.Instance.LauncherConnectionManager != null && ConnectionManager.Instance.SSOConnectionManager?.Output?.Status == Status.TokenRetrieved;
             ConnectionInfo.CurrentConnectionInfo = new ConnectionInfo(mySettings.Username, status.TryGetDescription() ?? status.ToString(),
                 (int)status, statusDescription, isSAML, 
                 0, "Settings", 0, "Reference Data", disableAllButtons);

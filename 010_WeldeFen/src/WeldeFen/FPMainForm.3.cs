@@ -67,8 +67,9 @@ namespace WeldeFen
 
             XLGlobalSettings.Instance.SetLongAction(XLGlobalSettings.XLGlobalSettingsLongAction.Connecting);
             // With the SSO override checked no saved SAML connection info is passed. OnConnected
-            // is also called on each token refresh, so it must tolerate repeat calls.
-            ConnectionManager.Instance.Start(overrideSSO ? null : FSSettingsManager.Instance.LoadSAMLConnectionInfo(), mySettings, myCSSettings, myIPASettings, myZESettings, mySettings?.SSODeviceIds, proxySettings: myProxySettings, overrideSSO: overrideSSO, useNewProtocol: myQAUseProto, connectionType: mySettings?.ConnectionType ?? EServerConnectionType.ESCTDefault, callOnConnectedFromOnCredentialsSource: true, onTokenRefreshed: OnConnected);
+            // runs once the connection is initialized, again after each new Start, so it must
+            // tolerate repeat calls.
+            ConnectionManager.Instance.Start(overrideSSO ? null : FSSettingsManager.Instance.LoadSAMLConnectionInfo(), mySettings, myCSSettings, myIPASettings, myZESettings, mySettings?.SSODeviceIds, proxySettings: myProxySettings, overrideSSO: overrideSSO, useNewProtocol: myQAUseProto, connType: mySettings?.ConnectionType ?? EServerConnectionType.ESCTDefault, onStarted: OnConnected);
 
             ConnectionManager.Instance.OnStatusChanged += OnConnectionStatusChanged;
             ConnectionManager.Instance.OnCredentialsSourceSet += connectionManager_OnCredentialsSourceSet;
@@ -446,7 +447,7 @@ namespace WeldeFen
                 // An expired SSO credential ends the whole session, but not while the top-level
                 // manager is Authenticating, so the expiry seen during a fresh sign-in does not
                 // tear that sign-in down.
-                if (ConnectionManager.Instance.SSOConnectionManager.Output.Status == Status.CredentialsExpiredError && ConnectionManager.Instance.Output.Status != EConnectionStatus.Connecting)
+                if (ConnectionManager.Instance.SSOConnectionManager.Output.Status == Status.TokenExpired && ConnectionManager.Instance.Output.Status != EConnectionStatus.Connecting)
                 {
                     var webIceToken = mySettings.LastCredentialsSource == ECredentialsSource.ECSLauncher || mySettings.LastCredentialsSource == ECredentialsSource.ECSConnectSSO;
                     myConnectionStatusCombiner?.SetTokenExpiredState(true);
@@ -473,8 +474,8 @@ namespace WeldeFen
             if (sender != null && sender == ConnectionManager.Instance?.ZephyrConnectionManager && mySettings.LastCredentialsSource == ECredentialsSource.ECSLauncher)
             {
                 // myTokenExpiredState guards against running the expiry sequence twice while
-                // Zephyr keeps reporting AccessTokenExpired.
-                if (ConnectionManager.Instance.ZephyrConnectionManager.Output.Status == DradaVo.ConnectionManager.Zephyr.Entities.Status.AccessTokenExpired && !myConnectionStatusCombiner.myTokenExpiredState)
+                // Zephyr keeps reporting InvalidSessionToken.
+                if (ConnectionManager.Instance.ZephyrConnectionManager.Output.Status == DradaVo.ConnectionManager.Zephyr.Entities.Status.InvalidSessionToken && !myConnectionStatusCombiner.myTokenExpiredState)
                 {
                     myConnectionStatusCombiner?.SetTokenExpiredState(true);
                     ConnectionManager.Instance.Disconnect();

@@ -68,7 +68,7 @@ namespace WeldeFen
                                     , mySettings.Password
                                     , mySettings.SSOToken
                                     , mySettings.ConnectionType
-                                    , updateConnInfo: true);
+                                    , useNewProtocol: myQAUseProto);
 
                         myKit.SetJalriViaParameters(myZESettings.UseZE
                             , myZESettings.QueryURL

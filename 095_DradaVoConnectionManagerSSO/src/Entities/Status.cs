@@ -33,7 +33,9 @@ namespace DradaVo.ConnectionManager.SSO.Entities
 
         ReauthenticationAdvised,
 
-        TokenExpired
+        TokenExpired,
+
+        WebRedirect
 
     }
 
