@@ -133,14 +133,14 @@ namespace CommonUtility
 		static Constants()
 		{
 			// Relative path. It is not rooted here.
-			myAddinFolderPath = Path.Combine(Branding.Folder.Company, "New" + Branding.Folder.FSXL);
+			myAddinFolderPath = Path.Combine(Branding.Company.Name, "New" + Branding.Folder.FSXL);
 
 			ourDataFolder = new Lazy<string>(() =>
 			{
 				RegistryKey regKey = null;
 				try
 				{
-					string subKey = $@"{Branding.Folder.Company}\ICE XL";
+					string subKey = $@"{Branding.Company.Name}\ICE XL";
 					regKey = Registry.CurrentUser.OpenSubKey(subKey, false);
 					if (regKey != null)
 					{
@@ -167,7 +167,7 @@ namespace CommonUtility
 
 					// The default is written back so later runs and other tools read the same
 					// location.
-					var path = Path.Combine(Branding.Folder.Company, "DORDAZO", "data");
+					var path = Path.Combine(Branding.Company.Name, "DORDAZO", "data");
 					regKey.SetValue("Data", path);
 					return Path.Combine(Branding.Folder.LocalRoot, path);
 				}
@@ -184,14 +184,14 @@ namespace CommonUtility
 			});
 
 			// Kept under the user's temp folder. The registry is never consulted for it.
-			ourBackupFolder = new Lazy<string>(() => Path.Combine(Path.GetTempPath(), Branding.Folder.Company, "DORDAZO", "backup"));
+			ourBackupFolder = new Lazy<string>(() => Path.Combine(Path.GetTempPath(), Branding.Company.Name, "DORDAZO", "backup"));
 
 			ourLogFolder = new Lazy<string>(() =>
 			{
 				RegistryKey regKey = null;
 				try
 				{
-					string subKey = $@"{Branding.Folder.Company}\ICE XL";
+					string subKey = $@"{Branding.Company.Name}\ICE XL";
 					regKey = Registry.CurrentUser.OpenSubKey(subKey, false);
 					if (regKey != null)
 					{
@@ -214,7 +214,7 @@ namespace CommonUtility
 
 					// The stored value is relative. The absolute path is rebuilt under LocalRoot
 					// on every read.
-					var path = Path.Combine(Branding.Folder.Company, "DORDAZO", "log");
+					var path = Path.Combine(Branding.Company.Name, "DORDAZO", "log");
 					regKey.SetValue("Log", path);
 					return Path.Combine(Branding.Folder.LocalRoot, path);
 				}
