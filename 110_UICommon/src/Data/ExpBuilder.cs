@@ -253,8 +253,7 @@ namespace UI.Common.Data
 					IExpNode expressionNode = myParentFactory.NodeManager.GetExpressionNode(expDefinition);
 					if (expressionNode == null)
 					{
-						// This branch looks up the "And" function for the Or operator.
-						string functionName = "And";
+						string functionName = "Or";
 						IExpFunction function = myParentFactory.Functions.Get(functionName);
 						if (function != null)
 						{
@@ -330,9 +329,7 @@ namespace UI.Common.Data
 						leftExpression.Dispose();
 						rightPart.Dispose();
 					}
-					// After one And, parsing continues with the addition chain rather than another
-					// And.
-					return ParseAdditionListExpression(expressionNode);
+					return ParseAndListExpression(expressionNode);
 				}
 			}
 			myPos = memPos;

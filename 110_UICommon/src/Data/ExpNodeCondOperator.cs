@@ -17,8 +17,7 @@ namespace UI.Common.Data
 
         /// <summary>
         /// Empty or not-calculated conditions propagate unchanged. A bool condition copies the
-        /// chosen branch and returns early without firing ValueChanged or clearing
-        /// IsCalculationNeeded. A non-bool condition leaves the previous value in place.
+        /// chosen branch. A non-bool condition leaves the previous value in place.
         /// </summary>
         public override void CalculateValue()
         {
@@ -35,7 +34,6 @@ namespace UI.Common.Data
             {
                 // Both branch values are read lazily, but only the chosen one is evaluated here.
                 Value = FirstNode.Value.AsBool ? SecondNode.Value : ThirdNode.Value;
-                return;
             }
             IsCalculationNeeded = false;
             FireValueChanged();

@@ -28,6 +28,14 @@ namespace BackEnd.Tests.Engines
             Assert.Equal(true, Eval("1<2 & 2<3 & 3<4"));
             Assert.Equal(10.0, Eval("1<2 ? 10 : 20"));
             Assert.Equal(20.0, Eval("1>2 ? 10 : 20"));
+
+            // Nodes are shared by their text: a bracketed group must not take the node of the same text unbracketed.
+            using (var inUse = factory.BuildExpression("1+2*3"))
+                Assert.Equal(9.0, Eval("(1+2)*3"));
+            using (var inUse = factory.BuildExpression("(1+2)*3"))
+                Assert.Equal(7.0, Eval("1+2*3"));
+            using (var inUse = factory.BuildExpression("-1+2"))
+                Assert.Equal(-3.0, Eval("-(1+2)"));
         }
 
         [Fact]

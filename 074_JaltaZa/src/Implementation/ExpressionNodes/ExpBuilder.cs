@@ -18,6 +18,10 @@ namespace JaltaZa.Implementation.ExpressionNodes
         private ExpNodeFactory myParentFactory;
         ExpUnit[] myFormulas;
         private int myPos;
+        // Nodes are cached by their text; a bracketed group keeps its brackets in the text that the
+        // nodes built on it are keyed on, so "(1+2)*3" does not share the node of "1+2*3".
+        readonly Dictionary<IExpNode, string> myGroupTexts = new Dictionary<IExpNode, string>();
+        string TextOf(IExpNode node) => myGroupTexts.TryGetValue(node, out var text) ? text : node.Definition;
 
         public ExpBuilder(ExpNodeFactory factory)
         {
@@ -203,7 +207,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
 
                     // The cache key is rebuilt from the parts' definitions, for example "a", "?",
                     // "b" and "c" give "a?b:c".
-                    string definition = leftExpression.Definition + nextToken.Definition + middleExpression.Definition + ":" + rightExpression.Definition;
+                    string definition = TextOf(leftExpression) + nextToken.Definition + TextOf(middleExpression) + ":" + TextOf(rightExpression);
 
                     // On a cache hit the freshly built operands are disposed, because the cached
                     // node is returned in their place.
@@ -286,7 +290,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
 
                 if (rightExpression != null)
                 {
-                    string definition = leftExpression.Definition + nextToken.Definition + rightExpression.Definition;
+                    string definition = TextOf(leftExpression) + nextToken.Definition + TextOf(rightExpression);
 
                     expression = myParentFactory.NodeManager.GetExpressionNode(definition);
                     if (expression == null)
@@ -355,7 +359,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
 
                 if (rightExpression != null)
                 {
-                    string definition = leftExpression.Definition + nextToken.Definition + rightExpression.Definition;
+                    string definition = TextOf(leftExpression) + nextToken.Definition + TextOf(rightExpression);
 
                     expression = myParentFactory.NodeManager.GetExpressionNode(definition);
                     if(expression == null)
@@ -428,7 +432,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
                     var exp1 = leftExpresion;
                     var exp2 = expression2;
 
-                    string definition = exp1.Definition + nextToken.Definition + exp2.Definition;
+                    string definition = TextOf(exp1) + nextToken.Definition + TextOf(exp2);
 
                     expression = myParentFactory.NodeManager.GetExpressionNode(definition);
                     if (expression == null)
@@ -500,7 +504,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
 
                 if (rightExpression != null)
                 {
-                    string definition = leftExpression.Definition + nextToken.Definition + rightExpression.Definition;
+                    string definition = TextOf(leftExpression) + nextToken.Definition + TextOf(rightExpression);
 
                     expression = myParentFactory.NodeManager.GetExpressionNode(definition);
                     if(expression == null)
@@ -574,7 +578,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
 
                 if (rightExpression != null)
                 {
-                    string definition = leftExpression.Definition + nextToken.Definition + rightExpression.Definition;
+                    string definition = TextOf(leftExpression) + nextToken.Definition + TextOf(rightExpression);
 
                     expression = myParentFactory.NodeManager.GetExpressionNode(definition);
                     if(expression == null)
@@ -646,7 +650,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
                     var exp1 = leftExpression;
                     var exp2 = rightExpression;
 
-                    string definition = leftExpression.Definition + nextToken.Definition + rightExpression.Definition;
+                    string definition = TextOf(leftExpression) + nextToken.Definition + TextOf(rightExpression);
 
                     expression = myParentFactory.NodeManager.GetExpressionNode(definition);
                     if (expression == null)
@@ -712,7 +716,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
                 var exp1 = expression1;
                 // The key is the operator definition followed directly by the operand, for example
                 // "-" and "x" give "-x".
-                string definition = nextToken.Definition + exp1.Definition;
+                string definition = nextToken.Definition + TextOf(exp1);
 
                 expression = myParentFactory.NodeManager.GetExpressionNode(definition);
                 if (expression == null)
@@ -773,6 +777,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
                     nextToken = GetNextExpressionUnit();
                     if (IsConst(nextToken, GrammarSymbolType.ClosedParenthesis))
                     {
+                        myGroupTexts[expression] = "(" + TextOf(expression) + ")";
                         return expression;
                     }
                     else if (nextToken is ExpUnitEnd)
