@@ -88,11 +88,12 @@ namespace XL.Common
 
         /// <summary>
         /// Drops one runtime-callable-wrapper reference; the returned count is the number of
-        /// references still held.
+        /// references still held. Nothing to release (no object, or one the host made without
+        /// COM) gives 0.
         /// </summary>
         private static int ReleaseComObject(object comObject)
         {
-            return Marshal.ReleaseComObject(comObject);
+            return comObject != null && Marshal.IsComObject(comObject) ? Marshal.ReleaseComObject(comObject) : 0;
         }
 
         private static void ReleaseComObjects<T>(IEnumerable<T> comObjects)

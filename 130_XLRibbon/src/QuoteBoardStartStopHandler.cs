@@ -13,8 +13,9 @@ namespace XL.Ribbon
 
         public QuoteBoardStartStopHandler(Ribbon ribbon)
         {
+            // The item starts as the designer labels it ("Stop"): the quote boards start running.
+            // The refresher is first touched on Switch (it holds the boards' progress window).
             myRibbon = ribbon;
-            updateLabel();
         }
 
         public void Switch()

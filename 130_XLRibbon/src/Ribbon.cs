@@ -1505,6 +1505,7 @@ namespace XL.Ribbon
             this.RibbonType = "Microsoft.Excel.Workbook";
             this.Tabs.Add(this.iceXL5);
             this.Load += new Microsoft.Office.Tools.Ribbon.RibbonUIEventHandler(this.Ribbon_Load);
+            this.Close += new System.EventHandler(this.Ribbon_Close);
             this.iceXL5.ResumeLayout(false);
             this.iceXL5.PerformLayout();
             this.group1.ResumeLayout(false);

@@ -651,7 +651,7 @@ namespace XL.Services
         a.Add(new XLStringArgument(string.Format("\"TimelineMerge={0}\"",
                                      @params.TimelineMerge.Value)));
 
-      if (@params.Sort.Value != ESortDirection.Ascending)
+      if (@params.Sort.Value != ESortDirection.Descending)
         a.Add(new XLStringArgument(string.Format("\"Sort={0}\"", @params.Sort.Value)));
 
       var title = @params.Title.Value;
@@ -676,7 +676,7 @@ namespace XL.Services
         a.Add(new XLStringArgument("\"Months=" + months + "\""));
 
       if (!@params.MergeSymbolHeaders.Value)
-        a.Add(new XLStringArgument("\"MergeSymbolHeaders=False\""));
+        a.Add(new XLStringArgument("\"MergeSymbolHeaders=false\""));
 
       if (@params.ContractCount.NotNull)
         a.Add(new XLStringArgument($"\"ContractCount={@params.ContractCount.Value}\""));

@@ -1,7 +1,8 @@
 // Stand-in for the VSTO ribbon runtime (Microsoft.Office.Tools.Ribbon, Microsoft.Office.Tools.Common;
 // with Office's Microsoft.Office.Core.RibbonControlSize). Office is the host that loads the add-in,
 // shows the ribbon and raises its events; no registry serves these assemblies. Only the members the
-// ribbon (130) calls: plain controls holding their properties, and the factory that makes them.
+// ribbon (130) calls: plain controls holding their properties, and the factory that makes them; and the
+// host's calls into the ribbon: showing it (Load), clicking a control (Click) and closing it (Close).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -44,6 +45,22 @@ namespace Microsoft.Office.Tools.Ribbon
     {
         public string Name { get; set; }
         public string Label { get; set; }
+        /// <summary>The group or split button that holds this control.</summary>
+        public RibbonComponent Parent { get; internal set; }
+    }
+
+    /// <summary>A container's controls; each added control gets the container as its Parent.</summary>
+    public class RibbonControlList : System.Collections.ObjectModel.Collection<RibbonControl>
+    {
+        private readonly RibbonComponent myOwner;
+
+        public RibbonControlList(RibbonComponent owner) { myOwner = owner; }
+
+        protected override void InsertItem(int index, RibbonControl item)
+        {
+            item.Parent = myOwner;
+            base.InsertItem(index, item);
+        }
     }
 
     public abstract class RibbonControl : RibbonComponent
@@ -59,11 +76,24 @@ namespace Microsoft.Office.Tools.Ribbon
         public bool ShowImage { get; set; }
         public Microsoft.Office.Core.RibbonControlSize ControlSize { get; set; }
         public event RibbonControlEventHandler Click;
+
+        /// <summary>
+        /// The host's click: Office raises Click only on a control that is enabled and visible, as are
+        /// the group or split button holding it.
+        /// </summary>
+        public void PerformClick()
+        {
+            for (RibbonComponent c = this; c != null; c = c.Parent)
+                if (c is RibbonControl rc && (!rc.Enabled || !rc.Visible))
+                    return;
+            Click?.Invoke(this, new RibbonControlEventArgs(this));
+        }
     }
 
     public class RibbonSplitButton : RibbonButton
     {
-        public IList<RibbonControl> Items { get; } = new List<RibbonControl>();
+        public RibbonSplitButton() { Items = new RibbonControlList(this); }
+        public IList<RibbonControl> Items { get; }
     }
 
     public class RibbonSeparator : RibbonControl
@@ -72,7 +102,8 @@ namespace Microsoft.Office.Tools.Ribbon
 
     public class RibbonGroup : RibbonControl
     {
-        public IList<RibbonControl> Items { get; } = new List<RibbonControl>();
+        public RibbonGroup() { Items = new RibbonControlList(this); }
+        public IList<RibbonControl> Items { get; }
         public void SuspendLayout() { }
         public void ResumeLayout(bool performLayout) { }
         public void PerformLayout() { }
@@ -108,6 +139,20 @@ namespace Microsoft.Office.Tools.Ribbon
         public string RibbonType { get; set; }
         public IList<RibbonTab> Tabs { get; } = new List<RibbonTab>();
         public event RibbonUIEventHandler Load;
+        public event EventHandler Close;
+
+        /// <summary>The host shows the ribbon: it hands over its handle and raises Load.</summary>
+        public void OnLoad(IRibbonUI ribbonUI)
+        {
+            RibbonUI = ribbonUI;
+            Load?.Invoke(this, new RibbonUIEventArgs(ribbonUI));
+        }
+
+        /// <summary>The host closes the ribbon (the add-in unloads): it raises Close.</summary>
+        public void OnClose()
+        {
+            Close?.Invoke(this, EventArgs.Empty);
+        }
 
         public void SuspendLayout() { }
         public void ResumeLayout(bool performLayout) { }

@@ -145,8 +145,11 @@ namespace XL.Core
         public Range GetRange(CellAddress from, CellAddress to) => new Range(Com.get_Range(from.Address, to.Address));
         public XLGeneric Evaluate(string expression) => new XLGeneric(Com.Evaluate(expression));
 
-        /// <summary>The merged area holding <paramref name="cell"/> (the cell alone if it is not merged), with its size.</summary>
-        public Range GetMergedArea(CellAddress cell, out int columnsCount, out int rowsCount)
+        /// <summary>
+        /// The merged area holding <paramref name="cell"/> (the cell alone if it is not merged), with its size:
+        /// rows first, then columns (XLUtility.GetParamsFromExcel steps across a header row by the second).
+        /// </summary>
+        public Range GetMergedArea(CellAddress cell, out int rowsCount, out int columnsCount)
         {
             var area = Com.get_Range(cell.Address).MergeArea;
             columnsCount = area.Columns.Count;
