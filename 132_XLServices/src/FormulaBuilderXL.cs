@@ -580,13 +580,13 @@ namespace XL.Services
             }
 
             var merge = rq.TimelineMerge.Value;
-            if (merge != EMergeOption.Union)
+            if (merge != EMergeOption.Calendar)
             {
                 argList.Add(new XLStringArgument(string.Format("\"{0}={1}\"", "TimelineMerge", merge)));
             }
 
             var sort = rq.Sort.Value;
-            if (sort != ESortDirection.Ascending)
+            if (sort != ESortDirection.Descending)
             {
                 argList.Add(new XLStringArgument(string.Format("\"{0}={1}\"", "Sort", sort)));
             }

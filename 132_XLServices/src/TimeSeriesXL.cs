@@ -474,7 +474,7 @@ namespace XL.Services
                 args.Add(new XLStringArgument("\"Fill=" + @params.Fill.Value + "\""));
             }
 
-            if (@params.TimelineMerge.Value != EMergeOption.Intersection)
+            if (@params.TimelineMerge.Value != EMergeOption.Calendar)
             {
                 args.Add(new XLStringArgument("\"TimelineMerge=" + @params.TimelineMerge.Value + "\""));
             }

@@ -125,7 +125,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
         private const string Name = "TimelineMerge";
         public void AppendTo(XLFunctionBuilder builder, EMergeOption merge)
         {
-            if (merge == EMergeOption.Union) return;
+            if (merge == EMergeOption.Calendar) return; // the default (XLTimeSeriesParams)
             builder.AppendNamedParam(Name, merge.ToString());
         }
     }

@@ -73,9 +73,26 @@ namespace BackEnd.Tests.XLRibbon
                 case "get_ActiveWorkbook": return myBook;
                 case "get_ActiveSheet": return mySheet;
                 case "get_ActiveCell": return range(new CellAddressRange(ActiveCell, ActiveCell));
+                case "get_International": return Com<Excel.IndexedProperty<object>>.Make((n, b) => international((Excel.XlApplicationInternational)b[0]));
                 case "get_Interactive": return true;
                 case "set_Interactive": return null;
                 default: return unknown(m);
+            }
+        }
+
+        /// <summary>Excel's regional settings, as an English (US) Excel gives them.</summary>
+        private static object international(Excel.XlApplicationInternational item)
+        {
+            switch (item)
+            {
+                case Excel.XlApplicationInternational.xlDateSeparator: return "/";
+                case Excel.XlApplicationInternational.xlTimeSeparator: return ":";
+                case Excel.XlApplicationInternational.xlYearCode: return "y";
+                case Excel.XlApplicationInternational.xlMonthCode: return "m";
+                case Excel.XlApplicationInternational.xlDayCode: return "d";
+                case Excel.XlApplicationInternational.xlHourCode: return "h";
+                case Excel.XlApplicationInternational.xlMinuteCode: return "m";
+                default: return "s";
             }
         }
 
@@ -131,6 +148,8 @@ namespace BackEnd.Tests.XLRibbon
                     case "Calculate": Calls.Add("Calculate " + r.Address); return null;
                     case "GetEnumerator": return cells(r).Select(c => range(new CellAddressRange(c, c))).ToList().GetEnumerator();
                     case "get_Font": return Com<Excel.Font>.Make((n, b) => null);
+                    case "get_NumberFormat":
+                    case "get_NumberFormatLocal": return "General";
                     default:
                         // Formats (number format, alignment) are kept by Excel, not by this host.
                         if (m.StartsWith("set_") || m == "AutoFit" || m == "ClearFormats")

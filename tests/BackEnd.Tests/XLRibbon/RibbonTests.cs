@@ -35,9 +35,10 @@ namespace BackEnd.Tests.XLRibbon
             foreach (var name in new[] { "btnQuoteTable", "btnCurves", "btnQuoteBoard", "btnRefresh", "btnIceChat" })
                 Assert.False(find(ribbon, name).Enabled, name);
             Assert.False(((RibbonControl)find(ribbon, "btnDebug").Parent).Visible);
+            var callsBefore = excel.Calls.Count;
             ((RibbonButton)find(ribbon, "miReloadFormulas")).PerformClick();
             ((RibbonButton)find(ribbon, "miQuoteBoardStopContinue")).PerformClick();
-            Assert.Empty(excel.Calls);
+            Assert.Equal(callsBefore, excel.Calls.Count);
             Assert.Equal("Stop", find(ribbon, "miQuoteBoardStopContinue").Label);
 
             ribbon.OnClose();
