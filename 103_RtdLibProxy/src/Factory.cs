@@ -92,8 +92,7 @@ namespace RtdLibProxy {
 
       string pfx = "file:";
       if (path.StartsWith(pfx)) {
-        path = path.Substring(pfx.Length);
-        path = path.TrimStart('\\', '/');
+        path = new Uri(path).LocalPath;
       }
       return path;
     }
