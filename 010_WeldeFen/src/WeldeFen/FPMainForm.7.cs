@@ -150,7 +150,12 @@ namespace WeldeFen
             if (File.Exists(testFormDataFile))
             {
                 using (var stream = File.OpenRead(testFormDataFile))
-                    control = new TestRunnerControl(myKit, assemblies, new HierarchicalXmlFormatter(), stream);
+                {
+                    var formatter = new HierarchicalXmlFormatter();
+                    formatter.BeginRead(stream);
+                    control = new TestRunnerControl(myKit, assemblies, formatter, stream);
+                    formatter.EndRead();
+                }
             }
             else
             {
@@ -168,7 +173,12 @@ namespace WeldeFen
             try
             {
                 using (var stream = File.Create(testFormDataFile))
-                    control.Serialize(new HierarchicalXmlFormatter(), stream);
+                {
+                    var formatter = new HierarchicalXmlFormatter();
+                    formatter.BeginWrite(stream);
+                    control.Serialize(formatter, stream);
+                    formatter.EndWrite();
+                }
             }
             catch (Exception ex)
             {

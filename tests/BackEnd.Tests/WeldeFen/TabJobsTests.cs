@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Windows.Forms;
+using DalleZo.Avalanche;
+using DalleZo.Utility.Serialization;
 using CommonUtility;
 using DalleZo.Avalanche.BlackScholes;
 using RenviRio;
@@ -193,6 +196,55 @@ namespace BackEnd.Tests.WeldeFen
             finally
             {
                 File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void QuoteBoardRefreshFrequencyIsKeptInMilliseconds()
+        {
+            // The QuoteBoard tab's "Set" without the override: the frequency entered in seconds is stored in
+            // milliseconds, saved, and shown in seconds again at the next load.
+            double seconds = double.Parse("2.5", System.Globalization.CultureInfo.CurrentCulture);
+            var cscreen = new CscreenSettings { ServerURL = "https://quotes.example", Username = "qb", Password = "pw", OverrideSSO = false };
+            cscreen.RecurringRefreshFrequency = (int)(seconds * 1000d);
+            WithSettingsFile(manager =>
+            {
+                manager.CSSettings = cscreen.CreateCopy();
+                manager.SaveSettings();
+                manager.CSSettings = null;
+                Assert.True(manager.LoadSettings());
+                Assert.Equal(cscreen, manager.CSSettings);
+                Assert.Equal((2.5).ToString(), (manager.CSSettings.RecurringRefreshFrequency / 1000d).ToString());
+            });
+        }
+
+        [Fact]
+        public void TestTabKeepsItsSelectionInTheTestDataFile()
+        {
+            // The Test tab's "Save": the runner's selection and filter are written to the test data file and restored
+            // when the tab is filled again.
+            var assemblies = new[] { typeof(TestRunnerControl).Assembly };
+            var stream = new MemoryStream();
+            using (var runner = new TestRunnerControl(null, assemblies))
+            {
+                ((ComboBox)runner.Controls.Find("cbSelection", true)[0]).SelectedIndex = 2;
+                ((CheckBox)runner.Controls.Find("cbFilter", true)[0]).Checked = true;
+                runner.Controls.Find("tbFilter", true)[0].Text = "Quote";
+                var writer = new HierarchicalXmlFormatter();
+                writer.BeginWrite(stream);
+                runner.Serialize(writer, stream);
+                writer.EndWrite();
+
+                stream = new MemoryStream(stream.ToArray());
+                var reader = new HierarchicalXmlFormatter();
+                reader.BeginRead(stream);
+                using (var restored = new TestRunnerControl(null, assemblies, reader, stream))
+                {
+                    reader.EndRead();
+                    Assert.Equal(2, ((ComboBox)restored.Controls.Find("cbSelection", true)[0]).SelectedIndex);
+                    Assert.True(((CheckBox)restored.Controls.Find("cbFilter", true)[0]).Checked);
+                    Assert.Equal("Quote", restored.Controls.Find("tbFilter", true)[0].Text);
+                }
             }
         }
 
