@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using DradaVo.ConnectionManager.Zephyr;
+using DradaVo.ConnectionManager.Zephyr.Entities;
+using Xunit;
+
+namespace BackEnd.Tests.Connection
+{
+    /// <summary>The publisher's Zephyr (market-data login) connection manager (097) as its Step drives it.</summary>
+    public class ZephyrConnectionTests
+    {
+        private static List<Status> Watch(ZephyrConnectionManager zephyr)
+        {
+            var seen = new List<Status>();
+            zephyr.OnStatusChanged += (sender, id) => seen.Add((Status)id);
+            return seen;
+        }
+
+        [Fact]
+        public void RefusedLoginIsRetriedAtMostOnceInTenSecondsUnlessFinal()
+        {
+            var zephyr = new ZephyrConnectionManager(null, false, Refused.Url(), false, "user", null, "password");
+            var seen = Watch(zephyr);
+            zephyr.Step(Environment.TickCount);
+            Assert.Equal(new[] { Status.Connecting, Status.FailedToConnect }, seen.ToArray());
+            Assert.Equal("It was not able to connect to the server", zephyr.GetStatusDescription());
+
+            seen.Clear();
+            zephyr.Step(Environment.TickCount); // the first retry goes out at once
+            Assert.Equal(new[] { Status.Disconnecting, Status.Disconnected, Status.Connecting, Status.FailedToConnect }, seen.ToArray());
+            seen.Clear();
+            zephyr.Step(Environment.TickCount); // the next waits RECONNECTION_TIMEOUT
+            Assert.Empty(seen);
+
+            // For ICERTD a refused login is final.
+            var icertd = new ZephyrConnectionManager(null, false, Refused.Url(), false, "user", null, "password", isICERTD: true);
+            seen = Watch(icertd);
+            icertd.Step(Environment.TickCount);
+            icertd.Step(Environment.TickCount);
+            Assert.Equal(new[] { Status.Connecting, Status.Error }, seen.ToArray());
+            Assert.False(icertd.IsConnected);
+        }
+
+        [Fact]
+        public void SamlLoginParametersDecideBetweenRetryAndFinalError()
+        {
+            Dictionary<string, object> Saml(string success, string webserver)
+            {
+                var saml = new Dictionary<string, object>
+                {
+                    ["success"] = success, ["cbid"] = "7",
+                    ["dataserver"] = new Dictionary<string, object> { ["auth.username"] = "user", ["auth.key"] = "key", ["auth.valid"] = "true" },
+                };
+                if (webserver != null) saml["webserver"] = webserver;
+                return saml;
+            }
+            Status ConnectWith(Dictionary<string, object> saml)
+            {
+                var zephyr = new ZephyrConnectionManager(saml, false, null, false, null, null, null);
+                zephyr.Connect();
+                return zephyr.Output.Status;
+            }
+
+            // Init parameters' server refuses: retried later.
+            var refused = new ZephyrConnectionManager(Saml("true", Refused.Url() + "/"), false, null, false, null, null, null);
+            refused.Connect();
+            Assert.Equal(Status.FailedToConnect, refused.Output.Status);
+            Assert.Equal("7", refused.Output.CobrandId);
+            Assert.Equal("user", refused.Output.AuthUsername);
+            Assert.Equal("key", refused.Output.AuthKey);
+            // No init-parameters server named, or a failed SAML sign-in: final.
+            Assert.Equal(Status.Error, ConnectWith(Saml("true", null)));
+            Assert.Equal(Status.Error, ConnectWith(Saml("false", Refused.Url() + "/")));
+        }
+    }
+}
