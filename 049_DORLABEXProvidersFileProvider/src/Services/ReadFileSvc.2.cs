@@ -98,7 +98,7 @@ namespace DORLABEX.Providers.FileProvider.Services
             if (disposed)
                 return;
 
-            if (_watcher != null)
+            if (disposing && _watcher != null)
             {
                 _watcher.Created -= OnFileChanged;
                 _watcher.Changed -= OnFileChanged;

@@ -92,7 +92,8 @@ public class LocalService<T> : NodeSvcLink, ISMService
                 if (providerNode != null)
                 {
                     // Disposal is redone on the provider thread, and the re-entered call does the
-                    // work; the finalizer path skips this and the unsubscribe.
+                    // work; the finalizer path skips this, the unsubscribe and the service (which may
+                    // already be finalized).
                     if (providerNode.InvokeRequired)
                     {
                         #pragma warning disable CA2016 // Forward the CancellationToken parameter to methods that take one
@@ -103,8 +104,8 @@ public class LocalService<T> : NodeSvcLink, ISMService
                     // Keeps a node created later from starting a disposed service.
                     providerNode.OnNodeCreated -= OnNodeCreated;
                 }
+                _service?.Dispose();
             }
-            _service?.Dispose();
             Deinit();
             _isDisposed = true;
         }
