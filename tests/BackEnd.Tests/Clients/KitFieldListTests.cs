@@ -21,19 +21,20 @@ namespace BackEnd.Tests.Clients
     /// </summary>
     public class KitFieldListTests
     {
-        /// <summary>A kit connection that is down and holds the given fields (test double).</summary>
-        sealed class FieldsOnlyKit : IKitConnector
+        /// <summary>A kit connection that holds the given fields and no kit (test double).</summary>
+        internal sealed class FieldsOnlyKit : IKitConnector
         {
             public TimeSeriesField[] Fields;
             public ELJFieldInfo[] Flex;
+            public bool Connected;
             public event DORLABEX.ConnectionManager.Factory.Common.StatusChanged OnStatusChanged { add { } remove { } }
             public event DORLABEX.ConnectionManager.Factory.Common.StatusChanged OnConnected { add { } remove { } }
-            public bool IsConnected => false;
+            public bool IsConnected => Connected;
             public void Connect() { }
             public void Disconnect() { }
             public void WakeUp() { }
             public void Sleep() { }
-            public string GetStatus() => "Disconnected";
+            public string GetStatus() => Connected ? "Connected" : "Disconnected";
             public void Step(int tickCount) { }
             public void Dispose() { }
             public IEnumerable<RecordField> GetAllFields() => throw new NotSupportedException();
