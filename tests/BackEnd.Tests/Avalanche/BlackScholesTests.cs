@@ -27,6 +27,10 @@ namespace BackEnd.Tests.Avalanche
             Assert.Equal(-0.3632, BaseBSCalculator.Delta(S, K, V, T, R, Q, true), 3);
             Assert.Equal(0.018762, BaseBSCalculator.Gamma(S, K, V, T, R, Q, 0), 5);
             Assert.Equal(1.8762, BaseBSCalculator.Gamma(S, K, V, T, R, Q, 2), 3);
+            // Vega per volatility point; theta per calendar day, its sign given by the multiplier.
+            Assert.Equal(0.3752, BaseBSCalculator.Vega(S, K, V, T, R, Q), 3);
+            Assert.Equal(-6.4140 / 365, BaseBSCalculator.Theta(S, K, V, T, R, Q, false, -1), 4);
+            Assert.Equal(-1.6579 / 365, BaseBSCalculator.Theta(S, K, V, T, R, Q, true, -1), 4);
 
             // The premium gives back the volatility it was priced at.
             Assert.Equal(V, BaseBSCalculator.ImpliedVolatility(S, K, T, R, Q, false, call, 0.5), 4);
