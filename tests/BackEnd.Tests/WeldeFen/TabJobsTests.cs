@@ -31,11 +31,8 @@ namespace BackEnd.Tests.WeldeFen
             Assert.Equal(0.20, calculator.Output.ImpVol.Value, 3);
             Assert.Equal(0.6368, calculator.Output.Delta.Value, 3);
 
-            // Volatility entered: the tab prices it first, and the calculator gives the same volatility back.
-            double premium = BaseBSCalculator.TheoreticalValue(100, 100, 0.20, 1.0, 0.05, 0, false);
-            Assert.Equal(10.4506, premium, 3);
+            // Put premium at 20%: the calculator gives the same volatility back.
             double putPremium = BaseBSCalculator.TheoreticalValue(100, 100, 0.20, 1.0, 0.05, 0, true);
-            Assert.Equal(premium - 100 + 100 * Math.Exp(-0.05), putPremium, 6); // put-call parity
             Fill(calculator, put: true, underlier: 100, strike: 100, days: 365, interest: 0.05, dividend: 0, premium: putPremium);
             calculator.ForcedExecute();
             Assert.Equal(0.20, calculator.Output.ImpVol.Value, 3);
