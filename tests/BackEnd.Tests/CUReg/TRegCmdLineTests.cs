@@ -85,5 +85,26 @@ namespace BackEnd.Tests.CUReg
                     File.Delete(Path.Combine(dir, name));
             }
         }
+
+        // TCmdLine's parse rules (004), which every verb rests on.
+        [Fact]
+        public void BadLinesRunNoActionAndGoodOnesIgnoreCase()
+        {
+            const string ran = "Success initializing global store";
+
+            // A second action, an unknown switch, an unknown action, no action at all.
+            foreach (var args in new[] { new[] { "GST", "GST" }, new[] { "/XX", "GST" }, new[] { "NOPE" }, new[] { "/LM" } })
+            {
+                Assert.False(Run(out var log, args), string.Join(" ", args));
+                Assert.Contains("Command line error", log);
+                Assert.Contains("Usage: CUReg", log);
+                Assert.DoesNotContain(ran, log);
+            }
+
+            // '-' works as '/', and names match whatever their case.
+            Assert.True(Run(out var ok, "-cu", "gst"));
+            Assert.Contains(ran, ok);
+            Assert.True(TRegUnit.CmdLineHive.IsCU);
+        }
     }
 }
