@@ -771,8 +771,11 @@ namespace DORLABEX.ConnectionManager
                 return connectionManager;
 
             // Because the update function returns the stored value, AddOrUpdate never replaces a
-            // connector that is already registered.
-            return (T)(object)_connectionManagers.AddOrUpdate(type, CreateConnectionManager, ReuseOrCreateConnectionManager);
+            // connector that is already registered. A type no connector serves is not kept.
+            IConnector created = _connectionManagers.AddOrUpdate(type, CreateConnectionManager, ReuseOrCreateConnectionManager);
+            if (created == null)
+                _connectionManagers.TryRemove(type, out created);
+            return (T)(object)created;
         }
 
         /// <summary>

@@ -1,22 +1,22 @@
 using DORLABEX.Common.Processors;
 using DORLABEX.Common.Services;
-using DORLABEX.Providers.CompositeProvider;
+using BackEnd.Tests.Providers;
 using Xunit;
 
 namespace BackEnd.Tests.SeltaNia
 {
     /// <summary>
     /// The Python facade's job: a call on the COM object goes out from its client node over the
-    /// shared-memory bus to the provider node that runs the CompositeProvider (started here in the
-    /// same process as CompositeProviderRunner starts it, less the sign-in: no data server is
-    /// connected), and the provider's reply comes back to the caller.
+    /// shared-memory bus to the provider node that runs the CompositeProvider (started once by
+    /// ProviderNodeFixture in the same process as CompositeProviderRunner starts it, less the
+    /// sign-in: no data server is connected), and the provider's reply comes back to the caller.
     /// </summary>
+    [Collection(ProviderNodeCollection.Name)]
     public class SeltaNiaTests
     {
         [Fact]
         public void DeltasRequestIsAnsweredByCompositeProvider()
         {
-            Assert.True(ProviderNode.Instance.Start(CompositeProvider.Construct));
             var py = new LorreTor.SeltaNia();
             try
             {
@@ -31,7 +31,6 @@ namespace BackEnd.Tests.SeltaNia
             finally
             {
                 py.Dispose();
-                ProviderNode.Instance.Stop(1000);
             }
         }
     }

@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Linq;
+using CU.ShMem;
+using DORLABEX.Base;
+using DORLABEX.Base.Quotes;
+using DORLABEX.Base.WebIce;
+using DORLABEX.Common;
+using DORLABEX.Common.Processors;
+using DORLABEX.Common.Services;
+using Xunit;
+
+namespace BackEnd.Tests.Providers
+{
+    /// <summary>
+    /// Requests as the add-in's windows and cells send them to the publisher, answered by the
+    /// CompositeProvider's providers without a data server: the file stores (049), the
+    /// configuration files (045) and the request checks of the quote and WebICE cells (053, 052).
+    /// </summary>
+    [Collection(ProviderNodeCollection.Name)]
+    public class ProviderRequestTests : IDisposable
+    {
+        readonly Node _client = new Node();
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "tprov-" + Guid.NewGuid().ToString("N"));
+
+        public ProviderRequestTests()
+        {
+            Assert.True(_client.Init(), Node.LastError);
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            _client.Deinit();
+            Directory.Delete(_dir, true);
+        }
+
+        static NodeSvc Send(IFlatObject rq, TSvcType type)
+        {
+            var svc = new NodeSvc(type, rq.GetHandle(), null);
+            rq.Dispose();
+            Assert.True(svc.WaitForReply(10000), "no reply");
+            return svc;
+        }
+
+        static void Put(TVarRecord record, string name, string value)
+        {
+            // The record keeps the handle without a reference of its own.
+            record.Set(name, FlatHandle.AllocString(value));
+        }
+
+        static System.Collections.Generic.Dictionary<string, object> Entries(NodeSvc svc)
+        {
+            Assert.False(svc.IsError, svc.IsError ? svc.RpVarView.GetErrorString() : null);
+            var view = new TVarRecordView(svc.RpHandle);
+            var names = view.Names.GetStringArray() ?? new string[0];
+            return names.ToDictionary(n => n, n => view.GetValue(n).GetObjValue());
+        }
+
+        static string Error(NodeSvc svc)
+        {
+            Assert.True(svc.IsError, "no error reply");
+            return svc.RpVarView.GetErrorString();
+        }
+
+        /// <summary>
+        /// Favourites, recents and the windows' own lists are kept by the file provider: a file is
+        /// created, updated (new values first, the rest kept), read by prefix with the caller's
+        /// defaults and a count, has entries deleted by name, and is deleted whole (0 answers done).
+        /// </summary>
+        [Fact]
+        public void FileProviderKeepsEntriesInItsFile()
+        {
+            var name = Path.Combine(_dir, "lists");
+            var create = new XLCreateFile();
+            create.Name.Set(name);
+            Put(create.Content, "fav.a", "1");
+            Put(create.Content, "fav.b", "2");
+            Put(create.Content, "other", "3");
+            Assert.Equal(0, Send(create, new TSvcType(28)).RpVarView.GetInt());
+
+            var update = new XLUpdateFile();
+            update.Name.Set(name);
+            Put(update.Content, "FAV.B", "20");
+            Assert.Equal(0, Send(update, new TSvcType(30)).RpVarView.GetInt());
+
+            var read = new XLReadFile();
+            read.Name.Set(name);
+            read.StartsWith.Set("fav.");
+            Put(read.Default, "fav.c", "default");
+            Put(read.Default, "fav.a", "not used");
+            var entries = Entries(Send(read, new TSvcType(29)));
+            Assert.Equal(new[] { "FAV.B", "fav.a", "fav.c" }, entries.Keys.OrderBy(k => k, StringComparer.Ordinal));
+            Assert.Equal("20", entries["FAV.B"]);
+            Assert.Equal("1", entries["fav.a"]);
+            Assert.Equal("default", entries["fav.c"]);
+
+            read = new XLReadFile();
+            read.Name.Set(name);
+            read.Count.Set(1);
+            Assert.Single(Entries(Send(read, new TSvcType(29))));
+
+            var delete = new XLDeleteFile();
+            delete.Name.Set(name);
+            delete.Delete.Append("FAV.A");
+            Assert.Equal(0, Send(delete, new TSvcType(31)).RpVarView.GetInt());
+            read = new XLReadFile();
+            read.Name.Set(name);
+            Assert.Equal(new[] { "FAV.B", "other" }, Entries(Send(read, new TSvcType(29))).Keys.OrderBy(k => k, StringComparer.Ordinal));
+
+            var exists = new XLExistsFile();
+            exists.Name.Set(name);
+            Assert.True(Send(exists, new TSvcType(27)).RpVarView.GetBool());
+            delete = new XLDeleteFile();
+            delete.Name.Set(name);
+            delete.DeleteAll.Set(true);
+            Assert.Equal(0, Send(delete, new TSvcType(31)).RpVarView.GetInt());
+            Assert.False(File.Exists(name));
+        }
+
+        /// <summary>
+        /// The settings windows read configuration files through the configuration provider: a
+        /// file not yet written reads as the defaults named after it, and a password is kept
+        /// encrypted on disk yet read back as written.
+        /// </summary>
+        [Fact]
+        public void ConfigurationFileReadsDefaultsAndKeepsPasswordsEncrypted()
+        {
+            var settings = Path.Combine(_dir, "GlobalSettings");
+            var read = new XLReadFileConfiguration();
+            read.Name.Set(settings);
+            var defaults = Entries(Send(read, new TSvcType(7)));
+            Assert.Equal(10L, Convert.ToInt64(defaults["MaxRecent"]));
+            Assert.Equal(true, defaults["ShowSearchAutoSuggest"]);
+
+            var name = Path.Combine(_dir, "Proxy");
+            var create = new XLCreateFileConfiguration();
+            create.Name.Set(name);
+            Put(create.Content, "User", "anna");
+            Put(create.Content, "Password", "s3cret-word");
+            Assert.Equal(0, Send(create, new TSvcType(8)).RpVarView.GetInt());
+            var text = File.ReadAllText(name);
+            Assert.Contains("anna", text);
+            Assert.DoesNotContain("s3cret-word", text);
+
+            read = new XLReadFileConfiguration();
+            read.Name.Set(name);
+            var entries = Entries(Send(read, new TSvcType(7)));
+            Assert.Equal("anna", entries["User"]);
+            Assert.Equal("s3cret-word", entries["Password"]);
+        }
+
+        /// <summary>
+        /// A quote cell (=RTD and the worksheet functions) without a symbol is refused at once,
+        /// before any data server is asked; "0" (an empty cell's value) counts as none.
+        /// </summary>
+        [Fact]
+        public void QuoteCellWithoutSymbolIsRefused()
+        {
+            foreach (var symbol in new[] { " ", "0" })
+            {
+                var svc = QuoteCellSvc.Construct(symbol, "LAST", true);
+                try
+                {
+                    Assert.True(svc.WaitForReply_TotalTimeOut(10000), "no reply");
+                    Assert.True(svc.IsError);
+                    Assert.Equal("Missing Symbol Name", svc.RpVarView.GetErrorString());
+                }
+                finally { svc.Deinit(); }
+            }
+        }
+
+        /// <summary>
+        /// A WebICE cell's request is "symbol:field": any other shape, or a blank symbol, is refused
+        /// with its own error.
+        /// </summary>
+        [Fact]
+        public void WebIceCellRequestMustBeSymbolAndField()
+        {
+            foreach (var (rq, error) in new[] { ("IBM", "Malformed input"), (" :LAST", "Missing Symbol Name") })
+            {
+                var svc = WebIceCellSvc.Construct(rq);
+                try
+                {
+                    Assert.True(svc.WaitForReply_TotalTimeOut(10000), "no reply");
+                    Assert.True(svc.IsError);
+                    Assert.Equal(error, svc.RpVarView.GetErrorString());
+                }
+                finally { svc.Deinit(); }
+            }
+        }
+    }
+}
