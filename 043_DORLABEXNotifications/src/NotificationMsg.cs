@@ -169,8 +169,8 @@ namespace DORLABEX.Notifications
         {
             while (readNamedValue(rd, out var name, out var value))
             {
-                // A repeated name keeps its last value.
-                attributes[name.ToString()] = value.ToString();
+                // A repeated name keeps its last value; a quoted value is kept without its quotes.
+                attributes[name.ToString()] = value.Unquoted.ToString();
                 rd.Skip(';'); //ignore whether it matters or not
             }
             rd.SkipBlanks();
