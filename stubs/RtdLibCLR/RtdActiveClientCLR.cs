@@ -1,4 +1,4 @@
-// A plain stand-in of the native RTD bus library's clients (RtdLibCLR.RtdActiveClientCLR, RtdLibCLR.RtdClientCLR);
+// A plain stand-in of the native RTD bus library's clients (RtdLibCLR.RtdActiveClientCLR);
 // in-process only. Clients of one sid meet here: a subscriber and a publisher are connected (EvConnected on both,
 // at the bus's next cycle) while both exist, a subscriber's SendSubscribeRq raises EvSubscribeRq on the publishers
 // of its sid, and a publisher's SendValue raises EvValue on the subscriber that asked for that handle. Events go
@@ -124,15 +124,6 @@ namespace RtdLibCLR
                 myEvInvoker.BeginInvoke(raise);
             else
                 raise();
-        }
-    }
-
-    /// <summary>A client made through RtdLibProxy.Factory.CreateClient: a client of the same bus.</summary>
-    public class RtdClientCLR : RtdActiveClientCLR
-    {
-        public RtdClientCLR(bool isFSXL, string sid, string name, bool isPublisher, bool isSubscriber)
-            : base(isFSXL, sid, name, isPublisher)
-        {
         }
     }
 

@@ -1,5 +1,5 @@
-// A plain stand-in of the native RTD bus library's server (RtdLibCLR.RtdServerCLR) and auto-suggest service
-// (RtdLibCLR.RtdAutosuggest); in-process only. The native server hosts the cross-process bus; here the clients
+// A plain stand-in of the native RTD bus library's server (RtdLibCLR.RtdServerCLR); in-process
+// only. The native server hosts the cross-process bus; here the clients
 // of this process meet in RtdActiveClientCLR, so the server only keeps its running state.
 namespace RtdLibCLR
 {
@@ -32,13 +32,6 @@ namespace RtdLibCLR
         public void Dispose()
         {
             Stop();
-        }
-    }
-
-    public class RtdAutosuggest : IRtdAutosuggest
-    {
-        public RtdAutosuggest(bool isFSXL)
-        {
         }
     }
 }
