@@ -82,9 +82,10 @@ namespace DalleZo.Avalanche.SymbolSearch
 
         private bool ParseExchangesFromProps(Dictionary<string, string> props)
         {
-            // If the root has no "count", a single exchange comes back, the cast gives null and
-            // the next line throws.
+            // If the root has no "count", a single exchange comes back: there are no groups.
             var xchgGroup = CreateExchangeOrGroupFromProps(props) as SLExchangeGroup;
+            if (xchgGroup == null)
+                return false;
             myExchangeGroups.AddRange(xchgGroup.ExchangeGroups);
             return true;
         }
