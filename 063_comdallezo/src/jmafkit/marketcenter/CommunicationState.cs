@@ -352,9 +352,9 @@ namespace com.dallezo.jmafkit.marketcenter {
 
             if (SupportsProtocol(267)) {
                 // Field 915 carries the price-spread type code. A code outside 1 to 8 gives an
-                // empty description.
+                // empty description. It is null when the session's LRT field list lacks 915.
                 ActiveField pricespreadtype = LRTFieldsParser.GetField(915);
-                if (values.ContainsKey(pricespreadtype)) {
+                if (pricespreadtype != null && values.ContainsKey(pricespreadtype)) {
                     int val = (int) values[pricespreadtype];
                     string desc = "";
                     switch (val) {

@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Threading;
+using com.dallezo.jmaf;
+using com.dallezo.jmaf.tuple;
+using com.dallezo.jmafkit.marketcenter;
+using StandIns;
+using Xunit;
+
+namespace BackEnd.Tests.MarketData
+{
+    /// <summary>
+    /// 063's market-centre session against the market-centre stand-in, on a data file written here: the
+    /// session logs in at the address its session string names and its records fill from the file.
+    /// </summary>
+    public sealed class MarketCenterTests : IDisposable
+    {
+        private const string Symbols = "{ 'symbols': { 'IBM': { 'description': 'IBM Corp', 'exchange': 'NYSE', 'fields': { 'TRADE': 101.5, 'BID': 101.25, 'ASK': 101.75 } }, "
+            + "'MSFT': { 'fields': { 'TRADE': 402.5 } } } }";
+
+        private readonly string _file = Path.GetTempFileName();
+        private readonly StandInData _data;
+        private readonly MarketCenter _center;
+        private readonly McSession _session;
+
+        public MarketCenterTests()
+        {
+            File.WriteAllText(_file, Symbols.Replace('\'', '"'));
+            _data = new StandInData(_file);
+            _center = new MarketCenter(_data);
+            _center.Start();
+            _session = new McSession(McSession.CreateSessionInfoBean(
+                $"conn.dflt.url=127.0.0.1#conn.dflt.port={_center.Port}#conn.type=0#auth.username=tester#auth.key=secret"));
+        }
+
+        public void Dispose()
+        {
+            _session.Dispose();
+            _center.Dispose();
+            _data.Dispose();
+            File.Delete(_file);
+        }
+
+        private static object Await(Func<object> read, object expected)
+        {
+            for (var i = 0; i < 100 && !Equals(read(), expected); i++) Thread.Sleep(100);
+            return read();
+        }
+
+        [Fact]
+        public void QuotesOfTwoSymbolsFillTheirRecords()
+        {
+            var ibm = _session.GetActiveRecordFor(new RawSymbolName("IBM"));
+            var msft = _session.GetActiveRecordFor(new RawSymbolName("MSFT"));
+            Assert.Equal(101.5, Await(() => ibm.ReadDoubleField(StandardActiveFields.LAST), 101.5));
+            Assert.Equal(101.25, Await(() => ibm.ReadDoubleField(StandardActiveFields.BID), 101.25));
+            Assert.Equal("IBM Corp", ibm.ReadField(StandardActiveFields.DESCRIPTION));
+            Assert.Equal(402.5, Await(() => msft.ReadDoubleField(StandardActiveFields.LAST), 402.5));
+        }
+
+        [Fact]
+        public void APriceChangedInTheDataFileComesLive()
+        {
+            var ibm = _session.GetActiveRecordFor(new RawSymbolName("IBM"));
+            Assert.Equal(101.5, Await(() => ibm.ReadDoubleField(StandardActiveFields.LAST), 101.5));
+            File.WriteAllText(_file, Symbols.Replace("101.5", "102.0").Replace('\'', '"'));
+            Assert.Equal(102.0, Await(() => ibm.ReadDoubleField(StandardActiveFields.LAST), 102.0));
+        }
+
+        [Fact]
+        public void AnUnknownSymbolIsRefused()
+        {
+            var unknown = _session.GetActiveRecordFor(new RawSymbolName("NOPE"));
+            Assert.Equal(2, Await(() => unknown.Status, 2));
+            Assert.Equal("Invalid Symbol", unknown.StatusDescription.ToString());
+        }
+    }
+}
