@@ -37,6 +37,9 @@ internal class RtdDataRecord : IDisposable {
 
   public RtdDataRecord(Kit kit, string topic, uint handle) {
     myHandle = handle;
+    myLink = CommonExpressionEngineValueLinkFactory.CreateTimeSeriesValueLink(kit, topic, false);
+    myLink.ValueChangedEvent += OnValueChanged;
+    ((StatusSource)myLink).StatusChangedEvent += OnStatusChanged;
   }
 
   public void Refresh() {
