@@ -14,6 +14,7 @@ namespace StandIns
         public static readonly Dictionary<string, Func<StandInData, IStandIn>> Known = new Dictionary<string, Func<StandInData, IStandIn>>(StringComparer.OrdinalIgnoreCase)
         {
             ["symbolsearch"] = data => new SymbolSearch(data),
+            ["marketcenter"] = data => new MarketCenter(data),
         };
 
         public static int Main(string[] args)
