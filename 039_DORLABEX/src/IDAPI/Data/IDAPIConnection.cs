@@ -173,7 +173,7 @@ namespace DORLABEX.IDAPI.Data
                         continue;
                     headers[keys[i]] = mapSample(flatten(result.TryGetValue("curveHeaderData", out var header) ? header : null), IDAPIHistoryFields.GetBondCurvesFieldByTag);
                     points[keys[i]] = (result.TryGetValue("curveValues", out var values) ? values as ArrayList : null)?.Cast<object>()
-                        .Select(point => mapSample(flatten(point), IDAPIHistoryFields.GetBondCurvesFieldByTag)).ToList() ?? new List<Dictionary<IIDAPIField, object>>();
+                        .Select(point => withBarTime(mapSample(flatten(point), IDAPIHistoryFields.GetBondCurvesFieldByTag))).ToList() ?? new List<Dictionary<IIDAPIField, object>>();
                 }
                 request.BondCurvesCallback?.Invoke(points, headers, null);
             }
@@ -206,9 +206,10 @@ namespace DORLABEX.IDAPI.Data
             {
                 var tags = request.Fields.SelectMany(f => f.AllTags).Distinct().ToList();
                 message.inputList = request.Identifiers.Cast<IIDAPIIdentifier>().ToArray();
-                message.outputSpec = OutputFields.Create(tags.Where(t => t.StartsWith("securityMaster.")),
+                // Security master tags are plain paths; price master and corporate action tags carry their prefix.
+                message.outputSpec = OutputFields.Create(tags.Where(t => !t.StartsWith("priceMaster.") && !t.StartsWith("corpActions.")),
                                                          tags.Where(t => t.StartsWith("priceMaster.")),
-                                                         tags.Where(t => t.StartsWith("corpAction.")));
+                                                         tags.Where(t => t.StartsWith("corpActions.")));
 
                 var results = query(message);
                 var values = new Dictionary<string, Dictionary<IIDAPIField, object>>();
@@ -231,7 +232,8 @@ namespace DORLABEX.IDAPI.Data
             var asked = fields.ToList();
             var inputs = asked.Select(f => (f as IDAPIField)?.Calculator).Where(c => c != null).SelectMany(c => c.GetInputFields());
 
-            foreach (var field in asked.Concat(inputs).Distinct())
+            // The error fields are read too: an identifier the server does not know answers with them.
+            foreach (var field in asked.Concat(inputs).Concat(new IIDAPIField[] { IDAPIFields.ErrorCode, IDAPIFields.ErrorMessage }).Distinct())
             {
                 var idapiField = field as IDAPIField;
                 foreach (var tag in field.TagsByPriority ?? field.AllTags)
@@ -273,6 +275,16 @@ namespace DORLABEX.IDAPI.Data
                     values[field] = convert(kv.Value, field.FieldType);
             }
             return values;
+        }
+
+        /// <summary>
+        /// A curve point's row is timed by its curve time (the bond-curves table lays its rows out by BarTime).
+        /// </summary>
+        private static Dictionary<IIDAPIField, object> withBarTime(Dictionary<IIDAPIField, object> point)
+        {
+            if (point.TryGetValue(IDAPIHistoryFields.GetBondCurvesFieldByName("Curve Time"), out var time))
+                point[IDAPIHistoryFields.BarTime] = time;
+            return point;
         }
 
         private static Func<string, IIDAPIField> historicFieldByTag(EHistoricDataRequestType type)
