@@ -4,7 +4,7 @@
 // {export}}), from the section's "fields". POST: a RequestMessage, answered {"results":[one per identifier],
 // "accounting":{...}}: a bond's asked tags from "bonds", a curve's header and points from "curves" (filtered by
 // the asked dates and tenors, or its tenor list), an unknown identifier an error; "usedInstruments" counts the
-// distinct identifiers answered, against the section's "cap".
+// distinct bonds answered, against the section's "cap".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -77,7 +77,7 @@ namespace StandIns
                     results.Add(curve == null ? Error(id) : Curve(input, spec, curve));
                 else
                     results.Add(bond == null ? Error(id) : Bond(spec, bond));
-                if (curve != null || bond != null) lock (_used) _used.Add(id);
+                if (input["curveValues"] == null && bond != null) lock (_used) _used.Add(id);
             }
             int used;
             lock (_used) used = _used.Count;

@@ -1,5 +1,5 @@
 // Stand-in for the WELSALIO WebSocket service (042 WELSALIOConnection; 086's "WELSALIO" entry points at Address,
-// as ws://). Binary protobuf of the project's own 082 EvdaTia messages. Login needs the iceSsoCookie cookie (when
+// ws://). Binary protobuf of the project's own 082 EvdaTia messages. Login needs the iceSsoCookie cookie (when
 // the "welsalio" section names a "token", that one): LoginResponse Accepted, then ConnectionStatus with market data
 // active. MarketDataOnDemand symbols → market keys from the section's "markets" (symbol → {key, orders, deals,
 // settle, prevSettle}); a market-data interest → one MarketDataNotification event per market (best bid and offer
@@ -11,34 +11,70 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Net.WebSockets;
+using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using EvdaTia;
 using Google.Protobuf;
 using Ice.Common;
 using Newtonsoft.Json.Linq;
+using Ninja.WebSockets;
 
 namespace StandIns
 {
-    public sealed class Welsalio : HttpStandIn
+    public sealed class Welsalio : IStandIn
     {
-        public Welsalio(StandInData data) : base(data) { }
+        private TcpListener _listener;
+
+        public Welsalio(StandInData data) { Data = data; }
+
+        private StandInData Data { get; }
 
         /// <summary>ws://127.0.0.1:port/ once started.</summary>
-        public string WsAddress => "ws" + Address.Substring(4);
+        public string Address { get; private set; }
 
         private JObject Markets => Data.Section("welsalio")?["markets"] as JObject ?? new JObject();
 
-        protected override void Handle(HttpListenerContext context, string body)
+        /// <summary>
+        /// Listens on loopback; Mono's HttpListener has no WebSocket upgrade, so the upgrade is Ninja.WebSockets' (stubs/).
+        /// </summary>
+        public void Start()
         {
-            if (!context.Request.IsWebSocketRequest)
+            _listener = new TcpListener(IPAddress.Loopback, 0);
+            _listener.Start();
+            Address = $"ws://127.0.0.1:{((IPEndPoint)_listener.LocalEndpoint).Port}/";
+            Task.Run(async () =>
             {
-                Reply(context, 400, "text/plain", "WebSocket only");
-                return;
-            }
-            var ws = context.AcceptWebSocketAsync(null).Result.WebSocket;
-            new Session(this, ws, context.Request.Cookies["iceSsoCookie"]?.Value).Run();
+                while (true)
+                {
+                    TcpClient client;
+                    try { client = await _listener.AcceptTcpClientAsync(); }
+                    catch (Exception) { return; }
+                    _ = Task.Run(() => Serve(client));
+                }
+            });
         }
+
+        private void Serve(TcpClient client)
+        {
+            using (client)
+            {
+                try
+                {
+                    var factory = new WebSocketServerFactory();
+                    var context = factory.ReadHttpHeaderFromStreamAsync(client.GetStream()).Result;
+                    if (!context.IsWebSocketRequest) return;
+                    var cookie = Regex.Match(context.HttpHeader, @"(?im)^Cookie:.*\biceSsoCookie=([^;\r\n]*)");
+                    var ws = factory.AcceptWebSocketAsync(context, new WebSocketServerOptions()).Result;
+                    new Session(this, ws, cookie.Success ? cookie.Groups[1].Value.Trim() : null).Run();
+                }
+                catch (Exception) { }
+            }
+        }
+
+        public void Dispose() => _listener?.Stop();
 
         private sealed class Session
         {

@@ -37,8 +37,7 @@ namespace DradaVo.WELSALIO
                                                 , bool includeSystemPrices
                                                 , bool includeBlockSystemPrices)
         {
-            // Runs before the new source is created; the body is empty here, so the previous
-            // source is not disposed by this call.
+            // Runs before the new source is created, so the previous source is disposed first.
             Deinitialize();
 
             _dataSource = new WELSALIODataSource(serverURL, token
@@ -57,6 +56,10 @@ namespace DradaVo.WELSALIO
 
         internal void Deinitialize()
         {
+            // The field is cleared before disposal, so readers see null rather than a closing source.
+            var dataSource = _dataSource;
+            _dataSource = null;
+            dataSource?.Dispose();
         }
 
         public IEnumerable<IITDSField> GetFields()
