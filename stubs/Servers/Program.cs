@@ -15,6 +15,8 @@ namespace StandIns
         {
             ["symbolsearch"] = data => new SymbolSearch(data),
             ["marketcenter"] = data => new MarketCenter(data),
+            ["idapi"] = data => new IDAPI(data),
+            ["welsalio"] = data => new Welsalio(data),
         };
 
         public static int Main(string[] args)
