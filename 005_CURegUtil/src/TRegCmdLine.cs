@@ -15,6 +15,8 @@ namespace CU.RegUtil
 
 		public TRegCmdLine()
 		{
+			// The targets' files are installed beside this executable.
+			TRegFile.Directory = FileUtil.ExecutableDir;
 			AddAction(TRegTargetList.Register, "R", "Register targets");
 			AddAction(TRegTargetList.Clear, "C", "Clear targets");
 			AddAction(TRegTargetList.Update, "U", "Update targets");

@@ -146,7 +146,7 @@ namespace CU.RegUtil
     /// count.
     /// </summary>
     public override bool CanUpdate()
-        => getFile().IsResolved;
+        => getFile().Resolve();
 
     public override void LogInfo()
     {

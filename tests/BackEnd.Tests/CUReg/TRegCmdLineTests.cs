@@ -33,12 +33,21 @@ namespace BackEnd.Tests.CUReg
         public void RegisterAndClearSharedWebIceRtdServer()
         {
             var target = new TRegTarget_SharedWebIceRtdServer();
-            Run(out var log, "RSW");
-            Assert.Contains("SharedWebIceRtdServer => Registered", log);
-            Assert.True(target.IsRegistered());
-            Run(out log, "CSW");
-            Assert.Contains("SharedWebIceRtdServer => Cleared", log);
-            Assert.False(target.IsRegistered());
+            // Its file is installed beside the executable; the registered code base points at it.
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, target.FileName);
+            File.WriteAllText(file, "");
+            try
+            {
+                Run(out var log, "RSW");
+                Assert.Contains("SharedWebIceRtdServer => Registered", log);
+                Assert.True(target.IsRegistered() && target.CanUpdate());
+                Run(out log, "LF");
+                Assert.Contains(target.FileName + " => " + file, log);
+                Run(out log, "CSW");
+                Assert.Contains("SharedWebIceRtdServer => Cleared", log);
+                Assert.False(target.IsRegistered());
+            }
+            finally { File.Delete(file); }
         }
 
         [Fact]
