@@ -1,8 +1,8 @@
 // Stand-in for ExcelDna.Integration (the Excel-DNA add-in runtime inside the Excel host; the back end
 // references the host's copy, no registry package is used). Only what the worksheet functions (081) call:
 // the registration attributes, the C API gateway XlCall, ExcelReference and the marker values Excel
-// hands to functions. Outside Excel there is no C API to call: XlCall and ExcelReference.GetValue
-// fail with XlCallException, as Excel-DNA does when no Excel is there.
+// hands to functions. The C API calls go to XlCall.Host, which whoever plays Excel sets; with none set
+// XlCall and ExcelReference.GetValue fail with XlCallException, as Excel-DNA does when no Excel is there.
 using System;
 
 namespace ExcelDna.Integration
@@ -83,10 +83,15 @@ namespace ExcelDna.Integration
         public const int xlIntl = 0x2000;
         private const int xlSpecial = 0x4000;
 
+        /// <summary>The Excel host's C API: answers a function number and its arguments.</summary>
+        public static Func<int, object[], object> Host;
+
         /// <summary>Calls the C API function <paramref name="xlFunction"/> in the Excel host.</summary>
         public static object Excel(int xlFunction, params object[] parameters)
         {
-            throw new XlCallException("No Excel host: the C API function " + xlFunction + " cannot be called.");
+            if (Host == null)
+                throw new XlCallException("No Excel host: the C API function " + xlFunction + " cannot be called.");
+            return Host(xlFunction, parameters);
         }
 
         /// <summary>The RTD worksheet function: =RTD(progId, server, topics...).</summary>

@@ -1,10 +1,11 @@
 using System;
+using ExcelDna.Integration;
 using RENNEZA;
 using Xunit;
 
 namespace BackEnd.Tests.XLRtd
 {
-    /// <summary>Worksheet functions that need no Excel C API, called as Excel calls them.</summary>
+    /// <summary>Worksheet functions called as Excel calls them; those that need its C API through ExcelCApi.</summary>
     public class ExcelFunctionsTests
     {
         [Fact]
@@ -22,6 +23,37 @@ namespace BackEnd.Tests.XLRtd
             // Short texts pass through both ways unchanged.
             Assert.Equal("IBM", ExcelFunctions.XllEncodeString("IBM"));
             Assert.Equal("IBM", ExcelFunctions.XllDecodeString("IBM"));
+        }
+
+        [Fact]
+        public void CellsAskTheRtdServerAndShowNoPublisherWithoutIt()
+        {
+            // Per cell: =function(arguments), the RTD topics it asks, the value it shows once the server answered.
+            var sheet = new (string Cell, string Name, object[] Args, string[] Topics, object Value)[]
+            {
+                ("A1", "ICEStatus", new object[0], new[] { "*P", "CONNSTS" }, "No Publisher"),
+                ("A2", "ICEQuote", new object[] { "IBM", "LAST" }, new[] { "*QC", "IBM", "LAST" }, ""),
+                ("A3", "ICEQuote", new object[] { "MSFT", "LAST" }, new[] { "*QC", "MSFT", "LAST" }, ""),
+                ("A4", "ICESeries", new object[] { "IBM", "CLOSE", "D", ExcelMissing.Value, ExcelMissing.Value, 5.0, "Title=IBM daily" }, null, "IBM daily"),
+                ("A5", "ICEHistory", new object[] { "IBM", "CLOSE", "D", ExcelMissing.Value, 2.0 }, new[] { "*H", "IBM", "CLOSE", "D", "", "2", "", "" }, ""),
+                ("A6", "ICEOptionCell", new object[] { "IBM 250117C150", "DELTA", 0.05, 0.01 }, new[] { "*QBS", "IBM 250117C150", "DELTA", "0.05", "0.01", "", "" }, ""),
+                ("E3", "ICEPRDC", new object[] { "912828YK0", "PRICE" }, new[] { "*PC", "'[Book1]Sheet1'!E3", "912828YK0", "PRICE" }, ""),
+                ("A8", "ICEFC", new object[] { "(IBM.LAST+MSFT.LAST)/2", "D", 45000.0 }, new[] { "*E", "(IBM.LAST+MSFT.LAST)/2", "D", DateTime.FromOADate(45000).ToString() }, ""),
+                ("A9", "ICEXSymbol", new object[] { "IBM" }, new[] { "*XREF", "IBM", "t" }, ""),
+                // A wrong argument: no field.
+                ("A10", "ICEQuote", new object[] { "IBM", "" }, new[] { "*QC", "IBM", "" }, "Missing Field"),
+            };
+            using (var excel = new ExcelCApi())
+            {
+                foreach (var c in sheet)
+                    excel.Calc(c.Cell, c.Name, c.Args);
+                excel.Refresh();
+                foreach (var c in sheet)
+                {
+                    Assert.Equal(c.Value, excel.Calc(c.Cell, c.Name, c.Args));
+                    Assert.Equal(c.Topics, excel.Topics.TryGetValue(c.Cell, out var t) ? t : null);
+                }
+            }
         }
     }
 }

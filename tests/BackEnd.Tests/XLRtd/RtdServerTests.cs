@@ -13,7 +13,7 @@ namespace BackEnd.Tests.XLRtd
     /// </summary>
     public class RtdServerTests
     {
-        class ExcelHost : IRTDUpdateEvent
+        internal class ExcelHost : IRTDUpdateEvent
         {
             public readonly AutoResetEvent Notified = new AutoResetEvent(false);
             public void UpdateNotify() => Notified.Set();
