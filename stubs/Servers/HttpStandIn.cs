@@ -1,7 +1,9 @@
 // Part of the servers' stand-ins (stubs/Servers): the HTTP listener the HTTP stand-ins share, on loopback at a
-// port of its own choosing; each request's body is read and handed to the stand-in's Handle.
+// port of its own choosing; each request's body is read (gunzipped when sent with Content-Encoding gzip) and handed
+// to the stand-in's Handle.
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -55,7 +57,10 @@ namespace StandIns
             try
             {
                 string body;
-                using (var reader = new StreamReader(context.Request.InputStream, context.Request.ContentEncoding ?? Encoding.UTF8))
+                var input = context.Request.InputStream;
+                if (string.Equals(context.Request.Headers["Content-Encoding"], "gzip", StringComparison.OrdinalIgnoreCase))
+                    input = new GZipStream(input, CompressionMode.Decompress);
+                using (var reader = new StreamReader(input, context.Request.ContentEncoding ?? Encoding.UTF8))
                     body = reader.ReadToEnd();
                 Handle(context, body);
             }

@@ -13,6 +13,7 @@ namespace StandIns
         /// <summary>The stand-ins by name, in the order they start.</summary>
         public static readonly Dictionary<string, Func<StandInData, IStandIn>> Known = new Dictionary<string, Func<StandInData, IStandIn>>(StringComparer.OrdinalIgnoreCase)
         {
+            ["usage"] = data => new UsageTracking(data),
         };
 
         public static int Main(string[] args)
