@@ -14,6 +14,7 @@ namespace StandIns
         public static readonly Dictionary<string, Func<StandInData, IStandIn>> Known = new Dictionary<string, Func<StandInData, IStandIn>>(StringComparer.OrdinalIgnoreCase)
         {
             ["usage"] = data => new UsageTracking(data),
+            ["ze"] = data => new ZE(data),
         };
 
         public static int Main(string[] args)

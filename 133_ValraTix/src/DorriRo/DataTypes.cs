@@ -236,6 +236,11 @@ namespace ValraTix.DorriRo {
         Annual
     }
 
+    // The requests the downloaders send as a dataRequest: the serializer must know them to write their xsi:type, and
+    // (Mono's serializer) find them in the base type's namespace.
+    [System.Xml.Serialization.XmlType(Namespace = "datarequest.datadirect.ze.com")]
+    [System.Xml.Serialization.XmlInclude(typeof(advancedQueryRequest))]
+    [System.Xml.Serialization.XmlInclude(typeof(timeSeriesRequest))]
     public partial class dataRequest : System.ComponentModel.INotifyPropertyChanged {
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
@@ -243,8 +248,12 @@ namespace ValraTix.DorriRo {
             PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
         }
 
+        // Ordered, as the derived requests' members are: the serializer takes a hierarchy only when all of it is.
+        [System.Xml.Serialization.XmlElement(Order = 0)]
         public options options;
+        [System.Xml.Serialization.XmlElement(Order = 1)]
         public weekStartDay weekStart;
+        [System.Xml.Serialization.XmlIgnore]
         public bool weekStartSpecified;
     }
 
