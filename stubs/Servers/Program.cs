@@ -17,6 +17,8 @@ namespace StandIns
             ["marketcenter"] = data => new MarketCenter(data),
             ["idapi"] = data => new IDAPI(data),
             ["welsalio"] = data => new Welsalio(data),
+            ["usage"] = data => new UsageTracking(data),
+            ["ze"] = data => new ZE(data),
         };
 
         public static int Main(string[] args)
