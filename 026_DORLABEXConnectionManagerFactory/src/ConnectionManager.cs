@@ -52,10 +52,13 @@ namespace DORLABEX.ConnectionManager.Factory
         {
             // Empty or whitespace setting falls back to the default module, DL.ConnectionManager.dll
             // (DORLABEX.ConnectionManager, part 021), which is built into this assembly: its hub is
-            // the connector.
+            // the connector. In the publisher, whose connection manager (010 over 086, also built
+            // in) is started before its providers ask, that connection manager is the connector.
             if (string.IsNullOrWhiteSpace(connector))
             {
-                _connector = DORLABEX.ConnectionManager.ConnectionManager.Instance;
+                _connector = global::WeldeFen.ConnectionManager.Instance.Inner != null
+                    ? global::WeldeFen.ConnectionManager.Instance
+                    : (IConnector)DORLABEX.ConnectionManager.ConnectionManager.Instance;
                 return;
             }
 

@@ -67,7 +67,9 @@ namespace ICE.Launcher.SDK
                 }
                 _connected = true;
             }
-            Task.Run(() => Connected?.Invoke(this, EventArgs.Empty));
+            // A running, signed-in launcher answers within the call: the publisher (086) reads the launcher's
+            // status right after Connect, and a later Connecting -> Connected turn restarts it.
+            Connected?.Invoke(this, EventArgs.Empty);
         }
 
         public void Disconnect()
@@ -113,8 +115,8 @@ namespace ICE.Launcher.SDK
 
         private void Raise(Message message)
         {
-            // The stand-in host takes no replies.
-            Task.Run(() => MessageReceived?.Invoke(this, new MessageEventArgs(message, response => { })));
+            // The stand-in host takes no replies; it answers within the call, as Connect does.
+            MessageReceived?.Invoke(this, new MessageEventArgs(message, response => { }));
         }
     }
 }

@@ -4,7 +4,9 @@
 // where each listens and points the publisher's own settings at them, then runs until Enter is pressed.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace StandIns
 {
@@ -13,7 +15,32 @@ namespace StandIns
         /// <summary>The stand-ins by name, in the order they start.</summary>
         public static readonly Dictionary<string, Func<StandInData, IStandIn>> Known = new Dictionary<string, Func<StandInData, IStandIn>>(StringComparer.OrdinalIgnoreCase)
         {
+            ["sso"] = data => new SSO(data),
+            ["zephyr"] = data => new Zephyr(data),
         };
+
+        /// <summary>The server-info services (003's configuration, "Configuration") each stand-in serves, by name.</summary>
+        public static readonly Dictionary<string, string[]> Services = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["sso"] = new[] { "SSO" },
+            ["zephyr"] = new[] { "Zephyr", "ZephyrCF", "ZephyrIR" },
+        };
+
+        /// <summary>
+        /// Points the publisher's own settings at the started stand-ins: 003's forced server-info file
+        /// (Data/ForcedServerInfoConfig.json, read once when the publisher starts) gets each one's address as its
+        /// services' DEFAULT url.
+        /// </summary>
+        public static void WriteServerInfo(IDictionary<string, IStandIn> started, string path)
+        {
+            var configuration = new JObject();
+            foreach (var it in started)
+                if (Services.TryGetValue(it.Key, out var services))
+                    foreach (var service in services)
+                        configuration[service] = new JObject { ["DEFAULT"] = new JObject { ["url"] = it.Value.Address.TrimEnd('/') } };
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, new JObject { ["Active"] = true, ["Version"] = "1.0.0", ["Configuration"] = configuration }.ToString());
+        }
 
         public static int Main(string[] args)
         {
@@ -34,6 +61,9 @@ namespace StandIns
                     started[name] = standIn;
                     Console.WriteLine($"{name}: {standIn.Address}");
                 }
+                var serverInfo = Path.Combine(CU.Core.Branding.Folder.Data, "ForcedServerInfoConfig.json");
+                WriteServerInfo(started, serverInfo);
+                Console.WriteLine($"server info: {serverInfo}");
                 Console.WriteLine("Enter stops them.");
                 Console.ReadLine();
                 foreach (var standIn in started.Values) standIn.Dispose();

@@ -17,7 +17,7 @@ namespace BackEnd.Tests.Providers
     /// CompositeProvider's providers without a data server: the file stores (049), the
     /// configuration files (045) and the request checks of the quote and WebICE cells (053, 052).
     /// </summary>
-    [Collection(ProviderNodeCollection.Name)]
+    [Collection(Publisher.PublisherCollection.Name)]
     public class ProviderRequestTests : IDisposable
     {
         readonly Node _client = new Node();

@@ -1,17 +1,16 @@
 using DORLABEX.Common.Processors;
 using DORLABEX.Common.Services;
-using BackEnd.Tests.Providers;
 using Xunit;
 
 namespace BackEnd.Tests.SeltaNia
 {
     /// <summary>
     /// The Python facade's job: a call on the COM object goes out from its client node over the
-    /// shared-memory bus to the provider node that runs the CompositeProvider (started once by
-    /// ProviderNodeFixture in the same process as CompositeProviderRunner starts it, less the
-    /// sign-in: no data server is connected), and the provider's reply comes back to the caller.
+    /// shared-memory bus to the provider node that runs the CompositeProvider (the publisher's, started
+    /// once by PublisherFixture in the same process; no data server is connected), and the
+    /// provider's reply comes back to the caller.
     /// </summary>
-    [Collection(ProviderNodeCollection.Name)]
+    [Collection(Publisher.PublisherCollection.Name)]
     public class SeltaNiaTests
     {
         [Fact]

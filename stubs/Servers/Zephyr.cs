@@ -1,0 +1,71 @@
+// Stand-in for the Zephyr login server (003 ZephyrLoginHandler, 097 ZephyrConnectionManager, 063/031
+// ZephyrHeartbeatSender): form POSTs to /login (user with password, or with a live SSO token of the SSO stand-in),
+// /initparams and /heartbeat, answered from the data file's "accounts" section (README, "Server stand-ins"): the
+// session string carries the account's "session" values (the market centre's conn.dflt.url/conn.dflt.port/conn.type),
+// the init parameters are the account's "initParams". An unknown user, a wrong password or token is refused with
+// the reason; an unknown session key is refused too.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Web;
+using Newtonsoft.Json.Linq;
+
+namespace StandIns
+{
+    public sealed class Zephyr : HttpStandIn
+    {
+        private readonly ConcurrentDictionary<string, string> _keys = new ConcurrentDictionary<string, string>();
+        private readonly Random _random = new Random();
+
+        public Zephyr(StandInData data) : base(data) { }
+
+        protected override void Handle(HttpListenerContext context, string body)
+        {
+            var form = HttpUtility.ParseQueryString(body);
+            switch (context.Request.Url.AbsolutePath.Split('/').Last())
+            {
+                case "login": Reply(context, 200, "text/plain", Login(form)); return;
+                case "initparams":
+                {
+                    var user = UserOf(form);
+                    if (user == null) { Reply(context, 401, "text/plain", "unknown session"); return; }
+                    var text = new StringBuilder();
+                    foreach (var it in (SSO.Account(Data, user)["initParams"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+                        text.Append(it.Name).Append('=').Append(((string)it.Value).Replace("\\", "\\\\")).Append('\n');
+                    Reply(context, 200, "text/plain", text.ToString());
+                    return;
+                }
+                case "heartbeat":
+                    Reply(context, 200, "application/json", UserOf(form) == null ? "{\"error\":\"unknown session\"}" : "{\"ok\":true}");
+                    return;
+                default: Reply(context, 404, "text/plain", "not found"); return;
+            }
+        }
+
+        private string UserOf(NameValueCollection form) =>
+            form["key"] != null && _keys.TryGetValue(form["key"], out var user) && user == form["username"] && SSO.Account(Data, user) != null ? user : null;
+
+        private string Login(NameValueCollection form)
+        {
+            var user = form["username"];
+            var account = SSO.Account(Data, user);
+            string reason = null;
+            if (account == null) reason = "Unknown user";
+            else if (form["token"] != null ? SSO.UserOf(Data, form["token"]) != user : form["password"] == null || (string)account["password"] != form["password"])
+                reason = form["token"] != null ? "Invalid token" : "Invalid password";
+            if (reason != null)
+                return $"login.success=false\nlogin.ssoAttributes=icetfa.message={reason}#icetfa.code=401\n";
+
+            string key;
+            lock (_random) key = _random.Next(0x10000000, int.MaxValue).ToString("x8"); // ten characters at most: a valid key
+            _keys[key] = user;
+            var session = $"auth.username={user}#auth.key={key}";
+            foreach (var it in (account["session"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+                session += $"#{it.Name}={it.Value}";
+            return $"login.success=true\nlogin.webserver={Address}\nlogin.cbid={(string)account["cbid"] ?? "1"}\nlogin.sess={session}\n";
+        }
+    }
+}
