@@ -1,6 +1,6 @@
 using CU.ShMem;
 using DORLABEX.Base;
-using BackEnd.Tests.Providers;
+using BackEnd.Tests.Publisher;
 using Xunit;
 
 namespace BackEnd.Tests.Search
@@ -9,7 +9,7 @@ namespace BackEnd.Tests.Search
     /// The formula builder's and formula cells' requests to the publisher's study provider (055 on 060's
     /// engine) that need no served series: function suggestions, and a study whose formula does not parse.
     /// </summary>
-    [Collection(ProviderNodeCollection.Name)]
+    [Collection(PublisherCollection.Name)]
     public class FormulaRequestTests : System.IDisposable
     {
         readonly Node _client = new Node();
