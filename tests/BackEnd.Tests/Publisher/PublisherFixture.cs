@@ -40,7 +40,7 @@ namespace BackEnd.Tests.Publisher
         public Dictionary<string, IStandIn> Started { get; } = new Dictionary<string, IStandIn>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The account as the stand-ins read it: add your values (e.g. the market centre's session) here.</summary>
-        private static JObject Account() => new JObject
+        private JObject Account() => new JObject
         {
             ["password"] = Password,
             ["credentials"] = Credentials,
@@ -53,9 +53,7 @@ namespace BackEnd.Tests.Publisher
         public PublisherFixture()
         {
             Directory.CreateDirectory(_dir);
-            var path = Path.Combine(_dir, "data.json");
-            File.WriteAllText(path, new JObject { ["accounts"] = new JObject { [User] = Account() } }.ToString());
-            Data = new StandInData(path);
+            Data = new StandInData(Path.Combine(_dir, "data.json"));
             foreach (var name in StandIns)
             {
                 var standIn = Program.Known[name](Data);
@@ -65,6 +63,8 @@ namespace BackEnd.Tests.Publisher
                     foreach (var service in services)
                         ServerInfoConfigurationManager.AddOrEditLocalConfigurationKey(service, ServerInfoConfigurationManager.DEFAULT_KEY, "url", standIn.Address.TrimEnd('/'));
             }
+            // The data file, once the stand-ins' addresses are known (the account's session and init parameters).
+            File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() } }.ToString());
             var launcherAccount = Path.Combine(_dir, "launcher.json");
             File.WriteAllText(launcherAccount, new JObject { ["environment"] = "Production", ["user"] = User, ["credentials"] = Credentials }.ToString());
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", launcherAccount);
