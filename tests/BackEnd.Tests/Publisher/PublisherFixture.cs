@@ -26,7 +26,7 @@ namespace BackEnd.Tests.Publisher
     public sealed class PublisherFixture : IDisposable
     {
         /// <summary>The stand-ins started before sign-in (names in StandIns.Program.Known): add yours here.</summary>
-        public static readonly string[] StandIns = { "sso", "zephyr" };
+        public static readonly string[] StandIns = { "sso", "zephyr", "marketcenter", "symbolsearch" };
 
         public const string User = "anna", Password = "anna-pw", Credentials = "cred-anna";
 
@@ -45,9 +45,26 @@ namespace BackEnd.Tests.Publisher
             ["password"] = Password,
             ["credentials"] = Credentials,
             ["permissions"] = new JArray("LORRETOR"),
-            // No market centre yet: a loopback port where nothing listens.
-            ["session"] = new JObject { ["conn.type"] = "0", ["conn.dflt.url"] = "127.0.0.1", ["conn.dflt.port"] = HttpStandIn.FreePort().ToString() },
-            ["initParams"] = new JObject { ["permissions"] = "PERMISSION_ICEXLQTE" },
+            ["session"] = new JObject { ["conn.type"] = "0", ["conn.dflt.url"] = "127.0.0.1", ["conn.dflt.port"] = ((MarketCenter)Started["marketcenter"]).Port.ToString() },
+            ["initParams"] = new JObject
+            {
+                ["permissions"] = "PERMISSION_ICEXLQTE",
+                // The symbol search server, the exchange tree of its filters and the exchanges the user is entitled to.
+                ["symsrch.server"] = Started["symbolsearch"].Address.TrimEnd('/'), ["symsrch.exchanges"] = "NYSE",
+                ["symsrch.count"] = "1", ["symsrch.exch0.name"] = "Americas", ["symsrch.exch0.count"] = "2",
+                ["symsrch.exch0.exch0.name"] = "NYSE", ["symsrch.exch0.exch0.code"] = "NYSE",
+                ["symsrch.exch0.exch1.name"] = "NASDAQ", ["symsrch.exch0.exch1.code"] = "NASDAQ",
+            },
+        };
+
+        /// <summary>The served symbols (market centre, symbol search), one object keyed by symbol: add your symbols' keys here.</summary>
+        private static JObject Symbols() => new JObject
+        {
+            ["BRN F25-IEU"] = new JObject { ["description"] = "Brent Crude Futures - Jan25", ["exchange"] = "IEU", ["type"] = "Future" },
+            ["BRN G25-IEU"] = new JObject { ["description"] = "Brent Crude Futures - Feb25", ["exchange"] = "IEU", ["type"] = "Future" },
+            ["BRK.B"] = new JObject { ["description"] = "Berkshire Hathaway B", ["exchange"] = "NYSE", ["type"] = "Stock" },
+            ["BRKR"] = new JObject { ["description"] = "Bruker Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock" },
+            ["IBM"] = new JObject { ["description"] = "International Business Machines", ["exchange"] = "NYSE", ["type"] = "Stock" },
         };
 
         public PublisherFixture()
@@ -64,7 +81,7 @@ namespace BackEnd.Tests.Publisher
                         ServerInfoConfigurationManager.AddOrEditLocalConfigurationKey(service, ServerInfoConfigurationManager.DEFAULT_KEY, "url", standIn.Address.TrimEnd('/'));
             }
             // The data file, once the stand-ins' addresses are known (the account's session and init parameters).
-            File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() } }.ToString());
+            File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() }, ["symbols"] = Symbols() }.ToString());
             var launcherAccount = Path.Combine(_dir, "launcher.json");
             File.WriteAllText(launcherAccount, new JObject { ["environment"] = "Production", ["user"] = User, ["credentials"] = Credentials }.ToString());
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", launcherAccount);

@@ -1,71 +1,24 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using CU.ShMem;
 using DORLABEX.Base;
-using DORLABEX.ConnectionManager.ESignal;
-using DORLABEX.ConnectionManager.Factory.ESignal;
+using DORLABEX.Base.SymbolSearch;
 using BackEnd.Tests.Publisher;
-using StandIns;
 using Xunit;
 
 namespace BackEnd.Tests.Search
 {
     /// <summary>
-    /// The symbol search stand-in (stubs/Servers/SymbolSearch.cs) started on a data file, with the search
-    /// connector given the init parameters the Zephyr sign-in hands out (symsrch.server pointing at it).
-    /// </summary>
-    public sealed class SymbolSearchServer : IDisposable
-    {
-        readonly string _file = Path.Combine(Path.GetTempPath(), "symsrch-" + Guid.NewGuid().ToString("N") + ".json");
-        readonly StandInData _data;
-        readonly SymbolSearch _server;
-
-        public SymbolSearchServer()
-        {
-            File.WriteAllText(_file, @"{ ""symbols"": {
-                ""BRN F25-IEU"": { ""description"": ""Brent Crude Futures - Jan25"", ""exchange"": ""IEU"", ""type"": ""Future"" },
-                ""BRN G25-IEU"": { ""description"": ""Brent Crude Futures - Feb25"", ""exchange"": ""IEU"", ""type"": ""Future"" },
-                ""BRK.B"": { ""description"": ""Berkshire Hathaway B"", ""exchange"": ""NYSE"", ""type"": ""Stock"" },
-                ""BRKR"": { ""description"": ""Bruker Corp"", ""exchange"": ""NASDAQ"", ""type"": ""Stock"" },
-                ""IBM"": { ""description"": ""International Business Machines"", ""exchange"": ""NYSE"", ""type"": ""Stock"" } } }");
-            _data = new StandInData(_file);
-            _server = new SymbolSearch(_data);
-            _server.Start();
-            // As 021's hub does once Zephyr is connected: the search connector takes Zephyr's init parameters
-            // (the server, the exchange tree of the filters, the exchanges the user is entitled to).
-            var connector = (ESignalConnectionManager)DORLABEX.ConnectionManager.Factory.ConnectionManager.Instance.Get<IESignalConnector>();
-            connector.Initialize(new Dictionary<string, string>
-            {
-                ["symsrch.server"] = _server.Address.TrimEnd('/'), ["symsrch.exchanges"] = "NYSE",
-                ["symsrch.count"] = "1", ["symsrch.exch0.name"] = "Americas", ["symsrch.exch0.count"] = "2",
-                ["symsrch.exch0.exch0.name"] = "NYSE", ["symsrch.exch0.exch0.code"] = "NYSE",
-                ["symsrch.exch0.exch1.name"] = "NASDAQ", ["symsrch.exch0.exch1.code"] = "NASDAQ",
-            });
-            for (int i = 0; i < 100 && !connector.IsConnected; i++) Thread.Sleep(100);
-            Assert.True(connector.IsConnected);
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-            _data.Dispose();
-            File.Delete(_file);
-        }
-    }
-
-    /// <summary>
     /// Symbol search and auto-suggest as the add-in's windows ask the publisher's provider for them: the
-    /// search (064's lookup handler) and the server's suggestions go to the symbol search server.
+    /// search (053's link, 064's lookup handler, once the kit is connected) and the server's suggestions go to
+    /// the symbol search stand-in that the Zephyr init parameters name (the fixture's symbols).
     /// </summary>
     [Collection(PublisherCollection.Name)]
-    public class SymbolSearchTests : IClassFixture<SymbolSearchServer>, IDisposable
+    public class SymbolSearchTests : IDisposable
     {
         readonly Node _client = new Node();
 
-        public SymbolSearchTests(SymbolSearchServer server) => Assert.True(_client.Init(), Node.LastError);
+        public SymbolSearchTests() => Assert.True(_client.Init(), Node.LastError);
 
         public void Dispose() => _client.Deinit();
 
@@ -85,7 +38,7 @@ namespace BackEnd.Tests.Search
             rq.Filter.Set(filter);
             rq.Start.Set(start);
             rq.Rows.Set(rows);
-            return new TSymbolSearchView(Send(rq, 34));
+            return new TSymbolSearchView(Send(rq, SymbolSearchSvc.SvcType));
         }
 
         /// <summary>

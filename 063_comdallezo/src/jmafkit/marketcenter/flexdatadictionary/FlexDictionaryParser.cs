@@ -638,13 +638,13 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary
 				}
 			}
 
-			// use default mapping if exist
-			result["Eastern"] = mappedTimeZones["Eastern Standard Time"];
-			result["British"] = mappedTimeZones["GMT Standard Time"];
-			result["Sydney"] = mappedTimeZones["AUS Eastern Standard Time"];
-			result["W. Europe"] = mappedTimeZones["W. Europe Standard Time"];
-			result["Brazil"] = mappedTimeZones["E. South America Standard Time"];
-			result["Mountain"] = mappedTimeZones["Mountain Standard Time"];
+			// use default mapping if exist (Windows ids; TZConvert finds them where the system names zones by IANA ids, as under Mono)
+			result["Eastern"] = TimeZoneConverter.TZConvert.GetTimeZoneInfo("Eastern Standard Time");
+			result["British"] = TimeZoneConverter.TZConvert.GetTimeZoneInfo("GMT Standard Time");
+			result["Sydney"] = TimeZoneConverter.TZConvert.GetTimeZoneInfo("AUS Eastern Standard Time");
+			result["W. Europe"] = TimeZoneConverter.TZConvert.GetTimeZoneInfo("W. Europe Standard Time");
+			result["Brazil"] = TimeZoneConverter.TZConvert.GetTimeZoneInfo("E. South America Standard Time");
+			result["Mountain"] = TimeZoneConverter.TZConvert.GetTimeZoneInfo("Mountain Standard Time");
 			return result;
 		}
 
