@@ -3,7 +3,8 @@
 // /initparams and /heartbeat, answered from the data file's "accounts" section (README, "Server stand-ins"): the
 // session string carries the account's "session" values (the market centre's conn.dflt.url/conn.dflt.port/conn.type),
 // the init parameters are the account's "initParams". An unknown user, a wrong password or token is refused with
-// the reason; an unknown session key is refused too.
+// the reason; an unknown session key is refused too. A heartbeat answers with a new session key, which the client
+// uses from then on (ZephyrHeartbeatSender); the old key stays valid.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
@@ -39,14 +40,25 @@ namespace StandIns
                     return;
                 }
                 case "heartbeat":
-                    Reply(context, 200, "application/json", UserOf(form) == null ? "{\"error\":\"unknown session\"}" : "{\"ok\":true}");
+                {
+                    var user = UserOf(form);
+                    Reply(context, 200, "application/json", user == null ? "{\"error\":\"unknown session\"}" : $"{{\"ok\":true,\"key\":\"{NewKey(user)}\"}}");
                     return;
+                }
                 default: Reply(context, 404, "text/plain", "not found"); return;
             }
         }
 
         private string UserOf(NameValueCollection form) =>
             form["key"] != null && _keys.TryGetValue(form["key"], out var user) && user == form["username"] && SSO.Account(Data, user) != null ? user : null;
+
+        private string NewKey(string user)
+        {
+            string key;
+            lock (_random) key = _random.Next(0x10000000, int.MaxValue).ToString("x8"); // ten characters at most: a valid key
+            _keys[key] = user;
+            return key;
+        }
 
         private string Login(NameValueCollection form)
         {
@@ -59,10 +71,7 @@ namespace StandIns
             if (reason != null)
                 return $"login.success=false\nlogin.ssoAttributes=icetfa.message={reason}#icetfa.code=401\n";
 
-            string key;
-            lock (_random) key = _random.Next(0x10000000, int.MaxValue).ToString("x8"); // ten characters at most: a valid key
-            _keys[key] = user;
-            var session = $"auth.username={user}#auth.key={key}";
+            var session = $"auth.username={user}#auth.key={NewKey(user)}";
             foreach (var it in (account["session"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
                 session += $"#{it.Name}={it.Value}";
             return $"login.success=true\nlogin.webserver={Address}\nlogin.cbid={(string)account["cbid"] ?? "1"}\nlogin.sess={session}\n";
