@@ -13,6 +13,8 @@ namespace StandIns
         /// <summary>The stand-ins by name, in the order they start.</summary>
         public static readonly Dictionary<string, Func<StandInData, IStandIn>> Known = new Dictionary<string, Func<StandInData, IStandIn>>(StringComparer.OrdinalIgnoreCase)
         {
+            ["cscreen"] = data => new CScreen(data),
+            ["ipa"] = data => new IPA(data),
         };
 
         public static int Main(string[] args)
