@@ -257,7 +257,15 @@ namespace DORLABEX.CScreen.Data
                     var x = myCSService.InnerChannel.GetProperty<IHttpCookieContainerManager>();
 
                     //Must create a cookie container,
-                    x.CookieContainer.Add(new Uri(myAddress), new Cookie("jsessionid", mySessionID));
+                    if (x != null)
+                        x.CookieContainer.Add(new Uri(myAddress), new Cookie("jsessionid", mySessionID));
+                    else
+                    {
+                        // Mono's WCF channel has none: the cookie goes out as a header of each request.
+                        b.AllowCookies = false;
+                        myCSService = new Cscreen_PortTypeClient(b, e);
+                        myCSService.Endpoint.Behaviors.Add(new SessionCookieHeader("jsessionid=" + mySessionID));
+                    }
 
                     GetUnderlyings();
                     GetStrategies();
@@ -320,7 +328,15 @@ namespace DORLABEX.CScreen.Data
                     var x = myCSService.InnerChannel.GetProperty<IHttpCookieContainerManager>();
 
                     //Must create a cookie container,
-                    x.CookieContainer.Add(new Uri(myAddress), new Cookie("jsessionid", mySessionID));
+                    if (x != null)
+                        x.CookieContainer.Add(new Uri(myAddress), new Cookie("jsessionid", mySessionID));
+                    else
+                    {
+                        // Mono's WCF channel has none: the cookie goes out as a header of each request.
+                        b.AllowCookies = false;
+                        myCSService = new Cscreen_PortTypeClient(b, e);
+                        myCSService.Endpoint.Behaviors.Add(new SessionCookieHeader("jsessionid=" + mySessionID));
+                    }
                     if (myAmISupportUser)
                         GetCompanies();
 
