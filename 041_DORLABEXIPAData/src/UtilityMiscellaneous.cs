@@ -8,7 +8,10 @@ namespace DORLABEX.IPA.Data
         {
             // The boundary is day 15: on days 1 to 15 this returns the last day of the previous
             // month, otherwise the 15th of the current month, both at midnight.
-            TimeZoneInfo eastCoast = TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
+            TimeZoneInfo eastCoast;
+            try { eastCoast = TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time"); }
+            // Mono on Linux knows the zone by its IANA name only.
+            catch (TimeZoneNotFoundException) { eastCoast = TimeZoneInfo.FindSystemTimeZoneById("America/New_York"); }
             DateTime ECTime = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, eastCoast);
 
             DateTime defaultMinDate;
