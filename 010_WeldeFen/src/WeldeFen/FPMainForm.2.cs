@@ -487,9 +487,10 @@ namespace WeldeFen
                 myOnClosingCalled = true;
                 // Wait for shut down to be done.
                 var evDone = new ManualResetEvent(false);
-                // Shutdown runs through the message queue poster, and this thread waits at most 15
-                // s for it. Closing continues even if the event is never set.
-                DalleZo.Utility.MessageQueuePoster.Post(new Action<ManualResetEvent>(shutDown), evDone);
+                // Shutdown runs through the message queue poster (here, when this is its thread), and
+                // this thread waits at most 15 s for it. Closing continues even if the event is never set.
+                if (!DalleZo.Utility.MessageQueuePoster.PostIfNeeded(new Action<ManualResetEvent>(shutDown), evDone))
+                    shutDown(evDone);
                 var start = DateTime.UtcNow;
                 evDone.WaitOne(15000);
                 Logger.info($"Shutdown done in {(DateTime.UtcNow - start).TotalMilliseconds}ms");
@@ -550,6 +551,10 @@ namespace WeldeFen
             this.Show();
             this.WindowState = FormWindowState.Normal;
             this.ShowInTaskbar = true;
+            // Mono remakes the window for ShowInTaskbar and stacks the Status tab's group boxes over its
+            // buttons; the designer's order is put back.
+            groupBox1.SendToBack();
+            grpSymbols.SendToBack();
             myNotifyIcon.Visible = false;
         }
 

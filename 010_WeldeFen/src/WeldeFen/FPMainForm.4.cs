@@ -898,10 +898,13 @@ namespace WeldeFen
 
         /// <summary>
         /// The refresh frequency must be a number from 1 to 30. Any other text puts back the last
-        /// valid entry and keeps focus in the box.
+        /// valid entry and keeps focus in the box. The entry as loaded (empty without QuoteBoard
+        /// settings) passes, so it neither holds the focus nor stops the form from closing.
         /// </summary>
         private void txtRecurringRefreshFrequency_Validating(object sender, CancelEventArgs e)
         {
+            if (txtRecurringRefreshFrequency.Text == myOldTxtRecurringRefreshFrequency)
+                return;
             double d;
             if (double.TryParse(txtRecurringRefreshFrequency.Text, out d))
             {

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using CommonUtility;
@@ -402,6 +403,20 @@ namespace WeldeFen
         }
 
         private void btnShowProfiler_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                showProfilerDialog();
+            }
+            catch (Exception ex)
+            {
+                // Where WPF cannot load (Mono), the profiler window is not shown.
+                Logger.warn("Profiler window not available: " + ex.Message);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void showProfilerDialog()
         {
             CU.WPF.Utility.ShowProfilerDataDialog("Profiler Data");
         }

@@ -426,7 +426,15 @@ namespace WeldeFen
 			DebugLogFile.AppendLine("Constructor end", nameof(FPMainForm));
 
 			// Initialize Notification Control
-			NotificationManager.RegisterUI(new NotificationUIService());
+			try
+			{
+				registerNotificationUI();
+			}
+			catch (Exception ex)
+			{
+				// Where WPF cannot load (Mono), the form runs without the notification popups and history window.
+				Logger.warn("Notification UI not available: " + ex.Message);
+			}
 			NotificationManager.Initialize();
 
 			// Wire up connection test runner from connection layer to WinForms UI
@@ -458,6 +466,15 @@ namespace WeldeFen
 					}
 				});
 			};
+		}
+
+		/// <summary>
+		/// Kept out of the constructor: the WPF service's types load when this method is compiled, not with the form.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static void registerNotificationUI()
+		{
+			NotificationManager.RegisterUI(new NotificationUIService());
 		}
 
 		private void initNotifier()

@@ -1,57 +1,48 @@
 using System;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using CommonUtility;
 using CU.ShMem;
+using DORLABEX.Common.Processors;
 using DradaVo.Utility;
 using Xunit;
 
 namespace BackEnd.Tests.WeldeFen
 {
     /// <summary>
-    /// WeldeFen's start as Program.Main and FPMainForm join it (settings, the shared-memory worker node, the
-    /// connection managers started from the saved settings, the RTD bus and the publisher on it), with no server
-    /// on this machine. The form itself registers the WPF notification window, which Mono cannot load, so its
-    /// construction is not run here.
+    /// WeldeFen's start as Program.Main runs it (settings, the RTD bus, the main form with its shared-memory worker
+    /// node and connection managers), with no server on this machine, and its close through the tray menu.
     /// </summary>
     public class StartTests
     {
         [Fact]
-        public void StartsAndStaysNotConnectedWithoutServers()
+        public void MainWindowOpensNotConnectedAndCloses()
         {
             XLGlobalSettings.Instance.Initialize();
-            var runner = new WorkerNodeRunner();
-            runner.StartClient(true);
-            SharedNode.Provider.Set(runner.Node);
-            Exception error = null;
-            var started = new ManualResetEventSlim();
+            Assert.True(global::WeldeFen.FSXLBus.Instance.Start());
+            var form = PublisherWindow.Start();
             RtdLibCLR.IRtdActiveSubscriberCLR sheet = null;
             try
             {
-                var settings = FSSettingsManager.Instance;
-                Assert.True(settings.LoadSettings());
-                SharedNode.Provider.Enqueue(() =>
+                // The main window shows its Status tab; Advanced Options adds the settings tabs.
+                var tabs = (string[])form.Invoke(new Func<string[]>(() =>
                 {
-                    try
-                    {
-                        global::WeldeFen.ConnectionManager.Instance.Start(settings.LoadSAMLConnectionInfo(), settings.FSSettings,
-                            settings.CSSettings, settings.IPASettings, settings.ZESettings, settings.FSSettings.SSODeviceIds,
-                            proxySettings: settings.ProxySettings, connType: settings.FSSettings.ConnectionType);
-                    }
-                    catch (Exception ex) { error = ex; }
-                    finally { started.Set(); }
-                });
-                Assert.True(started.Wait(30000));
-                Assert.Null(error);
-                Thread.Sleep(5000); // a few steps of the connection managers
+                    ((CheckBox)form.Controls.Find("chkShowAdvancedOptions", true)[0]).Checked = true;
+                    return ((TabControl)form.Controls.Find("myTabs", true)[0]).TabPages.Cast<TabPage>().Select(page => page.Name).ToArray();
+                }));
+                Assert.True(form.Visible);
+                Assert.Equal(new[] { "tpStatus", "tpConnection", "tpBlackScholes", "tpCscreen", "tpIPAConnection", "tpZEConnection",
+                    "tpProxy", "tpPublisherParameters", "tpOptionCalculator" }, tabs);
+
                 // No launcher (sign-in host) runs here: the publisher keeps asking for it and shows "Not Connected".
                 var connection = global::WeldeFen.ConnectionManager.Instance;
+                for (int i = 0; i < 100 && connection.LauncherConnectionManager?.Output?.Status != DradaVo.ConnectionManager.Launcher.Entities.Status.LauncherNotFound; i++)
+                    Thread.Sleep(100);
                 Assert.Equal(DradaVo.ConnectionManager.Launcher.Entities.Status.LauncherNotFound, connection.LauncherConnectionManager.Output.Status);
-                Assert.Equal(EConnectionStatus.NotConnected, connection.Output.ConnectionStatusCombiner.ConnectionStatus);
+                Assert.Equal(CommonUtility.EConnectionStatus.NotConnected, connection.Output.ConnectionStatusCombiner.ConnectionStatus);
 
-                // The RTD bus starts (Program.Main) and the publisher that FPMainForm joins to it answers a
-                // spreadsheet's subscription with the topic's first value.
-                Assert.True(global::WeldeFen.FSXLBus.Instance.Start());
+                // The publisher that FPMainForm joins to the RTD bus answers a spreadsheet's subscription with the topic's
+                // first value.
                 global::WeldeFen.RtdDataProvider.InitInstance(connection.Output.Kit);
                 sheet = (RtdLibCLR.IRtdActiveSubscriberCLR)RtdLibProxy.Factory.CreateActiveClient(false, "FSP", "Sheet", false);
                 uint answered = 0;
@@ -63,12 +54,74 @@ namespace BackEnd.Tests.WeldeFen
             finally
             {
                 sheet?.Dispose();
-                global::WeldeFen.RtdDataProvider.DeinitInstance();
+                form.Shutdown();
                 global::WeldeFen.FSXLBus.Instance.Stop();
-                global::WeldeFen.ConnectionManager.Instance.Stop();
-                global::WeldeFen.ConnectionManager.Instance.Disconnect();
-                runner.Stop(1000);
             }
+            Assert.True(form.IsDisposed);
+        }
+    }
+
+    /// <summary>
+    /// The publisher's main form run on a thread of its own as Program.Main runs it, opened and closed through its
+    /// tray menu ("Show Main Window", "Shutdown").
+    /// </summary>
+    internal sealed class PublisherWindow : global::WeldeFen.FPMainForm
+    {
+        private readonly ManualResetEventSlim shown = new ManualResetEventSlim();
+        private bool opening;
+        private Thread thread;
+
+        public static PublisherWindow Start()
+        {
+            PublisherWindow form = null;
+            Exception error = null;
+            var created = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    form = new PublisherWindow();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                created.Set();
+                if (form != null)
+                    Application.Run(form);
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            created.Wait();
+            if (error != null)
+                throw new InvalidOperationException("The main form was not built.", error);
+            form.thread = thread;
+            if (!form.shown.Wait(30000))
+                throw new TimeoutException("The main window did not open.");
+            return form;
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            // The form starts hidden in the tray; once its window exists the tray menu opens it.
+            if (!opening && (opening = true))
+                BeginInvoke(new Action(() =>
+                {
+                    OnShowMainWindowMenuItem(this, EventArgs.Empty);
+                    shown.Set();
+                }));
+        }
+
+        /// <summary>Closes the form, waits for its thread, and stops what Program.Main stops after the form.</summary>
+        public void Shutdown()
+        {
+            BeginInvoke(new Action(() => OnShutdownMenuItem(this, EventArgs.Empty)));
+            thread.Join(60000);
+            ProviderNode.Instance.Stop(1000);
+            SharedNode.Provider.Node?.Runner?.Stop(1000);
+            CU.Core.Misc.ExternalCommand.CommandReceiver = null;
         }
     }
 }
