@@ -553,8 +553,9 @@ namespace WeldeFen
             this.ShowInTaskbar = true;
             // Mono remakes the window for ShowInTaskbar and stacks the Status tab's group boxes over its
             // buttons; the designer's order is put back.
-            groupBox1.SendToBack();
-            grpSymbols.SendToBack();
+            btnNotifications.BringToFront();
+            chkShowAdvancedOptions.BringToFront();
+            btnStatistics.BringToFront();
             myNotifyIcon.Visible = false;
         }
 
