@@ -12,16 +12,15 @@ using Newtonsoft.Json.Linq;
 using ServerInfoConfigurations;
 using StandIns;
 using Xunit;
+using PublisherWindow = BackEnd.Tests.WeldeFen.PublisherWindow;
 
 namespace BackEnd.Tests.Publisher
 {
     /// <summary>
-    /// The publisher started once for the tests of the "Publisher" collection, as Program.Main and FPMainForm start it,
-    /// signed in through the sign-in stand-ins: the data file with the account, the stand-ins (<see cref="StandIns"/>),
-    /// the server-info settings and the launcher's account pointing at them, the RTD bus, the shared-memory worker
-    /// node and the connection manager's Start; once it reports initialized, the pieces FPMainForm.OnConnected joins
-    /// (the kit, the RTD publisher, the CompositeProvider on the worker node attached as the provider node).
-    /// FPMainForm itself is not built: under Mono its constructor fails on a WPF type.
+    /// The publisher started once for the tests of the "Publisher" collection as Program.Main starts it, signed in
+    /// through the sign-in stand-ins: the data file with the account, the stand-ins (<see cref="StandIns"/>), the
+    /// server-info settings and the launcher's account pointing at them, the RTD bus and the main form (its worker node,
+    /// sign-in, and OnConnected's kit, RTD publisher and CompositeProvider on the worker node as the provider node).
     /// </summary>
     public sealed class PublisherFixture : IDisposable
     {
@@ -31,8 +30,7 @@ namespace BackEnd.Tests.Publisher
         public const string User = "anna", Password = "anna-pw", Credentials = "cred-anna";
 
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "tpub-" + Guid.NewGuid().ToString("N"));
-        private readonly WorkerNodeRunner _runner = new WorkerNodeRunner();
-        private readonly ManualResetEventSlim _connected = new ManualResetEventSlim();
+        private readonly PublisherWindow _form;
 
         /// <summary>The tester's data file (Data.Path); a test edits it for live changes.</summary>
         public StandInData Data { get; }
@@ -69,38 +67,19 @@ namespace BackEnd.Tests.Publisher
             File.WriteAllText(launcherAccount, new JObject { ["environment"] = "Production", ["user"] = User, ["credentials"] = Credentials }.ToString());
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", launcherAccount);
 
-            // Program.Main: the settings and the RTD bus; FPMainForm: the worker node, then Connect on it.
+            // Program.Main: the settings, the RTD bus and the main form, which starts the worker node, signs in and, once
+            // connected, joins the kit, the RTD publisher and the CompositeProvider on the worker node (FPMainForm.OnConnected).
             XLGlobalSettings.Instance.Initialize();
             Assert.True(global::WeldeFen.FSXLBus.Instance.Start());
-            _runner.StartClient(true);
-            SharedNode.Provider.Set(_runner.Node);
-            var settings = FSSettingsManager.Instance;
-            Assert.True(settings.LoadSettings());
-            SharedNode.Provider.Enqueue(() => global::WeldeFen.ConnectionManager.Instance.Start(settings.LoadSAMLConnectionInfo(), settings.FSSettings,
-                settings.CSSettings, settings.IPASettings, settings.ZESettings, settings.FSSettings.SSODeviceIds, proxySettings: settings.ProxySettings,
-                connType: settings.FSSettings.ConnectionType, onStarted: OnConnected));
-            Assert.True(_connected.Wait(60000), "the publisher did not sign in");
-        }
-
-        /// <summary>FPMainForm.OnConnected's joins, less its window.</summary>
-        private void OnConnected()
-        {
-            var kit = global::WeldeFen.ConnectionManager.Instance.Output.Kit;
-            KitSingleton.Kit = kit;
-            global::WeldeFen.RtdDataProvider.InitInstance(kit);
-            _runner.Node.ConstructProvider(CompositeProvider.Construct);
-            ProviderNode.Instance.Attach(_runner.Node);
-            _runner.Node.Invoke(CompositeProvider.InitCachedServmitaViks);
-            _connected.Set();
+            _form = PublisherWindow.Start();
+            for (int i = 0; i < 600 && ProviderNode.Instance.IsNull; i++) Thread.Sleep(100);
+            Assert.False(ProviderNode.Instance.IsNull, "the publisher did not sign in");
         }
 
         public void Dispose()
         {
-            global::WeldeFen.RtdDataProvider.DeinitInstance();
+            _form.Shutdown();
             global::WeldeFen.FSXLBus.Instance.Stop();
-            global::WeldeFen.ConnectionManager.Instance.Stop();
-            global::WeldeFen.ConnectionManager.Instance.Disconnect();
-            ProviderNode.Instance.Stop(1000);
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", null);
             foreach (var standIn in Started.Values) standIn.Dispose();
             Data.Dispose();

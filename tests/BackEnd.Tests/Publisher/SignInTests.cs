@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using CommonUtility;
 using DORLABEX.ConnectionManager.Factory.Kit;
 using DradaVo.ConnectionDiagnostics.Models;
 using DradaVo.ConnectionDiagnostics.Services;
@@ -46,8 +47,8 @@ namespace BackEnd.Tests.Publisher
             Assert.Same(Publisher.ELJConnectionManager, kit);
             Assert.Same(Publisher.Output.Kit, kit.GetKit().ParentKit);
             Assert.NotNull(Publisher.ELJConnectionManager.RecognitionConnector);
-            // The status tab: no market centre answers yet, so the kit stands by.
-            Assert.Equal("Others: Not Connected (Standing By)\n", Publisher.Output.ConnectionStatusCombiner.ConnectionStatusString);
+            // The status tab: the main form wakes the kit (OnConnected), and no market centre answers it yet.
+            Assert.Equal("EJ: Not Connected\n", Publisher.Output.ConnectionStatusCombiner.ConnectionStatusString);
         }
 
         /// <summary>The connection tab's SSO sign-in (SSOLoginHandler): a wrong password is refused with SSO's reason.</summary>
@@ -72,6 +73,34 @@ namespace BackEnd.Tests.Publisher
             Assert.Equal(new[] { "SSO", "Zephyr", "ZephyrIR", "ZephyrCF" }, results.Select(it => it.Target.ConnectionKey));
             Assert.All(results, it => Assert.True(it.Reachable, it.Error));
             Assert.Equal("Connected", service.CaptureCurrentState().Statuses["SSO"]);
+        }
+
+        /// <summary>
+        /// The status the add-in reads (=ICEStatus(), RTD "*P", "CONNSTS"), asked through 131's RTD server as Excel asks it:
+        /// the provider answers from the status FPMainForm publishes (UpdateConnectionStatus), with the publisher connected "Normal".
+        /// </summary>
+        [Fact]
+        public void AddInReadsThePublishersStatus()
+        {
+            Assert.Equal(EConnectionStatus.Connected, Publisher.Output.ConnectionStatusCombiner.ConnectionStatus);
+            var host = new XLRtd.RtdServerTests.ExcelHost();
+            var server = new XL.Rtd.RtdServer();
+            Assert.Equal(1, server.ServerStart(host));
+            try
+            {
+                Array topics = new object[] { "*P", "CONNSTS" };
+                bool getNewValues = false;
+                server.ConnectData(7, ref topics, ref getNewValues);
+                object value = null;
+                for (int i = 0; i < 10 && !"Normal".Equals(value) && host.Notified.WaitOne(10000); i++)
+                {
+                    int count = -1;
+                    value = ((object[,])server.RefreshData(ref count))[1, 0];
+                }
+                Assert.Equal("Normal", value);
+                server.DisconnectData(7);
+            }
+            finally { server.ServerTerminate(); }
         }
 
         /// <summary>The connection monitor (094's window) showing the SSO manager's status when its button is chosen.</summary>
