@@ -3,7 +3,8 @@
 // /initparams and /heartbeat, answered from the data file's "accounts" section (README, "Server stand-ins"): the
 // session string carries the account's "session" values (the market centre's conn.dflt.url/conn.dflt.port/conn.type),
 // the init parameters are the account's "initParams". An unknown user, a wrong password or token is refused with
-// the reason; an unknown session key is refused too.
+// the reason; an unknown session key is refused too. The admin-messages list (Notifications.Path), which 086 posts
+// with the Zephyr session or with an SSO token's cookie, is answered by Notifications.Answer.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
@@ -36,6 +37,14 @@ namespace StandIns
                     foreach (var it in (SSO.Account(Data, user)["initParams"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
                         text.Append(it.Name).Append('=').Append(((string)it.Value).Replace("\\", "\\\\")).Append('\n');
                     Reply(context, 200, "text/plain", text.ToString());
+                    return;
+                }
+                case "list":
+                {
+                    var cookie = context.Request.Headers["Cookie"] ?? "";
+                    var token = cookie.StartsWith("iceSsoCookie=") ? cookie.Substring("iceSsoCookie=".Length) : null;
+                    if (UserOf(form) == null && SSO.UserOf(Data, token) == null) { Reply(context, 401, "text/plain", "unknown session"); return; }
+                    Reply(context, 200, "application/json", Notifications.Answer(Data, body));
                     return;
                 }
                 case "heartbeat":

@@ -161,14 +161,18 @@ namespace CU.Core.Mem
       {
         var security = new MemoryMappedFileSecurity();
         // Access is granted to the current Windows user only, so other accounts cannot open the
-        // mapping.
-        using (var identity = WindowsIdentity.GetCurrent())
+        // mapping. Mono has no Windows user (WindowsIdentity.User throws): the mapping keeps its default access.
+        try
         {
-          security.AddAccessRule(new AccessRule<MemoryMappedFileRights>(
-            identity.User,
-            MemoryMappedFileRights.FullControl,
-            AccessControlType.Allow));
+          using (var identity = WindowsIdentity.GetCurrent())
+          {
+            security.AddAccessRule(new AccessRule<MemoryMappedFileRights>(
+              identity.User,
+              MemoryMappedFileRights.FullControl,
+              AccessControlType.Allow));
+          }
         }
+        catch (NotImplementedException) { }
 
         myFile = MemoryMappedFile.CreateNew(name, capacity,
           MemoryMappedFileAccess.ReadWrite,
