@@ -10,6 +10,9 @@ namespace DradaVo.ConnectionManager
         const string testReply = "{\"adminMessageRecords\":[{\"id\":260157,\"type\":\"I\",\"actions\":\"\",\"width\":0,\"height\":0,\"logEntry\":false,\"blocking\":true,\"client\":\"\",\"title\":\"IceXL Test Message\",\"content\":\"<h1>Test message for all IceXL cobrands</h1>\"},{\"id\":260158,\"type\":\"I\",\"actions\":\"\",\"width\":0,\"height\":0,\"logEntry\":false,\"blocking\":true,\"client\":\"\",\"title\":\"IceXL Version 5.11.0 released\",\"content\":\"<html>\\n<body>\\n<h1>IceXL Version 5.11.0 released</h1>\\n\\nNew IceXL Version 5.11.0 has been released.<br>\\nYou have to update to enjoy great new features!\\n</body>\\n</html>\"}]}";
 
         int myRqID;
+        // The reply is posted to the posting thread and may come before PostNotificationsRequest returns on another
+        // (FPMainForm.OnConnected's) thread: it waits for the id here.
+        readonly object myRqLock = new object();
         string myRpStatus;
         string myRpText;
 
@@ -52,7 +55,7 @@ namespace DradaVo.ConnectionManager
 
             NotificationManager.Initialize();
             myRqOptions = new System.Collections.Generic.Dictionary<string, object> { { IsStartupStr, startup } };
-            myRqID = myConnMgr.PostNotificationsRequest(myRqOptions, rpCallback);
+            lock (myRqLock) myRqID = myConnMgr.PostNotificationsRequest(myRqOptions, rpCallback);
             return true;
         }
         
@@ -62,7 +65,7 @@ namespace DradaVo.ConnectionManager
 
             NotificationManager.Initialize();
             myRqOptions = new System.Collections.Generic.Dictionary<string, object> { };
-            myRqID = myConnMgr.PostNotificationsRequest(myRqOptions, rpCallback);
+            lock (myRqLock) myRqID = myConnMgr.PostNotificationsRequest(myRqOptions, rpCallback);
             return true;
         }
         
@@ -116,6 +119,7 @@ namespace DradaVo.ConnectionManager
         void rpCallback(int id, string message, string status)
         {
             // Drops replies to cancelled or superseded requests.
+            lock (myRqLock)
             if (id != myRqID)
             {
                 return;

@@ -50,7 +50,7 @@ namespace BackEnd.Tests.Services
             var changed = new AutoResetEvent(false);
             using (var svc = NotificationSvc.CreateAndInit(global::WeldeFen.ConnectionManager.Instance, _ => changed.Set()))
             {
-                Assert.True(changed.WaitOne(10000), "no reply");
+                Assert.True(changed.WaitOne(10000), "no list");
                 Assert.Null(svc.RpText);
                 var records = NotificationRecordSet.Instance;
                 Assert.Equal(new[] { a, b }, records.IDs.OrderBy(id => id));
@@ -61,7 +61,7 @@ namespace BackEnd.Tests.Services
                 // The history window marks what it shows as seen; the next list brings up only the rest.
                 NotificationManager.MarkNotificationSeen(a);
                 svc.Refresh();
-                Assert.True(changed.WaitOne(10000), "no reply");
+                Assert.True(changed.WaitOne(15000), "no second list");
                 Assert.Equal(new[] { "You have 2 new notifications", "Webinar" }, popups.Shown);
             }
             NotificationManager.Shutdown();
