@@ -3,9 +3,15 @@
 // in its own account file, and answers a credentials request from that file. It builds into BackEnd (not
 // Stubs) because it raises the message types that 084_ICE declares.
 // Account file: %LAUNCHER_STANDIN_ACCOUNT%, else %APPDATA%\LauncherStandIn\account.json, e.g.
-//   { "environment": "Production", "user": "...", "credentials": "..." }
+//   { "environment": "Production", "user": "...", "credentials": "...", "recognition": [ quote, ... ] }
+// With "recognition" (the user's chat), a markets subscription to the chat ("idp") is answered "Subscribed", then
+// its quotes (each as the chat sends it: { "marketData": { "esignalId", "quote": { "id", "bid", "offer", "trade" } },
+// "messageData": { "senderUserName", "sentDate", ... } }) are delivered, and those added to the list later as the
+// file changes.
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using ICE.Launcher.SDK.Data;
 using ICE.Launcher.SDK.Data.Enums;
@@ -19,6 +25,10 @@ namespace ICE.Launcher.SDK
         private static readonly Lazy<Connector> _instance = new Lazy<Connector>(() => new Connector());
         private readonly object _sync = new object();
         private bool _connected;
+        private readonly object _chatTurn = new object();
+        private Timer _chat;
+        private int _delivered;
+        private DateTime _stamp;
 
         public static IConnector Instance => _instance.Value;
 
@@ -81,6 +91,13 @@ namespace ICE.Launcher.SDK
                     return;
                 }
                 _connected = false;
+                _chat?.Dispose();
+                _chat = null;
+            }
+            lock (_chatTurn)
+            {
+                _delivered = 0;
+                _stamp = default(DateTime);
             }
             Task.Run(() => Disconnected?.Invoke(this, EventArgs.Empty));
         }
@@ -106,10 +123,49 @@ namespace ICE.Launcher.SDK
                     };
                     Raise(new Message("RenewSSOCredentials", data.ToString(Newtonsoft.Json.Formatting.None)));
                     break;
-                default:
-                    // FocusLauncher, SendMessageToApplication...: the stand-in host has no window and no
-                    // other applications, so nothing answers.
+                case "SendMessageToApplication":
+                    var request = JObject.Parse(message.Data);
+                    if ((string)request["recipientAppId"] != "idp" || (string)request["message"]?["event"] != "SubscribeToMarkets" || ReadAccount()?["recognition"] == null)
+                        break;
+                    // The chat answers after the call, as the launcher relays it.
+                    Task.Run(() =>
+                    {
+                        Raise(FromChat(new JObject { ["event"] = "Subscribed", ["status"] = true }));
+                        lock (_sync)
+                            if (_connected && _chat == null)
+                                _chat = new Timer(_ => DeliverQuotes(), null, 0, 200);
+                    });
                     break;
+                default:
+                    // FocusLauncher...: the stand-in host has no window and no other applications, so nothing answers.
+                    break;
+            }
+        }
+
+        private static Message FromChat(JObject message) =>
+            new Message("ProcessMessageFromApplication", new JObject { ["senderAppId"] = "idp", ["message"] = message }.ToString(Newtonsoft.Json.Formatting.None));
+
+        /// <summary>The account file's quotes not delivered yet, once the file changed.</summary>
+        private void DeliverQuotes()
+        {
+            lock (_chatTurn)
+            {
+                JArray quotes;
+                try
+                {
+                    var stamp = File.GetLastWriteTimeUtc(AccountFilePath);
+                    if (stamp == _stamp || !(ReadAccount()?["recognition"] is JArray all))
+                        return;
+                    _stamp = stamp;
+                    quotes = new JArray(all.Skip(_delivered));
+                    _delivered = all.Count;
+                }
+                catch (Exception)
+                {
+                    return; // a half-written file: read it on the next turn
+                }
+                if (quotes.Count > 0)
+                    Raise(FromChat(new JObject { ["event"] = "QuotesReceived", ["quotes"] = quotes }));
             }
         }
 

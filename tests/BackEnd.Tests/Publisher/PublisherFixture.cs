@@ -66,7 +66,7 @@ namespace BackEnd.Tests.Publisher
             // The data file, once the stand-ins' addresses are known (the account's session and init parameters).
             File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() } }.ToString());
             var launcherAccount = Path.Combine(_dir, "launcher.json");
-            File.WriteAllText(launcherAccount, new JObject { ["environment"] = "Production", ["user"] = User, ["credentials"] = Credentials }.ToString());
+            File.WriteAllText(launcherAccount, new JObject { ["environment"] = "Production", ["user"] = User, ["credentials"] = Credentials, ["recognition"] = new JArray() }.ToString());
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", launcherAccount);
 
             // Program.Main: the settings and the RTD bus; FPMainForm: the worker node, then Connect on it.
