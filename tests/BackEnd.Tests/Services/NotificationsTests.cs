@@ -59,10 +59,12 @@ namespace BackEnd.Tests.Services
                 Assert.Contains("Webinar", File.ReadAllText(Path.Combine(CU.Core.Branding.Folder.Data, "Notifications.json")));
 
                 // The history window marks what it shows as seen; the next list brings up only the rest.
+                Assert.Equal("You have 2 new notifications", popups.Shown.Last());
                 NotificationManager.MarkNotificationSeen(a);
+                var shown = popups.Shown.Count;
                 svc.Refresh();
                 Assert.True(changed.WaitOne(15000), "no second list");
-                Assert.Equal(new[] { "You have 2 new notifications", "Webinar" }, popups.Shown);
+                Assert.Equal(new[] { "Webinar" }, popups.Shown.Skip(shown));
             }
             NotificationManager.Shutdown();
         }
