@@ -25,9 +25,12 @@ namespace BackEnd.Tests.Publisher
     public sealed class PublisherFixture : IDisposable
     {
         /// <summary>The stand-ins started before sign-in (names in StandIns.Program.Known): add yours here.</summary>
-        public static readonly string[] StandIns = { "sso", "zephyr", "marketcenter", "symbolsearch" };
+        public static readonly string[] StandIns = { "sso", "zephyr", "marketcenter", "symbolsearch", "ze" };
 
         public const string User = "anna", Password = "anna-pw", Credentials = "cred-anna";
+
+        /// <summary>The account of the ZE data service (the ZE tab's user, password and client id).</summary>
+        public const string ZEUser = "anna-ze", ZEPassword = "ze-pw", ZEClientId = "fabrikam";
 
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "tpub-" + Guid.NewGuid().ToString("N"));
         private readonly PublisherWindow _form;
@@ -46,7 +49,7 @@ namespace BackEnd.Tests.Publisher
             ["session"] = new JObject { ["conn.type"] = "0", ["conn.dflt.url"] = "127.0.0.1", ["conn.dflt.port"] = ((MarketCenter)Started["marketcenter"]).Port.ToString() },
             ["initParams"] = new JObject
             {
-                ["permissions"] = "PERMISSION_ICEXLQTE",
+                ["permissions"] = "PERMISSION_ICEXLQTE,PERMISSION_ZE_DATA",
                 // The symbol search server, the exchange tree of its filters and the exchanges the user is entitled to.
                 ["symsrch.server"] = Started["symbolsearch"].Address.TrimEnd('/'), ["symsrch.exchanges"] = "NYSE",
                 ["symsrch.count"] = "1", ["symsrch.exch0.name"] = "Americas", ["symsrch.exch0.count"] = "2",
@@ -65,6 +68,14 @@ namespace BackEnd.Tests.Publisher
             ["IBM"] = new JObject { ["description"] = "International Business Machines", ["exchange"] = "NYSE", ["type"] = "Stock" },
         };
 
+        /// <summary>The ZE data service's account and reports (stubs/Servers/ZE.cs).</summary>
+        private static JObject ZEData() => JObject.Parse(@"{""accounts"":[{""user"":""" + ZEUser + @""",""password"":""" + ZEPassword + @""",""clientId"":""" + ZEClientId + @"""}],
+            ""reports"":[{""dataSource"":""EIA"",""dataReport"":""Stocks"",""interval"":""Daily"",""rows"":[
+              {""date"":""2024-03-01"",""values"":{""Crude"":""430.5""}},{""date"":""2024-03-04"",""values"":{""Crude"":""432.25""}},
+              {""date"":""2024-03-08"",""values"":{""Crude"":""440""}}]}]}");
+
+        private readonly ZESettings _savedZE;
+
         public PublisherFixture()
         {
             Directory.CreateDirectory(_dir);
@@ -79,13 +90,19 @@ namespace BackEnd.Tests.Publisher
                         ServerInfoConfigurationManager.AddOrEditLocalConfigurationKey(service, ServerInfoConfigurationManager.DEFAULT_KEY, "url", standIn.Address.TrimEnd('/'));
             }
             // The data file, once the stand-ins' addresses are known (the account's session and init parameters).
-            File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() }, ["symbols"] = Symbols() }.ToString());
+            File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() }, ["symbols"] = Symbols(), ["ze"] = ZEData() }.ToString());
             var launcherAccount = Path.Combine(_dir, "launcher.json");
             File.WriteAllText(launcherAccount, new JObject { ["environment"] = "Production", ["user"] = User, ["credentials"] = Credentials, ["recognition"] = new JArray() }.ToString());
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", launcherAccount);
 
             // Program.Main: the settings, the RTD bus and the main form, which starts the worker node, signs in and, once
             // connected, joins the kit, the RTD publisher and the CompositeProvider on the worker node (FPMainForm.OnConnected).
+            // The ZE tab's "Use ZE" with the stand-in's address and account, as its Set saves it for the restarted publisher.
+            var settings = FSSettingsManager.Instance;
+            settings.LoadSettings();
+            _savedZE = settings.ZESettings;
+            settings.ZESettings = new ZESettings { QueryURL = Started["ze"].Address, Username = ZEUser, Password = ZEPassword, ClientID = ZEClientId, UseZE = true };
+            settings.SaveSettings();
             XLGlobalSettings.Instance.Initialize();
             Assert.True(global::WeldeFen.FSXLBus.Instance.Start());
             _form = PublisherWindow.Start();
@@ -96,6 +113,8 @@ namespace BackEnd.Tests.Publisher
         public void Dispose()
         {
             _form.Shutdown();
+            FSSettingsManager.Instance.ZESettings = _savedZE;
+            FSSettingsManager.Instance.SaveSettings();
             global::WeldeFen.FSXLBus.Instance.Stop();
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", null);
             foreach (var standIn in Started.Values) standIn.Dispose();

@@ -1,9 +1,7 @@
-using System;
-using System.IO;
 using System.Threading;
 using CommonUtility;
+using BackEnd.Tests.Publisher;
 using DalleZo.Avalanche;
-using StandIns;
 using ValraTix;
 using ValraTix.DorriRo;
 using Xunit;
@@ -11,9 +9,11 @@ using Xunit;
 namespace BackEnd.Tests.Services
 {
     /// <summary>
-    /// ZE (133) against the stand-in: the ZE tab's "Use ZE" test connects only with the account the data file holds,
-    /// and a connected provider's data request comes back with the newest value of the asked range.
+    /// ZE (096 → 133) from the publisher's start (PublisherFixture): the ZE tab's saved "Use ZE" settings and the
+    /// PERMISSION_ZE_DATA permission start 086's ZE manager, whose kit signs in to the ZE stand-in; a data request of
+    /// its provider comes back with the newest value of the asked range. The tab's test refuses a wrong password.
     /// </summary>
+    [Collection(PublisherCollection.Name)]
     public class ZETests
     {
         private class Answer<T> : SelvaLixHandler<T>
@@ -24,45 +24,34 @@ namespace BackEnd.Tests.Services
         }
 
         [Fact]
-        public void UseZEConnectsAndADataRequestComesBackFromTheReport()
+        public void UseZEConnectsFromThePublishersStartAndADataRequestComesBackFromTheReport()
         {
-            var file = Path.Combine(Path.GetTempPath(), "ze-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(file, @"{""ze"":{""accounts"":[{""user"":""zu"",""password"":""zp"",""clientId"":""acme""}],
-                ""reports"":[{""dataSource"":""EIA"",""dataReport"":""Stocks"",""interval"":""Daily"",""rows"":[
-                  {""date"":""2024-03-01"",""values"":{""Crude"":""430.5""}},{""date"":""2024-03-04"",""values"":{""Crude"":""432.25""}},
-                  {""date"":""2024-03-08"",""values"":{""Crude"":""440""}}]}]}}");
-            try
+            var ze = global::WeldeFen.ConnectionManager.Instance.ZEConnectionManager;
+            for (int i = 0; i < 100 && ze?.Output.Status?.ConnectionStatus != EConnectionStatus.Connected; i++)
             {
-                using (var data = new StandInData(file))
-                using (var server = new ZE(data))
-                {
-                    server.Start();
-                    var address = server.Address + "ze";
-                    Assert.False(FSSettingsManager.Instance.TestZEConnection(address, "zu", "wrong", "acme", out _));
-                    Assert.True(FSSettingsManager.Instance.TestZEConnection(address, "zu", "zp", "acme", out var message), message);
-
-                    var provider = new ZenviNexProvider();
-                    provider.Init("zu", "zp", "acme", address);
-                    for (int i = 0; i < 100 && provider.StatusCode != StatusCode.Ok; i++) Thread.Sleep(100);
-                    var answer = new Answer<mainData>();
-                    provider.SendDataRequest(new advancedQueryRequest
-                    {
-                        options = new options
-                        {
-                            timelineOptions = new timelineOptions { startDate = "03/01/2024", endDate = "03/05/2024", interval = interval.Daily, intervalSpecified = true },
-                            dataOptions = new dataOptions { maxResults = 1, maxResultsSpecified = true }
-                        },
-                        dataSeries = new advancedQueryDataSource { dataSource1 = "EIA", dataReport = "Stocks", observation = "Crude" },
-                        observations = new advancedQueryObservation[0]
-                    }, answer);
-                    Assert.True(answer.Done.Wait(10000));
-                    Assert.False(answer.Response.ErrorResponse, answer.Response.ErrorMessage);
-                    var row = Assert.Single(answer.Response.ResponseData.dataSourceResultSet);
-                    Assert.Equal("3/4/2024", row.date);
-                    Assert.Equal(new[] { "432.25" }, row.result);
-                }
+                Thread.Sleep(100);
+                ze = global::WeldeFen.ConnectionManager.Instance.ZEConnectionManager;
             }
-            finally { File.Delete(file); }
+            Assert.Equal(EConnectionStatus.Connected, ze?.Output.Status?.ConnectionStatus);
+            var zeSettings = FSSettingsManager.Instance.ZESettings;
+            Assert.False(FSSettingsManager.Instance.TestZEConnection(zeSettings.QueryURL, zeSettings.Username, "wrong", zeSettings.ClientID, out _));
+
+            var answer = new Answer<mainData>();
+            ze.Output.Kit.RalraVel.ZenviNexProvider.SendDataRequest(new advancedQueryRequest
+            {
+                options = new options
+                {
+                    timelineOptions = new timelineOptions { startDate = "03/01/2024", endDate = "03/05/2024", interval = interval.Daily, intervalSpecified = true },
+                    dataOptions = new dataOptions { maxResults = 1, maxResultsSpecified = true }
+                },
+                dataSeries = new advancedQueryDataSource { dataSource1 = "EIA", dataReport = "Stocks", observation = "Crude" },
+                observations = new advancedQueryObservation[0]
+            }, answer);
+            Assert.True(answer.Done.Wait(10000));
+            Assert.False(answer.Response.ErrorResponse, answer.Response.ErrorMessage);
+            var row = Assert.Single(answer.Response.ResponseData.dataSourceResultSet);
+            Assert.Equal("3/4/2024", row.date);
+            Assert.Equal(new[] { "432.25" }, row.result);
         }
     }
 }
