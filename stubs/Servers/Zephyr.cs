@@ -5,7 +5,9 @@
 // the init parameters are the account's "initParams". An unknown user, a wrong password or token is refused with
 // the reason; an unknown session key is refused too. A heartbeat answers with a new session key, which the client
 // uses from then on (ZephyrHeartbeatSender); the old key stays valid. The admin-messages list (Notifications.Path),
-// which 086 posts with the Zephyr session or with an SSO token's cookie, is answered by Notifications.Answer.
+// which 086 posts with the Zephyr session or with an SSO token's cookie, is answered by Notifications.Answer. The
+// workspace download (/persistence, action=read, the session key as password) is the account's "workspace" properties
+// (e.g. the ZE aliases, "global.zenvinex.*"), packed as the client asked ("#VERSION2;": deflated, base64).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
@@ -46,6 +48,16 @@ namespace StandIns
                     var token = cookie.StartsWith("iceSsoCookie=") ? cookie.Substring("iceSsoCookie=".Length) : null;
                     if (UserOf(form) == null && SSO.UserOf(Data, token) == null) { Reply(context, 401, "text/plain", "unknown session"); return; }
                     Reply(context, 200, "application/json", Notifications.Answer(Data, body));
+                    return;
+                }
+                case "persistence":
+                {
+                    var user = form["action"] == "read" && _keys.TryGetValue(form["password"] ?? "", out var owner) && owner == form["username"] ? owner : null;
+                    if (user == null) { Reply(context, 200, "text/plain", "error:unknown session"); return; }
+                    var text = new StringBuilder();
+                    foreach (var it in (SSO.Account(Data, user)["workspace"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+                        text.Append(it.Name).Append('=').Append(((string)it.Value).Replace("\\", "\\\\")).Append('\n');
+                    Reply(context, 200, "text/plain", "ok:#VERSION2;" + Convert.ToBase64String(CommonUtility.ZipUtils.compress(Encoding.ASCII.GetBytes(text.ToString()))));
                     return;
                 }
                 case "heartbeat":

@@ -264,9 +264,11 @@ namespace DalleZo.Avalanche
 			{
 				try
 				{
-					// Assemblies whose types cannot be loaded are skipped silently by the empty
-					// catch.
-					Type[] types = assembly.GetTypes();
+					// Types that cannot be loaded (under Mono the assembly's WPF types) are left
+					// out; any other failure skips the assembly silently by the empty catch.
+					Type[] types;
+					try { types = assembly.GetTypes(); }
+					catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, it => it != null); }
 					foreach (Type t in types)
 					{
 						Object[] attrs = t.GetCustomAttributes(typeof(MultiFacetHandlerClassAttribute), false);

@@ -47,8 +47,9 @@ namespace BackEnd.Tests.Publisher
             Assert.Same(Publisher.ELJConnectionManager, kit);
             Assert.Same(Publisher.Output.Kit, kit.GetKit().ParentKit);
             Assert.NotNull(Publisher.ELJConnectionManager.RecognitionConnector);
-            // The status tab: the main form wakes the kit (OnConnected), and the market centre stand-in answers it.
-            Assert.Equal("EJ: Connected\n", Publisher.Output.ConnectionStatusCombiner.ConnectionStatusString);
+            // The status tab: the main form wakes the kit (OnConnected), and the market centre stand-in answers it (the
+            // kit's line, then one line per kit of the multi-kit it holds with ZE, ZETests).
+            Assert.StartsWith("EJ: EJ: Connected\n", Publisher.Output.ConnectionStatusCombiner.ConnectionStatusString);
         }
 
         /// <summary>The connection tab's SSO sign-in (SSOLoginHandler): a wrong password is refused with SSO's reason.</summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using CommonUtility;
 using BackEnd.Tests.Publisher;
@@ -10,8 +11,9 @@ namespace BackEnd.Tests.Services
 {
     /// <summary>
     /// ZE (096 → 133) from the publisher's start (PublisherFixture): the ZE tab's saved "Use ZE" settings and the
-    /// PERMISSION_ZE_DATA permission start 086's ZE manager, whose kit signs in to the ZE stand-in; a data request of
-    /// its provider comes back with the newest value of the asked range. The tab's test refuses a wrong password.
+    /// PERMISSION_ZE_DATA permission start 086's ZE manager, whose kit signs in to the ZE stand-in with the aliases of
+    /// the user's Zephyr workspace; a data request of its provider comes back with the newest value of the asked range.
+    /// The tab's test refuses a wrong password.
     /// </summary>
     [Collection(PublisherCollection.Name)]
     public class ZETests
@@ -33,6 +35,9 @@ namespace BackEnd.Tests.Services
                 ze = global::WeldeFen.ConnectionManager.Instance.ZEConnectionManager;
             }
             Assert.Equal(EConnectionStatus.Connected, ze?.Output.Status?.ConnectionStatus);
+            Assert.Contains("ZE: Connected\n", global::WeldeFen.ConnectionManager.Instance.Output.ConnectionStatusCombiner.ConnectionStatusString);
+            // The kit's aliases are those of the user's workspace, downloaded from Zephyr.
+            Assert.Equal(new[] { "CRUDE" }, ze.Output.Kit.RalraVel.PrileZaList.Select(it => it.SymbolName));
             var zeSettings = FSSettingsManager.Instance.ZESettings;
             Assert.False(FSSettingsManager.Instance.TestZEConnection(zeSettings.QueryURL, zeSettings.Username, "wrong", zeSettings.ClientID, out _));
 
