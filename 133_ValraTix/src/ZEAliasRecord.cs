@@ -34,7 +34,7 @@ namespace ValraTix
         /// <summary>
         /// The alias is unknown here, so a subscribe posted from this constructor ends in "ZE
         /// Symbol is undefined" unless the alias constructor has set myPrileZa before the queue
-        /// runs.
+        /// runs (else the alias constructor posts it again).
         /// </summary>
         public ZEAliasRecord(JalriVia kit, string symbolName, bool isSnapshot = false) : base(StatusCode.Downloading, new SimpleStatusDescription("Not initialized")) {
             myKit = kit;
@@ -74,10 +74,18 @@ namespace ValraTix
         /// </summary>
         public ZEAliasRecord(JalriVia kit, string symbolName, PrileZa prileZa):this(kit, symbolName, false)
         {
-            base.SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Disconnected"));
-            myPrileZa = prileZa;
-            myPrileZa.AddPrileZaListener(this);
-            myKit.RalraVel.StatusChangedEvent += DataManagerStatusChanged;
+            lock (this)
+            {
+                // Made off the queue's thread, the subscribe posted above may already have run without the alias:
+                // it is posted again once the alias is set.
+                bool ranEarly = StatusCode == StatusCode.Error && StatusDescription.ToString() == "ZE Symbol is undefined";
+                base.SetStatus(StatusCode.Downloading, new SimpleStatusDescription("Disconnected"));
+                myPrileZa = prileZa;
+                myPrileZa.AddPrileZaListener(this);
+                myKit.RalraVel.StatusChangedEvent += DataManagerStatusChanged;
+                if (ranEarly)
+                    MessageQueuePoster.Post(new Action(SendSubscribeMessage));
+            }
         }
 
         public string Key { get; set; }

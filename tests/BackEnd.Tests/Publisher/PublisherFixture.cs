@@ -56,10 +56,12 @@ namespace BackEnd.Tests.Publisher
                 ["symsrch.exch0.exch0.name"] = "NYSE", ["symsrch.exch0.exch0.code"] = "NYSE",
                 ["symsrch.exch0.exch1.name"] = "NASDAQ", ["symsrch.exch0.exch1.code"] = "NASDAQ",
             },
-            // The user's workspace: one ZE alias, CRUDE, on the ZE stand-in's report (ZEData).
-            ["workspace"] = JObject.Parse(@"{""global.zenvinex.numofze"":""1"",""global.zenvinex.zeobj0.sym"":""CRUDE"",""global.zenvinex.zeobj0.cat"":""Energy"",
+            // The user's workspace: one ZE alias, ZE@CRUDE, on the ZE stand-in's report (ZEData).
+            ["workspace"] = JObject.Parse(@"{""global.zenvinex.numofze"":""1"",""global.zenvinex.zeobj0.sym"":""ZE@CRUDE"",""global.zenvinex.zeobj0.cat"":""Energy"",
                 ""global.zenvinex.zeobj0.srcid"":""EIA"",""global.zenvinex.zeobj0.srclab"":""EIA"",""global.zenvinex.zeobj0.repid"":""Stocks"",
-                ""global.zenvinex.zeobj0.replab"":""Stocks"",""global.zenvinex.zeobj0.obsid"":""Crude"",""global.zenvinex.zeobj0.obslab"":""Crude""}"),
+                ""global.zenvinex.zeobj0.replab"":""Stocks"",""global.zenvinex.zeobj0.obsid"":""Crude"",""global.zenvinex.zeobj0.obslab"":""Crude"",
+                ""global.zenvinex.zeobj0.zeObsSize"":""1"",""global.zenvinex.zeobj0.zeObs0.obsLab"":""Crude"",""global.zenvinex.zeobj0.zeObs0.obsID"":""Crude"",
+                ""global.zenvinex.zeobj0.zeObs0.obsDispName"":""Crude"",""global.zenvinex.zeobj0.zeObs0.dataType"":""NUMBER""}"),
         };
 
         /// <summary>The served symbols (market centre, symbol search), one object keyed by symbol: add your symbols' keys here.</summary>
