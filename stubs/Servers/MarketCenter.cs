@@ -6,10 +6,11 @@
 //     "bars": { "daily": [ { "time": "2024-01-02", "open": 1, "high": 2, "low": 0.5, "close": 1.5, "volume": 100 } ],
 //               "intraday": [ { "time": "2024-01-02T14:30:00Z", ... } ] },
 //     "trades": [ { "time": "...Z", "price": 1, "size": 10, "exchange": "N" } | { "time": "...Z", "bid": 1, "ask": 2, "bidSize": 3, "askSize": 4 } ],
-//     "chain": [ { "symbol": "IBM 240119C100", "expiration": "2024-01-19", "strike": 100, "right": "c" } | { "symbol": "ESH24", "expiration": "2024-03-15" } ] } }
-// Login 7 -> 1, 4, 13; heartbeat 6 echoed; ping 'B' -> 69; quotes 16 -> 16 snapshot + 18 delta (17 unsubscribes, an
-// unknown symbol -> 17 error), 18 deltas pushed when the file changes a field; bars 10/12 -> 10/12; time and sales
-// 69 -> 70; symbol lists 20 -> 20.
+//     "chain": [ { "symbol": "IBM 240119C100", "expiration": "2024-01-19", "strike": 100, "right": "c" } | { "symbol": "ESH24", "expiration": "2024-03-15" } ],
+//     "sessions": [ { "start": "14:30", "end": "21:00" } ] } }                      // Monday to Friday; default the whole day
+// Login 7 -> 1, 4, 13; heartbeat 6 echoed; ping 'B' -> 69; quotes 16 (and snapshot requests 50) -> 16 snapshot + 18
+// delta (17 unsubscribes, an unknown symbol -> 17 error), 18 deltas pushed when the file changes a field; trading
+// sessions 65 -> 32; bars 10/12 -> 10/12; time and sales 69 -> 70; symbol lists 20 -> 20.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -132,6 +133,10 @@ namespace StandIns
                         rd.ReadByte();
                         Quotes(rd.readByteEncodedPascalString(), code == 16);
                         break;
+                    case 50: // snapshot request (0, 1, symbol): the full snapshot again
+                        rd.ReadBytes(2);
+                        Quotes(rd.readByteEncodedPascalString(), true);
+                        break;
                     case 10:
                     case 12:
                         Bars(code, rd);
@@ -141,6 +146,9 @@ namespace StandIns
                         break;
                     case 20:
                         SymbolList(rd);
+                        break;
+                    case 65:
+                        SessionInfo(rd);
                         break;
                 }
             }
@@ -249,15 +257,18 @@ namespace StandIns
                 });
             }
 
-            /// <summary>10: id, symbol, 0, end date, options; 12: id, symbol, 0L, 1, end epoch, options (McTimeSeries.5.cs).</summary>
+            /// <summary>10: id, symbol, start date, end date, options; 12: id, symbol, start epoch, 1, end epoch, options (McTimeSeries.6.cs;
+            /// 0 leaves a side open) -> the bars in range, newest first, at most NBARS.</summary>
             private void Bars(byte code, NetworkBinaryReader rd)
             {
                 var id = rd.ReadInt32();
                 var name = rd.readByteEncodedPascalString();
                 var daily = code == 10;
-                DateTime end;
-                if (daily) { rd.ReadInt32(); end = ((long)rd.ReadInt32()).ConvertDate().AddDays(1); }
-                else { rd.ReadInt64(); rd.ReadByte(); end = IOHelpers.CreateFromEpochSeconds(rd.ReadInt64()); }
+                long from = daily ? rd.ReadInt32() : rd.ReadInt64();
+                if (!daily) rd.ReadByte();
+                long to = daily ? rd.ReadInt32() : rd.ReadInt64(); // 0: open
+                var start = from == 0 ? DateTime.MinValue : daily ? from.ConvertDate() : IOHelpers.CreateFromEpochSeconds(from);
+                var end = to == 0 ? DateTime.MaxValue : daily ? to.ConvertDate().AddDays(1) : IOHelpers.CreateFromEpochSeconds(to);
                 var options = Options(rd);
                 var count = options.TryGetValue("NBARS", out var n) ? int.Parse(n) : 2000;
                 var all = _owner.Symbol(name)?["bars"]?[daily ? "daily" : "intraday"] as JArray;
@@ -267,7 +278,7 @@ namespace StandIns
                     return;
                 }
                 // Newest first, as the client fills its array from the end.
-                var bars = all.Select(b => new { Time = Time(b["time"]), Bar = b }).Where(b => b.Time < end)
+                var bars = all.Select(b => new { Time = Time(b["time"]), Bar = b }).Where(b => b.Time >= start && b.Time < end)
                     .OrderByDescending(b => b.Time).Take(count).ToList();
                 Send(Packet(code, w =>
                 {
@@ -347,6 +358,30 @@ namespace StandIns
                         w.Write((byte)((string)m["right"] ?? "c")[0]);
                         if (type == 1) w.writeByteEncodedPascalString(name);
                     }
+                }));
+            }
+
+            /// <summary>65: id, symbol -> 32: the symbol's trading sessions ("sessions": [{"start": "hh:mm", "end": "hh:mm"}],
+            /// Monday to Friday; the whole day when the file names none), no holidays, no daylight-saving rule, no splits (McSession.6.cs).</summary>
+            private void SessionInfo(NetworkBinaryReader rd)
+            {
+                var id = rd.ReadInt32();
+                var name = rd.readByteEncodedPascalString();
+                var sessions = (_owner.Symbol(name)?["sessions"] as JArray) ?? JArray.Parse("[{'start': '00:00', 'end': '23:59'}]");
+                Send(Packet(32, w =>
+                {
+                    w.Write(id); w.writeByteEncodedPascalString(name);
+                    w.Write((byte)sessions.Count);
+                    foreach (var s in sessions)
+                    {
+                        var start = TimeSpan.Parse((string)s["start"]);
+                        var end = TimeSpan.Parse((string)s["end"]);
+                        w.Write((byte)start.Hours); w.Write((byte)start.Minutes); w.Write((byte)end.Hours); w.Write((byte)end.Minutes);
+                        w.Write(0); w.Write((byte)62); // the server's day map, Sunday first
+                    }
+                    w.Write(0); // holidays
+                    w.writeByteEncodedPascalString(""); w.Write((short)0); w.Write((short)0); w.Write(new byte[10]); // no DST rule
+                    w.Write(0); // splits
                 }));
             }
 

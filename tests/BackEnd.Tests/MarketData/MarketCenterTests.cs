@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Threading;
 using com.dallezo.jmaf;
+using com.dallezo.jmaf.charts;
+using com.dallezo.jmaf.charts.util;
+using com.dallezo.jmaf.timesales;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmafkit.marketcenter;
 using StandIns;
@@ -15,7 +18,13 @@ namespace BackEnd.Tests.MarketData
     /// </summary>
     public sealed class MarketCenterTests : IDisposable
     {
-        private const string Symbols = "{ 'symbols': { 'IBM': { 'description': 'IBM Corp', 'exchange': 'NYSE', 'fields': { 'TRADE': 101.5, 'BID': 101.25, 'ASK': 101.75 } }, "
+        private const string Symbols = "{ 'symbols': { 'IBM': { 'description': 'IBM Corp', 'exchange': 'NYSE', 'fields': { 'TRADE': 101.5, 'BID': 101.25, 'ASK': 101.75 }, "
+            + "'bars': { 'daily': [ { 'time': '2024-01-02', 'open': 100, 'high': 102, 'low': 99, 'close': 101, 'volume': 5000 }, "
+            + "{ 'time': '2024-01-03', 'open': 101, 'high': 103, 'low': 100, 'close': 102.5, 'volume': 6000 } ], "
+            + "'intraday': [ { 'time': '2024-01-03T14:30:00Z', 'open': 101, 'high': 101.5, 'low': 100.5, 'close': 101.25, 'volume': 300 } ] }, "
+            + "'trades': [ { 'time': '2024-01-03T14:30:05Z', 'price': 101.5, 'size': 10, 'exchange': 'N' }, "
+            + "{ 'time': '2024-01-03T14:30:06Z', 'bid': 101.25, 'ask': 101.75, 'bidSize': 3, 'askSize': 4, 'exchange': 'N' }, "
+            + "{ 'time': '2024-01-03T16:00:00Z', 'price': 99, 'size': 1, 'exchange': 'N' } ] }, "
             + "'MSFT': { 'fields': { 'TRADE': 402.5 } } } }";
 
         private readonly string _file = Path.GetTempFileName();
@@ -73,6 +82,29 @@ namespace BackEnd.Tests.MarketData
             var unknown = _session.GetActiveRecordFor(new RawSymbolName("NOPE"));
             Assert.Equal(2, Await(() => unknown.Status, 2));
             Assert.Equal("Invalid Symbol", unknown.StatusDescription.ToString());
+        }
+    
+        [Fact]
+        public void DailyAndIntradayBarsComeFromTheFile()
+        {
+            var daily = _session.GetTimeSeriesFor(new RawSymbolName("IBM"), new SimpleChartProperties(Aggregation.DAILY, 0, false, false, 0, null));
+            Assert.Equal(2, Await(() => daily.BarCount, 2));
+            Assert.Equal(new DateTime(2024, 1, 3), daily.LastTime);
+            Assert.Equal(102.5, daily.LastBarIterator.ReadDoubleField(StandardFields.close));
+            var intraday = _session.GetTimeSeriesFor(new RawSymbolName("IBM"), new SimpleChartProperties(Aggregation.INTRADAY, 1, true, false, 0, null));
+            Assert.Equal(1, Await(() => intraday.BarCount, 1));
+            Assert.Equal(101.25, intraday.LastBarIterator.ReadDoubleField(StandardFields.close));
+        }
+
+        [Fact]
+        public void TimeAndSalesOfTheRequestedHourComeFromTheFile()
+        {
+            var ticks = _session.GetTimeSalesFor(new TimeSalesRequestData
+                { Symbol = "IBM", TimeFrom = new DateTime(2024, 1, 3, 14, 0, 0), TimeTo = new DateTime(2024, 1, 3, 15, 0, 0) });
+            Assert.Equal(3, Await(() => ticks.Count, 3)); // the trade, the quote's bid and ask; not the 16:00 trade
+            var trade = ticks.GetTimeSalesData(0);
+            Assert.Equal((TimeSalesInfo_Fields.TRADE, 101.5, 10.0), (trade.TypeId, trade.Price, trade.Size));
+            Assert.Equal(101.25, ticks.GetTimeSalesData(2).Price);
         }
     }
 }

@@ -2481,7 +2481,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 {
                     CalcFormTChange(changedFields);
                 }
-                if ((fields.ContainsKey(ICE_THEO) || hasPrevSettle) && myValues.ContainsKey(ICE_THEO) &&
+                if (ICE_THEO != null && (fields.ContainsKey(ICE_THEO) || hasPrevSettle) && myValues.ContainsKey(ICE_THEO) &&
                     myValues.ContainsKey(StandardActiveFields.PREV_SETTLE))
                 {
                     CalcTheoChange(changedFields);
