@@ -7,7 +7,7 @@ using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.ConnectionManager.ESignal;
 using DORLABEX.ConnectionManager.Factory.ESignal;
-using BackEnd.Tests.Providers;
+using BackEnd.Tests.Publisher;
 using StandIns;
 using Xunit;
 
@@ -60,7 +60,7 @@ namespace BackEnd.Tests.Search
     /// Symbol search and auto-suggest as the add-in's windows ask the publisher's provider for them: the
     /// search (064's lookup handler) and the server's suggestions go to the symbol search server.
     /// </summary>
-    [Collection(ProviderNodeCollection.Name)]
+    [Collection(PublisherCollection.Name)]
     public class SymbolSearchTests : IClassFixture<SymbolSearchServer>, IDisposable
     {
         readonly Node _client = new Node();
