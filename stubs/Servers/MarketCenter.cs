@@ -7,10 +7,12 @@
 //               "intraday": [ { "time": "2024-01-02T14:30:00Z", ... } ] },
 //     "trades": [ { "time": "...Z", "price": 1, "size": 10, "exchange": "N" } | { "time": "...Z", "bid": 1, "ask": 2, "bidSize": 3, "askSize": 4 } ],
 //     "chain": [ { "symbol": "IBM 240119C100", "expiration": "2024-01-19", "strike": 100, "right": "c" } | { "symbol": "ESH24", "expiration": "2024-03-15" } ],
-//     "sessions": [ { "start": "14:30", "end": "21:00" } ] } }                      // Monday to Friday; default the whole day
+//     "sessions": [ { "start": "14:30", "end": "21:00" } ],                        // Monday to Friday; default the whole day
+//     "depth": { "bids": [ { "price": 101.25, "size": 300, "orders": 2 } ], "asks": [ ... ] } } }
 // Login 7 -> 1, 4, 13; heartbeat 6 echoed; ping 'B' -> 69; quotes 16 (and snapshot requests 50) -> 16 snapshot + 18
 // delta (17 unsubscribes, an unknown symbol -> 17 error), 18 deltas pushed when the file changes a field; trading
-// sessions 65 -> 32; bars 10/12 -> 10/12; time and sales 69 -> 70; symbol lists 20 -> 20.
+// sessions 65 -> 32; bars 10/12 -> 10/12; time and sales 69 -> 70; symbol lists 20 -> 20; market depth info 80 -> 80
+// and the book 81 -> 81 (82 unsubscribes: nothing to send).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -149,6 +151,12 @@ namespace StandIns
                         break;
                     case 65:
                         SessionInfo(rd);
+                        break;
+                    case 80:
+                        DepthInfo(rd);
+                        break;
+                    case 81:
+                        Depth(rd);
                         break;
                 }
             }
@@ -345,7 +353,7 @@ namespace StandIns
                 Send(Packet(20, w =>
                 {
                     w.writeByteEncodedPascalString(name);
-                    w.Write(type); w.Write((byte)1);
+                    w.Write(type); w.Write((byte)1); // complete (0: more to come)
                     w.writeByteEncodedPascalString(name); w.Write(0);
                     w.Write((short)members.Count);
                     foreach (var m in members)
@@ -356,7 +364,7 @@ namespace StandIns
                         if (type == 3) { w.Write(IOHelpers.ConvertDate(expiration)); continue; }
                         w.Write((double)m["strike"]);
                         w.Write((byte)((string)m["right"] ?? "c")[0]);
-                        if (type == 1) w.writeByteEncodedPascalString(name);
+                        if (type == 1) w.writeByteEncodedPascalString((string)_owner.Symbol(name)?["exchange"] ?? "");
                     }
                 }));
             }
@@ -382,6 +390,46 @@ namespace StandIns
                     w.Write(0); // holidays
                     w.writeByteEncodedPascalString(""); w.Write((short)0); w.Write((short)0); w.Write(new byte[10]); // no DST rule
                     w.Write(0); // splits
+                }));
+            }
+
+            /// <summary>80: id, symbol -> 80: id, the depth sources as JSON (EljMarketDepthInfo): one source (1, the symbol's
+            /// exchange) with the by-price book (type 2), entitled when the file gives the symbol a "depth".</summary>
+            private void DepthInfo(NetworkBinaryReader rd)
+            {
+                var id = rd.ReadInt32();
+                var symbol = _owner.Symbol(rd.readByteEncodedPascalString());
+                var info = new JObject
+                {
+                    ["sources"] = new JArray(new JObject
+                    {
+                        ["id"] = "1", ["desc"] = (string)symbol?["exchange"] ?? "",
+                        ["types"] = new JArray(new JObject { ["id"] = "2", ["desc"] = "By Price", ["entitled"] = symbol?["depth"] != null, ["default"] = true }),
+                    }),
+                };
+                Send(Packet(80, w => { w.Write(id); w.writeIntEncodedPascalString(info.ToString(Newtonsoft.Json.Formatting.None)); }));
+            }
+
+            /// <summary>81: symbol, source, type, filter -> 81: the same, then the file's "depth": {"bids"|"asks": [{"price",
+            /// "size", "orders"}]} as by-price records added (EljMarketDepth.ParseAdviseFromStream, record type 2).</summary>
+            private void Depth(NetworkBinaryReader rd)
+            {
+                var name = rd.readByteEncodedPascalString();
+                var source = rd.ReadInt16();
+                var type = rd.ReadByte();
+                var filter = rd.ReadByte();
+                var depth = _owner.Symbol(name)?["depth"];
+                var levels = new[] { "bids", "asks" }.SelectMany((side, i) => ((depth?[side] as JArray) ?? new JArray()).Select(l => (Side: i, Level: l))).ToList();
+                Send(Packet(81, w =>
+                {
+                    w.writeByteEncodedPascalString(name); w.Write(source); w.Write(type); w.Write(filter);
+                    w.Write((byte)2); w.Write((short)levels.Count); w.Write(0);
+                    foreach (var (side, level) in levels)
+                    {
+                        w.Write((double)level["price"]); w.Write((byte)side); w.Write((byte)0);
+                        w.Write((int)level["size"]); w.Write(IOHelpers.ConvertTime(DateTime.UtcNow)); w.Write(0);
+                        w.Write((int?)level["orders"] ?? 1); w.Write((byte)0); w.Write((byte)1); // price format, add
+                    }
                 }));
             }
 

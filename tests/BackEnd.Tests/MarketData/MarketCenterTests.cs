@@ -4,6 +4,7 @@ using System.Threading;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.charts.util;
+using com.dallezo.jmaf.options;
 using com.dallezo.jmaf.timesales;
 using com.dallezo.jmaf.tuple;
 using com.dallezo.jmafkit.marketcenter;
@@ -18,13 +19,16 @@ namespace BackEnd.Tests.MarketData
     /// </summary>
     public sealed class MarketCenterTests : IDisposable
     {
-        private const string Symbols = "{ 'symbols': { 'IBM': { 'description': 'IBM Corp', 'exchange': 'NYSE', 'fields': { 'TRADE': 101.5, 'BID': 101.25, 'ASK': 101.75 }, "
+        internal const string Symbols = "{ 'symbols': { 'IBM': { 'description': 'IBM Corp', 'exchange': 'NYSE', 'fields': { 'TRADE': 101.5, 'BID': 101.25, 'ASK': 101.75 }, "
             + "'bars': { 'daily': [ { 'time': '2024-01-02', 'open': 100, 'high': 102, 'low': 99, 'close': 101, 'volume': 5000 }, "
             + "{ 'time': '2024-01-03', 'open': 101, 'high': 103, 'low': 100, 'close': 102.5, 'volume': 6000 } ], "
             + "'intraday': [ { 'time': '2024-01-03T14:30:00Z', 'open': 101, 'high': 101.5, 'low': 100.5, 'close': 101.25, 'volume': 300 } ] }, "
             + "'trades': [ { 'time': '2024-01-03T14:30:05Z', 'price': 101.5, 'size': 10, 'exchange': 'N' }, "
             + "{ 'time': '2024-01-03T14:30:06Z', 'bid': 101.25, 'ask': 101.75, 'bidSize': 3, 'askSize': 4, 'exchange': 'N' }, "
-            + "{ 'time': '2024-01-03T16:00:00Z', 'price': 99, 'size': 1, 'exchange': 'N' } ] }, "
+            + "{ 'time': '2024-01-03T16:00:00Z', 'price': 99, 'size': 1, 'exchange': 'N' } ], "
+            + "'chain': [ { 'symbol': 'IBM 240119C100', 'expiration': '2024-01-19', 'strike': 100, 'right': 'c' }, "
+            + "{ 'symbol': 'IBM 240119P100', 'expiration': '2024-01-19', 'strike': 100, 'right': 'p' }, { 'symbol': 'IBM 240216C105', 'expiration': '2024-02-16', 'strike': 105, 'right': 'c' } ], "
+            + "'depth': { 'bids': [ { 'price': 101.25, 'size': 300, 'orders': 2 }, { 'price': 101, 'size': 500 } ], 'asks': [ { 'price': 101.75, 'size': 200 } ] } }, "
             + "'MSFT': { 'fields': { 'TRADE': 402.5 } } } }";
 
         private readonly string _file = Path.GetTempFileName();
@@ -105,6 +109,26 @@ namespace BackEnd.Tests.MarketData
             var trade = ticks.GetTimeSalesData(0);
             Assert.Equal((TimeSalesInfo_Fields.TRADE, 101.5, 10.0), (trade.TypeId, trade.Price, trade.Size));
             Assert.Equal(101.25, ticks.GetTimeSalesData(2).Price);
+        }
+    
+        [Fact]
+        public void OptionChainListsTheFilesMembers()
+        {
+            var chain = _session.GetOptionChainFor(new RawSymbolName("IBM"), 0);
+            Assert.Equal(0, Await(() => chain.Status, 0));
+            Assert.Equal(new[] { new DateTime(2024, 1, 19), new DateTime(2024, 2, 16) }, chain.Maturities);
+            var calls = chain.RawChain.FindAll(o => o.type == Option.CALL);
+            Assert.Equal(new[] { ("IBM 240119C100", 100.0), ("IBM 240216C105", 105.0) }, calls.ConvertAll(o => (o.symbol, o.strikePrice)));
+        }
+
+        [Fact]
+        public void MarketDepthBookComesFromTheFile()
+        {
+            var book = _session.GetMarketDepthFor("IBM", 1, 2, 0, 0, 0);
+            Assert.Equal(2, Await(() => book.GetCount(true), 2));
+            Assert.Equal((101.25, 300), (book.GetMarketDepthData(0, true).Price, book.GetMarketDepthData(0, true).Size));
+            Assert.Equal((101.75, 200), (book.GetMarketDepthData(0, false).Price, book.GetMarketDepthData(0, false).Size));
+            Assert.Equal(1, book.GetCount(false));
         }
     }
 }
