@@ -23,6 +23,8 @@ namespace StandIns
             ["ze"] = data => new ZE(data),
             ["sso"] = data => new SSO(data),
             ["zephyr"] = data => new Zephyr(data),
+            ["cscreen"] = data => new CScreen(data),
+            ["ipa"] = data => new IPA(data),
         };
 
         /// <summary>The server-info services (003's configuration, "Configuration") each stand-in serves, by name.</summary>
@@ -34,6 +36,8 @@ namespace StandIns
             ["welsalio"] = new[] { "WELSALIO" },
             ["usage"] = new[] { "UsageTracking" },
             ["ze"] = new[] { "ZE" },
+            ["cscreen"] = new[] { "CScreen" },
+            ["ipa"] = new[] { "BNDLYTCS" },
         };
 
         /// <summary>
