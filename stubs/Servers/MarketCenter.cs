@@ -11,8 +11,8 @@
 //     "depth": { "bids": [ { "price": 101.25, "size": 300, "orders": 2 } ], "asks": [ ... ] } } }
 // Login 7 -> 1, 4, 13; heartbeat 6 echoed; ping 'B' -> 69; quotes 16 (and snapshot requests 50) -> 16 snapshot + 18
 // delta (17 unsubscribes, an unknown symbol -> 17 error), 18 deltas pushed when the file changes a field; trading
-// sessions 65 -> 32; bars 10/12 -> 10/12; time and sales 69 -> 70; symbol lists 20 -> 20; market depth info 80 -> 80
-// and the book 81 -> 81 (82 unsubscribes: nothing to send).
+// sessions 65 -> 32; bars 10/12 -> 10/12 (the older protocol's 32 -> 33); time and sales 69 -> 70; symbol lists
+// 20 -> 20; market depth info 80 -> 80 and the book 81 -> 81 (82 unsubscribes: nothing to send).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -142,6 +142,9 @@ namespace StandIns
                     case 10:
                     case 12:
                         Bars(code, rd);
+                        break;
+                    case 32:
+                        OldBars(rd);
                         break;
                     case 69:
                         TimeAndSales(rd);
@@ -300,6 +303,26 @@ namespace StandIns
                         foreach (var k in new[] { "open", "high", "low", "close", "volume", "volume" }) w.Write((double?)b.Bar[k] ?? 0.0);
                         if (daily) w.Write(0);
                         else { w.Write((double?)b.Bar["openInterest"] ?? 0.0); w.Write(0); w.Write(0); w.Write(0x3F); }
+                    }
+                }));
+            }
+
+            /// <summary>32 (the older protocol, McTimeSeries.UseNewProtocol off): symbol, periodicity (below 0 daily, else
+            /// minutes), adjustment -> 33: all the file's daily or intraday bars, oldest first (McSession.6.cs).</summary>
+            private void OldBars(NetworkBinaryReader rd)
+            {
+                var name = rd.readByteEncodedPascalString();
+                var interval = rd.ReadInt16();
+                var bars = ((_owner.Symbol(name)?["bars"]?[interval < 0 ? "daily" : "intraday"] as JArray) ?? new JArray()).OrderBy(b => Time(b["time"])).ToList();
+                Send(Packet(33, w =>
+                {
+                    w.writeByteEncodedPascalString(name); w.Write(interval); w.Write(0);
+                    w.Write((short)bars.Count);
+                    foreach (var b in bars)
+                    {
+                        w.Write(interval < 0 ? IOHelpers.ConvertDate(Time(b["time"])) : IOHelpers.ConvertTime(Time(b["time"])));
+                        foreach (var k in new[] { "open", "high", "low", "close", "openInterest", "volume" }) w.Write((double?)b[k] ?? 0.0);
+                        if (interval < 0) { w.Write((double)b["close"]); w.Write(0); w.Write(0); w.Write(0.0); w.Write(0); }
                     }
                 }));
             }
