@@ -268,7 +268,6 @@ namespace DORLABEX.CScreen.Data
                     }
 
                     GetUnderlyings();
-                    GetStrategies();
                 }
                 catch (Exception)
                 {
@@ -337,11 +336,7 @@ namespace DORLABEX.CScreen.Data
                         myCSService = new Cscreen_PortTypeClient(b, e);
                         myCSService.Endpoint.Behaviors.Add(new SessionCookieHeader("jsessionid=" + mySessionID));
                     }
-                    if (myAmISupportUser)
-                        GetCompanies();
-
                     GetUnderlyings();
-                    GetStrategies();
                 }
                 catch (Exception ex)
                 {
@@ -596,15 +591,23 @@ namespace DORLABEX.CScreen.Data
             }
         }
 
-        private void GetUnderlyings()
+        /// <summary>
+        /// The underlying lists, then the strategies, then (support users) the companies, one request at a time:
+        /// Mono's WCF client proxy lets one asynchronous call be outstanding (a second End waits for a Begin
+        /// that never comes), so each request is sent once the last has answered.
+        /// </summary>
+        private void GetUnderlyings(bool next = false)
         {
-            myReceivedUnderlyings = new List<underlying[]>();
-            myTypesToReceive = new HashSet<underlyingType>(myUnderlyingTypes);
+            if (!next)
+            {
+                myReceivedUnderlyings = new List<underlying[]>();
+                myTypesToReceive = new HashSet<underlyingType>(myUnderlyingTypes);
+            }
 
             try
             {
-                //Start receiving for each type
-                foreach (var aType in myUnderlyingTypes)
+                //Start receiving for the next type
+                foreach (var aType in myUnderlyingTypes.Where(myTypesToReceive.Contains).Take(1))
                 {
                     getUnderlyingList getUnderlyingList = new getUnderlyingList();
                     getUnderlyingList.type = aType;
@@ -641,7 +644,10 @@ namespace DORLABEX.CScreen.Data
                     myTypesToReceive.Remove((underlyingType)res.AsyncState);
 
                 if (myTypesToReceive.Count > 0)
+                {
+                    GetUnderlyings(true);
                     return;
+                }
 
                 List<underlying> underlyingList = new List<underlying>();
                 // Underlying numbers are assigned from 1 across all types in arrival order, for
@@ -659,7 +665,7 @@ namespace DORLABEX.CScreen.Data
 
                 ProcessUnderlyings?.Invoke(underlyingList.ToArray());
                 myGotUnderlyings = true;
-                CheckReady();
+                GetStrategies();
             }
             catch (FaultException ex)
             {
@@ -820,6 +826,8 @@ namespace DORLABEX.CScreen.Data
                 myRetryCount = 0;
                 ProcessStrategies?.Invoke(reply.strategy);
                 myGotStrategies = true;
+                if (myAmISupportUser)
+                    GetCompanies();
                 CheckReady();
             }
             catch (FaultException ex)
