@@ -43,7 +43,7 @@ namespace StandIns
             }
             if (name == "loginSSORequest")
             {
-                var ok = Section["tokens"]?.Values<string>().Contains(Arg("ssoToken")) == true;
+                var ok = Section["tokens"]?.Values<string>().Contains(Arg("ssoToken")) == true || SSO.Grants(Data, Arg("ssoToken"), "CSCREEN");
                 Answer(context, name, "loginSSOReply", new loginSSOReply { sessionID = ok ? NewSession() : null });
                 return;
             }
@@ -108,7 +108,7 @@ namespace StandIns
         /// <summary>One structure with its legs; its orders and trades as inserted, updated or deleted since <paramref name="last"/>.</summary>
         structure Structure(JObject shape, JObject now, JObject last)
         {
-            var result = shape.ToObject<structure>();
+            var result = Read<structure>(shape);
             result.structureLeg = (shape["legs"] ?? new JArray()).Select(Leg).ToArray();
             var items = new List<object>();
             foreach (var kind in new[] { "orders", "trades" })
@@ -119,12 +119,12 @@ namespace StandIns
                 foreach (var o in after.Values)
                 {
                     var update = before.ContainsKey((long)o[idName]);
-                    if (kind == "orders") { var x = o.ToObject<order>(); x.operation = update ? operationType.UPDATE : operationType.INSERT; items.Add(x); }
-                    else { var x = o.ToObject<trade>(); x.operation = update ? tradeOperationType.UPDATE : tradeOperationType.INSERT; items.Add(x); }
+                    if (kind == "orders") { var x = Read<order>(o); x.operation = update ? operationType.UPDATE : operationType.INSERT; items.Add(x); }
+                    else { var x = Read<trade>(o); x.operation = update ? tradeOperationType.UPDATE : tradeOperationType.INSERT; items.Add(x); }
                 }
                 foreach (var o in before.Values.Where(o => !after.ContainsKey((long)o[idName])))
                 {
-                    if (kind == "orders") { var x = o.ToObject<order>(); x.operation = operationType.DELETE; items.Add(x); }
+                    if (kind == "orders") { var x = Read<order>(o); x.operation = operationType.DELETE; items.Add(x); }
                     else items.Add(new trade { tradeID = (long)o[idName], operation = tradeOperationType.DELETE });
                 }
             }
@@ -135,13 +135,22 @@ namespace StandIns
         /// <summary>A leg names its underlyings by short name; they are sent as the file lists them.</summary>
         structureLeg Leg(JToken leg)
         {
-            var result = leg.ToObject<structureLeg>();
+            var result = Read<structureLeg>(leg);
             var all = Section["underlyings"] ?? new JArray();
             result.Item = new underlyingListOutput
             {
                 underlying = (leg["underlyings"] ?? new JArray()).Values<string>()
                     .Select(n => all.FirstOrDefault(u => (string)u["shortName"] == n)?.ToObject<underlying>() ?? new underlying { shortName = n }).ToArray()
             };
+            return result;
+        }
+
+        /// <summary>The file's object as <typeparamref name="T"/>, each value given marked as specified (the serializer leaves out the rest).</summary>
+        static T Read<T>(JToken item)
+        {
+            var result = item.ToObject<T>();
+            foreach (var name in ((JObject)item).Properties().Select(p => p.Name))
+                typeof(T).GetProperty(name + "Specified")?.SetValue(result, true);
             return result;
         }
 

@@ -36,7 +36,7 @@ namespace StandIns
             if (path == "/openapi/authenticateToken")
             {
                 var token = context.Request.Headers["iceSSOToken"];
-                if (Section["tokens"]?.Values<string>().Contains(token) != true)
+                if (Section["tokens"]?.Values<string>().Contains(token) != true && !SSO.Grants(Data, token, "BNDNLYTCS"))
                     Json(context, 401, new JObject { ["errorDetails"] = new JArray(Error("401", "Invalid Token")) });
                 else
                     Json(context, 200, new JObject { ["token"] = Issue(token) });

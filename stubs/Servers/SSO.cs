@@ -28,6 +28,10 @@ namespace StandIns
         internal static string UserOf(StandInData data, string token) =>
             token != null && Sessions.TryGetValue(token, out var user) && Account(data, user) != null ? user : null;
 
+        /// <summary>Whether a live session's token is of an account granted the permission (the data servers' SSO sign-in).</summary>
+        internal static bool Grants(StandInData data, string token, string permission) =>
+            (Account(data, UserOf(data, token))?["permissions"] as JArray)?.Values<string>().Contains(permission, StringComparer.OrdinalIgnoreCase) == true;
+
         private string UserWithCredentials(string credentials) =>
             (Data.Section("accounts") as JObject)?.Properties()
                 .FirstOrDefault(it => credentials != null && (string)it.Value["credentials"] == credentials)?.Name;

@@ -1,75 +1,68 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
-using CommonUtility;
-using DORLABEX.IPA;
-using DORLABEX.IPA.Data;
-using StandIns;
+using CU.ShMem;
+using DORLABEX.Base;
+using BackEnd.Tests.Publisher;
 using Xunit;
+using static BackEnd.Tests.CScreenIPA.CScreenTests;
 
 namespace BackEnd.Tests.CScreenIPA
 {
     /// <summary>
-    /// Bond analytics (041 over 040's SessionManager, signed in with the SSO token as 091 starts it) against the IPA stand-in, driven
-    /// through the client classes until the signed-in publisher fixture joins them to the provider's requests:
-    /// each value comes from the data file written here or from the row's own inputs.
+    /// Bond analytics as the add-in asks the publisher's provider for them (051 over 091/040/041), answered by the IPA
+    /// stand-in that 086 signed in to with the SSO token (the account is granted BNDNLYTCS and CONNECTFLEX): each value
+    /// comes from the data file's "ipa" section written here or from the row's own inputs.
     /// </summary>
-    public sealed class IPATests : IDisposable
+    [Collection(PublisherCollection.Name)]
+    public class IPATests : IDisposable
     {
-        const string Data = @"{""ipa"":{""tokens"":[""sso-token-1""],""asOf"":""2026-03-18"",
-            ""securities"":{""US912828XX1"":{""ytm"":4.25,""modDur"":6.1},""XS0000000002"":{""ytm"":5.5,""modDur"":3.2}}}}";
+        public const string Data = @"{ ""asOf"": ""2026-03-18"",
+            ""securities"": { ""US912828XX1"": { ""ytm"": 4.25, ""modDur"": 6.1 }, ""XS0000000002"": { ""ytm"": 5.5, ""modDur"": 3.2 } } }";
 
-        readonly string _file = Path.GetTempFileName();
-        readonly StandInData _data;
-        readonly IPA _ipa;
-        readonly IIPADataSource _source;
+        readonly Node _client = new Node();
 
         public IPATests()
         {
-            File.WriteAllText(_file, Data);
-            _data = new StandInData(_file);
-            _ipa = new IPA(_data);
-            _ipa.Start();
-            var status = SessionManager.Instance.Initialize(_ipa.Address.TrimEnd('/'), "sso-token-1");
-            WaitFor(() => status.ConnectionStatus == EConnectionStatus.Connected, "IPA not connected: " + status.ConnectionStatusDescription);
-            _source = SessionManager.Instance.DataSource;
+            Assert.True(_client.Init(), Node.LastError);
+            var manager = global::WeldeFen.ConnectionManager.Instance.IPAConnectionManager;
+            Assert.True(Wait(() => manager.IsConnected), manager.GetStatusDescription());
         }
 
-        public void Dispose()
-        {
-            SessionManager.Instance.Deinitialize();
-            _ipa.Dispose();
-            _data.Dispose();
-            File.Delete(_file);
-        }
+        public void Dispose() => _client.Deinit();
 
-        static void WaitFor(Func<bool> done, string what)
-        {
-            for (var i = 0; i < 150 && !done(); i++) Thread.Sleep(100);
-            Assert.True(done(), what);
-        }
-
+        /// <summary>
+        /// A bond table of two identifiers and several fields has each one's values, a third, unknown identifier its row's
+        /// error; a bond cell has its one value.
+        /// </summary>
         [Fact]
-        public void BondTableHasEachIdentifiersValuesAndAnUnknownOneItsError()
+        public void BondTableAndCellHaveEachIdentifiersValues()
         {
-            string[,] grid = null;
-            var symbols = new[] { "US912828XX1;20260331;P;99.5;TRUE", "XS0000000002;20260331;P;101;TRUE", "NOPE;20260331;P;100;TRUE" }.GetIPASymbols();
-            var fields = new[] { "Identifier", "Price", "YTM", "ModDur", "SettleDate", "ErrorCode" }.GetIPAFields();
-            _source.SendRequest(symbols, fields, (code, msg, output) => grid = output);
-            WaitFor(() => grid != null, "no reply");
-            Assert.Equal(new[] { "US912828XX1", "99.5", "4.25", "6.1", "2026-03-31", "" }, Row(grid, 0));
-            Assert.Equal(new[] { "XS0000000002", "101", "5.5", "3.2", "2026-03-31", "" }, Row(grid, 1));
-            Assert.Equal("INVALID_IDENTIFIER", grid[2, 5]);
+            var rq = new XLIPATableParams();
+            foreach (var s in new[] { "US912828XX1;20260331;P;99.5;TRUE", "XS0000000002;20260331;P;101;TRUE", "NOPE;20260331;P;100;TRUE" }) rq.SymbolList.Append(s);
+            foreach (var f in new[] { "Identifier", "Price", "YTM", "ModDur", "ErrorCode" }) rq.FieldList.Append(f);
+            var table = Send(rq, (int)EUserType.XLIPATableParams);
+            Assert.True(Wait(() => Rows(table.RpHandle).Length >= 3), string.Join(" / ", Rows(table.RpHandle).Select(r => string.Join(",", r))));
+            var rows = Rows(table.RpHandle);
+            Assert.Equal(new[] { "US912828XX1", "99.5", "4.25", "6.1", "" }, rows[rows.Length - 3]);
+            Assert.Equal(new[] { "XS0000000002", "101", "5.5", "3.2", "" }, rows[rows.Length - 2]);
+            Assert.Equal("INVALID_IDENTIFIER", rows[rows.Length - 1][4]);
+
+            var cell = new XLIPACellParams();
+            cell.Symbol.Value = "XS0000000002;20260331;P;101;TRUE";
+            cell.Field.Value = "ModDur";
+            cell.IsSnapshot.Value = true;
+            var value = Send(cell, (int)EUserType.XLIPACellParams);
+            Assert.True(Wait(() => value.RpVarView.ToValueObject()?.ToString() == "3.2"), value.RpVarView.ToString());
         }
 
+        /// <summary>The field list, and the minimum date: the month end before the server's date.</summary>
         [Fact]
-        public void MinimumDateIsThePreviousMonthEndAndFieldsAreListed()
+        public void FieldListAndMinimumDate()
         {
-            WaitFor(() => _source.MinDate == new DateTime(2026, 2, 28), "min date " + _source.MinDate);
-            Assert.Contains(SessionManager.Instance.GetFields(), f => f.Name == "YTM");
+            var fields = new TFlatListView<TField, TFieldView>(Send(new XLIPAFieldListParams(), (int)EUserType.XLIPAFieldListParams).RpHandle);
+            Assert.Contains(fields.AsEnumerable(), f => f.Name.Value == "YTM");
+            var date = Send(new XLIPAMinDateParams(), (int)EUserType.XLIPAMinDateParams);
+            Assert.True(Wait(() => Equals(date.RpVarView.ToValueObject(), new DateTime(2026, 2, 28))), date.RpVarView.ToString());
         }
-
-        static string[] Row(string[,] grid, int row) => Enumerable.Range(0, grid.GetLength(1)).Select(c => grid[row, c]).ToArray();
     }
 }

@@ -26,7 +26,7 @@ namespace BackEnd.Tests.Publisher
     public sealed class PublisherFixture : IDisposable
     {
         /// <summary>The stand-ins started before sign-in (names in StandIns.Program.Known): add yours here.</summary>
-        public static readonly string[] StandIns = { "sso", "zephyr" };
+        public static readonly string[] StandIns = { "sso", "zephyr", "cscreen", "ipa" };
 
         public const string User = "anna", Password = "anna-pw", Credentials = "cred-anna";
 
@@ -44,7 +44,7 @@ namespace BackEnd.Tests.Publisher
         {
             ["password"] = Password,
             ["credentials"] = Credentials,
-            ["permissions"] = new JArray("LORRETOR"),
+            ["permissions"] = new JArray("LORRETOR", "CSCREEN", "CONNECTFLEX", "BNDNLYTCS"),
             // No market centre yet: a loopback port where nothing listens.
             ["session"] = new JObject { ["conn.type"] = "0", ["conn.dflt.url"] = "127.0.0.1", ["conn.dflt.port"] = HttpStandIn.FreePort().ToString() },
             ["initParams"] = new JObject { ["permissions"] = "PERMISSION_ICEXLQTE" },
@@ -64,7 +64,8 @@ namespace BackEnd.Tests.Publisher
                         ServerInfoConfigurationManager.AddOrEditLocalConfigurationKey(service, ServerInfoConfigurationManager.DEFAULT_KEY, "url", standIn.Address.TrimEnd('/'));
             }
             // The data file, once the stand-ins' addresses are known (the account's session and init parameters).
-            File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() } }.ToString());
+            File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() },
+                ["cscreen"] = JObject.Parse(CScreenIPA.CScreenTests.Data), ["ipa"] = JObject.Parse(CScreenIPA.IPATests.Data) }.ToString());
             var launcherAccount = Path.Combine(_dir, "launcher.json");
             File.WriteAllText(launcherAccount, new JObject { ["environment"] = "Production", ["user"] = User, ["credentials"] = Credentials }.ToString());
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", launcherAccount);
