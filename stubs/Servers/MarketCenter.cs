@@ -6,10 +6,13 @@
 //     "bars": { "daily": [ { "time": "2024-01-02", "open": 1, "high": 2, "low": 0.5, "close": 1.5, "volume": 100 } ],
 //               "intraday": [ { "time": "2024-01-02T14:30:00Z", ... } ] },
 //     "trades": [ { "time": "...Z", "price": 1, "size": 10, "exchange": "N" } | { "time": "...Z", "bid": 1, "ask": 2, "bidSize": 3, "askSize": 4 } ],
-//     "chain": [ { "symbol": "IBM 240119C100", "expiration": "2024-01-19", "strike": 100, "right": "c" } | { "symbol": "ESH24", "expiration": "2024-03-15" } ] } }
-// Login 7 -> 1, 4, 13; heartbeat 6 echoed; ping 'B' -> 69; quotes 16 -> 16 snapshot + 18 delta (17 unsubscribes, an
-// unknown symbol -> 17 error), 18 deltas pushed when the file changes a field; bars 10/12 -> 10/12; time and sales
-// 69 -> 70; symbol lists 20 -> 20.
+//     "chain": [ { "symbol": "IBM 240119C100", "expiration": "2024-01-19", "strike": 100, "right": "c" } | { "symbol": "ESH24", "expiration": "2024-03-15" } ],
+//     "sessions": [ { "start": "14:30", "end": "21:00" } ],                        // Monday to Friday; default the whole day
+//     "depth": { "bids": [ { "price": 101.25, "size": 300, "orders": 2 } ], "asks": [ ... ] } } }
+// Login 7 -> 1, 4, 13; heartbeat 6 echoed; ping 'B' -> 69; quotes 16 (and snapshot requests 50) -> 16 snapshot + 18
+// delta (17 unsubscribes, an unknown symbol -> 17 error), 18 deltas pushed when the file changes a field; trading
+// sessions 65 -> 32; bars 10/12 -> 10/12 (the older protocol's 32 -> 33); time and sales 69 -> 70; symbol lists
+// 20 -> 20; market depth info 80 -> 80 and the book 81 -> 81 (82 unsubscribes: nothing to send).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -132,15 +135,31 @@ namespace StandIns
                         rd.ReadByte();
                         Quotes(rd.readByteEncodedPascalString(), code == 16);
                         break;
+                    case 50: // snapshot request (0, 1, symbol): the full snapshot again
+                        rd.ReadBytes(2);
+                        Quotes(rd.readByteEncodedPascalString(), true);
+                        break;
                     case 10:
                     case 12:
                         Bars(code, rd);
+                        break;
+                    case 32:
+                        OldBars(rd);
                         break;
                     case 69:
                         TimeAndSales(rd);
                         break;
                     case 20:
                         SymbolList(rd);
+                        break;
+                    case 65:
+                        SessionInfo(rd);
+                        break;
+                    case 80:
+                        DepthInfo(rd);
+                        break;
+                    case 81:
+                        Depth(rd);
                         break;
                 }
             }
@@ -249,15 +268,18 @@ namespace StandIns
                 });
             }
 
-            /// <summary>10: id, symbol, 0, end date, options; 12: id, symbol, 0L, 1, end epoch, options (McTimeSeries.5.cs).</summary>
+            /// <summary>10: id, symbol, start date, end date, options; 12: id, symbol, start epoch, 1, end epoch, options (McTimeSeries.6.cs;
+            /// 0 leaves a side open) -> the bars in range, newest first, at most NBARS.</summary>
             private void Bars(byte code, NetworkBinaryReader rd)
             {
                 var id = rd.ReadInt32();
                 var name = rd.readByteEncodedPascalString();
                 var daily = code == 10;
-                DateTime end;
-                if (daily) { rd.ReadInt32(); end = ((long)rd.ReadInt32()).ConvertDate().AddDays(1); }
-                else { rd.ReadInt64(); rd.ReadByte(); end = IOHelpers.CreateFromEpochSeconds(rd.ReadInt64()); }
+                long from = daily ? rd.ReadInt32() : rd.ReadInt64();
+                if (!daily) rd.ReadByte();
+                long to = daily ? rd.ReadInt32() : rd.ReadInt64(); // 0: open
+                var start = from == 0 ? DateTime.MinValue : daily ? from.ConvertDate() : IOHelpers.CreateFromEpochSeconds(from);
+                var end = to == 0 ? DateTime.MaxValue : daily ? to.ConvertDate().AddDays(1) : IOHelpers.CreateFromEpochSeconds(to);
                 var options = Options(rd);
                 var count = options.TryGetValue("NBARS", out var n) ? int.Parse(n) : 2000;
                 var all = _owner.Symbol(name)?["bars"]?[daily ? "daily" : "intraday"] as JArray;
@@ -267,7 +289,7 @@ namespace StandIns
                     return;
                 }
                 // Newest first, as the client fills its array from the end.
-                var bars = all.Select(b => new { Time = Time(b["time"]), Bar = b }).Where(b => b.Time < end)
+                var bars = all.Select(b => new { Time = Time(b["time"]), Bar = b }).Where(b => b.Time >= start && b.Time < end)
                     .OrderByDescending(b => b.Time).Take(count).ToList();
                 Send(Packet(code, w =>
                 {
@@ -281,6 +303,26 @@ namespace StandIns
                         foreach (var k in new[] { "open", "high", "low", "close", "volume", "volume" }) w.Write((double?)b.Bar[k] ?? 0.0);
                         if (daily) w.Write(0);
                         else { w.Write((double?)b.Bar["openInterest"] ?? 0.0); w.Write(0); w.Write(0); w.Write(0x3F); }
+                    }
+                }));
+            }
+
+            /// <summary>32 (the older protocol, McTimeSeries.UseNewProtocol off): symbol, periodicity (below 0 daily, else
+            /// minutes), adjustment -> 33: all the file's daily or intraday bars, oldest first (McSession.6.cs).</summary>
+            private void OldBars(NetworkBinaryReader rd)
+            {
+                var name = rd.readByteEncodedPascalString();
+                var interval = rd.ReadInt16();
+                var bars = ((_owner.Symbol(name)?["bars"]?[interval < 0 ? "daily" : "intraday"] as JArray) ?? new JArray()).OrderBy(b => Time(b["time"])).ToList();
+                Send(Packet(33, w =>
+                {
+                    w.writeByteEncodedPascalString(name); w.Write(interval); w.Write(0);
+                    w.Write((short)bars.Count);
+                    foreach (var b in bars)
+                    {
+                        w.Write(interval < 0 ? IOHelpers.ConvertDate(Time(b["time"])) : IOHelpers.ConvertTime(Time(b["time"])));
+                        foreach (var k in new[] { "open", "high", "low", "close", "openInterest", "volume" }) w.Write((double?)b[k] ?? 0.0);
+                        if (interval < 0) { w.Write((double)b["close"]); w.Write(0); w.Write(0); w.Write(0.0); w.Write(0); }
                     }
                 }));
             }
@@ -334,7 +376,7 @@ namespace StandIns
                 Send(Packet(20, w =>
                 {
                     w.writeByteEncodedPascalString(name);
-                    w.Write(type); w.Write((byte)1);
+                    w.Write(type); w.Write((byte)1); // complete (0: more to come)
                     w.writeByteEncodedPascalString(name); w.Write(0);
                     w.Write((short)members.Count);
                     foreach (var m in members)
@@ -345,7 +387,71 @@ namespace StandIns
                         if (type == 3) { w.Write(IOHelpers.ConvertDate(expiration)); continue; }
                         w.Write((double)m["strike"]);
                         w.Write((byte)((string)m["right"] ?? "c")[0]);
-                        if (type == 1) w.writeByteEncodedPascalString(name);
+                        if (type == 1) w.writeByteEncodedPascalString((string)_owner.Symbol(name)?["exchange"] ?? "");
+                    }
+                }));
+            }
+
+            /// <summary>65: id, symbol -> 32: the symbol's trading sessions ("sessions": [{"start": "hh:mm", "end": "hh:mm"}],
+            /// Monday to Friday; the whole day when the file names none), no holidays, no daylight-saving rule, no splits (McSession.6.cs).</summary>
+            private void SessionInfo(NetworkBinaryReader rd)
+            {
+                var id = rd.ReadInt32();
+                var name = rd.readByteEncodedPascalString();
+                var sessions = (_owner.Symbol(name)?["sessions"] as JArray) ?? JArray.Parse("[{'start': '00:00', 'end': '23:59'}]");
+                Send(Packet(32, w =>
+                {
+                    w.Write(id); w.writeByteEncodedPascalString(name);
+                    w.Write((byte)sessions.Count);
+                    foreach (var s in sessions)
+                    {
+                        var start = TimeSpan.Parse((string)s["start"]);
+                        var end = TimeSpan.Parse((string)s["end"]);
+                        w.Write((byte)start.Hours); w.Write((byte)start.Minutes); w.Write((byte)end.Hours); w.Write((byte)end.Minutes);
+                        w.Write(0); w.Write((byte)62); // the server's day map, Sunday first
+                    }
+                    w.Write(0); // holidays
+                    w.writeByteEncodedPascalString(""); w.Write((short)0); w.Write((short)0); w.Write(new byte[10]); // no DST rule
+                    w.Write(0); // splits
+                }));
+            }
+
+            /// <summary>80: id, symbol -> 80: id, the depth sources as JSON (EljMarketDepthInfo): one source (1, the symbol's
+            /// exchange) with the by-price book (type 2), entitled when the file gives the symbol a "depth".</summary>
+            private void DepthInfo(NetworkBinaryReader rd)
+            {
+                var id = rd.ReadInt32();
+                var symbol = _owner.Symbol(rd.readByteEncodedPascalString());
+                var info = new JObject
+                {
+                    ["sources"] = new JArray(new JObject
+                    {
+                        ["id"] = "1", ["desc"] = (string)symbol?["exchange"] ?? "",
+                        ["types"] = new JArray(new JObject { ["id"] = "2", ["desc"] = "By Price", ["entitled"] = symbol?["depth"] != null, ["default"] = true }),
+                    }),
+                };
+                Send(Packet(80, w => { w.Write(id); w.writeIntEncodedPascalString(info.ToString(Newtonsoft.Json.Formatting.None)); }));
+            }
+
+            /// <summary>81: symbol, source, type, filter -> 81: the same, then the file's "depth": {"bids"|"asks": [{"price",
+            /// "size", "orders"}]} as by-price records added (EljMarketDepth.ParseAdviseFromStream, record type 2).</summary>
+            private void Depth(NetworkBinaryReader rd)
+            {
+                var name = rd.readByteEncodedPascalString();
+                var source = rd.ReadInt16();
+                var type = rd.ReadByte();
+                var filter = rd.ReadByte();
+                var depth = _owner.Symbol(name)?["depth"];
+                var levels = new[] { "bids", "asks" }.SelectMany((side, i) => ((depth?[side] as JArray) ?? new JArray()).Select(l => (Side: i, Level: l))).ToList();
+                Send(Packet(81, w =>
+                {
+                    w.writeByteEncodedPascalString(name); w.Write(source); w.Write(type); w.Write(filter);
+                    w.Write((byte)2); w.Write((short)levels.Count); w.Write(0);
+                    foreach (var (side, level) in levels)
+                    {
+                        w.Write((double)level["price"]); w.Write((byte)side); w.Write((byte)0);
+                        w.Write((int)level["size"]); w.Write(IOHelpers.ConvertTime(DateTime.UtcNow)); w.Write(0);
+                        w.Write((int?)level["orders"] ?? 1); w.Write((byte)0); w.Write((byte)1); // price format, add
                     }
                 }));
             }
