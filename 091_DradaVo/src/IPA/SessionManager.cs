@@ -77,11 +77,11 @@ namespace DradaVo.IPA
             // cancelled.
             Deinitialize();
             _authenticator = new IPAAuthenticator();
-            // Authentication starts before _connStatus and _dataSource are assigned; a callback
-            // arriving first would see the previous or null fields.
-            _authenticator.AuthenticateTokenAsync(serverURL, token, null, OnAuthenticated);
+            // Authentication starts once _connStatus and _dataSource are assigned: a callback arriving
+            // before them saw the previous or null fields (the status stayed Connecting).
             _connStatus = new IPAConnectionStatus(EConnectionStatus.Connecting, "IPA: Connecting", "IPA: Connecting");
             _dataSource = new IPADataSource(serverURL, token, _connStatus, null);
+            _authenticator.AuthenticateTokenAsync(serverURL, token, null, OnAuthenticated);
             return _connStatus;
         }
 
@@ -89,11 +89,11 @@ namespace DradaVo.IPA
         {
             Deinitialize();
             _authenticator = new IPAAuthenticator();
-            _authenticator.AuthenticateAsync(serverURL, username, password, null, OnAuthenticated);
             _connStatus = new IPAConnectionStatus(EConnectionStatus.Connecting, "IPA: Connecting", "IPA: Connecting");
             // No token is known yet on this path; OnAuthenticated supplies it once sign-in
             // succeeds.
             _dataSource = new IPADataSource(serverURL, (string)null, _connStatus, null);
+            _authenticator.AuthenticateAsync(serverURL, username, password, null, OnAuthenticated);
             return _connStatus;
         }
 

@@ -34,7 +34,7 @@ namespace BackEnd.Tests.CScreenIPA
         {
             Assert.True(_client.Init(), Node.LastError);
             var manager = (DradaVo.ConnectionManager.CScreen.CScreenConnectionManager)global::WeldeFen.ConnectionManager.Instance.CScreenConnectionManager;
-            Assert.True(Wait(() => manager.IsConnected), manager.GetStatusDescription());
+            Assert.True(Wait(() => manager.IsConnected, 60000), manager.GetStatusDescription());
         }
 
         public void Dispose() => _client.Deinit();

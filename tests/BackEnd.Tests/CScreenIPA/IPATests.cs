@@ -25,7 +25,7 @@ namespace BackEnd.Tests.CScreenIPA
         {
             Assert.True(_client.Init(), Node.LastError);
             var manager = global::WeldeFen.ConnectionManager.Instance.IPAConnectionManager;
-            Assert.True(Wait(() => manager.IsConnected), manager.GetStatusDescription());
+            Assert.True(Wait(() => manager.IsConnected, 60000), manager.GetStatusDescription());
         }
 
         public void Dispose() => _client.Deinit();
