@@ -19,7 +19,7 @@ namespace StandIns
         {
             Path = System.IO.Path.GetFullPath(path);
             Reload();
-            _poll = new Timer(_ => { if (Reload()) Changed?.Invoke(); }, null, 200, 200);
+            _poll = new Timer(_ => Refresh(), null, 200, 200);
         }
 
         public string Path { get; }
@@ -27,10 +27,16 @@ namespace StandIns
         /// <summary>Raised after the file was read again because it changed.</summary>
         public event Action Changed;
 
-        public JObject Root { get { Reload(); lock (_sync) return _root; } }
+        public JObject Root { get { Refresh(); lock (_sync) return _root; } }
 
         /// <summary>A section of the file, or null when the file has none.</summary>
         public JToken Section(string name) => Root[name];
+
+        /// <summary>Reads the file again if it changed and then tells Changed (whoever notices the change first).</summary>
+        private void Refresh()
+        {
+            if (Reload()) Changed?.Invoke();
+        }
 
         private bool Reload()
         {

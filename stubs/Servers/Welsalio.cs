@@ -113,7 +113,11 @@ namespace StandIns
                     do
                     {
                         result = _ws.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
-                        if (result.MessageType == WebSocketMessageType.Close) return null;
+                        if (result.MessageType == WebSocketMessageType.Close)
+                        {
+                            _ws.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None).Wait(); // the close handshake
+                            return null;
+                        }
                         ms.Write(buffer, 0, result.Count);
                     } while (!result.EndOfMessage);
                     return ms.ToArray();

@@ -2,25 +2,27 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using CommonUtility;
-using DalleZo.Avalanche;
-using DORLABEX.IDAPI.Data;
-using DORLABEX.IDAPI.Interfaces;
-using DORLABEX.WELSALIO.Data;
-using DradaVo.ConnectionManager.IDAPI;
-using DradaVo.ConnectionManager.WELSALIO;
-using StandIns;
+using BackEnd.Tests.Publisher;
+using CU.ShMem;
+using DORLABEX.Base;
+using DORLABEX.Base.BondCurves;
+using DORLABEX.Base.FixedIncome;
+using DORLABEX.Base.WebIce;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace BackEnd.Tests.FixedIncome
 {
     /// <summary>
-    /// The publisher's IDAPI (090 over 039) and WELSALIO (092 over 042) connection managers against the stand-ins,
-    /// both started once, answering from one data file the tests write.
+    /// The add-in's fixed-income, bond-curve and WebICE requests to the publisher (PublisherFixture): from a client
+    /// node through the provider node to 050's and 052's links, the publisher's IDAPI (090) and WELSALIO (092)
+    /// managers and the stand-ins, answering from the data file's "idapi" and "welsalio" sections below.
     /// </summary>
-    public sealed class FixedIncomeFixture : IDisposable
+    [Collection(PublisherCollection.Name)]
+    public class FixedIncomeTests : IDisposable
     {
-        public const string Data = @"{
+        /// <summary>The data file's "idapi" and "welsalio" sections (PublisherFixture writes them).</summary>
+        public static readonly JObject Data = JObject.Parse(@"{
   ""idapi"": {
     ""cap"": 10,
     ""fields"": {
@@ -49,159 +51,149 @@ namespace BackEnd.Tests.FixedIncome
         ""orders"": [], ""deals"": [ { ""price"": 31.5, ""qty"": 4, ""time"": ""2024-01-03T11:00:00Z"" } ] }
     }
   }
-}";
+}");
 
-        public readonly string File = Path.Combine(Path.GetTempPath(), "fi-" + Guid.NewGuid().ToString("N") + ".json");
-        public readonly StandInData Stand;
-        public readonly IDAPI Idapi;
-        public readonly Welsalio WebIce;
-        public readonly IDAPIConnectionManager IdapiManager;
-        public readonly WELSALIOConnectionManager WebIceManager;
+        readonly PublisherFixture _fixture;
+        readonly Node _client = new Node();
 
-        public FixedIncomeFixture()
+        public FixedIncomeTests(PublisherFixture fixture)
         {
-            System.IO.File.WriteAllText(File, Data);
-            Stand = new StandInData(File);
-            Idapi = new IDAPI(Stand);
-            Idapi.Start();
-            WebIce = new Welsalio(Stand);
-            WebIce.Start();
-            IdapiManager = new IDAPIConnectionManager(Idapi.Address, Idapi.Address, "sso-token");
-            IdapiManager.Connect();
-            WebIceManager = new WELSALIOConnectionManager(WebIce.Address, "sso-token", true, true);
-            WebIceManager.Connect();
-            Assert.True(Wait(() => IdapiManager.IsConnected && WebIceManager.IsConnected), IdapiManager.GetStatusDescription() + " / " + WebIceManager.GetStatusDescription());
+            _fixture = fixture;
+            Assert.True(_client.Init(), Node.LastError);
         }
 
-        public static bool Wait(Func<bool> done, int ms = 15000)
+        public void Dispose() => _client.Deinit();
+
+        static T Answered<T>(T svc) where T : INodeSvc
         {
-            for (var end = DateTime.UtcNow.AddMilliseconds(ms); DateTime.UtcNow < end; Thread.Sleep(50))
-                if (done()) return true;
-            return done();
+            Assert.True(NodeSvcUtil.WaitForReply(svc, 20000), "no reply");
+            Assert.False(svc.IsError, svc.IsError ? svc.RpVarView.GetErrorString() : null);
+            return svc;
         }
 
-        public void Dispose()
+        static object Cell(string identifier, string field)
         {
-            WebIceManager.Dispose();
-            IdapiManager.Dispose();
-            WebIce.Dispose();
-            Idapi.Dispose();
-            Stand.Dispose();
-            System.IO.File.Delete(File);
-        }
-    }
-
-    [CollectionDefinition(Name)]
-    public class FixedIncomeCollection : ICollectionFixture<FixedIncomeFixture>
-    {
-        public const string Name = "FixedIncome";
-    }
-
-    [Collection(FixedIncomeCollection.Name)]
-    public class FixedIncomeTests
-    {
-        readonly FixedIncomeFixture _f;
-        public FixedIncomeTests(FixedIncomeFixture f) => _f = f;
-
-        IDAPIDataSource Source => (IDAPIDataSource)_f.IdapiManager.GetDataSource();
-
-        static T Done<T>(T request) where T : StatusSource
-        {
-            Assert.True(FixedIncomeFixture.Wait(() => request.StatusCode != StatusCode.Downloading), "no answer");
-            Assert.True(request.StatusCode == StatusCode.Ok, request.StatusDescription?.ToString());
-            return request;
+            using (var svc = Answered(FixedIncomeCellSvc.Construct("[Book1]Sheet1!$A$1", identifier, field, true)))
+                return svc.ObjValue;
         }
 
         /// <summary>
-        /// A cell's field (batched per identifier) and a table's fields come from the bond's tags; a mapped code
-        /// reads as its name; the limits count the instruments answered against the cap.
+        /// A fixed-income cell and a table come from the bond's tags (a mapped code reads as its name, a date as a
+        /// date); the limits cells count the instruments answered against the cap.
         /// </summary>
         [Fact]
         public void CellTableAndLimitsComeFromTheBonds()
         {
-            var coupon = Source.GetFieldForName("Coupon");
-            var cell = Done((StatusSource)Source.GetDataForSingle("XS0000000AA1", coupon));
-            Assert.Equal(4.25, ((IIDAPIRequest)cell).ReadField("XS0000000AA1", coupon));
+            Assert.Equal(4.25, Cell("XS0000000AA1", "Coupon"));
 
-            var fields = new[] { "Coupon", "Currency", "Bid Price", "Maturity Date" }.Select(Source.GetFieldForName).ToArray();
-            var table = (IIDAPIRequest)Done((StatusSource)Source.GetDataFor(new[] { "XS0000000AA1", "XS0000000BB2" }, fields));
-            Assert.Equal(1.5, table.ReadField("XS0000000BB2", fields[0]));
-            Assert.Equal("Euro", table.ReadField("XS0000000BB2", fields[1]));
-            Assert.Equal(99.5, table.ReadField("XS0000000AA1", fields[2]));
-            Assert.Equal(new DateTime(2030, 5, 15), table.ReadField("XS0000000AA1", fields[3]));
-            Assert.Equal("2", Source.GetAccountingInfo(1));
-            Assert.Equal("10", Source.GetAccountingInfo(2));
+            var rq = new XLFixedIncomeParams();
+            rq.SymbolList.AppendRange(new[] { "XS0000000AA1", "XS0000000BB2" });
+            rq.FieldList.AppendRange(new[] { "Coupon", "Currency", "Bid Price", "Maturity Date" });
+            rq.Base.IsSnapshot.Set(true);
+            using (var table = Answered(new FixedIncomeTableSvc(rq)))
+            {
+                rq.Dispose();
+                Assert.Equal(1.5, table.GetObjValue("XS0000000BB2", "Coupon"));
+                Assert.Equal("Euro", table.GetObjValue("XS0000000BB2", "Currency"));
+                Assert.Equal(99.5, table.GetObjValue("XS0000000AA1", "Bid Price"));
+                Assert.Equal(new CU.Date(2030, 5, 15), table.GetObjValue("XS0000000AA1", "Maturity Date"));
+            }
+
+            foreach (var (report, expected) in new[] { (1, "2"), (2, "10") })
+                using (var limits = Answered(new FixedIncomeLimitsSvc(new TScalar<int> { Value = report })))
+                    Assert.Equal(expected, limits.RpView.GetString());
         }
 
-        /// <summary>An identifier the server does not know comes back with its error, and no values.</summary>
+        /// <summary>An identifier the server does not know: the cell shows the server's error.</summary>
         [Fact]
-        public void UnknownIdentifierAnswersWithItsError()
+        public void UnknownIdentifierShowsTheServersError()
         {
-            var coupon = Source.GetFieldForName("Coupon");
-            var rq = (IIDAPIRequest)Done((StatusSource)Source.GetDataFor(new[] { "XS0000000ZZ9" }, new[] { coupon }));
-            Assert.Equal("Unknown identifier XS0000000ZZ9", rq.ReadField("XS0000000ZZ9", IDAPIFields.ErrorMessage));
-            Assert.True(double.IsNaN((double)rq.ReadField("XS0000000ZZ9", coupon)) || Value.IsUndefined((double)rq.ReadField("XS0000000ZZ9", coupon)));
+            Assert.Equal("Unknown identifier XS0000000ZZ9", Cell("XS0000000ZZ9", "Coupon"));
         }
 
         /// <summary>
-        /// The field list holds the mapped fields the catalogue exports (price master fields always), under their
-        /// tree paths, in the catalogue's category order.
+        /// The field list holds the mapped fields the catalogue exports (price master fields always); the tree puts
+        /// them under the catalogue's categories, in its order.
         /// </summary>
         [Fact]
         public void FieldListAndTreeFollowTheCatalogue()
         {
-            var names = Source.AllFields.Where(f => !string.IsNullOrEmpty(f.TreePath)).Select(f => f.Name).ToList();
-            Assert.Contains("Coupon", names);
-            Assert.Contains("Bid Price", names);
-            Assert.DoesNotContain("Issuer Name", names);
-            Assert.Equal("Terms|Coupon", Source.GetFieldForName("Coupon").TreePath);
-            Assert.Equal(new[] { "Terms", "Terms|Coupon", "Terms|Dates", "Issuer" }, Source.TreePaths);
+            using (var rq = new XLFIFieldListParams())
+            using (var list = Answered(new FIFieldListSvc(rq)))
+            {
+                var names = list.RpView.Select(f => f.Name).ToList();
+                Assert.Contains("Coupon", names);
+                Assert.Contains("Bid Price", names);
+                Assert.DoesNotContain("Issuer Name", names);
+            }
+            using (var rq = new XLFIFieldTreeParams())
+            using (var tree = Answered(new FIFieldTreeSvc(rq)))
+            {
+                Assert.Equal(new[] { "Terms", "Terms|Coupon", "Terms|Dates" }, tree.RpView.Categories.Select(c => c.Name).Take(3));
+                Assert.Equal(new[] { "Coupon" }, tree.RpView.GetFieldNamesInCategory("Terms|Coupon"));
+            }
         }
 
         /// <summary>
-        /// A daily bond-curve request answers the asked tenor's points between the dates, each row at its curve
-        /// date, with the curve's header; a tenor-list request answers the tenors the curve has.
+        /// A bond-curves table: the asked tenor's points between the dates, a row per curve date, with the curve's
+        /// header name; the tenor list answers the tenors the curve has.
         /// </summary>
         [Fact]
-        public void BondCurvePointsAndTenors()
+        public void BondCurvesTableAndTenors()
         {
-            var rq = Done((StatusSource)Source.GetCurvesDataFor(new[] { "USD_GOVT 10Y" }, null, new DateTime(2024, 1, 1), new DateTime(2024, 1, 31), ECurveDataRequestType.Daily));
-            var curve = (IIDAPIBondCurveRequest)rq;
-            var rows = curve.GetValues("USD_GOVT 10Y");
-            var parYield = IDAPIHistoryFields.GetBondCurvesFieldByName("Par Yield-Bid (PY-B)");
-            Assert.Equal(new[] { 3.9, 4.0 }, rows.Select(r => (double)r[parYield]));
-            Assert.Equal(new DateTime(2024, 1, 3), ((DateTime)rows[1][IDAPIHistoryFields.BarTime]).Date);
-            Assert.Equal("US Treasury", curve.ReadHeaderField("USD_GOVT 10Y", IDAPIHistoryFields.GetBondCurvesFieldByName("Primary Name")));
+            var rq = new XLForwardCurvesParams();
+            rq.CurveList.Append("USD_GOVT 10Y");
+            var fields = new TStringArray();
+            fields.AppendRange(new[] { "Par Yield-Bid (PY-B)", "Primary Name" });
+            rq.CurveFieldsList.Append(fields);
+            rq.StartPeriod.Time.Set(new DateTime(2024, 1, 1));
+            rq.EndPeriod.Time.Set(new DateTime(2024, 1, 31));
+            using (var table = Answered(new BondCurvesTableSvc(rq)))
+            {
+                rq.Dispose();
+                var rows = Enumerable.Range(0, table.RowCount).Select(i =>
+                {
+                    var row = new object[table.ColumnCount];
+                    Assert.True(table.GetRowData((uint)i, row));
+                    return (table.RpView.Data.Keys.GetAt((uint)i).Date, row[0], row[1]);
+                }).OrderBy(r => r.Date);
+                Assert.Equal(new[] { (new DateTime(2024, 1, 2), (object)3.9, (object)"US Treasury"), (new DateTime(2024, 1, 3), 4.0, "US Treasury") }, rows);
+            }
 
-            var tenors = (IIDAPIBondCurveRequest)Done((StatusSource)Source.GetCurvesDataFor(new[] { "USD_GOVT" }, null, DateTime.MinValue, DateTime.MinValue, ECurveDataRequestType.None));
-            Assert.Equal("1Y 10Y", tenors.GetValues("USD_GOVT").First()[IDAPIHistoryFields.Tenors]);
+            Assert.Equal(new[] { "USD_GOVT 1Y 10Y" }, BondCurvesTenorsListSvc.ToStringArray(new[] { "USD_GOVT" }));
         }
 
         /// <summary>
-        /// WebICE cells for two markets: each symbol maps to its market key, its record fills from the market's
-        /// orders, deals and settlements; a deal the data file adds updates the last price, high and volume.
+        /// WebICE cells of two markets: each symbol maps to its market, whose orders and deals give the cell; a deal
+        /// the data file adds updates the last-price cell.
         /// </summary>
         [Fact]
-        public void WebIceRecordsForTwoMarketsAndADealUpdate()
+        public void WebIceCellsForTwoMarketsAndADealUpdate()
         {
-            var source = (WELSALIODataSource)_f.WebIceManager.GetDataSource();
-            var brent = (WELSALIORecord)source.GetRecordFor("BRN FMZ0024!");
-            var gas = (WELSALIORecord)source.GetRecordFor("TFM FMZ0024!");
-            Assert.True(FixedIncomeFixture.Wait(() => brent.StatusCode == StatusCode.Ok && gas.StatusCode == StatusCode.Ok), brent.StatusDescription + " / " + gas.StatusDescription);
-            Assert.Equal(80.2, brent.ReadField(WELSALIOFields.BstHitPrc));
-            Assert.Equal(80.4, brent.ReadField(WELSALIOFields.BstLiftPrc));
-            Assert.Equal(80.3, brent.ReadField(WELSALIOFields.LastPrc));
-            Assert.Equal(40, brent.ReadField(WELSALIOFields.Vol));
-            Assert.Equal(31.5, gas.ReadField(WELSALIOFields.LastPrc));
-
-            File.WriteAllText(_f.File, FixedIncomeFixture.Data.Replace(@"""deals"": [ { ""price"": 80.3", @"""deals"": [ { ""price"": 81.0, ""qty"": 5, ""time"": ""2024-01-03T12:00:00Z"" }, { ""price"": 80.3"));
+            var brentLast = Answered(WebIceCellSvc.Construct("BRN FMZ0024!:LstPrc"));
             try
             {
-                Assert.True(FixedIncomeFixture.Wait(() => Equals(brent.ReadField(WELSALIOFields.LastPrc), 81.0)), "no update");
-                Assert.Equal(81.0, brent.ReadField(WELSALIOFields.High));
-                Assert.Equal(45, brent.ReadField(WELSALIOFields.Vol));
+                Assert.Equal(80.3, brentLast.RpView.GetObject());
+                using (var brentBid = Answered(WebIceCellSvc.Construct("BRN FMZ0024!:BstHitPrc")))
+                    Assert.Equal(80.2, brentBid.RpView.GetObject());
+                using (var gasLast = Answered(WebIceCellSvc.Construct("TFM FMZ0024!:LstPrc")))
+                    Assert.Equal(31.5, gasLast.RpView.GetObject());
+
+                var data = JObject.Parse(File.ReadAllText(_fixture.Data.Path));
+                var deals = (JArray)data.SelectToken("welsalio.markets['BRN FMZ0024!'].deals");
+                deals.Insert(0, new JObject { ["price"] = 81.0, ["qty"] = 5, ["time"] = "2024-01-03T12:00:00Z" });
+                File.WriteAllText(_fixture.Data.Path, data.ToString());
+                for (var end = DateTime.UtcNow.AddSeconds(15); DateTime.UtcNow < end && !Equals(brentLast.RpView.GetObject(), 81.0);)
+                    if (_client.ExecuteStep() == 0) Thread.Sleep(10);
+                Assert.Equal(81.0, brentLast.RpView.GetObject());
             }
-            finally { File.WriteAllText(_f.File, FixedIncomeFixture.Data); }
+            finally
+            {
+                brentLast.Dispose();
+                var data = JObject.Parse(File.ReadAllText(_fixture.Data.Path));
+                data["welsalio"] = Data["welsalio"];
+                File.WriteAllText(_fixture.Data.Path, data.ToString());
+            }
         }
     }
 }

@@ -26,7 +26,7 @@ namespace BackEnd.Tests.Publisher
     public sealed class PublisherFixture : IDisposable
     {
         /// <summary>The stand-ins started before sign-in (names in StandIns.Program.Known): add yours here.</summary>
-        public static readonly string[] StandIns = { "sso", "zephyr" };
+        public static readonly string[] StandIns = { "sso", "zephyr", "idapi", "welsalio" };
 
         public const string User = "anna", Password = "anna-pw", Credentials = "cred-anna";
 
@@ -44,7 +44,9 @@ namespace BackEnd.Tests.Publisher
         {
             ["password"] = Password,
             ["credentials"] = Credentials,
-            ["permissions"] = new JArray("LORRETOR"),
+            ["permissions"] = new JArray("LORRETOR", "WELSALIO"),
+            // IDAPI is granted by the ICEXL app's client-service attribute.
+            ["apps"] = new JObject { ["ICEXL"] = new JArray(new JObject { ["attributes"] = new JObject { ["XL_PRD_SSO_CLIENT_SERVICE_ID"] = "xl" } }) },
             // No market centre yet: a loopback port where nothing listens.
             ["session"] = new JObject { ["conn.type"] = "0", ["conn.dflt.url"] = "127.0.0.1", ["conn.dflt.port"] = HttpStandIn.FreePort().ToString() },
             ["initParams"] = new JObject { ["permissions"] = "PERMISSION_ICEXLQTE" },
@@ -64,7 +66,12 @@ namespace BackEnd.Tests.Publisher
                         ServerInfoConfigurationManager.AddOrEditLocalConfigurationKey(service, ServerInfoConfigurationManager.DEFAULT_KEY, "url", standIn.Address.TrimEnd('/'));
             }
             // The data file, once the stand-ins' addresses are known (the account's session and init parameters).
-            File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() } }.ToString());
+            File.WriteAllText(Data.Path, new JObject
+            {
+                ["accounts"] = new JObject { [User] = Account() },
+                ["idapi"] = FixedIncome.FixedIncomeTests.Data["idapi"],
+                ["welsalio"] = FixedIncome.FixedIncomeTests.Data["welsalio"],
+            }.ToString());
             var launcherAccount = Path.Combine(_dir, "launcher.json");
             File.WriteAllText(launcherAccount, new JObject { ["environment"] = "Production", ["user"] = User, ["credentials"] = Credentials }.ToString());
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", launcherAccount);
@@ -99,7 +106,12 @@ namespace BackEnd.Tests.Publisher
             global::WeldeFen.RtdDataProvider.DeinitInstance();
             global::WeldeFen.FSXLBus.Instance.Stop();
             global::WeldeFen.ConnectionManager.Instance.Stop();
-            global::WeldeFen.ConnectionManager.Instance.Disconnect();
+            // 086's Disconnect runs on the node thread (it queues itself there): done before the node stops.
+            using (var done = new ManualResetEventSlim())
+            {
+                SharedNode.Provider.Enqueue(() => { global::WeldeFen.ConnectionManager.Instance.Disconnect(); done.Set(); });
+                done.Wait(10000);
+            }
             ProviderNode.Instance.Stop(1000);
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", null);
             foreach (var standIn in Started.Values) standIn.Dispose();

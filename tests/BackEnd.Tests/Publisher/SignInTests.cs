@@ -47,7 +47,7 @@ namespace BackEnd.Tests.Publisher
             Assert.Same(Publisher.Output.Kit, kit.GetKit().ParentKit);
             Assert.NotNull(Publisher.ELJConnectionManager.RecognitionConnector);
             // The status tab: no market centre answers yet, so the kit stands by.
-            Assert.Equal("Others: Not Connected (Standing By)\n", Publisher.Output.ConnectionStatusCombiner.ConnectionStatusString);
+            Assert.StartsWith("Others: Not Connected (Standing By)\n", Publisher.Output.ConnectionStatusCombiner.ConnectionStatusString);
         }
 
         /// <summary>The connection tab's SSO sign-in (SSOLoginHandler): a wrong password is refused with SSO's reason.</summary>
@@ -69,7 +69,7 @@ namespace BackEnd.Tests.Publisher
             var service = new ConnectionTestService(Publisher.Inner);
             var targets = service.GetAvailableTargets().Where(it => it.ConnectionKey != "Config Download").ToList();
             var results = service.TestAllAsync(targets, new ConnectionTestOptions(), CancellationToken.None).Result.ToList();
-            Assert.Equal(new[] { "SSO", "Zephyr", "ZephyrIR", "ZephyrCF" }, results.Select(it => it.Target.ConnectionKey));
+            Assert.Equal(new[] { "SSO", "Zephyr", "ZephyrIR", "ZephyrCF", "WELSALIO", "Field Catalog", "IDAPI" }, results.Select(it => it.Target.ConnectionKey));
             Assert.All(results, it => Assert.True(it.Reachable, it.Error));
             Assert.Equal("Connected", service.CaptureCurrentState().Statuses["SSO"]);
         }

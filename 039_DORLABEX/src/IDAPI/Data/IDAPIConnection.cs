@@ -164,6 +164,8 @@ namespace DORLABEX.IDAPI.Data
                 }
 
                 var results = query(message);
+                // Kept by curve name, without the asked tenors: 050's links read a curve's results by its name.
+                keys = keys.Select(key => key.Split(' ')[0]).ToArray();
                 var points = new Dictionary<string, List<Dictionary<IIDAPIField, object>>>();
                 var headers = new Dictionary<string, Dictionary<IIDAPIField, object>>();
                 for (int i = 0; i < keys.Length && i < results.Count; i++)
