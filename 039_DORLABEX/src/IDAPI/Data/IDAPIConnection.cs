@@ -54,7 +54,7 @@ namespace DORLABEX.IDAPI.Data
         public event ConnectionStatusChangedEvent ConnectionStatusChanged;
 
         public EConnectionStatus ConnectionStatus => myStatus;
-        public string ConnectionStatusString => myStatus.ToString();
+        public string ConnectionStatusString => "IDAPI: " + myStatus;
         public string ConnectionStatusDescription => myStatusDescription;
 
         public void Connect()
