@@ -58,6 +58,9 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks {
 
     private void OnRequest_StatusChangedEvent(StatusSource source) {
       if (!myReplySent) {
+        // Set before the reply is built, as the other links do: a status change raised while it is sent (an error
+        // the sending thread reports again) finds the reply sent, and the link may be released meanwhile.
+        myReplySent = true;
         List<string> tenorsFromCurves = new List<string>();
         if (myRequest.StatusCode == StatusCode.Ok) {
           // Results are looked up by the raw input strings, so an entry that was trimmed, cut or
@@ -75,7 +78,6 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks {
         // later status changes are ignored.
         ReplyBuilder.AppendRange(tenorsFromCurves);
         FlushReply();
-        myReplySent = true;
       }
     }
 
