@@ -48,8 +48,12 @@ namespace BackEnd.Tests.Publisher
             Assert.Same(Publisher.Output.Kit, kit.GetKit().ParentKit);
             Assert.NotNull(Publisher.ELJConnectionManager.RecognitionConnector);
             // The status tab: the main form wakes the kit (OnConnected), and the market centre stand-in answers it (one
-            // line per kit of the multi-kit, with ZE; ConnectFlex, granted for bond analytics, shares the first line).
-            Assert.StartsWith("EJCF: EJ: Connected\n", Publisher.Output.ConnectionStatusCombiner.ConnectionStatusString);
+            // line per kit of the multi-kit, with ZE; ConnectFlex, granted for bond analytics, shares the first line); the
+            // granted WebICE (IT) and IDAPI services are connected.
+            var status = Publisher.Output.ConnectionStatusCombiner.ConnectionStatusString;
+            Assert.StartsWith("EJCF: EJ: Connected\n", status);
+            Assert.Contains("IT: Connected\n", status);
+            Assert.Contains("IDAPI: Connected\n", status);
         }
 
         /// <summary>The connection tab's SSO sign-in (SSOLoginHandler): a wrong password is refused with SSO's reason.</summary>
@@ -71,7 +75,7 @@ namespace BackEnd.Tests.Publisher
             var service = new ConnectionTestService(Publisher.Inner);
             var targets = service.GetAvailableTargets().Where(it => it.ConnectionKey != "Config Download").ToList();
             var results = service.TestAllAsync(targets, new ConnectionTestOptions(), CancellationToken.None).Result.ToList();
-            Assert.Subset(new HashSet<string>(results.Select(it => it.Target.ConnectionKey)), new HashSet<string> { "SSO", "Zephyr", "ZephyrIR", "ZephyrCF" });
+            Assert.Subset(new HashSet<string>(results.Select(it => it.Target.ConnectionKey)), new HashSet<string> { "SSO", "Zephyr", "ZephyrIR", "ZephyrCF", "WELSALIO", "Field Catalog", "IDAPI" });
             Assert.All(results, it => Assert.True(it.Reachable, it.Error));
             Assert.Equal("Connected", service.CaptureCurrentState().Statuses["SSO"]);
         }
