@@ -10,7 +10,7 @@
 //     "sessions": [ { "start": "14:30", "end": "21:00" } ] } }                      // Monday to Friday; default the whole day
 // Login 7 -> 1, 4, 13; heartbeat 6 echoed; ping 'B' -> 69; quotes 16 (and snapshot requests 50) -> 16 snapshot + 18
 // delta (17 unsubscribes, an unknown symbol -> 17 error), 18 deltas pushed when the file changes a field; trading
-// sessions 65 -> 32; bars 10/12 -> 10/12; time and sales 69 -> 70; symbol lists 20 -> 20.
+// sessions 65 -> 32; bars 10/12 -> 10/12 and by time 64 -> 67; time and sales 69 -> 70; symbol lists 20 -> 20.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -140,6 +140,9 @@ namespace StandIns
                     case 10:
                     case 12:
                         Bars(code, rd);
+                        break;
+                    case 64:
+                        BarsByTime(rd);
                         break;
                     case 69:
                         TimeAndSales(rd);
@@ -292,6 +295,31 @@ namespace StandIns
                         foreach (var k in new[] { "open", "high", "low", "close", "volume", "volume" }) w.Write((double?)b.Bar[k] ?? 0.0);
                         if (daily) w.Write(0);
                         else { w.Write((double?)b.Bar["openInterest"] ?? 0.0); w.Write(0); w.Write(0); w.Write(0x3F); }
+                    }
+                }));
+            }
+
+            /// <summary>64 (the kit's bars by time when the QA tab's protocol is off, as by default): id, symbol, periodicity
+            /// (below 0 daily), start and end epoch, adjustment (McTimeSeries.6.cs) -> 67: the bars in range, oldest first (McSession.6.cs).</summary>
+            private void BarsByTime(NetworkBinaryReader rd)
+            {
+                var id = rd.ReadInt32();
+                var name = rd.readByteEncodedPascalString();
+                var periodicity = rd.ReadInt16();
+                var start = IOHelpers.CreateFromEpochSeconds(rd.ReadInt64());
+                var end = IOHelpers.CreateFromEpochSeconds(rd.ReadInt64());
+                var daily = periodicity < 0;
+                var bars = ((_owner.Symbol(name)?["bars"]?[daily ? "daily" : "intraday"] as JArray) ?? new JArray())
+                    .Select(b => new { Time = Time(b["time"]), Bar = b }).Where(b => b.Time >= start && b.Time <= end).OrderBy(b => b.Time).ToList();
+                Send(Packet(67, w =>
+                {
+                    w.Write(id); w.writeByteEncodedPascalString(name); w.Write(periodicity); w.Write(0); // no delay
+                    w.Write((short)bars.Count);
+                    foreach (var b in bars)
+                    {
+                        w.Write(daily ? IOHelpers.ConvertDate(b.Time) : IOHelpers.ConvertTime(b.Time));
+                        foreach (var k in new[] { "open", "high", "low", "close", "openInterest", "volume" }) w.Write((double?)b.Bar[k] ?? 0.0);
+                        if (daily) { w.Write((double?)b.Bar["close"] ?? 0.0); w.Write(0); w.Write(0); w.Write(0.0); w.Write(0); } // settle, sessions
                     }
                 }));
             }

@@ -468,7 +468,7 @@ namespace DalleZo.Avalanche
 			// The work counts as done when the record is Ok with every series ready and at least
 			// one series, or when the underlying record failed. In the error case SetStatus(Ok) is
 			// called, but the status set by the error handler decides what readers see.
-			bool done = (StatusCode == StatusCode.Ok && myRecord.AllTimeSeriesReady && myRecord.SecurityTimeSeriesList.Count > 0);
+			bool done = (myRecord.StatusCode == StatusCode.Ok && myRecord.AllTimeSeriesReady && myRecord.SecurityTimeSeriesList.Count > 0);
 			done = done || myRecord.StatusCode == StatusCode.Error;
 			if (done)
 			{

@@ -46,7 +46,7 @@ namespace BackEnd.Tests.Publisher
             ["session"] = new JObject { ["conn.type"] = "0", ["conn.dflt.url"] = "127.0.0.1", ["conn.dflt.port"] = ((MarketCenter)Started["marketcenter"]).Port.ToString() },
             ["initParams"] = new JObject
             {
-                ["permissions"] = "PERMISSION_ICEXLQTE",
+                ["permissions"] = "PERMISSION_ICEXLQTE,PERMISSION_ICEXLSER,PERMISSION_ICEXLFRM",
                 // The symbol search server, the exchange tree of its filters and the exchanges the user is entitled to.
                 ["symsrch.server"] = Started["symbolsearch"].Address.TrimEnd('/'), ["symsrch.exchanges"] = "NYSE",
                 ["symsrch.count"] = "1", ["symsrch.exch0.name"] = "Americas", ["symsrch.exch0.count"] = "2",
@@ -62,7 +62,13 @@ namespace BackEnd.Tests.Publisher
             ["BRN G25-IEU"] = new JObject { ["description"] = "Brent Crude Futures - Feb25", ["exchange"] = "IEU", ["type"] = "Future" },
             ["BRK.B"] = new JObject { ["description"] = "Berkshire Hathaway B", ["exchange"] = "NYSE", ["type"] = "Stock" },
             ["BRKR"] = new JObject { ["description"] = "Bruker Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock" },
-            ["IBM"] = new JObject { ["description"] = "International Business Machines", ["exchange"] = "NYSE", ["type"] = "Stock" },
+            ["IBM"] = new JObject
+            {
+                ["description"] = "International Business Machines", ["exchange"] = "NYSE", ["type"] = "Stock",
+                ["bars"] = new JObject { ["daily"] = JArray.Parse(@"[ { time: '2024-01-02', open: 100, high: 101, low: 99, close: 100, volume: 1000 },
+                    { time: '2024-01-03', open: 100, high: 103, low: 100, close: 102, volume: 1100 }, { time: '2024-01-04', open: 102, high: 105, low: 101, close: 104, volume: 1200 },
+                    { time: '2024-01-05', open: 104, high: 104, low: 102, close: 103, volume: 900 } ]") },
+            },
         };
 
         public PublisherFixture()

@@ -41,7 +41,7 @@ namespace BackEnd.Tests.Publisher
             Assert.Equal(ZephyrStatus.Connected, zephyr.Status);
             Assert.Equal(PublisherFixture.User, zephyr.AuthUsername);
             Assert.Equal("127.0.0.1", zephyr.SessionParameters["conn.dflt.url"]);
-            Assert.Equal("PERMISSION_ICEXLQTE", zephyr.InitParameters["permissions"]);
+            Assert.StartsWith("PERMISSION_ICEXLQTE", zephyr.InitParameters["permissions"]);
 
             var kit = DORLABEX.ConnectionManager.Factory.ConnectionManager.Instance.Get<IKitConnector>();
             Assert.Same(Publisher.ELJConnectionManager, kit);

@@ -7,7 +7,7 @@ namespace BackEnd.Tests.Search
 {
     /// <summary>
     /// The formula builder's and formula cells' requests to the publisher's study provider (055 on 060's
-    /// engine) that need no served series: function suggestions, and a study whose formula does not parse.
+    /// engine): function suggestions, a study on served bars, and a study whose formula does not parse.
     /// </summary>
     [Collection(PublisherCollection.Name)]
     public class FormulaRequestTests : System.IDisposable
@@ -22,7 +22,7 @@ namespace BackEnd.Tests.Search
         {
             var svc = new NodeSvc(new TSvcType(type), rq.GetHandle(), null);
             rq.Dispose();
-            Assert.True(svc.WaitForReply(10000), "no reply");
+            Assert.True(NodeSvcUtil.WaitForReply_TotalTimeOut(svc, 20000), "no reply"); // progress info would keep WaitForReply waiting
             return svc;
         }
 
@@ -34,6 +34,32 @@ namespace BackEnd.Tests.Search
             rq.MaxNumberOfSuggestions.Set(3);
             var svc = Send(rq, 106);
             Assert.Equal(new[] { "MA", "MACD", "MAX" }, new TStringArrayView(svc.RpHandle).GetStringArray());
+        }
+
+        /// <summary>
+        /// A formula cell's study on the market centre's daily bars of IBM (the fixture's symbols): the engine asks the
+        /// kit for the closes from 3 Jan and for the bar before (the average's period), and the reply holds the 2-bar
+        /// moving average per bar, newest first.
+        /// </summary>
+        [Fact]
+        public void FormulaOnServedBarsRepliesItsValuePerBar()
+        {
+            var rq = new XLFormulaValueParams();
+            rq.Formulas.AppendRange("MA(IBM.Close, 2)");
+            var ts = rq.TimeSeriesParams;
+            ts.Base.IsSnapshot.Set(true);
+            ts.Aggregation.Set(DORLABEX.Base.Enums.EAggregation.Day);
+            ts.AggregationCount.Set(1);
+            ts.StartPeriod.RangeType.Set(DORLABEX.Base.Enums.ETimeRangeType.Fixed);
+            ts.StartPeriod.Time.Set(new System.DateTime(2024, 1, 3));
+            ts.EndPeriod.RangeType.Set(DORLABEX.Base.Enums.ETimeRangeType.Fixed);
+            ts.EndPeriod.Time.Set(new System.DateTime(2024, 1, 6));
+            var svc = Send(rq, 108);
+            Assert.False(svc.IsError, svc.IsError ? svc.RpVarView.GetErrorString() : null);
+            var reply = new TVarMatrixView(svc.RpHandle);
+            Assert.Equal((new System.DateTime(2024, 1, 5), 103.5), (reply.Get(0, 0).GetDateTime().Date, reply.Get(0, 1).GetDouble()));
+            Assert.Equal((new System.DateTime(2024, 1, 4), 103.0), (reply.Get(1, 0).GetDateTime().Date, reply.Get(1, 1).GetDouble()));
+            Assert.Equal(101.0, reply.Get(2, 1).GetDouble());
         }
 
         /// <summary>A formula cell's study with a missing parenthesis: the engine's syntax error is the reply.</summary>
