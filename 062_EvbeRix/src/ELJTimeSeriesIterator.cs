@@ -44,8 +44,9 @@ namespace EvbeRix
 			{ EJFields.ask, StandardFields.Ask },
 		};
 
+		// Last is read from the close: the chart library's series hold no last (ELJPlainTimeSeries requests Last as Close).
 		private static readonly Dictionary<TimeSeriesField, EJField> ourToELJFieldMap =
-			ourFromELJFieldMap.ToDictionary(x => x.Value, x => x.Key);
+			ourFromELJFieldMap.ToDictionary(x => x.Value, x => x.Key == EJFields.last ? EJFields.close : x.Key);
 
 		private static readonly TimeSeriesField[] ourStandardFields = ourFromELJFieldMap.Values.ToArray();
 

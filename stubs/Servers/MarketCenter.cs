@@ -318,7 +318,7 @@ namespace StandIns
                     foreach (var b in bars)
                     {
                         w.Write(daily ? IOHelpers.ConvertDate(b.Time) : IOHelpers.ConvertTime(b.Time));
-                        foreach (var k in new[] { "open", "high", "low", "close", "openInterest", "volume" }) w.Write((double?)b.Bar[k] ?? 0.0);
+                        foreach (var k in new[] { "open", "high", "low", "close", "volume", "openInterest" }) w.Write((double?)b.Bar[k] ?? 0.0); // as McSession.6.cs hands them to BarData
                         if (daily) { w.Write((double?)b.Bar["close"] ?? 0.0); w.Write(0); w.Write(0); w.Write(0.0); w.Write(0); } // settle, sessions
                     }
                 }));

@@ -1,3 +1,4 @@
+using System.Linq;
 using CU.ShMem;
 using DORLABEX.Base;
 using BackEnd.Tests.Publisher;
@@ -7,7 +8,8 @@ namespace BackEnd.Tests.Search
 {
     /// <summary>
     /// The formula builder's and formula cells' requests to the publisher's study provider (055 on 060's
-    /// engine): function suggestions, a study on served bars, and a study whose formula does not parse.
+    /// engine; expression cells to 053's): function suggestions, studies on the market centre's bars, a formula that does
+    /// not parse.
     /// </summary>
     [Collection(PublisherCollection.Name)]
     public class FormulaRequestTests : System.IDisposable
@@ -24,6 +26,17 @@ namespace BackEnd.Tests.Search
             rq.Dispose();
             Assert.True(NodeSvcUtil.WaitForReply_TotalTimeOut(svc, 20000), "no reply"); // progress info would keep WaitForReply waiting
             return svc;
+        }
+
+        /// <summary>
+        /// The kit's links answer once the publisher's kit is connected to the market centre (EJ: Connected) and has
+        /// settled: an expression link made within about a second of the connection is at times never told of it.
+        /// </summary>
+        static void AwaitMarketCentre()
+        {
+            for (var i = 0; i < 100 && DORLABEX.Providers.KitProvider.KitProvider.Instance.Kit?.ConnectionStatus != CommonUtility.EConnectionStatus.Connected; i++)
+                System.Threading.Thread.Sleep(100);
+            System.Threading.Thread.Sleep(2000);
         }
 
         [Fact]
@@ -44,6 +57,7 @@ namespace BackEnd.Tests.Search
         [Fact]
         public void FormulaOnServedBarsRepliesItsValuePerBar()
         {
+            AwaitMarketCentre();
             var rq = new XLFormulaValueParams();
             rq.Formulas.AppendRange("MA(IBM.Close, 2)");
             var ts = rq.TimeSeriesParams;
@@ -60,6 +74,28 @@ namespace BackEnd.Tests.Search
             Assert.Equal((new System.DateTime(2024, 1, 5), 103.5), (reply.Get(0, 0).GetDateTime().Date, reply.Get(0, 1).GetDouble()));
             Assert.Equal((new System.DateTime(2024, 1, 4), 103.0), (reply.Get(1, 0).GetDateTime().Date, reply.Get(1, 1).GetDouble()));
             Assert.Equal(101.0, reply.Get(2, 1).GetDouble());
+        }
+
+        /// <summary>
+        /// An expression cell's historic volatility study over 3 daily bars of IBM on 5 Jan (053's expression engine,
+        /// Study("HV", ...)): the annualized sample deviation, in percent, of the log returns of the served closes.
+        /// </summary>
+        [Fact]
+        public void HistoricVolatilityOfServedBars()
+        {
+            AwaitMarketCentre();
+            var rq = new XLExpressionPointParams();
+            rq.Expression.Value = "HV(IBM, 3, 252)"; // input (its default field: Last, the close), period, periods per year (the aggregation's)
+            rq.Interval.Value = DORLABEX.Base.Enums.EAggregation.Day;
+            rq.IntervalCount.Value = 1;
+            rq.Time.Value = new System.DateTime(2024, 1, 5, 12, 0, 0, System.DateTimeKind.Utc);
+            var svc = new DORLABEX.Base.DataPoint.ExpressionPointSvc(rq);
+            Assert.True(svc.WaitForReply_TotalTimeOut(20000), "no reply");
+            Assert.False(svc.RpView.IsError, svc.RpView.IsError ? svc.RpView.GetErrorString() : null);
+            var r = new[] { System.Math.Log(102.0 / 100), System.Math.Log(104.0 / 102), System.Math.Log(103.0 / 104) };
+            var mean = r.Average();
+            Assert.Equal(System.Math.Sqrt(r.Sum(x => (x - mean) * (x - mean)) / 2 * 252) * 100, svc.RpView.GetDouble(), 9);
+            svc.Dispose();
         }
 
         /// <summary>A formula cell's study with a missing parenthesis: the engine's syntax error is the reply.</summary>
