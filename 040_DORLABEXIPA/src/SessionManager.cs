@@ -31,11 +31,10 @@ namespace DORLABEX.IPA
         {
             Deinitialize();
             _authenticator = new IPAAuthenticator();
-            // The callback reads _dataSource and _connStatus, which are only assigned after this
-            // call; a callback that runs at once would find them unset.
-            _authenticator.AuthenticateTokenAsync(serverURL, token, null, OnAuthenticated);
+            // The callback reads _dataSource and _connStatus, so authentication starts once they are assigned.
             _connStatus = new IPAConnectionStatus(EConnectionStatus.Connecting, "BA: Connecting", "BA: Connecting");
             _dataSource = new IPADataSource(serverURL, token, _connStatus, null);
+            _authenticator.AuthenticateTokenAsync(serverURL, token, null, OnAuthenticated);
             return _connStatus;
         }
 
@@ -43,10 +42,10 @@ namespace DORLABEX.IPA
         {
             Deinitialize();
             _authenticator = new IPAAuthenticator();
-            _authenticator.AuthenticateAsync(serverURL, username, password, null, OnAuthenticated);
             _connStatus = new IPAConnectionStatus(EConnectionStatus.Connecting, "BA: Connecting", "BA: Connecting");
             // No token yet; OnAuthenticated hands it to the data source once sign-in succeeds.
             _dataSource = new IPADataSource(serverURL, (string)null, _connStatus, null);
+            _authenticator.AuthenticateAsync(serverURL, username, password, null, OnAuthenticated);
             return _connStatus;
         }
 
