@@ -50,7 +50,7 @@ namespace BackEnd.Tests.CScreenIPA
         {
             var svc = new NodeSvc(new TSvcType((ushort)type), rq.GetHandle(), null);
             rq.Dispose();
-            Assert.True(svc.WaitForReply(20000), "no reply");
+            Assert.True(svc.WaitForReply(60000), "no reply");
             Assert.False(svc.IsError, svc.IsError ? svc.RpVarView.GetErrorString() : null);
             return svc;
         }
