@@ -95,6 +95,11 @@ namespace EvbeRix
 			{
 				return RoundPrice((Price)value);
 			}
+			// The ELJ record holds symbols as text; the symbol fields are read as symbol names.
+			if (value is string && field.FieldType == typeof(SymbolName))
+			{
+				return new SymbolName((string)value);
+			}
 			return value;
 		}
 
