@@ -1,68 +1,41 @@
-using System;
-using System.IO;
 using System.Threading;
 using CommonUtility;
-using DalleZo.Avalanche;
-using StandIns;
-using ValraTix;
-using ValraTix.DorriRo;
+using BackEnd.Tests.Publisher;
+using BackEnd.Tests.XLRtd;
 using Xunit;
 
 namespace BackEnd.Tests.Services
 {
     /// <summary>
-    /// ZE (133) against the stand-in: the ZE tab's "Use ZE" test connects only with the account the data file holds,
-    /// and a connected provider's data request comes back with the newest value of the asked range.
+    /// ZE (096 → 133) from the publisher's start (PublisherFixture): the ZE tab's saved "Use ZE" settings and the
+    /// PERMISSION_ZE_DATA permission start 086's ZE manager, whose kit signs in to the ZE stand-in with the aliases of
+    /// the user's Zephyr workspace; a quote cell on an alias shows the newest value of its report. The tab's test
+    /// refuses a wrong password.
     /// </summary>
+    [Collection(PublisherCollection.Name)]
     public class ZETests
     {
-        private class Answer<T> : SelvaLixHandler<T>
-        {
-            public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
-            public SelvaLix<T> Response;
-            public void OnResponse(SelvaLix<T> response) { Response = response; Done.Set(); }
-        }
-
         [Fact]
-        public void UseZEConnectsAndADataRequestComesBackFromTheReport()
+        public void UseZEConnectsFromThePublishersStartAndAnAliasQuoteShowsTheReportsNewestValue()
         {
-            var file = Path.Combine(Path.GetTempPath(), "ze-" + Guid.NewGuid().ToString("N") + ".json");
-            File.WriteAllText(file, @"{""ze"":{""accounts"":[{""user"":""zu"",""password"":""zp"",""clientId"":""acme""}],
-                ""reports"":[{""dataSource"":""EIA"",""dataReport"":""Stocks"",""interval"":""Daily"",""rows"":[
-                  {""date"":""2024-03-01"",""values"":{""Crude"":""430.5""}},{""date"":""2024-03-04"",""values"":{""Crude"":""432.25""}},
-                  {""date"":""2024-03-08"",""values"":{""Crude"":""440""}}]}]}}");
-            try
-            {
-                using (var data = new StandInData(file))
-                using (var server = new ZE(data))
-                {
-                    server.Start();
-                    var address = server.Address + "ze";
-                    Assert.False(FSSettingsManager.Instance.TestZEConnection(address, "zu", "wrong", "acme", out _));
-                    Assert.True(FSSettingsManager.Instance.TestZEConnection(address, "zu", "zp", "acme", out var message), message);
+            var publisher = global::WeldeFen.ConnectionManager.Instance;
+            for (int i = 0; i < 100 && publisher.ZEConnectionManager?.Output.Status?.ConnectionStatus != EConnectionStatus.Connected; i++)
+                Thread.Sleep(100);
+            Assert.Contains("ZE: Connected\n", publisher.Output.ConnectionStatusCombiner.ConnectionStatusString);
+            var ze = FSSettingsManager.Instance.ZESettings;
+            Assert.False(FSSettingsManager.Instance.TestZEConnection(ze.QueryURL, ze.Username, "wrong", ze.ClientID, out _));
 
-                    var provider = new ZenviNexProvider();
-                    provider.Init("zu", "zp", "acme", address);
-                    for (int i = 0; i < 100 && provider.StatusCode != StatusCode.Ok; i++) Thread.Sleep(100);
-                    var answer = new Answer<mainData>();
-                    provider.SendDataRequest(new advancedQueryRequest
-                    {
-                        options = new options
-                        {
-                            timelineOptions = new timelineOptions { startDate = "03/01/2024", endDate = "03/05/2024", interval = interval.Daily, intervalSpecified = true },
-                            dataOptions = new dataOptions { maxResults = 1, maxResultsSpecified = true }
-                        },
-                        dataSeries = new advancedQueryDataSource { dataSource1 = "EIA", dataReport = "Stocks", observation = "Crude" },
-                        observations = new advancedQueryObservation[0]
-                    }, answer);
-                    Assert.True(answer.Done.Wait(10000));
-                    Assert.False(answer.Response.ErrorResponse, answer.Response.ErrorMessage);
-                    var row = Assert.Single(answer.Response.ResponseData.dataSourceResultSet);
-                    Assert.Equal("3/4/2024", row.date);
-                    Assert.Equal(new[] { "432.25" }, row.result);
+            using (var excel = new ExcelCApi())
+            {
+                // The alias ZE@CRUDE of the workspace reads observation Crude of report EIA/Stocks; its field is ZE + observation.
+                var value = excel.Calc("A1", "ICEQuote", "ZE@CRUDE", "ZECrude");
+                for (int i = 0; i < 3 && !(value is double); i++)
+                {
+                    excel.Refresh();
+                    value = excel.Calc("A1", "ICEQuote", "ZE@CRUDE", "ZECrude");
                 }
+                Assert.Equal(440.0, value);
             }
-            finally { File.Delete(file); }
         }
     }
 }
