@@ -644,16 +644,20 @@ namespace CU.ShMem
         Dictionary<ushort, TPtpConnection> myConns = new Dictionary<ushort, TPtpConnection>();
 
         /// <summary>
-        /// The listener is told before Dispose, so it can still use the connection.
+        /// The listener is told before Dispose, so it can still use the connection; the connection
+        /// goes even if the listener throws (a kept one reads the next client's reused block).
         /// </summary>
         bool Remove(ushort nodeID)
         {
             var p = Find(nodeID);
             if (p == null)
                 return false;
-            myListener.OnClientDisconnected(this, p);
-            p.Dispose();
-            myConns.Remove(nodeID);
+            try { myListener.OnClientDisconnected(this, p); }
+            finally
+            {
+                p.Dispose();
+                myConns.Remove(nodeID);
+            }
             return true;
         }
         /// <summary>
