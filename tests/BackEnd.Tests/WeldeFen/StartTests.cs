@@ -119,6 +119,10 @@ namespace BackEnd.Tests.WeldeFen
         {
             BeginInvoke(new Action(() => OnShutdownMenuItem(this, EventArgs.Empty)));
             thread.Join(60000);
+            // The form's shutDown disposes the process-wide WeldeFen.ConnectionManager, whose guard lets that happen
+            // once: the second form of a run (the fixture's or this class's) would leave its managers connected (a
+            // WELSALIO sender loop then kept the process alive after the run), so its own connection is disposed here.
+            global::WeldeFen.ConnectionManager.Instance.Inner?.Dispose();
             ProviderNode.Instance.Stop(1000);
             SharedNode.Provider.Node?.Runner?.Stop(1000);
             CU.Core.Misc.ExternalCommand.CommandReceiver = null;
