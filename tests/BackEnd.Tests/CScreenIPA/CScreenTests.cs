@@ -29,9 +29,11 @@ namespace BackEnd.Tests.CScreenIPA
       ""orders"": [ { ""orderID"": 21, ""type"": ""BID"", ""price"": 3.1, ""volume"": 20, ""timestamp"": ""2026-03-18T11:00:00Z"" } ] } ] }";
 
         readonly Node _client = new Node();
+        readonly PublisherFixture _fixture;
 
-        public CScreenTests()
+        public CScreenTests(PublisherFixture fixture)
         {
+            _fixture = fixture;
             Assert.True(_client.Init(), Node.LastError);
             var manager = (DradaVo.ConnectionManager.CScreen.CScreenConnectionManager)global::WeldeFen.ConnectionManager.Instance.CScreenConnectionManager;
             Assert.True(Wait(() => manager.IsConnected, 60000), manager.GetStatusDescription());
@@ -41,8 +43,12 @@ namespace BackEnd.Tests.CScreenIPA
 
         internal static bool Wait(Func<bool> done, int ms = 20000)
         {
+            // The client node's queue is run while waiting: a reply's later updates reach its NodeSvc only from there.
             for (var end = DateTime.UtcNow.AddMilliseconds(ms); DateTime.UtcNow < end; Thread.Sleep(50))
+            {
+                while (Node.Instance.ExecuteSingle()) { }
                 if (done()) return true;
+            }
             return done();
         }
 
@@ -103,6 +109,26 @@ namespace BackEnd.Tests.CScreenIPA
             var value = Send(cell, (int)EUserType.XLCScreenCellParams);
             Assert.True(Wait(() => value.RpVarView.ToValueObject()?.ToString() == "3.1"), value.RpVarView.ToString());
 
+        }
+
+        /// <summary>A live quote board follows an order changed in the data file (polled every 2 s, shown at the next refresh).</summary>
+        [Fact]
+        public void QuoteBoardTableFollowsAnOrderChangedInTheFile()
+        {
+            var rq = new XLCScreenTableParams();
+            rq.WorkbookName.Value = "Book1"; rq.Worksheet.Value = "Sheet1"; rq.CellAddress.Value = "C1";
+            foreach (var f in new[] { "StrategyName", "BSize" }) rq.FieldList.Append(f);
+            var table = Send(rq, (int)EUserType.XLCScreenTableParams);
+            Assert.True(Wait(() => Rows(table.RpHandle).Any(r => r.SequenceEqual(new[] { "Call", "10" })), 40000), Show(Rows(table.RpHandle)));
+            var text = System.IO.File.ReadAllText(_fixture.Data.Path);
+            var data = Newtonsoft.Json.Linq.JObject.Parse(text);
+            data["cscreen"]["structures"][0]["orders"][0]["volume"] = 15;
+            try
+            {
+                System.IO.File.WriteAllText(_fixture.Data.Path, data.ToString());
+                Assert.True(Wait(() => Rows(table.RpHandle).Any(r => r.SequenceEqual(new[] { "Call", "15" })), 40000), Show(Rows(table.RpHandle)));
+            }
+            finally { System.IO.File.WriteAllText(_fixture.Data.Path, text); }
         }
     }
 }
