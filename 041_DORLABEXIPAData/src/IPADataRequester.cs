@@ -707,11 +707,13 @@ public class IPADataRequester : IDisposable
             }
         }
 
-        // decrement pending request counter and send request callback if complete
-        --myPendingSymbolCounts[request];
+        // decrement pending request counter and send request callback if complete (under the queue's lock: rows complete
+        // on pool threads at once, and a decrement lost between two of them left the request never answered)
+        int pending;
+        lock (myPendingSymbolRequests) pending = --myPendingSymbolCounts[request];
         // The count can drop below zero when cancelled rows and replies still in flight both count
         // down after RemoveRequest, so <= is used rather than ==.
-        if (myPendingSymbolCounts[request] <= 0)
+        if (pending <= 0)
         {
             // The callback passes the live output array and then forgets it, so the caller owns
             // the grid after this point.
@@ -734,11 +736,12 @@ public class IPADataRequester : IDisposable
         DORLABEX.IPA.Interfaces.IIPARequest request = reqInfo.Parent;
         string[,] output = myOutputs[request];
 
-        // decrement pending request counter and send request callback if complete
-        --myPendingSymbolCounts[request];
+        // decrement pending request counter and send request callback if complete (under the queue's lock, as in ProcessReply)
+        int pending;
+        lock (myPendingSymbolRequests) pending = --myPendingSymbolCounts[request];
         // This checks == 0 where ProcessReply uses <= 0, so a count that has already gone negative
         // never fires the callback here.
-        if (myPendingSymbolCounts[request] == 0)
+        if (pending == 0)
         {
             request.Callback((int)CommonUtility.EPluginReturnCodes.Success, "", output);
 
