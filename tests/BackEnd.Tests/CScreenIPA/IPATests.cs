@@ -30,6 +30,32 @@ namespace BackEnd.Tests.CScreenIPA
 
         public void Dispose() => _client.Deinit();
 
+        /// <summary>
+        /// A bond table of two identifiers and several fields has each one's values (the settlement date as a date), a third,
+        /// unknown identifier its row's error; a bond cell has its one value.
+        /// </summary>
+        [Fact]
+        public void BondTableAndCellHaveEachIdentifiersValues()
+        {
+            var rq = new XLIPATableParams();
+            foreach (var s in new[] { "US912828XX1;20260331;P;99.5;TRUE", "XS0000000002;20260331;P;101;TRUE", "NOPE;20260331;P;100;TRUE" }) rq.SymbolList.Append(s);
+            foreach (var f in new[] { "Identifier", "Price", "YTM", "ModDur", "ErrorCode", "SettleDate" }) rq.FieldList.Append(f);
+            var table = Send(rq, (int)EUserType.XLIPATableParams);
+            Assert.True(Wait(() => Rows(table.RpHandle).Length >= 3), string.Join(" / ", Rows(table.RpHandle).Select(r => string.Join(",", r))));
+            var rows = Rows(table.RpHandle);
+            var settle = new DateTime(2026, 3, 31).ToString();
+            Assert.Equal(new[] { "US912828XX1", "99.5", "4.25", "6.1", "", settle }, rows[rows.Length - 3]);
+            Assert.Equal(new[] { "XS0000000002", "101", "5.5", "3.2", "", settle }, rows[rows.Length - 2]);
+            Assert.Equal("INVALID_IDENTIFIER", rows[rows.Length - 1][4]);
+
+            var cell = new XLIPACellParams();
+            cell.Symbol.Value = "XS0000000002;20260331;P;101;TRUE";
+            cell.Field.Value = "ModDur";
+            cell.IsSnapshot.Value = true;
+            var value = Send(cell, (int)EUserType.XLIPACellParams);
+            Assert.True(Wait(() => value.RpVarView.ToValueObject()?.ToString() == "3.2"), value.RpVarView.ToString());
+        }
+
         /// <summary>The field list, and the minimum date: the month end before the server's date.</summary>
         [Fact]
         public void FieldListAndMinimumDate()

@@ -117,7 +117,7 @@ namespace DORLABEX.Common
                 if (type == typeof( double ))
                     return FlatHandle.AllocScalar( double.Parse( strValue ) );
 
-                if (type == typeof( DateTime ))
+                if (type == typeof( DateTime ) || type == typeof( DalleZo.Utility.Date ))
                     return FlatHandle.AllocScalar( DateTime.Parse( strValue ) );
 
                 // Already handled above, so this branch never runs.
