@@ -91,9 +91,10 @@ namespace EvbeRix
 			{
 				return RoundDouble((double)value);
 			}
-			if (value is Price)
+			// The ELJ record holds prices as its own (jmaf) prices; the record fields' type is Avalanche's Price.
+			if (value is com.dallezo.jmaf.util.ConstPrice)
 			{
-				return RoundPrice((Price)value);
+				return RoundPrice(new Price(((com.dallezo.jmaf.util.ConstPrice)value).Value));
 			}
 			// The ELJ record holds symbols as text; the symbol fields are read as symbol names.
 			if (value is string && field.FieldType == typeof(SymbolName))
