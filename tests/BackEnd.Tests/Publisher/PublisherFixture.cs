@@ -73,11 +73,12 @@ namespace BackEnd.Tests.Publisher
             ["BRKR"] = new JObject { ["description"] = "Bruker Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock" },
             ["IBM"] = new JObject
             {
-                ["description"] = "International Business Machines", ["exchange"] = "NYSE", ["type"] = "Stock",
+                ["description"] = "International Business Machines", ["exchange"] = "NYSE", ["type"] = "Stock", ["fields"] = new JObject { ["TRADE"] = 101.5, ["BID"] = 101.25 },
                 ["bars"] = new JObject { ["daily"] = JArray.Parse(@"[ { time: '2024-01-02', open: 100, high: 101, low: 99, close: 100, volume: 1000 },
                     { time: '2024-01-03', open: 100, high: 103, low: 100, close: 102, volume: 1100 }, { time: '2024-01-04', open: 102, high: 105, low: 101, close: 104, volume: 1200 },
                     { time: '2024-01-05', open: 104, high: 104, low: 102, close: 103, volume: 900 } ]") },
             },
+            ["MSFT"] = new JObject { ["description"] = "Microsoft Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock", ["fields"] = new JObject { ["TRADE"] = 402.5 } },
         };
 
         /// <summary>The ZE data service's account and reports (stubs/Servers/ZE.cs).</summary>
