@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using BackEnd.Tests.Publisher;
 using CU.ShMem;
+using DORLABEX.Base;
 using DORLABEX.Base.Quotes;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -28,11 +29,17 @@ namespace BackEnd.Tests.MarketData
 
         public void Dispose() => _client.Deinit();
 
+        /// <summary>Runs the client node until <paramref name="done"/> holds, or for 20 s.</summary>
+        static void Await(Func<bool> done)
+        {
+            for (int i = 0; i < 2000 && !done(); i++)
+                if (!Node.Instance.ExecuteSingle()) Thread.Sleep(10);
+        }
+
         /// <summary>The service's value once it equals <paramref name="expected"/>, or after 20 s.</summary>
         static object Await(QuoteCellSvc svc, object expected)
         {
-            for (int i = 0; i < 2000 && !(svc.IsReady && Equals(svc.ObjValue, expected)); i++)
-                if (!Node.Instance.ExecuteSingle()) Thread.Sleep(10);
+            Await(() => svc.IsReady && Equals(svc.ObjValue, expected));
             Assert.False(svc.IsError, svc.IsError ? svc.ErrorView.ToString() : null);
             return svc.IsReady ? svc.ObjValue : null;
         }
@@ -50,6 +57,29 @@ namespace BackEnd.Tests.MarketData
                 data["symbols"]["IBM"]["fields"]["TRADE"] = 102.25;
                 File.WriteAllText(_fixture.Data.Path, data.ToString());
                 Assert.Equal(102.25, Await(ibm, 102.25));
+            }
+        }
+
+        /// <summary>A quote record of one symbol, requested as QuoteRecordSetSvc requests each of its symbols.</summary>
+        [Fact]
+        public void AQuoteRecordOfASymbol()
+        {
+            using (var rq = XLQuoteRecordParams.Construct("IBM", new TStringParam[] { "BID", "DESCRIPTION" }, false, ""))
+            using (var ibm = new QuoteRecordSvc(rq))
+            {
+                Await(() => ibm.IsReady && Equals(ibm.ObjValues[0], 101.25));
+                Assert.Equal(new object[] { 101.25, "International Business Machines" }, ibm.ObjValues);
+            }
+        }
+
+        /// <summary>A symbol the market centre does not know: the cell gets the kit's error.</summary>
+        [Fact]
+        public void AnUnknownSymbolGetsAnError()
+        {
+            using (var nope = QuoteCellSvc.Construct("NOPE", "LAST", false))
+            {
+                Await(() => nope.IsError);
+                Assert.Equal("Invalid Symbol", nope.IsError ? nope.ErrorView.ToString() : null);
             }
         }
     }

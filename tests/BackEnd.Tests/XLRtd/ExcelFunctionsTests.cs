@@ -56,4 +56,21 @@ namespace BackEnd.Tests.XLRtd
             }
         }
     }
+
+    /// <summary>Worksheet functions with the publisher (PublisherFixture) in the process: the cells show the served values.</summary>
+    [Collection(Publisher.PublisherCollection.Name)]
+    public class ExcelFunctionsWithPublisherTests
+    {
+        [Fact]
+        public void AQuoteCellShowsTheServedPrice()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                for (int i = 0; i < 5 && !Equals(101.25, excel.Calc("A1", "ICEQuote", "IBM", "BID")); i++)
+                    excel.Refresh();
+                Assert.Equal(101.25, excel.Calc("A1", "ICEQuote", "IBM", "BID"));
+                Assert.Equal(new[] { "*QC", "IBM", "BID" }, excel.Topics["A1"]);
+            }
+        }
+    }
 }
