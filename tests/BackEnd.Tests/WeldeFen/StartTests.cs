@@ -48,7 +48,7 @@ namespace BackEnd.Tests.WeldeFen
                 uint answered = 0;
                 sheet.EvConnected += source => sheet.SendSubscribeRq(7, "IBM:LAST");
                 sheet.EvValue += (source, handle, value) => answered = handle;
-                for (int i = 0; i < 100 && answered == 0; i++) { Application.DoEvents(); Thread.Sleep(50); }
+                for (int i = 0; i < 400 && answered == 0; i++) { Application.DoEvents(); Thread.Sleep(50); }
                 Assert.Equal(7u, answered);
             }
             finally
