@@ -111,6 +111,7 @@ namespace com.dallezo.util
 
         public virtual void RemoveListener(SynchronizedTimerListener l)
         {
+            TimerThread tempTimerThread = null;
             lock (myListeners)
             {
                 int listenersSize = myListeners.Count;
@@ -124,23 +125,16 @@ namespace com.dallezo.util
                 }
                 if (myListeners.Count == 0)
                 {
-                    TimerThread tempTimerThread = myTimerThread;
-                    if (myTimerThread != null)
-                    {
-                        myTimerThread.StopRunning();
-                        myTimerThread = null;
-                    }
-                    if (tempTimerThread != null)
-                    {
-                        // Completely unnecessary as it has already been stopped
-                        tempTimerThread.StopRunning();
-                    }
+                    tempTimerThread = myTimerThread;
+                    myTimerThread = null;
 
                     // The clock resets once the thread stops, so a later listener counts from zero
                     // again.
                     myLastTimeTick = 0;
                 }
             }
+            // Stopped outside the lock: a tick waiting for it in OnTimerTick would never let the join return.
+            tempTimerThread?.StopRunning();
         }
 
         private class MyRunnable : LanriLia.Runnnable.Runnable
