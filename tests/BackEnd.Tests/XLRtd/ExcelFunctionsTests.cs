@@ -61,15 +61,31 @@ namespace BackEnd.Tests.XLRtd
     [Collection(Publisher.PublisherCollection.Name)]
     public class ExcelFunctionsWithPublisherTests
     {
+        /// <summary>Excel calculating the cell until it shows <paramref name="value"/> (five refreshes at most); what it shows then.</summary>
+        static object Shows(ExcelCApi excel, object value, string cell, string name, params object[] args)
+        {
+            for (int i = 0; i < 5 && !Equals(value, excel.Calc(cell, name, args)); i++)
+                excel.Refresh();
+            return excel.Calc(cell, name, args);
+        }
+
         [Fact]
         public void AQuoteCellShowsTheServedPrice()
         {
             using (var excel = new ExcelCApi())
             {
-                for (int i = 0; i < 5 && !Equals(101.25, excel.Calc("A1", "ICEQuote", "IBM", "BID")); i++)
-                    excel.Refresh();
-                Assert.Equal(101.25, excel.Calc("A1", "ICEQuote", "IBM", "BID"));
+                Assert.Equal(101.25, Shows(excel, 101.25, "A1", "ICEQuote", "IBM", "BID"));
                 Assert.Equal(new[] { "*QC", "IBM", "BID" }, excel.Topics["A1"]);
+            }
+        }
+
+        [Fact]
+        public void ICEStatusShowsThePublishersStatus()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                Assert.Equal("Normal", Shows(excel, "Normal", "A1", "ICEStatus"));
+                Assert.Equal(new[] { "*P", "CONNSTS" }, excel.Topics["A1"]);
             }
         }
     }
