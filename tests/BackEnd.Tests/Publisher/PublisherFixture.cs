@@ -81,6 +81,8 @@ namespace BackEnd.Tests.Publisher
                     { time: '2024-01-05', open: 104, high: 104, low: 102, close: 103, volume: 900 } ]") },
             },
             ["MSFT"] = new JObject { ["description"] = "Microsoft Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock", ["fields"] = new JObject { ["TRADE"] = 402.5 } },
+            // The worksheet option cell's symbol (tests/BackEnd.Tests/XLRtd/ExcelFunctionsTests.cs).
+            ["IBM 27F15C100"] = new JObject { ["description"] = "IBM Jan27 100 Call", ["exchange"] = "NYSE", ["type"] = "Option", ["fields"] = new JObject { ["TRADE"] = 4.35 } },
         };
 
         /// <summary>The ZE data service's account and reports (stubs/Servers/ZE.cs).</summary>

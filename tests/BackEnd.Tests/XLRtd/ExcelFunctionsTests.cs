@@ -100,5 +100,15 @@ namespace BackEnd.Tests.XLRtd
                 Assert.Equal(new[] { "*H", "IBM", "CLOSE", "D", "", "0", "", "" }, excel.Topics["A2"]);
             }
         }
+
+        [Fact]
+        public void AnOptionCellShowsTheServedPrice()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                Assert.Equal(4.35, Shows(excel, 4.35, "A1", "ICEOptionCell", "IBM 27F15C100", "LAST", 0.05, 0.01));
+                Assert.Equal(new[] { "*QBS", "IBM 27F15C100", "LAST", "0.05", "0.01", "", "" }, excel.Topics["A1"]);
+            }
+        }
     }
 }
