@@ -110,5 +110,16 @@ namespace BackEnd.Tests.XLRtd
                 Assert.Equal(new[] { "*QBS", "IBM 27F15C100", "LAST", "0.05", "0.01", "", "" }, excel.Topics["A1"]);
             }
         }
+
+        /// <summary>A fixed-income cell on the fixture's IDAPI bond (FixedIncomeTests.Data).</summary>
+        [Fact]
+        public void AFixedIncomeCellShowsTheServedCoupon()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                Assert.Equal(4.25, Shows(excel, 4.25, "E3", "ICEPRDC", "XS0000000AA1", "Coupon"));
+                Assert.Equal(new[] { "*PC", "'[Book1]Sheet1'!E3", "XS0000000AA1", "Coupon" }, excel.Topics["E3"]);
+            }
+        }
     }
 }
