@@ -56,6 +56,9 @@ namespace BackEnd.Tests.Engines
             Assert.Equal(3, values.Count);
             Assert.Equal(new[] { "BRN.Settle", "CL H24-NYM.Close" }, symbolFields.Distinct().OrderBy(it => it));
             Assert.Equal(6L, values[2].GetValue());
+            // Released as the study provider releases them: a series node holds the engine's argument stack (IsReady,
+            // process-wide) until its request is answered, and this thread's next Node.Deinit drops the request.
+            foreach (var value in values) value.Dispose();
         }
 
         [Fact]

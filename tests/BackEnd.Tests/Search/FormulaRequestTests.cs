@@ -28,17 +28,6 @@ namespace BackEnd.Tests.Search
             return svc;
         }
 
-        /// <summary>
-        /// The kit's links answer once the publisher's kit is connected to the market centre (EJ: Connected) and has
-        /// settled: an expression link made within about a second of the connection is at times never told of it.
-        /// </summary>
-        static void AwaitMarketCentre()
-        {
-            for (var i = 0; i < 100 && DORLABEX.Providers.KitProvider.KitProvider.Instance.Kit?.ConnectionStatus != CommonUtility.EConnectionStatus.Connected; i++)
-                System.Threading.Thread.Sleep(100);
-            System.Threading.Thread.Sleep(2000);
-        }
-
         [Fact]
         public void FormulaBuilderSuggestsFunctionsByPrefix()
         {
@@ -50,13 +39,38 @@ namespace BackEnd.Tests.Search
         }
 
         /// <summary>
+        /// A formula cell's study on the market centre's daily bars of IBM (the fixture's symbols): the engine asks the
+        /// kit for the closes from 3 Jan and for the bar before (the average's period), and the reply holds the 2-bar
+        /// moving average per bar, newest first.
+        /// </summary>
+        [Fact]
+        public void FormulaOnServedBarsRepliesItsValuePerBar()
+        {
+            var rq = new XLFormulaValueParams();
+            rq.Formulas.AppendRange("MA(IBM.Close, 2)");
+            var ts = rq.TimeSeriesParams;
+            ts.Base.IsSnapshot.Set(true);
+            ts.Aggregation.Set(DORLABEX.Base.Enums.EAggregation.Day);
+            ts.AggregationCount.Set(1);
+            ts.StartPeriod.RangeType.Set(DORLABEX.Base.Enums.ETimeRangeType.Fixed);
+            ts.StartPeriod.Time.Set(new System.DateTime(2024, 1, 3));
+            ts.EndPeriod.RangeType.Set(DORLABEX.Base.Enums.ETimeRangeType.Fixed);
+            ts.EndPeriod.Time.Set(new System.DateTime(2024, 1, 6));
+            var svc = Send(rq, 108);
+            Assert.False(svc.IsError, svc.IsError ? svc.RpVarView.GetErrorString() : null);
+            var reply = new TVarMatrixView(svc.RpHandle);
+            Assert.Equal((new System.DateTime(2024, 1, 5), 103.5), (reply.Get(0, 0).GetDateTime().Date, reply.Get(0, 1).GetDouble()));
+            Assert.Equal((new System.DateTime(2024, 1, 4), 103.0), (reply.Get(1, 0).GetDateTime().Date, reply.Get(1, 1).GetDouble()));
+            Assert.Equal(101.0, reply.Get(2, 1).GetDouble());
+        }
+
+        /// <summary>
         /// An expression cell's historic volatility study over 3 daily bars of IBM on 5 Jan (053's expression engine,
         /// Study("HV", ...)): the annualized sample deviation, in percent, of the log returns of the served closes.
         /// </summary>
         [Fact]
         public void HistoricVolatilityOfServedBars()
         {
-            AwaitMarketCentre();
             var rq = new XLExpressionPointParams();
             rq.Expression.Value = "HV(IBM, 3, 252)"; // input (its default field: Last, the close), period, periods per year (the aggregation's)
             rq.Interval.Value = DORLABEX.Base.Enums.EAggregation.Day;
