@@ -448,7 +448,8 @@ namespace DORLABEX.Recognition.TimeSeries
                     return this.ReadField(field, this._bids, ref this._currentBid);
                 case RecognitionType.Trade:
                     return this.ReadField(field, this._trades, ref this._currentTrade);
-                // BarNumber returns the bar's DateTime, not a count.
+                // The time field (TimeField) and BarNumber return the bar's DateTime, not a count.
+                case RecognitionType.Time:
                 case RecognitionType.BarNumber:
                     return this.Time;
                 default:
