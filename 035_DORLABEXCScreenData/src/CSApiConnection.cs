@@ -260,12 +260,7 @@ namespace DORLABEX.CScreen.Data
                     if (x != null)
                         x.CookieContainer.Add(new Uri(myAddress), new Cookie("jsessionid", mySessionID));
                     else
-                    {
-                        // Mono's WCF channel has none: the cookie goes out as a header of each request.
-                        b.AllowCookies = false;
-                        myCSService = new Cscreen_PortTypeClient(b, e);
-                        myCSService.Endpoint.Behaviors.Add(new SessionCookieHeader("jsessionid=" + mySessionID));
-                    }
+                        SendSessionCookieAsHeader(b, e);
 
                     GetUnderlyings();
                 }
@@ -330,12 +325,7 @@ namespace DORLABEX.CScreen.Data
                     if (x != null)
                         x.CookieContainer.Add(new Uri(myAddress), new Cookie("jsessionid", mySessionID));
                     else
-                    {
-                        // Mono's WCF channel has none: the cookie goes out as a header of each request.
-                        b.AllowCookies = false;
-                        myCSService = new Cscreen_PortTypeClient(b, e);
-                        myCSService.Endpoint.Behaviors.Add(new SessionCookieHeader("jsessionid=" + mySessionID));
-                    }
+                        SendSessionCookieAsHeader(b, e);
                     GetUnderlyings();
                 }
                 catch (Exception ex)
@@ -589,6 +579,14 @@ namespace DORLABEX.CScreen.Data
             {
                 return myCSService;
             }
+        }
+
+        /// <summary>Mono's WCF channel has no cookie container: the session cookie goes out as a header of each request.</summary>
+        private void SendSessionCookieAsHeader(BasicHttpBinding b, EndpointAddress e)
+        {
+            b.AllowCookies = false;
+            myCSService = new Cscreen_PortTypeClient(b, e);
+            myCSService.Endpoint.Behaviors.Add(new SessionCookieHeader("jsessionid=" + mySessionID));
         }
 
         /// <summary>
