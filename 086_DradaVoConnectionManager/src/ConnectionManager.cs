@@ -1380,7 +1380,7 @@ namespace DradaVo.ConnectionManager
                     (Output as IDisposable)?.Dispose();
                     // These managers are unsubscribed from logging before disposal, and null
                     // entries are skipped.
-                    foreach (var connectionManager in new Common.Interfaces.IConnectionManager[] { _launcherConnectionManager, _ssoConnectionManager, _zephyrConnectionManager, _eljConnectionManager, _cScreenConnectionManager, _zeConnectionManager }.Where(it => it != null))
+                    foreach (var connectionManager in new Common.Interfaces.IConnectionManager[] { _launcherConnectionManager, _ssoConnectionManager, _zephyrConnectionManager, _eljConnectionManager, _cScreenConnectionManager, _zeConnectionManager, _welsalioConnectionManager, _idapiConnectionManager }.Where(it => it != null))
                     {
                         connectionManager.OnLogUpdated -= OnLogUpdatedHandler;
                         (connectionManager as IDisposable)?.Dispose();
