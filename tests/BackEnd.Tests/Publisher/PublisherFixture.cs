@@ -78,6 +78,10 @@ namespace BackEnd.Tests.Publisher
                     { time: '2024-01-03', open: 100, high: 103, low: 100, close: 102, volume: 1100 }, { time: '2024-01-04', open: 102, high: 105, low: 101, close: 104, volume: 1200 },
                     { time: '2024-01-05', open: 104, high: 104, low: 102, close: 103, volume: 900 } ]") },
             },
+            // The market-data jobs' symbol (tests/BackEnd.Tests/MarketData/MarketDataJobsTests.cs).
+            ["CAT"] = JObject.Parse(@"{ description: 'Caterpillar Inc', exchange: 'NYSE', bars: { daily: [ { time: '2024-02-01', open: 300, high: 305, low: 299, close: 304, volume: 10 },
+                { time: '2024-02-02', open: 304, high: 310, low: 303, close: 309.5, volume: 12 } ], intraday: [ { time: '2024-02-02T15:00:00Z', open: 304, high: 306, low: 304, close: 305.25, volume: 3 },
+                { time: '2024-02-02T15:01:00Z', open: 305.25, high: 307, low: 305, close: 306.75, volume: 4 } ] } }"),
         };
 
         /// <summary>The ZE data service's account and reports (stubs/Servers/ZE.cs).</summary>

@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using CU.ShMem;
+using DORLABEX.Base;
+using DORLABEX.Base.Enums;
+using DORLABEX.Base.TimeSeries;
+using BackEnd.Tests.Publisher;
+using Xunit;
+
+namespace BackEnd.Tests.MarketData
+{
+    /// <summary>
+    /// The market-data jobs as the add-in asks the publisher's provider for them (a client node's request, the
+    /// CompositeProvider's 053 link or service answering from the kit), on the fixture's symbol CAT served by the
+    /// market-centre stand-in.
+    /// </summary>
+    [Collection(PublisherCollection.Name)]
+    public class MarketDataJobsTests : IDisposable
+    {
+        readonly Node _client = new Node();
+
+        public MarketDataJobsTests() => Assert.True(_client.Init(), Node.LastError);
+
+        public void Dispose() => _client.Deinit();
+
+        static void Wait(NodeSvc svc)
+        {
+            Assert.True(svc.WaitForReply(30000), "no reply");
+            Assert.False(svc.RpVarView.IsError, svc.RpVarView.IsError ? svc.RpVarView.GetErrorString() : null);
+        }
+
+        /// <summary>A time series as the Python facade asks it (snapshot, fixed range, union timeline): the CLOSE column of the file's bars.</summary>
+        static double[] Closes(EAggregation aggregation, DateTime from, DateTime to)
+        {
+            var rq = new XLTimeSeriesParams();
+            rq.SymbolList.Append("CAT");
+            var fields = new TStringArray();
+            fields.Append("CLOSE");
+            rq.SymbolFieldsList.Append(fields);
+            rq.Aggregation.Value = aggregation;
+            rq.AggregationCount.Value = 1;
+            rq.StartPeriod.RangeType.Value = ETimeRangeType.Fixed;
+            rq.StartPeriod.Time.Value = from;
+            rq.EndPeriod.RangeType.Value = ETimeRangeType.Fixed;
+            rq.EndPeriod.Time.Value = to;
+            rq.TimelineMerge.Value = EMergeOption.Union;
+            rq.Base.IsSnapshot.Value = true;
+            var svc = new TimeSeriesTableSvc(rq);
+            rq.Dispose();
+            try
+            {
+                Wait(svc.InnerNodeSvc);
+                return svc.GetSnapshotValues().Select(row => Convert.ToDouble(row[0])).ToArray();
+            }
+            finally { svc.Dispose(); }
+        }
+
+        [Fact]
+        public void DailyAndIntradayTimeSeries()
+        {
+            Assert.Equal(new[] { 304, 309.5 }, Closes(EAggregation.Day, new DateTime(2024, 2, 1), new DateTime(2024, 2, 2)));
+            Assert.Equal(new[] { 305.25, 306.75 }, Closes(EAggregation.Minute, new DateTime(2024, 2, 2, 15, 0, 0, DateTimeKind.Utc), new DateTime(2024, 2, 2, 15, 1, 0, DateTimeKind.Utc)));
+        }
+    }
+}
