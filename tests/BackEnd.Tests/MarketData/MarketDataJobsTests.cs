@@ -3,6 +3,7 @@ using System.Linq;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.Enums;
+using DORLABEX.Base.TimeAndSales;
 using DORLABEX.Base.TimeSeries;
 using BackEnd.Tests.Publisher;
 using Xunit;
@@ -60,6 +61,36 @@ namespace BackEnd.Tests.MarketData
         {
             Assert.Equal(new[] { 304, 309.5 }, Closes(EAggregation.Day, new DateTime(2024, 2, 1), new DateTime(2024, 2, 2)));
             Assert.Equal(new[] { 305.25, 306.75 }, Closes(EAggregation.Minute, new DateTime(2024, 2, 2, 15, 0, 0, DateTimeKind.Utc), new DateTime(2024, 2, 2, 15, 1, 0, DateTimeKind.Utc)));
+        }
+    
+
+        /// <summary>Time and sales as the Python facade asks it (start and end as local OLE dates): the file's ticks in the range, oldest first.</summary>
+        [Fact]
+        public void TimeAndSalesTable()
+        {
+            string At(int h, int m) => new DateTime(2024, 2, 2, h, m, 0, DateTimeKind.Utc).ToLocalTime().ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            var rq = new XLTimeAndSalesParams();
+            rq.SymbolList.Append("CAT");
+            var fields = new TStringArray();
+            fields.AppendRange(new[] { "TYPE", "PRICE", "SIZE", "BID", "ASK" });
+            rq.SymbolFieldsList.Append(fields);
+            rq.Start.Value = At(15, 0);
+            rq.End.Value = At(15, 5);
+            rq.Base.IsSnapshot.Value = true;
+            var svc = new TimeAndSalesTableSvc(rq);
+            rq.Dispose();
+            try
+            {
+                Wait(svc.InnerNodeSvc);
+                var rows = Enumerable.Range(0, svc.RowCount).Select(i =>
+                {
+                    var row = new object[svc.ColumnCount];
+                    Assert.True(svc.GetRowData((uint)i, row));
+                    return string.Join(" ", row.Skip(1));
+                });
+                Assert.Equal(new[] { "T 305 10  ", " 0 0 305 305.5", "T 305.5 2  " }, rows); // the trade, the quote (bid and ask), the trade; not the 16:00 trade
+            }
+            finally { svc.Dispose(); }
         }
     }
 }

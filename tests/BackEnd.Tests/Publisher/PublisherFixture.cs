@@ -49,7 +49,7 @@ namespace BackEnd.Tests.Publisher
             ["session"] = new JObject { ["conn.type"] = "0", ["conn.dflt.url"] = "127.0.0.1", ["conn.dflt.port"] = ((MarketCenter)Started["marketcenter"]).Port.ToString() },
             ["initParams"] = new JObject
             {
-                ["permissions"] = "PERMISSION_ICEXLQTE,PERMISSION_ZE_DATA,PERMISSION_ICEXLSER,PERMISSION_ICEXLFRM",
+                ["permissions"] = "PERMISSION_ICEXLQTE,PERMISSION_ZE_DATA,PERMISSION_ICEXLSER,PERMISSION_ICEXLFRM,PERMISSION_ICEXLTS,PERMISSION_ICEXLDEP,PERMISSION_ICEXLOPT,PERMISSION_ICEXLWFL",
                 // The symbol search server, the exchange tree of its filters and the exchanges the user is entitled to.
                 ["symsrch.server"] = Started["symbolsearch"].Address.TrimEnd('/'), ["symsrch.exchanges"] = "NYSE",
                 ["symsrch.count"] = "1", ["symsrch.exch0.name"] = "Americas", ["symsrch.exch0.count"] = "2",
@@ -81,7 +81,9 @@ namespace BackEnd.Tests.Publisher
             // The market-data jobs' symbol (tests/BackEnd.Tests/MarketData/MarketDataJobsTests.cs).
             ["CAT"] = JObject.Parse(@"{ description: 'Caterpillar Inc', exchange: 'NYSE', bars: { daily: [ { time: '2024-02-01', open: 300, high: 305, low: 299, close: 304, volume: 10 },
                 { time: '2024-02-02', open: 304, high: 310, low: 303, close: 309.5, volume: 12 } ], intraday: [ { time: '2024-02-02T15:00:00Z', open: 304, high: 306, low: 304, close: 305.25, volume: 3 },
-                { time: '2024-02-02T15:01:00Z', open: 305.25, high: 307, low: 305, close: 306.75, volume: 4 } ] } }"),
+                { time: '2024-02-02T15:01:00Z', open: 305.25, high: 307, low: 305, close: 306.75, volume: 4 } ] },
+                trades: [ { time: '2024-02-02T15:00:05Z', price: 305, size: 10, exchange: 'N' }, { time: '2024-02-02T15:00:06Z', bid: 305, ask: 305.5, bidSize: 1, askSize: 2, exchange: 'N' },
+                    { time: '2024-02-02T15:00:07Z', price: 305.5, size: 2, exchange: 'N' }, { time: '2024-02-02T16:00:00Z', price: 290, size: 1, exchange: 'N' } ] }"),
         };
 
         /// <summary>The ZE data service's account and reports (stubs/Servers/ZE.cs).</summary>

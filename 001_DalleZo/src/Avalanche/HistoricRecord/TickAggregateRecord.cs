@@ -35,6 +35,7 @@ namespace DalleZo.Avalanche.HistoricRecord
                         additionalFields.Select(f => (object)myAdditionalFields[f.ToUpperInvariant()]).ToList(), start, end, count));
                 }
             }
+            PartsAdded();
         }
 
         /// <summary>

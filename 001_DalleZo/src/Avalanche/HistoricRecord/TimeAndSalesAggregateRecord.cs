@@ -53,6 +53,7 @@ namespace DalleZo.Avalanche.HistoricRecord
                 // Generic ticks carry none of the standard fields, so no native field is asked for.
                 AddPart(new TickRecord(kit as TimeSeriesFacet, facet, TickRecord.ALT_PREFIX + symbol.Key, string.Join(";", symbol.Value), new List<object>(), start, end, count));
             }
+            PartsAdded();
         }
 
         protected TimeAndSalesAggregateRecord(TTimeAndSalesReplyBuilder replyBuilder, TVarRecord infoBuilder)
@@ -60,6 +61,14 @@ namespace DalleZo.Avalanche.HistoricRecord
         {
             myReplyBuilder = replyBuilder;
             myInfoBuilder = infoBuilder;
+        }
+
+        /// <summary>
+        /// Called by a constructor once its parts are added: the posted action runs on the posting thread, which may
+        /// come before the parts are (a post from the base constructor found none and finished with an empty table).
+        /// </summary>
+        protected void PartsAdded()
+        {
             // Without any symbol there is nothing to wait for; otherwise every counter starts at -1.
             MessageQueuePoster.Post(new Action(() => { if (myParts.Count == 0) finish(); else if (!myDone) fireProgress(null); }));
         }
