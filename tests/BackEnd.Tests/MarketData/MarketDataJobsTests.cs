@@ -24,6 +24,22 @@ namespace BackEnd.Tests.MarketData
 
         public void Dispose() => _client.Deinit();
 
+        /// <summary>A cell's value as the RTD server reads it (the reply's value), once one came.</summary>
+        static object Cell(IFlatObject rq)
+        {
+            var svc = new NodeSvc(new TSvcType(rq.GetHandle().UserID), rq.GetHandle(), null);
+            rq.Dispose();
+            try
+            {
+                Wait(svc);
+                for (int i = 0; i < 300 && XL.Common.XLUdfInfo.XllUtil.isUndefined(svc.RpVarView.ToValueObject()); i++) // as the RTD server shows it
+                    if (!Node.Instance.ExecuteSingle()) System.Threading.Thread.Sleep(50);
+                Assert.False(svc.RpVarView.IsError, svc.RpVarView.IsError ? svc.RpVarView.GetErrorString() : null);
+                return svc.RpVarView.ToValueObject();
+            }
+            finally { svc.Deinit(); }
+        }
+
         static void Wait(NodeSvc svc)
         {
             Assert.True(svc.WaitForReply(30000), "no reply");
@@ -91,6 +107,17 @@ namespace BackEnd.Tests.MarketData
                 Assert.Equal(new[] { "T 305 10  ", " 0 0 305 305.5", "T 305.5 2  " }, rows); // the trade, the quote (bid and ask), the trade; not the 16:00 trade
             }
             finally { svc.Dispose(); }
+        }
+    
+
+        /// <summary>Market depth cells as the RTD server's MarketDepthCell asks them (service 140): a level's price and size on either side.</summary>
+        [Fact]
+        public void MarketDepthCells()
+        {
+            object Depth(string field, string side, int row) => Cell(new XLMarketDepthCellParams
+                { Symbol = { Value = "CAT" }, Field = { Value = field }, MDType = { Value = "NYSE - By Price" }, Side = { Value = side }, Row = { Value = row } });
+            Assert.Equal(305.25, Depth("PRICE", "ASK", 0));
+            Assert.Equal(500, Depth("SIZE", "BID", 1));
         }
     }
 }

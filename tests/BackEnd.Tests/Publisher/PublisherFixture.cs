@@ -83,7 +83,8 @@ namespace BackEnd.Tests.Publisher
                 { time: '2024-02-02', open: 304, high: 310, low: 303, close: 309.5, volume: 12 } ], intraday: [ { time: '2024-02-02T15:00:00Z', open: 304, high: 306, low: 304, close: 305.25, volume: 3 },
                 { time: '2024-02-02T15:01:00Z', open: 305.25, high: 307, low: 305, close: 306.75, volume: 4 } ] },
                 trades: [ { time: '2024-02-02T15:00:05Z', price: 305, size: 10, exchange: 'N' }, { time: '2024-02-02T15:00:06Z', bid: 305, ask: 305.5, bidSize: 1, askSize: 2, exchange: 'N' },
-                    { time: '2024-02-02T15:00:07Z', price: 305.5, size: 2, exchange: 'N' }, { time: '2024-02-02T16:00:00Z', price: 290, size: 1, exchange: 'N' } ] }"),
+                    { time: '2024-02-02T15:00:07Z', price: 305.5, size: 2, exchange: 'N' }, { time: '2024-02-02T16:00:00Z', price: 290, size: 1, exchange: 'N' } ],
+                depth: { bids: [ { price: 304.75, size: 300, orders: 2 }, { price: 304.5, size: 500 } ], asks: [ { price: 305.25, size: 200 } ] } }"),
         };
 
         /// <summary>The ZE data service's account and reports (stubs/Servers/ZE.cs).</summary>
