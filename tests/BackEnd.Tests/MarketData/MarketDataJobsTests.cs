@@ -24,18 +24,19 @@ namespace BackEnd.Tests.MarketData
 
         public void Dispose() => _client.Deinit();
 
-        /// <summary>A cell's value as the RTD server reads it (the reply's value), once one came.</summary>
-        static object Cell(IFlatObject rq)
+        /// <summary>A cell's value as the RTD server reads it (the reply's value), once one came; read(reply) for other replies.</summary>
+        static object Cell(IFlatObject rq, Func<FlatHandle, object> read = null)
         {
+            read = read ?? (h => TVarView.FromHandle(h).ToValueObject());
             var svc = new NodeSvc(new TSvcType(rq.GetHandle().UserID), rq.GetHandle(), null);
             rq.Dispose();
             try
             {
                 Wait(svc);
-                for (int i = 0; i < 300 && XL.Common.XLUdfInfo.XllUtil.isUndefined(svc.RpVarView.ToValueObject()); i++) // as the RTD server shows it
+                for (int i = 0; i < 300 && XL.Common.XLUdfInfo.XllUtil.isUndefined(read(svc.RpHandle)); i++) // as the RTD server shows it
                     if (!Node.Instance.ExecuteSingle()) System.Threading.Thread.Sleep(50);
                 Assert.False(svc.RpVarView.IsError, svc.RpVarView.IsError ? svc.RpVarView.GetErrorString() : null);
-                return svc.RpVarView.ToValueObject();
+                return read(svc.RpHandle);
             }
             finally { svc.Deinit(); }
         }
@@ -118,6 +119,15 @@ namespace BackEnd.Tests.MarketData
                 { Symbol = { Value = "CAT" }, Field = { Value = field }, MDType = { Value = "NYSE - By Price" }, Side = { Value = side }, Row = { Value = row } });
             Assert.Equal(305.25, Depth("PRICE", "ASK", 0));
             Assert.Equal(500, Depth("SIZE", "BID", 1));
+        }
+    
+
+        /// <summary>The option board's chain of an equity (service 137, type "E"): one row per expiry of the file's chain.</summary>
+        [Fact]
+        public void OptionBoardChain()
+        {
+            var chain = Cell(new XLOptionChainParams { SearchString = { Value = "CAT" }, Type = { Value = "E" } }, h => new TStringArrayView(h).GetStringArray());
+            Assert.Equal(new[] { "2024-02-16,,", "2024-03-15,," }, chain);
         }
     }
 }

@@ -84,7 +84,9 @@ namespace BackEnd.Tests.Publisher
                 { time: '2024-02-02T15:01:00Z', open: 305.25, high: 307, low: 305, close: 306.75, volume: 4 } ] },
                 trades: [ { time: '2024-02-02T15:00:05Z', price: 305, size: 10, exchange: 'N' }, { time: '2024-02-02T15:00:06Z', bid: 305, ask: 305.5, bidSize: 1, askSize: 2, exchange: 'N' },
                     { time: '2024-02-02T15:00:07Z', price: 305.5, size: 2, exchange: 'N' }, { time: '2024-02-02T16:00:00Z', price: 290, size: 1, exchange: 'N' } ],
-                depth: { bids: [ { price: 304.75, size: 300, orders: 2 }, { price: 304.5, size: 500 } ], asks: [ { price: 305.25, size: 200 } ] } }"),
+                depth: { bids: [ { price: 304.75, size: 300, orders: 2 }, { price: 304.5, size: 500 } ], asks: [ { price: 305.25, size: 200 } ] },
+                chain: [ { symbol: 'CAT 240216C300', expiration: '2024-02-16', strike: 300, right: 'c' }, { symbol: 'CAT 240216P300', expiration: '2024-02-16', strike: 300, right: 'p' },
+                    { symbol: 'CAT 240315C310', expiration: '2024-03-15', strike: 310, right: 'c' } ] }"),
         };
 
         /// <summary>The ZE data service's account and reports (stubs/Servers/ZE.cs).</summary>
