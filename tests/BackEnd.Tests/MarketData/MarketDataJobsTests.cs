@@ -79,7 +79,6 @@ namespace BackEnd.Tests.MarketData
             Assert.Equal(new[] { 304, 309.5 }, Closes(EAggregation.Day, new DateTime(2024, 2, 1), new DateTime(2024, 2, 2)));
             Assert.Equal(new[] { 305.25, 306.75 }, Closes(EAggregation.Minute, new DateTime(2024, 2, 2, 15, 0, 0, DateTimeKind.Utc), new DateTime(2024, 2, 2, 15, 1, 0, DateTimeKind.Utc)));
         }
-    
 
         /// <summary>Time and sales as the Python facade asks it (start and end as local OLE dates): the file's ticks in the range, oldest first.</summary>
         [Fact]
@@ -109,7 +108,6 @@ namespace BackEnd.Tests.MarketData
             }
             finally { svc.Dispose(); }
         }
-    
 
         /// <summary>Market depth cells as the RTD server's MarketDepthCell asks them (service 140): a level's price and size on either side.</summary>
         [Fact]
@@ -120,7 +118,6 @@ namespace BackEnd.Tests.MarketData
             Assert.Equal(305.25, Depth("PRICE", "ASK", 0));
             Assert.Equal(500, Depth("SIZE", "BID", 1));
         }
-    
 
         /// <summary>The option board's chain of an equity (service 137, type "E"): one row per expiry of the file's chain.</summary>
         [Fact]
