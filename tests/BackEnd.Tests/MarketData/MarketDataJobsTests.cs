@@ -3,6 +3,7 @@ using System.Linq;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.Enums;
+using DORLABEX.Base.Quotes;
 using DORLABEX.Base.TimeAndSales;
 using DORLABEX.Base.TimeSeries;
 using BackEnd.Tests.Publisher;
@@ -125,6 +126,28 @@ namespace BackEnd.Tests.MarketData
         {
             var chain = Cell(new XLOptionChainParams { SearchString = { Value = "CAT" }, Type = { Value = "E" } }, h => new TStringArrayView(h).GetStringArray());
             Assert.Equal(new[] { "2024-02-16,,", "2024-03-15,," }, chain);
+        }
+    
+
+        /// <summary>A quote table of two symbols (the quote-table builder's QuoteTableSvc, 053's QuoteTableDirectSvcLink): each symbol's fields.</summary>
+        [Fact]
+        public void QuoteTable()
+        {
+            var rq = new XLQuoteTableParams();
+            rq.SymbolList.AppendRange(new[] { "CAT", "MSFT" });
+            rq.FieldList.AppendRange(new[] { "LAST", "DESCRIPTION" });
+            var svc = new QuoteTableSvc(rq);
+            rq.Dispose();
+            try
+            {
+                object[] Row(int i) => new[] { svc.GetObjValueAt(i, 0), svc.GetObjValueAt(i, 1) };
+                Wait(svc.InnerNodeSvc);
+                for (int i = 0; i < 300 && !(svc.IsReady && Equals(Row(0)[0], 305.5) && Row(1)[1] != null); i++)
+                    if (!Node.Instance.ExecuteSingle()) System.Threading.Thread.Sleep(50);
+                Assert.Equal(new object[] { 305.5, "Caterpillar Inc" }, Row(0));
+                Assert.Equal(new object[] { 402.5, "Microsoft Corp" }, Row(1));
+            }
+            finally { svc.Dispose(); }
         }
     }
 }

@@ -172,9 +172,9 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             if (mySymbolsToProcess.Count == 0)
             {
-                // The final reply is queued on the node rather than built inside the record's
-                // event callback.
-                ShMem.Node.Instance.Invoke(new ShMem.TCallback0.DCallback(setValue));
+                // The final reply is queued on the provider node rather than built inside the
+                // record's event callback (the posting thread it comes on may have no node).
+                DORLABEX.Common.Processors.ProviderNode.Instance.Invoke(setValue);
             }
         }
 
