@@ -149,5 +149,20 @@ namespace BackEnd.Tests.MarketData
             }
             finally { svc.Dispose(); }
         }
+    
+
+        /// <summary>Waterfall cells (service 142, 017's WaterfallCellResponse over the kit's time and sales): the newest trades, newest first.</summary>
+        [Fact]
+        public void WaterfallCells()
+        {
+            object Trade(string field, int row)
+            {
+                var rq = new XLWaterfallCellParams { Field = { Value = field }, Row = { Value = row } };
+                rq.Symbols.Append("CAT");
+                return Cell(rq);
+            }
+            Assert.Equal(290.0, Trade("PRICE", 0));
+            Assert.Equal(305.5, Trade("PRICE", 1));
+        }
     }
 }
