@@ -25,7 +25,7 @@ namespace BackEnd.Tests.Publisher
     public sealed class PublisherFixture : IDisposable
     {
         /// <summary>The stand-ins started before sign-in (names in StandIns.Program.Known): add yours here.</summary>
-        public static readonly string[] StandIns = { "sso", "zephyr", "marketcenter", "symbolsearch", "ze", "cscreen", "ipa" };
+        public static readonly string[] StandIns = { "sso", "zephyr", "marketcenter", "symbolsearch", "ze", "cscreen", "ipa", "idapi", "welsalio" };
 
         public const string User = "anna", Password = "anna-pw", Credentials = "cred-anna";
 
@@ -45,7 +45,9 @@ namespace BackEnd.Tests.Publisher
         {
             ["password"] = Password,
             ["credentials"] = Credentials,
-            ["permissions"] = new JArray("LORRETOR", "CSCREEN", "CONNECTFLEX", "BNDNLYTCS"),
+            ["permissions"] = new JArray("LORRETOR", "CSCREEN", "CONNECTFLEX", "BNDNLYTCS", "WELSALIO"),
+            // IDAPI is granted by the ICEXL app's client-service attribute.
+            ["apps"] = new JObject { ["ICEXL"] = new JArray(new JObject { ["attributes"] = new JObject { ["XL_PRD_SSO_CLIENT_SERVICE_ID"] = "xl" } }) },
             ["session"] = new JObject { ["conn.type"] = "0", ["conn.dflt.url"] = "127.0.0.1", ["conn.dflt.port"] = ((MarketCenter)Started["marketcenter"]).Port.ToString() },
             ["initParams"] = new JObject
             {
@@ -113,7 +115,8 @@ namespace BackEnd.Tests.Publisher
             }
             // The data file, once the stand-ins' addresses are known (the account's session and init parameters).
             File.WriteAllText(Data.Path, new JObject { ["accounts"] = new JObject { [User] = Account() }, ["symbols"] = Symbols(), ["ze"] = ZEData(),
-                ["cscreen"] = JObject.Parse(CScreenIPA.CScreenTests.Data), ["ipa"] = JObject.Parse(CScreenIPA.IPATests.Data) }.ToString());
+                ["cscreen"] = JObject.Parse(CScreenIPA.CScreenTests.Data), ["ipa"] = JObject.Parse(CScreenIPA.IPATests.Data),
+                ["idapi"] = FixedIncome.FixedIncomeTests.Data["idapi"], ["welsalio"] = FixedIncome.FixedIncomeTests.Data["welsalio"] }.ToString());
             var launcherAccount = Path.Combine(_dir, "launcher.json");
             File.WriteAllText(launcherAccount, new JObject { ["environment"] = "Production", ["user"] = User, ["credentials"] = Credentials, ["recognition"] = new JArray() }.ToString());
             Environment.SetEnvironmentVariable("LAUNCHER_STANDIN_ACCOUNT", launcherAccount);
@@ -131,6 +134,9 @@ namespace BackEnd.Tests.Publisher
             _form = PublisherWindow.Start();
             for (int i = 0; i < 600 && ProviderNode.Instance.IsNull; i++) Thread.Sleep(100);
             Assert.False(ProviderNode.Instance.IsNull, "the publisher did not sign in");
+            // The granted data servers (IDAPI, WELSALIO) connect on their own: the tests start once they have.
+            var publisher = global::WeldeFen.ConnectionManager.Instance;
+            for (int i = 0; i < 300 && !(publisher.IDAPIConnectionManager.IsConnected && publisher.WELSALIOConnectionManager.IsConnected); i++) Thread.Sleep(100);
         }
 
         public void Dispose()
