@@ -7,7 +7,8 @@
 // uses from then on (ZephyrHeartbeatSender); the old key stays valid. The admin-messages list (Notifications.Path),
 // which 086 posts with the Zephyr session or with an SSO token's cookie, is answered by Notifications.Answer. The
 // workspace download (/persistence, action=read, the session key as password) is the account's "workspace" properties
-// (e.g. the ZE aliases, "global.zenvinex.*"), packed as the client asked ("#VERSION2;": deflated, base64).
+// (e.g. the ZE aliases, "global.zenvinex.*"), packed as the client asked ("#VERSION2;": deflated, base64). The web
+// server's /futureschain lists a root's expired contracts from the "symbols" section's chain.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
@@ -64,6 +65,17 @@ namespace StandIns
                 {
                     var user = UserOf(form);
                     Reply(context, 200, "application/json", user == null ? "{\"error\":\"unknown session\"}" : $"{{\"ok\":true,\"key\":\"{NewKey(user)}\"}}");
+                    return;
+                }
+                case "futureschain":
+                {
+                    // A root's contracts (063 FuturesChainProvider): the file's expired chain members ("e:"); the client takes the
+                    // live ones from the market centre's symbol list when the page lists none.
+                    var query = context.Request.QueryString;
+                    if (UserOf(query) == null) { Reply(context, 200, "text/plain", "error:unknown session"); return; }
+                    var chain = (Data.Section("symbols")?[query.GetValues("symbol")?.Last() ?? ""]?["chain"] as JArray) ?? new JArray();
+                    Reply(context, 200, "text/plain", "ok:e:" + string.Join(";", chain.Where(m => m["strike"] == null && (DateTime)m["expiration"] < DateTime.UtcNow.Date)
+                        .Select(m => $"{m["symbol"]},{(DateTime)m["expiration"]:yyyyMMdd},{((DateTime)m["expiration"]).Month} {((DateTime)m["expiration"]).Year}"))); // delivery month and year
                     return;
                 }
                 default: Reply(context, 404, "text/plain", "not found"); return;

@@ -164,5 +164,17 @@ namespace BackEnd.Tests.MarketData
             Assert.Equal(290.0, Trade("PRICE", 0));
             Assert.Equal(305.5, Trade("PRICE", 1));
         }
+    
+
+        /// <summary>A futures chain as the futures-chain generator asks it (service 64, 047's ELJ provider): the root's live contracts (the
+        /// market centre's list) or all (with the expired ones the Zephyr web server lists).</summary>
+        [Fact]
+        public void FuturesChain()
+        {
+            string[] Chain(bool live) => (string[])Cell(new XLFuturesChainParams { Symbol = { Value = "ZC" }, OnlyLiveContracts = { Value = live } },
+                h => new TFlatListView<TFuturesChain, TFuturesChainView>(h).AsEnumerable().Select(it => it.Symbol.Value).ToArray());
+            Assert.Equal(new[] { "ZC H31", "ZC K31" }, Chain(true));
+            Assert.Equal(new[] { "ZC H24", "ZC H31", "ZC K31" }, Chain(false));
+        }
     }
 }

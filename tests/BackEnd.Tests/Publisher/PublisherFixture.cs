@@ -81,7 +81,8 @@ namespace BackEnd.Tests.Publisher
                     { time: '2024-01-05', open: 104, high: 104, low: 102, close: 103, volume: 900 } ]") },
             },
             ["MSFT"] = new JObject { ["description"] = "Microsoft Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock", ["fields"] = new JObject { ["TRADE"] = 402.5 } },
-            // The market-data jobs' symbol (tests/BackEnd.Tests/MarketData/MarketDataJobsTests.cs).
+            // The market-data jobs' symbols (tests/BackEnd.Tests/MarketData/MarketDataJobsTests.cs).
+            ["ZC"] = JObject.Parse(@"{ description: 'Corn Futures', exchange: 'CBT', chain: [ { symbol: 'ZC H24', expiration: '2024-03-14' }, { symbol: 'ZC H31', expiration: '2031-03-14' }, { symbol: 'ZC K31', expiration: '2031-05-14' } ] }"),
             ["CAT"] = JObject.Parse(@"{ description: 'Caterpillar Inc', exchange: 'NYSE', fields: { TRADE: 305.5 }, bars: { daily: [ { time: '2024-02-01', open: 300, high: 305, low: 299, close: 304, volume: 10 },
                 { time: '2024-02-02', open: 304, high: 310, low: 303, close: 309.5, volume: 12 } ], intraday: [ { time: '2024-02-02T15:00:00Z', open: 304, high: 306, low: 304, close: 305.25, volume: 3 },
                 { time: '2024-02-02T15:01:00Z', open: 305.25, high: 307, low: 305, close: 306.75, volume: 4 } ] },
