@@ -13,7 +13,7 @@ namespace BackEnd.Tests.MarketData
 {
     /// <summary>
     /// The market-data jobs as the add-in asks the publisher's provider for them (a client node's request, the
-    /// CompositeProvider's 053 link or service answering from the kit), on the fixture's symbol CAT served by the
+    /// CompositeProvider's 053 link or service answering from the kit), on the fixture's symbols (CAT, ZC) served by the
     /// market-centre stand-in.
     /// </summary>
     [Collection(PublisherCollection.Name)]
