@@ -39,6 +39,8 @@ namespace com.dallezo.util
 
             public void Start()
             {
+                // Set here, not in Run: a stop that comes before the thread runs would be overwritten and never joined.
+                running = true;
                 myThread = new Thread(new ThreadStart(Run));
                 myThread.Priority = outerInstance.myThreadPriority;
                 myThread.IsBackground = true;
@@ -54,7 +56,6 @@ namespace com.dallezo.util
 
             public virtual void Run()
             {
-                running = true;
                 while (running)
                 {
                     try
