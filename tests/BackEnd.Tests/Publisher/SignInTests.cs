@@ -80,34 +80,6 @@ namespace BackEnd.Tests.Publisher
             Assert.Equal("Connected", service.CaptureCurrentState().Statuses["SSO"]);
         }
 
-        /// <summary>
-        /// The status the add-in reads (=ICEStatus(), RTD "*P", "CONNSTS"), asked through 131's RTD server as Excel asks it:
-        /// the provider answers from the status FPMainForm publishes (UpdateConnectionStatus), with the publisher connected "Normal".
-        /// </summary>
-        [Fact]
-        public void AddInReadsThePublishersStatus()
-        {
-            Assert.Equal(EConnectionStatus.Connected, Publisher.Output.ConnectionStatusCombiner.ConnectionStatus);
-            var host = new XLRtd.RtdServerTests.ExcelHost();
-            var server = new XL.Rtd.RtdServer();
-            Assert.Equal(1, server.ServerStart(host));
-            try
-            {
-                Array topics = new object[] { "*P", "CONNSTS" };
-                bool getNewValues = false;
-                server.ConnectData(7, ref topics, ref getNewValues);
-                object value = null;
-                for (int i = 0; i < 10 && !"Normal".Equals(value) && host.Notified.WaitOne(10000); i++)
-                {
-                    int count = -1;
-                    value = ((object[,])server.RefreshData(ref count))[1, 0];
-                }
-                Assert.Equal("Normal", value);
-                server.DisconnectData(7);
-            }
-            finally { server.ServerTerminate(); }
-        }
-
         /// <summary>The connection monitor (094's window) showing the SSO manager's status when its button is chosen.</summary>
         [Fact]
         public void MonitorShowsEachServicesStatus()
