@@ -25,6 +25,7 @@ namespace StandIns
             ["zephyr"] = data => new Zephyr(data),
             ["cscreen"] = data => new CScreen(data),
             ["ipa"] = data => new IPA(data),
+            ["xref"] = data => new XRef(data),
         };
 
         /// <summary>The server-info services (003's configuration, "Configuration") each stand-in serves, by name.</summary>
@@ -38,6 +39,7 @@ namespace StandIns
             ["ze"] = new[] { "ZE" },
             ["cscreen"] = new[] { "CScreen" },
             ["ipa"] = new[] { "BNDLYTCS" },
+            ["xref"] = new[] { "XRef" },
         };
 
         /// <summary>

@@ -7,6 +7,7 @@ using DORLABEX.Base.Quotes;
 using DORLABEX.Base.TimeAndSales;
 using DORLABEX.Base.TimeSeries;
 using BackEnd.Tests.Publisher;
+using ServerInfoConfigurations;
 using Xunit;
 
 namespace BackEnd.Tests.MarketData
@@ -175,6 +176,28 @@ namespace BackEnd.Tests.MarketData
                 h => new TFlatListView<TFuturesChain, TFuturesChainView>(h).AsEnumerable().Select(it => it.Symbol.Value).ToArray());
             Assert.Equal(new[] { "ZC H31", "ZC K31" }, Chain(true));
             Assert.Equal(new[] { "ZC H24", "ZC H31", "ZC K31" }, Chain(false));
+        }
+
+        /// <summary>The symbol cross-reference as the RTD server's XRef cell asks it (service 285, 053's SymbolXRefSvcLink posting to the
+        /// "XRef" address): the symbol the file lists the text under; an unknown text the lookup's empty list; a failed lookup "#Error:".</summary>
+        [Fact]
+        public void SymbolXRef()
+        {
+            string XRef(string text)
+            {
+                using (var rq = new TString(text))
+                using (var svc = new SymbolXRefSvc(rq))
+                {
+                    Wait(svc.InnerNodeSvc);
+                    return svc.RpView.Value;
+                }
+            }
+            Assert.Equal("CAT", SymbolXRefParser.ExtractSymbol(XRef("cat un equity")));
+            Assert.Equal("{\"results\":[]}", XRef("NONE UN Equity"));
+            var address = ServerInfoConfigurationManager.GetServerInfo("XRef", ServerInfoConfigurationManager.DEFAULT_KEY).Url;
+            ServerInfoConfigurationManager.AddOrEditLocalConfigurationKey("XRef", ServerInfoConfigurationManager.DEFAULT_KEY, "url", "http://127.0.0.1:" + StandIns.HttpStandIn.FreePort());
+            try { Assert.StartsWith("#Error: HTTP request failed with exception", XRef("DOWN UN Equity")); }
+            finally { ServerInfoConfigurationManager.AddOrEditLocalConfigurationKey("XRef", ServerInfoConfigurationManager.DEFAULT_KEY, "url", address); }
         }
     }
 }

@@ -25,7 +25,7 @@ namespace BackEnd.Tests.Publisher
     public sealed class PublisherFixture : IDisposable
     {
         /// <summary>The stand-ins started before sign-in (names in StandIns.Program.Known): add yours here.</summary>
-        public static readonly string[] StandIns = { "sso", "zephyr", "marketcenter", "symbolsearch", "ze", "cscreen", "ipa", "idapi", "welsalio" };
+        public static readonly string[] StandIns = { "sso", "zephyr", "marketcenter", "symbolsearch", "ze", "cscreen", "ipa", "idapi", "welsalio", "xref" };
 
         public const string User = "anna", Password = "anna-pw", Credentials = "cred-anna";
 
@@ -83,7 +83,7 @@ namespace BackEnd.Tests.Publisher
             ["MSFT"] = new JObject { ["description"] = "Microsoft Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock", ["fields"] = new JObject { ["TRADE"] = 402.5 } },
             // The market-data jobs' symbols (tests/BackEnd.Tests/MarketData/MarketDataJobsTests.cs).
             ["ZC"] = JObject.Parse(@"{ description: 'Corn Futures', exchange: 'CBT', chain: [ { symbol: 'ZC H24', expiration: '2024-03-14' }, { symbol: 'ZC H31', expiration: '2031-03-14' }, { symbol: 'ZC K31', expiration: '2031-05-14' } ] }"),
-            ["CAT"] = JObject.Parse(@"{ description: 'Caterpillar Inc', exchange: 'NYSE', fields: { TRADE: 305.5 }, bars: { daily: [ { time: '2024-02-01', open: 300, high: 305, low: 299, close: 304, volume: 10 },
+            ["CAT"] = JObject.Parse(@"{ description: 'Caterpillar Inc', exchange: 'NYSE', xref: [ 'CAT UN Equity' ], fields: { TRADE: 305.5 }, bars: { daily: [ { time: '2024-02-01', open: 300, high: 305, low: 299, close: 304, volume: 10 },
                 { time: '2024-02-02', open: 304, high: 310, low: 303, close: 309.5, volume: 12 } ], intraday: [ { time: '2024-02-02T15:00:00Z', open: 304, high: 306, low: 304, close: 305.25, volume: 3 },
                 { time: '2024-02-02T15:01:00Z', open: 305.25, high: 307, low: 305, close: 306.75, volume: 4 } ] },
                 trades: [ { time: '2024-02-02T15:00:05Z', price: 305, size: 10, exchange: 'N' }, { time: '2024-02-02T15:00:06Z', bid: 305, ask: 305.5, bidSize: 1, askSize: 2, exchange: 'N' },

@@ -194,11 +194,11 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
       {
           string body = "s=" + Uri.EscapeDataString (srch ?? "") + "&apikey=" + apikey;
           var content = new StringContent (body, Encoding.UTF8, "application/x-www-form-urlencoded");
-          Task<HttpResponseMessage> task = ourClient.PostAsync (url, content);
-          // Blocks the worker thread until the HTTP call completes; only HttpRequestException is
-          // caught here.
-          task.Wait();
-          HttpResponseMessage response = task.Result;
+          // The address is the server-info configuration's "XRef" entry, else the fixed one.
+          Task<HttpResponseMessage> task = ourClient.PostAsync (ServerInfoConfigurations.ServerInfoConfigurationManager.GetServerInfo ("XRef", ServerInfoConfigurations.ServerInfoConfigurationManager.DEFAULT_KEY).Url ?? url, content);
+          // Blocks the worker thread until the HTTP call completes; a failed call throws its own
+          // HttpRequestException (not wrapped), which the catch below turns into "#Error:".
+          HttpResponseMessage response = task.GetAwaiter().GetResult();
           if (response.IsSuccessStatusCode)
           {
             Task<string> contentTask = response.Content.ReadAsStringAsync();
