@@ -87,6 +87,11 @@ namespace EvbeRix
 
 			myFieldsToRead.Add(field);
 			object value = myRecord.ReadField(activeField);
+			// A value the ELJ record does not hold yet is the undefined value of a value-typed field (analytics unbox them).
+			if (value == null && field.FieldType.IsValueType)
+			{
+				return Value.GetUndefinedFor(field.FieldType);
+			}
 			if (value is double && !double.IsNaN((double)value) && !double.IsInfinity((double)value))
 			{
 				return RoundDouble((double)value);
@@ -101,7 +106,37 @@ namespace EvbeRix
 			{
 				return new SymbolName((string)value);
 			}
+			// The category is read as the instrument type and times as Avalanche's dates; the option flags' bits are
+			// not known here, so the flag fields read as not set.
+			if (field == StandardRecordFields.TYPE)
+			{
+				return InstrumentTypeOf(value as int? ?? StandardActiveFields.CATEGORY_UNDEFINED);
+			}
+			if (value is DateTime && field.FieldType == typeof(DalleZo.Utility.Date))
+			{
+				return new DalleZo.Utility.Date((DateTime)value);
+			}
+			if (field.FieldType == typeof(bool) && !(value is bool))
+			{
+				return false;
+			}
 			return value;
+		}
+
+		private static InstrumentType InstrumentTypeOf(int category)
+		{
+			switch (category)
+			{
+				case StandardActiveFields.CATEGORY_FUTURE: return InstrumentType.FUTURE;
+				case StandardActiveFields.CATEGORY_FUTUREOPTION: return InstrumentType.FUTUREOPTION;
+				case StandardActiveFields.CATEGORY_STOCKOPTION: return InstrumentType.EQUITYOPTION;
+				case StandardActiveFields.CATEGORY_INDICE: return InstrumentType.INDEX;
+				case StandardActiveFields.CATEGORY_MUTUALFUND: return InstrumentType.MUTUALFUND;
+				case StandardActiveFields.CATEGORY_MONEYFUND: return InstrumentType.MONEYFUND;
+				case StandardActiveFields.CATEGORY_SPREAD: return InstrumentType.SPREAD;
+				case StandardActiveFields.CATEGORY_FOREX: return InstrumentType.FXRATE;
+				default: return StandardActiveFields.IsStockBasedCategory(category) ? InstrumentType.EQUITY : InstrumentType.UNKNOWN_TYPE;
+			}
 		}
 
 		/// <summary>

@@ -8,7 +8,10 @@
 //     "trades": [ { "time": "...Z", "price": 1, "size": 10, "exchange": "N" } | { "time": "...Z", "bid": 1, "ask": 2, "bidSize": 3, "askSize": 4 } ],
 //     "chain": [ { "symbol": "IBM 240119C100", "expiration": "2024-01-19", "strike": 100, "right": "c" } | { "symbol": "ESH24", "expiration": "2024-03-15" } ],
 //     "sessions": [ { "start": "14:30", "end": "21:00" } ],                        // Monday to Friday; default the whole day
-//     "depth": { "bids": [ { "price": 101.25, "size": 300, "orders": 2 } ], "asks": [ ... ] } } }
+//     "depth": { "bids": [ { "price": 101.25, "size": 300, "orders": 2 } ], "asks": [ ... ] } },
+//   "IBM F24C100": { "category": "G", "underlying": "IBM", "expiration": "2024-01-19", "strike": 100, "right": "c", "fields": { ... } } }
+// An option's snapshot carries its expiration, underlying and (as LRT fields: LRT 200 Strike, 5051 the option's CFI code, which
+// the account's init parameter "lrt.fields" must name: "Strike,Strike,X,200,java.lang.Double,200,0;OptionType,OptionType,Opt,5051,,5051,0").
 // Login 7 -> 1, 4, 13; heartbeat 6 echoed; ping 'B' -> 69; quotes 16 (and snapshot requests 50) -> 16 snapshot + 18
 // delta (17 unsubscribes, an unknown symbol -> 17 error), 18 deltas pushed when the file changes a field; trading
 // sessions 65 -> 32; bars 10/12 -> 10/12 (the older protocol's 32 -> 33, by time 64 -> 67); time and sales 69 -> 70;
@@ -220,7 +223,9 @@ namespace StandIns
                     w.writeByteEncodedPascalString(""); // settlement
                     w.Write(double.NaN); // open interest
                     w.Write(IOHelpers.ConvertTime(DateTime.UtcNow)); w.Write(P(F.SHARES)); // 203
-                    w.writeByteEncodedPascalString(S("description")); w.Write(0); w.Write(0); w.Write(0); w.Write(0); // 204
+                    w.writeByteEncodedPascalString(S("description")); // 204: expiration, delivery date, DTE, TDTE (an option's the client works out)
+                    if (symbol["expiration"] == null) { w.Write(0); w.Write(0); w.Write(0); w.Write(0); }
+                    else { w.Write(IOHelpers.ConvertTime(Time(symbol["expiration"]))); w.Write(0); w.Write(int.MinValue); w.Write(int.MinValue); }
                     w.writeByteEncodedPascalString(""); // 205
                     for (var i = 0; i < 7; i++) w.Write(0); // 207 STATUS1..6, MSTATUS
                     w.Write(P(F.OPEN)); w.Write(P(F.PREV)); // 209 OPEN2, CLOSE2
@@ -233,7 +238,7 @@ namespace StandIns
                     w.Write((int)(S("category") + "B")[0]); // 229
                     w.Write(0); // 230 maturity
                     w.Write(0); w.writeByteEncodedPascalString(""); w.Write(0); // 231
-                    w.writeByteEncodedPascalString(""); w.writeByteEncodedPascalString(S("description")); // 232
+                    w.writeByteEncodedPascalString(S("underlying")); w.writeByteEncodedPascalString(S("description")); // 232
                     w.Write(IOHelpers.ConvertTime(DateTime.UtcNow.Date)); // 238
                     w.Write(double.NaN); // 241 yield
                     w.Write(0.0); w.Write(0.0); // 245
@@ -245,7 +250,13 @@ namespace StandIns
                     w.Write(0); w.Write(0); // 258 instrument type, prev ex-div date
                     w.Write(1.0); // 262 point value
                     w.writeByteEncodedPascalString(""); w.writeByteEncodedPascalString(""); // 263
-                    w.Write((ushort)0); // 267 LRT fields
+                    if (symbol["strike"] == null) w.Write((ushort)0); // 267 LRT fields
+                    else
+                    {
+                        w.Write((ushort)2);
+                        w.Write((short)200); w.Write((byte)7); w.Write((double)symbol["strike"]);
+                        w.Write((short)5051); w.Write((byte)2); w.writeByteEncodedPascalString("O" + S("right").ToUpperInvariant() + "ASPS"); // CFI: option, call/put, American, on a stock
+                    }
                 });
             }
 

@@ -44,8 +44,10 @@ namespace DalleZo.Utility
 
 		public DateTime ToDateTime()
 		{
+			// An undefined date reads as the undefined DateTime (DateTime.MinValue, as Value.ToDateTime gives): 075 reads
+			// an underlying's ex-dividend date this way before, or without, the market centre sending one.
 			if (IsUndefined)
-				throw new InvalidOperationException("Undefined date");
+				return DateTime.MinValue;
 			return new DateTime(myDays * TimeSpan.TicksPerDay);
 		}
 

@@ -178,6 +178,34 @@ namespace BackEnd.Tests.MarketData
             Assert.Equal(new[] { "ZC H24", "ZC H31", "ZC K31" }, Chain(false));
         }
 
+        /// <summary>Black-Scholes values on a served option as the RTD server's option cell (*QBS: symbol, field, interest and dividend rates,
+        /// option and underlying price fields) asks them: 075 on the option's strike, expiry, type and underlying from the market centre.
+        /// The implied volatility prices the option at its file premium and delta is N(d1), by the formula at (DTE + 1) / 365 years.</summary>
+        [Fact]
+        public void BlackScholesOnServedOption()
+        {
+            object Option(string field, params string[] analytics)
+            {
+                using (var svc = QuoteCellSvc.Construct("CAT Z31C310", field, false, analytics))
+                {
+                    Wait(svc.InnerNodeSvc);
+                    for (int i = 0; i < 300 && (svc.ObjValue == null || Equals(svc.ObjValue, 0.0)); i++)
+                        if (!Node.Instance.ExecuteSingle()) System.Threading.Thread.Sleep(50);
+                    return svc.ObjValue;
+                }
+            }
+            double vol = Convert.ToDouble(Option("ImpVol", "0.05", "0", "Recent", "Recent")), delta = Convert.ToDouble(Option("Delta", "0.05", "0", "Recent", "Recent"));
+            double S = 305.5, K = 310, r = 0.05, t = (Convert.ToInt32(Option("DTE")) + 1) / 365.0;
+            double d1 = (Math.Log(S / K) + (r + vol * vol / 2) * t) / (vol * Math.Sqrt(t)), d2 = d1 - vol * Math.Sqrt(t);
+            double N(double x) // the normal distribution (Abramowitz and Stegun 26.2.17)
+            {
+                double k = 1 / (1 + 0.2316419 * Math.Abs(x)), p = Math.Exp(-x * x / 2) / Math.Sqrt(2 * Math.PI) * k * (0.319381530 + k * (-0.356563782 + k * (1.781477937 + k * (-1.821255978 + k * 1.330274429))));
+                return x >= 0 ? 1 - p : p;
+            }
+            Assert.Equal(90, S * N(d1) - K * Math.Exp(-r * t) * N(d2), 2);
+            Assert.Equal(N(d1), delta, 3);
+        }
+
         /// <summary>The symbol cross-reference as the RTD server's XRef cell asks it (service 285, 053's SymbolXRefSvcLink posting to the
         /// "XRef" address): the symbol the file lists the text under; an unknown text the lookup's empty list; a failed lookup "#Error:".</summary>
         [Fact]

@@ -57,6 +57,7 @@ namespace BackEnd.Tests.Publisher
                 ["symsrch.count"] = "1", ["symsrch.exch0.name"] = "Americas", ["symsrch.exch0.count"] = "2",
                 ["symsrch.exch0.exch0.name"] = "NYSE", ["symsrch.exch0.exch0.code"] = "NYSE",
                 ["symsrch.exch0.exch1.name"] = "NASDAQ", ["symsrch.exch0.exch1.code"] = "NASDAQ",
+                ["lrt.fields"] = "Strike,Strike,X,200,java.lang.Double,200,0;OptionType,OptionType,Opt,5051,,5051,0", // the market centre's option fields
             },
             // The user's workspace: one ZE alias, ZE@CRUDE, on the ZE stand-in's report (ZEData).
             ["workspace"] = JObject.Parse(@"{""global.zenvinex.numofze"":""1"",""global.zenvinex.zeobj0.sym"":""ZE@CRUDE"",""global.zenvinex.zeobj0.cat"":""Energy"",
@@ -82,6 +83,7 @@ namespace BackEnd.Tests.Publisher
             },
             ["MSFT"] = new JObject { ["description"] = "Microsoft Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock", ["fields"] = new JObject { ["TRADE"] = 402.5 } },
             // The market-data jobs' symbols (tests/BackEnd.Tests/MarketData/MarketDataJobsTests.cs).
+            ["CAT Z31C310"] = JObject.Parse("{ category: 'G', underlying: 'CAT', expiration: '2031-12-19', strike: 310, right: 'c', fields: { TRADE: 90 } }"),
             ["ZC"] = JObject.Parse(@"{ description: 'Corn Futures', exchange: 'CBT', chain: [ { symbol: 'ZC H24', expiration: '2024-03-14' }, { symbol: 'ZC H31', expiration: '2031-03-14' }, { symbol: 'ZC K31', expiration: '2031-05-14' } ] }"),
             ["CAT"] = JObject.Parse(@"{ description: 'Caterpillar Inc', exchange: 'NYSE', xref: [ 'CAT UN Equity' ], fields: { TRADE: 305.5 }, bars: { daily: [ { time: '2024-02-01', open: 300, high: 305, low: 299, close: 304, volume: 10 },
                 { time: '2024-02-02', open: 304, high: 310, low: 303, close: 309.5, volume: 12 } ], intraday: [ { time: '2024-02-02T15:00:00Z', open: 304, high: 306, low: 304, close: 305.25, volume: 3 },
