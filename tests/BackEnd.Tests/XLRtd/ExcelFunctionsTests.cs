@@ -61,15 +61,64 @@ namespace BackEnd.Tests.XLRtd
     [Collection(Publisher.PublisherCollection.Name)]
     public class ExcelFunctionsWithPublisherTests
     {
+        /// <summary>Excel calculating the cell until it shows <paramref name="value"/> (five refreshes at most); what it shows then.</summary>
+        static object Shows(ExcelCApi excel, object value, string cell, string name, params object[] args)
+        {
+            for (int i = 0; i < 5 && !Equals(value, excel.Calc(cell, name, args)); i++)
+                excel.Refresh();
+            return excel.Calc(cell, name, args);
+        }
+
         [Fact]
         public void AQuoteCellShowsTheServedPrice()
         {
             using (var excel = new ExcelCApi())
             {
-                for (int i = 0; i < 5 && !Equals(101.25, excel.Calc("A1", "ICEQuote", "IBM", "BID")); i++)
-                    excel.Refresh();
-                Assert.Equal(101.25, excel.Calc("A1", "ICEQuote", "IBM", "BID"));
+                Assert.Equal(101.25, Shows(excel, 101.25, "A1", "ICEQuote", "IBM", "BID"));
                 Assert.Equal(new[] { "*QC", "IBM", "BID" }, excel.Topics["A1"]);
+            }
+        }
+
+        [Fact]
+        public void ICEStatusShowsThePublishersStatus()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                Assert.Equal("Normal", Shows(excel, "Normal", "A1", "ICEStatus"));
+                Assert.Equal(new[] { "*P", "CONNSTS" }, excel.Topics["A1"]);
+            }
+        }
+
+        /// <summary>A time-series definition (its title) and a cell on MSFT's daily bars: the newest close (index 0).</summary>
+        [Fact]
+        public void ATimeSeriesCellShowsAServedClose()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                Assert.Equal("MSFT daily", excel.Calc("A1", "ICESeries", "MSFT", "CLOSE", "D", ExcelMissing.Value, ExcelMissing.Value, 2.0, "Title=MSFT daily"));
+                Assert.Equal(401.5, Shows(excel, 401.5, "A2", "ICEHistory", "MSFT", "CLOSE", "D", ExcelMissing.Value, 0.0));
+                Assert.Equal(new[] { "*H", "MSFT", "CLOSE", "D", "", "0", "", "" }, excel.Topics["A2"]);
+            }
+        }
+
+        [Fact]
+        public void AnOptionCellShowsTheServedPrice()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                Assert.Equal(4.35, Shows(excel, 4.35, "A1", "ICEOptionCell", "IBM 27F15C100", "LAST", 0.05, 0.01));
+                Assert.Equal(new[] { "*QBS", "IBM 27F15C100", "LAST", "0.05", "0.01", "", "" }, excel.Topics["A1"]);
+            }
+        }
+
+        /// <summary>A fixed-income cell on the fixture's IDAPI bond (FixedIncomeTests.Data).</summary>
+        [Fact]
+        public void AFixedIncomeCellShowsTheServedCoupon()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                Assert.Equal(4.25, Shows(excel, 4.25, "E3", "ICEPRDC", "XS0000000AA1", "Coupon"));
+                Assert.Equal(new[] { "*PC", "'[Book1]Sheet1'!E3", "XS0000000AA1", "Coupon" }, excel.Topics["E3"]);
             }
         }
     }
