@@ -25,7 +25,7 @@ namespace BackEnd.Tests.Publisher
     public sealed class PublisherFixture : IDisposable
     {
         /// <summary>The stand-ins started before sign-in (names in StandIns.Program.Known): add yours here.</summary>
-        public static readonly string[] StandIns = { "sso", "zephyr", "marketcenter", "symbolsearch", "ze", "cscreen", "ipa", "idapi", "welsalio" };
+        public static readonly string[] StandIns = { "sso", "zephyr", "marketcenter", "symbolsearch", "ze", "cscreen", "ipa", "idapi", "welsalio", "xref" };
 
         public const string User = "anna", Password = "anna-pw", Credentials = "cred-anna";
 
@@ -57,6 +57,7 @@ namespace BackEnd.Tests.Publisher
                 ["symsrch.count"] = "1", ["symsrch.exch0.name"] = "Americas", ["symsrch.exch0.count"] = "2",
                 ["symsrch.exch0.exch0.name"] = "NYSE", ["symsrch.exch0.exch0.code"] = "NYSE",
                 ["symsrch.exch0.exch1.name"] = "NASDAQ", ["symsrch.exch0.exch1.code"] = "NASDAQ",
+                ["lrt.fields"] = "Strike,Strike,X,200,java.lang.Double,200,0;OptionType,OptionType,Opt,5051,,5051,0", // the market centre's option fields
             },
             // The user's workspace: one ZE alias, ZE@CRUDE, on the ZE stand-in's report (ZEData).
             ["workspace"] = JObject.Parse(@"{""global.zenvinex.numofze"":""1"",""global.zenvinex.zeobj0.sym"":""ZE@CRUDE"",""global.zenvinex.zeobj0.cat"":""Energy"",
@@ -86,8 +87,9 @@ namespace BackEnd.Tests.Publisher
             // The worksheet option cell's symbol (tests/BackEnd.Tests/XLRtd/ExcelFunctionsTests.cs).
             ["IBM 27F15C100"] = new JObject { ["description"] = "IBM Jan27 100 Call", ["exchange"] = "NYSE", ["type"] = "Option", ["fields"] = new JObject { ["TRADE"] = 4.35 } },
             // The market-data jobs' symbols (tests/BackEnd.Tests/MarketData/MarketDataJobsTests.cs).
+            ["CAT Z31C310"] = JObject.Parse("{ category: 'G', underlying: 'CAT', expiration: '2031-12-19', strike: 310, right: 'c', fields: { TRADE: 90 } }"),
             ["ZC"] = JObject.Parse(@"{ description: 'Corn Futures', exchange: 'CBT', chain: [ { symbol: 'ZC H24', expiration: '2024-03-14' }, { symbol: 'ZC H31', expiration: '2031-03-14' }, { symbol: 'ZC K31', expiration: '2031-05-14' } ] }"),
-            ["CAT"] = JObject.Parse(@"{ description: 'Caterpillar Inc', exchange: 'NYSE', fields: { TRADE: 305.5 }, bars: { daily: [ { time: '2024-02-01', open: 300, high: 305, low: 299, close: 304, volume: 10 },
+            ["CAT"] = JObject.Parse(@"{ description: 'Caterpillar Inc', exchange: 'NYSE', xref: [ 'CAT UN Equity' ], fields: { TRADE: 305.5 }, bars: { daily: [ { time: '2024-02-01', open: 300, high: 305, low: 299, close: 304, volume: 10 },
                 { time: '2024-02-02', open: 304, high: 310, low: 303, close: 309.5, volume: 12 } ], intraday: [ { time: '2024-02-02T15:00:00Z', open: 304, high: 306, low: 304, close: 305.25, volume: 3 },
                 { time: '2024-02-02T15:01:00Z', open: 305.25, high: 307, low: 305, close: 306.75, volume: 4 } ] },
                 trades: [ { time: '2024-02-02T15:00:05Z', price: 305, size: 10, exchange: 'N' }, { time: '2024-02-02T15:00:06Z', bid: 305, ask: 305.5, bidSize: 1, askSize: 2, exchange: 'N' },
