@@ -121,5 +121,16 @@ namespace BackEnd.Tests.XLRtd
                 Assert.Equal(new[] { "*PC", "'[Book1]Sheet1'!E3", "XS0000000AA1", "Coupon" }, excel.Topics["E3"]);
             }
         }
+
+        /// <summary>XRefSymbol: the symbol the XRef stand-in lists the text under (the fixture's CAT).</summary>
+        [Fact]
+        public void AnXRefCellShowsTheCrossReferencedSymbol()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                Assert.Equal("CAT", Shows(excel, "CAT", "A2", "ICEXSymbol", "cat un equity"));
+                Assert.Equal(new[] { "*XREF", "cat un equity", "t" }, excel.Topics["A2"]);
+            }
+        }
     }
 }
