@@ -87,8 +87,9 @@ namespace EvbeRix
 
 			myFieldsToRead.Add(field);
 			object value = myRecord.ReadField(activeField);
-			// A value the ELJ record does not hold yet is the undefined value of a value-typed field (analytics unbox them).
-			if (value == null && field.FieldType.IsValueType)
+			// A value the ELJ record does not hold yet is the undefined value of a value-typed field (analytics unbox them)
+			// or of a text field ("": callers read text fields such as the eSignal key without a null check).
+			if (value == null && (field.FieldType.IsValueType || field.FieldType == typeof(string)))
 			{
 				return Value.GetUndefinedFor(field.FieldType);
 			}

@@ -101,6 +101,18 @@ namespace BackEnd.Tests.XLRtd
             }
         }
 
+        /// <summary>A formula-builder cell on IBM's daily bars of 2024-01-04: its high plus its low.</summary>
+        [Fact]
+        public void AFormulaBuilderCellShowsTheExpressionOfServedBars()
+        {
+            using (var excel = new ExcelCApi())
+            {
+                var day = new DateTime(2024, 1, 4).ToOADate();
+                Assert.Equal(206.0, Shows(excel, 206.0, "A1", "ICEFC", "IBM : High + IBM : Low", "D", day));
+                Assert.Equal(new[] { "*E", "IBM : High + IBM : Low", "D", DateTime.FromOADate(day).ToString() }, excel.Topics["A1"]);
+            }
+        }
+
         [Fact]
         public void AnOptionCellShowsTheServedPrice()
         {
