@@ -177,12 +177,11 @@ namespace DalleZo.Avalanche.Utility
 				myExpNode.ValueChanged += myExpNode_ValueChanged;
 				myExpNode.ValueChanging += new JaltaZa.Interfaces.ValueChangingEventHandler(myExpNode_ValueChanging);
 				
-				// A value already calculated when the node is built raises the change event now,
-				// because the node will not raise it again.
+				// A value already calculated when the node is built is taken now (status and change
+				// event), because the node will not raise it again.
 				if (!JaltaZa.Implementation.Values.ExpValue.IsNotCalculated(myExpNode.Value))
 				{
-					if (ValueChangedEvent != null)
-						ValueChangedEvent(this);
+					myExpNode_ValueChanged(myExpNode, myExpNode.Value);
 				}
 
 			}
@@ -274,8 +273,7 @@ namespace DalleZo.Avalanche.Utility
 
 				if (!JaltaZa.Implementation.Values.ExpValue.IsNotCalculated(myExpNode.Value))
 				{
-					if (ValueChangedEvent != null)
-						ValueChangedEvent(this);
+					myExpNode_ValueChanged(myExpNode, myExpNode.Value);
 				}
 
 			}
