@@ -13,6 +13,7 @@ using DORLABEX.IDAPI.Interfaces;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RenviRio;
+using MessageQueuePoster = DalleZo.Utility.MessageQueuePoster;
 
 namespace DORLABEX.IDAPI.Data
 {
@@ -22,7 +23,8 @@ namespace DORLABEX.IDAPI.Data
     /// only when both were read, so fields the account is not entitled to are never asked for. Requests
     /// are queued and posted one by one from a worker thread to the data address as a JSON
     /// <see cref="RequestMessage"/>; the answer holds "results", one entry per input identifier in the
-    /// same order, and may hold "accounting" (the usage figures of the account).
+    /// same order, and may hold "accounting" (the usage figures of the account). Answers go back on the posting thread
+    /// (MessageQueuePoster), after the call that made the request: its callers subscribe to the request once made.
     /// </summary>
     public class IDAPIConnection : IConnectionStatus
     {
@@ -78,19 +80,19 @@ namespace DORLABEX.IDAPI.Data
         public void PostRequest(Identifier[] identifiers, IIDAPIField[] fields, bool preventCounting,
             Action<Dictionary<string, Dictionary<IIDAPIField, object>>, string> callback)
         {
-            post(new Request(identifiers, fields, preventCounting, callback));
+            post(new Request(identifiers, fields, preventCounting, (values, errMsg) => MessageQueuePoster.Post(callback, values, errMsg)));
         }
 
         public void PostHistoricRequest(Identifier[] identifiers, IIDAPIField[] fields, DateTime startDate, DateTime endDate, EHistoricDataRequestType rqType,
             Action<Dictionary<string, List<Dictionary<IIDAPIField, object>>>, string> callback)
         {
-            post(new Request(identifiers, fields, startDate, endDate, rqType, callback));
+            post(new Request(identifiers, fields, startDate, endDate, rqType, (values, errMsg) => MessageQueuePoster.Post(callback, values, errMsg)));
         }
 
         public void PostBondCurveRequest(Identifier[] curveIds, IIDAPIField[] fields, DateTime startDate, DateTime endDate, ECurveDataRequestType rqType,
             Action<Dictionary<string, List<Dictionary<IIDAPIField, object>>>, Dictionary<string, Dictionary<IIDAPIField, object>>, string> callback)
         {
-            post(new Request(curveIds, fields, startDate, endDate, rqType, callback));
+            post(new Request(curveIds, fields, startDate, endDate, rqType, (points, headers, errMsg) => MessageQueuePoster.Post(callback, points, headers, errMsg)));
         }
 
         private void post(Request request)
