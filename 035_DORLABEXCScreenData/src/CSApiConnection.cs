@@ -770,13 +770,15 @@ namespace DORLABEX.CScreen.Data
                 // Recorded before the call so that OnGotMarketData can recognise the reply, even
                 // if it completes before this method returns.
                 myCurrentMarketDataRequestNo = myNextRequestNo;
+                // Set before the call too: the reply can come (and clear it) before Begin returns.
+                myGettingMarketData = true;
 
                 myCSService.BegingetMarketDataRequest(dataInputs, OnGotMarketData, myNextRequestNo++);
                 myGetMDRetryCount = 0;
-                myGettingMarketData = true;
             }
             catch (Exception ex)
             {
+                myGettingMarketData = false;
                 logger.error("BeginRefreshMarketData", ex);
                 lock (lockObj)
                 {
