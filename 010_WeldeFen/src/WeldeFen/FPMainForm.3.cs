@@ -59,8 +59,9 @@ namespace WeldeFen
         private void Connect()
         {
             var overrideSSO = false;
-            // The checkbox is read on the UI thread because Connect may run on a worker thread.
-            if (InvokeRequired)
+            // The checkbox is read on the UI thread because Connect may run on a worker thread. Before the
+            // window exists it is read here (Mono's InvokeRequired is true then, and Invoke would throw).
+            if (InvokeRequired && IsHandleCreated)
                 this.Invoke(new Action(() => { overrideSSO = chkSSOOverride.Checked; }));
             else
                 overrideSSO = chkSSOOverride.Checked;

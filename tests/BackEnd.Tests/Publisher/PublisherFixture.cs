@@ -81,9 +81,7 @@ namespace BackEnd.Tests.Publisher
                     { time: '2024-01-03', open: 100, high: 103, low: 100, close: 102, volume: 1100 }, { time: '2024-01-04', open: 102, high: 105, low: 101, close: 104, volume: 1200 },
                     { time: '2024-01-05', open: 104, high: 104, low: 102, close: 103, volume: 900 } ]") },
             },
-            ["MSFT"] = new JObject { ["description"] = "Microsoft Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock", ["fields"] = new JObject { ["TRADE"] = 402.5 },
-                // The worksheet time-series cell's bars (its own: a kit series shared with another range request may stay downloading).
-                ["bars"] = new JObject { ["daily"] = JArray.Parse("[ { time: '2024-01-04', open: 400, high: 405, low: 399, close: 404, volume: 50 }, { time: '2024-01-05', open: 404, high: 406, low: 401, close: 401.5, volume: 60 } ]") } },
+            ["MSFT"] = new JObject { ["description"] = "Microsoft Corp", ["exchange"] = "NASDAQ", ["type"] = "Stock", ["fields"] = new JObject { ["TRADE"] = 402.5 } },
             // The worksheet option cell's symbol (tests/BackEnd.Tests/XLRtd/ExcelFunctionsTests.cs).
             ["IBM 27F15C100"] = new JObject { ["description"] = "IBM Jan27 100 Call", ["exchange"] = "NYSE", ["type"] = "Option", ["fields"] = new JObject { ["TRADE"] = 4.35 } },
             // The market-data jobs' symbols (tests/BackEnd.Tests/MarketData/MarketDataJobsTests.cs).

@@ -64,6 +64,7 @@ namespace BackEnd.Tests.XLRtd
         public void Refresh()
         {
             Assert.True(myCallback.Notified.WaitOne(10000), "UpdateNotify was not called");
+            int rounds = 0;
             do
             {
                 foreach (var server in myServers.Values)
@@ -73,7 +74,7 @@ namespace BackEnd.Tests.XLRtd
                     for (int i = 0; i < count; i++)
                         myValues[(int)data[0, i]] = data[1, i];
                 }
-            } while (myCallback.Notified.WaitOne(1500));
+            } while (++rounds < 10 && myCallback.Notified.WaitOne(1500)); // a server that notifies without end is read ten times
         }
 
         private object call(int xlFunction, object[] a)

@@ -89,15 +89,15 @@ namespace BackEnd.Tests.XLRtd
             }
         }
 
-        /// <summary>A time-series definition (its title) and a cell on MSFT's daily bars: the newest close (index 0).</summary>
+        /// <summary>A time-series definition (its title) and a cell on IBM's daily bars: the newest close (index 0).</summary>
         [Fact]
         public void ATimeSeriesCellShowsAServedClose()
         {
             using (var excel = new ExcelCApi())
             {
-                Assert.Equal("MSFT daily", excel.Calc("A1", "ICESeries", "MSFT", "CLOSE", "D", ExcelMissing.Value, ExcelMissing.Value, 2.0, "Title=MSFT daily"));
-                Assert.Equal(401.5, Shows(excel, 401.5, "A2", "ICEHistory", "MSFT", "CLOSE", "D", ExcelMissing.Value, 0.0));
-                Assert.Equal(new[] { "*H", "MSFT", "CLOSE", "D", "", "0", "", "" }, excel.Topics["A2"]);
+                Assert.Equal("IBM daily", excel.Calc("A1", "ICESeries", "IBM", "CLOSE", "D", ExcelMissing.Value, ExcelMissing.Value, 2.0, "Title=IBM daily"));
+                Assert.Equal(103.0, Shows(excel, 103.0, "A2", "ICEHistory", "IBM", "CLOSE", "D", ExcelMissing.Value, 0.0));
+                Assert.Equal(new[] { "*H", "IBM", "CLOSE", "D", "", "0", "", "" }, excel.Topics["A2"]);
             }
         }
 
