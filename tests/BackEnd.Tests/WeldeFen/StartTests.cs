@@ -62,41 +62,38 @@ namespace BackEnd.Tests.WeldeFen
     }
 
     /// <summary>
-    /// The publisher's main form run on a thread of its own as Program.Main runs it, opened and closed through its
-    /// tray menu ("Show Main Window", "Shutdown").
+    /// The publisher's main form run as Program.Main runs it, on the process's one UI thread, which is also the posting
+    /// thread (MessageQueuePoster) and hosts the GUI node (WinFormsNodeRunner); opened and closed through its tray menu
+    /// ("Show Main Window", "Shutdown").
     /// </summary>
     internal sealed class PublisherWindow : global::WeldeFen.FPMainForm
     {
+        private static CU.WinForms.WinFormsNodeRunner ourRunner;
         private readonly ManualResetEventSlim shown = new ManualResetEventSlim();
+        private readonly ManualResetEventSlim closed = new ManualResetEventSlim();
         private bool opening;
-        private Thread thread;
 
         public static PublisherWindow Start()
         {
             PublisherWindow form = null;
             Exception error = null;
-            var created = new ManualResetEventSlim();
-            var thread = new Thread(() =>
+            DalleZo.Utility.MessageQueuePoster.SynchronizingObject.Invoke(new Action(() =>
             {
                 try
                 {
+                    if (ourRunner == null)
+                        (ourRunner = new CU.WinForms.WinFormsNodeRunner()).Start(true);
                     form = new PublisherWindow();
+                    form.Disposed += (sender, e) => form.closed.Set();
+                    form.Show();
                 }
                 catch (Exception ex)
                 {
                     error = ex;
                 }
-                created.Set();
-                if (form != null)
-                    Application.Run(form);
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.IsBackground = true;
-            thread.Start();
-            created.Wait();
+            }), null);
             if (error != null)
                 throw new InvalidOperationException("The main form was not built.", error);
-            form.thread = thread;
             if (!form.shown.Wait(30000))
                 throw new TimeoutException("The main window did not open.");
             return form;
@@ -114,11 +111,11 @@ namespace BackEnd.Tests.WeldeFen
                 }));
         }
 
-        /// <summary>Closes the form, waits for its thread, and stops what Program.Main stops after the form.</summary>
+        /// <summary>Closes the form, waits for it, and stops what Program.Main stops after the form.</summary>
         public void Shutdown()
         {
             BeginInvoke(new Action(() => OnShutdownMenuItem(this, EventArgs.Empty)));
-            thread.Join(60000);
+            closed.Wait(60000);
             // The form's shutDown disposes the process-wide WeldeFen.ConnectionManager, whose guard lets that happen
             // once: the second form of a run (the fixture's or this class's) would leave its managers connected (a
             // WELSALIO sender loop then kept the process alive after the run), so its own connection is disposed here.
