@@ -25,7 +25,7 @@ namespace BackEnd.Tests.CUReg
         {
             Assert.True(Run(out _, "/LM", "TR"));
             Assert.True(TRegUnit.CmdLineHive.IsLM);
-            Assert.True(Run(out _, "TR"));
+            Assert.True(Run(out log, "TR"), log);
             Assert.True(TRegUnit.CmdLineHive.IsCU && !TRegUnit.CmdLineHive.IsLM);
         }
 
@@ -82,9 +82,9 @@ namespace BackEnd.Tests.CUReg
             {
                 foreach (var name in new[] { "CalnoMex", "CalnoMexC" })
                     Assert.True(CoreCompress.EncodedCompressFile(src, Path.Combine(dir, name + ".enc")));
-                Assert.True(Run(out _, "TE"));
+                Assert.True(Run(out var log, "TE"), log);
                 Assert.Equal("test executable", File.ReadAllText(Path.Combine(dir, "CalnoMexC.exe")));
-                Assert.True(Run(out _, "TR"));
+                Assert.True(Run(out log, "TR"), log);
                 Assert.False(File.Exists(Path.Combine(dir, "CalnoMex.exe")));
             }
             finally
