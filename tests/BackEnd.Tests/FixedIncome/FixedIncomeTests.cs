@@ -30,10 +30,17 @@ namespace BackEnd.Tests.FixedIncome
       ""debt.maturity_date"": { ""name"": ""Maturity Date"", ""dataType"": ""date"", ""category"": ""Terms|Dates"" },
       ""masterInformation.instrumentMaster.primaryCurrencyCode"": { ""name"": ""Currency"", ""category"": ""Terms"" },
       ""masterInformation.instrumentMaster.apex_asset_type"": { ""name"": ""Asset Type Code"", ""category"": ""Terms"" },
-      ""masterInformation.instrumentMaster.issuerName"": { ""name"": ""Issuer Name"", ""category"": ""Issuer"", ""export"": false }
+      ""masterInformation.instrumentMaster.issuerName"": { ""name"": ""Issuer Name"", ""category"": ""Issuer"", ""export"": false },
+      ""masterInformation.organizationMaster.primary_name"": { ""name"": ""Primary Name (Issuer)"", ""category"": ""Issuer"" },
+      ""masterInformation.instrumentMaster.issue_date"": { ""name"": ""Issue Date"", ""dataType"": ""date"", ""category"": ""Terms|Dates"" },
+      ""debt.fixed_income.accrual_date"": { ""name"": ""Accrual Date"", ""dataType"": ""date"", ""category"": ""Terms|Dates"" },
+      ""debt.fixed_income.first_settlement_date"": { ""name"": ""First Settlement Date"", ""dataType"": ""date"", ""category"": ""Terms|Dates"" },
+      ""debt.fixed_income.prospectus_date"": { ""name"": ""Sale/Prospectus Date"", ""dataType"": ""date"", ""category"": ""Terms|Dates"" }
     },
     ""bonds"": {
-      ""XS0000000AA1"": { ""debt"": { ""coupon"": 4.25, ""maturityDate"": ""2030-05-15"" }, ""masterInformation"": { ""instrumentMaster"": { ""primaryCurrencyCode"": ""USD"", ""issuerName"": ""Acme"" } }, ""priceMaster"": { ""bidPrice"": 99.5 } },
+      ""XS0000000AA1"": { ""debt"": { ""coupon"": 4.25, ""maturityDate"": ""2030-05-15"", ""fixedIncome"": { ""accrualDate"": ""2020-05-11"" } },
+        ""masterInformation"": { ""instrumentMaster"": { ""primaryCurrencyCode"": ""USD"", ""issuerName"": ""Acme"", ""apexAssetType"": ""1"", ""issueDate"": ""2020-05-15"" }, ""organizationMaster"": { ""primaryName"": ""Acme Corp"" } },
+        ""priceMaster"": { ""bidPrice"": 99.5, ""evaluationDate1600NewYork"": ""2024-01-03"" } },
       ""XS0000000BB2"": { ""debt"": { ""coupon"": 1.5 }, ""masterInformation"": { ""instrumentMaster"": { ""primaryCurrencyCode"": ""EUR"" } }, ""priceMaster"": { ""bidPrice"": 101.25 } }
     },
     ""curves"": {
