@@ -25,7 +25,7 @@ namespace BackEnd.Tests.CUReg
         {
             Assert.True(Run(out _, "/LM", "TR"));
             Assert.True(TRegUnit.CmdLineHive.IsLM);
-            Assert.True(Run(out log, "TR"), log);
+            Assert.True(Run(out _, "TR"));
             Assert.True(TRegUnit.CmdLineHive.IsCU && !TRegUnit.CmdLineHive.IsLM);
         }
 
