@@ -6,7 +6,9 @@ using BackEnd.Tests.Publisher;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.BondCurves;
+using DORLABEX.Base.Enums;
 using DORLABEX.Base.FixedIncome;
+using DORLABEX.Base.TimeSeries;
 using DORLABEX.Base.WebIce;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -138,6 +140,24 @@ namespace BackEnd.Tests.FixedIncome
             {
                 Assert.Equal(new[] { "Terms", "Terms|Coupon", "Terms|Dates" }, tree.RpView.Categories.Select(c => c.Name).Take(3));
                 Assert.Equal(new[] { "Coupon" }, tree.RpView.GetFieldNamesInCategory("Terms|Coupon"));
+            }
+        }
+
+        /// <summary>
+        /// A bond's time-series field list, as the Python facade and the time-series window ask it: the resolver finds
+        /// the bond's asset type on the server, so the list holds IDAPI's history fields (the publisher's kit is the
+        /// collection with ZE, its ELJ kit the provider's).
+        /// </summary>
+        [Fact]
+        public void ABondsTimeSeriesFieldListHoldsTheHistoryFields()
+        {
+            var rq = new TTimeSeriesSymbolFieldsParams { Symbol = { Value = "XS0000000AA1" }, Aggregation = { Value = EAggregation.Day } };
+            using (var list = Answered(new TimeSeriesSymbolFieldsSvc(rq)))
+            {
+                rq.Dispose();
+                var names = list.RpView.Select(f => f.Name).ToList();
+                Assert.Contains("Bid Price EOD Close", names);
+                Assert.Contains("Coupon", names);
             }
         }
 

@@ -39,10 +39,11 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			if (((IConnectionStatus)kit).ConnectionStatus != EConnectionStatus.Connected)
 				return;
 
-			// Proxy kits are unwrapped down to the base kit, which is expected to be an ELJKit.
+			// Proxy kits are unwrapped down to the base kit, an ELJKit, or with ZE the kit collection,
+			// whose ELJ kit is the provider's.
 			while (kit is ProxyKit)
 				kit = (kit as ProxyKit).BaseKit as DalleZo.Avalanche.KitSupport.Kit;
-			myKit = kit as ELJKit;
+			myKit = kit as ELJKit ?? KitProvider.Instance.ELJKit;
 			string symbol = this.RqView.Symbol.Value;
 
 			mySymbol = "";

@@ -30,7 +30,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 return;
             while (kit is ProxyKit)
                 kit = (kit as ProxyKit).BaseKit;
-            myKit = kit as ELJKit;
+            // With ZE the base kit is the kit collection; the ELJ kit is then the provider's.
+            myKit = kit as ELJKit ?? KitProvider.Instance.ELJKit;
 
             mySymbol = "";
             if (!String.IsNullOrWhiteSpace(RqView.Symbol.Value))
