@@ -82,6 +82,25 @@ namespace BackEnd.Tests.MarketData
             Assert.Equal(new[] { 305.25, 306.75 }, Closes(EAggregation.Minute, new DateTime(2024, 2, 2, 15, 0, 0, DateTimeKind.Utc), new DateTime(2024, 2, 2, 15, 1, 0, DateTimeKind.Utc)));
         }
 
+        /// <summary>CAT's daily time-series field list as the add-in asks it (053's TimeSeriesSymbolFieldsSvcLink): the bar fields of the
+        /// fixture's flex dictionary's NYSE exchange, named as the record's fields.</summary>
+        [Fact]
+        public void TimeSeriesFieldListHoldsTheBarFields()
+        {
+            var rq = new TTimeSeriesSymbolFieldsParams { Symbol = { Value = "CAT" }, Aggregation = { Value = EAggregation.Day } };
+            var svc = new TimeSeriesSymbolFieldsSvc(rq);
+            rq.Dispose();
+            try
+            {
+                Wait(svc.InnerNodeSvc);
+                var names = svc.RpView.Select(f => f.Name).ToList();
+                Assert.Contains("Open", names);
+                Assert.Contains("Close", names);
+                Assert.Contains("Volume", names);
+            }
+            finally { svc.Dispose(); }
+        }
+
         /// <summary>Time and sales as the Python facade asks it (start and end as local OLE dates): the file's ticks in the range, oldest first.</summary>
         [Fact]
         public void TimeAndSalesTable()

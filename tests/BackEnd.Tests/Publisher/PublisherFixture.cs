@@ -58,6 +58,13 @@ namespace BackEnd.Tests.Publisher
                 ["symsrch.exch0.exch0.name"] = "NYSE", ["symsrch.exch0.exch0.code"] = "NYSE",
                 ["symsrch.exch0.exch1.name"] = "NASDAQ", ["symsrch.exch0.exch1.code"] = "NASDAQ",
                 ["lrt.fields"] = "Strike,Strike,X,200,java.lang.Double,200,0;OptionType,OptionType,Opt,5051,,5051,0", // the market centre's option fields
+                // The flex data dictionary (063's FlexDictionaryParser): one exchange for the NYSE stocks (the quote's exchange code; InitializeFlex
+                // lists only exchanges with a "-" symbol suffix) with the stand-in's daily bar fields.
+                ["flex.dictionary"] = JObject.Parse(@"{ header: { version: '1' }, payload: { status: 'ok', timeframeset: [ { id: '1', ischartable: true, name: 'DAILY', value: 'D', range: [ '1' ] } ],
+                    fieldsdictionary: [ { id: '1', fields: [ { id: '1', name: 'open', aggregationtype: 'lastvalue', datatype: 'double', fieldtype: 'bar', ischartable: true },
+                        { id: '2', name: 'high', aggregationtype: 'max', datatype: 'double', fieldtype: 'bar', ischartable: true }, { id: '3', name: 'low', aggregationtype: 'min', datatype: 'double', fieldtype: 'bar', ischartable: true },
+                        { id: '4', name: 'close', aggregationtype: 'lastvalue', datatype: 'double', fieldtype: 'bar', ischartable: true }, { id: '5', name: 'volume', aggregationtype: 'cumulative', datatype: 'double', fieldtype: 'bar', ischartable: true } ] } ],
+                    exchangesession: [], exchanges: [ { id: '1', name: 'NYSE', requesttimeout: '30000', exchangesuffix: [ 'NYSE', '-NYSE' ], fieldsdictionaryid: [ '1' ] } ] } }").ToString(Newtonsoft.Json.Formatting.None),
             },
             // The user's workspace: one ZE alias, ZE@CRUDE, on the ZE stand-in's report (ZEData).
             ["workspace"] = JObject.Parse(@"{""global.zenvinex.numofze"":""1"",""global.zenvinex.zeobj0.sym"":""ZE@CRUDE"",""global.zenvinex.zeobj0.cat"":""Energy"",
