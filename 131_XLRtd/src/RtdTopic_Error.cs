@@ -21,8 +21,10 @@ namespace XL.Rtd
 		{
 			myErrorText = errorText;
          	// The text is written once here; the shared-memory copy is freed in Dispose after the
-         	// base topic.
+         	// base topic. The change is raised so that the text reaches the cell whatever the
+         	// publisher's status.
          	myShMemValue.Value = errorText;
+         	FireChanged();
 		}
 
 		public override void Dispose()

@@ -16,6 +16,7 @@ namespace XL.Rtd
         public RtdTopic_Unknown(IRtdTopicManager parent, int topicID, string[] topicArgs)
             : base(parent, topicID)
         {
+            FireChanged();
         }
 
         public override void Dispose()

@@ -79,6 +79,14 @@ namespace BackEnd.Tests.XLRtd
             }
         }
 
+        /// <summary>A topic the RTD server refuses shows its text with the publisher connected too.</summary>
+        [Fact]
+        public void AQuoteCellWithoutAFieldShowsMissingField()
+        {
+            using (var excel = new ExcelCApi())
+                Assert.Equal("Missing Field", Shows(excel, "Missing Field", "A1", "ICEQuote", "IBM", ""));
+        }
+
         [Fact]
         public void ICEStatusShowsThePublishersStatus()
         {
