@@ -161,9 +161,9 @@ namespace DalleZo.Avalanche
                 foreach (var v in buffers.Keys)
                 {
                     // Only the period key, which is its lower bound, is tested against the range.
-                    // A period that starts before CalculatedStartTime is not returned, even when
-                    // it overlaps the range. The filter is not applied here.
-                    if (Is.Between(v, timeRange.CalculatedStartTime, timeRange.CalculatedEndTime))
+                    // The period containing CalculatedStartTime is returned as well, since it
+                    // overlaps the range. The filter is not applied here.
+                    if (Is.Between(v, aggregationTraits.LowerBound(timeRange.CalculatedStartTime), timeRange.CalculatedEndTime))
                     {
                         list.Add(buffers[v]);
                     }
