@@ -24,8 +24,11 @@ namespace DalleZo.Avalanche
         public virtual void Add(string key, T element)
         {
             // The first element stored under a key stays; a later Add with that key is ignored.
-            if (!elements.ContainsKey(key))
-                elements[key] = element;
+            lock (elements)
+            {
+                if (!elements.ContainsKey(key))
+                    elements[key] = element;
+            }
         }
 
         public virtual void Remove(string key)
