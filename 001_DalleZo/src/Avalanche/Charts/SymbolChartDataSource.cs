@@ -18,6 +18,8 @@ namespace DalleZo.Avalanche.Charts
 		private SymbolName mySymbol;
 		private string myTimeTemplate;
 		private TimeTemplateEntry myTimeTemplateEntry;
+		[NonSerialized] private TimeSeriesProperties myParentProperties;
+		[NonSerialized] private SimpleTimeSeriesProperties myTemplateProperties;
 
 		public SymbolChartDataSource(SymbolName symbol, TimeSeriesProperties properties, Kit kit)
 		{
@@ -164,15 +166,25 @@ namespace DalleZo.Avalanche.Charts
 		public void SetSymbol(SymbolName newSymbol, Kit kit, TimeSeriesProperties properties)
 		{
 			// The current template is kept across a symbol change by wrapping the properties;
-			// removing the handler before adding it stops it being attached twice.
+			// the wrapper is reused or the previous one detached, so handlers do not pile up.
 			if(myTimeTemplate != null)
 			{
-				SimpleTimeSeriesProperties ntsp = new SimpleTimeSeriesProperties(properties.Aggregation, myTimeTemplate);
-				properties.TimeSeriesPropertiesChangedEvent -= ntsp.OnParentTimeSeriesPropertiesChanged;
-				properties.TimeSeriesPropertiesChangedEvent += ntsp.OnParentTimeSeriesPropertiesChanged;
-				properties = ntsp;
+				properties = WrapWithTemplate(properties, myTimeTemplate);
 			}
 			ChangeSymbolTo(newSymbol, kit, properties);
+		}
+
+		private TimeSeriesProperties WrapWithTemplate(TimeSeriesProperties properties, string template)
+		{
+			if(myTemplateProperties != null && myParentProperties == properties && myTemplateProperties.TimeTemplate == template && myTemplateProperties.Aggregation == properties.Aggregation)
+				return myTemplateProperties;
+			if(myTemplateProperties != null && myParentProperties != null)
+				myParentProperties.TimeSeriesPropertiesChangedEvent -= myTemplateProperties.OnParentTimeSeriesPropertiesChanged;
+			SimpleTimeSeriesProperties ntsp = new SimpleTimeSeriesProperties(properties.Aggregation, template);
+			properties.TimeSeriesPropertiesChangedEvent += ntsp.OnParentTimeSeriesPropertiesChanged;
+			myParentProperties = properties;
+			myTemplateProperties = ntsp;
+			return ntsp;
 		}
 
 		/// <summary>
@@ -183,10 +195,7 @@ namespace DalleZo.Avalanche.Charts
 		{
 			if(newTimeTemplate != null)
 			{
-				SimpleTimeSeriesProperties ntsp = new SimpleTimeSeriesProperties(properties.Aggregation, newTimeTemplate);
-				properties.TimeSeriesPropertiesChangedEvent -= ntsp.OnParentTimeSeriesPropertiesChanged;
-				properties.TimeSeriesPropertiesChangedEvent += ntsp.OnParentTimeSeriesPropertiesChanged;
-				properties = ntsp;
+				properties = WrapWithTemplate(properties, newTimeTemplate);
 			}
 			ChangeSymbolTo(mySymbol, kit, properties);
 		}
