@@ -20,14 +20,20 @@ namespace DalleZo.Avalanche
 
         public bool IsResolved(string symbolName)
         {
-            return ergonomicNames.ContainsKey(symbolName) && ergonomicNames[symbolName].StatusCode != StatusCode.Downloading;
+            lock (ergonomicNames)
+            {
+                return ergonomicNames.ContainsKey(symbolName) && ergonomicNames[symbolName].StatusCode != StatusCode.Downloading;
+            }
         }
 
         public SymbolName? GetSymbolName(string symbolName)
         {
-            if (!ergonomicNames.ContainsKey(symbolName))
-                return null;
-            var ergonomicName = ergonomicNames[symbolName];
+            ErgonomicName ergonomicName;
+            lock (ergonomicNames)
+            {
+                if (!ergonomicNames.TryGetValue(symbolName, out ergonomicName))
+                    return null;
+            }
             if (ergonomicName.StatusCode != StatusCode.Ok)
                 return null;
 
