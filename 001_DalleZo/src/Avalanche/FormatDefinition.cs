@@ -126,7 +126,7 @@ namespace DalleZo.Avalanche
                 myTicksPerPoint = myPrimaryDenominator*mySecondaryDenominator;
             }
 
-            // Always 1 here, so DollarsPerTick equals TicksPerPoint.
+            // Always 1 here, so DollarsPerTick equals 1/TicksPerPoint.
             myDollarsPerPoint = 1;
 
             // The formatter is chosen from the type and the denominators. A secondary denominator
@@ -425,8 +425,8 @@ namespace DalleZo.Avalanche
 
         public double DollarsPerTick
         {
-            // Equal to TicksPerPoint while DollarsPerPoint stays 1.
-            get { return myDollarsPerPoint*myTicksPerPoint; }
+            // Equal to 1/TicksPerPoint while DollarsPerPoint stays 1.
+            get { return myDollarsPerPoint/myTicksPerPoint; }
         }
 
         public double DollarsPerPoint
