@@ -807,10 +807,9 @@ namespace DalleZo.Avalanche.HistoricRecord
                 else if (volume is long)
                     vol = (long)volume;
                 // Compares against the override when one is given, so a filled bar reports zero
-                // volume rather than the source bar's volume. The stored value is always a double
-                // here, because it is only ever written from the same expression; the cast would
-                // throw if another writer stored a different type.
-                if (!myValues.ContainsKey(StandardRecordFields.VOLUME) || (double)myValues[StandardRecordFields.VOLUME] != (volumeAndOpenIntOverride<0 ? vol: volumeAndOpenIntOverride))
+                // volume rather than the source bar's volume. A stored value of another type, as
+                // written for an interpolated bar, counts as changed and is replaced by a double.
+                if (!myValues.ContainsKey(StandardRecordFields.VOLUME) || !(myValues[StandardRecordFields.VOLUME] is double) || (double)myValues[StandardRecordFields.VOLUME] != (volumeAndOpenIntOverride<0 ? vol: volumeAndOpenIntOverride))
                 {
                     changedFields.Add(StandardRecordFields.VOLUME);
                     myValues[StandardRecordFields.VOLUME] = volumeAndOpenIntOverride < 0 ? vol: volumeAndOpenIntOverride;
@@ -826,9 +825,9 @@ namespace DalleZo.Avalanche.HistoricRecord
                     oii = (int)(double)oi;
                 else 
                     oii = (int)oi;
-                 // Open interest is stored as int, so the unboxing cast must match it. A null
+                 // Open interest is stored as int; a stored value of another type counts as changed. A null
                  // source value becomes int.MinValue, which the int readers treat as "no value".
-                 if (!myValues.ContainsKey(StandardRecordFields.OPEN_INT) || (int)myValues[StandardRecordFields.OPEN_INT] != (volumeAndOpenIntOverride < 0 ? oii : volumeAndOpenIntOverride))
+                 if (!myValues.ContainsKey(StandardRecordFields.OPEN_INT) || !(myValues[StandardRecordFields.OPEN_INT] is int) || (int)myValues[StandardRecordFields.OPEN_INT] != (volumeAndOpenIntOverride < 0 ? oii : volumeAndOpenIntOverride))
                 {
                     changedFields.Add(StandardRecordFields.OPEN_INT);
                     myValues[StandardRecordFields.OPEN_INT] = volumeAndOpenIntOverride<0 ? oii: volumeAndOpenIntOverride;
