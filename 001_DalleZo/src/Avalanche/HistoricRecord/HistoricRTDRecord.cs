@@ -784,9 +784,9 @@ namespace DalleZo.Avalanche.HistoricRecord
         {
             if (myFilteredTimeSeries != null)
             {
-                // Only DataReady is detached here. The status handler stays attached until the
-                // series itself goes away.
+                // Both handlers are detached here before the series is released.
                 myFilteredTimeSeries.DataReady -= myRangedTimeSeries_DataReady;
+                myFilteredTimeSeries.StatusChangedEvent -= OnRangedTimeSeriesStatusChanged;
                 myFilteredTimeSeries.DecrementRefCount();
                 myFilteredTimeSeries = null;
             }
