@@ -867,7 +867,7 @@ namespace DalleZo.Avalanche.HistoricRecord
             // For calendar merges any unexhausted series triggers a reload. Otherwise a reload
             // happens only if a series lacks today's bar.
             bool relaod = myFilteredTimeSeriesList.Any(fts => !fts.RangedTimeSeries.IsExhausted && (myTimeline.Merge == MergingStrategy.Calendar || !fts.ContainsDateTime(todayBar)));
-            if (relaod)
+            if (relaod && restartCount < MaxRestartCount)
             {
               restartLoad();
             }
@@ -1037,8 +1037,8 @@ namespace DalleZo.Avalanche.HistoricRecord
       if (myCalculatedTimes != null && previousLastBars != null && previousLastBars.SequenceEqual(lastBars))
         return;
       myCalculatedTimes = myTimelineStrategy.CalculateTimeline();
-      // Last bars are read again after the calculation, because bars can arrive while it runs.
-      lastBars = getLastBars();
+      // Last bars are read again after the calculation for logging only; the earlier snapshot is kept, because bars can arrive while it runs.
+      var lastBarsNow = getLastBars();
       if (myCalculatedTimes.Count > 0 && previousLastBars != null)
       {
         Log.Debug(this, "recalculateTimes:");
@@ -1046,7 +1046,7 @@ namespace DalleZo.Avalanche.HistoricRecord
           string.Join("", previousLastBars.Select(bar => bar.ToString())));
         Log.Debug(this, "-- Last time after recalc:" + myCalculatedTimes.Last().ToString());
         Log.Debug(this, "-- Last bar now: {0}",
-          string.Join("", lastBars.Select(bar => bar.ToString())));
+          string.Join("", lastBarsNow.Select(bar => bar.ToString())));
       }
       previousLastBars = lastBars;
     }
