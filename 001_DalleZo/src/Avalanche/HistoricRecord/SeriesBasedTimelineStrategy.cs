@@ -253,7 +253,7 @@ namespace DalleZo.Avalanche.HistoricRecord
                         bysymbol.Add(bars);
                         foreach (var bar in bars)
                         {
-                            if (!all.ContainsKey(bar)) all.Add(TruncateTime(bar), TruncateTime(bar));
+                            if (!all.ContainsKey(TruncateTime(bar))) all.Add(TruncateTime(bar), TruncateTime(bar));
                         }
                     }
                 }
@@ -294,7 +294,7 @@ namespace DalleZo.Avalanche.HistoricRecord
             }
             else
             {
-                if (myTimeRange.BarCount > 0 && filtered.Count > myTimeRange.BarCount)
+                if (myTimeRange != null && myTimeRange.BarCount > 0 && filtered.Count > myTimeRange.BarCount)
                 {
                     if (myTimeRange.IsStartDefined)
                     {
