@@ -643,7 +643,14 @@ namespace DalleZo.Avalanche.HistoricRecord
                 RequestedEndTime -= TimeSpan.FromTicks(100);
             }
             else
-                endIsDelta = parseDelta(end, out delta, out unit) && unit != "B";
+            {
+                endIsDelta = parseDelta(end, out int endDelta, out string endUnit) && endUnit != "B";
+                if (!startIsDelta)
+                {
+                    delta = endDelta;
+                    unit = endUnit;
+                }
+            }
 
             // A relative end after an absolute start, like "2H", is counted forward from that
             // start.
@@ -717,10 +724,19 @@ namespace DalleZo.Avalanche.HistoricRecord
             DisableTimer();
             if (mySeries != null)
             {
+                mySeries.StatusChangedEvent -= new StatusChanged(series_StatusChangedEvent);
+                mySeries.TimeAndSalesContentChanged -= new Action<TimeAndSalesSeries, int, int>(series_TimeAndSalesContentChanged);
+                mySeries.TimeAndSalesContentInvalidated -= new Action<TimeAndSalesSeries>(series_TimeAndSalesContentInvalidated);
                 // Releasing the series here ends this record's share in it; after this, the series
                 // must not be used.
                 mySeries.DecrementRefCount();
                 mySeries = null;
+            }
+            if (myAltErgonomicName != null)
+            {
+                myAltErgonomicName.ErgonomicNameChanged -= new ErgonomicNameChanged(AltErgonomicName_ErgonomicNameChanged);
+                myAltErgonomicName.DecrementRefCount();
+                myAltErgonomicName = null;
             }
         }
 
