@@ -257,7 +257,8 @@ namespace DalleZo.Avalanche.InstrumentSuite
 			Instrument[] instruments = mySource.CreateInstruments(symbolNames, myAnalyticsName);
 
 			foreach (Instrument instrument in instruments)
-				AddInstrument(instrument);
+				if (!AddInstrument(instrument) && instrument != null)
+					instrument.Dispose();
 
 			return instruments.Length;
 		}
