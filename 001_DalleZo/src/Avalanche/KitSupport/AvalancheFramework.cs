@@ -542,12 +542,13 @@ using DalleZo.Avalanche.RecordSuite;
       // Passing Frozen keeps Init from subscribing a copy that will read from a cache.
       Init(other.mySource, other.Symbol, analyticsName, other.Frozen);
 
-      // myFrozen itself is never set here, so the copy reports Frozen as false even though it
+      // myFrozen is set together with the cache, so the copy reports Frozen as true while it
       // holds a cache and no subscriptions. The Frozen setter returns early only when the value
       // matches.
       if (other.Frozen)
       {
         myCache = other.myCache.Clone();
+        myFrozen = true;
       }
     }
 
