@@ -10,6 +10,7 @@ namespace DalleZo.Avalanche.KitSupport
 	/// Represents parameters used to connect to the CSA
 	/// server of certain AvalancheKit with particular username/password.
 	/// </summary>
+	[Serializable]
 	public class SimpleKitParameters : KitParameters, ICloneable
 	{
 		/// <summary>
