@@ -420,9 +420,13 @@ namespace DalleZo.Avalanche
                         sVal.myIntrinsicUnit = o as String;
                         myDictSymbols[s] = sVal;
                         // Symbol might not have any intrinsic unit, but this doesn't make any difference
-                        SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
                     }
                 }
+            }
+
+            if (myDictSymbols.Count > 0 && !myDictSymbols.Values.Any(item => item.myRecord != null && item.myRecord.StatusCode == StatusCode.Downloading))
+            {
+                SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
             }
         }
 
