@@ -3,6 +3,7 @@ using CommonUtility;
 using System;
 using System.Reflection;
 using System.Collections;
+using System.Globalization;
 
 namespace DalleZo.Avalanche.Langugage
 {
@@ -417,7 +418,7 @@ namespace DalleZo.Avalanche.Langugage
 				// A literal containing '.' becomes a double and any other literal an int, so "3" /
 				// "2" divides as integers and gives 1.
 				if (number.IndexOf ('.') != -1) {
-					return Double.Parse (number);
+					return Double.Parse (number, CultureInfo.InvariantCulture);
 				} else {
 					return Int32.Parse (number);
 				}
