@@ -143,7 +143,8 @@ namespace DalleZo.Avalanche.MarketDepth
             myMDData.DecrementRefCount();
             myMDData = null;
             // Notify the record factory; whoever listens can clean up.
-            MarketDepthRecordFactory.Instance.OnMarketDepthRecordDisposed(Key);
+            MarketDepthRecordFactory factory = MarketDepthRecordFactory.Instance;
+            if (factory != null) factory.OnMarketDepthRecordDisposed(Key);
         }
     }
 }

@@ -440,7 +440,7 @@ namespace DalleZo.Avalanche.Waterfall
 
         /// <summary>
         /// Unhooks from the series and releases this record's reference on it, then removes the
-        /// record from the factory cache. The factory Instance must still be set at this point.
+        /// record from the factory cache, if the factory is still set.
         /// </summary>
         protected override void dispose()
         {
@@ -450,7 +450,8 @@ namespace DalleZo.Avalanche.Waterfall
             mySeries = null;
 
 
-            WaterfallRecordFactory.Instance.OnWaterfallRecordDisposed(Key);
+            WaterfallRecordFactory factory = WaterfallRecordFactory.Instance;
+            if (factory != null) factory.OnWaterfallRecordDisposed(Key);
         }
 
         public event FieldsChangedDelegate FieldsChangedEvent;
