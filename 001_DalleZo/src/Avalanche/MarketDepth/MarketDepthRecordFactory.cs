@@ -207,6 +207,10 @@ namespace DalleZo.Avalanche.MarketDepth
             SetRecord(new MDDummyRecord(symbol));
             // SetRecord holds its own reference, so the one from construction is released.
             InnerObject.DecrementRefCount();
+            if (myMDInfo.StatusCode == StatusCode.Error)
+            {
+                OnMDInfoStatusChanged(null);
+            }
         }
 
         void OnMDInfoStatusChanged(StatusSource source)
