@@ -60,8 +60,8 @@ namespace DalleZo.Avalanche
 					kits.Add(factory.CreateKit(kitID));
 				}
 			}
-			ourInstance.Init((Kit[])kits.ToArray(typeof(Kit)));
-			return ourInstance.Proxy as Kit;
+			Init((Kit[])kits.ToArray(typeof(Kit)));
+			return Proxy as Kit;
 		}
 
 		public object Proxy 
@@ -117,6 +117,7 @@ namespace DalleZo.Avalanche
 			}
 			// The interfaces 
 			ArrayList interfaces = new ArrayList();
+			myOnceImplementedInterfaces.Clear();
 			// An interface stays in myOnceImplementedInterfaces only while exactly one kit
 			// implements it; a second kit removes it, so shared interfaces fall through to the
 			// later routing rules.
