@@ -101,6 +101,7 @@ namespace DalleZo.Avalanche.PlugIn
       // Each copy gets its own analytics clone, so changing the parameters or model of one proxy
       // leaves the other unchanged.
       RecordAnalytics = other.RecordAnalytics == null ? null : other.RecordAnalytics.Clone();
+      mySymbolName = other.mySymbolName;
     }
 
     /// <summary>
