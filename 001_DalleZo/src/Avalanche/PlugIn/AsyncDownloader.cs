@@ -42,13 +42,30 @@ namespace DalleZo.Avalanche.PlugIn
         /// </summary>
         private void OnRead(IAsyncResult ar)
         {
-            int actualBytes = myResponseStream.EndRead(ar);
-            if (actualBytes > 0)
+            int actualBytes;
+            try
             {
-                myIntermediateStream.Write(myBuffer, 0, actualBytes);
-                myResponseStream.BeginRead(myBuffer, 0, ourBufferSize, OnRead, null);
+                actualBytes = myResponseStream.EndRead(ar);
+                if (actualBytes > 0)
+                {
+                    myIntermediateStream.Write(myBuffer, 0, actualBytes);
+                    myResponseStream.BeginRead(myBuffer, 0, ourBufferSize, OnRead, null);
+                    return;
+                }
             }
-            else
+            catch (Exception e)
+            {
+                if (!(e is IOException) && !(e is WebException))
+                    throw;
+                myResponseStream.Dispose();
+                if (DownloadCompleted != null)
+                {
+                    DownloadCompleted(null);
+                    DownloadCompleted = null;
+                }
+                myIntermediateStream.Close();
+                return;
+            }
             {
                 myResponseStream.Close();
                 // Rewound so the handler reads from the start. The stream is closed once the
