@@ -5,6 +5,7 @@ namespace DalleZo.Avalanche.PlugIn
   using System.Collections.Generic;
   using System.Windows.Forms;
   using System.Text;
+  using System.Globalization;
   using RecordSuite = DalleZo.Avalanche.RecordSuite;
   using Util = DalleZo.Utility;
   using Av = DalleZo.Avalanche;
@@ -152,7 +153,7 @@ namespace DalleZo.Avalanche.PlugIn
           if (i > 0) { sb.Append(","); }
           if (paramValues[i] != null)
           {
-            sb.Append(paramValues[i].ToString());
+            sb.Append(InvariantString(paramValues[i]));
           }
         }
         sb.Append(")");
@@ -198,21 +199,27 @@ namespace DalleZo.Avalanche.PlugIn
         for(int i = 0; i < actualLength; ++i)
         {
           // Assumes ParameterDefaultValues has an entry for each name; a null default throws here.
-          paramArray[i] = strParams[i] != null ? strParams[i] : ParameterDefaultValues[i].ToString();
+          paramArray[i] = strParams[i] != null ? strParams[i] : InvariantString(ParameterDefaultValues[i]);
         }
       }
       else
       {
         for (int i = 0; i < suppliedLength; ++i)
         {
-          paramArray[i] = strParams[i] != null ? strParams[i] : ParameterDefaultValues[i].ToString();
+          paramArray[i] = strParams[i] != null ? strParams[i] : InvariantString(ParameterDefaultValues[i]);
         }
         for (int i = suppliedLength; i < actualLength; ++i)
         {
-          paramArray[i] = ParameterDefaultValues[i].ToString();
+          paramArray[i] = InvariantString(ParameterDefaultValues[i]);
         }
       }
       return paramArray;
+    }
+
+    private static string InvariantString(object value)
+    {
+      IFormattable formattable = value as IFormattable;
+      return formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : value.ToString();
     }
 
     /// <summary>
@@ -283,9 +290,9 @@ namespace DalleZo.Avalanche.PlugIn
       {
         if (domain.ValueType == typeof(double))
         {
-          // double.Parse uses the current culture, so the decimal separator depends on the
-          // machine's locale.
-          double value = double.Parse(strValue);
+          // double.Parse uses the invariant culture, so the decimal separator does not depend
+          // on the machine's locale.
+          double value = double.Parse(strValue, CultureInfo.InvariantCulture);
           string errText;
           if (!domain.CheckValue(value, out errText))
           {
