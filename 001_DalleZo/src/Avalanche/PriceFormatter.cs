@@ -158,11 +158,11 @@ namespace DalleZo.Avalanche
 			if( numDecimals < 0)
 			{
 				// Negative digit count means no fixed number of decimals; ToString here uses the
-				// current culture.
-				return adjP.ToString();
+				// invariant culture.
+				return adjP.ToString( NumberFormatInfo.InvariantInfo);
 			}
 
-			return adjP.ToString( "f" + numDecimals.ToString());
+			return adjP.ToString( "f" + numDecimals.ToString(), NumberFormatInfo.InvariantInfo);
 		}
 
 		protected double Parse_Decimal( string s)
@@ -182,14 +182,14 @@ namespace DalleZo.Avalanche
 		}
 
 		/// <summary>
-		/// Any non-digit, including a sign or separator, makes the string non-classic; an empty
-		/// string counts as classic.
+		/// Any non-digit other than a leading '-', such as a separator, makes the string
+		/// non-classic; an empty string counts as classic.
 		/// </summary>
 		protected virtual bool IsClassic( string s)
 		{
 			// default implementation:
-			// any string that contains a non-digit character is not a classic format
-			foreach( char c in s.ToCharArray())
+			// any string that contains a non-digit character after leading '-' is not a classic format
+			foreach( char c in s.TrimStart( '-').ToCharArray())
 			{
 				if( !char.IsDigit( c))
 				{
@@ -977,6 +977,19 @@ namespace DalleZo.Avalanche
 		protected override double Parse_Pretty( string s)
 		{
 			bool isNegative = ExtractSign( ref s);
+
+			int k = s.IndexOf( ' ');
+			if( myUseTreasuryNoteFormatting && k != -1)
+			{
+				// Treasury-note style: whole part, space, primary digits, then secondary digits or '+'.
+				string tail = s.Substring( k + 1);
+				string secStr = tail.Length > myPrimDigits ? tail.Substring( myPrimDigits) : "0";
+				if( secStr == "+")
+				{
+					secStr = (mySecDenominator / 2).ToString();
+				}
+				s = s.Substring( 0, k) + PRIM_SEPARATOR + tail.Substring( 0, Math.Min( myPrimDigits, tail.Length)) + SEC_SEPARATOR + secStr;
+			}
 
 			int i = s.IndexOf( PRIM_SEPARATOR);
 			// With no primary separator i is -1, so the secondary search starts at 0 and the whole
