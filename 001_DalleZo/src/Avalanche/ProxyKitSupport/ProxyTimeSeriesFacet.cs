@@ -680,6 +680,8 @@ namespace DalleZo.Avalanche.ProxyKitSupport
 				UnsubscribeFromBaseEvents();
 				myBaseObject.DecrementRefCount();
 				myBaseObject = null;
+				// The base no longer reaches this proxy, so the proxy reports its own disposal.
+				WaterfallDisposed?.Invoke(this);
 			}
 			if (Disposed != null)
 				Disposed(this);
@@ -733,8 +735,7 @@ namespace DalleZo.Avalanche.ProxyKitSupport
 		{
 			myBaseObject.WaterfallContentsChanged += new Action(BaseObject_WaterfallContentsChanged);
 			myBaseObject.StatusChangedEvent += new StatusChanged(BaseObject_StatusChangedEvent);
-			// WaterfallDisposed is subscribed here but not removed in UnsubscribeFromBaseEvents,
-			// so after Dispose the base object still holds this handler.
+			// WaterfallDisposed is subscribed here and removed in UnsubscribeFromBaseEvents.
 			myBaseObject.WaterfallDisposed += BaseObject_WaterfallDisposed;
 		}
 
@@ -748,6 +749,7 @@ namespace DalleZo.Avalanche.ProxyKitSupport
 		{
 			myBaseObject.WaterfallContentsChanged -= new Action(BaseObject_WaterfallContentsChanged);
 			myBaseObject.StatusChangedEvent -= new StatusChanged(BaseObject_StatusChangedEvent);
+			myBaseObject.WaterfallDisposed -= BaseObject_WaterfallDisposed;
 		}
 
 		private void BaseObject_WaterfallContentsChanged()
