@@ -56,11 +56,14 @@ namespace DalleZo.Avalanche.ProxyKitSupport
         public override void Dispose()
         {
             // Guarded so a second Dispose does nothing, because myBaseKit is cleared below. The
-            // casts assume the base kit implements both interfaces, as the constructor checks.
+            // handlers are removed only when the base kit implements both interfaces, as the constructor checks.
             if (myBaseKit != null)
             {
-                (myBaseKit as RecordFacet).FieldsChanged -= new Action(BaseObject_FieldsChanged);
-                (myBaseKit as IConnectionStatus).ConnectionStatusChanged -= new ConnectionStatusChangedEvent(BaseObject_ConnectionStatusChanged);
+                if (myBaseKit is RecordFacet && myBaseKit is IConnectionStatus)
+                {
+                    (myBaseKit as RecordFacet).FieldsChanged -= new Action(BaseObject_FieldsChanged);
+                    (myBaseKit as IConnectionStatus).ConnectionStatusChanged -= new ConnectionStatusChangedEvent(BaseObject_ConnectionStatusChanged);
+                }
 
                 // This proxy owns the base kit, so disposing the proxy disposes it too.
                 myBaseKit.Dispose();
