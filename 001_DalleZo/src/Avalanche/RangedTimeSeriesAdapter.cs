@@ -746,9 +746,9 @@ namespace DalleZo.Avalanche
                     return TimeRange.StartTime.Value;
                 if (Aggregation.IsIntraday)
                     return RequestedStartTime.AddMinutes(-Aggregation.IntradayMinutes*2);
-                // The second-tick padding is taken from the requested end, not the start.
+                // The second-tick padding is taken from the requested start.
                 if (Aggregation.IsTickBar && Aggregation.TickBarType == TickBarType.Seconds)
-                    return RequestedEndTime.AddSeconds(-10);
+                    return RequestedStartTime.AddSeconds(-10);
                 return RequestedStartTime.AddDays(-7);
             }
         }
@@ -1401,6 +1401,7 @@ namespace DalleZo.Avalanche
             mySeries.BarsInRangeChanged += series_BarsInRangeChanged;
             mySeries.TimelineChanged += series_TimelineChanged;
             mySeries.StatusChangedEvent += series_StatusChangedEvent;
+            unsubscribed = false;
         }
 
         private void series_StatusChangedEvent(StatusSource source)
@@ -1891,7 +1892,7 @@ namespace DalleZo.Avalanche
 
         public bool IsDataReady()
         {
-            return (myErgonomicName != null && myErgonomicName.StatusCode != StatusCode.Downloading &&
+            return ((myErgonomicName == null || myErgonomicName.StatusCode != StatusCode.Downloading) &&
                    (myDataReady || StatusCode == StatusCode.Error));
         }
 
