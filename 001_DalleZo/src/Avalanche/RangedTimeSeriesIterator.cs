@@ -42,10 +42,11 @@ namespace DalleZo.Avalanche
                         return;
                     }
 
+                    myCurrentTime = myRts.FirstBar;
                 }
-
-                // A time outside the bars snaps to the last bar, covering positions past the end.
-                myCurrentTime = myRts.LastBar;
+                else
+                    // A time outside the bars snaps to the last bar, covering positions past the end.
+                    myCurrentTime = myRts.LastBar;
             }
 
             if (myCurrentTime == DateTime.MaxValue)
