@@ -341,12 +341,15 @@ namespace DalleZo.Avalanche.RecordSuite {
 		/// </summary>
 		public void ClearExternalFieldNames() {
 			dropFieldsByRtdName();
+			dropFieldsByAltName();
+			dropFieldsByCaption();
+			dropFieldsByDescription();
 			foreach (RecordField fld in myFieldsByID.Values) {
 				// Setting these to null makes each one fall back to its default.
 				fld.RtdName=null;
 				fld.Caption=null;
-				// The alt-name table is not dropped here, so it can still hold the earlier
-				// captions until another change drops it.
+				// The alt-name table was dropped above, so it is rebuilt from these values
+				// when next used.
 				fld.AbbreviatedCaption=null;
 
 				fld.Description=null;
@@ -372,10 +375,12 @@ namespace DalleZo.Avalanche.RecordSuite {
 		/// Apply a set of external fieldname definitions to fields already having RecordFieldNames
 		/// </summary>
 		public void ApplyExternalFieldNames(XmlDocument doc) {
-			// External names are about to change, so tables keyed on them must be rebuilt. The
-			// caption and description tables are not dropped here.
+			// External names are about to change, so tables keyed on them must be rebuilt,
+			// including the caption and description tables.
 			dropFieldsByRtdName();               // flush
 			dropFieldsByAltName();
+			dropFieldsByCaption();
+			dropFieldsByDescription();
 			foreach (XmlNode child in doc.ChildNodes) {
                 // Element names are matched ignoring case, with the current culture.
                 if (child.Name.ToUpper() == "FIELDINFOS") {
