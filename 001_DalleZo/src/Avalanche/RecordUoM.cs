@@ -245,6 +245,7 @@ namespace DalleZo.Avalanche
                         // re-raise events.
                         this.Add(record);
                         record.ReadField(StandardRecordFields.LAST);
+                        bool recordStored = false;
 
                         foreach (ECurrencyConversionMode ccm in myModes)
                         {
@@ -260,8 +261,16 @@ namespace DalleZo.Avalanche
 
                             if (!myForexRecords.ContainsKey(prefix + plainCurrencyCode))
                             {
+                                if (recordStored)
+                                    record.IncrementRefCount();
                                 myForexRecords.Add(prefix + plainCurrencyCode, record);
+                                recordStored = true;
                             }
+                        }
+                        if (!recordStored)
+                        {
+                            this.Remove(record);
+                            record.DecrementRefCount();
                         }
 
                     }                  
@@ -589,6 +598,7 @@ namespace DalleZo.Avalanche
         {
             this.Remove(mySecurityRecord);
             mySecurityRecord.FieldsChangedEvent -= mySecurityRecord_FieldsChangedEvent;
+            mySecurityRecord.StatusChangedEvent -= mySecurityRecord_StatusChangedEvent;
             mySecurityRecord.DecrementRefCount();
 
             foreach (var rec in myForexRecords)
