@@ -226,11 +226,13 @@ namespace DalleZo.Avalanche {
                 shutdownGarbageCollector = true;
                 // Clearing the field here makes a later Add start a fresh collector thread.
                 waitForGarbageCollectorThreadToFinish();
-                foreach (KeyValuePair<string, T> kvp in elements) {
-                    kvp.Value.DecrementRefCount();
-                }
-                foreach (KeyValuePair<string, T> kvp in unusedElements) {
-                    kvp.Value.DecrementRefCount();
+                if (TwoPassRelease) {
+                    foreach (KeyValuePair<string, T> kvp in elements) {
+                        kvp.Value.DecrementRefCount();
+                    }
+                    foreach (KeyValuePair<string, T> kvp in unusedElements) {
+                        kvp.Value.DecrementRefCount();
+                    }
                 }
                 base.Clear();
                 unusedElements.Clear();
