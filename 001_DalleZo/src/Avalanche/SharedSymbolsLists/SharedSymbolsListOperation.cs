@@ -217,7 +217,7 @@ namespace DalleZo.Avalanche.SharedSymbolsLists
         myResponse = resp;
 
         SetStatus(resp.StatusCode, new SimpleStatusDescription(resp.StatusCode == StatusCode.Error ?
-                                                                resp.Errors[0] : "Ok"));
+                                                                (resp.Errors != null && resp.Errors.Length > 0 ? resp.Errors[0] : "Error") : "Ok"));
       }
       else if (node.Name.ToLower() == "portfolios" || node.Name.ToLower() == "portfolio")
       {
