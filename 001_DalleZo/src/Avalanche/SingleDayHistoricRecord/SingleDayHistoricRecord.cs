@@ -185,7 +185,7 @@ namespace DalleZo.Avalanche.SingleDayHistoricRecord
 		{
 			if (StatusCode != StatusCode.Ok && StatusCode != StatusCode.Error) return double.NaN;
 
-			if (myValues.ContainsKey(field))
+			if (myValues.ContainsKey(field) && myValues[field] != null)
 			{
 				// Throws if the stored value is not a boxed double.
 				return (double) myValues[field];
@@ -201,8 +201,8 @@ namespace DalleZo.Avalanche.SingleDayHistoricRecord
 		{
 			// A NaN settlement falls back to close. For example, settlement NaN with close 101.5
 			// gives 101.5.
-			if (myValues.ContainsKey(StandardRecordFields.SETTLEMENT) && !double.IsNaN((double)myValues[StandardRecordFields.SETTLEMENT])) return (double)myValues[StandardRecordFields.SETTLEMENT];
-			if (myValues.ContainsKey(StandardRecordFields.CLOSE)) return (double)myValues[StandardRecordFields.CLOSE];
+			if (myValues.ContainsKey(StandardRecordFields.SETTLEMENT) && myValues[StandardRecordFields.SETTLEMENT] != null && !double.IsNaN((double)myValues[StandardRecordFields.SETTLEMENT])) return (double)myValues[StandardRecordFields.SETTLEMENT];
+			if (myValues.ContainsKey(StandardRecordFields.CLOSE) && myValues[StandardRecordFields.CLOSE] != null) return (double)myValues[StandardRecordFields.CLOSE];
 			return double.NaN;
 		}
 
