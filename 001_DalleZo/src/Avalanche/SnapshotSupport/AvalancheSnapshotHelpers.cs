@@ -386,6 +386,7 @@ namespace DalleZo.Avalanche.SnapshotSupport
                 myLiveFormatDef = mySymbolInfoFacet.GetFormatDefFor(mySymbol);
                 myLiveFormatDef.FormatDefChanged += OnLiveFormatDef_FormatDefChanged;
                 myLiveFormatDef.StatusChangedEvent += OnLiveFormatDef_StatusChangedEvent;
+                SetStatus(myLiveFormatDef.StatusCode, myLiveFormatDef.StatusDescription);
             }
         }
 
@@ -402,7 +403,15 @@ namespace DalleZo.Avalanche.SnapshotSupport
 
         private void deinitLiveFormatDefLater()
         {
-            MessageQueuePoster.Post(new VoidFunction(deinitLiveFormatDef));
+            MessageQueuePoster.Post(new VoidFunction(deinitLiveFormatDefIfSnapshot));
+        }
+
+        private void deinitLiveFormatDefIfSnapshot()
+        {
+            if (myIsSnapshot)
+            {
+                deinitLiveFormatDef();
+            }
         }
         #endregion Private
     }
