@@ -162,8 +162,16 @@ namespace DalleZo.Avalanche.SnapshotSupport
 
 		private void deinitErgonomicNameLater()
 		{
-            MessageQueuePoster.Post(new VoidFunction(deinitErgonomicName));
+            MessageQueuePoster.Post(new VoidFunction(deinitErgonomicNameIfSnapshot));
         }
+
+		private void deinitErgonomicNameIfSnapshot()
+		{
+			if (myIsSnapshot)
+			{
+				deinitErgonomicName();
+			}
+		}
 
 		private void OnErgonomicName_ErgonomicNameChanged(ErgonomicName n)
 		{
