@@ -106,6 +106,8 @@ namespace DalleZo.Avalanche
 
         public void AddQuery(string keyword, int searchType)
         {
+            lock (mySyncRoot)
+            {
             if (keyword == null || keyword.Trim() == "")
             {
                 // An empty keyword is answered asynchronously with an empty result instead of a
@@ -144,10 +146,13 @@ namespace DalleZo.Avalanche
             {
                 PostNewQuery(myPendingQueries[0]);
             }
+            }
         }
 
         public void AddFeedback(string keyword, string chosen)
         {
+            lock (mySyncRoot)
+            {
             keyword = keyword.Trim().ToUpperInvariant();
             // Feedback uses the current search type, so it is only sent if the keyword was
             // searched with that same type and is still cached.
@@ -182,6 +187,7 @@ namespace DalleZo.Avalanche
             if (myExecutingOperation == null)
             {
                 PostNewFeedback(myPendingFeedbacks[0]);
+            }
             }
         }
 
@@ -276,9 +282,7 @@ namespace DalleZo.Avalanche
                 myWebClient.Dispose();
             }
 
-            // This reset happens on every feedback attempt, including retries, so failed feedback
-            // keeps being resent until a protocol error ends it.
-            myRetries = 0;
+            // The retry count is reset only in PostNewFeedback, so retries keep counting.
             myWebClient = new WebClient();
             myWebClient.UploadDataCompleted += OnDownloadDataCompleted;
             myExecutingOperation = feedback;
@@ -296,8 +300,12 @@ namespace DalleZo.Avalanche
 
         object myExecutingOperation;
 
+        private readonly object mySyncRoot = new object();
+
         private void OnDownloadDataCompleted(object sender, UploadDataCompletedEventArgs e)
         {
+            lock (mySyncRoot)
+            {
             if (e.Cancelled)
             {
                 return;
@@ -482,6 +490,7 @@ namespace DalleZo.Avalanche
             if (myPendingQueries.Count > 0)
             {
                 PostNewQuery(myPendingQueries[0]);
+            }
             }
         }
 
