@@ -53,7 +53,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                     myTickBarMultiplier = Int32.Parse(block.GetAttribute("Multiplier"), CultureInfo.InvariantCulture);
                     Param.CheckEnum(myTickBarType);
                     Param.Check(myTickBarType != TickBarType.None);
-                    Param.Check(MaxValueForTickBarType(myTickBarType) > myTickBarMultiplier && myTickBarMultiplier > 0);
+                    Param.Check(MaxValueForTickBarType(myTickBarType) >= myTickBarMultiplier && myTickBarMultiplier > 0);
                 }
             }
         }
@@ -195,12 +195,12 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
         }
 
         /// <summary>
-        /// Combines type, minutes, tick bar type and multiplier with scaled weights. Equal values
-        /// under == have matching unused fields in the shown constructors, so they hash alike.
+        /// Combines type, minutes, tick bar type and multiplier with scaled weights. Only the
+        /// fields that == compares for the type are used, so equal values hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return (int)myAggregationType * 500000 + myIntradayMinutes + (int)myTickBarType * 100000 + myTickBarMultiplier;
+            return (int)myAggregationType * 500000 + (myAggregationType == AggregationType.Intraday ? myIntradayMinutes : 0) + (myAggregationType == AggregationType.TickBar ? (int)myTickBarType * 100000 + myTickBarMultiplier : 0);
         }
 
         public override string ToString()
@@ -350,6 +350,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                     // Moves to the first month of the quarter. For August, (8 - 1) / 3 = 2.33
                     // truncates to 2, and 2 * 3 + 1 = 7, giving July 1.
                     return new DateTime(value.Year, ((int)Math.Truncate((double)(value.Month - 1) / 3.0)) * 3 + 1, 1);
+
+                case AggregationType.Semiannually:
+                    return new DateTime(value.Year, value.Month <= 6 ? 1 : 7, 1);
 
                 case AggregationType.Annually:
                     return new DateTime(value.Year, 1, 1);
