@@ -588,9 +588,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 				{
 					doc.LoadXml(value);
 
-					// FirstChild is assumed to be the root element, so an XML declaration or a
-					// leading comment before it would take its place.
-					XmlNode root = doc.FirstChild;
+					// The document element is the root, so an XML declaration or a leading
+					// comment before it is skipped.
+					XmlNode root = doc.DocumentElement;
 					if (root.Name != "TimeTemplates")
 					{
 						IsInValidState = false;
@@ -680,12 +680,15 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 								{
 									if (props.ContainsKey("Sessions"))
 									{
-										// An AllData value is not checked here, so any Sessions
-										// value other than First, including AllData, loads as
-										// all-sessions.
+										// Any Sessions value other than First or AllData loads
+										// as all-sessions.
 										if (props["Sessions"] == "First")
 										{
 											s = EAutoSessions.EASFirstSession;
+										}
+										else if (props["Sessions"] == "AllData")
+										{
+											s = EAutoSessions.EASAllData;
 										}
 										else
 										{
@@ -708,7 +711,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 						{
 						}
 					}
-					this.IsInValidState = true;
+					this.IsInValidState = root.Name == "TimeTemplates";
 				}
 				catch
 				{
