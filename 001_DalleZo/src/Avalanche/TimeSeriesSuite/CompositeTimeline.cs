@@ -143,6 +143,10 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
         {
             foreach (Timeline p in myProviders)
             {
+                p.TimelineChanged -= OnTimelineChanged;
+                p.TimelineIdentityChanged -= OnTimelineIdentityChanged;
+                p.LastTimeChanged -= OnLastTimeChanged;
+                p.FirstTimeChanged -= OnFirstTimeChanged;
                 p.DecrementRefCount();
             }
             myProviders.Clear();
@@ -318,8 +322,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 sessions = trimmedSessions;
             }
 
-            // Sessions are concatenated in provider order and not sorted. The overlap pass
-            // compares only neighbours in this order.
+            // Sessions are concatenated in provider order, then sorted by starting minute. The
+            // overlap pass compares only neighbours in this order.
             CanonicalSession[] result = new CanonicalSession[allCandles];
             int s2 = 0;
             for (int i = 0; i < sessions.Length; ++i)
@@ -328,6 +332,10 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 Array.Copy(sessions[i], 0, result, s2, len);
                 s2 += len;
             }
+            Array.Sort(result, delegate(CanonicalSession a, CanonicalSession b)
+            {
+                return a.StartingMinuteOfWeek.CompareTo(b.StartingMinuteOfWeek);
+            });
 
             // Resolve overlaps
             for (int i = 0; i < result.Length - 1; ++i)
