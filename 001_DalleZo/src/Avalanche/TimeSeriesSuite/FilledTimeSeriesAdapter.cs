@@ -443,7 +443,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite {
 		public object GetFieldAt(string field, int index) {
 
 			if (myRangedTimeSeries.IsDynamicSeries() && !myRangedTimeSeries.IsFieldRequested(field) ) {
-				myRangedTimeSeries.RequestField(field);
+				this.RequestField(field);
 			}
 			return myRangedTimeSeries.GetFieldAt(field, index);
 		}
