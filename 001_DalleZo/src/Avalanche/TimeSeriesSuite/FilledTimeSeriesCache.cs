@@ -258,8 +258,14 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             if (timeline == null && ContainsKey(key))
             {
                 filledTimeSeries = this[key];
-                // Unlike the TimeRangeSpec overload, fields are not re-requested on a cache hit
-                // here.
+                // As in the TimeRangeSpec overload, fields are re-requested on a cache hit here.
+                if (fields != null)
+                {
+                    foreach (var field in fields)
+                    {
+                        filledTimeSeries.RequestField(field);
+                    }
+                }
                 filledTimeSeries.IncrementRefCount();
             }
             else
