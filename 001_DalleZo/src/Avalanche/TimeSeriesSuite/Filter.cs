@@ -242,11 +242,11 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 {
                     if (StartExpression.IsExpression)
                     {
-                        // The bar-count branch below dereferences EndExpression; a start bar count
-                        // with no end expression throws.
+                        // The bar-count branch below needs EndExpression; a start bar count
+                        // with no end expression leaves the start undefined.
                         result = StartExpression.EvaluateExpression(Aggregation, getNowCallback);
                     }
-                    else if (EndExpression.IsExpression || EndExpression.IsFixedDateTime)
+                    else if (EndExpression != null && (EndExpression.IsExpression || EndExpression.IsFixedDateTime))
                     {
                         DateTime endTime = CalculateEndTime(getNowCallback);
                         if (incrementDateTimeCallback == null)
@@ -275,8 +275,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             if (EndTime != null)
             {
                 // An undefined end is kept only if the start is defined; otherwise the range is
-                // open and MaxValue is returned. StartTime must be non-null here.
-                if (EndTime.Value.IsDefined() || StartTime.Value.IsDefined())
+                // open and MaxValue is returned. A null StartTime counts as undefined.
+                if (EndTime.Value.IsDefined() || (StartTime != null && StartTime.Value.IsDefined()))
                 {
                     result = EndTime.Value;
                 }
