@@ -1090,7 +1090,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                             if (dt.TimeOfDay.TotalMinutes > IntradayFilter.To.TotalMinutes)
                             {
                                 // go to the next valid date of range start
-                                return base.IncrementDateTime(dt, 1).Date.AddMinutes(IntradayFilter.From.TotalMinutes);
+                                return base.IncrementDateTime(dt.Date.AddDays(1), 1).Date.AddMinutes(IntradayFilter.From.TotalMinutes);
                             }
                         }
                     }
@@ -1122,7 +1122,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                     else
                     {
                         // crossed
-                        return dt.Date.AddMinutes(IntradayFilter.From.TotalMinutes);
+                        return dt.Date.AddMinutes(IntradayFilter.To.TotalMinutes);
                     }
                 }
             }
@@ -1216,9 +1216,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             }
             ExtractTimelineWithIterator(filter, iter, earliest, result);
 
-            // Throws when no points were collected, because Values[0] does not exist. Otherwise it
+            // Skipped when no points were collected. Otherwise it
             // fills in the valid bar times between earliest and the oldest stored point found.
-            if (result.Values[0] > earliest)
+            if (result.Count > 0 && result.Values[0] > earliest)
             {
                 // There are still points left to check before latest that don't fall within filter.Timeline
                 TimeIterator timeiter = series.GetSmallerOrEqualTimeIterator(result.Values[0]);
@@ -1249,7 +1249,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
             ExtractTimelineWithIterator(filter, iter, count - result.Count, descending, result);
 
-            if(result.Count == count)
+            if(result.Count == count || result.Count == 0)
             {
                 return result;
             }
