@@ -169,6 +169,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
       {
         // Equal only when both wrap the very same iterator object and equal fields.
         // StructuralEquals relies on this.
+        if ((object)i1 == null || (object)i2 == null)
+          return (object)i1 == (object)i2;
         return ((object)i1.myIterator == (object)i2.myIterator && i1.myField == i2.myField);
       }
 
