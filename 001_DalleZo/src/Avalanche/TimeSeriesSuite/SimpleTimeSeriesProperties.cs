@@ -131,6 +131,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             // Try/catch for deserialization prior to adding this feature
             try { myTimeRange = info.GetString("myTimeRange"); }
             catch { this.TimeRange = null; }
+            // Try/catch for deserialization prior to adding this feature
+            try { myFill = info.GetString("myFill"); }
+            catch { myFill = ""; }
         }
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -146,6 +149,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             // properties read "" instead of null.
             info.AddValue("myTimeRefType", myTimeRefType ?? "");
             info.AddValue("myTimeRange", myTimeRange ?? "");
+            info.AddValue("myFill", myFill);
         }
 
         /// <summary>
