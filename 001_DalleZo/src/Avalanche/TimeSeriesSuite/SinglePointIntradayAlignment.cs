@@ -15,9 +15,10 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
         public System.DateTime GetAligmentFloor(DateTime value)
         {
-			// Every value maps to the reference time on its own date, even when the value's time
-			// is earlier than that reference time.
-			return value.Date.AddMinutes(myReferencePoint.TotalMinutes);
+			// Every value maps to the reference time on its own date, or on the previous date when
+			// the value's time is earlier than that reference time.
+			DateTime floor = value.Date.AddMinutes(myReferencePoint.TotalMinutes);
+			return floor > value ? floor.AddDays(-1) : floor;
 		}
     }
 }
