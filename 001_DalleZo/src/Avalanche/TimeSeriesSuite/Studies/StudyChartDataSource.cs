@@ -469,6 +469,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies
 			}
 			
 			CompositeSeries comp=new CompositeSeries(subseries);
+			myCompositeInput=comp;
 			
 			foreach (TimeSeries ts in subseries) {
 			  ts.DecrementRefCount();
@@ -782,6 +783,10 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies
 				o.DecrementRefCount();
 			}
 
+			if (myStudyCodeDomain != null && myStudyCodeDomain != AppDomain.CurrentDomain) {
+				AppDomain.Unload(myStudyCodeDomain);
+			}
+
 			base.dispose();
 		}
 
@@ -975,13 +980,12 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies
 			  VectorFunction iterFunction;
 
 			  // With several sources the field must be translated to its column in the composite
-			  // input; this cast relies on the proxy's inner series being the CompositeSeries from
-			  // GetInputTimeSeries, which holds only while displacement is zero.
+			  // input built by GetInputTimeSeries, whether or not it is wrapped for displacement.
 			  if (myDataSources.Count == 1) {
 				  iterFunction=CreateIteratorValueFunctionInSeparateAppDomain(it, fld);
 			  }
 			  else {
-				CompositeSeries parent=(CompositeSeries)myInputSeries.PeekInnerSeries();
+				CompositeSeries parent=myCompositeInput;
 				TimeSeriesField fld2=parent.MapField((int)myDataSourceNumbers[dataSourceAndField.DataSource], fld);
 
 				iterFunction=CreateIteratorValueFunctionInSeparateAppDomain(it, fld2);
@@ -1286,6 +1290,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies
         private int myVersion;
 
 	    private TimeSeriesProxy myInputSeries;
+
+	    [NonSerialized]
+	    private CompositeSeries myCompositeInput;
 	
 	    [NonSerialized]
 	    private AppDomain myStudyCodeDomain;
