@@ -271,6 +271,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies {
 			myFieldAndFunctionPairs = pairs;
 			myValuesComputed = valuesComputed;
 			myFunctionsCache = ExtractFunctions(myFieldAndFunctionPairs);
+			myFunctionsListInTraversalOrder = BuildFunctionList();
 		}
 
         public void ReplaceInputIterator(TimeSeriesSuite.TimeSeriesIterator newIterator) {
