@@ -72,6 +72,11 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies {
 		// Request Field and Function pairs and extract Field names
 		private void ExtractFieldInfoFromDataSource() {
 			// An empty iterator is enough here because only the field list is read from the pairs.
+			if (!myDataSource.AreInputsValid()) {
+				myFields = new TimeSeriesField[0];
+				myDefaultField = TimeSeriesField.None;
+				return;
+			}
 			FieldAndFunctionPair[] pairs = myDataSource.GetFieldAndFunctionPairs(EmptyTimeSeriesIterator.Instance);
 			myFields = new TimeSeriesField[pairs.Length];
 			for (int i = 0; i < myFields.Length; ++i)
@@ -90,8 +95,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies {
 			: this(input, dataSource) {
 
 			Param.Check(defaultField != TimeSeriesField.None);
-			// Reading myFields before the lazy initialization has run; the check runs on that
-			// field as it stands.
+			// Fields are extracted first so the default field is checked against them.
+			ExtractFieldInfoFromDataSource();
 			Param.PartOf(this.myFields, defaultField);
 			this.myDefaultField = defaultField;
 			this.myAreTimeSeriesFieldsInitialized = true;
@@ -125,7 +130,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies {
 			get {
 				if (!myAreTimeSeriesFieldsInitialized) {
 					ExtractFieldInfoFromDataSource();
-					this.myAreTimeSeriesFieldsInitialized = true;
+					this.myAreTimeSeriesFieldsInitialized = myDataSource.AreInputsValid();
 				}
 				return this.myFields;
 			}
@@ -147,7 +152,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Studies {
 			get {
 				if (!myAreTimeSeriesFieldsInitialized) {
 					ExtractFieldInfoFromDataSource();
-					this.myAreTimeSeriesFieldsInitialized = true;
+					this.myAreTimeSeriesFieldsInitialized = myDataSource.AreInputsValid();
 				}
 				return this.myDefaultField;
 			}
