@@ -131,6 +131,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 			if (element != null) return element;
 
 			element = ParseExpression();
+			if (element != null && !Parser.IsEOS() && !String.IsNullOrWhiteSpace(Parser.PeekRemainingContent()))
+				throw Error("Unexpected input");
 			if (element != null) return element;
 
 			throw Error("Unrecognized expression", "");
@@ -474,9 +476,12 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
 			public System.DateTime Evaluate(Aggregation aggregation, GetDateTimeNow getNowCallback)
 			{
-				// DeltaParam and DateTimeParam must both be set. The DateTimeExpression created as
-				// a default has neither set.
-				return DeltaParam.Evaluate(DateTimeParam.Evaluate(aggregation, getNowCallback), aggregation);
+				// A missing DateTimeParam means TODAY and a missing DeltaParam adds no delta. The
+				// DateTimeExpression created as a default has neither set.
+				var date = DateTimeParam != null
+					? DateTimeParam.Evaluate(aggregation, getNowCallback)
+					: new Function() { Name = "TODAY" }.Evaluate(aggregation, getNowCallback);
+				return DeltaParam != null ? DeltaParam.Evaluate(date, aggregation) : date;
 			}
 		}
 
