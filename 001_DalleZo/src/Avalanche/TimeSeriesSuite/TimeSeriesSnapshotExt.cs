@@ -86,8 +86,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
             myNextSnapshot = myFacet.GetTail(mySnapshot.SymbolName, mySnapshot.Aggregation, myCount);
             myNextSnapshot.StatusChangedEvent += OnStatusChangedEvent;
-            // Calling the handler with the replacement promotes it at once: the old snapshot is
-            // disposed and listeners are notified.
+            // Calling the handler with the replacement notifies listeners; it is promoted only once
+            // it is no longer downloading, and the old snapshot is then disposed.
             OnStatusChangedEvent(myNextSnapshot);
         }
 
@@ -193,9 +193,10 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
         private void OnStatusChangedEvent(StatusSource source)
         {
-            // An event from the replacement promotes it before listeners are notified, so handlers
-            // already read the new data.
-            if (myNextSnapshot != null && source == myNextSnapshot)
+            // An event from a replacement that is no longer downloading promotes it before listeners
+            // are notified, so handlers already read the new data.
+            if (myNextSnapshot != null && source == myNextSnapshot &&
+                myNextSnapshot.StatusCode != StatusCode.Downloading)
             {
                 mySnapshot.Dispose();
                 mySnapshot = myNextSnapshot;
