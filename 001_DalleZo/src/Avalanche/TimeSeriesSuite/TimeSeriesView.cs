@@ -203,10 +203,10 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
                 // Counts bars backward from LastTime. The count is rebuilt only when the change
                 // reaches earlier than the oldest bar seen so far.
-                dataCount = 0;
                 var timeSeriesIterator = source.GetSmallerOrEqualIterator(LastTime);
                 if (from < this.FirstReadyTime)
                 {
+                    dataCount = 0;
                     while (!timeSeriesIterator.IsAtHead())
                     {
                         // MinValue is skipped so that an empty or head slot cannot drag
@@ -296,15 +296,15 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             DateTime trueEndTime = dualIterator.Time;
             var timeIterator = source.GetSmallerOrEqualTimeIterator(trueStartTime);
 
-            // Counts time steps up to the first one past trueEndTime. Because length starts at 1
-            // and rises on every step, it ends up two above the number of steps in the range, and
-            // timeIterator is left past the end.
-            int length = 1;
+            // Counts time steps up to the first one past trueEndTime, so length is the number of
+            // steps in the range; timeIterator is then moved back to the last step in the range.
+            int length = 0;
             while (timeIterator.Time <= trueEndTime) 
             {
                 timeIterator.Increment();
                 length++;
             }
+            timeIterator.Decrement();
 
             var arr = new T[length];
             int i = length - 1;
