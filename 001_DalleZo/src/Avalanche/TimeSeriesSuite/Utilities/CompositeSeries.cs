@@ -103,11 +103,19 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Utilities {
 		public void AddTimeseries(TimeSeries ts)
 		{
 			if (ts != null) {
-				// Assumes mySchedule is a CompositeTimeline; a series built from one input holds
-				// the input itself there, so the cast gives null and Add throws.
+				// A series built from one input holds the input itself as timeline; it is replaced
+				// by a merged timeline and the extra reference on the input is given back.
+				CompositeTimeline schedule = mySchedule as CompositeTimeline;
+				if (schedule == null) {
+					schedule = new CompositeTimeline();
+					schedule.Add(myInputSeries[0]);
+					mySchedule.DecrementRefCount();
+					mySchedule = schedule;
+				}
 				Array.Resize(ref myInputSeries, myInputSeries.Length + 1);
 				myInputSeries[myInputSeries.Length - 1] = ts;
-				(mySchedule as CompositeTimeline).Add(ts);
+				schedule.Add(ts);
+				ResetFieldsCache();
 
 				ts.IncrementRefCount();
 				Add(ts);
