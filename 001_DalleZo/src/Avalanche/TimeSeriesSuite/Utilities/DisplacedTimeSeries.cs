@@ -50,9 +50,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Utilities
 				if (myInput.HasFirstTime)
 				{
 					TimeIterator it = myInput.GetSmallerOrEqualTimeIterator(myInput.FirstTime);
-					// FirstTime steps backward by the displacement, unlike LastTime and
-					// GetDataInfo, which step forward.
-					MoveTimeIterator(it, -myDisplacement);
+					// FirstTime steps forward by the displacement, like LastTime and
+					// GetDataInfo.
+					MoveTimeIterator(it, myDisplacement);
 					return it.Time;
 				}
 				else
@@ -125,11 +125,11 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Utilities
 		{
 			if (TimelineChanged != null)
 			{
-				// A forward shift is passed through with its range unchanged, while a backward
-				// shift widens the range to all time.
+				// A forward shift keeps the start of the range and widens its end to all later
+				// time, while a backward shift widens the range to all time.
 				if (myDisplacement >= 0)
 				{
-					TimelineChanged(this, from, to);
+					TimelineChanged(this, from, DateTime.MaxValue);
 				}
 				else
 				{
@@ -145,7 +145,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Utilities
 			{
 				if (myDisplacement >= 0)
 				{
-					BarsInRangeChanged(this, from, to, changedField);
+					BarsInRangeChanged(this, from, DateTime.MaxValue, changedField);
 				}
 				else
 				{
