@@ -244,7 +244,7 @@ namespace DalleZo.Avalanche
 
                         if (!myDictCurrTS.ContainsKey(prefix + plaincode))
                         {
-                            TimeSeries sr = CreateTS(new SymbolName(myForexManager.GetCurrencySymbol(plaincode, mode, myExpDate)));
+                            TimeSeries sr = CreateTS(new SymbolName(myForexManager.GetCurrencySymbol(plaincode, mode, myExpDate)), mode != ECurrencyConversionMode.ECMSpot);
                             myDictCurrTS.Add(prefix + plaincode, sr);
                         }
                     }
@@ -365,6 +365,17 @@ namespace DalleZo.Avalanche
 
         private void Dispose()
         {
+            foreach (TimeSeries ts in GetAllTimeseries())
+            {
+                if (ts == null)
+                    continue;
+                ts.BarsInRangeChanged -= OnBarsInRangeChanged;
+                ts.FieldsChanged -= OnFieldsChanged;
+                ts.LastTimeChanged -= OnLastTimeChanged;
+                ts.FirstTimeChanged -= OnFirstTimeChanged;
+                ts.TimelineChanged -= OnTimelineChanged;
+                ts.TimelineIdentityChanged -= OnTimelineIdentityChanged;
+            }
             myInputSeries.DecrementRefCount();
             foreach (TimeSeries s in myDictCurrTS.Values)
             {
@@ -596,10 +607,13 @@ namespace DalleZo.Avalanche
 
             public TimeSeriesIterator MakeCopy()
             {
-                // The copy gets its own symbol iterator but shares the same forex iterator
-                // objects. Moving one copy therefore also moves the forex positions seen by the
+                // The copy gets its own symbol iterator and its own copies of the forex
+                // iterators, so moving one copy does not move the forex positions seen by the
                 // other.
-                return new UoMIterator(mySymbolIterator.MakeCopy(), myDictForexIterators, myDictFirstDates, myCastCurrencyCode, myPostfixcurrencyCode, myForexManager);
+                Dictionary<string, TimeSeriesIterator> forexCopies = new Dictionary<string, TimeSeriesIterator>();
+                foreach (KeyValuePair<string, TimeSeriesIterator> kvp in myDictForexIterators)
+                    forexCopies.Add(kvp.Key, kvp.Value.MakeCopy());
+                return new UoMIterator(mySymbolIterator.MakeCopy(), forexCopies, myDictFirstDates, myCastCurrencyCode, myPostfixcurrencyCode, myForexManager);
             }
 
             public override Object InitializeLifetimeService()
