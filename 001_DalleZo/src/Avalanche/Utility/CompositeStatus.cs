@@ -20,11 +20,12 @@ namespace DalleZo.Avalanche.Utility {
 			// events.
 			Param.check(!ReferenceEquals(s, this));
 			myCachedStatusCodeValid = false;
-			// Subscribes before adding to the list, and the cache is cleared before both, so a
-			// status change during the call still invalidates it.
+			// Subscribes before adding to the list, and the cache is cleared before both and again
+			// after the add, so a status change during the call still invalidates it.
 			s.StatusChangedEvent += new StatusChanged(OnStatusChanged);
 			lock (padlock) {
 				mySources.Add(s);
+				myCachedStatusCodeValid = false;
 			}
 		}
 
@@ -181,11 +182,13 @@ namespace DalleZo.Avalanche.Utility {
 		/// </summary>
 		public StatusCode StatusCode {
 			get {
-				if (!myCachedStatusCodeValid) {
-					myCachedStatusCode = GetStatusCode();
-					myCachedStatusCodeValid = true;
+				lock (padlock) {
+					if (!myCachedStatusCodeValid) {
+						myCachedStatusCodeValid = true;
+						myCachedStatusCode = GetStatusCode();
+					}
+					return myCachedStatusCode;
 				}
-				return myCachedStatusCode;
 			}
 		}
 
@@ -215,10 +218,12 @@ namespace DalleZo.Avalanche.Utility {
 				// calculations in a mess.
 				myCachedStatusCodeValid = false;
 				sc = StatusCode;
-				// This second pass runs without the lock.
-				foreach (StatusSource s in mySources) {
-					if (s.StatusCode == sc)
-						return s.StatusDescription;
+				// This second pass also runs under the lock.
+				lock (padlock) {
+					foreach (StatusSource s in mySources) {
+						if (s.StatusCode == sc)
+							return s.StatusDescription;
+					}
 				}
 			
 				return null;
