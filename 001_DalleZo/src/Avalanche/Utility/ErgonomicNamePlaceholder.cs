@@ -35,8 +35,9 @@ namespace DalleZo.Avalanche.Utility {
 
 		protected virtual void OnDeserialization() {
 			// The inner name reference was not carried through serialization, so the count is
-			// taken again. This throws if the inner name is null.
-			myInnerObject.IncrementRefCount();
+			// taken again, if an inner name is set.
+			if (myInnerObject != null)
+				myInnerObject.IncrementRefCount();
 			SubscribeToEventsOnDeserialization();
 		}
 

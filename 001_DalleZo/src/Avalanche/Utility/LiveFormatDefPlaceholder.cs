@@ -45,10 +45,13 @@ namespace DalleZo.Avalanche.Utility
 
 		protected virtual void OnDeserialization()
 		{
-			// After deserialization, takes the reference on the inner object again and rebinds its
-			// events.
-			myInnerObject.IncrementRefCount();
-			SubscribeToEventsOnDeserialization();
+			// After deserialization, takes the reference on the inner object again, if one is set,
+			// and rebinds its events.
+			if(myInnerObject != null)
+			{
+				myInnerObject.IncrementRefCount();
+				SubscribeToEventsOnDeserialization();
+			}
 		}
 
 		void System.Runtime.Serialization.IDeserializationCallback.OnDeserialization(object sender)

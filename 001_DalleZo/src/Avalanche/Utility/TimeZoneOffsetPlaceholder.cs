@@ -42,9 +42,10 @@ namespace DalleZo.Avalanche.Utility
 
 		protected virtual void OnDeserialization()
 		{
-			// After deserialization, takes the reference on the inner offset again and rebinds its
-			// events.
-			myInnerObject.IncrementRefCount();
+			// After deserialization, takes the reference on the inner offset again, if one is set,
+			// and rebinds its events.
+			if (myInnerObject != null)
+				myInnerObject.IncrementRefCount();
 			SubscribeToEventsOnDeserialization();
 		}
 
