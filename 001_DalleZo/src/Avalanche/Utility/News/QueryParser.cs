@@ -12,7 +12,7 @@ namespace DalleZo.Avalanche.Utility.News
     {
         /// <summary>
         /// Errors are raised as ExpressionException carrying the offending token's position. The
-        /// returned flag is whatever the outermost level reports.
+        /// returned flag is true once the whole query has been read without error.
         /// </summary>
         public static bool CheckQuerySyntax(string exp, SymbolValidityChecker verify)
         {
@@ -101,8 +101,9 @@ namespace DalleZo.Avalanche.Utility.News
             /// </summary>
             public bool IsSyntaxValid()
             {
-                bool isNotOperator = Read0Level();
-                return isNotOperator;
+                Read0Level();
+                ThrowIfNotEof();
+                return true;
             }
 
             /// <summary>
