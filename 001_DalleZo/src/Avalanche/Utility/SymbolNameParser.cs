@@ -54,9 +54,13 @@ namespace DalleZo.Avalanche.Utility {
 						string f = GetNameToken(false);
 						// A dot with no field name after it fails the whole parse, and the symbol
 						// is un-consumed as well.
-						if (f != null) return s + "." + f;
+						if (f != null) {
+							pk.KeepPosition();
+							return s + "." + f;
+						}
 						return null;
 				} else { 
+					pk.KeepPosition();
 					return s;
 				}
 			}
