@@ -19,6 +19,20 @@ namespace DalleZo.Utility
 			return result;
 		}
 
+		static private Type[] GetAllInterfaces(Type[] interfaces)
+		{
+			ArrayList result = new ArrayList();
+			foreach (Type ifc in interfaces)
+			{
+				if (!result.Contains(ifc))
+					result.Add(ifc);
+				foreach (Type baseIfc in ifc.GetInterfaces())
+					if (!result.Contains(baseIfc))
+						result.Add(baseIfc);
+			}
+			return (Type[]) result.ToArray(typeof(Type));
+		}
+
 		/// <summary>
 		/// Emits a new sealed type, implementing every given interface, that forwards each call to
 		/// a DynamicProxyTarget.
@@ -55,6 +69,8 @@ namespace DalleZo.Utility
 			ctrIL.Emit(OpCodes.Ldarg_1);
 			ctrIL.Emit(OpCodes.Stfld, targetField);
 			ctrIL.Emit(OpCodes.Ret);
+
+			interfaces = GetAllInterfaces(interfaces);
 
 			for (int i = 0; i < interfaces.Length; i++)
 			{
