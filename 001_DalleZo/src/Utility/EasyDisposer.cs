@@ -175,6 +175,7 @@ namespace DalleZo.Utility
 	{
 		static private CentralEasyDisposer ourCentralDisposer;
 		static private int ourCentralDisposerUseCnt;
+		static private readonly object ourCentralDisposerLock = new object();
 
 		private bool myIsReleased;
 		private DisposableRefCount myRefCounter = new DisposableRefCount();
@@ -185,9 +186,12 @@ namespace DalleZo.Utility
 		/// </summary>
 		public EasyDisposer()
 		{
-			if (ourCentralDisposer == null)
-				ourCentralDisposer = new CentralEasyDisposer();
-			++ourCentralDisposerUseCnt;
+			lock (ourCentralDisposerLock)
+			{
+				if (ourCentralDisposer == null)
+					ourCentralDisposer = new CentralEasyDisposer();
+				++ourCentralDisposerUseCnt;
+			}
 		}
 
 		~EasyDisposer()
@@ -203,7 +207,8 @@ namespace DalleZo.Utility
 		public void Register(IDisposable resource)
 		{
 			Param.NotNull(resource);
-			ourCentralDisposer.Register(resource);
+			lock (ourCentralDisposerLock)
+				ourCentralDisposer.Register(resource);
 			myRefCounter.CreateEntry(resource);
 		}
 
@@ -219,10 +224,13 @@ namespace DalleZo.Utility
 				return true;
 			}
 
-			if (ourCentralDisposer.Reuse(resource))
+			lock (ourCentralDisposerLock)
 			{
-				myRefCounter.CreateEntry(resource);
-				return true;
+				if (ourCentralDisposer.Reuse(resource))
+				{
+					myRefCounter.CreateEntry(resource);
+					return true;
+				}
 			}
 			return false;
 		}
@@ -230,10 +238,13 @@ namespace DalleZo.Utility
 		public void RegisterOrReuse(IDisposable resource)
 		{
 			Param.NotNull(resource);
-			if (ourCentralDisposer.IsRegistered(resource))
-				Reuse(resource);
-			else
-				Register(resource);
+			lock (ourCentralDisposerLock)
+			{
+				if (ourCentralDisposer.IsRegistered(resource))
+					Reuse(resource);
+				else
+					Register(resource);
+			}
 		}
 
 		public bool Release(IDisposable resource)
@@ -245,7 +256,8 @@ namespace DalleZo.Utility
 			int refCnt = myRefCounter.DecRefCount(resource);
 			if (refCnt == 0)
 			{
-				ourCentralDisposer.Release(resource);
+				lock (ourCentralDisposerLock)
+					ourCentralDisposer.Release(resource);
 			}
 			// True for any resource this owner held, even when other owners keep it alive.
 			return refCnt >= 0;	// -1 means not there
@@ -265,22 +277,25 @@ namespace DalleZo.Utility
 		public void ReleaseAll()
 		{
 			// The flag keeps Dispose and the finalizer from releasing twice.
-			if (myIsReleased) return;
-			IDisposable[] disposables = myRefCounter.GetAll();
-			for(int i = 0; i < disposables.Length; ++i)
-				ourCentralDisposer.Release(disposables[i]);
-
-			myRefCounter.Clear();
-
-			// The last instance disposes the shared disposer, along with any resources still
-			// registered there.
-			if (--ourCentralDisposerUseCnt == 0)
+			lock (ourCentralDisposerLock)
 			{
-				ourCentralDisposer.Dispose();
-				ourCentralDisposer = null;
-			}
+				if (myIsReleased) return;
+				IDisposable[] disposables = myRefCounter.GetAll();
+				for(int i = 0; i < disposables.Length; ++i)
+					ourCentralDisposer.Release(disposables[i]);
 
-			myIsReleased = true;
+				myRefCounter.Clear();
+
+				// The last instance disposes the shared disposer, along with any resources still
+				// registered there.
+				if (--ourCentralDisposerUseCnt == 0)
+				{
+					ourCentralDisposer.Dispose();
+					ourCentralDisposer = null;
+				}
+
+				myIsReleased = true;
+			}
 		}
 
 		public static void DoDispose(ref EasyDisposer disposer)
