@@ -65,13 +65,14 @@ namespace DalleZo.Utility
         public bool CloseBracket()
         {
             // Applies operators back to the nearest open bracket; false means there was no open
-            // bracket.
+            // bracket or an operator could not be applied.
             while(operatorStack.Count > 0)
             {
                 IOperator op = (IOperator) operatorStack.Pop();
                 if (op is OpenBracketOperator)
                     return true;
-                op.Apply(argumentStack);
+                if (!op.Apply(argumentStack))
+                    return false;
             }
             return false;
         }
