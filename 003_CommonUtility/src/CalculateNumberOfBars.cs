@@ -557,9 +557,24 @@ namespace CommonUtility
               }
               lastDaysWithData = curDate;
 
-              if (IsIntraday)
+              if (IsSecond)
               {
-                DateTime s = (CompareDate(start_, curDate) == -1) ? curDate.Date : end_;
+                // s is the earlier bound: midnight of curDate, or start_ on start_'s date. e is
+                // the end of curDate, or end_ on end_'s date when counting by dates.
+                DateTime s = (CompareDate(start_, curDate) == -1) ? curDate.Date : start_;
+                DateTime e = (InBars || CompareDate(end_, curDate) == 1) ? curDate : end_;
+                TimeSpan maxBarSpan = e - s;
+                result.Seconds += (int)maxBarSpan.TotalSeconds;
+                if (result.Seconds > EndBarNumber)
+                {
+                  result.Seconds = EndBarNumber;
+                }
+                result.Minutes += result.Seconds / 60;
+                result.Hours += result.Minutes / 60;
+              }
+              else if (IsIntraday)
+              {
+                DateTime s = (CompareDate(start_, curDate) == -1) ? curDate.Date : start_;
                 // Uses the end of curDate unless this is end_'s own date and the walk is by dates.
                 DateTime e = (InBars || CompareDate(end_, curDate) == 1) ? curDate : end_;
                 int TotalMinutes = DayFiltering(s, e);
