@@ -75,6 +75,7 @@ namespace CrashReporting
 		private AutoResetEvent myReportEvent = new AutoResetEvent(false);
 		private AutoResetEvent myStopEvent = new AutoResetEvent(false);
 		private AutoResetEvent myReportFinishedEvent = new AutoResetEvent(false);
+		private ManualResetEvent myInitializedEvent = new ManualResetEvent(false);
 		private object myReportingObject;
 		private StringBuilder myStringBuilder;
 		private string myUsername = "_unknown_";
@@ -127,8 +128,8 @@ namespace CrashReporting
 			var exceptionMessage = ex.Message;
 			var stackTrace = GetStackTrace(ex);
 			var assemblies = GetAssemblies();
-			// The buffer is created by the worker thread, so calling this before that thread has
-			// started throws on null.
+			// The buffer is created by the worker thread, so wait until that thread has set it up.
+			myInitializedEvent.WaitOne();
 			myStringBuilder.Length = 0;
 			myStringBuilder.Append("Operating System: " + GetOSVersion() + "\n");
 			myStringBuilder.Append("Application Version: " + GetVersionString() + "\n\n");
@@ -191,6 +192,7 @@ namespace CrashReporting
 			myStringBuilder = new StringBuilder(20 * 1024);
 
 			GetOrCreateGUID();
+			myInitializedEvent.Set();
 
 			var handles = new WaitHandle[]
 			{
