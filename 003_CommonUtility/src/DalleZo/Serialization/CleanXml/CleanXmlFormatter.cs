@@ -201,10 +201,14 @@ namespace DalleZo.Serialization.CleanXml
 
             if (type == typeof(string))
             {
+                bool isEmptyString = reader.IsEmptyElement;
+                if (obj == null && !isEmptyString) reader.WhitespaceHandling = WhitespaceHandling.All;
                 reader.ReadStartElement("Object");
 				if (obj != null) return obj;
+                if (isEmptyString) return "";
 
                 string s = reader.ReadString();
+                reader.WhitespaceHandling = WhitespaceHandling.None;
                 reader.ReadEndElement();
                 return s;
 			}
@@ -244,8 +248,10 @@ namespace DalleZo.Serialization.CleanXml
                         else
                         {
                             bool isEmpty = reader.IsEmptyElement;
+                            if (!isEmpty) reader.WhitespaceHandling = WhitespaceHandling.All;
                             reader.ReadStartElement("Data");
                             s = isEmpty ? "" : reader.ReadString();
+                            reader.WhitespaceHandling = WhitespaceHandling.None;
                             if (!isEmpty)
                             {
                                 reader.ReadEndElement();
