@@ -15,7 +15,7 @@ namespace CommonUtility
     public class JavaProperties : Dictionary<string, string>
     {
         [SuppressMessage("ReSharper", "ConvertToConstant.Local")]
-        static char[] outb = new char[2048];
+        char[] outb = new char[2048];
         public JavaProperties()
         {
             
