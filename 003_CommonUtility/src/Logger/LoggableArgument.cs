@@ -93,6 +93,7 @@ namespace CommonUtility.Logger
             }
             else
             {
+                lock (stateMembers)
                 if (!stateMembers.ContainsKey(source.GetType()))
                 {
                     extractLoggableMembers(source);
@@ -115,6 +116,7 @@ namespace CommonUtility.Logger
             }
             else
             {
+                lock (stateMembers)
                 if (!stateMembers.ContainsKey(source.GetType()))
                 {
                     extractLoggableMembers(source);
@@ -146,8 +148,13 @@ namespace CommonUtility.Logger
             // this path.
             Param.Check(source is IdentifiedObject);
 
-            Param.Check(stateMembers.ContainsKey(source.GetType()));
-            Param.NotNull(stateMembers[source.GetType()]);
+            List<LoggableMemberWithFormat> members;
+            lock (stateMembers)
+            {
+                Param.Check(stateMembers.ContainsKey(source.GetType()));
+                members = stateMembers[source.GetType()];
+            }
+            Param.NotNull(members);
 
             StringBuilder result = new StringBuilder();
 
@@ -156,7 +163,7 @@ namespace CommonUtility.Logger
                 result.Append(extractObjectId(source));
             }
 
-            foreach (LoggableMemberWithFormat lm in stateMembers[source.GetType()])
+            foreach (LoggableMemberWithFormat lm in members)
             {
                 if (lm.LoggableType == loggableType)
                 {
