@@ -1865,8 +1865,8 @@ namespace CommonUtility
                 if (skipBlanks)
                     SkipBlanks();
                 string str = string.Empty;
-                // This consumes one character whether it is the quote or not. Only when it is the
-                // quote is the rest read up to the closing quote.
+                // Only when the next character is the quote is the rest read up to the closing
+                // quote; any other character fails the call and restores the position.
                 if (GetChar() == quotesChar)
                 {
                     // The closing quote is consumed and left out of the result. An unclosed string
@@ -1875,6 +1875,8 @@ namespace CommonUtility
                     if (str == null)
                         return null;
                 }
+                else
+                    return null;
                 keeper.KeepPosition();
                 return str;
             }
@@ -1928,6 +1930,8 @@ namespace CommonUtility
                     if (str == null)
                         return null;
                 }
+                else
+                    return null;
                 keeper.KeepPosition();
                 return str;
             }

@@ -1800,9 +1800,8 @@ namespace DradaVo.Core.StringUtil
 				if ( skipBlanks )
 					SkipBlanks();
 				string str = string.Empty;
-				// If the first character is not the quote, nothing is rejected. The character is
-				// consumed and an empty string is returned, so a caller cannot tell a missing
-				// quote from "".
+				// If the first character is not the quote, null is returned and the position is
+				// restored.
 				if ( GetChar() == quotesChar )
 				{
 					// Quotes inside the string cannot be escaped. The first repeated quote ends
@@ -1811,6 +1810,8 @@ namespace DradaVo.Core.StringUtil
 					if ( str == null )
 						return null;
 				}
+				else
+					return null;
 				ap.KeepNew();
 				return str;
 			}
@@ -1853,14 +1854,15 @@ namespace DradaVo.Core.StringUtil
 				if ( skipBlanks )
 					SkipBlanks();
 				string str = string.Empty;
-				// As in GetString, a character that is not a quote is consumed and an empty string
-				// is returned in place of null.
+				// As in GetString, a character that is not a quote returns null.
 				if ( GetChar() == quotesChar )
 				{
 					str = GetUpToDelimiterEsc( quotesChar, esc, false );
 					if ( str == null )
 						return null;
 				}
+				else
+					return null;
 				ap.KeepNew();
 				return str;
 			}
