@@ -17,9 +17,9 @@ namespace XL.Common
 
         public static string GetEnumDescription(object value)
         {
-            // GetField takes the member name from ToString, so this expects an enum value that
-            // names a single defined member.
-            DescriptionAttribute[] attributes = (DescriptionAttribute[])value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false);
+            // GetField takes the member name from ToString; a value that names no single defined
+            // member (a combined flags value) has no field and gives its name.
+            DescriptionAttribute[] attributes = (DescriptionAttribute[])value.GetType().GetField(value.ToString())?.GetCustomAttributes(typeof(DescriptionAttribute), false);
             if (attributes == null || attributes.Length == 0)
             {
                 return value.ToString();
