@@ -48,6 +48,8 @@ namespace CommonUtility
 
         private int myMaxRecent;
         private int myMaxFrequent;
+        private bool myLocalFormulaLoadFailed;
+        private bool myLocalForwardCurveLoadFailed;
 
         private RepositoryManager()
         {
@@ -204,19 +206,25 @@ namespace CommonUtility
         /// </summary>
         private void myWebClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
-            if (e.Error == null)
+            lock (repositoryLock)
             {
-                ParseRepository(e.Result, e.UserState as Uri);
+                // A source removed while its download was running is not added back.
+                if (!this.RepositorySources.ContainsKey(e.UserState as Uri)) return;
 
-            }
-            else
-            {
-                RepositorySource source = new RepositorySource();
-                source.Path = e.UserState as Uri;
-                source.Description = string.Empty;
-                source.IsReadonly = true;
-                source.Status = RepositoryStatus.Error;
-                AddRepoToCollection(e.UserState as Uri, null, source);
+                if (e.Error == null)
+                {
+                    ParseRepository(e.Result, e.UserState as Uri);
+
+                }
+                else
+                {
+                    RepositorySource source = new RepositorySource();
+                    source.Path = e.UserState as Uri;
+                    source.Description = string.Empty;
+                    source.IsReadonly = true;
+                    source.Status = RepositoryStatus.Error;
+                    AddRepoToCollection(e.UserState as Uri, null, source);
+                }
             }
 
 
@@ -356,6 +364,12 @@ namespace CommonUtility
                         FrequentFormulaRepository frequent;
                         RecentFormulaRepository recent;
                         StructuredRepository converted = this.LoadLegacyRepository(xml, out frequent, out recent);
+                        if (converted == null)
+                        {
+                            this.LocalFormulaRepository.ID = System.Guid.NewGuid().ToString();
+                            this.LocalFormulaRepository.Name = FORMULA_REPOSITORY_NAME;
+                            return;
+                        }
                         // These replace the instances created in the constructor. Any caller
                         // already holding the old Frequent or Recent objects keeps the old ones.
                         this.FrequentFormula = frequent;
@@ -376,6 +390,7 @@ namespace CommonUtility
 
             try
             {
+                this.myLocalFormulaLoadFailed = false;
                 // On first run an empty file with a fresh ID and name is written and then read
                 // back, so both cases go through the same parsing path.
                 if (!System.IO.File.Exists(this.myLocalFormulaRepositoryPath))
@@ -411,7 +426,11 @@ namespace CommonUtility
                 }
 
             }
-            catch { }
+            catch
+            {
+                // An existing file that cannot be read is kept rather than overwritten by the empty library.
+                this.myLocalFormulaLoadFailed = System.IO.File.Exists(this.myLocalFormulaRepositoryPath);
+            }
 
         }
 
@@ -419,6 +438,7 @@ namespace CommonUtility
         {
             try
             {
+                this.myLocalForwardCurveLoadFailed = false;
                 if (!System.IO.File.Exists(this.myLocalForwardCurveRepositoryPath))
                 {
                     this.LocalForwardCurveRepository.ID = System.Guid.NewGuid().ToString();
@@ -448,7 +468,11 @@ namespace CommonUtility
                 }
 
             }
-            catch { }
+            catch
+            {
+                // An existing file that cannot be read is kept rather than overwritten by the empty library.
+                this.myLocalForwardCurveLoadFailed = System.IO.File.Exists(this.myLocalForwardCurveRepositoryPath);
+            }
 
         }
 
@@ -626,11 +650,13 @@ namespace CommonUtility
         {
             this.SaveRepository(this.FrequentForwardCurve, this.myFrequentForwardCurvePath);
             this.SaveRepository(this.RecentForwardCurve, this.myRecentForwardCurvePath);
-            this.SaveRepository(this.LocalForwardCurveRepository, this.myLocalForwardCurveRepositoryPath);
+            if (!this.myLocalForwardCurveLoadFailed)
+                this.SaveRepository(this.LocalForwardCurveRepository, this.myLocalForwardCurveRepositoryPath);
         }
 
         public void SaveLocalFormulaRepository()
         {
+            if (this.myLocalFormulaLoadFailed) return;
             this.SaveRepository(this.LocalFormulaRepository, this.myLocalFormulaRepositoryPath);
 
         }
@@ -642,11 +668,13 @@ namespace CommonUtility
         {
             this.SaveRepository(this.RecentFormula, this.myRecentFormulaPath);
             this.SaveRepository(this.FrequentFormula, this.myFrequentFormulaPath);
-            this.SaveRepository(this.LocalFormulaRepository, this.myLocalFormulaRepositoryPath);
+            if (!this.myLocalFormulaLoadFailed)
+                this.SaveRepository(this.LocalFormulaRepository, this.myLocalFormulaRepositoryPath);
         }
 
         public void SaveLocalForwardCurveRepository()
         {
+            if (this.myLocalForwardCurveLoadFailed) return;
             this.SaveRepository(this.LocalForwardCurveRepository, this.myLocalForwardCurveRepositoryPath);
         }
 
