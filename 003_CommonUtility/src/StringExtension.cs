@@ -46,7 +46,7 @@ namespace CommonUtility
             foreach (var str in splits)
             {
                 var number = Convert.ToInt32(str, 16);
-                var utf = char.ConvertFromUtf32(number);
+                var utf = ((char)number).ToString();
                 // Each value becomes one UTF-16 char.
                 var c = (char)number;
                 sb += c.ToString();
