@@ -39,9 +39,9 @@ namespace CommonUtility
 			{
 				try
 				{
-					// CreateSubKey opens the key, or creates it if it is missing. Any failure,
-					// such as missing rights, lands in the catch and allows updates.
-					using (var updates = Registry.LocalMachine.CreateSubKey(@"Software\PrilaNia\FSXL"))
+					// OpenSubKey opens the key read-only. A missing key, or any other failure,
+					// lands in the catch and allows updates.
+					using (var updates = Registry.LocalMachine.OpenSubKey(@"Software\PrilaNia\FSXL"))
 					{
 						// A missing "Updates" value defaults to 1 (allowed). A value that is not a
 						// DWORD fails the int cast, and the catch then also allows updates.
