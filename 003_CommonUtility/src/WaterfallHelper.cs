@@ -20,7 +20,7 @@ namespace CommonUtility
             contentStart = (contentStart == -1) ? 0 : contentStart + start.Length;
             // The last occurrence of end is used, so nested ends are kept inside.
             var contentEnd = text.LastIndexOf(end);
-            if (contentEnd == -1)
+            if (contentEnd < contentStart)
                 contentEnd = text.Length;
             int endPos = contentEnd - contentStart;
             return text.Substring(contentStart, endPos);
