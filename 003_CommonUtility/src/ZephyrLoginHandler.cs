@@ -86,7 +86,7 @@ namespace CommonUtility
 
 
 			// Only log a prefix of the token for obvious security reasons
-			string tokenLog = string.IsNullOrWhiteSpace( ssoToken ) ?
+			string tokenLog = string.IsNullOrWhiteSpace( ssoToken ) || ssoToken.Split( '.' ).Length < 3 ?
 				null : ssoToken.Substring( 0, ssoToken.IndexOf( '.', ssoToken.IndexOf( '.' ) + 1 ) );
 			logger.info( "LH Connect to " + (serverURL ?? "<null>") + " as " + (username ?? "<null>") +
 									" / token: " + (tokenLog ?? "<null>") );
@@ -104,7 +104,7 @@ namespace CommonUtility
 			int retry = 0;
 
 			String loginRequestString = "browser=false" +
-					"&username=" + username;
+					"&username=" + Uri.EscapeDataString( username ?? "" );
 
 			if ( !String.IsNullOrEmpty( ssoToken ) )
 			{
@@ -288,7 +288,7 @@ namespace CommonUtility
 			String url = myLoginParameters[ "webserver" ] + "initparams";
 
 			String loginRequestString = "version=" + Uri.EscapeDataString( INIPARAMSVERSION ) +
-					"&username=" + mySessionParameters[ "auth.username" ] +
+					"&username=" + Uri.EscapeDataString( mySessionParameters[ "auth.username" ] ) +
 					"&key=" + Uri.EscapeDataString( mySessionParameters[ "auth.key" ] ) +
 					"&cbid=" + myLoginParameters[ "cbid" ] +
 					"&appversion=" + ZephyrLoginHandler.AppPropsVersion;
@@ -341,6 +341,7 @@ namespace CommonUtility
 					WebExceptionStatus status =
 							( ( WebException )e ).Status;
 					logger.warn( "LoginHandler: WebException, status = " + status.ToString() );
+					webResponse = ( ( WebException )e ).Response as HttpWebResponse;
 					if ( status == WebExceptionStatus.ProtocolError && webResponse != null )
 					{
 						logger.warn( "LoginHandler: ProtocolError code = " + webResponse.StatusCode.ToString() );
@@ -449,6 +450,7 @@ namespace CommonUtility
 					else
 					{
 						//Legacy workspace download
+						myWorkspace = new Dictionary<string, string>();
 						myWorkspace.Load( workspaceString.ToStream(), true );
 					}
 					return true;
@@ -627,6 +629,8 @@ namespace CommonUtility
 		private String appendNewDeviceID( String prevDeviceIDs, String newDeviceID )
 		{
 			List<String> newDeviceIDValues = newDeviceID.Split( new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries ).ToList();
+			if ( newDeviceIDValues.Count == 0 )
+				return prevDeviceIDs ?? "";
 			if ( newDeviceIDValues.Count > 1 )
 				return newDeviceID;
 			List<String> deviceIDValues = ( prevDeviceIDs ?? "" ).Split( new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries ).ToList();
