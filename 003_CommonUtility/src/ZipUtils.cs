@@ -15,6 +15,11 @@ namespace CommonUtility
 			deflater.SetInput( data );
 			deflater.Finish();
 			int length = deflater.Deflate( output );
+			while ( !deflater.IsFinished )
+			{
+				Array.Resize( ref output, output.Length + ZipUtils.BUFFER_SIZE );
+				length += deflater.Deflate( output, length, output.Length - length );
+			}
 
 			byte[] finalOut = new byte[length];
 			Array.Copy( output, 0, finalOut, 0, length );
@@ -39,9 +44,9 @@ namespace CommonUtility
 				int offset = stronger.Inflate( buffer );
 				byteStream.Write( buffer, 0, offset );
 
-				if ( offset == 0 && !stronger.IsFinished && stronger.IsNeedingInput )
+				if ( offset == 0 && !stronger.IsFinished && ( stronger.IsNeedingInput || stronger.IsNeedingDictionary ) )
 				{
-					stronger.SetInput( new byte[0] );
+					throw new InvalidDataException( "Compressed data is incomplete." );
 				}
 			}
 			byte[] finalData = byteStream.ToArray();
