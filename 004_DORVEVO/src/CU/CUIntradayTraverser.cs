@@ -131,7 +131,7 @@ namespace CU
                     return false;
 
                 var dCur = t.AddMonths(-1);
-                t = new DateTime(dCur.Year, dCur.Month, 1);
+                t = new DateTime(dCur.Year, dCur.Month, DateTime.DaysInMonth(dCur.Year, dCur.Month));
             }
 
             return true;
