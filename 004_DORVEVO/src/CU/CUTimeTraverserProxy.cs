@@ -27,9 +27,11 @@ namespace CU
         public bool FindGE(DateTime t, out DateTime result)
         {
             Date dateRes;
-            // The time of day of t is dropped by Date.From, so FindGE at 10:00 can return that
-            // same date's midnight, which is earlier than t.
-            bool bRes = myDateTraverser.FindGE(Date.From(t), out dateRes);
+            // The time of day of t is dropped by Date.From, so a time after midnight must search
+            // strictly after that date, whose midnight is earlier than t.
+            bool bRes = isDateOnly(t)
+                ? myDateTraverser.FindGE(Date.From(t), out dateRes)
+                : myDateTraverser.FindGT(Date.From(t), out dateRes);
             result = dateRes.ToDateTime();
             return bRes;
         }
@@ -53,7 +55,9 @@ namespace CU
         public bool FindLT(DateTime t, out DateTime result)
         {
             Date dateRes;
-            bool bRes = myDateTraverser.FindLT(Date.From(t), out dateRes);
+            bool bRes = isDateOnly(t)
+                ? myDateTraverser.FindLT(Date.From(t), out dateRes)
+                : myDateTraverser.FindLE(Date.From(t), out dateRes);
             result = dateRes.ToDateTime();
             return bRes;
         }
