@@ -210,8 +210,7 @@ namespace CU.Core {
             return new TProfilerEvent(name, callerFilePath, callerLineNumber, callerMemberName);
         }
         public static void EndEvent(IProfilerEvent ev) {
-            // Only EndEvent takes the lock; Records, ClearAll and the enumerations read and clear
-            // the dictionary without it.
+            // EndEvent, Records and ClearAll all take the same lock on the dictionary.
             lock (ourRecords) {
                 TProfilerRecord rec = findOrCreateRecord(ev);
                 rec.Add(ev.Elapsed);
@@ -219,15 +218,15 @@ namespace CU.Core {
         }
 
         /// <summary>
-        /// Exposes the live value collection, so enumerating it while another thread ends an event
-        /// can throw.
+        /// Returns a snapshot of the records, taken under the lock, so it can be enumerated while
+        /// another thread ends an event.
         /// </summary>
-        public static IEnumerable<TProfilerRecord> Records { get { return ourRecords.Values; } }
+        public static IEnumerable<TProfilerRecord> Records { get { lock (ourRecords) { return new List<TProfilerRecord>(ourRecords.Values); } } }
         public static IEnumerable<TProfilerRecordView> RecordViews { get {
             foreach (TProfilerRecord rec in Records) { yield return new TProfilerRecordView(rec); }
         }}
 
-        public static void ClearAll() { ourRecords.Clear(); }
+        public static void ClearAll() { lock (ourRecords) { ourRecords.Clear(); } }
 
         private static TProfilerRecord findRecord(IProfilerEvent ev) {
             TProfilerRecord ret;
