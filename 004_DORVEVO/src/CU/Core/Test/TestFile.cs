@@ -221,7 +221,7 @@ namespace CU.Core.Test {
       rd.SkipBlanks();
       // Text that opens with a legacy comment marker, or not with "{", is read in the legacy
       // format.
-      if (isLegacyFormat((StrView)text)) {
+      if (isLegacyFormat((StrView)(text?.TrimStart()))) {
         record.ClearValues();        
         if (!splitLegacyContent(text, out string? description, out string? rule, out string? remainingContent)) { return false; }
         if (description != null) { record.SetValue("Description", description); }
@@ -343,7 +343,7 @@ namespace CU.Core.Test {
       return true;
     }
     private static bool splitRightmost(ref StrView src, out string? rightPart) {
-      if (!splitRightmost(ref src, out var rightPart2)) {
+      if (!splitRightmost(ref src, out StrView rightPart2)) {
         rightPart = null; return false;
       }
       rightPart = rightPart2.ToString();
