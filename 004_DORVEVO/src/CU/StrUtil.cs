@@ -301,7 +301,7 @@ namespace CU
 
         public static string ToStr( short value )
         {
-            return value.ToString();
+            return value.ToString( CultureInfo.InvariantCulture );
         }
 
         public static void Write( System.Text.StringBuilder sb, short value )
@@ -324,7 +324,7 @@ namespace CU
         
         public static string ToStr( int value )
         {
-            return value.ToString();
+            return value.ToString( CultureInfo.InvariantCulture );
         }
 
         public static void Write( System.Text.StringBuilder sb, int value )
@@ -347,7 +347,7 @@ namespace CU
 
         public static string ToStr( long value )
         {
-            return value.ToString();
+            return value.ToString( CultureInfo.InvariantCulture );
         }
 
         public static void Write( System.Text.StringBuilder sb, long value )
@@ -470,9 +470,17 @@ namespace CU
             bool minute = TryParse( tokens[4], out int iMinute );
             bool second = TryParse( tokens[5], out int iSecond );
             if( !( year && month && day && hour && minute && second ) ) return false;
-            // The DateTime constructor throws on out-of-range fields such as month 13; TryParse
-            // does not catch that.
-            value = new DateTime( iYear, iMonth, iDay, iHour, iMinute, iSecond );
+            // The DateTime constructor throws on out-of-range fields such as month 13; that is
+            // reported as a failed parse.
+            try
+            {
+                value = new DateTime( iYear, iMonth, iDay, iHour, iMinute, iSecond );
+            }
+            catch( ArgumentOutOfRangeException )
+            {
+                value = DateTime.MinValue;
+                return false;
+            }
             return true;
         }
 
@@ -600,8 +608,12 @@ namespace CU
             {
                 char ch = sDigits.Front;
                 sDigits = sDigits.TrimLeft( 1 );
-                // This assumes only ASCII digits. Any other character gives an arbitrary digit
-                // value, which is not rejected here.
+                // Only ASCII digits are accepted. Any other character makes the parse fail.
+                if( ch < '0' || ch > '9' )
+                {
+                    uValue = 0;
+                    return false;
+                }
                 ulong uDigit = (ulong)( ch - '0' );
                 if( uParsedValue > uMaximumValue || ( uParsedValue == uMaximumValue && uDigit > uMaximumDigit ) )
                 {
