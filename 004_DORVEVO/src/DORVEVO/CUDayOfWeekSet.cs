@@ -207,9 +207,9 @@ namespace CU
 		/// <summary>Current format. Converts to a string like "36", where 3 is Wednesday and 6 is Saturday</summary>
 		public static CUDayOfWeekSet Parse(string s)
 		{
-			// The TryParse result is ignored. On a bad character the set holds the days read
-			// before it, e.g. "3x5" gives Wednesday only.
-			TryParse(s, out var result);
+			// A character other than 0 to 6 throws FormatException, e.g. "3x5".
+			if(!TryParse(s, out var result))
+				throw new FormatException("Invalid day-of-week set: " + s);
 			return result;
 		}
 
