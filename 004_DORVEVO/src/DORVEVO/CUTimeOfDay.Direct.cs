@@ -158,8 +158,8 @@ namespace CU {
 
     private static int encodeDateTimeKind(DateTimeKind dateTimeKind) {
       int ikind = (int)dateTimeKind;
-      int datum = ikind<<DATETIMEKIND_SHIFT;
-      return datum&3;
+      int datum = (ikind&DATETIMEKIND_MASK)<<DATETIMEKIND_SHIFT;
+      return datum;
     }
 
     private static DateTimeKind decodeDateTimeKind(int data) {
@@ -178,7 +178,9 @@ namespace CU {
     /// Example: 01:02:03.004 gives 3,600,000 + 120,000 + 3,000 + 4 = 3,723,004.
     /// </summary>
     private static int calcTotalMS(int h, int m = 0, int s = 0, int ms = 0) {
-      isValidOrEndHMS(h, m, s, ms);
+      if (!isValidOrEndHMS(h, m, s, ms)) {
+        return MsPerDay + 1;
+      }
 
       return h*MsPerHour+m*MsPerMinute+s*MsPerSecond+ms;
     }

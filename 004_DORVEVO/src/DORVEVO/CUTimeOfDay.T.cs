@@ -169,9 +169,9 @@ namespace CU {
     /// <summary>
     /// IsBegin and IsEnd together mark the day boundary, 00:00 or 24:00.
     /// </summary>
-    public bool IsBegin => myData == 0;
-    public bool IsEnd => myData == MsPerDay;
-    public bool IsValid => 0 <= myData && myData <= MsPerDay;
+    public bool IsBegin => TotalMS == 0;
+    public bool IsEnd => TotalMS == MsPerDay;
+    public bool IsValid => 0 <= TotalMS && TotalMS <= MsPerDay;
     public bool IsEndOfDay => IsBegin || IsEnd;
 
     /// <summary>
@@ -190,7 +190,7 @@ namespace CU {
     }
 
     public TimeSpan ToTimeSpan() {
-      return new TimeSpan(TimeSpan.TicksPerMillisecond*myData);
+      return new TimeSpan(TimeSpan.TicksPerMillisecond*TotalMS);
     }
 
     /// <summary>

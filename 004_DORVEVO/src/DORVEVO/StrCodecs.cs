@@ -563,7 +563,7 @@ namespace CU
 		{
 			// DateTime.Kind is not written; StrCodec_DateTimeKind encodes it separately.
 			Date d = new Date( value );
-			var t = new CUTimeOfDay( value );
+			var t = new CUTimeOfDay( value, DateTimeKind.Unspecified );
 
 			int       n =     Date.Codec.Encode( wr, d );
 
