@@ -157,7 +157,7 @@ namespace CU
                     return t.TimeOfDay.Ticks == 0;
                 case EID.Quarter:
                     // Quarters start in months 1, 4, 7 and 10.
-                    if ((t.Month - 1) % 3 != 0) return false;
+                    if ((t.Month - 1) % 3 != 0 || t.Day != 1) return false;
                     return t.TimeOfDay.Ticks == 0;
                 case EID.Year:
                     if (t.DayOfYear != 1) return false;
