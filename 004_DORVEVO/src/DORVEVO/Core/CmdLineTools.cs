@@ -17,8 +17,8 @@ namespace CU.Core {
 
 		public CmdLineSplitter(StrView cmdLine) {
 			myCmdLine = cmdLine;
-			// tokenize returns null when the whole line cannot be read, and later member calls
-			// then fail on the null list.
+			// tokenize returns an empty list when the whole line cannot be read, and later
+			// splits then fail.
 			myItems = tokenize(myCmdLine);
 		}
 
@@ -211,7 +211,7 @@ namespace CU.Core {
 			StrReader strReader = new StrReader(cmdLine);
 			IList<StrView> items = strReader.ReadAll(strRecItem, strRecBlanks);
 			if (!strReader.IsEOS) {
-				return null;
+				return new List<StrView>();
 			}
 			return items;
 		}
