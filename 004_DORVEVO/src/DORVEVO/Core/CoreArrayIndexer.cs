@@ -410,10 +410,14 @@ public class CoreArrayIndexer<T> : ICoreArrayIndexer<T>, ICoreSortedArrayViewT<T
 
     private int sortedFromSrcIndex(int srcIndex)
     {
-        var value = myValueArray.GetAt(srcIndex);
-        // Relies on the value search, so with duplicate values it may locate a different equal
-        // element.
-        return IndexOf(value, ECoreCompare.EQ);
+        // Searches the sort order for the source index itself, so duplicate values cannot be
+        // confused.
+        for (int i = 0; i < mySortOrder.Count; i++)
+        {
+            if (mySortOrder.GetAt(i) == srcIndex)
+                return i;
+        }
+        return -1;
     }
     private void swapInSortOrder(int srci, int srcj)
     {
@@ -472,15 +476,14 @@ public class CoreArrayIndexer<T> : ICoreArrayIndexer<T>, ICoreSortedArrayViewT<T
         T prev = myOnChangingPrev;
         T next = myValueArray.GetAt(srcIndex);
         // If the new value compares equal to the old one, its sorted position cannot change.
-        if (myValueComparer.Compare(prev, next) == 0)
-            return;
+        bool samePosition = myValueComparer.Compare(prev, next) == 0;
 
         int sortIndx = 0;
         // Linear search for the sorted slot of srcIndex. It stops at the last slot if no earlier
         // slot matches.
         while (sortIndx < mySortOrder.Count - 1 && mySortOrder.GetAt(sortIndx) != srcIndex)
             sortIndx++;
-        int newSortIndx = moveToPosition(sortIndx);
+        int newSortIndx = samePosition ? sortIndx : moveToPosition(sortIndx);
         replaceInLinkedCollection(newSortIndx, prev, next);
     }
 
@@ -499,9 +502,8 @@ public class CoreArrayIndexer<T> : ICoreArrayIndexer<T>, ICoreSortedArrayViewT<T
     }
     void ICoreArrayListenerT<T>.OnRemoving(int srcIndex)
     {
-        // Reads through the sorted view at srcIndex, so the captured value may be the value at
-        // that sorted position rather than at the source position.
-        myOnChangingPrev = GetAt(srcIndex);
+        // Reads the source array at srcIndex, before the removal is applied.
+        myOnChangingPrev = myValueArray.GetAt(srcIndex);
     }
     void ICoreArrayListenerT<T>.OnRemoved(int srcIndex)
     {
