@@ -63,7 +63,9 @@ namespace CU.Core
 
 		public void SetAt(int index, T prevValue, T value)
 		{
-			myDstArray.Replace(value);
+			myDstArray.Remove(prevValue);
+			if (accept(value))
+				myDstArray.Replace(value);
 		}
 
 		/// <summary>
