@@ -214,9 +214,8 @@ internal class CoreArrayRange_Select<T> : CoreArrayRangeBase<T>
     #region Abstract methods
     protected override int getCount()
     {
-        // Count is stored minus the start offset. E.g. a stored count of 7 with an offset of 2
-        // gives 5.
-        return myCount - myFromIndex;
+        // Count is stored as the number of elements in the view, independent of the start offset.
+        return myCount;
     }
     protected override T getValueAt(int index)
     {
