@@ -64,6 +64,8 @@ public class CoreArraySubRangeT<T> : CoreNotRefCounted, ICoreArrayRangeT<T>
     }
     public void SetAt(int index, T value)
     {
+        if (index < 0 || index >= myCount)
+            return;
         myInner.SetAt(myOffset + index, value);
     }
 
@@ -74,6 +76,8 @@ public class CoreArraySubRangeT<T> : CoreNotRefCounted, ICoreArrayRangeT<T>
 
     public void SetObjAt(int index, object objValue)
     {
+        if (index < 0 || index >= myCount)
+            return;
         myInner.SetObjAt(myOffset + index, objValue);
     }
     #endregion ICoreArrayViewT
