@@ -237,9 +237,10 @@ namespace CU.Core
         private static TDst convertIntInt(TSrc src)
         {
             // A zeroed 8-byte long holds the source, so narrower sources copy into the low bytes
-            // on little-endian x86 and the rest stays zero. A short of -1 becomes 65535, not -1.
+            // on little-endian x86; short and int sources are then sign-extended, so -1 stays -1.
             long l = 0;
             *((TSrc*)(&l)) = src;
+            l = widen(l);
 
             return *((TDst*)(&l));
         }
@@ -249,6 +250,8 @@ namespace CU.Core
         {
             long l = 0;
             *((TSrc*)(&l)) = src;
+
+            l = widen(l);
 
             // A true numeric conversion from the widened long, so an int 5 becomes 5.0.
             double d = l;
@@ -274,6 +277,14 @@ namespace CU.Core
         private static TDst convertUnknown(TSrc src)
         {
             return default(TDst);
+        }
+
+        //--------------------------------------------------------------
+        private static long widen(long l)
+        {
+            if (isLongType<TSrc, short>()) return *((short*)(&l));
+            if (isLongType<TSrc, int>())   return *((int*)(&l));
+            return l;
         }
 
         //--------------------------------------------------------------
