@@ -17,9 +17,8 @@ namespace CU.Core
 				case ECoreFill.Backwards 	: return Backwards.GetValue<TKey, TValue>(key, iterator);
 				case ECoreFill.End 			: return End.GetValue<TKey, TValue>(key, iterator);
 				// Interpolation works only on the untyped iterator, so the typed one is passed
-				// through and the result is cast back. A null result cast to a value type will
-				// throw.
-				case ECoreFill.Interpolate 	: return (TValue)Interpolate.GetValue(key, iterator);
+				// through and the result is cast back. A null result gives the default value.
+				case ECoreFill.Interpolate 	: return (TValue)(Interpolate.GetValue(key, iterator) ?? default(TValue));
 			}
 			// An unknown mode is reported and then yields the default value rather than throwing.
 			DebugUtil.Failed(String.Format("Unknown ECoreFill value {0}", fill));
@@ -392,10 +391,8 @@ namespace CU.Core
 
 			private static double toDouble(DateTime dt)
 			{
-				// Ticks are integer-divided by 10,000,000, giving whole seconds. Sub-second
-				// differences are therefore lost, and keys less than a second apart get a factor
-				// of NaN or infinity.
-				return dt.Ticks / 10000000;
+				// Ticks are divided by 10,000,000, giving seconds including the fractional part.
+				return dt.Ticks / 10000000.0;
 			}
 
 			private static double calcInterpolationFactor(DateTime dstKey, DateTime prevKey, DateTime nextKey)

@@ -553,12 +553,11 @@ namespace CU.Core
             return calcInterpolationFactor(toDouble(dstKey), toDouble(prevKey), toDouble(nextKey));
         }
         /// <summary>
-        /// Converts to whole seconds; the integer division of Ticks by 10,000,000 drops fractions
-        /// of a second before the conversion to double.
+        /// Converts to seconds, keeping fractions of a second.
         /// </summary>
         private static double toDouble(DateTime dt)
         {
-            double timeT = dt.Ticks / 10000000;
+            double timeT = dt.Ticks / 10000000.0;
             return timeT;
         }
         private static double calcInterpolationFactor(DateTime dstKey, DateTime prevKey, DateTime nextKey)
