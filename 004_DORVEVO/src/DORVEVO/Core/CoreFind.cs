@@ -113,8 +113,8 @@ namespace CU.Core
 		/// <remarks>does not require sorted array</remarks>
 		public static int First<T>(ICoreArrayViewT<T> arr, T value, ECoreCompare cf, IComparer<T> comparer = null, int minIndex = 0) {
 			CoreUtil.ResolveComparerOrThrow(ref comparer);
-			// Comparison is value against item, so GT finds items smaller than value.
-			for(int ix = minIndex; ix < arr.Count; ix++) if(IsCompare(cf,value,arr.GetAt(ix),comparer)) return ix;
+			// Comparison is item against value, so GT finds items greater than value.
+			for(int ix = minIndex; ix < arr.Count; ix++) if(IsCompare(cf,arr.GetAt(ix),value,comparer)) return ix;
 			return -1;
 		}
 		/// <returns>index of last item that satisfies comparison result of item vs value, -1 if no such item</returns>
@@ -124,7 +124,7 @@ namespace CU.Core
 		}
 		public static int Last<T>(ICoreArrayViewT<T> arr, T value, ECoreCompare cf, int maxIndex, IComparer<T> comparer = null) {
 			CoreUtil.ResolveComparerOrThrow(ref comparer);
-			for(int ix = maxIndex; ix >= 0; ix--) if(IsCompare(cf,value,arr.GetAt(ix),comparer)) return ix;
+			for(int ix = maxIndex; ix >= 0; ix--) if(IsCompare(cf,arr.GetAt(ix),value,comparer)) return ix;
 			return -1;
 		}
 
