@@ -51,9 +51,9 @@ namespace CU.Core
 				}
 			}
 
-			copyRemaining(result, rd1);
-			copyRemaining(result, rd2);
-			return true;
+			if (!copyRemaining(result, rd1))
+				return false;
+			return copyRemaining(result, rd2);
 		}
 
 		/// <summary>
@@ -96,9 +96,8 @@ namespace CU.Core
 			}
 
 			// Anything left in v1 is kept once v2 runs out. Leftovers in v2 never matter. The
-			// return value of copyRemaining is ignored, so an add failure here still reports true.
-			copyRemaining(result, rd1);
-			return true;
+			// return value of copyRemaining is passed on, so an add failure here reports false.
+			return copyRemaining(result, rd1);
 		}
 
 		/// <summary>
@@ -183,7 +182,7 @@ namespace CU.Core
 				return false;
 
 			var rds = getSortedIterators(inputs, comparer);
-			while (allValid(rds))
+			while (rds.Count > 0 && allValid(rds))
 			{
 				var current = minCurrent(rds, comparer);
 
