@@ -103,11 +103,11 @@ namespace CU.Core
 		// ICoreMapT<TKey> and ICoreMap
 		//--------------------------------------------------------------------------
 		public override ICoreMapViewTT<TKey,TValue> GetView() {
-			// The dictionary's keys are not ordered; this wraps them as a sorted view directly,
-			// without sorting them first.
-			ICoreSortedArrayViewT<TKey> k = CoreSortedArrayView.Construct(myDict.Keys);
-			ICoreArrayViewT<TValue> v = CoreArrayView.Construct(myDict.Values);
-			return new CoreMapView<TKey,TValue>(k,v);
+			// The dictionary's keys are not ordered; they are copied into a sorted map first,
+			// keeping each value aligned with its key.
+			CoreMap_Core<TKey,TValue> sorted = new CoreMap_Core<TKey,TValue>();
+			foreach (KeyValuePair<TKey,TValue> kv in myDict) sorted.Add(kv.Key, kv.Value);
+			return sorted.GetView();
 		}
 		/// <summary>Returns initial iterator</summary>
 		public override ICoreMapIteratorTT<TKey,TValue> GetIterator() {
