@@ -167,9 +167,9 @@ namespace CU.Core
 		public void AppendMaster( TMaster master )
 		{
 			myMasters.Append( master );
-			// A new master starts with an end of 0, which is overwritten once details are added. A
-			// master given no details keeps 0 here, not the previous master's end.
-			myMasterEnds.Append( 0 );
+			// A new master starts with an end equal to the current detail end, which is overwritten
+			// once details are added. A master given no details keeps the previous master's end.
+			myMasterEnds.Append( myDetails.Count * LegsPerDetail );
 		}
 
 		public void AppendObjMaster( object objMaster )
