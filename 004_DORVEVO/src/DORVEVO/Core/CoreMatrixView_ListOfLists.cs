@@ -25,9 +25,9 @@ namespace CU.Core {
 		protected override int		getNCols() { return myNCols; }
 		protected override T		getValue(int rowIndex, int colIndex)
 		{
-			// In ragged data, cells past the end of a shorter row are not padded. The row's own
-			// indexer handles that read.
-			return myData[rowIndex][colIndex];
+			// In ragged data, cells past the end of a shorter row read as the default value.
+			var row = myData[rowIndex];
+			return colIndex < row.Count ? row[colIndex] : default(T);
 		}
 		#endregion // ICoreMatrixView Members
 		#region Properties
