@@ -492,11 +492,11 @@ namespace CU.Core
 
         /// <summary>
         /// Mirror of FillForwardValue: takes the value at the smallest source key not below dstKey,
-        /// the first source value when Find fails, or default for an empty source.
+        /// the last source value when no such key exists, or default for an empty source.
         /// </summary>
         public static TValue FillBackwardValue<TKey, TValue>(TKey dstKey, ICoreMapIteratorTT<TKey, TValue> src)
         {
-            if (!src.Find(dstKey, ECoreCompare.GE) && !src.MoveFirst())
+            if (!src.Find(dstKey, ECoreCompare.GE) && !src.Find(dstKey, ECoreCompare.LE))
             {
                 return default(TValue);
             }
