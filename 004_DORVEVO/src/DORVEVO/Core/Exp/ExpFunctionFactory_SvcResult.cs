@@ -463,7 +463,7 @@ namespace CU.Core.Exp
 
         public bool AreTwoRowsEqual(int rowIndex1, int rowIndex2)
         {
-            for (int ci = 1; ci <= NCols()-1; ci++)
+            for (int ci = 0; ci <= NCols()-1; ci++)
             {
                 var objValue1 = Cell(rowIndex1, ci);
                 var objValue2 = Cell(rowIndex2, ci);
@@ -488,7 +488,7 @@ namespace CU.Core.Exp
 
         public bool AreTwoColsEqual(int colIndex1, int colIndex2)
         {
-            for (int ri = 1; ri <= NRows()-1; ri++)
+            for (int ri = 0; ri <= NRows()-1; ri++)
             {
                 var objValue1 = Cell(ri, colIndex1);
                 var objValue2 = Cell(ri, colIndex2);
