@@ -271,7 +271,7 @@ namespace CU.Core
             // The folder is taken from the path with its last part cut off, so a folder path must
             // end in a separator or the path of a file inside it must be passed.
             string folder = GetFolder(filePath);
-            if(Directory.Exists(folder))
+            if(folder == string.Empty || Directory.Exists(folder))
             {
                 return true;
             }
