@@ -48,7 +48,7 @@ namespace CU.Core.Mem
         public MemPtr Construct(int minCount)
         {
             MemPtr ptr = MemPtr.AllocOrThrow(calcDataCapacity(minCount));
-            ptr.SetTypeInfo(ID, false);
+            ptr.SetTypeInfo(ID, HasDestructor);
             writeMaxCount(ptr, calcMaxItems(ptr));
             writeCount(ptr, 0);
             return ptr;
@@ -132,8 +132,8 @@ namespace CU.Core.Mem
         #region IMemType
 
         /// <summary>
-        /// This must agree with the hasDestructor flag of blocks built here. Construct passes false
-        /// even for handle arrays.
+        /// This must agree with the hasDestructor flag of blocks built here. Construct passes this
+        /// value.
         /// </summary>
         public override bool HasDestructor => IsHandleArray;
 
