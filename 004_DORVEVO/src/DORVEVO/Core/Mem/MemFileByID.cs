@@ -214,8 +214,9 @@ namespace CU.Core.Mem
 			if (rec.IsLocked)
 				return true;
 
-            // The LRU cache is not cleared here, so ResolveRecord can still return this record
+            // The LRU cache is cleared too, so ResolveRecord cannot return this record
             // after it has left the dictionary.
+            myLruResolver.Clear(fileID);
             myByID.Remove(fileID);
             MemFileProcManager.Instance.Close(fileID);
 
