@@ -23,7 +23,10 @@ namespace CU.Core.Mem
         public static IMemShare OpenExisting(EMemShareType memShareType, IMemAlignedRecord record)
         {
             var share = OpenExisting(memShareType, (uint) record.Capacity);
-            record.LinkOrThrow(share.MemRange);
+            if (share != null)
+            {
+                record.LinkOrThrow(share.MemRange);
+            }
             return share;
         }
 
@@ -35,7 +38,7 @@ namespace CU.Core.Mem
         {
             var file = OpenOrCreateFile(memShareType, (uint) record.Capacity, record.ConstructOrThrow);
             var share = ConstructMemShare(file);
-            if (!file.WasCreated)
+            if (file != null && !file.WasCreated)
             {
                 record.LinkOrThrow(share.MemRange);
             }
