@@ -147,6 +147,13 @@ namespace CU.Core.Mem {
 			}
 		}
 
+		void destructAndRecycle(MemBlock* blk) {
+			if (myCBDestructor != null) {
+				myCBDestructor(blk);
+			}
+			myRecycle.Free(blk);
+		}
+
 		public int QuickCollect() {
 			return MemGCInfo.GCCollect(GCInfoPtr, collectSingleFromOffset);
 		}
@@ -160,7 +167,7 @@ namespace CU.Core.Mem {
 				// The queue is reset before the sweep, so entries left in it are not processed
 				// twice. The sweep finds those blocks anyway through RefCount 0.
 				MemGCInfo.ResetAll(GCInfoPtr);
-				int myCount = myMono.Collect(myRecycle.Free);
+				int myCount = myMono.Collect(destructAndRecycle);
 				myInUseCount -= myCount;
 				if (myInUseCount < 0) {
 					DebugUtil.Failed("Negative InUseCount");
