@@ -101,6 +101,7 @@ namespace CU.Core {
 				myWasReadError = true;
 				return false;
 			}
+			myWasReadError = false;
 			return true;
 		}
 		public bool						WasLoadError { get { return myWasReadError; } }
