@@ -16,7 +16,7 @@ namespace CU.Core.Test
       // A source that already carries a timestamp and is not yet present in the test folder keeps
       // its name, and only its directory changes. Otherwise a fresh unique name is generated for
       // the same service and record type.
-      if (srcFileName.HasTimeStampInName && !srcFileName.Exists)
+      if (srcFileName.HasTimeStampInName && !dstFileName.Exists)
         return dstFileName.FilePath;
 
       return GetUnique(dstFileName.SvcName, dstFileName.RecordType).FilePath;
@@ -130,7 +130,7 @@ namespace CU.Core.Test
     {
       myFileDir = other.myFileDir;
       myFileName = other.myFileName;
-      myTimeStamp = other.myTimeStamp.Clone();
+      myTimeStamp = other.myTimeStamp == null ? null : other.myTimeStamp.Clone();
       myCounter = other.myCounter;
       myRecordType = other.myRecordType;
       mySvcName = other.mySvcName;
@@ -159,7 +159,7 @@ namespace CU.Core.Test
     public string UserName        { get { return joinUserName(myTimeStamp, Counter); } }
 
     public bool Exists             {get {return FileUtil.Exists(FilePath);}}
-    public bool HasTimeStampInName { get {return myTimeStamp.IsValid;}}
+    public bool HasTimeStampInName { get {return myTimeStamp != null && myTimeStamp.IsValid;}}
 
     private string getFilePath()
     {
@@ -201,7 +201,7 @@ namespace CU.Core.Test
     {
       var strCounter = counterToString(counter);
       // Without a valid timestamp, the user name is only the padded counter.
-      return timeStamp.IsValid
+      return timeStamp != null && timeStamp.IsValid
         ? timeStamp.StrValue + "." + strCounter
         : strCounter;
     }
@@ -227,10 +227,9 @@ namespace CU.Core.Test
       if (!split(fileName, out strTimeStamp, out strCounter, out svcName, out strTestRecordType))
         return false;
 
-      // When the timestamp text is missing or cannot be parsed, the current UTC time is used
-      // instead, so a parsed record always has a timestamp.
+      // When the timestamp text is missing or cannot be parsed, the record has no timestamp.
       if (!TestTimeStamp.TryParse(strTimeStamp, out timeStamp))
-        timeStamp = TestTimeStamp.UtcNow;
+        timeStamp = null;
 
       if (!int.TryParse(strCounter, out counter))
         return false;
