@@ -88,7 +88,8 @@ namespace CU.Core.Test {
       if (!read2DigitsInt(rd, out minute)) return false;
       int second;
       if ( !read2DigitsInt(rd, out second)) return false;
-      dt = new DateTime(year, month, day, hour, minute, second, DateTimeKind.Utc);
+      try { dt = new DateTime(year, month, day, hour, minute, second, DateTimeKind.Utc); }
+      catch (ArgumentOutOfRangeException) { dt = DateTime.MinValue; return false; }
       return true;
     }
     static bool read2DigitsInt(StrReader rd, out int value) {
