@@ -67,10 +67,11 @@ namespace CU {
 			// Peels off whole 400-, 100-, 4- and 1-year cycles of 146097, 36524, 1461 and 365
 			// days.
 			int n400 = n / 146097;			n -= n400 * 146097;
-			int n100 = n / 36524;			n -= n100 * 36524;
+			int n100 = n / 36524;
 			// Only the last day of a 400-year cycle yields 4 here; clamping keeps it in the final,
 			// leap century.
 			if (n100 == 4) n100 = 3;
+			n -= n100 * 36524;
 			int n4 = n / 1461;				n -= n4 * 1461;
 			int n1 = n /  365;				n -= n1 * 365;
 			// Day 1460 of a 4-year cycle is Dec 31 of the leap year and must stay in year 3.
@@ -82,8 +83,9 @@ namespace CU {
 		{
 			int n = encodedDate;
 			int n400 = n / 146097;		n -= n400 * 146097;
-			int n100 = n / 36524;		n -= n100 * 36524;
+			int n100 = n / 36524;
 			if (n100 == 4) n100 = 3;
+			n -= n100 * 36524;
 			int n4 = n / 1461;			n -= n4 * 1461;
 			int n1 = n / 365;
 			if (n1 == 4) n1 = 3;
