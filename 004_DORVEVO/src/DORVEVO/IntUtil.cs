@@ -86,6 +86,7 @@ namespace CU {
 			// In C# % keeps the dividend's sign, so for negative values d is negative; alignToStep
 			// must be nonzero.
 			long d = value % alignToStep;
+			if (d < 0) d += alignToStep;
 			long delta = (d == 0) ? 0 : alignToStep - d;
 			long result = value + delta;
 			return result;
@@ -94,6 +95,7 @@ namespace CU {
 		public static long AlignDown(long value, long alignToStep)
 		{
 			long d = value % alignToStep;
+			if (d < 0) d += alignToStep;
 			long result = value - d;
 			return result;
 		}
@@ -108,6 +110,7 @@ namespace CU {
 			// Alignment is relative to alignToBase, e.g. value 13, step 4, base 1 gives d = 0, so
 			// 13 is already aligned.
 			long d = (value - alignToBase) % alignToStep;
+			if (d < 0) d += alignToStep;
 			long result = value - d;
 			return result;
 		}
@@ -115,6 +118,7 @@ namespace CU {
 		public static long AlignUp(long value, long alignToStep, long alignToBase)
 		{
 			long d = (value - alignToBase) % alignToStep;
+			if (d < 0) d += alignToStep;
 			long delta = (d == 0) ? 0 : alignToStep - d;
 			long result = value + delta;
 			return result;
