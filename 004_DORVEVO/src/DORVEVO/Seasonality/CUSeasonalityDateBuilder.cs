@@ -269,7 +269,7 @@ namespace CU.Seasonality
 
         /// <summary>
         /// Parses "lo;hi" followed by the extended date. When the range runs past midnight into the
-        /// next date and hi is after lo, hi is placed on the following date.
+        /// next date and hi is before lo, hi is placed on the following date.
         /// </summary>
         public static bool TryParseItem(StrReader rd, out DateTime item)
         {
@@ -281,7 +281,7 @@ namespace CU.Seasonality
                 if (!TryParseDetail(rd, out var hiTod)) return false;
 
                 if (!TryParseMasterExt(rd, out var date, out var hasHiDate)) return false;
-                var masterDate = hasHiDate && hiTod > loTod ? date+1 : date;
+                var masterDate = hasHiDate && hiTod < loTod ? date+1 : date;
 
                 item = hiTod.ToDateTime(masterDate);
 
