@@ -102,7 +102,7 @@ namespace CU.Seasonality
 			// Rows later than the top belong to the earlier date of a pair, so the date looked up
 			// for the column is shifted down.
 			bool isDownDate = timeOfDay > TopTimeOfDay;
-			var k = myDateHeaders.GetDateAt(colIndex, isDownDate);
+			var k = myDateHeaders.GetDateAt(colIndex % myDateHeaders.Count, isDownDate);
 
 			var result = timeOfDay.ToDateTime(k);
 			return result;
