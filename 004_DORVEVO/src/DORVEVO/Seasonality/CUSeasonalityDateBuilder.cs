@@ -94,6 +94,8 @@ namespace CU.Seasonality
         public void SetTimeline(ICoreArrayViewT<DateTime> tList)
         {
             calculateMinMax(tList);
+            myMasters.Clear();
+            myDetails.Clear();
 
             TopTimeOfDay = CUTimeOfDay.MaxValue;
             for (int i = 0; i < tList.Count; i++)

@@ -158,14 +158,19 @@ namespace CU.Seasonality
 			int iYear = d.Year;
 			CUDayOfYear doy = d;
 
-			// Unlike Add(DateTime), this overload never drops the header caches.
+			// Like Add(DateTime), this overload drops the header caches when a new season or day is added.
 			if (!isUpYear(doy))
 			{
 				iYear += 1;
 			}
 
-			myMasters.Add(iYear);
-			myDetails.Add(doy);
+			bool isMasterChanged = myMasters.Add(iYear);
+			bool isDetailChanged = myDetails.Add(doy);
+
+			if (isMasterChanged || isDetailChanged)
+			{
+				clearViews();
+			}
 		}
 
 		private static void nextDate(ref DateTime t)
@@ -223,6 +228,8 @@ namespace CU.Seasonality
 			// today's weekday.
 			myWeekEndDOW = CoreArrayView.GetFirst(tList, DateTime.Now).DayOfWeek;
 			calculateMinMax(tList);
+			myMasters.Clear();
+			myDetails.Clear();
 			TopTime = myMaxT;
 			// Walks every day from the start of the first week to the max, so each weekday
 			// position can enter the details.

@@ -177,6 +177,8 @@ namespace CU.Seasonality
 			// filtered data.
 			ICoreArrayViewT<DateTime> tList = getFilteredTimeline(originalTimeline);
 			calculateMinMax(tList);
+			myMasters.Clear();
+			myDetails.Clear();
 			TopTime = myMaxT;
 			for (int i = 0; i <tList.Count; i++)
 			{
