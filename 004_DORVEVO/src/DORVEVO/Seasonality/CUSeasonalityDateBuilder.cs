@@ -340,7 +340,7 @@ namespace CU.Seasonality
 
             // With a season limit, only the last CountLimit years up to the max are kept, for
             // example max 2020-03-10 with limit 2 keeps times from 2018-03-11 on.
-            if (myMasters.CountLimit != 0)
+            if (myMasters.CountLimit != 0 && myMaxT != DateTime.MinValue)
                 myMinTLimit = myMaxT.AddYears(-myMasters.CountLimit).AddDays(1);
             else
                 myMinTLimit = myMinT;
@@ -357,7 +357,7 @@ namespace CU.Seasonality
             clearMinMax();
             updateMinMax(tList);
 
-            if (myMasters.CountLimit != 0)
+            if (myMasters.CountLimit != 0 && myMaxT != DateTime.MinValue)
                 myMinTLimit = myMaxT.AddYears(-myMasters.CountLimit).AddDays(1);
             else
                 myMinTLimit = myMinT;

@@ -579,7 +579,7 @@ namespace CU.Seasonality
 			clearMinMax();
 			updateMinMax(tList);
 
-			if (myMasters.CountLimit != 0)
+			if (myMasters.CountLimit != 0 && myMaxT != DateTime.MinValue)
 			{
 				// E.g. max 10 Mar 2024 and limit 2 gives 11 Mar 2022, keeping exactly two years.
 				myMinTLimit = myMaxT.AddYears(-myMasters.CountLimit).AddDays(1.0);
@@ -611,7 +611,7 @@ namespace CU.Seasonality
 			clearMinMax();
 			updateMinMax(tList);
 
-			if (myMasters.CountLimit != 0)
+			if (myMasters.CountLimit != 0 && myMaxT != DateTime.MinValue)
 			{
 				myMinTLimit = myMaxT.AddYears(-myMasters.CountLimit).AddDays(1.0);
 			}

@@ -156,8 +156,13 @@ namespace CU.Seasonality
 				iYear += 1;
 			}
 
-			myMasters.Add(iYear);
-			myDetails.Add(doy);
+			bool isMasterChanged = myMasters.Add(iYear);
+			bool isDetailChanged = myDetails.Add(doy);
+
+			if (isMasterChanged || isDetailChanged)
+			{
+				clearViews();
+			}
 		}
 
 		ICoreArrayViewT<DateTime> getFilteredTimeline(ICoreArrayViewT<DateTime> originalTimeline)
@@ -547,7 +552,7 @@ namespace CU.Seasonality
 			clearMinMax();
 			updateMinMax(tList);
 
-			if (myMasters.CountLimit != 0)
+			if (myMasters.CountLimit != 0 && myMaxT != DateTime.MinValue)
 			{
 				myMinTLimit = myMaxT.AddYears(-myMasters.CountLimit).AddDays(1.0);
 			}
@@ -578,7 +583,7 @@ namespace CU.Seasonality
 			clearMinMax();
 			updateMinMax(tList);
 
-			if (myMasters.CountLimit != 0)
+			if (myMasters.CountLimit != 0 && myMaxT != DateTime.MinValue)
 			{
 				myMinTLimit = myMaxT.AddYears(-myMasters.CountLimit).AddDays(1.0);
 			}
