@@ -249,9 +249,8 @@ namespace CU
 				if( !char.IsDigit( ch ) )									break;
 
 				ulong dl = (ulong)( ch - '0' );
-				// No overflow check: more than twenty digits wrap silently, so callers that need a
-				// valid value go through DecodeInRange, whose bounds are only tested after
-				// wrapping.
+				// A value above ulong.MaxValue is rejected with count 0 instead of wrapping.
+				if( l > ( ulong.MaxValue - dl ) / 10 )						{ value = 0;	return 0; }
 				l = l * 10 + dl;
 				++i;
 			}
@@ -488,11 +487,12 @@ namespace CU
 
 		static unsafe long toLong( T value )
 		{
-			// Copies T into the low bytes of a zeroed long without sign extension, so a negative
-			// int or short becomes a large positive long here; only T that is 8 bytes wide keeps
-			// its sign.
+			// Copies T into the low bytes of a zeroed long, then sign-extends from the width of T
+			// so a negative int or short stays negative.
 			long l = 0;
 			*( T* )&l = value;
+			int shift = 64 - 8 * sizeof( T );
+			l = ( l << shift ) >> shift;
 			return l;
 		}
 
