@@ -862,6 +862,10 @@ public partial class StrLoadSave {
             dateTime = DateTime.MinValue;
             using (var trans=rd.Begin()) {
                 if (!TDate.Load(rd, out var date)) return false;
+                if (date.IsUndefined) {
+                    trans.Commit();
+                    return true;
+                }
                 if (!rd.Skip('T', true)) return false;
                 if (!TTimeSpan.Load(rd, out var timeOfDay)) return false;
                 dateTime=Date.Join(date, timeOfDay);
