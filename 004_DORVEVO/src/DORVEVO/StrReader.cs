@@ -307,7 +307,9 @@ namespace CU {
       List<StrView> ret = new List<StrView>();
       // Stops at the end or at the first empty read. Ignorable text is skipped before each item.
       while (!IsEOS) {
-        SkipAll(toIgnore);
+        if (toIgnore != null) {
+          SkipAll(toIgnore);
+        }
         StrView s = Read(toRead);
         if (s.IsEmpty) {
           break;
