@@ -66,11 +66,12 @@ namespace CU {
 				int wLen = item.Recognizer.Recognize(s.Mid(readIndex));
 
 				// A zero-length match is the only failure signal; an optional part then consumes
-				// nothing, and its slots receive whatever the child writes for an empty slice.
+				// nothing, and its slots are reset to StrView.Null before the child is called.
 				if (wLen == 0 && !myIsOptional[i]) { return false; }
 
 				if (myIsResult[i]) {
 					StrView split = s.Mid(readIndex, wLen);
+					if (wLen == 0) { for (int k = 0; k < item.SplitCount; k++) { result[wIndex + k] = StrView.Null; } }
 					// The child's return value is not checked; for an empty optional slice a
 					// recognizer proxy writes StrView.Null into its slot.
 					item.SplitInto(split, result, wIndex);
