@@ -31,8 +31,8 @@ namespace CU.Utf
 //────────────────────────────────
     public static bool IsTrail(byte ch)
       {
-      // Tests the top three bits against 010; continuation bytes are 10xxxxxx.
-      return (ch >> 5) == 2;
+      // Tests the top two bits against 10; continuation bytes are 10xxxxxx.
+      return (ch >> 6) == 2;
       }
 
 //────────────────────────────────
@@ -421,9 +421,11 @@ namespace CU.Utf
         case 2:
           {
           uint chLead = *ptr++;
+          // A lead not followed by a trail surrogate is rejected; the next unit is left unread.
+          if (!IsTrail(*ptr))
+            return false;
           uint chTrail = *ptr++;
 
-          // The trail unit is not checked to be a trail surrogate.
           codePoint = CalcCodePoint(chLead, chTrail);
           return true;
           }
@@ -541,7 +543,7 @@ namespace CU.Utf
 
     public unsafe T* Current<T>() where T : unmanaged
       {
-      if (sizeof(T) != sizeof(byte))
+      if (sizeof(T) != sizeof(char))
         return null;
 
       return (T*)myBegin;
@@ -595,7 +597,7 @@ namespace CU.Utf
 
     public unsafe T* Current<T>() where T : unmanaged
       {
-      if (sizeof(T) != sizeof(byte))
+      if (sizeof(T) != sizeof(char))
         return null;
 
       return (T*)myBegin;
@@ -709,7 +711,7 @@ namespace CU.Utf
 
     public unsafe T* Current<T>() where T : unmanaged
       {
-      if (sizeof(T) != sizeof(byte))
+      if (sizeof(T) != sizeof(uint))
         return null;
 
       return (T*)myBegin;
@@ -790,7 +792,7 @@ namespace CU.Utf
 
     public unsafe T* Current<T>() where T : unmanaged
       {
-      if (sizeof(T) != sizeof(byte))
+      if (sizeof(T) != sizeof(uint))
         return null;
 
       return (T*)myBegin;
