@@ -86,10 +86,10 @@ namespace CU {
 
         public static readonly IStrRecognizer EndOfLine = TChar.Single('\n');
         /// <summary>
-        /// Length up to and including the first '\n'; Line then needs another '\n' after that.
+        /// Length up to and including the first '\n'; Line is that same span.
         /// </summary>
         public static readonly IStrRecognizer LineWoutEnd = new TEndsWith(EndOfLine);
-        public static readonly IStrRecognizer Line = TSequence.Join(LineWoutEnd, EndOfLine);
+        public static readonly IStrRecognizer Line = LineWoutEnd;
 
         public static readonly IStrRecognizer Remaining = new TRemaining();
 
@@ -98,7 +98,7 @@ namespace CU {
         public static readonly IStrRecognizer LineComment = new TBeginEnd(new TLiteral("//"), EndOfLine);
         public static readonly IStrRecognizer MultiLineComment = new TBeginEnd(new TLiteral("/*"), new TLiteral("*/"));
 
-        public static readonly IStrRecognizer StringOrNonBlanks = TFirst.Join(String, NonBlanks);
+        public static readonly IStrRecognizer StringOrNonBlanks = TFirst.Join(String, new TCharExclude(c => char.IsWhiteSpace(c) || c == '"' || c == '\''), NonBlanks);
         /// <summary>
         /// Glues adjacent quoted parts and non-blank runs into one item, e.g. a="b c" is a single
         /// item.
