@@ -126,13 +126,13 @@ namespace CU
     public StrView TrimRight(DIncludeChar cbIncludeChar) { return TrimRight(RightCount(cbIncludeChar)); }
 
     /// <summary>
-    /// Both counts scan the whole view independently. For "  ab " left is 2, right is 1, and Mid(2,
+    /// The right count stops where the left count ended. For "  ab " left is 2, right is 1, and Mid(2,
     /// 2) gives "ab".
     /// </summary>
     public StrView Trim(DIncludeChar cbIncludeChar)
     {
       int left = LeftCount(cbIncludeChar);
-      int right = RightCount(cbIncludeChar);
+      int right = RightCount(cbIncludeChar, Length - left);
       int remCnt = Length - left - right;
       return Mid(left, remCnt);
     }
@@ -649,8 +649,13 @@ namespace CU
       if (!int.TryParse(parts[4].ToString(), out min)) return false;
       if (!int.TryParse(parts[5].ToString(), out sec)) return false;
       // The recognizer does not limit the ranges, so a month or day outside the calendar makes the
-      // DateTime constructor throw instead of returning false.
-      value = new DateTime(year, month, day, hour, min, sec);
+      // DateTime constructor throw, and that is reported as false.
+      try {
+        value = new DateTime(year, month, day, hour, min, sec);
+      } catch (ArgumentOutOfRangeException) {
+        value = DateTime.MinValue;
+        return false;
+      }
       return true;
     }
     /// <summary>
