@@ -318,7 +318,8 @@ namespace CU.RegUtil
     }
 
     /// <summary>
-    /// Only registers when asked; with false it just opens an empty log block.
+    /// Registers when asked; with false it clears the shared server, only while ICE.RTD names its
+    /// class ID, so an ICE.RTD of the external WebICE server is left in place.
     /// </summary>
     public static void FixSharedWebIceRtdServer(bool shouldRegister)
     {
@@ -326,6 +327,9 @@ namespace CU.RegUtil
       {
         if (shouldRegister)
           RegisterSharedWebIceRtdServer();
+        else if (string.Equals(TRegNode_ProgID.Load(SharedWebIceRtdServer.ProgID, TRegUnit.GetCmdLineRoot())?.ClsId.Value,
+                               SharedWebIceRtdServer.ClsID, System.StringComparison.OrdinalIgnoreCase))
+          ClearSharedWebIceRtdServer();
       }
     }
 
