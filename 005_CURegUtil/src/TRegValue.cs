@@ -303,7 +303,7 @@ namespace CU.RegUtil
     }
 
     public TRegDWord(string name, uint value)
-      : base(name, value)
+      : base(name, (int)value)
     {
     }
 
