@@ -164,8 +164,8 @@ namespace CU.RegUtil {
 		FindOpenValue(TRegRoot root, string fileNameOrPath, bool extractPath = false) {
 			foreach (TRegKey x in root.ToRegKeyList((string)RegPath_Options)) {
 				try {
-					// This is a read-only search, yet it opens the key with writable: true.
-					using (RegistryKey key = x.OpenKey(writable: true)) {
+					// This is a read-only search, so it opens the key with writable: false.
+					using (RegistryKey key = x.OpenKey(writable: false)) {
 						string path = FindOpenValue(key, fileNameOrPath, extractPath);
 						if (path != null) {
 							return path;
@@ -258,6 +258,9 @@ namespace CU.RegUtil {
 			TRegRoot root = new TRegRoot(TRegHive.CU, TRegView.X6432);
 			foreach (TRegKey keyW in root.ToRegKeyList((string)RegPath_Options)) {
 				using (RegistryKey key = keyW.OpenKey(writable: false)) {
+					if (key == null) {
+						continue;
+					}
 					using (Log.GetAutoBlock(keyW.ToString())) {
 						string[] names = readOpenNames(key);
 						string[] values = readOpenValues(key);
@@ -279,6 +282,9 @@ namespace CU.RegUtil {
 			TRegRoot root = new TRegRoot(TRegHive.CU, TRegView.X6432);
 			foreach (TRegKey keyW in root.ToRegKeyList((string)RegPath_Options)) {
 				using (RegistryKey key = keyW.OpenKey(writable: false)) { 
+					if (key == null) {
+						continue;
+					}
 					using (Log.GetAutoBlock(keyW.ToString())) {
 						string[] names = readOpenNames(key);
 						string[] values = readOpenValues(key);
