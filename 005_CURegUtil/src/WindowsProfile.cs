@@ -47,7 +47,7 @@ namespace CU.RegUtil {
 			get {
 				// TrimEnd strips a trailing backslash so GetFileName returns the last folder name
 				// rather than an empty string. For example, "C:\Users\name\" gives "name".
-				string str = Path.GetFileName(Dir.TrimEnd('\\'));
+				string str = Path.GetFileName(Dir?.TrimEnd('\\'));
 				return str;
 			}
 		}
