@@ -552,7 +552,7 @@ namespace CU.ShMem {
       using (ThrottleOnChanged(false)) {
         var pos = replacePos;
         var it = values.GetEnumerator();
-        while (it.MoveNext()) {
+        while ((remCount--) > 0 && it.MoveNext()) {
           ReplaceT(pos++, it.Current);
         }
         return true;
@@ -751,6 +751,9 @@ namespace CU.ShMem {
       if (p1 >= Count || p2 >= Count) {
         return false;
       }
+      if (!Separate()) {
+        return false;
+      }
       UncheckedSwap(p1, p2);
       return true;
     }
@@ -880,7 +883,7 @@ namespace CU.ShMem {
     }
     public bool SortedContainsAnyT<T>(IEnumerable<T> values, DXCompare<TItem, T> compareItem = null) {
       foreach (var value in values) {
-        if (SortedContainsT(value)) {
+        if (SortedContainsT(value, compareItem)) {
           return true;
         }
       }
@@ -889,7 +892,7 @@ namespace CU.ShMem {
 
     public bool SortedContainsAnyX(IEnumerable<TXItem> values, DXCompare<TItem, TXItem> compareItem = null) {
       foreach (var value in values) {
-        if (SortedContainsT(value)) {
+        if (SortedContainsT(value, compareItem)) {
           return true;
         }
       }
@@ -906,7 +909,7 @@ namespace CU.ShMem {
     }
     public bool SortedContainsAllT<T>(IEnumerable<T> values, DXCompare<TItem, T> compareItem = null) {
       foreach (var value in values) {
-        if (!SortedContainsT(value)) {
+        if (!SortedContainsT(value, compareItem)) {
           return false;
         }
       }
@@ -915,7 +918,7 @@ namespace CU.ShMem {
 
     public bool SortedContainsAllX(IEnumerable<TXItem> values, DXCompare<TItem, TXItem> compareItem = null) {
       foreach (var value in values) {
-        if (!SortedContainsT(value)) {
+        if (!SortedContainsT(value, compareItem)) {
           return false;
         }
       }
