@@ -154,7 +154,7 @@ namespace CU.ShMem
             // The value goes in at the same index the sorted insert chose for the key, so the
             // pairing holds.
             if (!myValues.Insert((UInt32)index, value)) {
-                myValues.Remove((UInt32)index);
+                myKeys.RemoveAt((UInt32)index);
                 return false;
             }
             return true;
