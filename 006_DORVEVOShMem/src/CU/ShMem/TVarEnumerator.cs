@@ -9,8 +9,8 @@ namespace CU.ShMem
   public class TVarEnumerator : IEnumerator<TVarView>, IEnumerable<TVarView>
   {
     /// <summary>
-    /// The enumerator is its own enumerable, so each GetEnumerator call returns this same object
-    /// and shares one position.
+    /// The enumerator is also an enumerable; each GetEnumerator call returns a new enumerator
+    /// over the same view with its own position.
     /// </summary>
     TVarView myView;
     int myPosition;
@@ -44,7 +44,7 @@ namespace CU.ShMem
 
     public TVarView Current => myView.GetListItemAt((uint)myPosition);
     object System.Collections.IEnumerator.Current => Current;
-    public IEnumerator<TVarView> GetEnumerator() => this;
-    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => this;
+    public IEnumerator<TVarView> GetEnumerator() => new TVarEnumerator(myView);
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
   }
 }
