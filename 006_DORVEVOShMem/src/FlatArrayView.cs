@@ -20,9 +20,9 @@ namespace CU.ShMem {
 		public FlatType ItemType  => IsNull ? FlatType.None : (FlatType)myPtr.ArrayPtr->ItemStorageID;
 		public uint     ItemSize  => IsNull ? 0u : myPtr.ArrayPtr->ItemSize;
 		/// <summary>
-		/// Unlike the other members, Count has no null check and reads the header directly.
+		/// Like the other members, Count yields zero for a null view and otherwise reads the header directly.
 		/// </summary>
-		public uint     Count     => myPtr.ArrayPtr->Count;
+		public uint     Count     => IsNull ? 0 : myPtr.ArrayPtr->Count;
 
 		public TVarView GetVarViewAt(uint index) => TVarView.FromArrayItem(myPtr.ArrayPtr, index);
 		public object   GetObjAt(uint index)     => GetVarViewAt(index).ToValueObject();
