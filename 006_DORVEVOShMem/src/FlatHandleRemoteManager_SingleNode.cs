@@ -20,7 +20,10 @@ namespace CU.ShMem {
             if (h.IsNull) {
                 return;
             }
-            h.AddRef();
+            bool alreadySent = mySendSet.Remove(h);
+            if (!alreadySent) {
+                h.AddRef();
+            }
             mySendSet.Add(h);
         }
 
