@@ -189,7 +189,7 @@ namespace CU.ShMem
 
 		public bool IsError => FlatType.IsError;
 
-		public bool IsBoolArray => FlatType.IsIntArray;
+		public bool IsBoolArray => FlatType.IsBoolArray;
 		public bool IsByteArray => FlatType.IsByteArray;
 		public bool IsShortArray => FlatType.IsShortArray;
 		public bool IsIntArray => FlatType.IsIntArray;
