@@ -25,14 +25,14 @@ namespace CU.ShMem
     static FlatTypeInfo()
       {
       SystemType    = typeof(T);
-      // StorageID, the item type and item size are derived from this value, so it must be set
+      // StorageID is derived from this value, so it must be set
       // first.
       FlatType      = FlatType.FromSystemValueType<T>();
       StorageID     = FlatType.StorageID;
       ArrayType     = FlatType.FromSystemArrayType<T>();
-      // Takes the array item type from the scalar's StorageID, not from ArrayType.
-      ArrayItemType = FlatType.ItemFromArray(StorageID);
-      ArrayItemSize = FlatType.GetArrayItemSize(StorageID);
+      // Takes the array item type from ArrayType's StorageID, not from the scalar's.
+      ArrayItemType = FlatType.ItemFromArray(ArrayType.StorageID);
+      ArrayItemSize = FlatType.GetArrayItemSize(ArrayType.StorageID);
       IsLongBased   = FlatType.IsLongBased;
       IsDoubleBased = FlatType.IsDoubleBased;
       IsString      = FlatType.IsString;
