@@ -32,8 +32,8 @@ namespace CU.ShMem
             var count = blk->Count;
             var capacity = blk->Capacity; 
 
-            // A valid block is allocated, still referenced, and not full.
-            if (blk->FlatHeader.InUse && blk->FlatHeader.RefCount > 0 && count < capacity)
+            // A valid block is allocated, still referenced, and holds no more than its capacity.
+            if (blk->FlatHeader.InUse && blk->FlatHeader.RefCount > 0 && count <= capacity)
                 return true;
 
             var thrID = Environment.CurrentManagedThreadId;
