@@ -189,6 +189,9 @@ namespace CU.ShMem
         /// </summary>
         public Boolean ExecuteSingle()
         {
+            if(myCommonTicker == null || myCallbackQueue == null)
+                return false;
+
             myCommonTicker.TickIfNeeded();
 
             if(myActionQueue.IsEmpty && !collectActions())
