@@ -162,6 +162,8 @@ namespace CU.ShMem
         public static bool Remove(NodeInfoList* hdr, UInt16 nodeID)
         {
             var success = UncheckedRemove(Find(hdr, nodeID));
+            if (success)
+                hdr->DeletedCount++;
             var text = success ? "Success" : "FAILED";
             Logger.Log.Write($"NodeInfo[{nodeID}] removal {text}");
             return success;
@@ -180,7 +182,10 @@ namespace CU.ShMem
                 if (!nodeIDsToRemove.Contains(p->ID))
                     continue;
                 if (UncheckedRemove(p) )
+                {
+                    hdr->DeletedCount++;
                     continue;
+                }
 
                 success = false; // mark failure (will be reported when function exits, but continue working until then
             }
@@ -197,7 +202,10 @@ namespace CU.ShMem
                 if (nodeIDsToKeep.Contains(p->ID))
                     continue;
                 if (UncheckedRemove(p))
+                {
+                    hdr->DeletedCount++;
                     continue;
+                }
 
                 success = false; // mark failure (will be reported when function exits, but continue working until then
             }
@@ -293,8 +301,7 @@ namespace CU.ShMem
         }
 
         /// <summary>
-        /// Returns the number of slots cleared. Like UncheckedRemove, it does not touch the
-        /// counters.
+        /// Returns the number of slots cleared. Each cleared slot is counted in DeletedCount.
         /// </summary>
         public static int RemoveNodesForProcIDs(NodeInfoList* hdr, HashSet<int> procIDs)
         {
@@ -307,6 +314,7 @@ namespace CU.ShMem
                     continue;
 
                 UncheckedRemove(p);
+                hdr->DeletedCount++;
                 removedCount++;
             }
             return removedCount;
