@@ -122,6 +122,8 @@ namespace CU.ShMem
             // ParentIndex is the child's slot in myList, in myArrayStatus, and in the result and
             // info arrays, so children are never reordered.
             svc.ParentIndex = myList.Count;
+            myResultDirty = true;
+            myInfoDirty = true;
             myList.Add(svc);
             myArrayStatus.Add(svc.ParentIndex, svc.Status);
 
@@ -140,6 +142,8 @@ namespace CU.ShMem
             }
             svc.Parent = this;
             svc.ParentIndex = myList.Count;
+            myResultDirty = true;
+            myInfoDirty = true;
             myList.Add(svc);
             myArrayStatus.Add(svc.ParentIndex, svc.Status);
 
