@@ -32,9 +32,9 @@ namespace CU.ShMem
 		/// <returns>A NodeSvc proxy for a request. Guaranteed that all svcs returned for the same request are the same instance. Returns null to indicate error.</returns>
 		public INodeSvc Get(TRq rq)
 		{
-			// A null inner service, caused by a failed construction, is still wrapped in a proxy
-			// here.
-			return new NodeSvcProxy(GetInnerSvc(rq), null, null);
+			// A null inner service, caused by a failed construction, is returned as null.
+			INodeSvc inner = GetInnerSvc(rq);
+			return inner == null ? null : new NodeSvcProxy(inner, null, null);
 		}
 
 		/// <summary>
@@ -95,9 +95,10 @@ namespace CU.ShMem
 		/// <returns>A NodeSvc proxy for a request. Guaranteed that all svcs returned for the same request are the same instance. Returns null to indicate error.</returns>
 		public INodeSvcT<TRqView, TRpView> Get(TRq rq)
 		{
-			// If the inner service does not implement the typed interface, the 'as' cast yields
-			// null and the proxy wraps null.
-			return new NodeSvcProxyT<TRq, TRqView, TRpView>(GetInnerSvc(rq) as INodeSvcT<TRqView, TRpView>);
+			// A failed construction gives null. If the inner service does not implement the typed
+			// interface, the 'as' cast yields null and the proxy wraps null.
+			INodeSvc inner = GetInnerSvc(rq);
+			return inner == null ? null : new NodeSvcProxyT<TRq, TRqView, TRpView>(inner as INodeSvcT<TRqView, TRpView>);
 		}
 
 		/// <summary>
@@ -143,9 +144,10 @@ namespace CU.ShMem
 		/// <returns>A NodeSvc proxy for a request. Guaranteed that all svcs returned for the same request are the same instance. Returns null to indicate error.</returns>
 		public TThis Get(TRq rq)
 		{
-			// If the proxy type is not a TThis, the result is null while the inner reference has
-			// already been added.
-			return new NodeSvcProxyTT<TThis, TRq, TRqView, TRpView, TInfoView>(GetInnerSvc(rq) as INodeSvcT<TRqView, TRpView>) as TThis;
+			// A failed construction gives null. If the proxy type is not a TThis, the result is null
+			// while the inner reference has already been added.
+			INodeSvc inner = GetInnerSvc(rq);
+			return inner == null ? null : new NodeSvcProxyTT<TThis, TRq, TRqView, TRpView, TInfoView>(inner as INodeSvcT<TRqView, TRpView>) as TThis;
 		}
 
 		/// <summary>
