@@ -88,7 +88,8 @@ namespace CU.ShMem
 
         public void Deinit()
         {
-            // Info data is not released here.
+            // Info data is released here as well.
+            releaseInfoData();
             releaseRqData();
             releaseRpData();
             myMsgSender = null;
