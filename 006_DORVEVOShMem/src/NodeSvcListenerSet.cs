@@ -37,15 +37,15 @@ namespace CU.ShMem
 
 		public void FireOnChanged(INodeSvc svc)
 		{
-			// A listener that adds or removes listeners from inside a callback changes the
-			// dictionary while it is being enumerated.
-			foreach (var l in myListeners.Values)
+			// A copy is enumerated, so a listener may add or remove listeners from inside a
+			// callback without changing the collection being enumerated.
+			foreach (var l in new List<INodeSvcListener>(myListeners.Values))
 				l.OnChanged(svc);
 		}
 
 		public void FireOnInfo(INodeSvc svc)
 		{
-			foreach (var l in myListeners.Values)
+			foreach (var l in new List<INodeSvcListener>(myListeners.Values))
 				l.OnInfo(svc);
 		}
 
