@@ -34,9 +34,9 @@ public class SharedNodeTicker : IDisposable {
     private void setInterval(int interval) {
         if (myInterval == interval) { return; }
         myInterval = interval;
-        // Updates the live timer's interval property in place; the timer is not restarted.
-        if (mySharedNodeTimer != null && mySharedNodeTimer.Interval != interval) {
-            mySharedNodeTimer.Interval = interval;
+        // Restarts the live timer so the new interval takes effect.
+        if (mySharedNodeTimer != null) {
+            stop(); start();
         }
     }
     public int CreationTickCount { get; private set; }
