@@ -33,7 +33,7 @@ namespace CU.ShMem
 			}
 		}
 
-		public class TComparable<T> where T : IComparable<T>, IEquatable<T>
+		public class TComparable<T> : IFlatComparer<T> where T : IComparable<T>, IEquatable<T>
 		{
 			public static readonly TComparable<T> Instance = new TComparable<T>();
 			public int Compare(T t1, T t2) => t1.CompareTo(t2);
