@@ -125,7 +125,7 @@ namespace CU.ShMem
 
         public bool ActivateIfNeeded()
         {
-            if (!IsActive)
+            if (!IsActive && myProvider != null)
                 updateActivationStatus();
 
             return IsActive;
