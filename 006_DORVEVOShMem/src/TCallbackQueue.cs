@@ -8,6 +8,7 @@ namespace CU.ShMem
     public class TWaitableCallback : ICallback
     {
         ICallback myInner;
+        ManualResetEvent myWaitHandle = new ManualResetEvent(false);
 
         public TWaitableCallback(ICallback innerCallback)
         {
@@ -31,7 +32,7 @@ namespace CU.ShMem
 
         public bool Wait(int toutMs)
         {
-            return getWaitHandle().WaitOne(toutMs);
+            return myWaitHandle.WaitOne(toutMs);
         }
         #endregion
 
@@ -41,7 +42,7 @@ namespace CU.ShMem
             lock (this)
             {
                 if (myInner.Execute())
-                    Set();
+                    myWaitHandle.Set();
                 else
                     return false;
             }
@@ -336,7 +337,10 @@ namespace CU.ShMem
         /// <summary>Alternative way to append the entire contents of another TCallbackQueue</summary>
         public void AppendRange(TCallbackQueue queue)
         {
-            AppendRange(queue.myPending);
+            ICallback[] items;
+            lock (queue)
+                items = queue.myPending.ToArray();
+            AppendRange(items);
         }
 
         /// <summary>Get the next pending callback, or null of there are no pending callbacks</summary>
