@@ -85,10 +85,6 @@ namespace CU.ShMem {
             }
             return false;
         }
-        /// <summary>
-        /// The first matching column type wins, so the double branch at the end is never reached;
-        /// the first branch already catches double columns.
-        /// </summary>
         public static bool TryReplace(this IDataColumn col, DateTime key, Object/*?*/ objValue) {
             if (col is IDataColumnTT<DateTime, DateTime, DateTime, double, double, double> theFloatCol) {
                 return tryReplaceObjTT(theFloatCol, key, objValue);
@@ -106,8 +102,8 @@ namespace CU.ShMem {
                 return tryReplaceObjTT(theBoolCol, key, objValue);
             } else if (col is IDataColumnTT<DateTime, DateTime, DateTime, byte, byte, byte> theByteCol) {
                 return tryReplaceObjTT(theByteCol, key, objValue);
-            } else if (col is IDataColumnTT<DateTime, DateTime, DateTime, double, double, double> theDoubleCol) {
-                return tryReplaceObjTT(theDoubleCol, key, objValue);
+            } else if (col is IDataColumnTT<DateTime, DateTime, DateTime, Int16, Int16, Int16> theShortCol) {
+                return tryReplaceObjTT(theShortCol, key, objValue);
             }
             return false;
         }
