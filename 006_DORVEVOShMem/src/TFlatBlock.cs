@@ -21,8 +21,8 @@ public unsafe class TFlatBlock : IDisposable
 	/// Hands the reference to the caller, who must release it later.
 	/// </summary>
 	public FlatBlock* Unlink() {FlatBlock* blk = myBlk; myBlk = null; myHandle = default(FlatHandle); return blk;}
-	public void Set(FlatBlock* blk) {Link(blk); addRef();}
-	public void Clear() {release(); myBlk = null;}
+	public void Set(FlatBlock* blk) {if(blk != null) FlatBlock.AddRef(blk); Link(blk);}
+	public void Clear() {release(); myBlk = null; myHandle = default(FlatHandle);}
 	public void Move(TFlatBlock other) {Link(other.Unlink());}
 	
 // setters =========
