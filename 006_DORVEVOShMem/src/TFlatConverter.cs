@@ -160,15 +160,13 @@ namespace CU.ShMem
 					return *((TDst*)&src);
 				case EConversionType.IntInt:
 				{
-					long Longer = 0L;
-					*((TSrc*)&Longer) = src;
+					long Longer = Widen(src);
 					return *((TDst*)&Longer);
 				}
 				// The integer is widened to long and then stored as a double: int 7 becomes 7.0.
 				case EConversionType.IntDouble:
 				{
-					long Longer = 0L;
-					*((TSrc*)&Longer) = src;
+					long Longer = Widen(src);
 					double dbl = Longer;
 					return *((TDst*)&dbl);
 				}
@@ -180,6 +178,21 @@ namespace CU.ShMem
 				}
 			}
 			return default(TDst);
+		}
+
+		private static unsafe long Widen(TSrc src)
+		{
+			if (typeof(TSrc) == typeof(short))
+			{
+				return *((short*)&src);
+			}
+			if (typeof(TSrc) == typeof(int))
+			{
+				return *((int*)&src);
+			}
+			long Longer = 0L;
+			*((TSrc*)&Longer) = src;
+			return Longer;
 		}
 
 		public static unsafe TDst Cast(TSrc src)
