@@ -227,12 +227,14 @@
                 return;
                 }
 
-            // The old child is disposed only when owned. The new child's parent and index are not
-            // set here, and no change is raised.
+            // The old child is disposed only when owned. The new child's parent and index are
+            // set here, and the handle array is marked stale and a change is raised.
             if(myOwnsChildren)
                 myChildren[index].Dispose();
 
+            child.SetParent(this, index);
             myChildren[index] = child;
+            OnChildChanged(child);
             }
         //----------------------------------------------------------------------
         public TChild this[int index]  => GetChildAt(index);
