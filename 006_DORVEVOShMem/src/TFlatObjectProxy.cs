@@ -111,7 +111,7 @@ namespace CU.ShMem
     {
       // With no inner data nothing can be loaded; Save writes a null marker in that case instead,
       // so saved text still holds a value in this place.
-      if(NotNull == false)
+      if(myInner == null || NotNull == false)
       {
         return false;
       }
@@ -120,7 +120,7 @@ namespace CU.ShMem
 
     public virtual void Save(StrWriter wr)
     {
-      if(NotNull)
+      if(myInner != null && NotNull)
       {
         myInner.Save(wr);
       }
