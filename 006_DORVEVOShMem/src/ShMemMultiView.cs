@@ -77,7 +77,8 @@ namespace CU.ShMem
 		}
 		public int GetKeyBeginIndex(int key)
 		{
-			// Negative values sort below Join(key, 0) and are skipped, the same as in the map.
+			// Join(key, 0) is the key's smallest entry; negative values sort after the non-negative
+			// ones, the same as in the map.
 			long lValue = IntUtil.Join(key, 0);
 			int index = myView.IndexOfGE(lValue);
 
@@ -95,7 +96,8 @@ namespace CU.ShMem
 		}
 		public int GetKeyEndIndex(int key)
 		{
-			long lValue = IntUtil.Join(key, int.MaxValue);
+			// -1 packs as the largest low word, so the key's negative values are included.
+			long lValue = IntUtil.Join(key, -1);
 			int index = myView.IndexOfLE(lValue);
 
 			if (index < 0)

@@ -63,8 +63,8 @@ namespace CU.ShMem
 		/// </summary>
 		public int GetKeyBeginIndex(int key)
 		{
-			// Searching from value 0 skips entries with negative values, since those pack below
-			// Join(key, 0). A key whose values are all negative returns -1.
+			// Values pack as unsigned low words, so Join(key, 0) is the key's smallest entry; negative
+			// values sort after the non-negative ones.
 			long lValue = IntUtil.Join(key, 0);
 			int index = myArray.IndexOfGE(lValue);
 
@@ -86,7 +86,8 @@ namespace CU.ShMem
 		/// </summary>
 		public int GetKeyEndIndex(int key)
 		{
-			long lValue = IntUtil.Join(key, int.MaxValue);
+			// -1 packs as the largest low word, so the key's negative values are included.
+			long lValue = IntUtil.Join(key, -1);
 			int index = myArray.IndexOfLE(lValue);
 
 			if (index < 0)
