@@ -435,6 +435,8 @@ namespace CU.ShMem
 		{
 			if (p1 == p2)
 				return;
+			if (!Separate())
+				return;
 			var c = *PtrAt(p1);
 			*PtrAt(p1) = *PtrAt(p2);
 			*PtrAt(p2) = c;
