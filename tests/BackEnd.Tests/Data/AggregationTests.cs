@@ -35,20 +35,18 @@ namespace BackEnd.Tests.Data
             var daily = new DailyAggregationTraits();
             Assert.Equal(new DateTime(2024, 2, 29), daily.LastTimeForBar(new DateTime(2024, 2, 10), Aggregation.Monthly));
             Assert.Equal(new DateTime(2024, 7, 1), Aggregation.Quarterly.TruncateDateTime(new DateTime(2024, 8, 20)));
-        }
-
-        [Fact]
-        public void SemiannualBarsStartOnTheirHalfYear()
-        {
             Assert.Equal(new DateTime(2024, 7, 1), Aggregation.Parse("s").TruncateDateTime(new DateTime(2024, 8, 20, 15, 0, 0)));
         }
 
         [Fact]
-        public void BarCountRangeWithNoEndLeavesTheStartOpen()
+        public void RangeSpecsWithAMissingEnd()
         {
             // "10" asks for ten bars and names no end, so no start can be worked out.
-            var range = TimeRangeSpec.FromString("10", Aggregation.Daily);
-            Assert.Equal(DateTime.MinValue, range.CalculateStartTime(() => new DateTime(2024, 3, 6)));
+            Assert.Equal(DateTime.MinValue, TimeRangeSpec.FromString("10", Aggregation.Daily).CalculateStartTime(() => new DateTime(2024, 3, 6)));
+            // A time-series cell's range "start;end" with a blank end reads the end as today's bar,
+            // as an empty one does.
+            var range = TimeRangeSpec.FromString("TODAY()-5D; ", Aggregation.Daily);
+            Assert.Equal(new DateTime(2024, 3, 6), range.CalculateEndTime(() => new DateTime(2024, 3, 6, 15, 0, 0)));
         }
     }
 }
