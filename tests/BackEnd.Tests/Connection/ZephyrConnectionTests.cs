@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using DradaVo.ConnectionManager.Zephyr;
 using DradaVo.ConnectionManager.Zephyr.Entities;
 using Xunit;
@@ -71,6 +72,26 @@ namespace BackEnd.Tests.Connection
             // No init-parameters server named, or a failed SAML sign-in: final.
             Assert.Equal(Status.Error, ConnectWith(Saml("true", null)));
             Assert.Equal(Status.Error, ConnectWith(Saml("false", Refused.Url() + "/")));
+        }
+
+        /// <summary>A user name with a plus sign (the login stand-in decodes the form as a server does): it signs in
+        /// and its init parameters are fetched.</summary>
+        [Fact]
+        public void UserNameWithPlusSignSignsInAndGetsItsInitParameters()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "zc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "data.json"), "{\"accounts\":{\"ann+x\":{\"password\":\"pw\",\"initParams\":{\"permissions\":\"PERMISSION_ICEXLQTE\"}}}}");
+            using (var data = new StandIns.StandInData(Path.Combine(root, "data.json")))
+            using (var server = new StandIns.Zephyr(data))
+            {
+                server.Start();
+                var zephyr = new ZephyrConnectionManager(null, false, server.Address, false, "ann+x", null, "pw");
+                zephyr.Connect();
+                Assert.Equal(Status.Connected, zephyr.Output.Status);
+                Assert.Equal("ann+x", zephyr.Output.AuthUsername);
+            }
+            Directory.Delete(root, true);
         }
     }
 }
