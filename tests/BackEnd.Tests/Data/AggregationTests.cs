@@ -1,4 +1,5 @@
 using System;
+using CU;
 using DalleZo.Avalanche.TimeSeriesSuite;
 using Xunit;
 
@@ -47,6 +48,29 @@ namespace BackEnd.Tests.Data
             // as an empty one does.
             var range = TimeRangeSpec.FromString("TODAY()-5D; ", Aggregation.Daily);
             Assert.Equal(new DateTime(2024, 3, 6), range.CalculateEndTime(() => new DateTime(2024, 3, 6, 15, 0, 0)));
+        }
+
+        /// <summary>
+        /// 004's aggregation code of the expression cells: the intraday time range keeps its local or UTC
+        /// mark, which the request's range text then carries to the provider.
+        /// </summary>
+        [Fact]
+        public void IntradayTimeRangeKeepsItsTimeKind()
+        {
+            var agg = CUAggregation.Parse("I[tr:09:30-16:00 L]");
+            Assert.Equal(DateTimeKind.Local, agg.TimeOfDayRange.Kind);
+            Assert.True(agg.TimeOfDayRange.IsValid);
+            Assert.Equal("09:30-16:00 L", agg.TimeOfDayRange.ToString());
+
+            Assert.True(CUTimeOfDay.TryParse("10:30U", out var utc));
+            Assert.Equal(DateTimeKind.Utc, utc.Kind);
+            Assert.Equal(TimeSpan.FromMinutes(630), utc.ToTimeSpan());
+
+            // A DateTime is still written without its kind and reads back at the same time.
+            var local = new DateTime(2024, 3, 6, 10, 30, 0, DateTimeKind.Local);
+            var text = StrCodec.DateTime.ToString(local);
+            Assert.True(StrCodec.DateTime.TryParse(text, out var back));
+            Assert.Equal(local, back);
         }
     }
 }
