@@ -51,6 +51,25 @@ namespace BackEnd.Tests.CUReg
         }
 
         [Fact]
+        public void FixSharedWebIceRtdServerClearsItForANonHandler()
+        {
+            // WeldeFen's first connection, for a user who is not the WebICE RTD handler.
+            var target = new TRegTarget_SharedWebIceRtdServer();
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, target.FileName);
+            File.WriteAllText(file, "");
+            try
+            {
+                Run(out _, "RSW");
+                Assert.True(target.IsRegistered());
+                var cmd = new TRegCmdLine();
+                cmd.BeforeExecuteAction();
+                cmd.OnFixSharedWebIceRtd(false);
+                Assert.False(target.IsRegistered());
+            }
+            finally { File.Delete(file); }
+        }
+
+        [Fact]
         public void DiagnosticsVerbWritesLogFile()
         {
             var logPath = Path.Combine(Path.GetTempPath(), "CURegTest-" + Guid.NewGuid() + ".log");
