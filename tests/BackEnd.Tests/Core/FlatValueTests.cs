@@ -48,5 +48,39 @@ namespace BackEnd.Tests.Core
             Assert.Equal(1.5, view.GetValue("Last").GetDouble());
             rec.Dispose();
         }
+
+        [Fact]
+        public void IntIntMultiMapCountsAKeysNegativeValues()
+        {
+            // The join map's key counts and ranges: a key holding a negative value with a positive one.
+            var map = new TIntIntMultiMap();
+            Assert.True(map.Add(5, 1));
+            Assert.True(map.Add(5, -1));
+            Assert.True(map.Add(7, 0));
+            Assert.Equal(0, map.GetKeyBeginIndex(5));
+            Assert.Equal(2, map.GetKeyEndIndex(5));
+            Assert.Equal(2, map.GetKeyCount(5));
+            Assert.Equal(1, map.GetKeyCount(7));
+            map.Dispose();
+        }
+
+        [Fact]
+        public void NegativeIntKeepsItsSignInLongAndDoubleItems()
+        {
+            // A column's value as TDataColumn stores it: an int put into a long or a double column.
+            Assert.Equal(-1L, TFlatConverter<int>.ToArrayItem<long>(-1));
+            Assert.Equal(-7.0, TFlatConverter<int>.ToArrayItem<double>(-7));
+            Assert.Equal(-2L, TFlatConverter<short>.ToArrayItem<long>((short)-2));
+        }
+
+        [Fact]
+        public void ShortColumnTakesAMergedShortValue()
+        {
+            // TryMerge as the time-and-sales reply builder merges a bar's value into its column.
+            var col = new TDataColumn<System.DateTime, System.DateTime, System.DateTime, short, short, short>("Size");
+            Assert.True(col.TryMerge(new System.DateTime(2024, 1, 2, 10, 0, 0), (object)(short)3));
+            Assert.Equal(1u, col.Count);
+            col.Dispose();
+        }
     }
 }
