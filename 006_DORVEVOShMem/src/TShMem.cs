@@ -107,7 +107,7 @@ namespace CU.ShMem {
     public bool IsResolved { get { return !HasInactive && !HasPending; } }
     public bool IsRejected { get { return IsResolved && HasRejected; } }
     public bool IsPending { get { return !HasRejected && HasPending; } }
-    public bool IsFulfilled { get { return !HasRejected && !HasPending; } }
+    public bool IsFulfilled { get { return !HasInactive && !HasRejected && !HasPending; } }
     public int Count { get { return myList.Count; } }
     public TSvcStatus this[int index] { get { return myList[index]; } }
     //
