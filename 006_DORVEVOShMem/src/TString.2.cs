@@ -149,9 +149,9 @@ namespace CU.ShMem
 		//-------------------------------------------------------------------------
 		public override int GetHashCode()
 		{
-			// The hash covers the byte range, which depends on case, while Equals ignores case, so
-			// strings equal under Equals may hash differently.
-			return GetRange().GetHashCode();
+			// The hash ignores case, as Equals does, so strings equal under Equals hash alike.
+			string s = GetString();
+			return string.IsNullOrEmpty(s) ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(s);
 		}
 
 		//-------------------------------------------------------------------------
