@@ -154,7 +154,7 @@ namespace CU.ShMem
 		}
 
 		public string Value { get => getString(); set => Set(value); }
-		public TStringView View { get => getStringView(); set => replaceHandle(value.FlatHandle); }
+		public TStringView View { get => getStringView(); set => Set(value.FlatHandle); }
 
 
 		/// <summary>
