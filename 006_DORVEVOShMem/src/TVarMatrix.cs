@@ -222,6 +222,7 @@ namespace CU.ShMem
 				if (ar.Count > colIndex)
 					ar.Insert(colIndex, FlatHandle.Null);
 			}
+			setNCols(getNCols() + 1);
 			return true;
 		}
 
@@ -236,6 +237,7 @@ namespace CU.ShMem
 				if (ar.Count > colIndex)
 					ar.InsertRange(colIndex, tempItems);
 			}
+			setNCols(getNCols() + nCols);
 			return true;
 		}
 
