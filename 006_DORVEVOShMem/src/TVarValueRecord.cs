@@ -133,9 +133,9 @@ namespace CU.ShMem {
       for (uint i = 0; i < other.Count; ++i) {
         var name = other.GetNameAt(i);
         var h = other.GetValueHandleAt(i);
-        // The handle from the other record is passed on without AddRef, so it depends on the
-        // record's Set to take its own reference.
-        if (!SetValue(name, h)) {
+        // The handle from the other record gets its own reference before it is passed on,
+        // since SetValue takes over the reference it receives.
+        if (!SetValue(name, new FlatPtr(h).AddRef())) {
           return false;
         }
       }
