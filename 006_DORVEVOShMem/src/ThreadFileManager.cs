@@ -226,6 +226,11 @@ namespace CU.ShMem
                 myPending.Add(r);
             }
 
+            public void RemoveActive(HashSet<Int32> activeProcIDs)
+            {
+                myPending.RemoveAll(r => activeProcIDs.Contains(r.ProcID));
+            }
+
             /// <summary>
             /// Removes expired entries from the queue and returns them. It returns false with a
             /// null list when the queue is empty, and false with an empty list when nothing has
@@ -259,10 +264,11 @@ namespace CU.ShMem
 
         /// <summary>
         /// Queues unknown creators, then closes files only for those queued for at least 30
-        /// seconds. A process ID that becomes active again is still closed once its time is up.
+        /// seconds. A process ID that becomes active again is taken off the queue.
         /// </summary>
         public bool CleanupInactiveFiles(HashSet<Int32> activeProcIDs)
         {
+            myInactiveProcQueue.RemoveActive(activeProcIDs);
             var missingProcIDs = this.SelectUnknownProcID(activeProcIDs);
             foreach (var pk in missingProcIDs)
             {
