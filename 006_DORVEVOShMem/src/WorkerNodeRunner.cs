@@ -17,6 +17,7 @@ namespace CU.ShMem
         /// volatile because the worker thread writes the state while the caller polls it.
         /// </summary>
         private volatile ENodeRunState myRunState;
+        private readonly object myStateLock = new object();
 
         public bool StartClient(bool waitToStart = false)
         {
@@ -57,7 +58,11 @@ namespace CU.ShMem
                 myNode.SendDisconnectRq();
             }
             // Leaving Running makes threadLoop exit after its current step or wait.
-            myRunState = ENodeRunState.Stopping;
+            lock (myStateLock)
+            {
+                if (!IsFinished)
+                    myRunState = ENodeRunState.Stopping;
+            }
             deinitThread(toutMs);
         }
 
@@ -113,11 +118,16 @@ namespace CU.ShMem
             myNode = new Node();
             if (myNode == null || !myNode.Init(mySettings, this))
             {
-                myRunState = ENodeRunState.Error;
+                lock (myStateLock)
+                    myRunState = ENodeRunState.Error;
                 return ;
             }
             // Running is set only after Init succeeds; WaitToStart waits for this or Error.
-            myRunState = ENodeRunState.Running;
+            lock (myStateLock)
+            {
+                if (myRunState == ENodeRunState.Starting)
+                    myRunState = ENodeRunState.Running;
+            }
 
             threadLoop();
 
