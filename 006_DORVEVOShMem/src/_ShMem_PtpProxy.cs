@@ -64,7 +64,7 @@ namespace CU.ShMem
             if (myBeginSendCounter > 0)
                 return true;
             if (myActiveBlock->NeedsCommit)
-                myActiveBlock->CommitedCount = myActiveBlock->PreparedCount;
+                commitChanges(true, false);
             return true;
         }
 
@@ -79,7 +79,7 @@ namespace CU.ShMem
             *TPtpMsgBlock.GetMsgPtr(myActiveBlock, myActiveBlock->PreparedCount) = msg;
             ++myActiveBlock->PreparedCount;
             if (myBeginSendCounter == 0)
-                myActiveBlock->CommitedCount = myActiveBlock->PreparedCount;
+                commitChanges(true, false);
             return true;
         }
 
@@ -230,6 +230,7 @@ namespace CU.ShMem
             var count = recvSingle(msgQueue);
             while (myMsgBlock->IsCompleted)
             {
+                count += recvSingle(msgQueue);
                 var next = myMsgBlock->NextBlock;
                 if (!initNextBlock(next))
                     return count;
@@ -548,6 +549,8 @@ namespace CU.ShMem
                 disconnect();
                 myOtherNodeID = otherNodeID;
                 myInner = TPtpConnection.BeginConnect(myThisNodeID, myOtherNodeID);
+                if (myInner is null)
+                    myOtherNodeID = 0;
             }
             return myInner is not null;
         }
