@@ -55,9 +55,19 @@ public class ProgressRunner : Core.IProgressInfo
     /// </summary>
     private async void ExecuteTask()
     {
-        await Task.Run(() => { 
-            myTaskToExecute?.Invoke();
-           });
-        myProgressDialog.Close();
+        try
+        {
+            await Task.Run(() => { 
+                myTaskToExecute?.Invoke();
+               });
+        }
+        catch (Exception ex)
+        {
+            MessageBox.Show(ex.Message);
+        }
+        finally
+        {
+            myProgressDialog.Close();
+        }
     }
 }
