@@ -211,6 +211,8 @@ namespace DradaVo.EnablementsManager
             // A null anywhere in the chain, or any status not listed below, matches no case and
             // leaves the flags unchanged.
             var status = _connectionManager?.ELJConnectionManager?.Output?.Status?.ConnectionStatus;
+            lock (_syncObj)
+            {
             switch (status)
             {
                 case EConnectionStatus.Connected:
@@ -249,6 +251,7 @@ namespace DradaVo.EnablementsManager
                         Enablements &= ~(WeldeFen.Enablements.OnlyLite | WeldeFen.Enablements.ELJ | WeldeFen.Enablements.VBA);
                     }
                     break;
+            }
             }
         }
 
