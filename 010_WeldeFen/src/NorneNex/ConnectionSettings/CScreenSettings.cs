@@ -41,9 +41,9 @@ namespace NorneNex.ConnectionSettings
                                 }
                                 break;
                             case nameof(values.Password):
-                                // The password comparison also ignores case, so a change only in
-                                // letter case is not applied.
-                                if (string.Equals(settings.Password ?? string.Empty, values.Password ?? string.Empty, StringComparison.OrdinalIgnoreCase) == false)
+                                // The password comparison is case-sensitive, so a change only in
+                                // letter case is applied.
+                                if (string.Equals(settings.Password ?? string.Empty, values.Password ?? string.Empty, StringComparison.Ordinal) == false)
                                 {
                                     settings.Password = values.Password;
                                     restartRequired = true;
