@@ -32,12 +32,12 @@ namespace WeldeFen {
               string name = System.IO.Path.GetFileName(file);
               string destination = System.IO.Path.Combine(CU.Core.Branding.Folder.Data, name);
               // The copy already in the data folder is kept. The old file goes to
-              // <Temp>\<folderName>\<name>_<ticks>, and the tick suffix keeps repeated runs from
+              // <Temp>\<folderName>_backup\<name>_<ticks>, and the tick suffix keeps repeated runs from
               // colliding.
               if (File.Exists(destination)) { // if file already exists in the new location, move an old one preserving it just in a case
                 string oldFileBackupPath = null;
                 try {
-                  oldFileBackupPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), folderName, System.IO.Path.GetFileName(file));
+                  oldFileBackupPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), folderName + "_backup", System.IO.Path.GetFileName(file));
                   if (!Directory.Exists(System.IO.Path.GetDirectoryName(oldFileBackupPath)))
                     Directory.CreateDirectory(System.IO.Path.GetDirectoryName(oldFileBackupPath));
                   File.Move(file, $"{oldFileBackupPath}_{DateTime.UtcNow.Ticks}");
