@@ -56,6 +56,8 @@ namespace WeldeFen
     public partial class FPMainForm : Form, ExternalCommandReceiver
     {
         #region Connection
+        private int connectivityCheckStarted;
+
         private void Connect()
         {
             var overrideSSO = false;
@@ -148,7 +150,8 @@ namespace WeldeFen
                 }
 
                 RecordAnalyticsManager.Instance.BaseKit = myKit;
-                RecordAnalyticsManager.Instance.AddTemplateInstances(new ArrayList { new BlackScholesAnalyticsTemplate() });
+                if (!RecordAnalyticsManager.Instance.Templates.Any(t => t is BlackScholesAnalyticsTemplate))
+                    RecordAnalyticsManager.Instance.AddTemplateInstances(new ArrayList { new BlackScholesAnalyticsTemplate() });
 
                 // override black scholes settings
                 if (myBlackScholesSettings != null)
@@ -164,7 +167,9 @@ namespace WeldeFen
 
             if (myKit != null)
             {
+                myKit.SymbolCountChanged -= OnTrackedSymbolCountChanged;
                 myKit.SymbolCountChanged += OnTrackedSymbolCountChanged;
+                myKit.FieldsChanged -= OnKitFieldsChanged;
                 myKit.FieldsChanged += OnKitFieldsChanged;
                 OnKitFieldsChanged();
 
@@ -179,6 +184,7 @@ namespace WeldeFen
                 else
                     btnStatistics.Enabled = true;
 
+                myKit.SessionStatisticsChanged -= OnStatisticsChanged;
                 myKit.SessionStatisticsChanged += OnStatisticsChanged;
 
                 try
@@ -321,7 +327,7 @@ namespace WeldeFen
             // The URL list is pipe-separated and empty entries are dropped, so "a||b|" yields two
             // URLs and "|" yields none, which starts no thread.
             var toCheck = urls.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-            if (toCheck.Length == 0)
+            if (toCheck.Length == 0 || Interlocked.Exchange(ref connectivityCheckStarted, 1) == 1)
                 return;
 
             try
