@@ -305,6 +305,6 @@ internal static class Program {
   [DllImport("user32.dll", SetLastError = true)]
   private static extern bool SetProcessDpiAwarenessContext(IntPtr value);
 
-  private static readonly IntPtr DPI_AWARENESS_CONTEXT_SYSTEM_AWARE = new IntPtr(-1);
+  private static readonly IntPtr DPI_AWARENESS_CONTEXT_SYSTEM_AWARE = new IntPtr(-2);
 }
 }
