@@ -13,7 +13,7 @@ namespace DORLABEX.Base.BondCurves
   /// заканчивается одним или несколькими пробелами, то эти пробелы удаляются. Реализованы цепочки инструментов отличающихся
   /// друг от друга (в отношении сервиса Enhanced Symbol List) вторым элламентом цепочки, который является исходной датой.
   /// </summary>
-  public class BondCurvesTenorsListSvc : NodeSvcTT<SymbolListSvc, TStringArray, TStringArrayView, TStringArrayView, TFlatNullView>
+  public class BondCurvesTenorsListSvc : NodeSvcTT<BondCurvesTenorsListSvc, TStringArray, TStringArrayView, TStringArrayView, TFlatNullView>
   {
     /// <summary>
     /// On timeout or a null reply the input list is returned unchanged, so callers always get an
@@ -38,7 +38,7 @@ namespace DORLABEX.Base.BondCurves
     }
 
     public BondCurvesTenorsListSvc() : base(SvcType) {}
-    public BondCurvesTenorsListSvc(TStringArray rq, Action<SymbolListSvc> onChanged = null, Action<SymbolListSvc> onInfo = null) : base(SvcType, rq, onChanged, onInfo) { }
+    public BondCurvesTenorsListSvc(TStringArray rq, Action<BondCurvesTenorsListSvc> onChanged = null, Action<BondCurvesTenorsListSvc> onInfo = null) : base(SvcType, rq, onChanged, onInfo) { }
 
     /// <summary>
     /// Service type 300; the request and reply are both string arrays.
