@@ -317,11 +317,11 @@ public struct DLFilter {
     /// dowSet:   represents the weekdays when the mSet contraint applies (weekend-aware)
     /// </summary>
     public bool Accept(System.DateTime dt) {
-        // Only the time-of-day test sees local time; the month and weekday tests use dt as passed,
-        // so near midnight they can judge a different calendar day than the time-of-day test.
-        return TodRange.Accept( ToLocalTime(dt) ) && 
-               MonthSet.Accept  ( dt ) && 
-               DowSet.Accept    ( dt );
+        // All three tests see local time, so near midnight they judge the same calendar day.
+        System.DateTime local = ToLocalTime(dt);
+        return TodRange.Accept( local ) && 
+               MonthSet.Accept  ( local ) && 
+               DowSet.Accept    ( local );
     }
 
     /// <summary>
