@@ -132,7 +132,8 @@ namespace DORLABEX.Base.Enums
           {
             var digits = rd.Digits.Read();
             // The fraction is right-padded so ".5" means 500 ms and ".05" 50 ms; more than three
-            // digits overflow into larger totals.
+            // digits make the read fail.
+            if (digits.ToSafeString().Length > 3) return false;
             int.TryParse(digits.ToSafeString().PadRight(3, '0'), out ms);
           }
         }
