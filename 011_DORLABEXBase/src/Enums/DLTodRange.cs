@@ -50,10 +50,10 @@ namespace DORLABEX.Base.Enums
     /// </summary>
     public bool IsWrapped { get { return (End.CompareTo(Begin) < 0); } }
     /// <summary>
-    /// In a wrapped range such as 22:00-02:00 only times at or after Begin match; times after
-    /// midnight before End, e.g. 01:00, return false.
+    /// In a wrapped range such as 22:00-02:00 times at or after Begin match, and so do times after
+    /// midnight before End, e.g. 01:00.
     /// </summary>
-    public bool Contains(DLTod tod) { return IsGEBegin(tod) && (IsLTEnd(tod) || IsWrapped); }
+    public bool Contains(DLTod tod) { return IsWrapped ? (IsGEBegin(tod) || IsLTEnd(tod)) : (IsGEBegin(tod) && IsLTEnd(tod)); }
     public bool Contains(DateTime dt) { return Contains(new DLTod(dt)); }
 
     //Filtering.
