@@ -186,12 +186,16 @@ public class TFormulaBuilderReplyBuilder : TFlatObjectProxyT<TFormulaBuilderRepl
         return;
       }
 
-      // Here SetExternalTimeline returns false because the mode is not None, so the keys from
-      // column 0 are not applied. Column 0 must exist before this runs.
+      // Here SetExternalTimeline would return false because the mode is not None, so the keys from
+      // column 0 are set directly. Without a column the keys are cleared.
       case EKeyMerge.External   : {
         var col0   = getColumnAt(0);
+        if (col0 is null) {
+          myKeys.RemoveAll();
+          return;
+        }
         var keys0  = col0.Keys.GetArray();
-        SetExternalTimeline(keys0);
+        myKeys.SetX(keys0);
         return;
       }
 
@@ -207,9 +211,13 @@ public class TFormulaBuilderReplyBuilder : TFlatObjectProxyT<TFormulaBuilderRepl
       }
 
       // The keys start from column 0 and are cut to the times that every column has. For example,
-      // {1,2,3} and {2,3,4} give {2,3}. At least one column must exist.
+      // {1,2,3} and {2,3,4} give {2,3}. Without a column the keys are cleared.
       case EKeyMerge    .FirstInter   : {
         IDataColumnT<DateTime, DateTime, DateTime> col0  = getColumnAt(0);
+        if (col0 is null) {
+          myKeys.RemoveAll();
+          return;
+        }
         myKeys.Set(col0.Keys);
         for (uint i = 1; i < myColumns.Count; i++) {
           IDataColumnT<DateTime, DateTime, DateTime> col = getColumnAt(i);
