@@ -309,7 +309,7 @@ namespace DORLABEX.Base.ForwardCurves
 
         /// <summary>
         /// Base takes column 0's times; All keeps the times common to every column; Any takes the
-        /// union of all columns. Base and All read column 0, so at least one column must exist.
+        /// union of all columns. Base and All read column 0; with no columns the timeline is empty.
         /// </summary>
         public void Reindex()
         {
@@ -319,12 +319,22 @@ namespace DORLABEX.Base.ForwardCurves
                     break;
                 case EKeyMerge.Base:
                     {
+                        if (myColumns.Count == 0)
+                        {
+                            myKeys.RemoveAll();
+                            break;
+                        }
                         var baseTimeline = getColumnAt(0).Keys.GetArray();
                         myKeys.SetX(baseTimeline, -1);
                         break;
                     }
                 case EKeyMerge.All:
                     {
+                        if (myColumns.Count == 0)
+                        {
+                            myKeys.RemoveAll();
+                            break;
+                        }
                         myKeys.Set(getColumnAt(0).Keys);
                         for (uint i = 1; i < myColumns.Count; i++)
                             myKeys.Intersection(getColumnAt(i).Keys);
