@@ -6,7 +6,7 @@ using CU.ShMem;
 namespace DORLABEX.Base.Quotes;
 
 public class PythonQuoteSvc :
-    NodeSvcTT<QuoteCellSvc, PythonQuoteParams, PythonQuoteParamsView, TVarValueView, TFlatNullView> {
+    NodeSvcTT<PythonQuoteSvc, PythonQuoteParams, PythonQuoteParamsView, TVarValueView, TFlatNullView> {
 
   /// <summary>
   /// Service type number; it must stay distinct from the other services.
@@ -14,14 +14,14 @@ public class PythonQuoteSvc :
   public static readonly TSvcType SvcType = new TSvcType(290);
 
   public static PythonQuoteSvc Construct(string symbol, int processID,
-      Action<QuoteCellSvc> onChanged = null, Action<QuoteCellSvc> onInfo = null) {
+      Action<PythonQuoteSvc> onChanged = null, Action<PythonQuoteSvc> onInfo = null) {
     using (var rq = PythonQuoteParams.Construct(symbol, processID)) {
       return new PythonQuoteSvc(rq, onChanged, onInfo);
     }
   }
 
   public PythonQuoteSvc() : base(SvcType) { }
-  public PythonQuoteSvc(PythonQuoteParams rq, Action<QuoteCellSvc> onChanged = null, Action<QuoteCellSvc> onInfo = null)
+  public PythonQuoteSvc(PythonQuoteParams rq, Action<PythonQuoteSvc> onChanged = null, Action<PythonQuoteSvc> onInfo = null)
       : base(SvcType, rq, onChanged, onInfo) {
   }
 
