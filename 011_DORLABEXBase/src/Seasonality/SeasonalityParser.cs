@@ -103,13 +103,13 @@ public class SeasonalityParser {
       int toValue = iToHour * 60 + iToMin;
       // When the end time is later than the start time, the cell lies on the first day of a
       // double-day header. Otherwise it lies on the second day.
-      bool shift = toValue > fromValue;
+      bool shift = isNextDay && toValue > fromValue;
       int di = isNextDay ? 1 : 0;
       if (shift)
         di--;
       // Example: "22:05;22:06" with "09 Feb 2022\10 Feb 2022" gives 1326 > 1325, so di = 1 - 1 = 0
       // and the result is 9 Feb 22:06. Equal times give di = 1, which is 10 Feb. Without a
-      // backslash, a later end time gives di = -1.
+      // backslash, di is always 0.
       DateTime dt = new DateTime(iYear, iMonth, iDay, iToHour, iToMin, 0).AddDays(di);
       value = dt;
       return true;
@@ -190,7 +190,7 @@ public class SeasonalityParser {
       bool isNextYear = skipBackSlash(rd);
       // A later end date within the year means the cell belongs to the first year of a double-year
       // header.
-      bool shift = iToMonth > iFromMonth || (iToMonth == iFromMonth && iToDay > iFromDay);
+      bool shift = isNextYear && (iToMonth > iFromMonth || (iToMonth == iFromMonth && iToDay > iFromDay));
       int di = isNextYear ? 1 : 0;
       if (shift)
         di--;
