@@ -257,13 +257,15 @@ namespace DORLABEX.Base.TimeAndSales
 
             /// <summary>
             /// Writes straight into the column, so NaN is stored as a value rather than deleting
-            /// the cell, and the parent's dirty flag is not set by the merge itself.
+            /// the cell, and a successful merge marks the parent's set dirty.
             /// </summary>
             private bool mergeCellIntoColumn(DateTime barTime, object value)
             {
                 if (myColumn == null && !initColumnFromValue(value))
                     return false;
                 var tResult = myColumn.TryMerge(barTime, value);
+                if (tResult)
+                    myParent.myIsTableSetDirty = true;
                 return tResult;
             }
 
