@@ -79,7 +79,7 @@ namespace DORLABEX.Base.TimeAndSales
             String tH = dt.Hour.ToString().PadLeft(2, '0');
             String tMi = dt.Minute.ToString().PadLeft(2, '0');
             String tS = dt.Second.ToString().PadLeft(2, '0');
-            return "=SUM(DATE(" + tY + "," + tM + "," + tD + "),TIME(" + tH + "," + tMi + "," + tS + ")";
+            return "=SUM(DATE(" + tY + "," + tM + "," + tD + "),TIME(" + tH + "," + tMi + "," + tS + "))";
         }
 
         public struct TOptions
@@ -297,7 +297,7 @@ namespace DORLABEX.Base.TimeAndSales
                 String tH = dt.Hour.ToString().PadLeft(2, '0');
                 String tMi = dt.Minute.ToString().PadLeft(2, '0');
                 String tS = dt.Second.ToString().PadLeft(2, '0');
-                return "=SUM(DATE(" + tY + "," + tM + "," + tD + "),TIME(" + tH + "," + tMi + "," + tS + ")";
+                return "=SUM(DATE(" + tY + "," + tM + "," + tD + "),TIME(" + tH + "," + tMi + "," + tS + "))";
             }
         }
 
