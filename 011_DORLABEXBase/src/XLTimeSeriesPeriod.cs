@@ -99,13 +99,15 @@ namespace DORLABEX.Base
         }
 
         /// <summary>
-        /// Writes Delta, Unit and Time; RangeType and Bars are not written.
+        /// Writes Delta, Unit, RangeType, Time and Bars.
         /// </summary>
         public void WriteTo(XLTimeSeriesPeriod p)
         {
             p.Delta.NullableValue = Delta;
             p.Unit.Value = Unit;
+            p.RangeType.NullableValue = RangeType;
             p.Time.NullableValue = Time;
+            p.Bars.NullableValue = Bars;
         }
 
         public XLTimeSeriesPeriod Construct()
