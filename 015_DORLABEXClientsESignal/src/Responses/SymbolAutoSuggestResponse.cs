@@ -49,7 +49,7 @@ namespace DORLABEX.Clients.ESignal.Responses
          }
          if (src.IsError)
          {
-            _asHandler.EvCompleted -= OnAutoSuggestCompleted;
+            src.EvCompleted -= OnAutoSuggestCompleted;
             ((CLStatuses.BusyStatus)Status).SetError();
             OnStatusChanged();
             return;
@@ -58,7 +58,7 @@ namespace DORLABEX.Clients.ESignal.Responses
          // the status stays busy.
          if (src.IsReady)
          {
-            _asHandler.EvCompleted -= OnAutoSuggestCompleted;
+            src.EvCompleted -= OnAutoSuggestCompleted;
             // Suggestions are sorted by symbol name so the ordinal in HDR follows alphabetical
             // order.
             Value = SMValueFactory.Instance.ConstructRecordSet<TSymbolAutoSuggest, TSymbolAutoSuggestView>(ToRecords(src.Symbols.OrderBy(it => it.SymbolName)));
