@@ -11,20 +11,20 @@ namespace DORLABEX.Clients.Kit.Comparers
     {
         public bool Equals(ELJFieldInfo x, ELJFieldInfo y)
         {
-            // A null property on x makes the pair unequal even when y's is also null.
-            if (x.Name?.Equals(y.Name, StringComparison.OrdinalIgnoreCase) ?? false)
+            // Two null properties compare equal; a null against a non-null value does not.
+            if (string.Equals(x.Name, y.Name, StringComparison.OrdinalIgnoreCase))
             {
-                if (x.Identifier?.Equals(y.Identifier, StringComparison.OrdinalIgnoreCase) ?? false)
+                if (string.Equals(x.Identifier, y.Identifier, StringComparison.OrdinalIgnoreCase))
                 {
-                    if (x.RtdFieldType?.Equals(y.RtdFieldType, StringComparison.OrdinalIgnoreCase) ?? false)
+                    if (string.Equals(x.RtdFieldType, y.RtdFieldType, StringComparison.OrdinalIgnoreCase))
                     {
-                        if (x.Caption?.Equals(y.Caption, StringComparison.OrdinalIgnoreCase) ?? false)
+                        if (string.Equals(x.Caption, y.Caption, StringComparison.OrdinalIgnoreCase))
                         {
-                            if (x.Description?.Equals(y.Description, StringComparison.OrdinalIgnoreCase) ?? false)
+                            if (string.Equals(x.Description, y.Description, StringComparison.OrdinalIgnoreCase))
                             {
-                                if (x.ParentName?.Equals(y.ParentName, StringComparison.OrdinalIgnoreCase) ?? false)
+                                if (string.Equals(x.ParentName, y.ParentName, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    if (x.FieldType?.Equals(y.FieldType, StringComparison.OrdinalIgnoreCase) ?? false)
+                                    if (string.Equals(x.FieldType, y.FieldType, StringComparison.OrdinalIgnoreCase))
                                     {
                                         return true;
                                     }
