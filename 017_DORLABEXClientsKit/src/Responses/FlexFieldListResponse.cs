@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using CU.ShMem;
 using DORLABEX.Base;
@@ -53,7 +54,7 @@ namespace DORLABEX.Clients.Kit.Responses
 			// Count below zero means no limit; the limit is applied after parent fields are
 			// removed and the list is sorted, so it keeps the first names alphabetically.
 			var flexFldss = from fld in Request.Count >= 0 ? flexAllFlds.Take(Request.Count) : flexAllFlds
-					join info in flexInfo on fld.Name.ToLowerInvariant() equals info.Info.Name.ToLowerInvariant() into infoFlds
+					join info in EmptyIfNull(flexInfo) on fld.Name.ToLowerInvariant() equals info.Info.Name.ToLowerInvariant() into infoFlds
 					from infoFld in infoFlds.DefaultIfEmpty()
 								   select new { Field = fld, Info = infoFld };
 			var flexFieldList = flexFldss.Select(fld =>
@@ -86,6 +87,11 @@ namespace DORLABEX.Clients.Kit.Responses
 											});
 
 			return SMValueFactory.Instance.ConstructRecordSet<TField, TFieldView>(flexFieldList);
+		}
+
+		private static IEnumerable<T> EmptyIfNull<T>(IEnumerable<T> items)
+		{
+			return items ?? Enumerable.Empty<T>();
 		}
 	}
 }
