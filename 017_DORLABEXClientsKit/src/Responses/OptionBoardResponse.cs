@@ -288,7 +288,7 @@ namespace DORLABEX.Clients.Kit.Responses
                                         // 2025, "3" becomes 2023, which is in the past, so it is
                                         // moved ahead to 2033.
                                         year = now.Year - now.Year % 10 + year;
-                                        if (year < now.Year || (year == now.Year && now.Month > _expMonth))
+                                        if (year < now.Year || (year == now.Year && now.Month > iMY * 3))
                                         {
                                             year += 10; // don't allow 2011 to be taken as 2001
                                         }
@@ -551,6 +551,7 @@ namespace DORLABEX.Clients.Kit.Responses
                         // symbol. Other filters show the symbol at once.
                         if (_filterType == EOBFilterType.EOBFTStrikeRange)
                         {
+                            ReleaseUnderlierRecord();
                             _underlierRecord = (_kit as RecordFacet).GetRecordFor(new SymbolName(_allItems[0].Underlying));
                             _underlierRecord.ReadField(StandardRecordFields.LAST);
                             _underlierRecord.StatusChangedEvent += new StatusChanged(OnUnderlierStatusChanged);
@@ -577,6 +578,7 @@ namespace DORLABEX.Clients.Kit.Responses
             _allStrikes = _allItems.Select(item => item.StrikePrice).Distinct().ToArray();
 
             // Equity roots quote themselves. Derivatives use the first item's underlying.
+            ReleaseUnderlierRecord();
             _underlierRecord = (_kit as RecordFacet).GetRecordFor(_isEquity ? new SymbolName(_root) : new SymbolName(_allItems[0].Underlying));
             _underlierRecord.ReadField(StandardRecordFields.LAST);
             _underlierRecord.StatusChangedEvent += new StatusChanged(OnUnderlierStatusChanged);
@@ -591,6 +593,11 @@ namespace DORLABEX.Clients.Kit.Responses
 
         private void OnInfoChainStatusChanged(object sender, EventArgs e)
         {
+            if (ProviderNode.Instance.InvokeRequired)
+            {
+                ProviderNode.Instance.Invoke(new CU.ShMem.TCallback0.DCallback(() => { OnInfoChainStatusChanged(sender, e); }));
+                return;
+            }
             if (_chain == null)
             {
                 return;
@@ -762,6 +769,17 @@ namespace DORLABEX.Clients.Kit.Responses
             // A status change is replayed as a RECENT update so the value is recomputed from the
             // current price.
             OnUnderlierFieldsChanged(_underlierRecord, new DalleZo.Avalanche.RecordSuite.RecordField[] { StandardRecordFields.RECENT });
+        }
+
+        private void ReleaseUnderlierRecord()
+        {
+            if (_underlierRecord != null)
+            {
+                _underlierRecord.StatusChangedEvent -= new StatusChanged(OnUnderlierStatusChanged);
+                _underlierRecord.FieldsChangedEvent -= new FieldsChangedDelegate(OnUnderlierFieldsChanged);
+                ((DalleZo.Utility.RefCounted)_underlierRecord).DecrementRefCount();
+                _underlierRecord = null;
+            }
         }
 
         private volatile bool _disposedValue = false;
