@@ -37,7 +37,7 @@ namespace DORLABEX.Clients.Kit.Responses
 			var flexFlds = Request.Prefix == null ? koreenFlds : koreenFlds.Where(it => it.Name.StartsWith(Request.Prefix, StringComparison.OrdinalIgnoreCase));
 			// Info entries the comparer treats as equal are merged into one, and their exchange
 			// suffixes are pooled with duplicates dropped ignoring case.
-			var flexInfo = connector?.GetFlexFieldsInfo().GroupBy(it => it, new ELJFieldInfoEqualityComparer() ).Select(info => new {
+			var flexInfo = connector?.GetFlexFieldsInfo()?.GroupBy(it => it, new ELJFieldInfoEqualityComparer() ).Select(info => new {
 																													Info = info.Key, ExcSuffixes = info.Select(it => it.ExcSuffixes).Distinct( System.StringComparer.OrdinalIgnoreCase)
 																																																}).ToList();
 			// A field whose parent name equals its own name does not count as a parent, so it is

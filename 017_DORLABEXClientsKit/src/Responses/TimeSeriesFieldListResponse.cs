@@ -87,7 +87,7 @@ namespace DORLABEX.Clients.Kit.Responses
 											? nonParentFields.Take(Request.Count)
 											: nonParentFields
 										)
-										.GroupJoin(elJFlexFields, tsFld => tsFld.Name.ToLowerInvariant(), flex => flex.Info.Name.ToLowerInvariant(), (tsFld, flexFlds) => new
+										.GroupJoin(elJFlexFields ?? Enumerable.Repeat(elJFlexFields?.FirstOrDefault(), 0), tsFld => tsFld.Name.ToLowerInvariant(), flex => flex.Info.Name.ToLowerInvariant(), (tsFld, flexFlds) => new
 										{
 											tsFld,
 											flexFlds,
