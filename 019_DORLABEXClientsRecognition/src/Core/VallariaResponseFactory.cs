@@ -30,6 +30,11 @@ namespace DORLABEX.Clients.Recognition.Core
             new ConcurrentDictionary<RcgsKey, RcgsItems>();
 
         /// <summary>
+        /// Serializes attaching and detaching of observers to the cached sets.
+        /// </summary>
+        private readonly object _attachSync = new object();
+
+        /// <summary>
         /// The is initialized
         /// </summary>
         private volatile bool _isInitialized;
@@ -94,7 +99,10 @@ namespace DORLABEX.Clients.Recognition.Core
             Initialize(vallariaConnector);
             // Observers with equal filters, fields and count share one RcgsItems. Attach only adds
             // a listener and does not fill the cache; filling happens through Get.
-            this._rcgs.GetOrAdd(new RcgsKey(node.Filters, node.Fields, node.Count), _ => new RcgsItems(_vallariaConnector)).Attach(node);
+            lock (_attachSync)
+            {
+                this._rcgs.GetOrAdd(new RcgsKey(node.Filters, node.Fields, node.Count), _ => new RcgsItems(_vallariaConnector)).Attach(node);
+            }
         }
 
         /// <summary>
@@ -106,15 +114,18 @@ namespace DORLABEX.Clients.Recognition.Core
             try
             {
                 var key = new RcgsKey(node.Filters, node.Fields, node.Count);
-                if (_rcgs.TryGetValue(key, out var item))
+                lock (_attachSync)
                 {
-                    // The set is removed and disposed once its reference count drops to zero or
-                    // below. Any exception during detaching is swallowed, so Detach never throws.
-                    if(item.Detach(node) <= 0)
+                    if (_rcgs.TryGetValue(key, out var item))
                     {
-                        if(_rcgs.TryRemove(key, out item))
+                        // The set is removed and disposed once its reference count drops to zero or
+                        // below. Any exception during detaching is swallowed, so Detach never throws.
+                        if(item.Detach(node) <= 0)
                         {
-                            item.Dispose();
+                            if(_rcgs.TryRemove(key, out item))
+                            {
+                                item.Dispose();
+                            }
                         }
                     }
                 }
@@ -444,7 +455,12 @@ namespace DORLABEX.Clients.Recognition.Core
             {
                 // Observers are called synchronously on the thread that adds or initializes. A
                 // slow observer therefore delays the next event being added.
-                foreach (var observer in _observers)
+                DORLABEX.Recognition.Context.Interfaces.IObserver[] observers;
+                lock (_observers)
+                {
+                    observers = _observers.ToArray();
+                }
+                foreach (var observer in observers)
                 {
                     observer.Update(vallaria);
                 }
@@ -456,7 +472,10 @@ namespace DORLABEX.Clients.Recognition.Core
             /// <param name="node">Node.</param>
             public int Attach(DORLABEX.Recognition.Context.Interfaces.IObserver node)
             {
-                this._observers.Add(node);
+                lock (_observers)
+                {
+                    this._observers.Add(node);
+                }
                 // The counter is what Detach uses to decide whether to dispose the set. Attaching
                 // the same node twice increments it twice, but the node appears only once in the
                 // set.
@@ -469,7 +488,10 @@ namespace DORLABEX.Clients.Recognition.Core
             /// <param name="node">Node.</param>
             public int Detach(DORLABEX.Recognition.Context.Interfaces.IObserver node)
             {
-                this._observers.Remove(node);
+                lock (_observers)
+                {
+                    this._observers.Remove(node);
+                }
                 return Interlocked.Decrement(ref _refCounter);
             }
 
@@ -485,7 +507,10 @@ namespace DORLABEX.Clients.Recognition.Core
                 {
                     if (disposing)
                     {
-                        _observers?.Clear();
+                        lock (_observers)
+                        {
+                            _observers.Clear();
+                        }
                         _rcgs?.Clear();
                     }
 
