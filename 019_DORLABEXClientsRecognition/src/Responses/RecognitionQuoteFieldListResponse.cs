@@ -31,11 +31,11 @@ namespace DORLABEX.Clients.Recognition.Responses {
                 TField dlField = SMValueFactory.Instance.ConstructRecord<TField>();
                 dlField.Name.Set(field.Name);
                 dlField.AbbreviatedName.Set(field.AbbreviatedName);
-                // Only this line tolerates a null Name; the captions below call ToUpper directly
-                // and throw on a null name or abbreviation.
+                // This line and the abbreviated caption tolerate nulls; the upper RTD name below
+                // calls ToUpper directly and throws on a null name.
                 dlField.UpperName.Set(field.Name?.ToUpper());
                 dlField.Caption.Set(field.Name);
-                dlField.AbbreviatedCaption.Set(field.AbbreviatedName.ToUpper());
+                dlField.AbbreviatedCaption.Set(field.AbbreviatedName?.ToUpper());
                 dlField.RtdName.Set(field.Name);
                 dlField.UpperRtdName.Set(field.Name.ToUpper());
 
