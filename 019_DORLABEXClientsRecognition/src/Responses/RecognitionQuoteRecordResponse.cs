@@ -65,8 +65,9 @@ namespace DORLABEX.Clients.Recognition.Responses {
         private FlatHandle GetValue(string fld) {
             // Unknown field names produce a null handle instead of failing, so the record still
             // holds every requested name.
-            if (_recognitionFields.ContainsKey(fld)) {
-                var recognitionField = _recognitionFields[fld];
+            var recognitionFields = _recognitionFields;
+            if (recognitionFields != null && recognitionFields.ContainsKey(fld)) {
+                var recognitionField = recognitionFields[fld];
                 return _activeRecord.ReadField(recognitionField).GetFlatHandle(recognitionField.FieldType);
             }
 
