@@ -25,7 +25,7 @@ namespace DORLABEX.Clients.Recognition.Responses {
         internal RecognitionSymbolsResponse(RecognitionSymbolsRequest request, IRecognitionConnector dp) : base(request, dp) { }
         protected override void Initialize(IRecognitionConnector dp, out TStringArray value, out IDLStatus status) {
             VallariaContext context = dp.GetVallariaContext();
-            // A missing context gives an empty list, but the live path below still calls Register
+            // A missing context gives an empty list, and the live path below then skips Register
             // on it.
             IEnumerable<string> symbols = context?.ResolveSymbols(Request.Patterns) ?? Enumerable.Empty<string>();
             value = SMValueFactory.Instance.ConstructStringArray(symbols);
@@ -33,7 +33,7 @@ namespace DORLABEX.Clients.Recognition.Responses {
             if (!Request.IsSnapshot) {
                 // Case-insensitive set so the same symbol in a different case is not added twice.
                 _symbols = new HashSet<string>(symbols, global::System.StringComparer.OrdinalIgnoreCase);
-                context.Register(this);
+                context?.Register(this);
             }
         }
         public void Update(Entities.Recognition vallaria) {
