@@ -568,7 +568,7 @@ namespace DORLABEX.Common
                           return true;
                         }
 
-            public static bool IsChanged => ourChangeCount != ourSharedFile.GetChangeCount();
+            public static bool IsChanged => ourChangeCount != getSharedFile().GetChangeCount();
 
             /// <summary>
             /// Re-reads this instance from the shared file, whatever its change count. Returns
