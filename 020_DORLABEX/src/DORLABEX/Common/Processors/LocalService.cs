@@ -57,6 +57,9 @@ public class LocalService<T> : NodeSvcLink, ISMService
 
     void OnNodeCreated(Node obj)
     {
+        // A stop reports no node; stays subscribed so a node created later still starts the service.
+        if (obj is null)
+            return;
         // Unsubscribes first so a later Attach or Start does not execute the service a second
         // time.
         ProviderNode.Instance.OnNodeCreated -= OnNodeCreated;
@@ -92,9 +95,9 @@ public class LocalService<T> : NodeSvcLink, ISMService
                 if (providerNode != null)
                 {
                     // Disposal is redone on the provider thread, and the re-entered call does the
-                    // work; the finalizer path skips this, the unsubscribe and the service (which may
-                    // already be finalized).
-                    if (providerNode.InvokeRequired)
+                    // work; with no node to invoke on, it is done here. The finalizer path skips
+                    // this, the unsubscribe and the service (which may already be finalized).
+                    if (providerNode.InvokeRequired && !providerNode.IsNull)
                     {
                         #pragma warning disable CA2016 // Forward the CancellationToken parameter to methods that take one
                         providerNode.Invoke(() => Dispose(disposing));
