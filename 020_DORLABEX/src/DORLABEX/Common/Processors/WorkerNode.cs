@@ -196,9 +196,9 @@ namespace DORLABEX.Common.Processors
             {
                 if (!_isRunning)
                 {
-                    // Restarts the existing NodeTimer, so Start after a failed construction
-                    // dereferences a null _timer.
-                    _isRunning = _timer.Start(OnTimerTick, Interval, true);
+                    // Restarts the existing NodeTimer; after a failed construction there is none,
+                    // so Start reports false.
+                    _isRunning = _timer?.Start(OnTimerTick, Interval, true) == true;
                 }
                 return _isRunning;
             }
