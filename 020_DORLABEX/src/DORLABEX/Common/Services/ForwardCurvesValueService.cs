@@ -64,7 +64,7 @@ namespace DORLABEX.Common.Services
             }
             // Counts down as chains report ready; the request goes out when it reaches zero. An
             // empty list never reaches zero from here, so nothing is sent.
-            var pendingExpressions = expressions.Count;
+            var pendingExpressions = expressions.Distinct().Count();
             foreach (var expression in expressions)
             {
                 var chain = DORTANEX.FuturesChainGenerator.Generator.GenerateChain(expression, filter, isRelative, count);
@@ -74,8 +74,8 @@ namespace DORLABEX.Common.Services
                 onChainReady = _ =>
                 {
                     // Repeated expressions share one key, so only the first to report ready is
-                    // stored and counted. A repeated expression therefore leaves the count above
-                    // zero and the request is never sent.
+                    // stored and counted; the count therefore starts at the number of distinct
+                    // expressions.
                     if (!_chains.ContainsKey(expression))
                     {
                         chain.OnReady -= onChainReady;
@@ -91,6 +91,7 @@ namespace DORLABEX.Common.Services
                     }
                 };
                 chain.OnReady += onChainReady;
+                _chainUnsubscribers.Add(() => chain.OnReady -= onChainReady);
             }
         }
 
@@ -216,6 +217,11 @@ namespace DORLABEX.Common.Services
         /// </summary>
         protected override void OnReleased()
         {
+            foreach (var unsubscribe in _chainUnsubscribers)
+            {
+                unsubscribe();
+            }
+            _chainUnsubscribers.Clear();
             if (_ownParameters && _params != null)
             {
                 _params.Dispose();
@@ -232,6 +238,7 @@ namespace DORLABEX.Common.Services
         private readonly XLFormulaValueParams _params;
         private readonly IList<string> _expressions;
         private readonly Dictionary<string, string[]> _chains = new Dictionary<string, string[]>();
+        private readonly List<Action> _chainUnsubscribers = new List<Action>();
         private readonly bool _ownParameters = true;
         #endregion
     }
