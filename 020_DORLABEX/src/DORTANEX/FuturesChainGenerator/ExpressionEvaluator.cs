@@ -31,7 +31,7 @@ namespace DORTANEX.FuturesChainGenerator
                     _onEvaluated += value;
 
                     if (IsReady)
-                        _onEvaluated(this);
+                        value?.Invoke(this);
                 }
                 remove
                 {
@@ -55,14 +55,16 @@ namespace DORTANEX.FuturesChainGenerator
             {
                 // The last operand to finish triggers evaluation, but only after Commit; before
                 // that, Commit itself does it.
-                if (Interlocked.Decrement(ref _pendingOperands) == 0 && _evaluator._isInitialized)
+                if (Interlocked.Decrement(ref _pendingOperands) == 0 && _evaluator._isInitialized
+                    && Interlocked.Exchange(ref _evalClaimed, 1) == 0)
                     Eval();
             }
 
             public bool Commit()
             {
                 // Covers the case where every operand was already initialized before Commit ran.
-                if (!_isEvaluated && Interlocked.Read(ref _pendingOperands) == 0)
+                if (!_isEvaluated && Interlocked.Read(ref _pendingOperands) == 0
+                    && Interlocked.Exchange(ref _evalClaimed, 1) == 0)
                 {
                     Eval();
 
@@ -83,6 +85,7 @@ namespace DORTANEX.FuturesChainGenerator
 
             private volatile bool _isEvaluated;
             private long _pendingOperands;
+            private int _evalClaimed;
             private volatile Operands.Operand _expressionsChain;
         }
 
