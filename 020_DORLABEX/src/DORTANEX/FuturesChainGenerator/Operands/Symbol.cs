@@ -70,7 +70,15 @@ namespace DORTANEX.FuturesChainGenerator.Operands
             using (service)
             {
                 if (service.IsError)
+                {
+                    // On a service error the chain symbol itself is used as a single non-chain value.
+                    _isChain = false;
+                    _items = new[] { GetName(_symbol, _field) };
+                    _isInitialized = true;
+                    NotifyInitialization();
+
                     throw new ServiceError(service.ErrorView.GetString());
+                }
 
                 var data = service.RpView.AsEnumerable().Select(it => it.Symbol.Value);
 
