@@ -142,8 +142,7 @@ namespace DORLABEX.ConnectionManager.MELVORIX
             mcSession.RemoveServerStatusListener(this);
             mcSession.ConnectionWatcher?.RemoveWatcherListener(this);
 
-            if (mcSession.Connected)
-                mcSession.Dispose();
+            mcSession.Dispose();
 
             return true;
         }
