@@ -616,6 +616,7 @@ namespace DORLABEX.ConnectionManager.Launcher {
                 Output.Status = Status.Disconnecting;
                 Output.Credentials = null;
                 Output.User = null;
+                _lastMarketsSubscriptionRequestTimestamp = Environment.TickCount - Input.MarketsResubscriptionTimeout;
                 _connector?.Disconnect();
                 Output.Status = Status.Disconnected;
             }
