@@ -88,13 +88,15 @@ namespace DORLABEX.ConnectionManager.Zephyr
       string postData;
       if (!myStopSendingToken)
       {
-        // Only the key is URL-escaped. The other values are inserted as they are.
-        postData = String.Format("client=mobile&cbid={0}&version=2&username={1}&key={2}&iceuser={3}&token={4}", myCbId, myIdcUser,
-          Uri.EscapeDataString(myIdcKey), myIceUser, myIceToken);
+        // The username, key, ICE user and token are URL-escaped. The cbid is inserted as it is.
+        postData = String.Format("client=mobile&cbid={0}&version=2&username={1}&key={2}&iceuser={3}&token={4}", myCbId,
+          Uri.EscapeDataString(myIdcUser ?? String.Empty),
+          Uri.EscapeDataString(myIdcKey), Uri.EscapeDataString(myIceUser), Uri.EscapeDataString(myIceToken));
       }
       else
       {
-        postData = String.Format("client=mobile&cbid={0}&version=2&username={1}&key={2}", myCbId, myIdcUser,
+        postData = String.Format("client=mobile&cbid={0}&version=2&username={1}&key={2}", myCbId,
+          Uri.EscapeDataString(myIdcUser ?? String.Empty),
           Uri.EscapeDataString(myIdcKey));
       }
 

@@ -195,10 +195,10 @@ namespace LanriLia
             myWebClient = new WebClient();
             Uri uri = new Uri(myBaseUri, "heartbeat");
 
-            // Only the key is percent-escaped. cbid and username go into the form body as given.
+            // The username and key are percent-escaped. cbid goes into the form body as given.
             string input = string.Format("client=mobile&cbid={0}&version=2&username={1}&key={2}",
                                          myCbId,
-                                         myIdcUser,
+                                         Uri.EscapeDataString(myIdcUser ?? string.Empty),
                                          Uri.EscapeDataString(myIdcKey));
             try
             {
