@@ -34,8 +34,8 @@ public class DLVarArray : IDLVarArray {
 
   public bool TryGetTypedValueAt<T>(int index, out T value) { return GetValueAt(index).TryGet(out value); }
 
-  public IEnumerator<IDLValue> GetEnumerator() { return ((IEnumerable<IDLValue>)myValues).GetEnumerator(); }
-  IEnumerator IEnumerable.GetEnumerator() { return myValues.GetEnumerator(); }
+  public IEnumerator<IDLValue> GetEnumerator() { return ((IEnumerable<IDLValue>)(myValues ?? new IDLValue[0])).GetEnumerator(); }
+  IEnumerator IEnumerable.GetEnumerator() { return (myValues ?? new IDLValue[0]).GetEnumerator(); }
 
   private IDLValue[] myValues;
 }
@@ -85,8 +85,8 @@ public class DLArrayT<T> : IDLArrayT<T> {
   /// </summary>
   public bool TryGetTypedValueAt(int index, out T value) { value = myValues[index]; return true; }
 
-  public IEnumerator<T> GetEnumerator() { return ((IEnumerable<T>)myValues).GetEnumerator(); }
-  IEnumerator IEnumerable.GetEnumerator() { return myValues.GetEnumerator(); }
+  public IEnumerator<T> GetEnumerator() { return ((IEnumerable<T>)(myValues ?? new T[0])).GetEnumerator(); }
+  IEnumerator IEnumerable.GetEnumerator() { return (myValues ?? new T[0]).GetEnumerator(); }
 
   /// <summary>
   /// The backing array becomes exactly the given values. Earlier contents are dropped, not appended

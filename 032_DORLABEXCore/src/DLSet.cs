@@ -169,8 +169,8 @@ namespace DORLABEX.Core
 	{
 		public DLVarArray_bak()
 		{
-			// A null backing array reports Count 0, but GetValues returns null and enumeration
-			// throws.
+			// A null backing array reports Count 0 and enumerates as empty, but GetValues returns
+			// null.
 			myValues = null;
 		}
 
@@ -235,12 +235,12 @@ namespace DORLABEX.Core
 
 		public IEnumerator<IDLValue_bak> GetEnumerator()
 		{
-			return ((IEnumerable<IDLValue_bak>) myValues).GetEnumerator();
+			return ((IEnumerable<IDLValue_bak>) (myValues ?? new IDLValue_bak[0])).GetEnumerator();
 		}
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{
-			return myValues.GetEnumerator();
+			return (myValues ?? new IDLValue_bak[0]).GetEnumerator();
 		}
 	}
 
