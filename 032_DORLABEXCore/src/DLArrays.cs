@@ -32,7 +32,7 @@ public class DLVarArray : IDLVarArray {
     return res;
   }
 
-  public bool TryGetTypedValueAt<T>(int index, out T value) { return GetValueAt(index).TryGet(out value); }
+  public bool TryGetTypedValueAt<T>(int index, out T value) { value = default; return index >= 0 && index < Count && GetValueAt(index).TryGet(out value); }
 
   public IEnumerator<IDLValue> GetEnumerator() { return ((IEnumerable<IDLValue>)(myValues ?? new IDLValue[0])).GetEnumerator(); }
   IEnumerator IEnumerable.GetEnumerator() { return (myValues ?? new IDLValue[0]).GetEnumerator(); }
@@ -68,12 +68,12 @@ public class DLArrayT<T> : IDLArrayT<T> {
   public T[] GetTypedValues() { return myValues; }
 
   /// <summary>
-  /// Succeeds only when this instance is also an IDLArrayT&lt;TOther&gt;, for example when TOther
-  /// is T. Otherwise the value is default and the result is false.
+  /// Succeeds only for an index in range when this instance is also an IDLArrayT&lt;TOther&gt;, for
+  /// example when TOther is T. Otherwise the value is default and the result is false.
   /// </summary>
   bool IDLVarArray.TryGetTypedValueAt<TOther>(int index, out TOther value) {
     var typed = this as IDLArrayT<TOther>;
-    if(typed != null) { value = typed.GetTypedValueAt(index); return true; }
+    if(typed != null && index >= 0 && index < Count) { value = typed.GetTypedValueAt(index); return true; }
     value = default;
     return false;
   }

@@ -67,7 +67,7 @@ public class DLFieldSet : DLSetOfNamed<IDLField>, IDLFieldSet {
   IDLValue[] IDLVarArray.GetValues() { var res = new IDLValue[Count]; for(int i = 0; i < Count; i++) { res[i] = new DLValueT<IDLField>(this[i]); }; return res; }
   bool IDLVarArray.TryGetTypedValueAt<TOther>(int index, out TOther value) {
     var typed = this as IDLArrayT<TOther>;
-    if(typed != null) { value = typed.GetTypedValueAt(index); return true; }
+    if(typed != null && index >= 0 && index < Count) { value = typed.GetTypedValueAt(index); return true; }
     value = default;
     return false;
   }
