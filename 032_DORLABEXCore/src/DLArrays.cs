@@ -89,11 +89,11 @@ public class DLArrayT<T> : IDLArrayT<T> {
   IEnumerator IEnumerable.GetEnumerator() { return (myValues ?? new T[0]).GetEnumerator(); }
 
   /// <summary>
-  /// The backing array becomes exactly the given values. Earlier contents are dropped, not appended
-  /// to.
+  /// The given values are appended to the earlier contents.
   /// </summary>
   public void AddRange(IEnumerable<T> values) {
-    var l = new List<T>(values);
+    var l = new List<T>(myValues ?? new T[0]);
+    l.AddRange(values);
     myValues = l.ToArray();
   }
 

@@ -221,8 +221,9 @@ namespace DORLABEX.Core
 
 		public void AddRange(IEnumerable<IDLValue_bak> values)
 		{
-			// Replaces the current contents rather than appending to them.
-			var a = new List<IDLValue_bak>(values);
+			// Appends to the current contents.
+			var a = new List<IDLValue_bak>(myValues ?? new IDLValue_bak[0]);
+			a.AddRange(values);
 			myValues = a.ToArray();
 		}
 
@@ -316,20 +317,21 @@ namespace DORLABEX.Core
 
 		public IEnumerator<T> GetEnumerator()
 		{
-			return ((IEnumerable<T>) myValues).GetEnumerator();
+			return ((IEnumerable<T>) (myValues ?? new T[0])).GetEnumerator();
 		}
 
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{
-			return myValues.GetEnumerator();
+			return (myValues ?? new T[0]).GetEnumerator();
 		}
 
 		//--
 
 		public void AddRange(IEnumerable<T> values)
 		{
-			// Replaces existing values; the name says AddRange but nothing is kept.
-			var a = new List<T>(values);
+			// Appends to the existing values.
+			var a = new List<T>(myValues ?? new T[0]);
+			a.AddRange(values);
 			myValues = a.ToArray();
 		}
 
