@@ -14,7 +14,7 @@ public static class DLStringUtil {
     // Drops one character from each end, meaning the parentheses around the name.
     var valStr = s.TrimLeft(1).TrimRight(1);
     value = DLType.FromName(valStr.ToString());
-    return value != null;
+    return value.IsSupported;
   }
   public static void Write(StringBuilder sb, IDLField_bak value) { } 
 }
@@ -33,7 +33,7 @@ public class DLStringRW {
     var typStr = token.TrimLeft(1).TrimRight(1);
     var trimStr = typStr.Trim();
     dlType = DLType.FromName(trimStr.ToString());
-    return dlType != null;
+    return dlType.IsSupported;
   }
   public static void WriteValue(StrWriter wr, DLType value) { wr.Write(value.ShortName); }
   public static bool TryParseValue(StrReader rd, out DLType value) {
@@ -41,7 +41,7 @@ public class DLStringRW {
     // Peeks first, so a failed lookup leaves the reader where it was.
     if(!rd.String.PeekValue(out string typeStr)) return false;
     value = DLType.FromName(typeStr);
-    var result = value != null;
+    var result = value.IsSupported;
     // The token is consumed only when it names a known type.
     if(result) ((IStrTokenReader)rd.String).Skip();
     return result;

@@ -373,7 +373,7 @@ namespace DORLABEX.Core
 		public static bool TryParse(string s, out DLType value) 
 		{
 			value = FromName(s);
-			return value != null;
+			return value.IsSupported;
 		}
 		//
 		//I/O
@@ -389,7 +389,7 @@ namespace DORLABEX.Core
 			var v = rd.Peek(CU.StrView.StringValueRecognizer);
 			if(!v.TryParse(out string s)) { return false; }
 			t = FromName(s);
-			if(t == null) { return false; }
+			if(!t.IsSupported) { return false; }
 			return rd.Skip(v.Length);
 		}
 	}
