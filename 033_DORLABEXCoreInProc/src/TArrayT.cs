@@ -120,15 +120,16 @@ namespace DORLABEX.Core.InProc
 
 		/// <summary>
 		/// The interface call only succeeds when this object also implements
-		/// IDLArrayT&lt;TOther&gt;, that is when TOther is T; then it forwards to the typed
-		/// overload. Any other type gives default and false.
+		/// IDLArrayT&lt;TOther&gt;, that is when TOther is T, and the index is in range; then it
+		/// reads the element. Any other type or index gives default and false.
 		/// </summary>
 		bool IDLVarArray.TryGetTypedValueAt<TOther> (int index, out TOther value)
 		 {
 			IDLArrayT<TOther>	typed= this as IDLArrayT<TOther>;
-			if (typed != null)
+			if (typed != null && index >= 0 && index < Count)
 			 {
-				return ((IDLVarArray) typed).TryGetTypedValueAt(index, out value);
+				value= typed.GetTypedValues()[index];
+				return true;
 			 }	// if (typed != null)
 
 			value= default(TOther);
