@@ -93,7 +93,8 @@ namespace DORLABEX.Core.InProc
 		 /// </summary>
 		 public bool	TryGetTypedValueAt<T> (int index, out T value)
 		  {
-			  return GetValueAt(index).TryGet(out value);
+			  value= default(T);
+			  return index >= 0 && index < Count && GetValueAt(index).TryGet(out value);
 		  }	// TryGetTypedValueAt
 
 		#endregion
@@ -150,7 +151,7 @@ namespace DORLABEX.Core.InProc
 
 		 public bool TryGetValueAt<U> (int index, out U value)
 		  {
-			 return TryGetTypedValueAt(index, out value);
+			 return ((IDLVarArray) this).TryGetTypedValueAt(index, out value);
 		  }	// TryGetValue{At|T}
 
 
@@ -225,14 +226,15 @@ namespace DORLABEX.Core.InProc
 		 }	// GetTypedValues
 
 		/// <summary>
-		/// Forwards only when TOther is T; otherwise gives default and false.
+		/// Reads only when TOther is T and the index is in range; otherwise gives default and false.
 		/// </summary>
 		bool IDLVarArray.TryGetTypedValueAt<TOther> (int index, out TOther value)
 		 {
 			IDLArrayT<TOther>	typed= this as IDLArrayT<TOther>;
-			if (typed != null)
+			if (typed != null && index >= 0 && index < Count)
 			 {
-				return ((IDLVarArray) typed).TryGetTypedValueAt(index, out value);
+				value= (TOther) (object) myValues[index];
+				return true;
 			 }	// if (typed != null)
 
 			value= default(TOther);
