@@ -93,14 +93,16 @@ namespace DORLABEX.Core.InProc
 
 
 		 /// <summary>
-		 /// Forwards only when TOther is IDLField; otherwise gives default and false.
+		 /// Reads only when TOther is IDLField and the index is in range; otherwise gives default and
+		 /// false.
 		 /// </summary>
 		 bool IDLVarArray.TryGetTypedValueAt<TOther> (int index, out TOther value)
 		  {
 				IDLArrayT<TOther>	typed= this as IDLArrayT<TOther>;
-				if (typed != null)
+				if (typed != null && index >= 0 && index < Count)
 				 {
-					return ((IDLVarArray) typed).TryGetTypedValueAt(index, out value);
+					value= typed.GetTypedValueAt(index);
+					return true;
 				 }	// if (typed != null)
 				value= default(TOther);
 				return false;
