@@ -7,8 +7,8 @@ using System.Collections.Generic;
 namespace DORLABEX.Core.InProc
  {
 	/// <summary>
-	/// Typed array over a plain T[]; a null backing array is treated as empty by Count, but
-	/// indexers and enumerators need a non-null array.
+	/// Typed array over a plain T[]; a null backing array is treated as empty by Count and the
+	/// enumerators, but indexers need a non-null array.
 	/// </summary>
 	internal class TArrayT<T> : IDLArrayT<T>
 	 {
@@ -159,13 +159,13 @@ namespace DORLABEX.Core.InProc
 
 		public IEnumerator<T>	GetEnumerator ()
 		 {
-			return ((IEnumerable<T>) myValues).GetEnumerator();
+			return ((IEnumerable<T>) (myValues ?? new T[0])).GetEnumerator();
 		 }	// GetEnumerator
 
 
 		IEnumerator	IEnumerable.GetEnumerator ()
 		 {
-			return myValues.GetEnumerator();
+			return (myValues ?? new T[0]).GetEnumerator();
 		 }	// GetEnumerator
 
 		#endregion

@@ -48,12 +48,12 @@ namespace DORLABEX.Core.InProc
          }
          return objs;
       }
-      public bool TryGetTypedValueAt<T>(int index, out T value) { return GetValueAt(index).TryGet(out value); }
+      public bool TryGetTypedValueAt<T>(int index, out T value) { value = default(T); return index >= 0 && index < Count && GetValueAt(index).TryGet(out value); }
 
 
       //IEnumerable
-      public IEnumerator<IDLValue> GetEnumerator() { return ((IEnumerable<IDLValue>)myValues).GetEnumerator(); }
-      System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return myValues.GetEnumerator(); }
+      public IEnumerator<IDLValue> GetEnumerator() { return ((IEnumerable<IDLValue>)(myValues ?? new IDLValue[0])).GetEnumerator(); }
+      System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return (myValues ?? new IDLValue[0]).GetEnumerator(); }
 
       //Fields
       IDLValue[]  myValues;
