@@ -33,11 +33,14 @@ namespace DORLABEX.CScreen
             var handle = session.Handle;
             if (handle < 0)
             {
-                // The update delegate changes a plain HashSet in place, which is not synchronized
+                // The update delegate changes a plain HashSet in place, so it locks the set
                 // against concurrent Register or Unegister calls on the same handle.
                 _inactiveSessions.AddOrUpdate(handle, (_) => new HashSet<IRTDSession> { session }, (_, value) =>
                 {
-                    value.Add(session);
+                    lock (value)
+                    {
+                        value.Add(session);
+                    }
                     return value;
                 });
             }
@@ -57,7 +60,10 @@ namespace DORLABEX.CScreen
                 // stays in the dictionary.
                 if (session != null && _inactiveSessions.TryGetValue(handle, out var sessions))
                 {
-                    sessions.Remove(session);
+                    lock (sessions)
+                    {
+                        sessions.Remove(session);
+                    }
                 }
             }
             else
