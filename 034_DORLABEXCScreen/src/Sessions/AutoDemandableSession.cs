@@ -82,7 +82,14 @@ namespace DORLABEX.CScreen.Sessions
                                     break;
                                 }
 
-                                Refresh();
+                                try
+                                {
+                                    Refresh();
+                                }
+                                catch (Exception ex) when (!(ex is ThreadAbortException || ex is ThreadInterruptedException))
+                                {
+                                    Trace.TraceError($"Refresher (thread name: {_THREAD_NAME}) failed to refresh sessions: {ex}");
+                                }
                             } while (!_isDisposed);
                         }
                         catch (Exception ex) when (ex is ThreadAbortException || ex is ThreadInterruptedException)
@@ -139,7 +146,7 @@ namespace DORLABEX.CScreen.Sessions
             // undone.
             if (!_refresher.Attach(this))
             {
-                DetachFromRefresher();
+                Interlocked.Decrement(ref refCounter);
             }
         }
 
