@@ -101,8 +101,9 @@ namespace DORLABEX.CScreen.Sessions
                         foreach (var row in table)
                         {
                             int idy = 0;
-                            foreach (var val in row)
-                                values[idx, idy++] = val;
+                            if (row != null)
+                                foreach (var val in row)
+                                    values[idx, idy++] = val;
                             // Stops at the count read under the lock, so the matrix bounds are
                             // never exceeded.
                             if (++idx >= numRows) break;
