@@ -120,11 +120,11 @@ namespace DORLABEX.CScreen.Sessions
                     updateIndex = startIndex;
                     int oldLength = rowCount - startIndex;
                     // Example: 10 stored rows with startIndex 2 give oldLength 8. If 5 rows
-                    // arrive, 5 are updated and the delete starts at index 5 with count 3.
+                    // arrive, 5 are updated and the delete starts at index 7 with count 3.
                     if (oldLength >= length)
                     {
                         Update(startIndex, remainings);
-                        if (oldLength > length) Delete(length, oldLength - length);
+                        if (oldLength > length) Delete(startIndex + length, oldLength - length);
                     }
                     else
                     {
