@@ -56,7 +56,7 @@ namespace DORLABEX.CScreen.Sessions
             int numRows = length;
             int numCols = 0;
 
-            // Null rows are skipped when measuring the width. A null row would still throw in the
+            // Null rows are skipped when measuring the width. A null row is left empty in the
             // copy loop below.
             foreach (var row in rows.Where(it => it != null))
                 if (numCols < row.Length) numCols = row.Length;
@@ -66,8 +66,9 @@ namespace DORLABEX.CScreen.Sessions
             foreach (var row in rows)
             {
                 int idy = 0;
-                foreach (var h in row)
-                    matrix[idx, idy++] = h;
+                if (row != null)
+                    foreach (var h in row)
+                        matrix[idx, idy++] = h;
                 idx++;
             }
 
