@@ -906,21 +906,24 @@ namespace DORLABEX.CScreen.Data
 
         public bool AddListener(int handle, Action<object[][]> handler)
         {
-            if (!myListeners.ContainsKey(handle))
+            object[][] values;
+            lock (this)
             {
+                if (myListeners.ContainsKey(handle))
+                    return false;
                 myListeners.Add(handle, handler);
-                // A new listener gets the current rows right away, but only when the handle is
-                // subscribed and has at least one row.
-                if (mySubscriptionsByHandle.ContainsKey(handle) && mySubscriptionsByHandle[handle].Values.Length > 0)
-                    handler(mySubscriptionsByHandle[handle].Values);
-                return true;
+                values = mySubscriptionsByHandle.ContainsKey(handle) ? mySubscriptionsByHandle[handle].Values : null;
             }
-            return false;
+            // A new listener gets the current rows right away, but only when the handle is
+            // subscribed and has at least one row. It is called outside the lock, like the push.
+            if (values != null && values.Length > 0)
+                handler(values);
+            return true;
         }
 
         public void RemoveListener(int handle)
         {
-            if (myListeners.ContainsKey(handle))
+            lock (this)
             {
                 myListeners.Remove(handle);
             }
@@ -1812,6 +1815,10 @@ namespace DORLABEX.CScreen.Data
                     Dictionary<CSField, object> newObj = new Dictionary<CSField, object>();
                     newObj[CSFields.StructureID] = id;
                     newObj[CSFields.DeleteRow] = true;
+                    if (myValuesByOrderbookID[id].ContainsKey(CSFields.UnderlyingIDs))
+                        newObj[CSFields.UnderlyingIDs] = myValuesByOrderbookID[id][CSFields.UnderlyingIDs];
+                    if (myValuesByOrderbookID[id].ContainsKey(CSFields.StrategyID))
+                        newObj[CSFields.StrategyID] = myValuesByOrderbookID[id][CSFields.StrategyID];
                     updates.Add(newObj);
                 }
             }
@@ -1895,45 +1902,56 @@ namespace DORLABEX.CScreen.Data
             // Subscriptions and handles are iterated over copies, so listeners may subscribe or
             // unsubscribe during the callback. Every listener is notified, even when its filter
             // dropped every row in this batch.
-            foreach (var sub in new List<Subscription>(mySubscriptionsByKey.Values))
+            List<Action> notifications = new List<Action>();
+            lock (this)
             {
-                ProcessSubscriberUpdate(sub, newValues);
-                foreach (var handle in new List<int>(mySubscriptionsByHandle.Keys))
+                foreach (var sub in new List<Subscription>(mySubscriptionsByKey.Values))
                 {
-                    if (mySubscriptionsByHandle.ContainsKey(handle) &&
-                        mySubscriptionsByHandle[handle] == sub &&
-                        myListeners.ContainsKey(handle))
-                        myListeners[handle](sub.Values);
-                }
-            }
-
-            // The master store is updated after the subscriptions. The merge rules match
-            // MergeValues, and rows without a StructureID are only logged.
-            foreach (var newVal in newValues)
-            {
-                if (!newVal.ContainsKey(CSFields.StructureID))
-                    logger.debug("Skipping row with null OrderbookID");
-                else
-                {
-                    if (myValuesByOrderbookID.ContainsKey((long)newVal[CSFields.StructureID]))
+                    ProcessSubscriberUpdate(sub, newValues);
+                    foreach (var handle in new List<int>(mySubscriptionsByHandle.Keys))
                     {
-                        if (newVal.ContainsKey(CSFields.DeleteRow))
+                        if (mySubscriptionsByHandle.ContainsKey(handle) &&
+                            mySubscriptionsByHandle[handle] == sub &&
+                            myListeners.ContainsKey(handle))
                         {
-                            myValuesByOrderbookID.Remove((long)newVal[CSFields.StructureID]);
-                            continue;
-                        }
-                        else
-                        {
-                            // The first-seen CreationTime is preserved, as in MergeValues.
-                            newVal[CSFields.CreationTime] = (DateTime)myValuesByOrderbookID[(long)newVal[CSFields.StructureID]][CSFields.CreationTime];
+                            Action<object[][]> listener = myListeners[handle];
+                            object[][] subValues = sub.Values;
+                            notifications.Add(() => listener(subValues));
                         }
                     }
-
-                    if (!newVal.ContainsKey(CSFields.DeleteRow))
-                        myValuesByOrderbookID[(long)newVal[CSFields.StructureID]] = newVal;
                 }
+
+                // The master store is updated after the subscriptions. The merge rules match
+                // MergeValues, and rows without a StructureID are only logged.
+                foreach (var newVal in newValues)
+                {
+                    if (!newVal.ContainsKey(CSFields.StructureID))
+                        logger.debug("Skipping row with null OrderbookID");
+                    else
+                    {
+                        if (myValuesByOrderbookID.ContainsKey((long)newVal[CSFields.StructureID]))
+                        {
+                            if (newVal.ContainsKey(CSFields.DeleteRow))
+                            {
+                                myValuesByOrderbookID.Remove((long)newVal[CSFields.StructureID]);
+                                continue;
+                            }
+                            else
+                            {
+                                // The first-seen CreationTime is preserved, as in MergeValues.
+                                newVal[CSFields.CreationTime] = (DateTime)myValuesByOrderbookID[(long)newVal[CSFields.StructureID]][CSFields.CreationTime];
+                            }
+                        }
+
+                        if (!newVal.ContainsKey(CSFields.DeleteRow))
+                            myValuesByOrderbookID[(long)newVal[CSFields.StructureID]] = newVal;
+                    }
+                }
+                myValues = new List<Dictionary<CSField, object>>(myValuesByOrderbookID.Values);
             }
-            myValues = new List<Dictionary<CSField, object>>(myValuesByOrderbookID.Values);
+
+            foreach (Action notify in notifications)
+                notify();
         }
 
         private void ProcessSubscriberUpdate(Subscription sub, List<Dictionary<CSField, object>> newValues)
