@@ -165,8 +165,8 @@ namespace DORLABEX.IDAPI.Data
             }
             catch (Exception) { } // Don't fail to get data if logging fails.
 
-            // curvesAndFields is not passed on; the request is built with null fields.
-            return new IDAPIBondCurveRequest(myConnection, curves, null, startDate, endDate, rqType);
+            // The fields of all curves are passed on, so each curve gets the fields asked for it.
+            return new IDAPIBondCurveRequest(myConnection, curves, curvesAndFields?.Values.SelectMany(f => f).Distinct(), startDate, endDate, rqType);
         }
 
         public bool IsIDAPICandidate(string identifier)
@@ -271,7 +271,8 @@ namespace DORLABEX.IDAPI.Data
             }
 
             // Sending happens on the message queue, outside the lock.
-            MessageQueuePoster.Post(new Action<Dictionary<string, List<(IIDAPIField, IDAPISingleFieldRequestProxy)>>>(postLRRequest), currentRequests);
+            foreach (var chunk in currentRequests.Select((kv, i) => new { kv, i }).GroupBy(x => x.i / 500, x => x.kv))
+                MessageQueuePoster.Post(new Action<Dictionary<string, List<(IIDAPIField, IDAPISingleFieldRequestProxy)>>>(postLRRequest), chunk.ToDictionary(kv => kv.Key, kv => kv.Value));
         }
 
         private void postLRRequest(Dictionary<string, List<(IIDAPIField, IDAPISingleFieldRequestProxy)>> rqToPost)
