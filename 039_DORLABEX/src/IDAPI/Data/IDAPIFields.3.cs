@@ -131,7 +131,7 @@ namespace DORLABEX.IDAPI.Data
 				// symbology list is checked for bbgid.
 				if (rvmap.TryGetValue("masterInformation.instrumentXref.bloombergSymbology", out object objSymbology) && objSymbology != null)
 				{
-					if (!((objSymbology as ArrayList)[0] as idapiStringDictionary).TryGetValue("bbgid", out object figi))
+					if ((objSymbology as ArrayList).Count == 0 || !((objSymbology as ArrayList)[0] as idapiStringDictionary).TryGetValue("bbgid", out object figi))
 					{
 						return null;
 					}
@@ -656,7 +656,7 @@ namespace DORLABEX.IDAPI.Data
 					{
 						return toDoubleValue(rvmap["debt.fixedIncome.issueAmount"]);
 					}
-					idapiStringDictionary originalList = original == null ? null : original[0] as idapiStringDictionary;
+					idapiStringDictionary originalList = original == null || original.Count == 0 ? null : original[0] as idapiStringDictionary;
 					if(originalList == null)
 					{
 						return null;
