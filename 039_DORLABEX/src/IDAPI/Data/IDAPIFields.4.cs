@@ -45,11 +45,10 @@ namespace DORLABEX.IDAPI.Data
             {
                 ArrayList monthlySummaries = rvmap["debt.cmoStatistics.monthly"] as ArrayList;
 
-                if (monthlySummaries != null)
+                if (monthlySummaries != null && monthlySummaries.Count > 0)
                 {
                     // Only the first monthly entry is read; later entries are ignored. An empty
-                    // list throws rather than returning null, since the ArrayList index is used
-                    // without a count check.
+                    // list gives null.
                     var summary = monthlySummaries[0] as Dictionary<string, object>;
                     if (summary != null && summary.ContainsKey("factor"))
                     {
@@ -93,10 +92,10 @@ namespace DORLABEX.IDAPI.Data
             {
                 ArrayList monthlySummaries = rvmap["debt.cmoStatistics.monthly"] as ArrayList;
 
-                if (monthlySummaries != null)
+                if (monthlySummaries != null && monthlySummaries.Count > 0)
                 {
                     // As in calculateFactor, only index 0 of the monthly list is read, and an
-                    // empty list throws.
+                    // empty list gives null.
                     var summary = monthlySummaries[0] as Dictionary<string, object>;
                     if (summary != null && summary.ContainsKey("currentPrincipalPaymentDate"))
                     {
@@ -133,9 +132,9 @@ namespace DORLABEX.IDAPI.Data
             {
                 ArrayList monthlySummaries = rvmap["debt.cmoStatistics.monthly"] as ArrayList;
 
-                if (monthlySummaries != null)
+                if (monthlySummaries != null && monthlySummaries.Count > 0)
                 {
-                    // Index 0 is read without a count check. An empty monthly list throws here.
+                    // Only index 0 is read. An empty monthly list gives null.
                     var summary = monthlySummaries[0] as Dictionary<string, object>;
                     if (summary != null && summary.ContainsKey("previousFactor"))
                     {
@@ -178,7 +177,7 @@ namespace DORLABEX.IDAPI.Data
             {
                 ArrayList monthlySummaries = rvmap["debt.cmoStatistics.monthly"] as ArrayList;
 
-                if (monthlySummaries != null)
+                if (monthlySummaries != null && monthlySummaries.Count > 0)
                 {
                     // The previous principal payment date of the first monthly summary stands in
                     // as the previous factor date for type "4".
@@ -351,8 +350,8 @@ namespace DORLABEX.IDAPI.Data
                     return null;
                 }
 
-                // getMarketForSedol does not compare inputSedol with any market value. It returns
-                // the first entry that has a "marketId" key.
+                // getMarketForSedol returns the first entry with a "marketId" key whose xref
+                // sedol matches inputSedol.
                 return getMarketForSedol(inputSedol, rvmap);
             }
             else
@@ -381,11 +380,14 @@ namespace DORLABEX.IDAPI.Data
             {
                 if (marketEntry == null)
                     continue;
-                // The first entry with a "marketId" key wins, so list order decides which market
-                // is returned.
-                if (marketEntry.ContainsKey("marketId"))
+                // The first entry with a "marketId" key and a matching xref sedol wins.
+                if (marketEntry.ContainsKey("marketId") && marketEntry.ContainsKey("xref"))
                 {
-                    return marketEntry;
+                    var xref = marketEntry["xref"] as Dictionary<string, object>;
+                    if (xref != null && xref.ContainsKey("sedol") && string.Equals(inputSedol, xref["sedol"] as string, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return marketEntry;
+                    }
                 }
             }
 
