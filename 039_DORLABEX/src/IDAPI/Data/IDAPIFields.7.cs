@@ -274,7 +274,7 @@ namespace DORLABEX.IDAPI.Data {
 
         /// <summary>
         /// Returns null for null, the parsed double for numeric text or an int, and NaN for
-        /// anything else; parsing uses the current culture.
+        /// anything else; parsing uses the invariant culture.
         /// </summary>
         private static object toDoubleValue(object value) {
             if (value == null) {
@@ -285,7 +285,7 @@ namespace DORLABEX.IDAPI.Data {
             }
             if (value is string) {
                 double d = Double.NaN;
-                if (Double.TryParse(value as string, out d)) {
+                if (Double.TryParse(value as string, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d)) {
                     return d;
                 }
 
