@@ -58,7 +58,7 @@ namespace DORLABEX.IDAPI.Data {
     protected override void dispose () {}
 
     public List<Dictionary<IIDAPIField, object>> GetValues (string identifier) {
-      if (!myValues.ContainsKey (identifier))
+      if (myValues == null || !myValues.ContainsKey (identifier))
         return null;
 
       return myValues[identifier];
