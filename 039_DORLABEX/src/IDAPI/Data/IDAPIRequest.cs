@@ -106,7 +106,7 @@ namespace DORLABEX.IDAPI.Data {
     /// Lookups use the normalised key, so pass the trimmed upper-case identifier.
     /// </summary>
     public Dictionary<IIDAPIField, object> GetValues (string identifier) {
-      if (!myValues.ContainsKey (identifier))
+      if (myValues == null || !myValues.ContainsKey (identifier))
         return null;
 
       return myValues[identifier];
