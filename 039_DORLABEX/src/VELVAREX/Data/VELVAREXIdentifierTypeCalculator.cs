@@ -65,9 +65,9 @@ namespace DORLABEX.IDAPI.Data
             // then come 8 characters that are neither vowels nor underscore, then a digit. For
             // example, BBG003310KC0 passes.
             ourFIGIRegexString = @"^(?!B[SM]|G[GBH]|KY|VG)([A-Z]{2})G((?=[^AEIOU_])\w){8}\d$";
-            // In this verbatim string \\ is a literal backslash. The pattern is not anchored at
+            // Matches the source,ticker:symbol form. The pattern is not anchored at
             // the end, so any text may follow the match.
-            ourRTSRegexString = @"^[0-9]{3,},[0-9A-Z]{2,}:[0-9A-Z]{2,}\\[0-9A-Z]{2,}";
+            ourRTSRegexString = @"^[0-9]{3,},[0-9A-Z]{2,}:[0-9A-Z]{2,}";
             // Matches any vowel of either case, so a match means the text contains a vowel.
             ourConsonantsRegexString = "[AEIOUaeiou]+";
 
