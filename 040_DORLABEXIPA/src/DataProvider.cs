@@ -126,9 +126,9 @@ namespace DORLABEX.IPA
 
         public bool Refresh(IIPASymbol symbol)
         {
-            // Uses ToIPAString, whose calculated flag follows the symbol, while proxies are keyed
-            // with TRUE, so a symbol with Calculate false does not find that proxy.
-            return Refresh(symbol?.ToIPAString());
+            // Uses the calculated form, the same key under which proxies are stored, so a symbol
+            // with Calculate false finds the shared proxy.
+            return Refresh(symbol?.ToIPAStringExtended(true));
         }
 
         public bool Invalidate(string symbol)
@@ -155,7 +155,8 @@ namespace DORLABEX.IPA
 
         public bool Invalidate(IIPASymbol symbol)
         {
-            return Invalidate(symbol?.ToIPAString());
+            // Uses the calculated form, the key under which proxies are stored, as Refresh does.
+            return Invalidate(symbol?.ToIPAStringExtended(true));
         }
 
         /// <summary>
