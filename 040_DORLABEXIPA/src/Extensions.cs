@@ -211,7 +211,7 @@ namespace DORLABEX.IPA
         /// The 5-part form with the symbol's own flag, e.g. "ABC;20240131;P;99.5;TRUE"; values use
         /// invariant culture so GetIPASymbol can read them back.
         /// </summary>
-        public static string ToIPAString(this IIPASymbol symbol) => symbol.ToIPAStringExtended(symbol.Calculate);
+        public static string ToIPAString(this IIPASymbol symbol) => symbol.ToIPAString(symbol.Calculate);
 
         public static string ToIPAString(this IIPASymbol symbol, bool calculated)
         {
