@@ -104,12 +104,12 @@ namespace DORLABEX.IPA
                     value = result;
                     return true;
                 }
-                if (double.TryParse(val, out dres))
+                if (double.TryParse(val, NumberStyles.Any, CultureInfo.InvariantCulture, out dres))
                 {
                     value = dres;
                     return true;
                 }
-                if (float.TryParse(val, out float fres))
+                if (float.TryParse(val, NumberStyles.Any, CultureInfo.InvariantCulture, out float fres))
                 {
                     value = fres;
                     return true;
