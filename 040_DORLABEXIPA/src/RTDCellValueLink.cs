@@ -186,7 +186,7 @@ namespace DORLABEX.IPA
         public bool IsExpired(int now)
         {
             // Never expired until Dispose has set an expiration time.
-            return _expirationTime.HasValue && _expirationTime < now;
+            return _expirationTime.HasValue && unchecked(_expirationTime.Value - now) < 0;
         }
 
         #region IValueLink

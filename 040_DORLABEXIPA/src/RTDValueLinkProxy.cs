@@ -73,7 +73,7 @@ namespace DORLABEX.IPA
         {
             if (Value != null)
             {
-                Interlocked.Exchange(ref _expirationTime, VALIDITY_INTERVAL + Environment.TickCount);
+                Interlocked.Exchange(ref _expirationTime, unchecked(VALIDITY_INTERVAL + Environment.TickCount));
 
             }
 
@@ -103,7 +103,8 @@ namespace DORLABEX.IPA
 
         public bool IsExpired(int now)
         {
-            return Interlocked.Read(ref _expirationTime) < now;
+            var expirationTime = Interlocked.Read(ref _expirationTime);
+            return expirationTime != long.MaxValue && unchecked((int)expirationTime - now) < 0;
         }
 
         public bool Invalidate()
