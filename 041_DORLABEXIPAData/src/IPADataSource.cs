@@ -39,8 +39,7 @@ namespace DORLABEX.IPA.Data
 			// requester connects.
 			Address = address;
 			// Both requesters get the same address, token, status handler and proxy settings.
-			// Changing the Token property later updates only the data requester, not the
-			// minimum-date requester.
+			// Changing the Token property later updates both requesters.
 			myRequester = new IPADataRequester(address, token, connStatus, proxySettings);
 			myMinDateRequester = new IPAMinimumDateRequester(address, token, connStatus, proxySettings);
 			// Subscribing here passes the requester's change notices on to MinDateChanged. Dispose
@@ -78,7 +77,7 @@ namespace DORLABEX.IPA.Data
 		/// <summary>
 		/// Authorization token. 
 		/// </summary>
-		public string Token { get { return myRequester.Token; } set { myRequester.Token = value; } }
+		public string Token { get { return myRequester.Token; } set { myRequester.Token = value; myMinDateRequester.Token = value; } }
 
 		/// <summary>
 		/// Retrieves the fields defined by the server. 
