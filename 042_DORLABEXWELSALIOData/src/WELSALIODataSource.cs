@@ -547,10 +547,13 @@ namespace DORLABEX.WELSALIO.Data
                     {
                         myFirstDataRequestTime = DateTime.MinValue;
                         long clientId = getNextMarketDataInterestId();
-                        myMarketDataSubscriptions.Add( clientId, new List<int>( myPendingDataRequests ) );
-                        foreach( int m in myPendingDataRequests )
+                        lock( myMarketDataSubscriptions )
                         {
-                            myInterestIdByMarketId[ m ] = clientId;
+                            myMarketDataSubscriptions.Add( clientId, new List<int>( myPendingDataRequests ) );
+                            foreach( int m in myPendingDataRequests )
+                            {
+                                myInterestIdByMarketId[ m ] = clientId;
+                            }
                         }
                         sendSubscribeData( myPendingDataRequests, clientId );
                         myPendingDataRequests.Clear();
@@ -565,13 +568,13 @@ namespace DORLABEX.WELSALIO.Data
             if( marketKey == -1 || marketKey == int.MinValue ) { return; }
 
             logger.trace( "UnsubscribeFromData for " + marketKey );
-            if( !myInterestIdByMarketId.ContainsKey( marketKey ) )
+            bool isSubscribed = myInterestIdByMarketId.ContainsKey( marketKey );
+            if( !isSubscribed )
             {
                 logger.warn( String.Format( "UnsubscribeFromData for not subscribed marketKey {0}", marketKey ) );
-                return;
             }
 
-            if( isError )
+            if( isError && isSubscribed )
             {
                 // The market's whole interest is flagged so that its next modify is sent as a
                 // repeat after an error.
@@ -587,7 +590,7 @@ namespace DORLABEX.WELSALIO.Data
             }
             lock( myPendingDataReleases )
             {
-                if( !myPendingDataReleases.Contains( marketKey ) )
+                if( isSubscribed && !myPendingDataReleases.Contains( marketKey ) )
                 {
                     if( myPendingDataReleases.Count == 0 )
                     {
@@ -634,22 +637,25 @@ namespace DORLABEX.WELSALIO.Data
                 // Each released market is removed from its interest. An interest left empty is
                 // unsubscribed and any other interest is modified to its remaining markets, with
                 // one message per interest.
-                foreach( int marketKey in myPendingDataReleases )
+                lock( myMarketDataSubscriptions )
                 {
-                    if( !myInterestIdByMarketId.ContainsKey( marketKey ) )
+                    foreach( int marketKey in myPendingDataReleases )
                     {
-                        logger.warn( String.Format( "Interest not found for MarketID {0}", marketKey ) );
-                        continue;
+                        if( !myInterestIdByMarketId.ContainsKey( marketKey ) )
+                        {
+                            logger.warn( String.Format( "Interest not found for MarketID {0}", marketKey ) );
+                            continue;
+                        }
+                        long interestId = myInterestIdByMarketId[ marketKey ];
+                        interestIds.Add( myInterestIdByMarketId[ marketKey ] );
+                        if( myMarketDataSubscriptions.ContainsKey( interestId ) &&
+                            ( myMarketDataSubscriptions[ interestId ] != null ) &&
+                            ( myMarketDataSubscriptions[ interestId ].Contains( marketKey ) ) )
+                        {
+                            myMarketDataSubscriptions[ interestId ].Remove( marketKey );
+                        }
+                        myInterestIdByMarketId.Remove( marketKey );
                     }
-                    long interestId = myInterestIdByMarketId[ marketKey ];
-                    interestIds.Add( myInterestIdByMarketId[ marketKey ] );
-                    if( myMarketDataSubscriptions.ContainsKey( interestId ) &&
-                        ( myMarketDataSubscriptions[ interestId ] != null ) &&
-                        ( myMarketDataSubscriptions[ interestId ].Contains( marketKey ) ) )
-                    {
-                        myMarketDataSubscriptions[ interestId ].Remove( marketKey );
-                    }
-                    myInterestIdByMarketId.Remove( marketKey );
                 }
                 foreach( long interestId in interestIds )
                 {
@@ -764,10 +770,13 @@ namespace DORLABEX.WELSALIO.Data
             long clientId = getNextMarketDataInterestId();
             // A batch becomes a new interest. A market that was already under another interest now
             // points to this one.
-            myMarketDataSubscriptions.Add( clientId, marketKeys.ToList() );
-            foreach( int m in marketKeys )
+            lock( myMarketDataSubscriptions )
             {
-                myInterestIdByMarketId[ m ] = clientId;
+                myMarketDataSubscriptions.Add( clientId, marketKeys.ToList() );
+                foreach( int m in marketKeys )
+                {
+                    myInterestIdByMarketId[ m ] = clientId;
+                }
             }
             myConnection.SendSubscribeMessage( marketKeys, clientId );
         }
@@ -1011,14 +1020,17 @@ namespace DORLABEX.WELSALIO.Data
             {
                 HashSet<int> fromSnapshot = new HashSet<int>();
                 Dictionary<int, Dictionary<WELSALIOField, object>> valueMaps = new Dictionary<int, Dictionary<WELSALIOField, object>>();
-                foreach( long clientRequestId in mdEvent.ClientRequestIds )
+                lock( myMarketDataSubscriptions )
                 {
-                    if( myMarketDataSubscriptions.ContainsKey( clientRequestId ) )
+                    foreach( long clientRequestId in mdEvent.ClientRequestIds )
                     {
-                        foreach( int marketId in myMarketDataSubscriptions[ clientRequestId ] )
+                        if( myMarketDataSubscriptions.ContainsKey( clientRequestId ) )
                         {
-                            valueMaps[ marketId ] = new Dictionary<WELSALIOField, object>();
-                            valueMaps[ marketId ][ WELSALIOFields.MarketID ] = marketId;
+                            foreach( int marketId in myMarketDataSubscriptions[ clientRequestId ] )
+                            {
+                                valueMaps[ marketId ] = new Dictionary<WELSALIOField, object>();
+                                valueMaps[ marketId ][ WELSALIOFields.MarketID ] = marketId;
+                            }
                         }
                     }
                 }
