@@ -63,6 +63,8 @@ namespace DORLABEX.WELSALIO.Data
 
         protected bool myGotMarketData;
 
+        private bool myIsSubscribed;
+
         private double myBidPrice = double.NaN;
         private double myBidQuantity = double.NaN;
         private double myOfferPrice = double.NaN;
@@ -210,6 +212,7 @@ namespace DORLABEX.WELSALIO.Data
                 myOffers.Clear();
                 myGotMarketData = myHaveReferenceData = myHaveUnderlyingData = false;
                 myUnderlyingID = -1;
+                myIsSubscribed = false;
 
                 fireFieldsChangedAsync(empty);
             }
@@ -287,12 +290,12 @@ namespace DORLABEX.WELSALIO.Data
 
 
         /// <summary>
-        /// An Error status means there is no live subscription to remove.
+        /// An Error status without a live subscription has nothing to remove.
         /// </summary>
         protected override void dispose()
         {
             // remove subscription
-            if (StatusCode != StatusCode.Error)
+            if (StatusCode != StatusCode.Error || myIsSubscribed)
             {
                 myDataSource.UnsubscribeFromData(MarketKey, WebICESymbol, false);
             }
@@ -304,6 +307,7 @@ namespace DORLABEX.WELSALIO.Data
         {
             myDataSource.DoRecordUsageTracking(myWebICESymbol, myESignalSymbol, MarketKey, false);
             myDataSource.SubscribeToData(MarketKey);
+            myIsSubscribed = true;
         }
 
         /// <summary>
@@ -313,6 +317,7 @@ namespace DORLABEX.WELSALIO.Data
         internal void SetErrorInvalidMarketId()
         {
             myDataSource.UnsubscribeFromData(MarketKey, null, true);
+            myIsSubscribed = false;
             this.SetStatusAsync(StatusCode.Error, new SimpleStatusDescription("Unknown MarketId"));
         }
 
@@ -569,7 +574,7 @@ namespace DORLABEX.WELSALIO.Data
                 if (myValues.ContainsKey(WELSALIOFields.ProductId))
                 {
                     var productId = (int)myValues[WELSALIOFields.ProductId];
-                    myValues[WELSALIOFields.Product] = myDataSource.GetProductById(productId).Name;
+                    myValues[WELSALIOFields.Product] = myDataSource.GetProductById(productId)?.Name ?? "";
                     fieldsChanged.Add(WELSALIOFields.Product);
                 }
 
