@@ -55,6 +55,8 @@ namespace DORLABEX.WELSALIO.Data
 
 			if (this.myBaseRecord != null)
 			{								
+				this.myBaseRecord.StatusChangedEvent -= this.OnBaseRecord_StatusChangedEvent;
+				this.myBaseRecord.FieldsChanged -= this.OnBaseRecord_FieldsChanged;
 				this.myBaseRecord.DecrementRefCount();
 				this.myBaseRecord = null;		
 			}
@@ -111,7 +113,8 @@ namespace DORLABEX.WELSALIO.Data
 
 		/// <summary>
 		/// Unsubscribes before releasing the reference so a released record cannot call back into
-		/// this proxy; base disposal runs only when no underlying record is held.
+		/// this proxy; base disposal runs only when no underlying record is held, since that record
+		/// then owns the market subscription. The WebICE mapping is always removed.
 		/// </summary>
 		protected override void dispose()
 		{
@@ -126,6 +129,7 @@ namespace DORLABEX.WELSALIO.Data
 			}
 			else
 			{
+				this.myDataSource.RemoveWebIceSymbolMapping(this.myWebICESymbol);
 				base.dispose();
 			}
 		}
