@@ -33,8 +33,10 @@ namespace DORLABEX.Providers.CompositeProvider
             }
             catch (Exception)
             {
-                // Any failure, including in Connect, leaves the runner marked stopped, without
-                // raising IsRunningChanged again.
+                // Any failure, including in Connect, leaves the runner marked stopped; a node that
+                // did start is stopped again through Stop, which raises IsRunningChanged.
+                if (ourIsRunning)
+                    Stop();
                 ourIsRunning = false;
             }
 
