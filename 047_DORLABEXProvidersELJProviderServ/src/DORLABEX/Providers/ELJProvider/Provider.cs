@@ -97,7 +97,7 @@ namespace DORLABEX.Providers.ELJProvider
             }
 
             // The month number in the symbol starts at 1, and the request offset starts at 0.
-            int monthOffset = int.Parse(monthStr) - 1;
+            int monthOffset = string.IsNullOrEmpty(monthStr) ? 0 : int.Parse(monthStr) - 1;
 
             OptionsChainRequest request = new OptionsChainRequest(underlying, monthOffset, (byte)rq.Type.Value);
             return new OptionsChainSvc(request, svc, SMClient);
