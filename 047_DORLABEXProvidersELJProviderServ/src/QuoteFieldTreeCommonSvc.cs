@@ -68,7 +68,7 @@ namespace DORLABEX.Providers.ELJProvider.Services
             // ones, and the leftovers are worked out from that.
             RemoveUndefinedFields(tree, fields, definedFields);
 
-            Dictionary<string, TFieldView> undefinedFields = new Dictionary<string, TFieldView>(fields);
+            Dictionary<string, TFieldView> undefinedFields = new Dictionary<string, TFieldView>(fields, fields.Comparer);
             foreach (string field in definedFields.Keys)
             {
                 undefinedFields.Remove(field);
