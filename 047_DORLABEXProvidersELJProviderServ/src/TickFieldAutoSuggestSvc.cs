@@ -28,13 +28,12 @@ namespace DORLABEX.Providers.ELJProvider.Services
                 DORLABEX.Base.TField tfield = SMValueFactory.Instance.ConstructRecord<DORLABEX.Base.TField>();
                 tfield.Name.Set(field.Name);
                 tfield.AbbreviatedName.Set(field.ShortName);
-                // Only this line guards a null name. The lines below call ToUpper directly, so a
-                // field without a name throws here.
+                // This line and the ones below tolerate a null name.
                 tfield.UpperName.Set(field.Name?.ToUpper());
                 tfield.Caption.Set(field.Name);
-                tfield.AbbreviatedCaption.Set(field.Name.ToUpper());
+                tfield.AbbreviatedCaption.Set(field.Name?.ToUpper());
                 tfield.RtdName.Set(field.Name);
-                tfield.UpperRtdName.Set(field.Name.ToUpper());
+                tfield.UpperRtdName.Set(field.Name?.ToUpper());
                 tfield.Description.Set(field.LongName);
                 // Maps the field's own type to the shared-memory storage type through its storage
                 // ID.
