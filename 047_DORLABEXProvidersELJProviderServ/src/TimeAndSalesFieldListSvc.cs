@@ -39,15 +39,14 @@ namespace DORLABEX.Providers.ELJProvider.Services
 
 					dictField.Name.Set(field.Name);
 					dictField.AbbreviatedName.Set(field.ShortName);
-					// UpperName tolerates a null Name, but the following lines call ToUpper on
-					// Name directly and throw when it is null.
+					// UpperName tolerates a null Name, as do the following lines.
 					dictField.UpperName.Set(field.Name?.ToUpper());
 
 					dictField.Caption.Set(field.Name);
-					dictField.AbbreviatedCaption.Set(field.Name.ToUpper());
+					dictField.AbbreviatedCaption.Set(field.Name?.ToUpper());
 
 					dictField.RtdName.Set(field.Name);
-					dictField.UpperRtdName.Set(field.Name.ToUpper());
+					dictField.UpperRtdName.Set(field.Name?.ToUpper());
 
 					dictField.Description.Set(field.LongName);
 					dictField.FieldType.Set((FlatType)field.Type.ToFlatStorageID());

@@ -20,13 +20,12 @@ namespace DORLABEX.Providers.ELJProvider.Services
                     var fieldRecord = SMValueFactory.Instance.ConstructRecord<TField>();
                     fieldRecord.Name.Set(field.Name);
                     fieldRecord.AbbreviatedName.Set(field.ShortName);
-                    // Only UpperName guards against a null Name; the ToUpper calls that follow
-                    // throw on null, so each field needs a Name.
+                    // UpperName and the ToUpper calls that follow tolerate a null Name.
                     fieldRecord.UpperName.Set(field.Name?.ToUpper());
                     fieldRecord.Caption.Set(field.Name);
-                    fieldRecord.AbbreviatedCaption.Set(field.Name.ToUpper());
+                    fieldRecord.AbbreviatedCaption.Set(field.Name?.ToUpper());
                     fieldRecord.RtdName.Set(field.Name);
-                    fieldRecord.UpperRtdName.Set(field.Name.ToUpper());
+                    fieldRecord.UpperRtdName.Set(field.Name?.ToUpper());
                     fieldRecord.Description.Set(field.LongName);
                     fieldRecord.FieldType.Set((FlatType) field.Type.ToFlatStorageID());
                     fieldRecord.IsPresentable.Set(true);
