@@ -54,7 +54,7 @@ namespace DORLABEX.Providers.ESignalProvider.Services
             var rs = new TFlatListView<TSymbolAutoSuggest, TSymbolAutoSuggestView>(response.Value.GetHandle());
             // Passed through untouched when it fits and no widening could have happened: e.g. max
             // 5 with 3 rows, or max 20 with 7 rows.
-            if (rs.Count <= maxNumberOfSuggestions && (maxNumberOfSuggestions <= 10 || rs.Count < 10))
+            if (responseList.Count <= 1 && rs.Count <= maxNumberOfSuggestions && (maxNumberOfSuggestions <= 10 || rs.Count < 10))
             {
                 return response.Value;
             }
@@ -230,7 +230,7 @@ namespace DORLABEX.Providers.ESignalProvider.Services
                                 nextRequestKeyword = symbol.Substring(0, nextKeywordLength);
                             }
                         }
-                        else if (!symbol.StartsWith(nextRequestKeyword))
+                        else if (symbol.Length >= nextKeywordLength && !symbol.StartsWith(nextRequestKeyword))
                         {
                             // Remembers where the next group starts so the following call resumes
                             // from this row.
