@@ -36,6 +36,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider
             private string myFirstFieldName;
             private List<string> myIdentifiers;
             private bool myReplySent;
+            private readonly object myReplyLock = new object();
             private bool myIsPython;
 
             public void APINotEntitled()
@@ -177,6 +178,14 @@ namespace DORLABEX.Providers.FixedIncomeProvider
                                              catch (Exception e)
                                              {
                                                  log.warn("setValue exception: " + e);
+                                                 try
+                                                 {
+                                                     FlushReply();
+                                                 }
+                                                 catch (Exception fe)
+                                                 {
+                                                     log.warn("FlushReply exception: " + fe);
+                                                 }
                                              }
                                          });
                     myValuesThread.IsBackground = true;
@@ -270,10 +279,12 @@ namespace DORLABEX.Providers.FixedIncomeProvider
             /// </summary>
             private void setValue(bool notEntitled = false, string errorMessage = null)
             {
-                if (myReplySent) return;
+                lock (myReplyLock)
+                {
+                    if (myReplySent) return;
+                    myReplySent = true;
+                }
                 log.info("Creating values");
-
-                myReplySent = true;
 
                 var list = new SymbolFieldValueList();
                 var sw = new TStopWatch();
