@@ -113,7 +113,6 @@ namespace DORLABEX.Providers.FixedIncomeProvider
         {
             if (sender.IsConnected && !myIsAPIConnected)
             {
-                myIsAPIConnected = true;
                 if (ProviderNode.Instance.InvokeRequired)
                 {
                     ProviderNode.Instance.Invoke(() => APIReady());
@@ -142,8 +141,9 @@ namespace DORLABEX.Providers.FixedIncomeProvider
         private void APIReady()
         {
             var dataSource = SMClient.Connector.GetDataSource() as IDAPIDataSource;
-            if (dataSource != null && dataSource.ConnectionStatus == EConnectionStatus.Connected)
+            if (!myIsAPIConnected && dataSource != null && dataSource.ConnectionStatus == EConnectionStatus.Connected)
             {
+                myIsAPIConnected = true;
                 DataSource = dataSource;
                 // Iterates a copy so listeners may add or remove themselves during the callback.
                 foreach (var listener in myListeners.ToArray())
