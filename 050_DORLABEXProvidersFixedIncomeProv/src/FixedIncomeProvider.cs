@@ -20,7 +20,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider
     {
         /// <summary>
         /// Table reply for one fixed-income request; listens for connection and entitlement events
-        /// and fills the result table at most once, guarded by myReplySent.
+        /// and fills the result table at most once per request, guarded by myReplySent.
         /// </summary>
         public class FITableSvcLink : FixedIncomeTableSvcLinkBase, APIListener
         {
@@ -156,6 +156,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider
                 }
 
                 myIdentifiers = new List<string>(tmpIdentifiers);
+                myReplySent = false;
                 myRequest = dataSource.GetDataFor(myIdentifiers, myFields.Values);
                 ((StatusSource)myRequest).StatusChangedEvent += OnRequest_StatusChangedEvent;
             }
@@ -434,6 +435,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider
             {
                 if (myRequest != null)
                 {
+                    ((StatusSource)myRequest).StatusChangedEvent -= OnRequest_StatusChangedEvent;
                     ((RefCounted)myRequest).DecrementRefCount();
                     myRequest = null;
                 }
@@ -450,12 +452,12 @@ namespace DORLABEX.Providers.FixedIncomeProvider
             }
 
             /// <summary>
-            /// Release detaches this listener, then APIConnected builds a new request; if
-            /// myReplySent is already set, the new status events build nothing.
+            /// Drops the request while this link stays a listener, then APIConnected builds a new
+            /// request and clears myReplySent, so the new status events build the reply again.
             /// </summary>
             public override void Refresh()
             {
-                Release();
+                DisposeRequest();
                 APIConnected();
             }
 

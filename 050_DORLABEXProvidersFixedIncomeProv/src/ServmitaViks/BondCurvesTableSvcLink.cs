@@ -150,6 +150,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
 
 
             myIdentifiers = new List<string>(consolidatedTenorArray);
+            myReplySent = false;
             
             myRequest = dataSource.GetCurvesDataFor(myIdentifiers, null, utcStartTime, utcEndTime,
                 RqView.BondCurvesAggregation.Value == EBondCurvesAggregation.Intraday ? ECurveDataRequestType.Intraday : ECurveDataRequestType.Daily);
@@ -552,6 +553,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
         {
             if (myRequest != null)
             {                
+                myRequest.StatusChangedEvent -= OnRequest_StatusChangedEvent;
                 myRequest.DecrementRefCount();
                 myRequest = null;
             }
@@ -565,12 +567,12 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks
         }
 
         /// <summary>
-        /// Refresh releases the request and listener registration, then rebuilds and reissues the
+        /// Refresh releases the request, then rebuilds and reissues the
         /// request with the current view.
         /// </summary>
         public override void Refresh()
         {
-            Release();
+            DisposeRequest();
             APIConnected();
         }
 
