@@ -63,9 +63,8 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks {
         myReplySent = true;
         List<string> tenorsFromCurves = new List<string>();
         if (myRequest.StatusCode == StatusCode.Ok) {
-          // Results are looked up by the raw input strings, so an entry that was trimmed, cut or
-          // uppercased gets no match and is left out.
-          foreach (var curve in myInputCurves) {
+          // Results are looked up by the normalized names that were requested.
+          foreach (var curve in myRequestedCurves) {
             object tenors;
             var curveData = myRequest.GetValues(curve).FirstOrDefault();
             if (curveData != null && curveData.TryGetValue(IDAPIHistoryFields.Tenors, out tenors) && tenors != null) {
@@ -89,6 +88,7 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks {
     private void DisposeRequest() {
       if (myRequest == null)
         return;
+      myRequest.StatusChangedEvent -= OnRequest_StatusChangedEvent;
       myRequest.DecrementRefCount();
       myRequest = null;
     }
