@@ -28,7 +28,8 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks {
         return;
       }
 
-      // Every successful connect adds one more handler; Release removes only one.
+      // Each successful connect keeps exactly one handler, which Release removes.
+      idapiDataSource.AccountingInfoChanged -= onDataSourceAccountingInfoChanged;
       idapiDataSource.AccountingInfoChanged += onDataSourceAccountingInfoChanged;
       ReplyBuilder.Set(idapiDataSource.GetAccountingInfo(RqView.Value));
       FlushReply();
@@ -50,9 +51,8 @@ namespace DORLABEX.Providers.FixedIncomeProvider.ServmitaViks {
     }
 
     public override void Refresh() {
-      // Release also unregisters the provider listener, and APIConnected does not add it back, so
-      // after a refresh this link no longer gets connection events.
-      Release();
+      // The provider listener stays registered, so connection events still arrive after a
+      // refresh; APIConnected keeps exactly one handler and resends the value.
       APIConnected();
     }
 
