@@ -80,10 +80,11 @@ namespace DORLABEX.Providers.WELSALIOProvider.ServmitaViks
                 object val = myRecord.ReadField(myField);
                 if (val != null)
                 {
-                    if (val is DateTime?)
+                    if (val is DateTime && myField.Type == typeof(DateTime?))
                     {
-                        // Nullable dates are converted without local-time adjustment, unlike plain
-                        // DateTime values.
+                        // A boxed nullable date arrives as a plain DateTime, so the field's declared
+                        // type tells nullable date fields, converted without local-time adjustment,
+                        // from plain DateTime fields.
                         if (((DateTime?) val).HasValue && (DateTime) val != DateTime.MinValue)
                         {
                             val = ((DateTime) val).ToOADate();
