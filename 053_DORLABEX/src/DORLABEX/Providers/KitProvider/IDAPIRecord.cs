@@ -75,8 +75,15 @@ namespace DORLABEX.Providers.KitProvider
       {
         // Any earlier request is not released here before being replaced.
         myRequest = myConnector?.GetDataSource().GetDataFor(new string[] { mySymbol }, new IIDAPIField[] { IDAPIFields.GetFieldByName("Asset Type"), IDAPIFields.GetFieldByName("Primary Name (Issuer)"), IDAPIFields.GetFieldByName("Evaluation Snap") }, false);
-        SetStatusAsync(myRequest.StatusCode, myRequest.StatusDescription);
-        myRequest.StatusChangedEvent += onRequest_StatusChanged;
+        if (myRequest == null)
+        {
+          SetStatusAsync(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
+        }
+        else
+        {
+          SetStatusAsync(myRequest.StatusCode, myRequest.StatusDescription);
+          myRequest.StatusChangedEvent += onRequest_StatusChanged;
+        }
       }
       else if (myRequest != null)
       {
@@ -150,9 +157,9 @@ namespace DORLABEX.Providers.KitProvider
 
     public object ReadField(RecordField field)
     {
-      // Any state other than Ok, or a field not in the map, yields the undefined value for the
-      // field's type.
-      if (myRequest == null || myRequest.StatusCode != StatusCode.Ok || !ourFieldToIDAPIField.ContainsKey(field))
+      // Any state other than Ok, or a field not in the map other than the description, yields the
+      // undefined value for the field's type.
+      if (myRequest == null || myRequest.StatusCode != StatusCode.Ok || (!ourFieldToIDAPIField.ContainsKey(field) && (object)field != (object)StandardRecordFields.DESCRIPTION))
       {
         return Value.GetUndefinedFor(field.FieldType);
       }
