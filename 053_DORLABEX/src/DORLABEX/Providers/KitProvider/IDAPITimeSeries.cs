@@ -517,8 +517,15 @@ namespace DORLABEX.Providers.KitProvider
                                                                                     "Evaluation Snap")
                                                                             }, DateTime.MinValue, DateTime.MinValue,
                                                                             EHistoricDataRequestType.Pricing);
-                SetStatusAsync(myPriceMasterRequest.StatusCode, myPriceMasterRequest.StatusDescription);
-                myPriceMasterRequest.StatusChangedEvent += onRequest_StatusChanged;
+                if (myPriceMasterRequest == null)
+                {
+                    SetStatusAsync(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
+                }
+                else
+                {
+                    SetStatusAsync(myPriceMasterRequest.StatusCode, myPriceMasterRequest.StatusDescription);
+                    myPriceMasterRequest.StatusChangedEvent += onRequest_StatusChanged;
+                }
             }
             else if (myPriceMasterRequest != null)
             {
@@ -798,6 +805,15 @@ namespace DORLABEX.Providers.KitProvider
 
             List<Dictionary<IIDAPIField, object>> filteredValues = new List<Dictionary<IIDAPIField, object>>(rawValues.Count);
 
+            // Without one of the five snapshots, requests use the New York 1600 fields.
+            EHistoricPricingSnapshot effectiveSnapshot = mySnapshot;
+            if (mySnapshot != EHistoricPricingSnapshot.EHPSNewYork1500 && mySnapshot != EHistoricPricingSnapshot.EHPSNewYork1600 &&
+                mySnapshot != EHistoricPricingSnapshot.EHPSLondon1300 && mySnapshot != EHistoricPricingSnapshot.EHPSLondon1615 &&
+                mySnapshot != EHistoricPricingSnapshot.EHPSAsiaPacific)
+            {
+                effectiveSnapshot = EHistoricPricingSnapshot.EHPSNewYork1600;
+            }
+
             foreach (Dictionary<IIDAPIField, object> row in rawValues)
             {
                 // Null rows pass through unchanged, so the output keeps the input's count and
@@ -816,7 +832,7 @@ namespace DORLABEX.Providers.KitProvider
                     // Fields not tied to a snapshot, such as the date fields, are always kept.
                     if (ourGenericEvalFieldsToSnap.TryGetValue(kv.Key, out snapEnum))
                     {
-                        if (snapEnum != mySnapshot)
+                        if (snapEnum != effectiveSnapshot)
                         {
                             continue;
                         }
