@@ -82,20 +82,26 @@ namespace DORLABEX.Providers.KitProvider
 				return;
 
 			myConnectorConnected = myConnector.IsConnected;
-			foreach (var rec in myRecords)
+			// The loops run over copies taken under the list locks, as records and series are
+			// added and removed on other threads.
+			IDAPIRecord[] recs;
+			lock (myRecords) { recs = myRecords.ToArray(); }
+			foreach (var rec in recs)
 				rec.ConnectorStatusChanged(myConnectorConnected);
-			foreach (var ts in mySeries)
+			IDAPITimeSeries[] seriesList;
+			lock (mySeries) { seriesList = mySeries.ToArray(); }
+			foreach (var ts in seriesList)
 				ts.ConnectorStatusChanged(myConnectorConnected);
 		}
 
 		internal void RemoveRecord(IDAPIRecord rec)
 		{
-			myRecords.Remove(rec);
+			lock (myRecords) { myRecords.Remove(rec); }
 		}
 
 		internal void RemoveSeries(IDAPITimeSeries ts)
 		{
-			mySeries.Remove(ts);
+			lock (mySeries) { mySeries.Remove(ts); }
 		}
 
 		/// <summary>
@@ -142,7 +148,7 @@ namespace DORLABEX.Providers.KitProvider
 			IDAPITimeSeries ts = new IDAPITimeSeries(myConnector, symbol, timeSeriesProperties, getSnapFromName(resolverData.EvaluationSnap),resolverData.AssetTypeCode, resolverData.DataStartDate, resolverData.PrimarySEDOL, resolverData.CountryOfQuotationISO);
 			// The series is tracked so it receives connector status changes until RemoveSeries is
 			// called.
-			mySeries.Add(ts);
+			lock (mySeries) { mySeries.Add(ts); }
 			return ts;
 		}
 
@@ -163,7 +169,7 @@ namespace DORLABEX.Providers.KitProvider
 				return new EmptyTimeSeries(this, timeSeriesProperties);
 
 			IDAPITimeSeries ts = new IDAPITimeSeries(myConnector, symbol, timeSeriesProperties, getSnapFromName(resolverData.EvaluationSnap), resolverData.AssetTypeCode,resolverData.DataStartDate, resolverData.PrimarySEDOL, resolverData.CountryOfQuotationISO, startTime, endTime, nBars);
-			mySeries.Add(ts);
+			lock (mySeries) { mySeries.Add(ts); }
 			return ts;
 		}
 
@@ -242,7 +248,7 @@ namespace DORLABEX.Providers.KitProvider
 				return null;
 
 			IDAPIRecord rec = new IDAPIRecord(myConnector, symbol.Decoded, isSnapshot);
-			myRecords.Add(rec);
+			lock (myRecords) { myRecords.Add(rec); }
 			return rec;
 		}
 

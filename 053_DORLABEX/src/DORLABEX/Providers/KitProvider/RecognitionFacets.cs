@@ -63,13 +63,16 @@ namespace DORLABEX.Providers.KitProvider
         private void onConnectorStatusChanged(DORLABEX.ConnectionManager.Factory.Common.IConnector sender) {
             if (myConnector.IsConnected != myConnectorConnected) {
                 myConnectorConnected = myConnector.IsConnected;
-                // Records and series remove themselves from these lists when disposed. Disposing
-                // one from inside its ConnectorStatusChanged would change the list during this
-                // loop and make the enumeration throw.
-                foreach (var rec in myRecords) {
+                // Records and series remove themselves from these lists when disposed, so the
+                // loops run over copies taken under the list locks.
+                VallariaRecord[] recs;
+                lock (myRecords) { recs = myRecords.ToArray(); }
+                foreach (var rec in recs) {
                     rec.ConnectorStatusChanged(myConnectorConnected);
                 }
-                foreach (var series in mySeries) {
+                VallariaTimeSeries[] seriesList;
+                lock (mySeries) { seriesList = mySeries.ToArray(); }
+                foreach (var series in seriesList) {
                     series.ConnectorStatusChanged(myConnectorConnected);
                 }
             }
@@ -80,11 +83,11 @@ namespace DORLABEX.Providers.KitProvider
         
 
         internal void RemoveRecord(VallariaRecord rec) {
-            myRecords.Remove(rec);
+            lock (myRecords) { myRecords.Remove(rec); }
         }
 
         internal void RemoveSeries(VallariaTimeSeries series) {
-            mySeries.Remove(series);
+            lock (mySeries) { mySeries.Remove(series); }
         }
 
         /// <summary>
@@ -149,13 +152,13 @@ namespace DORLABEX.Providers.KitProvider
 
         public Record GetRecordFor(SymbolName symbol) {
             VallariaRecord rec = new VallariaRecord(VallariaConnector, symbol.Decoded, false);
-            myRecords.Add(rec);
+            lock (myRecords) { myRecords.Add(rec); }
             return rec;
         }
 
         public Record GetRecordFor(SymbolName symbol, bool isSnapshot) {
             VallariaRecord rec = new VallariaRecord(VallariaConnector, symbol.Decoded, isSnapshot);
-            myRecords.Add(rec);
+            lock (myRecords) { myRecords.Add(rec); }
             return rec;
         }
 
@@ -189,7 +192,7 @@ namespace DORLABEX.Providers.KitProvider
         /// </summary>
         public HistoryTimeSeries GetHistoryTimeSeriesFor(SymbolName symbol, TimeSeriesProperties timeSeriesProperties, DateTime startTime, DateTime endTime, int nBars) {
             VallariaTimeSeries series = new VallariaTimeSeries(myConnector, symbol.Decoded, timeSeriesProperties, startTime, endTime, nBars);
-            mySeries.Add(series);
+            lock (mySeries) { mySeries.Add(series); }
             return series;
         }
 
@@ -207,7 +210,7 @@ namespace DORLABEX.Providers.KitProvider
 
         public DalleZo.Avalanche.TimeSeriesSuite.TimeSeries GetTimeSeriesFor(SymbolName symbol, TimeSeriesProperties timeSeriesProperties) {
             VallariaTimeSeries series = new VallariaTimeSeries(myConnector, symbol.Decoded, timeSeriesProperties);
-            mySeries.Add(series);
+            lock (mySeries) { mySeries.Add(series); }
             return series;
         }
 
