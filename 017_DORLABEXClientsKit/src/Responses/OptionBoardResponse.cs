@@ -899,11 +899,11 @@ namespace DORLABEX.Clients.Kit.Responses
 
             var one = new FilteredOptionChain(root, 0, 0, 0, expDate, items);
             byRoot.ChainsByExpDate.Add(one.ExpDate, one);
-            // A chain looked up by date is also registered under its YearMonth when that value is
-            // positive and not already taken.
+            // The month of a chain looked up by date is also registered under its YearMonth, built
+            // as a month/year lookup builds it, when that value is positive and not already taken.
             if(one.YearMonth>0 && !byRoot.ChainsByMY.ContainsKey(one.YearMonth))
             {
-                byRoot.ChainsByMY.Add(one.YearMonth, one);
+                byRoot.ChainsByMY.Add(one.YearMonth, new FilteredOptionChain(root, one.YearMonth / 10000, one.YearMonth % 10000, 0, DateTime.MinValue, items));
             }
             return one.Items;
         }

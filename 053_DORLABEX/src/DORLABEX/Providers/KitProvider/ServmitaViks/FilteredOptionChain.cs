@@ -101,7 +101,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			// only matches month/year lookups made with forward 0.
 			if(chain.YearMonth > 0 && chainData.ChainsByMY.ContainsKey(chain.YearMonth) == false)
 				{
-				chainData.ChainsByMY.Add(chain.YearMonth, chain);
+				chainData.ChainsByMY.Add(chain.YearMonth, new FilteredOptionChain(root, chain.YearMonth / 10000, chain.YearMonth % 10000, 0, DateTime.MinValue, items));
 				}
 
 			return chain.Items;			
