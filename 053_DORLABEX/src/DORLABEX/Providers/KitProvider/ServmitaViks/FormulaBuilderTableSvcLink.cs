@@ -62,8 +62,11 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
 
             // A reconnect starts over, so the previous record and nodes are released first; the
-            // calculated and reply flags are not reset here.
+            // calculated and reply flags and the snapshot info are reset here.
             disposeRecords();
+            myIsSnapshotCalculated = false;
+            myIsReplyCreated = false;
+            mySnapshotInfo.Clear();
 
             if (!EnablementsHandler.Instance.AllowFormulaBuilder)
             {
@@ -78,8 +81,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
 
             myFormulas = RqView.Formulas.GetStringList();
-            // myExpression joins all formulas, so the '@' test below looks at the first formula
-            // only.
+            // myExpression joins all formulas.
             myExpression = string.Join(";", myFormulas);
             // The formulas are joined with "/\\" so the symbol calculator can find symbols across
             // all of them at once.
@@ -208,13 +210,13 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 var expPreProc = new ExpPreprocessorTimeSeries(CommonExpressionEngineValueLinkFactory.NameProvider,
                     myAggregation.ToCode() + "[tl:" + myTimeline.Merge.ToString() + "]", null, null);
 
-                var exp = myExpression;
+                var exp = encryptedFormula;
                 string preprocessFormula = null;
-                if (!string.IsNullOrEmpty(myExpression))
+                if (!string.IsNullOrEmpty(encryptedFormula))
                 {
                     // A leading '@' marks an expression to be used as written without
                     // preprocessing; only its first character is stripped.
-                    if (myExpression[0] != '@')
+                    if (encryptedFormula[0] != '@')
                         exp = expPreProc.Preprocess(encryptedFormula, new ExpPreprocessTSOptions { GenerateIndexOrDate = false, EndDate = finalDate,
                             IntradayTimeRange = myIntradayTimeRange != null && myIntradayTimeRange != TimeOfDayRange.FULL ? myIntradayTimeRange.ToString() : null }, out preprocessFormula);
                     else
