@@ -265,7 +265,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         }
 
         /// <summary>
-        /// Runs at most once per instance. The flag is set before any work, so repeated OK field
+        /// Runs at most once per kit connection. The flag is set before any work, so repeated OK field
         /// events and an "N/A" outcome never trigger a second run.
         /// </summary>
         private void calculateSnapshot()
@@ -321,7 +321,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                         // some algorithms, for optimization, cease the by bar tokenization process, so they are "already computed"
                         // that's why there is a '@' before they expression; at this point we remove that '@', because it would be an error
                         // for the expression engine
-                        exp = exp.Substring(1);
+                        exp = noSep.StartsWith("@") ? noSep.Substring(1) : noSep;
                     }
                 }
                 // A preprocessed field name becomes the key. Otherwise the key encodes formula,
@@ -576,6 +576,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 }
                 mySnapshotNodes.Clear();
             }
+            myIsSnapshotCalculated = false;
+            mySnapshotInfo.Clear();
         }
 
         private void onTimeRecordStatusChanged(StatusSource source)
