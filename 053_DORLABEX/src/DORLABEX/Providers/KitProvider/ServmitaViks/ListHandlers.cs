@@ -233,6 +233,13 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 				((IDisposable)myChain).Dispose();
 				myChain = null;
 			}
+
+			if(myList != null)
+			{
+				myList.StatusChanged -= OnList_StatusChanged;
+				((IDisposable)myList).Dispose();
+				myList = null;
+			}
 		}
 
 		private string[] generateResult(int lobound, int ubound, string[] symbols = null)
@@ -303,6 +310,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			{
 				string[] customList = null;
 				bool dailyCheck = false;
+				int lower = myLowerBound;
+				int upper = myUpperBound;
 
 				for(int i = 0; i < myChain.Count; i++)
 				{
@@ -332,18 +341,18 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 						// For expired-only, bounds count back from the newest expired contract and
 						// are swapped so the slice stays ascending. With 10 expired and bounds
 						// 1-3: lobound = 10, ubound = 8, so the slice is positions 8..10.
-						int lobound = customList.Length - myLowerBound + 1;
-						int ubound = customList.Length - myUpperBound + 1;
+						int lobound = customList.Length - lower + 1;
+						int ubound = customList.Length - upper + 1;
 
 						// A computed position below 1 is raised to 1, so an out-of-range request
-						// still yields a non-empty slice.
-						myLowerBound = ubound < 1 ? 1 : ubound;
-						myUpperBound = lobound < 1 ? 1 : lobound;
+						// still yields a non-empty slice when any expired contract exists.
+						lower = ubound < 1 ? 1 : ubound;
+						upper = Math.Min(lobound < 1 ? 1 : lobound, customList.Length);
 					}
 					else
 					{
-						myLowerBound = 1;
-						myUpperBound = customList.Length;
+						lower = 1;
+						upper = customList.Length;
 					}
 				}
 				else if(myIncludeExpired)
@@ -383,7 +392,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 				// Both bounds are -1 only when no range was given. The whole chain is then
 				// returned, or the custom list when one was built, else generated continuation
 				// names.
-				if(myLowerBound == -1 && myUpperBound == -1)
+				if(lower == -1 && upper == -1)
 				{
 					fireReady(generateResult(1, myChain.Count, customList));
 				}
@@ -391,16 +400,16 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 				{
 					// The check is against the whole chain's count, not the expired-only list's
 					// length, because that is the size the bounds are compared to here.
-					if(myLowerBound > myChain.Count)
+					if(lower > myChain.Count)
 					{
 						fireReady(new string[] { "*" + myExpression });
 						return;
 					}
 
-					if(myUpperBound > myChain.Count)
-						myUpperBound = myChain.Count;
+					if(upper > myChain.Count)
+						upper = myChain.Count;
 
-					fireReady(generateResult(myLowerBound, myUpperBound, customList));
+					fireReady(generateResult(lower, upper, customList));
 				}
 			}
 		}
@@ -569,6 +578,14 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			{
 				futSpotType = last[0];
 				parts.RemoveAt(parts.Count - 1);
+
+				if(parts.Count == 0)
+				{
+					Result = new string[]{ exp };
+					IsReady = true;
+					return;
+				}
+
 				last = parts[parts.Count - 1].ToLowerInvariant();
 			}
 
