@@ -42,6 +42,12 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 ESignalSymbolNameSegmenter nameSegmenter = new ESignalSymbolNameSegmenter(rootNameForChain, false);
                 rootNameForChain = nameSegmenter.Root;
             }
+            if (myOCFct == null)
+            {
+                myIsError = true;
+                myErrorMessage = "Option chains are not available for this kit.";
+                return;
+            }
             myChain = myOCFct.GetOptionChainFor(rootNameForChain, myChainType);
             myChain.StatusChanged += OnInfoChainStatusChanged;
             // A chain that is already ready may not raise StatusChanged again. Posting the handler

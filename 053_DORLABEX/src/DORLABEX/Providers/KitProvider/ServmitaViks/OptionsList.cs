@@ -170,6 +170,12 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (myExpDate != DateTime.MinValue)
                 myChainType = EOptionChainType.EOCEquity;
 
+            if (ocf == null)
+            {
+                myIsError = true;
+                myErrorMessage = "Option chains are not available for this kit.";
+                return;
+            }
             myChain = ocf.GetOptionChainFor(myRoot, myChainType);
             myChain.StatusChanged += OnChainStatusChanged;
 
