@@ -78,7 +78,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (string.IsNullOrEmpty(myExpQuarter) && myExpDate == DateTime.MinValue)
             {
                 // Forward form is a count followed by a single trailing '!', such as "3!".
-                if (myMY.IndexOf('!') == (myMY.Length - 1))
+                if (myMY.Length > 0 && myMY.IndexOf('!') == (myMY.Length - 1))
                 {
                     int forward = 0;
                     if (int.TryParse(myMY.Substring(0, myMY.Length - 1), out forward))
@@ -375,7 +375,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     if (startIndex < 0)
                         startIndex = 0;
                     if (endIndex >= myAllStrikes.Length)
-                        endIndex = myAllStrikes.Length - 1;
+                        endIndex = myAllStrikes.Length;
                     // The u < Length test covers index == Length, which happens when the price is
                     // above every strike.
                     for (int u = startIndex; u <= index && u < myAllStrikes.Length; u++)
@@ -394,7 +394,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     if (startIndex < 0)
                         startIndex = 0;
                     if (endIndex >= myAllStrikes.Length)
-                        endIndex = myAllStrikes.Length - 1;
+                        endIndex = myAllStrikes.Length;
                     for (int u = index; u < endIndex; u++)
                         if (hasPuts && myPutsByStrike.ContainsKey(myAllStrikes[u]))
                             temp.Add(myPutsByStrike[myAllStrikes[u]]);
@@ -411,7 +411,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     if (startIndex < 0)
                         startIndex = 0;
                     if (endIndex >= myAllStrikes.Length)
-                        endIndex = myAllStrikes.Length - 1;
+                        endIndex = myAllStrikes.Length;
                     for (int u = startIndex; u < endIndex; u++)
                     {
                         if (hasPuts && myPutsByStrike.ContainsKey(myAllStrikes[u]))
