@@ -71,7 +71,7 @@ namespace DORLABEX.Providers.WELSALIOProvider.ServmitaViks
                 && !myRecord.StatusDescription.ToString().StartsWith("no data", StringComparison.InvariantCultureIgnoreCase))
             {
                 string desc = myRecord.StatusDescription.ToString();
-                flush = ReplyBuilder.IsErrorText(desc);
+                flush = !ReplyBuilder.IsErrorText(desc);
                 if (flush)
                     ReplyBuilder.SetError(desc);
             }

@@ -198,7 +198,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 var text = myRecord.StatusDescription.ToString();
                 // The error is sent only when ReplyBuilder reports the text as new, which keeps a
                 // repeated error from being flushed again.
-                changedFirstReply = ReplyBuilder.IsErrorText(text);
+                changedFirstReply = !ReplyBuilder.IsErrorText(text);
                 if (changedFirstReply)
                 {
                     ReplyBuilder.SetError(text);

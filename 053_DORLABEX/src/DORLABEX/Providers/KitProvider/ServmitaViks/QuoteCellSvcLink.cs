@@ -188,7 +188,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (myRecord.StatusCode == StatusCode.Error && !myRecord.StatusDescription.ToString().StartsWith("no data", StringComparison.InvariantCultureIgnoreCase))
             {
                 var text = myRecord.StatusDescription.ToString();
-                changedFirstReply = ReplyBuilder.IsErrorText(text);
+                changedFirstReply = !ReplyBuilder.IsErrorText(text);
                 if (changedFirstReply)
                 {
                     ReplyBuilder.SetError(text);
