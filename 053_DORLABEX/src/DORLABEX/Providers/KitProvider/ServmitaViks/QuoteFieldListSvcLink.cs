@@ -23,9 +23,9 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         public QuoteFieldListSvcLink(NodeSvcLink link)
           : base(link)
         {
-            // A valid cached list is replied to at once, and the link then never listens for the
-            // kit.
-            if (QuoteFieldListSvcLinkCache.IsValid)
+            // A valid cached list is replied to at once for a client with a blank ID, and the link
+            // then never listens for the kit.
+            if (QuoteFieldListSvcLinkCache.IsValid && string.IsNullOrWhiteSpace(RqView.ClientID.Value))
             {
                 ForceReply(QuoteFieldListSvcLinkCache.RpHandle);
             }
@@ -60,7 +60,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             FlushReply();
 
             // Caches the list so later links skip the rebuild; SetReply ignores an empty list.
-            QuoteFieldListSvcLinkCache.SetReply(ReplyBuilder.GetHandle(false));
+            if (!myIsPython)
+                QuoteFieldListSvcLinkCache.SetReply(ReplyBuilder.GetHandle(false));
         }
 
         /// <summary>
@@ -70,7 +71,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             GenerateFieldListReply();
             FlushReply();
-            QuoteFieldListSvcLinkCache.SetReply(ReplyBuilder.GetHandle(false));
+            if (!myIsPython)
+                QuoteFieldListSvcLinkCache.SetReply(ReplyBuilder.GetHandle(false));
         }
         private void GenerateFieldListReply()
         {
@@ -129,7 +131,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                         }
                     }
 
-                    QuoteFieldListSvcLinkCache.SetReply(ReplyBuilder.GetHandle(false));
+                    if (!myIsPython)
+                        QuoteFieldListSvcLinkCache.SetReply(ReplyBuilder.GetHandle(false));
 
 
                 }
