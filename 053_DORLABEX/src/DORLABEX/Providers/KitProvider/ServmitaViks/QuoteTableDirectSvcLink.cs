@@ -329,8 +329,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 }
             }
 
-            // The pending map is not cleared here, so entries left from an incomplete request stay
-            // in it.
+            // The pending map is cleared too, so no entries from an incomplete request stay in it.
+            mySymbolsToProcess.Clear();
             myUOMSymbols.Clear();
         }
 
@@ -343,10 +343,11 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         public override void Refresh()
         {
-            // Release also removes the kit listener, and KitConnected does not add it back, so
-            // after Refresh this link gets no further connect or disconnect events.
+            // Release also removes the kit listener, so it is added back here once a new reply is
+            // allowed; adding it calls KitConnected at once when the kit is connected.
             Release();
-            KitConnected();
+            myReplySent = false;
+            KitProvider.Instance.AddListener(this);
         }
 
         public void KitDisconnected()
