@@ -102,6 +102,16 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             KitProvider.Instance.RemoveListener(this);
 
+            if (myHandlers != null)
+            {
+                foreach (var handler in myHandlers)
+                {
+                    handler.ReadyChanged -= Handler_ReadyChanged;
+                    handler.Dispose();
+                }
+                myHandlers.Clear();
+            }
+
             base.Release();
         }
     }
