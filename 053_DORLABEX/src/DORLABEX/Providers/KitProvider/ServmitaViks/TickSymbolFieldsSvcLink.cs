@@ -102,6 +102,12 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 			if (isToResolveDatasets)
 			{
+				if (myRecord != null)
+				{
+					myRecord.StatusChangedEvent -= OnRecordStatusChanged;
+					myRecord.FieldsChangedEvent -= OnRecordFieldsChanged;
+					myRecord.DecrementRefCount();
+				}
 				myRecord = ((RecordFacet)kit).GetRecordFor (new SymbolName (mySymbol), true);
 				myRecord.ReadField (StandardRecordFields.LAST);
 				// An Initialized record has no data yet, so the reply waits for status or field
@@ -132,6 +138,12 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 			if (isToResolveDatasets)
 			{
+				if (myRecord != null)
+				{
+					myRecord.StatusChangedEvent -= OnRecordStatusChanged;
+					myRecord.FieldsChangedEvent -= OnRecordFieldsChanged;
+					myRecord.DecrementRefCount();
+				}
 				myRecord = ((RecordFacet)myKit).GetRecordFor (new SymbolName (mySymbol), true);
 				myRecord.ReadField (StandardRecordFields.LAST);
 				if (myRecord.StatusCode == StatusCode.Downloading)
@@ -231,6 +243,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			if (myRecord != null)
 			{
 				// Releases the reference obtained from GetRecordFor.
+				myRecord.StatusChangedEvent -= OnRecordStatusChanged;
+				myRecord.FieldsChangedEvent -= OnRecordFieldsChanged;
 				myRecord.DecrementRefCount();
 				myRecord = null;
 			}
