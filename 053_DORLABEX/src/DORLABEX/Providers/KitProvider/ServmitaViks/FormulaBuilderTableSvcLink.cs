@@ -111,7 +111,15 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             myFillOpt = ParamsConversionUtility.EFillOptionFromEFill(RqView.Fill.Value);
             myDowMask = new DayOfWeekMask(ParamsConversionUtility.DayOfWeekMaskFromString(RqView.DayOfWeek.Value));
-            myAggregation = ParamsConversionUtility.AggregationFromEAggregation(RqView.AggregationType.Value, RqView.AggregationCount.Value);
+            try
+            {
+                myAggregation = ParamsConversionUtility.AggregationFromEAggregation(RqView.AggregationType.Value, RqView.AggregationCount.Value);
+            }
+            catch (Exception e)
+            {
+                SetError(e.Message);
+                return;
+            }
             var tof = RqView.IntradayTimeRange.Value;
 
             // The range is read as local time, so " L" is appended unless already present, e.g.

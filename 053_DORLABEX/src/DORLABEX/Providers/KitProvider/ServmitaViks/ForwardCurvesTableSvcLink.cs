@@ -142,8 +142,16 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             myFillOpt = ParamsConversionUtility.EFillOptionFromEFill(this.RqView.Fill.Value);
 
             myDowMask = new DayOfWeekMask(ParamsConversionUtility.DayOfWeekMaskFromString(this.RqView.DayOfWeek.Value));
-            myAggregation = ParamsConversionUtility.AggregationFromEAggregation(this.RqView.AggregationType.Value,
-                this.RqView.AggregationCount.Value);
+            try
+            {
+                myAggregation = ParamsConversionUtility.AggregationFromEAggregation(this.RqView.AggregationType.Value,
+                    this.RqView.AggregationCount.Value);
+            }
+            catch (Exception e)
+            {
+                SetError(e.Message);
+                return;
+            }
 
             String timeRange = this.RqView.IntradayTimeRange.Value;
             if (!String.IsNullOrEmpty(timeRange))

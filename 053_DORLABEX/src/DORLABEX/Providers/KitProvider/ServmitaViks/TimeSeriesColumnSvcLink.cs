@@ -41,7 +41,15 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			// The field is not upper-cased; it is matched against field names ignoring case.
 			mySymbol = RqView.Symbol.Value.ToUpperInvariant();
 			myField = RqView.Field.Value;
-			myAggregation = ParamsConversionUtility.AggregationFromEAggregation(RqView.Aggregation.Value, RqView.AggregationCount.Value);
+			try
+			{
+				myAggregation = ParamsConversionUtility.AggregationFromEAggregation(RqView.Aggregation.Value, RqView.AggregationCount.Value);
+			}
+			catch (Exception e)
+			{
+				SetError(e.Message);
+				return;
+			}
 			myTimeRefType = ParamsConversionUtility.StringFromETimeRefType(RqView.TimeRefType.Value);
 		    bool isSnapshot = RqView.IsSnapshot.Value;
 
@@ -170,16 +178,16 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			        bFirstCell = true;
 			    }
 
-                // Merges the raw field value, not the converted tsVal.
-                ReplyBuilder.Merge(iter.Time, iter.ReadField(myTSField));
+                // Merges the converted tsVal.
+                ReplyBuilder.Merge(iter.Time, tsVal);
 				
                 iter.Decrement();
 			}
 
             FlushReply();
 
-            // A snapshot is sent once and the series is released after that first serialization.
-            if (RqView.IsSnapshot.Value)
+            // A snapshot is sent once and the series is released once it is no longer loading.
+            if (RqView.IsSnapshot.Value && myTimeSeries.StatusCode != StatusCode.Downloading)
             {
                 DisposeTimeSeries();
             }

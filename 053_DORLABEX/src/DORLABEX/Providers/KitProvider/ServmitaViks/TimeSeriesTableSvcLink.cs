@@ -129,7 +129,15 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             myFillOpt = ParamsConversionUtility.EFillOptionFromEFill(RqView.Fill.Value);
             //dates are all intraday, so allow days of week to be selected
             myDowMask = new DayOfWeekMask(ParamsConversionUtility.DayOfWeekMaskFromString(RqView.DayOfWeek.Value));
-            myAggregation = ParamsConversionUtility.AggregationFromEAggregation(RqView.Aggregation.Value, RqView.AggregationCount.Value);
+            try
+            {
+                myAggregation = ParamsConversionUtility.AggregationFromEAggregation(RqView.Aggregation.Value, RqView.AggregationCount.Value);
+            }
+            catch (Exception e)
+            {
+                SetError(e.Message);
+                return;
+            }
             var timeRange = RqView.IntradayTimeRange.Value;
             // The time-of-day range gets a trailing " L" unless it already ends with L
             // (case-insensitive); an empty value is left as is, and a string that fails to parse
