@@ -82,7 +82,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 						int edIndex = item.IndexOf('>');
 						// An item counts only with exactly one '<' and one '>'; any other item is
 						// dropped from the list once selection parsing starts.
-						if (stIndex >= 0 && edIndex >= 0 && stIndex == item.LastIndexOf('<') && edIndex == item.LastIndexOf('>'))
+						if (stIndex >= 0 && edIndex > stIndex && stIndex == item.LastIndexOf('<') && edIndex == item.LastIndexOf('>'))
 						{
 							string newItem = item.Substring(0, stIndex).Trim();
 							if (!string.IsNullOrWhiteSpace(newItem))
