@@ -85,6 +85,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     myRecord = HistoricRTDRecordFactory.Instance.GetHistoricTimeRecordFor(symbolsParameter, aggregation, fillOption, dayOfWeekMask, timeOfDayRange, monthMask, timeRefType, timelineSpec, timeRangeSpec, push, allow_null, selections);
                     myRecord.FieldsChangedEvent += OnRecordFieldsChanged;
                     myRecord.StatusChangedEvent += OnRecordStatusChanged;
+                    OnRecordFieldsChanged(myRecord, null);
 
                 } else
                 {
