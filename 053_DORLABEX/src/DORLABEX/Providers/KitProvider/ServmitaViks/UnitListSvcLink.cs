@@ -32,8 +32,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             var uomManager = myKit.GetUnitConversion();
             if (uomManager.StatusCode == StatusCode.Downloading)
             {
-                // A pending manager is handled on its next status change; the handler is never
-                // removed.
+                // A pending manager is handled on its next status change; the handler is removed
+                // in Release.
                 uomManager.StatusChangedEvent += OnUomManagerStatusChanged;
             }
             else
@@ -54,7 +54,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         private void CheckIsCompleted()
         {
             var uomManager = myKit.GetUnitConversion();
-            // Only an OK status produces a reply; an error status leaves the request unanswered.
+            // An OK status produces the unit list; any other settled status flushes an empty reply.
             if (uomManager.StatusCode == StatusCode.Ok)
             {
                 foreach (var item in uomManager.AllConversionUnits())
@@ -69,6 +69,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 }
                 FlushReply();
             }
+            else if (uomManager.StatusCode != StatusCode.Downloading)
+            {
+                FlushReply();
+            }
         }
 
         public void KitDisconnected()
@@ -77,6 +81,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         public override void Release()
         {
+            if (myKit != null)
+                myKit.GetUnitConversion().StatusChangedEvent -= OnUomManagerStatusChanged;
             KitProvider.Instance.RemoveListener(this);
             base.Release();
         }
