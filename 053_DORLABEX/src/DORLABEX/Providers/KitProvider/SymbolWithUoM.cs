@@ -366,13 +366,14 @@ namespace DORLABEX.Providers.KitProvider
         internal class ValueInfo : RefCountedImpl, IValueInfo
         {
             /// <summary>
-            /// The symbol name is not stored; Init is never called from either constructor, so the
-            /// three info objects stay null until something else sets them.
+            /// The symbol name is not stored; each constructor passes it to Init, which fills the
+            /// three info objects.
             /// </summary>
             public ValueInfo(string symbolNameStr, bool isSnapshot)
             {
                 myIsSnapshot = isSnapshot;
                 myLocalKit = null;
+                Init(symbolNameStr);
             }
 
             /// <summary>
@@ -383,10 +384,12 @@ namespace DORLABEX.Providers.KitProvider
             {
                 myIsSnapshot = false;
                 myLocalKit = kitToUse;
+                Init(symbolNameStr);
             }
 
             protected override void dispose()
             {
+                Deinit();
             }
 
             private void Init(string symbolNameStr)
