@@ -68,8 +68,8 @@ namespace DORLABEX.Providers.KitProvider
         }
 
         /// <summary>
-        /// The indexer and counts read myTimeAndSales directly, which is null after a failed
-        /// construction or disposal.
+        /// The indexer reads myTimeAndSales directly, which is null after a failed construction or
+        /// disposal; the counts then read 0.
         /// </summary>
         public TimeAndSalesInfo this[int index]
         {
@@ -82,14 +82,14 @@ namespace DORLABEX.Providers.KitProvider
         {
             get
             {
-                return myTimeAndSales.Count;
+                return myTimeAndSales?.Count ?? 0;
             }
         }
         public int UnfilteredCount
         {
             get
             {
-                return myTimeAndSales.Count;
+                return myTimeAndSales?.Count ?? 0;
             }
         }
         public int RealTimeCount
@@ -103,7 +103,7 @@ namespace DORLABEX.Providers.KitProvider
         {
             get
             {
-                return myTimeAndSales.Count;
+                return myTimeAndSales?.Count ?? 0;
             }
         }
         public bool HistoricalDataComplete
