@@ -50,8 +50,8 @@ namespace DORLABEX.Providers.KitProvider
 
         /// <summary>
         /// Historic constructor. The requested range and bar count are kept so the same request can
-        /// be reissued on reconnect. Unlike the live constructor, a null facet here throws rather
-        /// than setting Error.
+        /// be reissued on reconnect. As in the live constructor, a missing facet or series sets
+        /// Error.
         /// </summary>
         public VallariaTimeSeries(IRecognitionConnector connector, string symbol, TimeSeriesProperties tsp, DateTime startTime, DateTime endTime, int nBars) {
             myConnector = connector;
@@ -62,7 +62,7 @@ namespace DORLABEX.Providers.KitProvider
             myNBars = nBars;
             myIsHistoric = true;
 
-            myTimeSeries = myConnector.GetTimeSeriesFacet().GetHistoryTimeSeriesFor(mySymbol, ToDLAggregation(tsp.Aggregation), startTime, endTime, nBars);
+            myTimeSeries = myConnector.GetTimeSeriesFacet()?.GetHistoryTimeSeriesFor(mySymbol, ToDLAggregation(tsp.Aggregation), startTime, endTime, nBars);
             if (myTimeSeries == null) {
                 SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
                 return;
@@ -79,15 +79,18 @@ namespace DORLABEX.Providers.KitProvider
         public void ConnectorStatusChanged(bool isConnected) {
             if (isConnected) {
                 if (myIsHistoric) {
-                    myTimeSeries = myConnector.GetTimeSeriesFacet().GetHistoryTimeSeriesFor(mySymbol, ToDLAggregation(myTimeSeriesProperties.Aggregation), myStartTime, myEndTime, myNBars);
+                    myTimeSeries = myConnector.GetTimeSeriesFacet()?.GetHistoryTimeSeriesFor(mySymbol, ToDLAggregation(myTimeSeriesProperties.Aggregation), myStartTime, myEndTime, myNBars);
                 } else {
-                    myTimeSeries = myConnector.GetTimeSeriesFacet().GetTimeSeriesFor(mySymbol, ToDLAggregation(myTimeSeriesProperties.Aggregation));
+                    myTimeSeries = myConnector.GetTimeSeriesFacet()?.GetTimeSeriesFor(mySymbol, ToDLAggregation(myTimeSeriesProperties.Aggregation));
                 }
-                // The result of the facet call is not null-checked here, unlike in the
-                // constructors.
-                myTimeSeries.BarsInRangeChanged += onTimeSeries_BarsInRangeChanged;
-                myTimeSeries.TimelineChanged += OnTimeSeries_TimelineChanged;
-                SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
+                // Without a facet or a series the status stays Error until the next connect.
+                if (myTimeSeries == null) {
+                    SetStatus(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
+                } else {
+                    myTimeSeries.BarsInRangeChanged += onTimeSeries_BarsInRangeChanged;
+                    myTimeSeries.TimelineChanged += OnTimeSeries_TimelineChanged;
+                    SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));
+                }
             } else {
                 if (myTimeSeries != null) {
                     myTimeSeries.BarsInRangeChanged -= onTimeSeries_BarsInRangeChanged;
