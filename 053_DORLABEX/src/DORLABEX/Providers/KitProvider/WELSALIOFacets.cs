@@ -77,7 +77,9 @@ namespace DORLABEX.Providers.KitProvider {
             foreach (RecordField eljRecordField in eljFields) {
                 ourELJFields[eljRecordField.Name] = eljRecordField;
             }
-            RecalculateFields();
+            if (myConnector != null) {
+                RecalculateFields();
+            }
         }
 
         private void onConnectorStatusChanged(IConnector sender) {
@@ -160,6 +162,10 @@ namespace DORLABEX.Providers.KitProvider {
                     sourcedFields.Add(prefixedField);
                 }
                 ourSourcedFields = sourcedFields.ToArray();
+            }
+            Action handler = FieldsChanged;
+            if (handler != null) {
+                handler();
             }
         }
 
