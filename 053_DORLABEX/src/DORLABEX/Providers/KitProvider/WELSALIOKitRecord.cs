@@ -94,16 +94,23 @@ namespace DORLABEX.Providers.KitProvider {
         }
 
         public void ConnectorStatusChanged(bool isConnected) {
-            // A reconnect asks for a new underlying record; only the fields event is subscribed
-            // again here, not the status event.
+            // A reconnect asks for a new underlying record; both the fields and status events are
+            // subscribed again here.
             if (isConnected) {
                 myRecord = myConnector?.GetRecordFor(myMarketKey, myAmISnapshot, myESignalSymbol) as WELSALIORecord;
-                myRecord.FieldsChanged += onRecordFieldsChanged;
-                SetStatusAsync(StatusCode.Ok, new SimpleStatusDescription("Ok"));
+                if (myRecord == null) {
+                    SetStatusAsync(StatusCode.Error, new SimpleStatusDescription("Disconnected"));
+                }
+                else {
+                    myRecord.FieldsChanged += onRecordFieldsChanged;
+                    myRecord.StatusChangedEvent += onRecordStatusChanged;
+                    SetStatusAsync(myRecord.StatusCode, myRecord.StatusDescription);
+                }
             }
             else {
                 if (myRecord != null) {
                     myRecord.FieldsChanged -= onRecordFieldsChanged;
+                    myRecord.StatusChangedEvent -= onRecordStatusChanged;
                     // The record is released when the connection drops, and a new one is fetched
                     // on reconnect.
                     myRecord.DecrementRefCount();
