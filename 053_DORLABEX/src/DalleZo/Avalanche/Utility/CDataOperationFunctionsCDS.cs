@@ -110,6 +110,11 @@ namespace DalleZo.Avalanche.Utility
                Value = new ExpValueChartDataSource(result, resultField);
                result.DecrementRefCount();
             }
+            else
+            {
+               left.IncrementRefCount();
+               base.CalculateValue();
+            }
             // Balances the increment made in whichever branch ran above, so the left series is
             // held only for the length of the calculation.
             left.DecrementRefCount();
@@ -263,6 +268,11 @@ namespace DalleZo.Avalanche.Utility
                Value = new ExpValueChartDataSource(result, resultField);
                result.DecrementRefCount();
             }
+            else
+            {
+               left.IncrementRefCount();
+               base.CalculateValue();
+            }
             left.DecrementRefCount();
          }
          else if (LeftNode.Value.IsLong && RightNode.Value is ExpValueChartDataSource)
@@ -413,6 +423,11 @@ namespace DalleZo.Avalanche.Utility
                var resultField = result.DefaultField;
                Value = new ExpValueChartDataSource(result, resultField);
                result.DecrementRefCount();
+            }
+            else
+            {
+               left.IncrementRefCount();
+               base.CalculateValue();
             }
             left.DecrementRefCount();
          }
