@@ -52,7 +52,7 @@ namespace DalleZo.Avalanche.Utility
             }
 
             // A series on the left accepts a series or a double on the right; any other right
-            // value leaves Value unchanged but still marks the node calculated.
+            // value goes to the base addition.
             if (this.LeftNode.Value is ExpValueChartDataSource)
             {
                 ExpValueChartDataSource cadcVal = this.LeftNode.Value as ExpValueChartDataSource;
@@ -87,6 +87,7 @@ namespace DalleZo.Avalanche.Utility
                     val2.IncrementRefCount();
                     ChartDataSource newCds = functions.Add(val1, val2);
                     val2.DecrementRefCount();
+                    val1.DecrementRefCount();
                     TimeSeriesField field = newCds.DefaultField;
                     this.Value = new ExpValueChartDataSource(newCds, field);
                     newCds.DecrementRefCount();
@@ -98,9 +99,13 @@ namespace DalleZo.Avalanche.Utility
                     var field = newCds.DefaultField;
                     this.Value = new ExpValueChartDataSource(newCds, field);
                     newCds.DecrementRefCount();
+                    val1.DecrementRefCount();
                 }
-
-                val1.DecrementRefCount();
+                else
+                {
+                    base.CalculateValue();
+                    return;
+                }
             }
             else if (this.LeftNode.Value.IsLong && this.RightNode.Value is ExpValueChartDataSource)
             {
