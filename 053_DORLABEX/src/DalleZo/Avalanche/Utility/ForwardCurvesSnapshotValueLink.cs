@@ -89,6 +89,8 @@ namespace DalleZo.Avalanche.Utility
                 // The payload needs at least four comma-separated fields: symbols, filter, current
                 // time and root. Each field has its surrounding quotes and spaces removed.
                 var paramStringArr = myExpression.Split(new string[] { "," }, StringSplitOptions.None).Select(e => e.Trim('"', ' ')).ToArray();
+                if (paramStringArr.Length < 4)
+                    return;
 
                 string expression = paramStringArr[0];
                 myFilter = paramStringArr[1];
