@@ -89,9 +89,10 @@ namespace DalleZo.Avalanche.Utility
                 }
             }
 
-            // An unknown study name fires no value at all, so listeners keep whatever they had.
+            // An unknown study name gives an error.
             if (actualTemplate is null)
             {
+                this.FireValueCalculated(this, ExpValue.CreateError("Invalid Parameter"));
                 return;
             }
 
