@@ -128,6 +128,25 @@ namespace DalleZo.Avalanche.Utility
                 myChartDataSource = null;
                 myParent = null;
             }
+
+            // Detaches from the series and releases the chart data source reference if the
+            // field has not been resolved yet.
+            public void Cancel()
+            {
+                if (myChartDataSource == null)
+                {
+                    return;
+                }
+
+                TimeSeries ts = myChartDataSource.GetTimeSeries();
+                ts.FieldsChanged -= TimeSeries_FieldsChanged;
+                ts.StatusChangedEvent -= TimeSeries_StatusChanged;
+                ts.DecrementRefCount();
+
+                myChartDataSource.DecrementRefCount();
+                myChartDataSource = null;
+                myParent = null;
+            }
         }
 
         FieldNameResolverHelper myFieldNameResolverHelper;
@@ -192,6 +211,12 @@ namespace DalleZo.Avalanche.Utility
         {
             // The previous result is released first, so each call holds at most one data source
             // reference.
+            if (myFieldNameResolverHelper != null)
+            {
+                myFieldNameResolverHelper.Cancel();
+                myFieldNameResolverHelper = null;
+            }
+
             if (value != null)
             {
                 value.Dispose();
@@ -420,13 +445,13 @@ namespace DalleZo.Avalanche.Utility
                         {
                             // Returns without firing; the result arrives later through
                             // FieldResolved, which also releases cds.
-                            myFieldNameResolverHelper = new FieldNameResolverHelper(this, cds, itemFieldNameWithoutUnit, itemFieldNameItem);
+                            myFieldNameResolverHelper = new FieldNameResolverHelper(this, cds, fieldName, itemFieldNameItem);
                             return;
                         }
                     }
                     else
                     {
-                        myFieldNameResolverHelper = new FieldNameResolverHelper(this, cds, itemFieldNameWithoutUnit, itemFieldNameItem);
+                        myFieldNameResolverHelper = new FieldNameResolverHelper(this, cds, fieldName, itemFieldNameItem);
                         return;
                     }
                 }
@@ -442,9 +467,16 @@ namespace DalleZo.Avalanche.Utility
 
         public void Dispose()
         {
+            if (myFieldNameResolverHelper != null)
+            {
+                myFieldNameResolverHelper.Cancel();
+                myFieldNameResolverHelper = null;
+            }
+
             if (value != null)
             {
                 value.Dispose();
+                value = null;
             }
         }
 
