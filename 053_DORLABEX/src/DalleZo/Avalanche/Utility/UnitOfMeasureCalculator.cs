@@ -92,7 +92,7 @@ namespace DalleZo.Avalanche.Utility
                     // Subscriptions are only replaced when the symbol changes. Repeated calls for
                     // the same symbol reuse the pending or loaded rates instead of adding handlers
                     // or references again.
-                    if (symbol != mySymbol)
+                    if (symbol != mySymbol || myUnitScaleRates == null)
                     {
                         mySymbol = symbol;
                         if (myUnitScaleRates != null)
@@ -119,6 +119,12 @@ namespace DalleZo.Avalanche.Utility
                     return;
                 }
 
+                if (myUnitScaleRates != null && symbol != mySymbol)
+                {
+                    myUnitScaleRates.StatusChangedEvent -= myUnitScaleFactors_StatusChangedEvent;
+                    myUnitScaleRates.DecrementRefCount();
+                    myUnitScaleRates = null;
+                }
                 mySymbol = symbol;
                 myUnitOfMeasureString = un;
 
