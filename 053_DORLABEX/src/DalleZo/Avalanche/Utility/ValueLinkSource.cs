@@ -513,18 +513,17 @@ namespace DalleZo.Avalanche.Utility
             else
             {
                 month = allMonths.IndexOf(strSeasonalDate.Substring(strSeasonalDate.Length - 3, 3).ToUpper()) + 1;
-                monthAsString = month.ToString();
+                monthAsString = strSeasonalDate.Substring(strSeasonalDate.Length - 3, 3);
             }
             if (month == 0)
                 return DateTime.MinValue;
-            // In the no-space branch monthAsString holds the month number, not the three letters,
-            // so the length removed is that number's digit count ("5" removes one character, "12"
-            // two).
+            // In the no-space branch monthAsString holds the three month letters, so those three
+            // characters are removed.
             strSeasonalDate = strSeasonalDate.Substring(0, strSeasonalDate.Length - monthAsString.Length).Trim();
             int day = 0;
-            // Day stays 0 unless the remaining text is exactly two characters; a day of 0 makes
-            // the DateTime constructor below throw.
-            if (strSeasonalDate.Length == 2 && !Int32.TryParse(strSeasonalDate, out day))
+            // The remaining text is the day; a day of 0 makes the DateTime constructor below
+            // throw.
+            if (!Int32.TryParse(strSeasonalDate, out day))
                 return DateTime.MinValue;
             // Days past the month's end are clamped, so "31 FEB 2021" gives 28 Feb 2021.
             if (day > DateTime.DaysInMonth(year, month))
@@ -542,7 +541,7 @@ namespace DalleZo.Avalanche.Utility
             else
             {
                 switchMonth = allMonths.IndexOf(strSeasonalSwitch.Substring(strSeasonalSwitch.Length - 3, 3).ToUpper()) + 1;
-                switchMonthAsString = switchMonth.ToString();
+                switchMonthAsString = strSeasonalSwitch.Substring(strSeasonalSwitch.Length - 3, 3);
             }
             if (switchMonth == 0)
                 return DateTime.MinValue;
@@ -562,7 +561,7 @@ namespace DalleZo.Avalanche.Utility
             // Expects a fixed "HH:mm" prefix followed by either an OLE serial number or "dd MMM
             // yyyy"; shorter input throws.
             string time = strSeasonalDate.Substring(0, 5);
-            string otherDateParts = strSeasonalDate.Substring(5);
+            string otherDateParts = strSeasonalDate.Substring(5).Trim();
             double oleDate;
             DateTime dtHist;
             if (!Double.TryParse(otherDateParts, out oleDate))
