@@ -56,14 +56,15 @@ namespace DalleZo.Avalanche.Utility
 				if (!string.IsNullOrEmpty(strings[2]))
 				{
 					// The date may be an OLE date number or a date text. A text that fails to
-					// parse leaves aDouble at Double.MinValue, which the next test treats as
-					// undefined.
+					// parse leaves aDouble undefined, so the date becomes empty.
 					if (!double.TryParse(strings[2], NumberStyles.Any, CultureInfo.InvariantCulture, out aDouble))
 					{
+						aDouble = DalleZo.Avalanche.Value.UndefinedDouble;
 						try
 						{
 							date = ValueLinkSource.ParseSeasonalDate(strings[2], aggr.IsIntraday);
-							aDouble = date.ToLocalTime().ToOADate();
+							if (date != DalleZo.Avalanche.Value.UndefinedDateTime)
+								aDouble = date.ToLocalTime().ToOADate();
 						}
 						catch
 						{

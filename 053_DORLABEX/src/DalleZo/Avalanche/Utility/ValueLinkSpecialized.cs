@@ -243,14 +243,14 @@ namespace DalleZo.Avalanche.Utility
 
 				var tsPreprocessor = new ExpPreprocessorTimeSeries(CommonExpressionEngineValueLinkFactory.NameProvider, myAggregation, "", "");
 
-				// Defaults to the whole expression; for '@'-prefixed input the prefix is removed
+				// Defaults to this formula; for '@'-prefixed input the prefix is removed
 				// and the text is used without preprocessing.
-				string outFormula = myExpression;
+				string outFormula = expFormula;
 				string constError = null;
 
-				if (!string.IsNullOrEmpty(myExpression))
+				if (!string.IsNullOrEmpty(expFormula))
 				{
-					if (myExpression[0] != '@')
+					if (expFormula[0] != '@')
 						outFormula = tsPreprocessor.Preprocess(expFormula, new ExpPreprocessTSOptions() { GenerateIndexOrDate = false, EndDate = endDate }, out constError);
 					else
 						outFormula = outFormula.Substring(1);
@@ -658,10 +658,12 @@ namespace DalleZo.Avalanche.Utility
 					// date string; if both fail it stays undefined and becomes empty.
 					if (!Double.TryParse(splitValues[2], NumberStyles.Any, CultureInfo.InvariantCulture, out atmDate))
 					{
+						atmDate = DalleZo.Avalanche.Value.UndefinedDouble;
 						try
 						{
 							atmDateTime = ValueLinkSource.ParseSeasonalDate(splitValues[2], agg.IsIntraday);
-							atmDate = atmDateTime.ToLocalTime().ToOADate();
+							if (atmDateTime != DalleZo.Avalanche.Value.UndefinedDateTime)
+								atmDate = atmDateTime.ToLocalTime().ToOADate();
 						}
 						catch
 						{
@@ -674,12 +676,12 @@ namespace DalleZo.Avalanche.Utility
 						// local time to UTC before being written as an OA number.
 						if (agg.IsDailyOrGreater)
 						{
-							myATMDate = atmDate.ToString();
+							myATMDate = atmDate.ToString(CultureInfo.InvariantCulture);
 						}
 						else
 						{
 							atmDateTime = DateTime.FromOADate(atmDate).ToUniversalTime();
-							myATMDate = atmDateTime.ToOADate().ToString();
+							myATMDate = atmDateTime.ToOADate().ToString(CultureInfo.InvariantCulture);
 						}
 					}
 					else
