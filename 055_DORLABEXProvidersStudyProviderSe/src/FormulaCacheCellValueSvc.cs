@@ -74,11 +74,12 @@ namespace DORLABEX.Providers.StudyProvider.Services
                     {
                         _formulaValue = formulaValue;
                         _formulaValue.ValueChanged += OnValueChanged;
+                        _isValueChanged = true;
                         break;
                     }
                 }
             }
-            // The first tick after binding still waits for a change notification before replying.
+            // The first tick after binding replies at once; later ticks reply after a change notification.
             if (_isValueChanged && !_formulaValue.IsDisposed)
             {
                 _isValueChanged = false;
