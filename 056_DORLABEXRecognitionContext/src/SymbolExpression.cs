@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using DORLABEX.Base;
 using DORLABEX.Common.Helpers;
 using DORLABEX.Common.Services;
@@ -63,6 +64,10 @@ namespace DORLABEX.Recognition.Context {
         }
 
         private static bool MatchSymbol(string symbol, string prefix, string suffix) {
+            // A '*' in the prefix or suffix stands for any run of characters, e.g. "BTC-*" or "*-*BTC".
+            if ((prefix + suffix).IndexOf('*') >= 0)
+                return Regex.IsMatch(symbol, "^" + Regex.Escape(prefix).Replace(@"\*", ".*") + ".*" + Regex.Escape(suffix).Replace(@"\*", ".*") + "$",
+                    RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
             return symbol.StartsWith(prefix, StringComparison.OrdinalIgnoreCase) && symbol.EndsWith(suffix, StringComparison.OrdinalIgnoreCase);
         }
         private static bool MatchSymbol(string symbol, string filter) {
