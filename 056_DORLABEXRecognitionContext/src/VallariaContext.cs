@@ -56,9 +56,9 @@ namespace DORLABEX.Recognition.Context
             // Replaces any earlier timer so only one timer saves.
             if (_vallariaSaverTimer != null) _vallariaSaverTimer.Dispose();
             _vallariaSaverTimer = node.StartAutoResetTimer(SaveAll, SAVE_TIMEOUT);
-            // Created stopped so nothing autosaves until an owner's data has been loaded;
+            // Kept stopped while no owner's data has been loaded;
             // Initialize starts it afterwards.
-            _vallariaSaverTimer.Stop();
+            if (Owner == null) _vallariaSaverTimer.Stop();
         }
 
         /// <summary>
