@@ -102,6 +102,7 @@ namespace DORLABEX.Recognition.Data
     {
       lock(_syncObj)
       {
+        var initialBest = GetBest();
         if(_quotesMap.TryGetValue(sender, out var old))
         {
           // The old quote must leave the set before its replacement goes in, so each sender has at
@@ -127,9 +128,9 @@ namespace DORLABEX.Recognition.Data
           RemoveExpired(now);
 
         }
-        else if(old == newBest)
+        else if(newBest != initialBest)
         {
-          // Fires only when the quote just added became the best.
+          // Fires only when the best quote differs from the one before this add.
           FieldsChangedEvent?.Invoke();
         }
       }
