@@ -107,9 +107,12 @@ namespace DORLABEX.Recognition.Data
     public RecognitionRecord GetRecordFor(string symbolName)
     {
       var symbolKey = symbolName;
-      if(_symbols.TryGetValue(symbolKey, out var result))
-        return result;
+      RecognitionRecord result;
+      lock(_symbols)
+        if(_symbols.TryGetValue(symbolKey, out result))
+          return result;
 
+      lock(_symbols)
       {
         if(_symbols.TryGetValue(symbolKey, out result))
           return result;
@@ -162,9 +165,13 @@ namespace DORLABEX.Recognition.Data
 
       // A symbol first seen here gets an empty record. Because the key then exists, GetRecordFor
       // will not seed it from history.
-      if(!_symbols.TryGetValue(message.Symbol, out var record))
+      RecognitionRecord record;
+      lock(_symbols)
       {
-        _symbols[message.Symbol] = record = new RecognitionRecord();
+        if(!_symbols.TryGetValue(message.Symbol, out record))
+        {
+          _symbols[message.Symbol] = record = new RecognitionRecord();
+        }
       }
 
       var fields = message.ToRecognitionRecordFields();
