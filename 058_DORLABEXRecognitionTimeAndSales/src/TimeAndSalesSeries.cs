@@ -68,10 +68,11 @@ namespace DORLABEX.Recognition.TimeAndSales
         public void Update(Recognition.Context.Entities.Recognition vallaria)
         {
             // Matches the symbol ignoring case, with both ends of the time window inclusive.
-            // _values is not rebuilt here; it changes only through Initialize or Refresh.
+            // _values is rebuilt through Initialize before listeners are told.
             if (string.Equals(vallaria.Symbol, _symbol, StringComparison.OrdinalIgnoreCase) &&
                 DateTime.Compare(_startTime, vallaria.SentDate) <= 0 && DateTime.Compare(vallaria.SentDate, _endTime) <= 0)
             {
+                Initialize();
                 // Count - 1 is the index of the last record currently held.
                 TimeAndSalesContentChanged?.Invoke(Count - 1, true);
                 TimeAndSalesContentInvalidated?.Invoke();
