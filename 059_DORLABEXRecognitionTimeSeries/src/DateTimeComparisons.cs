@@ -25,22 +25,27 @@ namespace DORLABEX.Recognition.TimeSeries
         }
 
         /// <summary>
-        /// Weeks are ISO-style (Monday start, first four-day week), but the year compared is the
-        /// calendar year, so a date in early January that belongs to week 52 or 53 compares with
-        /// that week number inside the new year.
+        /// Weeks are ISO-style (Monday start, first four-day week), and the year compared is the
+        /// year the week belongs to, so a date in early January that belongs to week 52 or 53
+        /// compares with that week number inside the previous year.
         /// </summary>
         public static int WeekComparison(DateTime fst, DateTime snd)
         {
-            var d = YearComparison(fst, snd);
+            var d = YearComparison(WeekThursday(fst), WeekThursday(snd));
             if (d == 0)
             {
                 // Week numbers run 1 to 53, so the difference stays small; zero means same week of
-                // the same calendar year.
-                var fw = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(fst, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
-                var sw = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(snd, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+                // the same week-year.
+                var fw = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(WeekThursday(fst), CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+                var sw = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(WeekThursday(snd), CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
                 d = fw - sw;
             }
             return d;
+        }
+
+        private static DateTime WeekThursday(DateTime t)
+        {
+            return t.AddDays(3 - ((int)t.DayOfWeek + 6) % 7);
         }
 
         public static int DayComparison(DateTime fst, DateTime snd)
