@@ -220,7 +220,7 @@ namespace DORLABEX.Recognition.TimeSeries
                 while (current >= 0 );
             }
 
-            if (current < 0)
+            if (current < 0 || current >= context.Count)
                 return -1;
 
             //  lookup for the symbol 
