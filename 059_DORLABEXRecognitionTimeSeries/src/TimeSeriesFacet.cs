@@ -472,9 +472,8 @@ namespace DORLABEX.Recognition.TimeSeries
             {
                 return (T)o;
             }
-            // This converts to field.FieldType, not T, so the cast to T succeeds only when the two
-            // types agree after conversion.
-            return (T)Convert.ChangeType(this.ReadField(field), field.FieldType);
+            // This converts the value to T, so a field of another type is returned as T.
+            return (T)Convert.ChangeType(o, typeof(T));
         }
 
         public double ReadDoubleField(RecognitionTimeSeriesField field)
