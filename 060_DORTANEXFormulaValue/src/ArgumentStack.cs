@@ -16,6 +16,7 @@ namespace DORTANEX.FormulaValue
         public bool IsEmpty => _params.IsEmpty && _args.IsEmpty;
         private readonly ConcurrentDictionary<string, Queue<Param>> _params = new ConcurrentDictionary<string, Queue<Param>>();
         private readonly ConcurrentDictionary<long, Arg> _args = new ConcurrentDictionary<long, Arg>();
+        private readonly object _paramsLock = new object();
         volatile bool _disposedValue;
 
         private ArgumentStack() { }
@@ -46,6 +47,7 @@ namespace DORTANEX.FormulaValue
         {
             // Parameters for the same formula text are queued in arrival order. The update
             // delegate enqueues into the existing queue and returns that same instance.
+            lock (_paramsLock)
             _params.AddOrUpdate(formula,
                 (e) =>
                 {
@@ -62,19 +64,22 @@ namespace DORTANEX.FormulaValue
 
         public bool TryRemove(string formula, out Param @params)
         {
-            if (_params.TryGetValue(formula, out Queue<Param> queue))
+            lock (_paramsLock)
             {
-                @params = queue.Dequeue();
-                // An emptied queue is dropped so the formula key disappears and IsEmpty can become
-                // true.
-                if (queue.Count == 0)
+                if (_params.TryGetValue(formula, out Queue<Param> queue))
                 {
-                    _params.TryRemove(formula, out queue);
+                    @params = queue.Dequeue();
+                    // An emptied queue is dropped so the formula key disappears and IsEmpty can become
+                    // true.
+                    if (queue.Count == 0)
+                    {
+                        _params.TryRemove(formula, out queue);
+                    }
+                    return true;
                 }
-                return true;
+                @params = null;
+                return false;
             }
-            @params = null;
-            return false;
         }
 
         public bool Add(long id, XLFormulaValueParamsView @params)
