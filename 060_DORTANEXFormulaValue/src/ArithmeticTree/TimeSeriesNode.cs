@@ -83,6 +83,7 @@ namespace DORTANEX.FormulaValue.ArithmeticTree
                 if (!_additionalBarCount.HasValue || _additionalBarCount < newBarCount)
                 {
                     _additionalBarCount = newBarCount;
+                    _startTime = null;
                     _isInitialized = false;
                 }
             }
@@ -163,8 +164,8 @@ namespace DORTANEX.FormulaValue.ArithmeticTree
                 return;
             }
 
-            // The extension request is rebuilt only when the earliest bar changes; otherwise the
-            // current data is republished.
+            // The extension request is rebuilt only when the earliest bar or the extra count changes;
+            // otherwise the current data is republished.
             if (_startTime != currD)
             {
                 _startTime = currD;
