@@ -100,7 +100,7 @@ namespace DORTANEX.FormulaValue
             {
                 var formula = tokens.GetStringAt(0);
                 // A zero id means none was given, so the stack assigns one; later formulas reuse
-                // the caller's id as passed.
+                // the id returned for the first formula.
                 var argId = id > 0 ? ArgumentStack.Instance.Add(@params, formula, id) : ArgumentStack.Instance.Add(@params, formula);
                 try
                 {
@@ -108,7 +108,7 @@ namespace DORTANEX.FormulaValue
                     for (uint index = 1; index < count; index++)
                     {
                         formula = tokens.GetStringAt(index);
-                        ArgumentStack.Instance.Add(@params, formula, id);
+                        ArgumentStack.Instance.Add(@params, formula, argId);
                         result[index] = base.Get(formula);
                     }
                 }
