@@ -282,18 +282,18 @@ namespace DORTANEX.FormulaValue.Functions
                 }
 
                 double ma;
-                if (!maOfTp.Get(ix).Value.TryGetDoubleValue(out ma))
+                if (!(maOfTp.Get(ix).Value?.TryGetDoubleValue(out ma) ?? false))
                 {
                     result.Set(ix, global::ExpressionEngine.Parameters.NULL.Instance);
                     continue;
                 }
 
-                // The current point's deviation is counted in the sum, but cnt is not increased
+                // The current point's deviation is counted in the sum, and cnt is increased
                 // for it.
                 double sum = Math.Abs(val - ma);
-                int cnt = 0;
+                int cnt = 1;
                 int count2 = ix + 1;
-                // Collects the next p valid points after ix, skipping non-numeric ones, and
+                // Collects the next p - 1 valid points after ix, skipping non-numeric ones, and
                 // measures each against this point's average.
                 while (cnt < p && count2 < count)
                 {
@@ -309,15 +309,14 @@ namespace DORTANEX.FormulaValue.Functions
 
                 // Too few following points leaves the result empty, so the tail end of the series
                 // becomes NULL.
-                if (cnt != p)
+                if (cnt != p || sum == 0)
                 {
                     result.Set(ix, global::ExpressionEngine.Parameters.NULL.Instance);
                     continue;
                 }
 
-                // The sum holds p + 1 deviations but is divided by p. 0.015 is the usual CCI
-                // scaling constant, and a sum of zero gives a division by zero in double
-                // arithmetic.
+                // The sum holds p deviations and is divided by p. 0.015 is the usual CCI
+                // scaling constant, and a sum of zero leaves the point NULL above.
                 sum /= p;
                 double temp = (val - ma) / (0.015 * sum);
                 result.Set(ix, new global::ExpressionEngine.Parameters.Double(temp));
