@@ -189,9 +189,9 @@ namespace DORTANEX.FormulaValue.Functions
             {
                 double? h = i >= high.TotalCount() || high.Get(i).Value?.TryGetDoubleValue(out val) != true ? (double?)null : val;
                 double? l = i >= low.TotalCount() || low.Get(i).Value?.TryGetDoubleValue(out val) != true ? (double?)null : val;
-                double? pH = highCurrIndex >= high.TotalCount() || !high.Get(highCurrIndex).Value.TryGetDoubleValue(out val) ? (double?)null : val;
-                double? pL = lowCurrIndex >= low.TotalCount() || !low.Get(lowCurrIndex).Value.TryGetDoubleValue(out val) ? (double?)null : val;
-                double? pLast = lastCurrIndex >= last.TotalCount() || !last.Get(lastCurrIndex).Value.TryGetDoubleValue(out val) ? (double?)null : val;
+                double? pH = highCurrIndex >= high.TotalCount() || high.Get(highCurrIndex).Value?.TryGetDoubleValue(out val) != true ? (double?)null : val;
+                double? pL = lowCurrIndex >= low.TotalCount() || low.Get(lowCurrIndex).Value?.TryGetDoubleValue(out val) != true ? (double?)null : val;
+                double? pLast = lastCurrIndex >= last.TotalCount() || last.Get(lastCurrIndex).Value?.TryGetDoubleValue(out val) != true ? (double?)null : val;
 
                 if (lastCount == minPeriod && h != null && l != null && pLast != null)
                 {
@@ -210,11 +210,11 @@ namespace DORTANEX.FormulaValue.Functions
 
                 if (highCount == minPeriod && lowCount == minPeriod && h != null && pH != null && l != null && pL != null)
                 {
-                    // Only the larger of the up-move and down-move is kept, and the other is 0.
-                    // When the two are equal, both are 0.
-                    double pDm = h.Value - pH.Value > pL.Value - l.Value ? h.Value - pH.Value : 0;
+                    // Only the larger of the up-move and down-move is kept, and only when it is
+                    // positive; the other is 0. When the two are equal, both are 0.
+                    double pDm = h.Value - pH.Value > pL.Value - l.Value && h.Value - pH.Value > 0 ? h.Value - pH.Value : 0;
                     if (i < pDM14.TotalCount()) pDM14.Set(i, new Double(pDm));
-                    double mDm = pL.Value - l.Value > h.Value - pH.Value ? pL.Value - l.Value : 0;
+                    double mDm = pL.Value - l.Value > h.Value - pH.Value && pL.Value - l.Value > 0 ? pL.Value - l.Value : 0;
                     if (i < mDM14.TotalCount()) mDM14.Set(i, new Double(mDm));
                 }
                 else
