@@ -210,13 +210,12 @@ namespace DORTANEX.FormulaValue.Functions
         {
             // Each series is addressed as "symbol.field", built by string addition.
             var point = (String)".";  
-            // highField and lowField are used without defaults here, so when omitted a null field
-            // is passed into the name.
-            var sd = e.Add(e.Constant(symbol), e.Constant(point), e.Constant(highField));
+            // highField and lowField fall back to "High" and "Low" when omitted.
+            var sd = e.Add(e.Constant(symbol), e.Constant(point), e.Constant(highField ?? DEFAULT_HIGH_FIELD));
             var ss = TimeSeries.Invoke(e, sd, e.Constant(id));
             var up = Max.Invoke(e, ss, e.Constant(highPeriod ?? DEFAULT_PERIOD));
             yield return up;
-            var ed = e.Add(e.Constant(symbol), e.Constant(point), e.Constant(lowField));
+            var ed = e.Add(e.Constant(symbol), e.Constant(point), e.Constant(lowField ?? DEFAULT_LOW_FIELD));
             var es = TimeSeries.Invoke(e, ed, e.Constant(id));
             // The low period falls back to the high period, then to the default, so one period
             // value sets both.
