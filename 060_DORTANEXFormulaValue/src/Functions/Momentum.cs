@@ -43,9 +43,9 @@ namespace DORTANEX.FormulaValue.Functions
         {
             var retVal = timeSeries.Clone();
             int count = retVal.TotalCount();
-            int validCount = 1;
-            // Scanning starts at the second slot so that, with validCount starting at 1, upperVal
-            // ends on the valid bar period - 1 steps ahead of bar 0.
+            int validCount = count > 0 && (retVal.Get(0).Value?.TryGetDoubleValue(out _) ?? false) ? 1 : 0;
+            // Scanning starts at the second slot so that, with validCount counting bar 0 only when it
+            // is valid, upperVal ends on the valid bar period - 1 valid steps ahead of the first valid bar.
             int copyIndex = period > 1 ? 1 : 0;
             double upperVal = double.NaN;
             for (; validCount < period && copyIndex < count; copyIndex++)
