@@ -19,8 +19,8 @@ namespace DORTANEX.FormulaValue.Functions
 
         public const string ID = "MACD";
 
-        public const int DEFAULT_PERIOD_1 = 9;
-        public const int DEFAULT_PERIOD_2 = 9;
+        public const int DEFAULT_PERIOD_1 = 12;
+        public const int DEFAULT_PERIOD_2 = 26;
         public const int DEFAULT_PERIOD_3 = 9;
 
         public MovingAverageConvergenceDivergence(ExpressionEngine engine) : base(engine)
