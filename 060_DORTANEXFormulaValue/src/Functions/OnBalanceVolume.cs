@@ -122,8 +122,7 @@ namespace DORTANEX.FormulaValue.Functions
             {
                 double close = 0d;
 
-                // prevClose is never updated in this loop, so every bar is compared with the close
-                // of the last bar.
+                // Each valid close becomes prevClose for the next bar toward bar 0.
                 if (retVal.Get(it).Value?.TryGetDoubleValue(out close) ?? false)
                 {
 
@@ -152,6 +151,7 @@ namespace DORTANEX.FormulaValue.Functions
                             retVal.Set(it, new global::ExpressionEngine.Parameters.Double(previousBalance));
                         }
                     }
+                    prevClose = close;
 
 
                 }
