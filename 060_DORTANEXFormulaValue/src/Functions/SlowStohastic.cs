@@ -104,8 +104,8 @@ namespace DORTANEX.FormulaValue.Functions
             String dmaType = null;
             if (!parameters.MoveNext())
             {
-                return CreateNodes(e, symbol, lastField, highField,
-                                          lowField, period, kPeriod,
+                return CreateNodes(e, symbol, highField, lowField,
+                                          lastField, period, kPeriod,
                                           kmaType, dPeriod, dmaType, id);
             }
             if (parameters.Current.TryCast(out String s1))
@@ -113,8 +113,8 @@ namespace DORTANEX.FormulaValue.Functions
                 lastField = s1;
                 if (!parameters.MoveNext())
                 {
-                    return CreateNodes(e, symbol, lastField, highField,
-                                              lowField, period, kPeriod,
+                    return CreateNodes(e, symbol, highField, lowField,
+                                              lastField, period, kPeriod,
                                               kmaType, dPeriod, dmaType, id);
                 }
                 if (parameters.Current.TryCast(out String s2))
@@ -122,8 +122,8 @@ namespace DORTANEX.FormulaValue.Functions
                     lowField = s2;
                     if (!parameters.MoveNext())
                     {
-                        return CreateNodes(e, symbol, lastField, highField,
-                                              lowField, period, kPeriod,
+                        return CreateNodes(e, symbol, highField, lowField,
+                                              lastField, period, kPeriod,
                                               kmaType, dPeriod, dmaType, id);
                     }
                     if (parameters.Current.TryCast(out String s3))
@@ -131,8 +131,8 @@ namespace DORTANEX.FormulaValue.Functions
                         highField = s3;
                         if (!parameters.MoveNext())
                         {
-                            return CreateNodes(e, symbol, lastField, highField,
-                                                      lowField, period, kPeriod,
+                            return CreateNodes(e, symbol, highField, lowField,
+                                                      lastField, period, kPeriod,
                                                       kmaType, dPeriod, dmaType, id);
                         }
                     }
@@ -145,8 +145,8 @@ namespace DORTANEX.FormulaValue.Functions
                 period = i;
                 if (!parameters.MoveNext())
                 {
-                    return CreateNodes(e, symbol, lastField, highField,
-                                              lowField, period, kPeriod,
+                    return CreateNodes(e, symbol, highField, lowField,
+                                              lastField, period, kPeriod,
                                               kmaType, dPeriod, dmaType, id);
                 }
             }
@@ -157,8 +157,8 @@ namespace DORTANEX.FormulaValue.Functions
                 kPeriod = i2;
                 if (!parameters.MoveNext())
                 {
-                    return CreateNodes(e, symbol, lastField, highField,
-                                              lowField, period, kPeriod,
+                    return CreateNodes(e, symbol, highField, lowField,
+                                              lastField, period, kPeriod,
                                               kmaType, dPeriod, dmaType, id);
                 }
                 if (parameters.Current.TryCast(out String s4))
@@ -166,8 +166,8 @@ namespace DORTANEX.FormulaValue.Functions
                     kmaType = s4;
                     if (!parameters.MoveNext())
                     {
-                        return CreateNodes(e, symbol, lastField, highField,
-                                               lowField, period, kPeriod,
+                        return CreateNodes(e, symbol, highField, lowField,
+                                               lastField, period, kPeriod,
                                                kmaType, dPeriod, dmaType, id);
                     }
                 }
@@ -180,8 +180,8 @@ namespace DORTANEX.FormulaValue.Functions
                 dPeriod = i3;
                 if (!parameters.MoveNext())
                 {
-                    return CreateNodes(e, symbol, lastField, highField,
-                                               lowField, period, kPeriod,
+                    return CreateNodes(e, symbol, highField, lowField,
+                                               lastField, period, kPeriod,
                                                kmaType, dPeriod, dmaType, id);
                 }
             }
@@ -198,8 +198,8 @@ namespace DORTANEX.FormulaValue.Functions
                 throw new SyntaxError("Parameter count mismatch.");
             }
 
-            return CreateNodes(e, symbol, lastField, highField,
-                                      lowField, period, kPeriod,
+            return CreateNodes(e, symbol, highField, lowField,
+                                      lastField, period, kPeriod,
                                       kmaType, dPeriod, dmaType, id);
         }
 

@@ -86,32 +86,32 @@ namespace DORTANEX.FormulaValue.Functions
             String maType = null;
             if (!parameters.MoveNext())
             {
-                return CreateNodes(e, symbol, lastField, highField,
-                                          lowField, period, dPeriod, maType, id);
+                return CreateNodes(e, symbol, highField, lowField,
+                                          lastField, period, dPeriod, maType, id);
             }
             if (parameters.Current.TryCast(out String s))
             {
                 lastField = s;
                 if (!parameters.MoveNext())
                 {
-                    return CreateNodes(e, symbol, lastField, highField,
-                                              lowField, period, dPeriod, maType, id);
+                    return CreateNodes(e, symbol, highField, lowField,
+                                              lastField, period, dPeriod, maType, id);
                 }
                 if (parameters.Current.TryCast(out String s1))
                 {
                     lowField = s1;
                     if (!parameters.MoveNext())
                     {
-                        return CreateNodes(e, symbol, lastField, highField,
-                                              lowField, period, dPeriod, maType, id);
+                        return CreateNodes(e, symbol, highField, lowField,
+                                              lastField, period, dPeriod, maType, id);
                     }
                     if (parameters.Current.TryCast(out String s2))
                     {
                         highField = s2;
                         if (!parameters.MoveNext())
                         {
-                            return CreateNodes(e, symbol, lastField, highField,
-                                                      lowField, period, dPeriod, maType, id);
+                            return CreateNodes(e, symbol, highField, lowField,
+                                                      lastField, period, dPeriod, maType, id);
                         }
                     }
                 }
@@ -123,16 +123,16 @@ namespace DORTANEX.FormulaValue.Functions
                 period = i;
                 if (!parameters.MoveNext())
                 {
-                    return CreateNodes(e, symbol, lastField, highField,
-                                              lowField, period, dPeriod, maType, id);
+                    return CreateNodes(e, symbol, highField, lowField,
+                                              lastField, period, dPeriod, maType, id);
                 }
                 if (parameters.Current.TryCast(out Integer i2))
                 {
                     dPeriod = i2;
                     if (!parameters.MoveNext())
                     {
-                        return CreateNodes(e, symbol, lastField, highField,
-                                                  lowField, period, dPeriod, maType, id);
+                        return CreateNodes(e, symbol, highField, lowField,
+                                                  lastField, period, dPeriod, maType, id);
                     }
                 }
             }
@@ -149,8 +149,8 @@ namespace DORTANEX.FormulaValue.Functions
                 throw new SyntaxError("Parameter count mismatch.");
             }
 
-            return CreateNodes(e, symbol, lastField, highField,
-                                      lowField, period, dPeriod, maType, id);
+            return CreateNodes(e, symbol, highField, lowField,
+                                      lastField, period, dPeriod, maType, id);
         }
 
         private static IEnumerable<INode> CreateNodes(IExpressionEngine e,
