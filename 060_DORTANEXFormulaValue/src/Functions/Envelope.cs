@@ -93,8 +93,10 @@ namespace DORTANEX.FormulaValue.Functions
                     ts.Set(index, NULL.Instance); //Reset ValidStart for skipped periods.
                 }
             }
-            // When no numeric value is found, counter stays 0 and the seed is NaN, which then
-            // carries through every later step.
+            // With fewer than `period` numeric values every one was blanked above and no seed is
+            // written.
+            if (counter < period)
+                return ts;
             var avg = sum / counter;
             var prevAvg = avg;
             // The seed average lands on the oldest of the seeding values; its other positions were

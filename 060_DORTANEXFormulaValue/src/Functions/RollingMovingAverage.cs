@@ -49,6 +49,8 @@ namespace DORTANEX.FormulaValue.Functions
                 }
             }
 
+            if (hasPeriods < period)
+                return result;
             double rma = total / hasPeriods; // Calculate initial value.
             // After the loop getIndex already sits on the oldest consumed value, which receives
             // the seed.

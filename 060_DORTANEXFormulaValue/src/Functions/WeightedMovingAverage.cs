@@ -57,6 +57,8 @@ namespace DORTANEX.FormulaValue.Functions
 					queue.Enqueue(val);
 				}
 			}
+			if (s < n)
+				return ret;
 			// The seeded result goes at the index just past the last value consumed, not on the
 			// last seeded value.
 			ret.Set(i--, new Double(wsum / denom));
