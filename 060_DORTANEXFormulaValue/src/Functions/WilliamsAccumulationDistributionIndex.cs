@@ -182,8 +182,10 @@ namespace DORTANEX.FormulaValue.Functions
 					ret.Set(start, new Double(adl.Value));
 				else
 					ret.Set(start, NULL.Instance);
-				// Consumes the previous-bar slot, then advances i to the next numeric Last so that
-				// the following start compares against it.
+				// Once the following start reaches i, consumes the previous-bar slot and advances i
+				// to the next numeric Last so that start compares against it.
+				if (i > start + 1)
+					continue;
 				period--;
 				while (i < count - 1)
 				{
