@@ -29,7 +29,15 @@ namespace DORTANEX.FormulaValue.Parameters
             new SingleEnumerator(GetEnumerator());
         public override TimeSeriesTableParameter Clone()
         {
-            return new ParabolicSAROutputParameter(this.Select(it => it.Clone()));
+            return new ParabolicSAROutputParameter(AllColumns().Select(it => it.Clone()));
+        }
+        private IEnumerable<TimeSeriesColumnParameter> AllColumns()
+        {
+            using (var enumerator = GetEnumerator())
+            {
+                while (enumerator.MoveNext())
+                    yield return enumerator.Current;
+            }
         }
         public override IParameter ElementAt(IParameter identifier)
         {
