@@ -50,6 +50,21 @@ namespace BackEnd.Tests.Core
         }
 
         [Fact]
+        public void MergedRecordHoldsItsOwnReferenceToEachValue()
+        {
+            // A reply record merged from another one: both records own the shared value.
+            var src = new TVarValueRecord();
+            src.Set("Last", "CL 1!");
+            var dst = new TVarValueRecord();
+            Assert.True(dst.Merge(src));
+            var value = new FlatPtr(((TVarValueRecordView)dst).GetValueHandle("Last"));
+            Assert.Equal("CL 1!", value.GetString());
+            Assert.Equal(2, value.RefCount);
+            dst.Dispose();
+            src.Dispose();
+        }
+
+        [Fact]
         public void IntIntMultiMapCountsAKeysNegativeValues()
         {
             // The join map's key counts and ranges: a key holding a negative value with a positive one.
