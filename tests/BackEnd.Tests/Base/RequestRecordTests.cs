@@ -83,6 +83,29 @@ namespace BackEnd.Tests.Base
         }
 
         [Fact]
+        public void TimeSeriesParamsBuilderKeepsEachPeriodsRangeAndBars()
+        {
+            // As ForwardCurvesValueService copies a request through XLTimeSeriesParamsBuilder.
+            var rq = new XLForwardCurvesParams();
+            rq.Formulas.Append("CL1-CL2");
+            rq.StartPeriod.RangeType.Set(ETimeRangeType.Fixed);
+            rq.StartPeriod.Unit.Set("B");
+            rq.StartPeriod.Bars.Set(20);
+            rq.EndPeriod.RangeType.Set(ETimeRangeType.Fixed);
+            rq.EndPeriod.Time.Set(new DateTime(2024, 6, 30));
+            var builder = new DORLABEX.Base.TimeSeries.XLTimeSeriesParamsBuilder();
+            builder.ReadFrom(rq.GetView());
+            var copy = builder.Construct();
+
+            var d = copy.GetView().DecodePeriod();
+            Assert.True(d.IsStartNBars && d.IsEndFixed);
+            Assert.Equal(20, d.StartNBars);
+            Assert.Equal(new DateTime(2024, 6, 30), d.EndDT);
+            copy.Dispose();
+            rq.Dispose();
+        }
+
+        [Fact]
         public void AggregationCodeTakesTheLongestMatchAndLeavesTheCount()
         {
             // As HistoricCellParser reads "MA3", "wa" or "M" from a formula argument.
