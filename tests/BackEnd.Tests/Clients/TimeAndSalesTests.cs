@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using CU.ShMem;
+using DORLABEX.Base;
+using DORLABEX.Base.TimeAndSales;
 using DORLABEX.Clients.Common.Interfaces;
 using DORLABEX.Clients.Kit.Requests;
 using DORLABEX.ConnectionManager.Factory.Kit;
@@ -31,6 +35,25 @@ namespace BackEnd.Tests.Clients
             IResponse python = Ask(new[] { new KeyValuePair<string, string[]>("CL 1!", new[] { "Last", "Size" }) }, "python");
             Assert.True(python.Status.IsError);
             Assert.Equal("<*Error*>Not Entitled for Python", python.Status.StatusText);
+        }
+
+        [Fact]
+        public void ARowsTimeFormulaIsBalanced()
+        {
+            // A reply row read with the UTC spreadsheet-formula time option.
+            var builder = new TTimeAndSalesReplyBuilder();
+            Assert.True(builder.MergeCell("CL 1!", "Last", new DateTime(2021, 3, 2, 9, 5, 7), 1.5));
+            var rq = new XLTimeAndSalesParams();
+            rq.SymbolList.Append("CL 1!");
+            var fields = new TStringArray();
+            fields.Append("Last");
+            rq.SymbolFieldsList.Append(fields);
+            var view = rq.GetView();
+
+            var row = builder.GetView().GetRowData(TTimeAndSalesReplyView.ETimeOption.PrependUtcXLFormula, 0, view.SymbolList, view.SymbolFieldsList);
+            Assert.Equal(new object[] { "=SUM(DATE(2021,03,02),TIME(09,05,07))", 1.5 }, row);
+            builder.Dispose();
+            rq.Dispose();
         }
     }
 }
