@@ -89,5 +89,12 @@ namespace BackEnd.Tests.Clients
             Assert.Equal(new[] { "OPTVOL" }, Ask(kit, new TimeSeriesFieldListRequest(false, "op")).Select(f => f.Name.Value));
             Assert.Equal(new[] { "CLOSE" }, Ask(kit, new TimeSeriesFieldListRequest(false, null, 1)).Select(f => f.Name.Value));
         }
+
+        [Fact]
+        public void FieldListWithoutFlexInfoStillListsTheFields()
+        {
+            var kit = new FieldsOnlyKit { Fields = new[] { new TimeSeriesField("Close", typeof(double), "Close") } };
+            Assert.Equal(new[] { "CLOSE" }, Ask(kit, new TimeSeriesFieldListRequest(false)).Select(f => f.Name.Value));
+        }
     }
 }
