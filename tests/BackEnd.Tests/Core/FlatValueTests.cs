@@ -97,5 +97,15 @@ namespace BackEnd.Tests.Core
             Assert.Equal(1u, col.Count);
             col.Dispose();
         }
+
+        [Fact]
+        public void InProcArrayGivesItsItemsThroughTheVarArrayInterface()
+        {
+            // A typed in-process array read as a var array, e.g. a reply's array value by item type.
+            DORLABEX.Core.IDLVarArray array = new DORLABEX.Core.InProc.InProcFactory().ConstructArray(new[] { 4, 7 }).Value;
+            Assert.True(array.TryGetTypedValueAt(1, out int item));
+            Assert.Equal(7, item);
+            Assert.False(array.TryGetTypedValueAt(2, out item));
+        }
     }
 }
