@@ -93,5 +93,34 @@ namespace BackEnd.Tests.Connection
             }
             Directory.Delete(root, true);
         }
+
+        /// <summary>Heartbeats (031's, and 063's that 097 sends) for a user name with a plus sign are accepted.</summary>
+        [Fact]
+        public void HeartbeatOfUserNameWithPlusSignIsAccepted()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "zh-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "data.json"), "{\"accounts\":{\"ann+x\":{\"password\":\"pw\"}}}");
+            using (var data = new StandIns.StandInData(Path.Combine(root, "data.json")))
+            using (var server = new StandIns.Zephyr(data))
+            {
+                server.Start();
+                var zephyr = new ZephyrConnectionManager(null, false, server.Address, false, "ann+x", null, "pw");
+                zephyr.Connect();
+                var done = new System.Threading.ManualResetEventSlim();
+                var sender = new DORLABEX.ConnectionManager.Zephyr.ZephyrHeartbeatSender(server.Address, "1", "ann+x", zephyr.Output.AuthKey, null, null, s => done.Set());
+                sender.SendHeartbeat();
+                Assert.True(done.Wait(10000));
+                Assert.Null(sender.Error);
+                Assert.False(sender.StopSending);
+
+                done.Reset();
+                var lanri = new LanriLia.ZephyrHeartbeatSender(server.Address, "1", "ann+x", zephyr.Output.AuthKey, s => done.Set(), null);
+                lanri.SendHeartbeat();
+                Assert.True(done.Wait(10000));
+                Assert.False(lanri.TokenInvalid);
+            }
+            Directory.Delete(root, true);
+        }
     }
 }
