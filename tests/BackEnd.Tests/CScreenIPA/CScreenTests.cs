@@ -130,5 +130,33 @@ namespace BackEnd.Tests.CScreenIPA
             }
             finally { System.IO.File.WriteAllText(_fixture.Data.Path, text); }
         }
+
+        /// <summary>An order that moves to another structure empties its old one, whose row leaves a strategy-filtered board.</summary>
+        [Fact]
+        public void FilteredQuoteBoardDropsAStructureEmptiedByAMovedOrder()
+        {
+            var text = System.IO.File.ReadAllText(_fixture.Data.Path);
+            var data = Newtonsoft.Json.Linq.JObject.Parse(text);
+            var structures = (Newtonsoft.Json.Linq.JArray)data["cscreen"]["structures"];
+            var order = Newtonsoft.Json.Linq.JObject.Parse(@"{ ""orderID"": 31, ""type"": ""OFFER"", ""price"": 3.5, ""volume"": 1, ""timestamp"": ""2026-03-18T12:00:00Z"" }");
+            var third = (Newtonsoft.Json.Linq.JObject)structures[1].DeepClone();
+            third["orderbookID"] = 3; third["orders"] = new Newtonsoft.Json.Linq.JArray(order);
+            structures.Add(third);
+            try
+            {
+                System.IO.File.WriteAllText(_fixture.Data.Path, data.ToString());
+                var rq = new XLCScreenTableParams();
+                rq.WorkbookName.Value = "Book1"; rq.Worksheet.Value = "Sheet1"; rq.CellAddress.Value = "D1";
+                rq.StrategyFilterList.Append("PS");
+                foreach (var f in new[] { "StrategyName", "Bid" }) rq.FieldList.Append(f);
+                var table = Send(rq, (int)EUserType.XLCScreenTableParams);
+                Assert.True(Wait(() => Rows(table.RpHandle).Length == 2, 40000), Show(Rows(table.RpHandle)));
+                // The order moves to structure 2, which has no offer; structure 3 is not sent again.
+                ((Newtonsoft.Json.Linq.JArray)structures[1]["orders"]).Add(order.DeepClone());
+                System.IO.File.WriteAllText(_fixture.Data.Path, data.ToString());
+                Assert.True(Wait(() => Rows(table.RpHandle).Length == 1, 40000), Show(Rows(table.RpHandle)));
+            }
+            finally { System.IO.File.WriteAllText(_fixture.Data.Path, text); }
+        }
     }
 }
