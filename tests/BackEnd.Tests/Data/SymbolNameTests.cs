@@ -52,5 +52,11 @@ namespace BackEnd.Tests.Data
             Assert.Equal("CL H24-NYM[EUR]", KitSymbolNameParser.Parse("CL H24-NYM[EUR]").Symbol);
             Assert.False(KitSymbolNameParser.Parse("'IBM'").hasUnitsOfMeasure);
         }
+
+        /// <summary>039's identifier check knows an RTS ticker in its source,ticker:symbol form.</summary>
+        [Fact]
+        public void RtsTickerIsTypedAsSuch() =>
+            Assert.Equal(DORLABEX.Base.Enums.EIdentifierType.RTSTICKER,
+                DORLABEX.IDAPI.Data.IDAPIIdentifierTypeCalculator.CheckIdentifierType("111,G0A3B0NVPND:GB00B473TR82"));
     }
 }
