@@ -56,5 +56,18 @@ namespace BackEnd.Tests.DataSources
                 Assert.Equal(3.30, Read(record, "Best.Bid"));                  // asks leave the bid side alone
             }
         }
+
+        [Fact]
+        public void TheBestSendersWorseQuoteHandsTheBestOn()
+        {
+            using (var record = new RecognitionRecord())
+            {
+                File(record, Quote("Bid", 3.25, 7, "bob"));
+                File(record, Quote("Bid", 3.20, 1, "cal"));
+                File(record, Quote("Bid", 3.10, 5, "bob"));                    // bob's worse bid replaces his best one
+                Assert.Equal(3.20, Read(record, "Best.Bid"));
+                Assert.Equal(1, Read(record, "BestSize.Bid"));
+            }
+        }
     }
 }
