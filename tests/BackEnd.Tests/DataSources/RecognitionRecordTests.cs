@@ -1,4 +1,5 @@
 using System;
+using DORLABEX.Recognition.Context;
 using DORLABEX.Recognition.Context.Entities;
 using DORLABEX.Recognition.Data;
 using Xunit;
@@ -68,6 +69,16 @@ namespace BackEnd.Tests.DataSources
                 Assert.Equal(3.20, Read(record, "Best.Bid"));
                 Assert.Equal(1, Read(record, "BestSize.Bid"));
             }
+        }
+
+        /// <summary>056: a '*' before or after the dash of a chat symbol filter matches any text there.</summary>
+        [Fact]
+        public void WildcardSymbolFiltersMatchAroundTheDash()
+        {
+            var symbols = new[] { "BTC-USD", "ETH-USD", "ETH-WBTC" };
+            Assert.Equal(new[] { "BTC-USD", "ETH-USD" }, SymbolExpression.Match(symbols, "*-USD"));
+            Assert.Equal(new[] { "BTC-USD" }, SymbolExpression.Match(symbols, "BTC-*"));
+            Assert.Equal(new[] { "ETH-WBTC" }, SymbolExpression.Match(symbols, "*-*BTC"));
         }
     }
 }
