@@ -190,6 +190,13 @@ namespace BackEnd.Tests.FixedIncome
             Assert.Equal(new[] { "USD_GOVT 1Y 10Y" }, BondCurvesTenorsListSvc.ToStringArray(new[] { "USD_GOVT" }));
         }
 
+        /// <summary>A curve asked in lower case and with spaces gets its tenors under the normalized name.</summary>
+        [Fact]
+        public void TenorsOfACurveAskedInLowerCase()
+        {
+            Assert.Equal(new[] { "USD_GOVT 1Y 10Y" }, BondCurvesTenorsListSvc.ToStringArray(new[] { " usd_govt " }));
+        }
+
         /// <summary>
         /// WebICE cells of two markets: each symbol maps to its market, whose orders and deals give the cell; a deal
         /// the data file adds updates the last-price cell.
