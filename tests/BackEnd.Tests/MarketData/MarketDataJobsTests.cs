@@ -171,6 +171,31 @@ namespace BackEnd.Tests.MarketData
         }
     
 
+        /// <summary>A quote table refreshed after its first reply (053's QuoteTableDirectSvcLink.Refresh) answers again.</summary>
+        [Fact]
+        public void QuoteTableAnswersAgainAfterRefresh()
+        {
+            var rq = new XLQuoteTableParams();
+            rq.SymbolList.Append("CAT");
+            rq.FieldList.Append("LAST");
+            int replies = 0;
+            var svc = new QuoteTableSvc(rq, s => replies++);
+            rq.Dispose();
+            try
+            {
+                Wait(svc.InnerNodeSvc);
+                for (int i = 0; i < 300 && !(svc.IsReady && Equals(svc.GetObjValueAt(0, 0), 305.5)); i++)
+                    if (!Node.Instance.ExecuteSingle()) System.Threading.Thread.Sleep(50);
+                int before = replies;
+                Assert.True(svc.Refresh());
+                for (int i = 0; i < 200 && replies == before; i++)
+                    if (!Node.Instance.ExecuteSingle()) System.Threading.Thread.Sleep(50);
+                Assert.True(replies > before, "no reply after the refresh");
+                Assert.Equal(305.5, svc.GetObjValueAt(0, 0));
+            }
+            finally { svc.Dispose(); }
+        }
+
         /// <summary>Waterfall cells (service 142, 017's WaterfallCellResponse over the kit's time and sales): the newest trades, newest first.</summary>
         [Fact]
         public void WaterfallCells()
