@@ -196,6 +196,19 @@ namespace BackEnd.Tests.MarketData
             finally { svc.Dispose(); }
         }
 
+        /// <summary>A symbol list of an options expression with only the futures keyword and no root (053's SymbolListSvcLink,
+        /// OptionsHandler): the text comes back as given.</summary>
+        [Fact]
+        public void SymbolListOfAnOptionsKeywordAlone()
+        {
+            using (var rq = new TString("***FUT"))
+            using (var svc = new SymbolListSvc(rq))
+            {
+                Wait(svc.InnerNodeSvc);
+                Assert.Equal(new[] { "***FUT" }, svc.RpView.GetStringArray());
+            }
+        }
+
         /// <summary>Waterfall cells (service 142, 017's WaterfallCellResponse over the kit's time and sales): the newest trades, newest first.</summary>
         [Fact]
         public void WaterfallCells()
