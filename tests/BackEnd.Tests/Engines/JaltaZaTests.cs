@@ -64,5 +64,14 @@ namespace BackEnd.Tests.Engines
 
             Assert.IsType<ShortNodeInvalid>(builder.BuildExpression("(CL 1! + 3"));
         }
+
+        /// <summary>The seasonal ATM date ("switch;date") of the forward-curve and expression links.</summary>
+        [Fact]
+        public void SeasonalDatesTakeOneDigitDaysRunTogetherMonthsAndTheIntradayForm()
+        {
+            Assert.Equal(new System.DateTime(2020, 3, 5), ValueLinkSource.ParseSeasonalDate("15 JUN;5 MAR 2020", false));
+            Assert.Equal(new System.DateTime(2019, 7, 20), ValueLinkSource.ParseSeasonalDate("15JUN;20JUL2020", false));
+            Assert.Equal(new System.DateTime(2020, 3, 12, 9, 30, 0).ToUniversalTime(), ValueLinkSource.ParseSeasonalDate("16:00;09:30 12 Mar 2020", true));
+        }
     }
 }
