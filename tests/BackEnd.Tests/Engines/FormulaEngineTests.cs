@@ -83,6 +83,16 @@ namespace BackEnd.Tests.Engines
         }
 
         [Fact]
+        public void CommodityChannelIndexAveragesThePeriodsDeviations()
+        {
+            // Typical price and its 2-bar average, newest first: each bar's mean deviation is over its own 2 bars.
+            var cci = Values(Engine.Value.GetFunction("CCI").Invoke(new[] { Column(new double[] { 10, 8, 6 }), Column(new double[] { 9, 7, 5 }), new Integer(2) }).Value);
+            Assert.Equal(1 / 0.015, (double)cci[0], 6);
+            Assert.Equal(1 / 0.015, (double)cci[1], 6);
+            Assert.Null(cci[2]);
+        }
+
+        [Fact]
         public void SeriesArithmeticPairsBarsByTime()
         {
             var engine = Engine.Value;
