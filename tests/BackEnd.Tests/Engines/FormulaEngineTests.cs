@@ -93,6 +93,14 @@ namespace BackEnd.Tests.Engines
         }
 
         [Fact]
+        public void OnBalanceVolumeComparesEachCloseWithThePreviousOne()
+        {
+            // Closes 1, 2, 4, 5, 3 oldest to newest: the last close falls, so its volume comes off the balance.
+            var obv = Engine.Value.GetFunction("OBV").Invoke(new[] { Column(new double[] { 3, 5, 4, 2 }, new double[] { 2, 1 }), Column(new double[] { 10, 20, 30, 40 }, new double[] { 40, 50 }) });
+            Assert.Equal(new object[] { 130.0, 140.0, 120.0, 90.0 }, Values(obv.Value));
+        }
+
+        [Fact]
         public void SeriesArithmeticPairsBarsByTime()
         {
             var engine = Engine.Value;
