@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Linq;
 using CU.ShMem;
 using DORLABEX.Base;
@@ -37,7 +36,7 @@ namespace DORLABEX.Clients.Kit.Responses
 			var flexFlds = Request.Prefix == null ? koreenFlds : koreenFlds.Where(it => it.Name.StartsWith(Request.Prefix, StringComparison.OrdinalIgnoreCase));
 			// Info entries the comparer treats as equal are merged into one, and their exchange
 			// suffixes are pooled with duplicates dropped ignoring case.
-			var flexInfo = connector?.GetFlexFieldsInfo()?.GroupBy(it => it, new ELJFieldInfoEqualityComparer() ).Select(info => new {
+			var flexInfo = (connector?.GetFlexFieldsInfo() ?? Enumerable.Empty<EvbeRix.ELJFieldInfo>()).GroupBy(it => it, new ELJFieldInfoEqualityComparer() ).Select(info => new {
 																													Info = info.Key, ExcSuffixes = info.Select(it => it.ExcSuffixes).Distinct( System.StringComparer.OrdinalIgnoreCase)
 																																																}).ToList();
 			// A field whose parent name equals its own name does not count as a parent, so it is
@@ -54,7 +53,7 @@ namespace DORLABEX.Clients.Kit.Responses
 			// Count below zero means no limit; the limit is applied after parent fields are
 			// removed and the list is sorted, so it keeps the first names alphabetically.
 			var flexFldss = from fld in Request.Count >= 0 ? flexAllFlds.Take(Request.Count) : flexAllFlds
-					join info in EmptyIfNull(flexInfo) on fld.Name.ToLowerInvariant() equals info.Info.Name.ToLowerInvariant() into infoFlds
+					join info in flexInfo on fld.Name.ToLowerInvariant() equals info.Info.Name.ToLowerInvariant() into infoFlds
 					from infoFld in infoFlds.DefaultIfEmpty()
 								   select new { Field = fld, Info = infoFld };
 			var flexFieldList = flexFldss.Select(fld =>
@@ -87,11 +86,6 @@ namespace DORLABEX.Clients.Kit.Responses
 											});
 
 			return SMValueFactory.Instance.ConstructRecordSet<TField, TFieldView>(flexFieldList);
-		}
-
-		private static IEnumerable<T> EmptyIfNull<T>(IEnumerable<T> items)
-		{
-			return items ?? Enumerable.Empty<T>();
 		}
 	}
 }

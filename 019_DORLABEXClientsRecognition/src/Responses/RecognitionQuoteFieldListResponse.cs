@@ -31,13 +31,12 @@ namespace DORLABEX.Clients.Recognition.Responses {
                 TField dlField = SMValueFactory.Instance.ConstructRecord<TField>();
                 dlField.Name.Set(field.Name);
                 dlField.AbbreviatedName.Set(field.AbbreviatedName);
-                // This line and the abbreviated caption tolerate nulls; the upper RTD name below
-                // calls ToUpper directly and throws on a null name.
+                // The upper names and the abbreviated caption tolerate nulls.
                 dlField.UpperName.Set(field.Name?.ToUpper());
                 dlField.Caption.Set(field.Name);
                 dlField.AbbreviatedCaption.Set(field.AbbreviatedName?.ToUpper());
                 dlField.RtdName.Set(field.Name);
-                dlField.UpperRtdName.Set(field.Name.ToUpper());
+                dlField.UpperRtdName.Set(field.Name?.ToUpper());
 
                 dlField.Description.Set(field.Name);
 

@@ -29,15 +29,7 @@ namespace DORTANEX.FormulaValue.Parameters
             new SingleEnumerator(GetEnumerator());
         public override TimeSeriesTableParameter Clone()
         {
-            return new ParabolicSAROutputParameter(AllColumns().Select(it => it.Clone()));
-        }
-        private IEnumerable<TimeSeriesColumnParameter> AllColumns()
-        {
-            using (var enumerator = GetEnumerator())
-            {
-                while (enumerator.MoveNext())
-                    yield return enumerator.Current;
-            }
+            return new ParabolicSAROutputParameter(Enumerable.Range(0, Count).Select(i => this[i].Clone()));
         }
         public override IParameter ElementAt(IParameter identifier)
         {
