@@ -137,8 +137,8 @@ namespace DORTANEX.FormulaValue.Parameters
                         return _values[0];
                     }
 
-                    // n is not range-checked here, unlike the integer index path above.
-                    if(int.TryParse(str, out var n))
+                    // n is range-checked here, like the integer index path above.
+                    if(int.TryParse(str, out var n) && 1 <= n && n <= _values.Count)
                     {
                         return _values[n - 1];
                     }
