@@ -111,7 +111,7 @@ namespace EvbeRix
             if (Value.IsDefined(RequestedEndTime) || RequestedNBars > 0)
             {
                 myTimeSeries = myKit.GetHistoryTimeSeriesFor(mySymbolName, props,
-                    DateTime.MinValue, RequestedEndTime, (myProps.Aggregation == Aggregation.WeeklyAverage) ?
+                    DateTime.MinValue, reqEnd, (myProps.Aggregation == Aggregation.WeeklyAverage) ?
                     500 : 2000);
             }
             else
@@ -852,7 +852,21 @@ namespace EvbeRix
         {
             mySession = session;
 
+            TimeSeries oldTimeSeries = myTimeSeries;
+            if (oldTimeSeries != null)
+            {
+                oldTimeSeries.StatusChangedEvent -= OnTimeSeries_StatusChanged;
+                oldTimeSeries.BarsInRangeChanged -= OnTimeSeries_BarsInRangeChanged;
+            }
+
             Connect();
+
+            // The old reference is released only after Connect took the new one: the daily series
+            // is shared through the kit's cache, which the kit is walking while it reconnects.
+            if (oldTimeSeries != null)
+            {
+                oldTimeSeries.DecrementRefCount();
+            }
         }
 
         internal List<AVGBarData> Bars { get { return myBars; } }
