@@ -396,9 +396,9 @@ namespace EvbeRix
                     DateTime tmMid = DateTime.MinValue;
 
                     TimeSeriesIterator it = cts.LastBarIterator;
-                    TimeSeriesField bidFld = cts.TimeSeriesFields.Where(fld => fld.Name == "Bid Price").First();
-                    TimeSeriesField askFld = cts.TimeSeriesFields.Where(fld => fld.Name == "Ask Price").First();
-                    TimeSeriesField midFld = cts.TimeSeriesFields.Where(fld => fld.Name == "Mid Price").First();
+                    TimeSeriesField bidFld = cts.TimeSeriesFields.Where(fld => fld.Name == "Bid Price").FirstOrDefault();
+                    TimeSeriesField askFld = cts.TimeSeriesFields.Where(fld => fld.Name == "Ask Price").FirstOrDefault();
+                    TimeSeriesField midFld = cts.TimeSeriesFields.Where(fld => fld.Name == "Mid Price").FirstOrDefault();
 
 
                     if (bidFld == null || askFld == null)
@@ -408,7 +408,7 @@ namespace EvbeRix
 
                     // Walks back from the last bar until both bid and ask are found. Mid is taken
                     // only if it appears before that point, so it may remain NaN.
-                    while (!it.AtHead)
+                    while (bidFld != null && askFld != null && !it.AtHead)
                     {
                         if ((gotBid & gotAsk))
                         {
@@ -417,7 +417,7 @@ namespace EvbeRix
 
                         double newbid = it.ReadDoubleField(bidFld);
                         double newask = it.ReadDoubleField(askFld);
-                        double newmid = it.ReadDoubleField(midFld);
+                        double newmid = midFld != null ? it.ReadDoubleField(midFld) : double.NaN;
 
                         if (!double.IsNaN(newbid) && !gotBid)
                         {
