@@ -73,6 +73,8 @@ namespace EvbeRix
 
         private void Connect()
         {
+            InitialSetStatus();
+
             // Guard so repeated Connect calls, from the constructor, a status change or Reconnect,
             // never create a second requester.
             if (myRequester != null)
@@ -167,6 +169,12 @@ namespace EvbeRix
             {
                 myRecord.Dispose();
                 myRecord = null;
+            }
+
+            if (myParentSeries != null)
+            {
+                myParentSeries.RemoveObserver(this);
+                myParentSeries.RemoveStatusListener(this);
             }
             myAmIDisposing = false;
         }
