@@ -201,10 +201,13 @@ namespace EvbeRix
             }
 
             // This is reached after a failed or ambiguous resolution leaves InError status without
-            // a request, so reading a field retries the connection.
+            // a request; after a failed one, reading a field retries the connection.
             if (!myRequested)
             {
-                Connect();
+                if (myExtId.Value == null)
+                {
+                    Connect();
+                }
                 return "Requesting";
             }
 
