@@ -108,8 +108,8 @@ namespace EvbeRix
 
 		public TimeIterator MakeCopy()
 		{
-			// The copy is rebuilt from the inner iterator's time, not from myTime.
-			return new ELJTimeIterator(myTimeSeries, myIterator.GetTime());
+			// The copy is rebuilt from myTime.
+			return new ELJTimeIterator(myTimeSeries, myTime);
 		}
 
 		public DateTime Time
@@ -157,6 +157,13 @@ namespace EvbeRix
 		public void Reconnect(McSession session)
 		{
 			mySession = session;
+
+			if (myTimeSeries != null)
+			{
+				myTimeSeries.StatusChangedEvent -= OnTimeSeries_StatusChanged;
+				myTimeSeries.BarsInRangeChanged -= OnTimeSeries_BarsInRangeChanged;
+				myTimeSeries.DecrementRefCount();
+			}
 
 			Connect();
 		}
@@ -316,6 +323,9 @@ namespace EvbeRix
 		// The underlying timeseries has changed, determine if we can be Ok.
 		private void OnTimeSeries_BarsInRangeChanged(TimeSeries source, DateTime from, DateTime to, TimeSeriesField changedField)
 		{
+			if (myTimeSeries == null)
+				return;
+
 			// Tick series only mirror the inner status and forward no bar-range events.
 			if (myProps.Aggregation == Aggregation.Tick)
 				return;
@@ -376,6 +386,9 @@ namespace EvbeRix
 		// We have a new status on the wrapped timeseries.  Determine if we should consider ourselves updated.
 		private void OnTimeSeries_StatusChanged(StatusSource source)
 		{
+			if (myTimeSeries == null)
+				return;
+
 			if (myProps.Aggregation == Aggregation.Tick)
 			{
 				SetStatus(source.StatusCode, source.StatusDescription);
