@@ -147,6 +147,10 @@ namespace EvbeRix
 
         protected override void dispose()
         {
+            if (myResolver != null)
+            {
+                myResolver.StatusChangedEvent -= onResolver_StatusChanged;
+            }
             if (myInnerObject != null)
             {
                 DisconnectEvents();
