@@ -466,6 +466,10 @@ namespace EvbeRix
                 DisconnectEvents();
                 myInnerObject.DecrementRefCount();
             }
+            if (myResolver != null)
+            {
+                myResolver.StatusChangedEvent -= onResolver_StatusChanged;
+            }
             if (myRecord != null)
             {
                 myRecord.StatusChangedEvent -= onRecord_StatusChanged;
