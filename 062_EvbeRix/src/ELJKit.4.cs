@@ -370,7 +370,7 @@ namespace EvbeRix
             // The parent is mapped the same way when it has an entry.
             if (tsfield != null && ourTSToRMapping.ContainsKey(tsfield))
             {
-                string plparent = ourTSToRMapping.ContainsKey(tsparent) ? ourTSToRMapping[tsparent].Name : tsparent.Name;
+                string plparent = tsparent == null ? etsparent.Name : (ourTSToRMapping.ContainsKey(tsparent) ? ourTSToRMapping[tsparent].Name : tsparent.Name);
                 tsfieldinfo = new ELJTSFieldInfo(ourTSToRMapping[tsfield], plparent, excsuffixes, aggs, exchgName, null, isDefault);
             }
             else
