@@ -56,8 +56,8 @@ namespace EvbeRix
             // parent is named by its mapped record field where one exists.
             if (sfield != null && ourTSToRMapping.ContainsKey(sfield))
             {
-                // scfield is used here without a null check, while sfield is checked above.
-                string parentName = ourTSToRMapping.ContainsKey(scfield) ? ourTSToRMapping[scfield].Name : scfield.Name; 
+                // When the parent has no session counterpart, its own name is used.
+                string parentName = scfield == null ? etsparent.Name : ourTSToRMapping.ContainsKey(scfield) ? ourTSToRMapping[scfield].Name : scfield.Name; 
                 return GetFieldInfo(ourTSToRMapping[sfield], parentName, excsuffixes, aggs);
             }
 
