@@ -10,9 +10,9 @@ namespace EvbeRix
 	/// Live values for an IDFX currency pair, built from the formula the parser gives for it (as
 	/// ELJIDFXTimeSeries does for history); fields, values, status and updates come from the record
 	/// of that formula. The kit also hands it out as the pair's ergonomic name, which is the pair
-	/// symbol itself.
+	/// symbol itself, and as the pair's currency code.
 	/// </summary>
-	public class ELJIDFXRecord : RefCountedStatusSource, Record, ErgonomicName
+	public class ELJIDFXRecord : RefCountedStatusSource, Record, ErgonomicName, CurrencyCode
 	{
 		ELJKit myKit;
 		string mySymbol;
@@ -67,6 +67,19 @@ namespace EvbeRix
 		// The names never change.
 #pragma warning disable 67
 		public event ErgonomicNameChanged ErgonomicNameChanged;
+#pragma warning restore 67
+
+		/// <summary>
+		/// A pair is priced in its second currency: "EURJPY 24H15-IDFX" gives JPY.
+		/// </summary>
+		public string Currency
+		{
+			get { return com.dallezo.jmafkit.marketcenter.IDFXParser.GetCurrencyPair(mySymbol)?.Item2; }
+		}
+
+		// The currency never changes.
+#pragma warning disable 67
+		public event CurrencyCodeChanged CurrencyCodeChanged;
 #pragma warning restore 67
 
 		void OnRecord_StatusChangedEvent(StatusSource source)

@@ -338,7 +338,7 @@ namespace EvbeRix
             // Uses a snapshot record, so the currency is read once rather than kept live.
             var retVal = GetRecordFor(s, true, false, false);
             retVal.ReadField(StandardRecordFields.CURRENCY_CODE);
-            return retVal as ELJRecord;
+            return retVal as CurrencyCode;
         }
 
         public RecordField[] GetFields()
