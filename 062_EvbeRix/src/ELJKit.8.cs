@@ -696,8 +696,8 @@ namespace EvbeRix
 				return myDisplayTypes;
 
 			List<ELJMarketDepthTypeInfo> res = new List<ELJMarketDepthTypeInfo>();
-			// Returns an empty array before the info has arrived. That empty result is also
-			// stored, so later calls keep returning it.
+			// Returns an empty array before the info has arrived. That empty result is not
+			// stored, so the display types are built once the info arrives.
 			if (myMDInfoProvider != null && myMDInfo != null)
 			{
 				com.dallezo.jmaf.marketdepth.MarketDepthTypeInfo[] goodInfos = myMDInfoProvider.GetDisplayTypes();
@@ -705,6 +705,8 @@ namespace EvbeRix
 					res.Add(new ELJMarketDepthTypeInfo(info, mySourceInfos[info.DepthSourceInfo.Id]));
 			}
             
+			if (myMDInfo == null)
+				return res.ToArray();
 			return myDisplayTypes = res.ToArray();
 		}
 
