@@ -185,6 +185,7 @@ namespace EvbeRix
     {
         private static string ourFieldsFilePath = System.IO.Path.Combine(CU.Core.Branding.Folder.Data, "ForexPairs.xml");
         private Dictionary<string, ForexItem> myCurrencies = new Dictionary<string, ForexItem>();
+        private readonly object myCurrenciesLock = new object();
         public Boolean IsInitialized { get; private set; }
         private ELJKit myKit;
         private int myRetries;
@@ -318,6 +319,7 @@ namespace EvbeRix
                 return amount;
             }
 
+            lock (myCurrenciesLock)
             if (!string.IsNullOrEmpty(currencyFrom) && IsInitialized)
             {
                 if (myCurrencies.TryGetValue(currencyFrom, out ForexItem fromItem))
@@ -360,6 +362,7 @@ namespace EvbeRix
             // Rates are normalised through USD. A quote whose from_currency is USD is read as
             // units per USD, so we divide; otherwise we multiply. For example, 100 with fromRate
             // 1.25 (USD-based) gives 80, and then toRate 0.5 (non-USD) gives 80 / 0.5 = 160.
+            lock (myCurrenciesLock)
             if (myCurrencies.TryGetValue(currencyFrom, out ForexItem fromItem) && myCurrencies.TryGetValue(currencyTo, out ForexItem toItem) &&
                 fromItem.status == "ok" && toItem.status == "ok")
             {
@@ -388,6 +391,7 @@ namespace EvbeRix
         {
             // This status check ignores case, while ConvertForex compares with "ok" exactly, so a
             // code listed here may still convert to NaN.
+            lock (myCurrenciesLock)
             return myCurrencies.Where(item => string.Equals(item.Value.status, "ok", StringComparison.InvariantCultureIgnoreCase)).Select(item => item.Key).ToList();
         }
 
@@ -453,7 +457,7 @@ namespace EvbeRix
         {
             // The old rates are dropped before the result is checked, so conversions return NaN
             // while a retry is pending or after all attempts fail.
-            myCurrencies.Clear();
+            lock (myCurrenciesLock) myCurrencies.Clear();
             if (e.Error != null || e.Result.Length == 0)
             {
                 // The post-increment allows three retries, which makes four requests in all. After
@@ -477,7 +481,7 @@ namespace EvbeRix
                 try
                 {
                     XDocument xmlDoc = XDocument.Parse(e.Result);
-                    ParseForexXml(xmlDoc);
+                    lock (myCurrenciesLock) ParseForexXml(xmlDoc);
                     // The file is saved only after a successful parse, so the cache read at
                     // startup always holds the last good response.
                     xmlDoc.Save(ourFieldsFilePath);
