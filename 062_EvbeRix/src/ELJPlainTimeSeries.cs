@@ -616,6 +616,9 @@ namespace EvbeRix {
 					myVallariaSymbol = ugly.Decoded;
 					return ugly;
 				} else {
+					if (myVallariaErgonomicName != null) {
+						return null;
+					}
 					//get ergonomic name
 					Record r = myKit.GetRecordFor(mySymbolName);
 					r.ReadField(StandardRecordFields.LAST);
@@ -743,7 +746,7 @@ namespace EvbeRix {
 		/// </summary>
 		private void SubscribeToInnerTimeSeries(int tzo) {
 			SimpleChartProperties chartProps = new SimpleChartProperties(ELJTimeSeriesUtils.EJAggFromAgg(myTimeSeriesProperties.Aggregation),
-				myTimeSeriesProperties.Aggregation.AggregationType == AggregationType.Intraday ? myTimeSeriesProperties.Aggregation.IntradayMinutes : 0, true, false, 0, myTimeSeriesProperties.TimeRefType);
+				myTimeSeriesProperties.Aggregation.AggregationType == AggregationType.Intraday ? myTimeSeriesProperties.Aggregation.IntradayMinutes : ((myTimeSeriesProperties.Aggregation.AggregationType == AggregationType.Tick && myTimeSeriesProperties.Aggregation.TickBarType == TickBarType.Ticks) ? myTimeSeriesProperties.Aggregation.TickBarMultiplier : 0), true, false, 0, myTimeSeriesProperties.TimeRefType);
 			//simple conversion of global template to template for time series
 			if (myTimeSeriesProperties.TimeTemplate != null) {
 				TimeTemplateEntry e = TimeTemplatesManager.Instance.GetEntryForTemplate(myTimeSeriesProperties.TimeTemplate, myTimeSeriesProperties.Aggregation);
