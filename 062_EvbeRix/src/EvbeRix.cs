@@ -614,6 +614,7 @@ namespace EvbeRix
             if (myResolver.IsResolved(mySymbolName, segmenter))
             {
                 myInnerObject = myResolver.Kit.GetFormatDefFor(myResolver.GetResolvedSymbolName(mySymbolName, segmenter), myIsSnapshot, true);
+                OnInnerObjectStatusChanged(null);
                 myInnerObject.StatusChangedEvent += OnInnerObjectStatusChanged;
                 myInnerObject.FormatDefChanged += OnInnerObjectFormatDefChanged;
                 // The format is copied once here. After that, only FormatDefChanged updates the
