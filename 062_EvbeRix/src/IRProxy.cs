@@ -53,6 +53,7 @@ namespace EvbeRix
 			// object and keeps its BUSY "Resolving symbol" status.
 			if (myDataSource.IsIDAPISymbolResolved(mySymbolName.Decoded))
 			{
+				myResolver.StatusChangedEvent -= new StatusChanged(onResolver_StatusChanged);
 				myInnerObject = myKit.GetRecordFor(mySymbolName, myIsSnapshot, false, true);
 				if (myDataSource.IsIDAPISymbol(mySymbolName.Decoded) == false)
 				{
@@ -108,11 +109,13 @@ namespace EvbeRix
 		}
 
 		/// <summary>
-		/// Only the inner object is unsubscribed and released; with no inner object nothing is
-		/// released here.
+		/// The resolver listener and the inner object are unsubscribed and the inner object is
+		/// released; with no inner object nothing is released here.
 		/// </summary>
 		protected override void dispose()
 		{
+			if (myResolver != null)
+				myResolver.StatusChangedEvent -= new StatusChanged(onResolver_StatusChanged);
 			if (myInnerObject != null)
 			{
 				myInnerObject.StatusChangedEvent -= new StatusChanged(OnInnerObjectStatusChanged);
@@ -171,6 +174,7 @@ namespace EvbeRix
 				return;
 			if (myDataSource.IsIDAPISymbolResolved(mySymbolName.Decoded))
 			{
+				myResolver.StatusChangedEvent -= new StatusChanged(onResolver_StatusChanged);
 				myInnerObject = myKit.GetErgonomicNameFor(mySymbolName, myIsSnapshot, false, true);
 				myInnerObject.StatusChangedEvent += new StatusChanged(OnInnerObjectStatusChanged);
 				myInnerObject.ErgonomicNameChanged += new ErgonomicNameChanged(OnInnerObjectErgonomicNameChanged);
@@ -204,6 +208,8 @@ namespace EvbeRix
 
 		protected override void dispose()
 		{
+			if (myResolver != null)
+				myResolver.StatusChangedEvent -= new StatusChanged(onResolver_StatusChanged);
 			if (myInnerObject != null)
 			{
 				myInnerObject.StatusChangedEvent -= new StatusChanged(OnInnerObjectStatusChanged);
