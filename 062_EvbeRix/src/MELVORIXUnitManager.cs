@@ -323,9 +323,8 @@ namespace EvbeRix
         }
         private void OnDownloadUnitConversionCompleted(object sender, UploadStringCompletedEventArgs e)
         {
-            // The table is emptied before the result is checked, so it stays empty while a retry
-            // is pending and after the retries run out.
-            myUnits.Clear();
+            // The table is emptied only once a new result has been parsed, so the previous units
+            // stay in use while a retry is pending and after the retries run out.
             if (e.Error != null || e.Result.Length == 0)
             {
                 // The post-increment allows three retries after the first failure, four requests
@@ -355,6 +354,7 @@ namespace EvbeRix
                         resultStr = Encoding.ASCII.GetString(ZipUtils.decompress(base64EncodedBytes));
                     }
                     XDocument xml = XDocument.Parse(resultStr);
+                    myUnits.Clear();
                     ParseUnitsXml(xml);
                     // The cache is overwritten only after a successful parse, so a failed download
                     // leaves the previous file for the next start.
@@ -568,9 +568,9 @@ namespace EvbeRix
             UnitItem itemTo = myUnits.Find(x => string.Equals(x.code, toUnit, StringComparison.InvariantCultureIgnoreCase));
             if (IsValidConversion(itemFrom, itemTo))
             {
-                // In the same-type relative case the amount is multiplied by itemTo.Convert only.
+                // In the same-type relative case the amount is scaled without offsets.
                 if (relativeUnit)
-                    retVal = (amount) * itemTo.Convert;
+                    retVal = (amount) * itemTo.Convert / itemFrom.Convert;
                 else
                     retVal = ((amount) + itemFrom.Offset) * itemTo.Convert / itemFrom.Convert - itemTo.Offset;
             }
