@@ -58,7 +58,8 @@ namespace GarnoZoOldish
           break;
 
         // Strip empty arrays
-        if ( ( line[ 0 ] == '[' || line[ 0 ] == ']' ) && line.Length <= 3 && !line.StartsWith( "[]" ) )
+        if ( ( line[ 0 ] == '[' || line[ 0 ] == ']' ) && line.Length <= 3 && !line.StartsWith( "[]" )
+          && !( line[ 0 ] == '[' && line.TrimEnd( charsToTrim ).EndsWith( "]" ) ) )
           continue;
 
         // Trailing commas and line breaks are trimmed first because each line is one element of a
@@ -104,7 +105,7 @@ namespace GarnoZoOldish
             }
             exception += "}";
 
-            throw new Exception( exception );
+            throw new Exception( Convert.ToString( dict[ "exception" ] ) + " " + exception );
           }
           else
           {
