@@ -359,11 +359,6 @@ namespace GarnoZoOldish
 
             if (!string.IsNullOrEmpty(pfx))
             {
-                handler.ClientCertificates.Add(new X509Certificate());
-            }
-
-            if (!string.IsNullOrEmpty(pfx))
-            {
                 // Here pfx is treated as base64 PKCS12 content, not a path. Without it, pfxFile is
                 // loaded from the working directory with an empty password. If neither is
                 // available the call throws before any request is sent.
