@@ -8,7 +8,7 @@ namespace LanriLia.CommonUtils
 
         public static DateTime GetNextFriday(DateTime t)
         {
-            return t + TimeSpan.FromDays((t.DayOfWeek == DayOfWeek.Sunday ? 5 : (5 - (int)t.DayOfWeek)));
+            return t + TimeSpan.FromDays((5 - (int)t.DayOfWeek + 7) % 7);
         }
 
         public static DateTime GetNextWeekDay(DateTime t, DayOfWeek weekDay)
@@ -70,8 +70,8 @@ namespace LanriLia.CommonUtils
         /// </summary>
         public static bool AreInSameWeek(DateTime pd, DateTime cd)
         {
-            int w1 = pd.DayOfYear - (int)pd.DayOfWeek;
-            int w2 = cd.DayOfYear - (int)cd.DayOfWeek;
+            int w1 = (int)(pd.Date.Ticks / TimeSpan.TicksPerDay) - (int)pd.DayOfWeek;
+            int w2 = (int)(cd.Date.Ticks / TimeSpan.TicksPerDay) - (int)cd.DayOfWeek;
 
             return w1 == w2;
         }
