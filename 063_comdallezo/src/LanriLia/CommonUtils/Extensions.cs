@@ -76,13 +76,13 @@ namespace LanriLia.CommonUtils
             int initialMonth = date.Month;
             int addYear = (initialMonth + monthsToAdd) / 12;
             int addMonth = (initialMonth + monthsToAdd) % 12;
-            if (addMonth == 0)
+            if (addMonth <= 0)
             {
-                addMonth = 12;
+                addMonth += 12;
                 addYear--;
             }
 
-            return new DateTime(initialYear + addYear, addMonth, date.Day);
+            return new DateTime(initialYear + addYear, addMonth, Math.Min(date.Day, DateTime.DaysInMonth(initialYear + addYear, addMonth)));
         }
     }
 }
