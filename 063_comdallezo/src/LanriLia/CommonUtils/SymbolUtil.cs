@@ -112,9 +112,11 @@ namespace LanriLia.CommonUtils {
             // This assumes a space exists. With no space, IndexOf gives -1 and the start becomes
             // 1.
             int codeStart = 2 + symbol.IndexOf(' ');
-            int codeEnd = symbol.IndexOf('-');
+            int codeEnd = codeStart <= symbol.Length ? symbol.IndexOf('-', codeStart) : -1;
             if(codeEnd == -1)
                 codeEnd = symbol.Length;
+            if(codeStart > codeEnd)
+                return string.Empty;
 
             return symbol.Substring(codeStart, codeEnd - codeStart);
         }
