@@ -91,7 +91,7 @@ namespace LanriLia.Utility
 
         protected RefCountedImpl( int forcedRefCount )
         {
-            myRefCount = 1;
+            myRefCount = forcedRefCount;
         }
 
         protected abstract void dispose();
