@@ -167,14 +167,14 @@ namespace LanriLia
 
         /// <summary>
         /// Handles both timer ticks and the posted immediate call. Nothing is sent after a
-        /// rejection, or until myInterval seconds have passed since the last reply.
+        /// rejection, or until myInterval seconds have passed since the last answered request.
         /// </summary>
         void OnTimerTick(object sender, EventArgs e)
         {
             if( myStopSending )
                 return;
 
-            // Measured from the last non-empty reply, not the last request. After a transport
+            // Measured from the request that got the last non-empty reply. After a transport
             // error, cancel or empty reply every tick retries.
             if( (DateTime.UtcNow - myLastSentTime).TotalSeconds < myInterval )
                 return;
@@ -208,7 +208,7 @@ namespace LanriLia
                 // raised on a thread-pool thread rather than posted back. Anything else on this
                 // thread that reads the current context is affected too.
                 AsyncOperationManager.SynchronizationContext = null;
-                myWebClient.UploadStringAsync(uri, "POST", input);
+                myWebClient.UploadStringAsync(uri, "POST", input, DateTime.UtcNow);
             }
             catch( Exception exception )
             {
@@ -324,7 +324,7 @@ namespace LanriLia
                 }
 
                 // Reached for every non-empty reply, including one carrying "error".
-                myLastSentTime = DateTime.UtcNow;
+                myLastSentTime = (DateTime)e.UserState;
             }
             finally
             {
