@@ -60,6 +60,10 @@ namespace com.dallezo.jmaf.charts {
                 {
                     myIterators[i].Increment();
                     time = myIterators[i].GetTime();
+                    if (time == DateTime.MinValue)
+                    {
+                        return;
+                    }
                 }
             }
             AdjustGaplessRelevantIteratorsMin();
@@ -115,11 +119,12 @@ namespace com.dallezo.jmaf.charts {
             for (int i = 0; i < myIterators.Length; i++)
             {
                 // Each series is copied, so the copy moves independently. Its constructor takes
-                // the maximum time again, so the copy can report a different time than an original
-                // that last moved forward.
+                // the maximum time again, so the copy is given the original's current time.
                 iteratorsCopy[i] = myIterators[i].MakeCopy();
             }
-            return new CompositeTimeIterator(iteratorsCopy);
+            CompositeTimeIterator copy = new CompositeTimeIterator(iteratorsCopy);
+            copy.myTime = myTime;
+            return copy;
         }
 
         private void AdjustGaplessRelevantIteratorsMin()
