@@ -31,9 +31,21 @@ namespace com.dallezo.jmaf.charts
         public TimeSeriesField[] AllTimeSeriesReferenceFields => myTimeSeries.AllTimeSeriesReferenceFields;
         public TimeSeriesField[][] PossibleFieldCombinations => myTimeSeries.PossibleFieldCombinations;
         /// <summary>
-        /// With an empty cache this yields position -1, an iterator already at head.
+        /// The cache is built on demand; with no fill option or no cached bars the underlying
+        /// series' iterator is returned.
         /// </summary>
-        public TimeSeriesIterator LastBarIterator => new FillingTimeSeriesIterator(this, myBars, myBars.Count - 1);
+        public TimeSeriesIterator LastBarIterator
+        {
+            get
+            {
+                if (myFillOption == EFillOption.None)
+                    return myTimeSeries.LastBarIterator;
+                EnsureBarsPopulated();
+                if (myBars.Count == 0)
+                    return myTimeSeries.LastBarIterator;
+                return new FillingTimeSeriesIterator(this, myBars, myBars.Count - 1);
+            }
+        }
         public TimeSeriesIterator Head => new FillingTimeSeriesIterator(this, myBars, -1);
         public bool DataSourceExhausted => myTimeSeries.DataSourceExhausted;
         public bool IsTradingClosed => myTimeSeries.IsTradingClosed;
@@ -508,7 +520,7 @@ namespace com.dallezo.jmaf.charts
             }
             // Refilling starts from the nearest bar with any defined fillable value, so fills that
             // ran from it into the new bar are recomputed.
-            int anchor = FindFillAnchorBefore(lastIdx);
+            int anchor = FindFillAnchorBefore(lastIdx - 1);
             RefillTail(anchor);
             ExpandNotifyRange(anchor, myBars.Count - 1, out notifyFirst, out notifyLast);
         }
