@@ -259,6 +259,9 @@ namespace com.dallezo.jmaf.charts {
                 // A missing or null current value counts as 0, so the first cumulative merge
                 // stores the incoming value, e.g. nothing plus 3 gives 3.
                 double dval = myValuesMap.ContainsKey(tickField) && (myValuesMap[tickField] != null) ? GetDoubleValueFor(tickField) : 0;
+                if (double.IsNaN(dval)) {
+                    dval = 0;
+                }
                 double newDval = bar.GetRawValueFor(tickField) != null ? bar.GetDoubleValueFor(tickField) : 0;
                 SetValueFor(tickField, dval + newDval);
             } else {
@@ -332,7 +335,7 @@ namespace com.dallezo.jmaf.charts {
             StringBuilder sb = new StringBuilder();
             sb.Append(myDateTime.ToString()).Append(" : ");
             foreach (var val in myValuesMap.Values) {
-                sb.Append(val.ToString()).Append(',');
+                sb.Append(val).Append(',');
             }
             // Drops the trailing comma; with no values it drops the space after the colon instead.
             sb.Remove(sb.Length - 1, 1);
