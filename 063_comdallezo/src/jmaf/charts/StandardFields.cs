@@ -10,8 +10,8 @@ namespace com.dallezo.jmaf.charts
         /// <summary>
         /// barDate and barTime both carry the name "BarTime" and reuse the date and time ordinals.
         /// Neither is in AllFields, so GetByOrdinal(1000) returns date, not barDate. Static
-        /// initializers run in textual order, so whatever MappedToField receives here is read
-        /// before the later date and time initializers have run.
+        /// initializers run in textual order, so date and time are still null here; the static
+        /// constructor sets MappedToField again once they are built.
         /// </summary>
         public static readonly TimeSeriesField barDate = new TimeSeriesField("BarTime", typeof(DateTime), dateOrdinal)
         {
@@ -469,6 +469,9 @@ namespace com.dallezo.jmaf.charts
         /// </summary>
         static StandardFields()
         {
+            barDate.MappedToField = date;
+            barTime.MappedToField = time;
+
             myTimeAndSeriesFields.Add(open);
             myTimeAndSeriesFields.Add(high);
             myTimeAndSeriesFields.Add(low);
