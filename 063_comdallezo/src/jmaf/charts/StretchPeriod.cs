@@ -81,7 +81,7 @@ namespace com.dallezo.jmaf.charts
 				{
 					return "D";
 				}
-				if (intervalString.Matches("^\\d+"))
+				if (intervalString.Matches("^\\d+$"))
 				{
 					try
 					{
@@ -120,7 +120,7 @@ namespace com.dallezo.jmaf.charts
 				// Each period kind falls back in its own way when the aggregation is not allowed.
 				// Year periods reset the whole interval to "1Y/D". Day periods switch to 60-minute
 				// bars. Custom and month periods switch to daily bars. Week and month-count spans
-				// are never tried here, so they end up as "1Y/D".
+				// are tried last and fall back to "1Y/D".
 				StretchPeriod stretchPeriod = StretchPeriod.YearStretchPeriod.Parse(text.ToUpper());
 				if (stretchPeriod != null)
 				{
@@ -167,6 +167,15 @@ namespace com.dallezo.jmaf.charts
 							}
 						}
 					}
+				}
+				StretchPeriod stretchPeriod5 = StretchPeriod.WeekStretchPeriod.Parse(text.ToUpper());
+				if (stretchPeriod5 == null)
+				{
+					stretchPeriod5 = StretchPeriod.MonthStretchPeriod.Parse(text.ToUpper());
+				}
+				if (stretchPeriod5 != null && stretchPeriod5.IsValidAggregation(text2))
+				{
+					return text.ToUpper() + "/" + text2.ToUpper();
 				}
 				return "1Y/D";
 			}
