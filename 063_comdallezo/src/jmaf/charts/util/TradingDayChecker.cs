@@ -29,7 +29,7 @@ namespace com.dallezo.jmaf.charts.util
 		{
 		  // Dates match exactly, so a lookup must use the same time-of-day as the added date,
 		  // normally midnight.
-		  return myTradingDays.Contains(date);
+		  return DayMap.IsDayInMap(date, myDayMap) || myTradingDays.Contains(date);
 		}
 
 		private int myDayMap = DayMap.GetDaysAsBits(DayMap.DOWToInt(System.DayOfWeek.Monday), DayMap.DOWToInt(System.DayOfWeek.Friday));
