@@ -108,6 +108,7 @@ namespace com.dallezo.jmaf.dataaggregator
         {
             query = DataAggregatorSymbolUtils.GenerateQuery(this.sourceName, this.criteria);
             symbol = "AGG@" + this.alias + "[" + query + "]";
+            symbolDescription = null;
             // Decoding with a definition matches criteria against its known query criteria;
             // without one, criteria are parsed generically by name and operator.
             if (source != null) {
@@ -174,8 +175,8 @@ namespace com.dallezo.jmaf.dataaggregator
         }
 
         public virtual string SymbolDescription {
-            // The description is cached after first use; it is cleared only on the branch inside
-            // UpdateSource.
+            // The description is cached after first use; it is cleared whenever the symbol is
+            // rebuilt or the source is resolved.
             get {
                 UpdateSource();
                 if (this.symbolQuery != null) {
