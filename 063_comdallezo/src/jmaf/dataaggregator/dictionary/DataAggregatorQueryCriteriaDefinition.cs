@@ -289,7 +289,7 @@ namespace com.dallezo.jmaf.dataaggregator.dictionary
                 queryOrder = -1;
             }
 
-            string operator_Renamed = DataAggregatorDictionaryUtils.GetValue(jsonArrayControlAttrib, false, "operator", null);
+            string operator_Renamed = DataAggregatorDictionaryUtils.GetValue(jsonArrayControlAttrib, false, "operator");
 
             if ("TreeView".Equals(type))
             {
