@@ -224,12 +224,12 @@ namespace com.dallezo.jmaf.futureschain
         {
             DateTime del1;
             DateTime del2;
-            // Only this item's symbol is checked for S2F; the other's symbol is then parsed the
-            // same way and can throw if it is not of that form.
+            // Only this item's symbol is checked for S2F; both items are then compared by their
+            // stored delivery dates.
             if (UseSymbolBasedS2FComparison && SymbolUtil.IsS2FSymbol(mySymbol))
             {
-                del1 = ExtractDelivery(mySymbol);
-                del2 = ExtractDelivery(other.Symbol);
+                del1 = myDeliveryDate;
+                del2 = other.DeliveryDate;
             }
             else
             {
