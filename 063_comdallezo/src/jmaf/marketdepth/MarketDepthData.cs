@@ -489,7 +489,7 @@ namespace com.dallezo.jmaf.marketdepth
 						return delta;
 					}
 
-					delta = this.myMMID.CompareTo(other.MMID);
+					delta = (this.myMMID ?? "").CompareTo(other.MMID ?? "");
 					if (delta != 0)
 					{
 						return delta;
@@ -504,7 +504,7 @@ namespace com.dallezo.jmaf.marketdepth
 						return delta;
 					}
 
-					delta = this.myMMID.CompareTo(other.MMID);
+					delta = (this.myMMID ?? "").CompareTo(other.MMID ?? "");
 					if (delta != 0)
 					{
 						return delta;
