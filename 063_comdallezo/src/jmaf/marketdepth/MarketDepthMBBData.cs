@@ -121,7 +121,7 @@ namespace com.dallezo.jmaf.marketdepth
 		{
 			// A plain data row counts as zero orders for the tie break.
 			int otherOrdersCount = (other is MarketDepthMBBData) ? ((MarketDepthMBBData) other).OrdersCount : 0;
-			if (Open)
+			if (Open && other.Open)
 			{
 				if (Price < other.Price) // price lower
 				{
@@ -151,6 +151,14 @@ namespace com.dallezo.jmaf.marketdepth
 				{
 					return MMID.CompareTo(other.MMID);
 				}
+			}
+			else if (Open) // other closed
+			{
+				return other.Bid ? 1 : -1;
+			}
+			else if (!other.Open && Bid == other.Bid) // both closed, same side
+			{
+				return 0;
 			}
 			else
 			{
