@@ -49,7 +49,7 @@ namespace com.dallezo.jmaf.marketdepth
 			if (symbol != null)
 			{
                 // With a symbol, the session must be a SymbolPropertiesSession or this throws;
-                // with no symbol, CreateItem fails later because the format definition stays null.
+                // with no symbol, the format definition stays null and rows are left unformatted.
                 SymbolPropertiesSession a = session as SymbolPropertiesSession;
 				myLiveFormatDef = a.GetFormatDefinitionFor(new RawSymbolName(symbol));
 				myLiveFormatDef.AddFormatDefinitionUpdateListener(this);
@@ -168,7 +168,10 @@ namespace com.dallezo.jmaf.marketdepth
 		private MarketDepthMBBData CreateItem(MarketDepthData item)
 		{
 			MarketDepthMBBData @object = new MarketDepthMBBData(item);
-			@object.OnFormatDefinitionChanged(myLiveFormatDef.FormatDefinition);
+			if (myLiveFormatDef != null)
+			{
+				@object.OnFormatDefinitionChanged(myLiveFormatDef.FormatDefinition);
+			}
 			return @object;
 		}
 
@@ -271,9 +274,9 @@ namespace com.dallezo.jmaf.marketdepth
 			MarketDepthMBBData item = GetItem(map, key);
 			if (item != null)
 			{
-				// A row is only reduced while it holds more than two orders; with two or fewer the
-				// whole row goes, not just one order.
-				if (item.OrdersCount > 2)
+				// A row is only reduced while it holds more than one order; with a single order the
+				// whole row goes.
+				if (item.OrdersCount > 1)
 				{
 					item.RemoveOrder(data.Size);
 				}
@@ -321,7 +324,7 @@ namespace com.dallezo.jmaf.marketdepth
 			{
 				return;
 			}
-			if (item.OrdersCount > 2)
+			if (item.OrdersCount > 1)
 			{
 				item.RemoveOrder(data.Size);
 				// Only the reduced row needs a resort; removing a row leaves the rest in order.
