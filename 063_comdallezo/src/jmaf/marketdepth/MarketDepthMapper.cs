@@ -141,23 +141,23 @@ namespace com.dallezo.jmaf.marketdepth
 						// SR-1044: add L2 sources to permissions if multi-source
 						if (!types1.Contains(MarketDepthTypes.TYPE_CACOMBINED) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_CACOMBINED))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_CACOMBINED, sourceId, typeId));
+							types1.Add(PrepareType(MarketDepthTypes.TYPE_CACOMBINED, -1, -1));
 						}
 						if (!types1.Contains(MarketDepthTypes.TYPE_ATSALPHA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSALPHA))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSALPHA, sourceId, typeId));
+							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSALPHA, -1, -1));
 						}
 						if (!types1.Contains(MarketDepthTypes.TYPE_ATSCA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSCA))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSCA, sourceId, typeId));
+							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSCA, -1, -1));
 						}
 						if (!types1.Contains(MarketDepthTypes.TYPE_ATSPURE) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSPURE))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSPURE, sourceId, typeId));
+							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSPURE, -1, -1));
 						}
 						if (!types1.Contains(MarketDepthTypes.TYPE_ATSOMEGA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSOMEGA))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSOMEGA, sourceId, typeId));
+							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSOMEGA, -1, -1));
 						}
 					}
 					else if (TYPE_ARCA.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_ARCA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ARCA))
