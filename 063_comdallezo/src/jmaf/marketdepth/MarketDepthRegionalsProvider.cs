@@ -228,11 +228,16 @@ namespace com.dallezo.jmaf.marketdepth
 		}
 
 		/// <summary>
-		/// Records are appended and never cleared, so each CONNECTED event adds a further set of
-		/// records for the same symbols.
+		/// Records from an earlier load are released first, so each CONNECTED event leaves one set
+		/// of records for the symbols.
 		/// </summary>
 		public virtual void InitSymbolRecordList()
 		{
+			foreach (SymbolRecord oldRecord in symbolRecordList)
+			{
+				oldRecord.Dispose();
+			}
+			symbolRecordList.Clear();
 			string[] symbols = symbolListProvider.Symbols;
 			bool somethingRead = false;
 			foreach (string symbol in symbols)
@@ -299,10 +304,13 @@ namespace com.dallezo.jmaf.marketdepth
 		{
 			double bid = symbolRecord.GetDoubleValue(StandardActiveFields.BID);
 			int bidVol = symbolRecord.GetIntValue(StandardActiveFields.BID_VOLUME);
-			// An undefined or zero bid returns without removing the old entry, so a stale bid
-			// stays in the list.
+			// An undefined or zero bid removes this symbol's old entry from the list and returns.
 			if (Price.IsUndefined(bid) || (bid == 0))
 			{
+				MarketDepthData staleBid;
+				bidMap.TryGetValue(symbolRecord.Symbol, out staleBid);
+				bidDataList.Remove(staleBid);
+				bidMap.Remove(symbolRecord.Symbol);
 				return;
 			}
 			string symbol = symbolRecord.Symbol;
@@ -340,6 +348,10 @@ namespace com.dallezo.jmaf.marketdepth
 			int askVol = symbolRecord.GetIntValue(StandardActiveFields.ASK_VOLUME);
 			if (Price.IsUndefined(ask) || (ask == 0))
 			{
+				MarketDepthData staleAsk;
+				askMap.TryGetValue(symbolRecord.Symbol, out staleAsk);
+				askDataList.Remove(staleAsk);
+				askMap.Remove(symbolRecord.Symbol);
 				return;
 			}
 
@@ -431,7 +443,7 @@ namespace com.dallezo.jmaf.marketdepth
 		private List<StatusListener> statusListeners = new List<StatusListener>();
 		private List<MarketDepthListener> marketDepthListeners = new List<MarketDepthListener>();
 		private int myTimeDisplayType;
-		private bool statusListenersNotified;
+		private bool statusListenersNotified = true;
 		private Session mySession;
 	}
 }
