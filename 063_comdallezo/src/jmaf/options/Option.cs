@@ -48,7 +48,7 @@ namespace com.dallezo.jmaf.options
             try
             {
                 //DateTime to find the expiration
-                tempDate = DateTime.ParseExact(strDate, "MM/dd/yyyy", null);
+                tempDate = DateTime.ParseExact(strDate, "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (System.Exception)
             {
