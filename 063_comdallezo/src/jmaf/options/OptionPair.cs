@@ -156,10 +156,9 @@ namespace com.dallezo.jmaf.options
                     // move a quarter end falling on a weekend to a friday
                     if (q.DayOfWeek == DayOfWeek.Sunday || q.DayOfWeek == DayOfWeek.Saturday)
                     {
-                        // Friday is 5, so Saturday (6) moves back 1 day and Sunday (0) moves
-                        // forward 5 days; a quarter end on Sunday 31 March lands on Friday 5
-                        // April, in the next month.
-                        q = q.AddDays(5.0 - ((double)q.DayOfWeek));
+                        // Saturday moves back 1 day and Sunday moves back 2 days; a quarter end
+                        // on Sunday 31 March lands on Friday 29 March, in the same month.
+                        q = q.AddDays(q.DayOfWeek == DayOfWeek.Sunday ? -2.0 : -1.0);
                     }
                     // Only the day number is compared, so the check works for any time of day.
                     if ((q.Day == expDay))
