@@ -388,7 +388,7 @@ namespace com.dallezo.jmaf.timesales
 		{
 			lock (myListeners)
 			{
-				foreach (TimeSalesListener tsl in myListeners)
+				foreach (TimeSalesListener tsl in new List<TimeSalesListener>(myListeners))
 				{
 					tsl.OnTimeSalesContentChanged(numberOfDynamicalUpdates, -1);
 				}
