@@ -161,19 +161,20 @@ namespace com.dallezo.jmaf.timesales
 			    }
 		    }
 
-		    sortedBlocks = new List<SortedBlock>();
+		    List<SortedBlock> blocks = new List<SortedBlock>();
 		    // Blocks get consecutive ranges. Example: lists of 3 and 2 give positions 0 to 2 and 3
 		    // to 4.
 		    int v = 0;
 		    foreach (List<int> indexes in map.Values)
 		    {
 			    int v1 = v + indexes.Count - 1;
-			    sortedBlocks.Add(new SortedBlock(this, v, v1, indexes));
+			    blocks.Add(new SortedBlock(this, v, v1, indexes));
 			    v = v1 + 1;
 		    }
 
-		    count = v;
 		    lastUsedBlock = null;
+		    sortedBlocks = blocks;
+		    count = v;
 
 		    DateTime now = DateTime.UtcNow;
 		    logger.debug("Sort time: " + (now - utc).TotalMilliseconds + "ms");
@@ -215,7 +216,7 @@ namespace com.dallezo.jmaf.timesales
 				// Sizes for type id 2 sort as 0; otherwise the larger of bid size and ask size is
 				// used.
 				if (timeSalesInfo.TypeId == 2)
-					return 0;
+					return 0.0;
 				double size = timeSalesInfo.Bid != null?timeSalesInfo.Bid.Size:0.0;
 				if (timeSalesInfo.Ask != null && timeSalesInfo.Ask.Size > size)
 				    size = timeSalesInfo.Ask.Size;
@@ -382,17 +383,28 @@ namespace com.dallezo.jmaf.timesales
 		
 		public virtual void AddListener(SortedTimeSalesListener listener)
 		{
-			listeners.Add(listener);
+			lock (listeners)
+			{
+				listeners.Add(listener);
+			}
 		}
 		
 		public virtual void RemoveListener(SortedTimeSalesListener listener)
 		{
-			listeners.Remove(listener);
+			lock (listeners)
+			{
+				listeners.Remove(listener);
+			}
 		}
 		
 		public virtual void NotifyListeners()
 		{
-			foreach (SortedTimeSalesListener listener in listeners)
+			List<SortedTimeSalesListener> snapshot;
+			lock (listeners)
+			{
+				snapshot = new List<SortedTimeSalesListener>(listeners);
+			}
+			foreach (SortedTimeSalesListener listener in snapshot)
 			{
 				listener.SortUpdated(percentDone);
 			}
