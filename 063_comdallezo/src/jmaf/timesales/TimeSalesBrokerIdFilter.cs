@@ -31,7 +31,7 @@ namespace com.dallezo.jmaf.timesales
             {
                 // IDs are normalised through an integer round trip, so "007" matches a filter
                 // value of "7".
-                return filterValue.Equals(Convert.ToInt32(buyerID).ToString()) || filterValue.Equals(Convert.ToInt32(sellerID).ToString());
+                return filterValue.Equals(buyerID == "" ? buyerID : Convert.ToInt32(buyerID).ToString()) || filterValue.Equals(sellerID == "" ? sellerID : Convert.ToInt32(sellerID).ToString());
             }
             
 		}
