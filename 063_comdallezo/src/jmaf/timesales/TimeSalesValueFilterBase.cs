@@ -72,6 +72,7 @@ namespace com.dallezo.jmaf.timesales
                 filterValue = value;
                 if (value != null && !"".Equals(value.Trim()))
                 {
+                    myLowValue = myHighValue = Price.undefined;
                     // The && form only reads ">=" and "<=" parts; any other part is ignored. A
                     // value starting with "&&" has index 0 and goes to the single-operator branch
                     // instead.
