@@ -9,7 +9,7 @@ namespace com.dallezo.jmaf.tuple
     /// A map from active fields to their values. The position of each field
     /// is kept in a field index shared by all instances.
     /// </summary>
-    public class ActiveFieldValueMap : Hashtable
+    public class ActiveFieldValueMap : Hashtable, IEnumerable
     {
         /// <summary>
         /// This map is static and so shared by every instance. A field gets a fixed slot the first
@@ -206,6 +206,29 @@ namespace com.dallezo.jmaf.tuple
 
         public override int Count => size;
 
+        public override IDictionaryEnumerator GetEnumerator()
+        {
+            Hashtable copy = new Hashtable();
+            foreach (KeyValuePair<ActiveField, object> e in entrySet)
+            {
+                copy[e.Key] = e.Value;
+            }
+            return copy.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        public override void CopyTo(Array array, int arrayIndex)
+        {
+            foreach (KeyValuePair<ActiveField, object> e in entrySet)
+            {
+                array.SetValue(new DictionaryEntry(e.Key, e.Value), arrayIndex++);
+            }
+        }
+
         public override object this[object key]
         {
             get => Get(key as ActiveField);
@@ -335,20 +358,22 @@ namespace com.dallezo.jmaf.tuple
                 {
                     values.Add(null);
                 }
-                // A slot beyond the old end of the list was empty before, so it counts as a new
-                // entry.
-                size++;
             }
             else
             {
                 response = values[index];
-                if (response == null)
-                {
-                    size++;
-                }
             }
-            // Storing null makes the slot count as absent to later reads, but size and lastIndex
-            // are not reduced.
+            // A slot that was empty before counts as a new entry once it holds a value.
+            if (response == null && value != null)
+            {
+                size++;
+            }
+            // Storing null makes the slot count as absent to later reads, so size is reduced, but
+            // lastIndex is not.
+            else if (response != null && value == null)
+            {
+                size--;
+            }
             values[index] = value;
             if (index > lastIndex)
             {
