@@ -60,8 +60,18 @@ namespace com.dallezo.jmaf.tuple
                 // Record creation and listener wiring are posted to the message queue, so they run
                 // there rather than on the worker thread.
                 MessageQueuePoster.Post(new Action<string>((string requestSymbol) => {
+                    if (myProvider == null)
+                        return;
                     RawSymbolName symbolName = new RawSymbolName(requestSymbol == null ? ActiveFutureSymbol : requestSymbol);
+                    if (myRecord != null)
+                    {
+                        myRecord.RemoveActiveRecordListener(this);
+                        myRecord.RemoveStatusListener(this);
+                        myRecord.Dispose();
+                    }
                     myRecord = (mySession as ActiveRecordSession).GetActiveRecordFor(symbolName, true);
+                    if (myRecord == null)
+                        return;
                     myRecord.AddActiveRecordListener(this);
                     myRecord.AddStatusListener(this);
                     // A record that already has CATEGORY and status 0 is treated as loaded, and
@@ -120,7 +130,9 @@ namespace com.dallezo.jmaf.tuple
                 if (futuresChain == null)
                 {
                     myRecord.RemoveActiveRecordListener(this);
+                    myRecord.RemoveStatusListener(this);
                     myRecord.Dispose();
+                    myRecord = null;
                     
                     FuturesChainSession myFuturesChainSession = mySession as FuturesChainSession;
                     futuresChain = myFuturesChainSession.GetFuturesChainFor(myRoot);
