@@ -35,9 +35,9 @@ namespace com.dallezo.jmaf.tuple
         /// </summary>
         public virtual int ReadIntField(string symbol, ActiveField field, ActiveRecordListener activeRecordListener, bool touchLastAccessedTimes, bool isSnapshot)
         {
-            // The cast throws when the value is null, which is what ReadField returns until data
-            // arrives.
-            return (int)ReadField(symbol, field, activeRecordListener, touchLastAccessedTimes, isSnapshot);
+            // ReadField returns null until data arrives, which reads as the undefined int.
+            object value = ReadField(symbol, field, activeRecordListener, touchLastAccessedTimes, isSnapshot);
+            return value == null ? com.dallezo.jmaf.util.Price.undefinedInt : (int)value;
         }
 
         /// <summary>
@@ -45,7 +45,8 @@ namespace com.dallezo.jmaf.tuple
 		/// </summary>
 		public virtual double ReadDoubleField(string symbol, ActiveField field, ActiveRecordListener activeRecordListener, bool touchLastAccessedTimes, bool isSnapshot)
         {
-            return (double)ReadField(symbol, field, activeRecordListener, touchLastAccessedTimes, isSnapshot);
+            object value = ReadField(symbol, field, activeRecordListener, touchLastAccessedTimes, isSnapshot);
+            return value == null ? double.NaN : (double)value;
         }
 
         /// <summary>
