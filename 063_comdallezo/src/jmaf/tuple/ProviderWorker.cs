@@ -132,16 +132,19 @@ namespace com.dallezo.jmaf.tuple
         /// </summary>
         private void DisposeAllRequests()
         {
-            foreach (ExpiredFutureRequest request in myRequestsQueue)
+            lock (myRequestsQueue)
             {
-                request.Dispose();
+                foreach (ExpiredFutureRequest request in myRequestsQueue)
+                {
+                    request.Dispose();
+                }
+                foreach (ExpiredFutureRequest request in myPendingRequests)
+                {
+                    request.Dispose();
+                }
+                myRequestsQueue.Clear();
+                myPendingRequests.Clear();
             }
-            foreach (ExpiredFutureRequest request in myPendingRequests)
-            {
-                request.Dispose();
-            }
-            myRequestsQueue.Clear();
-            myPendingRequests.Clear();
         }
 
         public virtual void PrintStatistics(Logger logger)
