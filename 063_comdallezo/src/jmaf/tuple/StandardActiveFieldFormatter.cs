@@ -164,7 +164,7 @@ public class StandardActiveFieldFormatter
 			else if (Price.IsUndefined(askPrice))
 				retVal = bidString + "/**";
 			else if (bidString.Equals(askString))
-				retVal = "/=";
+				retVal = bidString + "/=";
 			else
 				retVal = bidString + "/" + CalcBidAskDiffString(bidString, askString);
 		}
@@ -1212,9 +1212,9 @@ public class StandardActiveFieldFormatter
 
                     if (dt.Year != 1969 && dt.Year != 1970)
                     {
-                        // "/" in a .NET format is the culture date separator, so the time
-                        // separator depends on the current culture rather than always being "/".
-                        timString = dt.ToString("HH/mm/ss");
+                        // The colons are quoted literals, so the time separator is always ":"
+                        // regardless of the current culture.
+                        timString = dt.ToString("HH':'mm':'ss");
                     }
                 }
             }
