@@ -132,17 +132,17 @@ namespace com.dallezo.jmaf.tuple
         }
 
         /// <summary>
-        /// This property reads and writes the display name, not myDescription.
+        /// This property reads and writes the description, not the display name.
         /// </summary>
         public virtual string Description
         {
             get
             {
-                return this.myDisplayName;
+                return this.myDescription;
             }
             set
             {
-                this.myDisplayName = value;
+                this.myDescription = value;
             }
         }
 
