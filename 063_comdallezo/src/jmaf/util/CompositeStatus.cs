@@ -377,11 +377,14 @@ namespace com.dallezo.jmaf.util
 		{
 			set
 			{
+				// The status in effect before the override is saved. Setting the error again keeps
+				// the status saved before the first custom error.
+				if (customErrorMessage == null)
+				{
+					previousStatus = mySource.Status;
+					previousStatusDesc = mySource.StatusDescription;
+				}
 				customErrorMessage = value;
-				// The status in effect before the override is saved. Setting the error twice saves
-				// the first custom error itself as the previous status.
-				previousStatus = mySource.Status;
-				previousStatusDesc = mySource.StatusDescription;
 				// A null value still forces ERROR, but leaves no custom error recorded, so the
 				// next input change replaces it.
 				mySource.SetStatus(STATUS_ERROR, new SimpleStatusDescription(value));
