@@ -310,14 +310,13 @@ namespace com.dallezo.jmaf.util
             }
             else if ((PrimaryDenominator != 1) && (other.PrimaryDenominator != 1) && SubPennyFormatting == other.SubPennyFormatting)
             {
-                // Fractional pair: the denominators become LCMs, e.g. 32 and 64 give 64. The final
-                // argument binds to the bool truncateLastDigit parameter of the six-int
-                // constructor, not to subPennyFormatting.
-                return new FormatDefinition(Math.Max(NumDecimals, other.NumDecimals),
+                // Fractional pair: the denominators become LCMs, e.g. 32 and 64 give 64. The
+                // sub-penny flag is passed as the leading argument of the standard constructor.
+                return new FormatDefinition(SubPennyFormatting, Math.Max(NumDecimals, other.NumDecimals),
                             Math.Max(MaxNumDecimals, other.MaxNumDecimals),
                             Lcm(PrimaryDenominator, other.PrimaryDenominator),
                             Lcm(SecondaryDenominator, other.SecondaryDenominator),
-                            Math.Min(MinimumMove, other.MinimumMove), SubPennyFormatting);
+                            Math.Min(MinimumMove, other.MinimumMove));
             }
             else
             {
@@ -470,7 +469,7 @@ namespace com.dallezo.jmaf.util
         {
             // The multiplier grows by 1000 for each non-empty code until the matching suffix is
             // found, e.g. "M" gives 1000000.
-            int multiplier = 1;
+            long multiplier = 1;
 
             // Assume no suffix, i.e. already full price.
             bool foundIt = false;
@@ -694,9 +693,9 @@ namespace com.dallezo.jmaf.util
                 {
                     if (myMinimumMove <= 0)
                     {
-                        // With no move, the fractional increment returns the denominator itself
-                        // rather than its reciprocal.
-                        return primary;
+                        // With no move, the fractional increment is one unit of the primary
+                        // denominator.
+                        return 1.0 / primary;
                     }
                     else
                     {
