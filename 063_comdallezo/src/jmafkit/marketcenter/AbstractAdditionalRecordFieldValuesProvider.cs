@@ -116,6 +116,10 @@ namespace com.dallezo.jmafkit.marketcenter
 
             if (HasValue(symbol, field, activeRecordListener, isSnapshot))
             {
+                if (myListeners.ContainsKey(symbol))
+                {
+                    myListeners[symbol].Add(activeRecordListener);
+                }
                 return myAdditionalRecordData[symbol].GetValueFor(field);
             }
 
