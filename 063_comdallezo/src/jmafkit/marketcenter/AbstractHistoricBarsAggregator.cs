@@ -20,7 +20,7 @@ namespace com.dallezo.jmafkit.marketcenter
         private SynchronizedTimer myTimer;
         private bool myIsTimerStarted;
         /// <summary>
-        /// Filled under the lock during a tick and processed after the lock is released.
+        /// Filled and then processed under the lock during a tick.
         /// </summary>
         private HashSet<BarsHandler> myToRemove = new HashSet<BarsHandler>();
 
@@ -145,6 +145,7 @@ namespace com.dallezo.jmafkit.marketcenter
                     }
                 }
             }
+            lock (myBarHandlers)
             if (myToRemove.Count > 0)
             {
                 foreach (BarsHandler barsHandlerRemove in myToRemove)
@@ -186,26 +187,29 @@ namespace com.dallezo.jmafkit.marketcenter
         }
 
         /// <summary>
-        /// This method does not take the lock on myBarHandlers, unlike the other methods that touch
+        /// This method takes the lock on myBarHandlers, like the other methods that touch
         /// the dictionary.
         /// </summary>
         protected internal virtual void ClearAll()
         {
-            foreach (BarsHandler barsHandler in myBarHandlers.Values)
+            lock (myBarHandlers)
             {
-                foreach (AggregatedBarsRequest aggregatedBarsRequest in barsHandler.AggregatorList)
+                foreach (BarsHandler barsHandler in myBarHandlers.Values)
                 {
-                    foreach (BarRequest barRequest in aggregatedBarsRequest.Requests)
+                    foreach (AggregatedBarsRequest aggregatedBarsRequest in barsHandler.AggregatorList)
                     {
-                        foreach (HistoricBarsAggregatorListener listener in barRequest.HistoricBarListeners)
+                        foreach (BarRequest barRequest in aggregatedBarsRequest.Requests)
                         {
-                            barsHandler.RemoveHistoricListener(listener);
+                            foreach (HistoricBarsAggregatorListener listener in barRequest.HistoricBarListeners)
+                            {
+                                barsHandler.RemoveHistoricListener(listener);
+                            }
                         }
                     }
                 }
+                myBarHandlers.Clear();
+                StopTimer();
             }
-            myBarHandlers.Clear();
-            StopTimer();
         }
 
         //Interface.
