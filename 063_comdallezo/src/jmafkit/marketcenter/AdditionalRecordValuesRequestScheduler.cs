@@ -147,7 +147,11 @@ namespace com.dallezo.jmafkit.marketcenter
             // The stop is posted to the message queue instead of being called here, so the
             // listener is not removed from the timer while the timer is calling it.
             if (myPendingRequests.Count == 0)
-                MessageQueuePoster.Post((Action)StopTimer);
+                MessageQueuePoster.Post((Action)(() =>
+                {
+                    if (myRequests.Count == 0 && myPendingRequests.Count == 0)
+                        StopTimer();
+                }));
         }
     }
 }
