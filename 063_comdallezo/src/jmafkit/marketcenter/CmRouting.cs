@@ -163,10 +163,11 @@ namespace com.dallezo.jmafkit.marketcenter
                     var errorMessage = errorDict.ContainsKey("message") ? errorDict["message"]?.ToString() : "Unknown error";
                     logger.error($"CM Routing request returned error({errorCode}): {errorMessage}");
                     
-                    // These errors count as handled: returning true stops all retries without
-                    // calling OnRoutingFailure or the success callback.
+                    // These errors count as handled: they are reported through OnRoutingFailure,
+                    // and returning true stops all retries.
                     if (errorCode == CM_ROUTING_ERROR_NOT_AUTHORIZED || errorCode == CM_ROUTING_ERROR_NOT_ENABLED) // Not authorized or not enabled
                     {
+                        OnRoutingFailure?.Invoke($"CM Routing request returned error({errorCode}): {errorMessage}");
                         return true;
                     }
                     return false;
