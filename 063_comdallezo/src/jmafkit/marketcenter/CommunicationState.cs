@@ -441,7 +441,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                 long? shares = values.ContainsKey(StandardActiveFields.SHARES)
                     ? (long?) values[StandardActiveFields.SHARES]
                     : null;
-                if (last != null && shares != null) {
+                if (last != null && shares != null && shares.Value != Price.undefinedLong) {
                     // Shares here are already scaled by 1000 during snapshot correction.
                     values[StandardActiveFields.MARKET_CAP] = last.Value * shares.Value;
                 } else {
@@ -453,14 +453,14 @@ namespace com.dallezo.jmafkit.marketcenter {
             }
 
             Price ref_low = null, ref_high = null;
-            if (deltaValuesV == null || af_low || af_high || af_fsLow || af_fsHigh) {
+            if (deltaValuesV == null || af_last || af_low || af_high || af_fsLow || af_fsHigh) {
                 // The LOW and HIGH lookups also throw when absent. The yearly check also needs
                 // ref_low, so they are read for 52-week changes too.
                 ref_low = (Price) values[StandardActiveFields.LOW];
                 ref_high = (Price) values[StandardActiveFields.HIGH];
             }
 
-            if (deltaValuesV == null || af_low || af_high) {
+            if (deltaValuesV == null || af_last || af_low || af_high) {
                 if (ref_low != null && ref_high != null && Price.IsDefined(ref_low.Value) &&
                     Price.IsDefined(ref_high.Value)) {
                     values[StandardActiveFields.MIDPOINT] = (ref_high.Value + ref_low.Value) / 2;
@@ -484,7 +484,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                 }
             }
 
-            if (deltaValuesV == null || af_fsLow || af_fsHigh) {
+            if (deltaValuesV == null || af_last || af_fsLow || af_fsHigh) {
                 Price fsLow = values.ContainsKey(StandardActiveFields.FIFTYTWO_LOW)
                     ? (Price) values[StandardActiveFields.FIFTYTWO_LOW]
                     : null;
@@ -618,7 +618,10 @@ namespace com.dallezo.jmafkit.marketcenter {
             if (values.ContainsKey(StandardActiveFields.SHARES)) {
                 // Shares come in thousands, e.g. 250 becomes 250000. The cast throws unless the
                 // value is already a long.
-                values[StandardActiveFields.SHARES] = (long) (values[StandardActiveFields.SHARES]) * 1000;
+                long sharesValue = (long) (values[StandardActiveFields.SHARES]);
+                if (sharesValue != Price.undefinedLong) {
+                    values[StandardActiveFields.SHARES] = sharesValue * 1000;
+                }
             }
         }
 
