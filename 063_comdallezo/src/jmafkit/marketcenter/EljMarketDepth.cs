@@ -301,10 +301,15 @@ namespace com.dallezo.jmafkit.marketcenter
 				}
 				else if (value != null && !value.Equals(symbol, System.StringComparison.CurrentCultureIgnoreCase))
 				{
+					bool replacing = symbol != null;
 					if (symbol != null)
 					{
 						SendUnsubscribeQuery();
 						RemoveListeners();
+						if (symbolRecord != null)
+						{
+							symbolRecord.Dispose();
+						}
 					}
 
 
@@ -320,6 +325,14 @@ namespace com.dallezo.jmafkit.marketcenter
 					myTimeZoneOffset.AddTimeZoneOffsetListener(this);
 
 					symbol = value;
+					if (replacing)
+					{
+						myRequestSent = false;
+						if (symbolRecord.ActiveRecord != null)
+						{
+							symbolRecord.ActiveRecord.AddStatusListener(this);
+						}
+					}
 				}
 			}
 		}
@@ -817,44 +830,50 @@ namespace com.dallezo.jmafkit.marketcenter
 		}
 
 		/// <summary>
-		/// Close works without taking the lock, unlike Add, Update and Delete.
+		/// Close takes the lock, like Add, Update and Delete.
 		/// </summary>
 		private void Close(MarketDepthData mdData)
 		{
-			List<MarketDepthData> quotes = mdData.Bid ? myBids : myAsks;
-			int index = FindQuoteIndex(quotes, mdData);
-			if (index >= 0)
+			lock (this)
 			{
-				quotes[index].IsOpen = false;
-			}
-			else
-			{
-				// in the case that record is lost, but is closed by the source
-				quotes.Insert(-index - 1, mdData);
-
-				if (mdData.HasUniqueId())
+				List<MarketDepthData> quotes = mdData.Bid ? myBids : myAsks;
+				int index = FindQuoteIndex(quotes, mdData);
+				if (index >= 0)
 				{
-					Dictionary<string, MarketDepthData> quoteMap = mdData.Bid ? bidMap : askMap;
-					quoteMap[mdData.UniqueId] = mdData;
+					quotes[index].IsOpen = false;
 				}
+				else
+				{
+					// in the case that record is lost, but is closed by the source
+					quotes.Insert(-index - 1, mdData);
 
-				mdData.IsOpen = false;
-			}
-			foreach (MarketDepthListener listener in myMarketDepthListeners)
-			{
-				listener.OnMarketDepthItemClosed(mdData);
+					if (mdData.HasUniqueId())
+					{
+						Dictionary<string, MarketDepthData> quoteMap = mdData.Bid ? bidMap : askMap;
+						quoteMap[mdData.UniqueId] = mdData;
+					}
+
+					mdData.IsOpen = false;
+				}
+				foreach (MarketDepthListener listener in myMarketDepthListeners)
+				{
+					listener.OnMarketDepthItemClosed(mdData);
+				}
 			}
 		}
 
 		private void Reset()
 		{
-			myBids.Clear();
-			myAsks.Clear();
-			bidMap.Clear();
-			askMap.Clear();
-			foreach (MarketDepthListener listener in myMarketDepthListeners)
+			lock (this)
 			{
-				listener.OnMarketDepthContentChanged();
+				myBids.Clear();
+				myAsks.Clear();
+				bidMap.Clear();
+				askMap.Clear();
+				foreach (MarketDepthListener listener in myMarketDepthListeners)
+				{
+					listener.OnMarketDepthContentChanged();
+				}
 			}
 		}
 
