@@ -220,9 +220,9 @@ namespace com.dallezo.jmafkit.marketcenter
 					{
 						fieldsToPublish.Add(StandardActiveFields.SpreadForwardRetSym);
 					}
-					// The collected fields are pushed only when the changed record is the main
-					// spread record itself.
-					if (record == myParentRecord.mySpreadRecord)
+					// The collected fields are pushed through the main spread record, once it
+					// exists.
+					if (myParentRecord.mySpreadRecord != null)
 					{
 						myParentRecord.mySpreadRecord.OnFieldsChanged(myParentRecord.mySpreadRecord, fieldsToPublish.ToArray());
 					}
@@ -368,8 +368,15 @@ namespace com.dallezo.jmafkit.marketcenter
 		{
 			// Releases this record's reference to the old main record before requesting the one
 			// for the new name.
-			mySpreadRecord.Dispose();
-			InitMainRecord();
+			if (mySpreadRecord != null)
+			{
+				mySpreadRecord.Dispose();
+				mySpreadRecord = null;
+			}
+			if (myIsServerSpread || (mySymbol1Name != null && mySymbol2Name != null))
+			{
+				InitMainRecord();
+			}
 		}
 
 		public string SpreadSymbolName
