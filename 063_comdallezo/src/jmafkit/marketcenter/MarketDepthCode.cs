@@ -70,8 +70,9 @@ namespace com.dallezo.jmafkit.marketcenter
 		public const byte TSXAllMBPOddLotView = 34;
 
 		/// <summary>
-		/// Despite the name, this returns true for the seven depth types the mapping table resolves
-		/// by view and grouping as well as by type; every other type maps by type alone.
+		/// Despite the name, this returns true for the seven depth types below. Apart from
+		/// PinkSheet, the mapping table resolves them by view and grouping as well as by type; every
+		/// other type maps by type alone.
 		/// </summary>
 		public static bool IsCanadianMarketDepth(int marketDepthType)
 		{
@@ -103,9 +104,9 @@ namespace com.dallezo.jmafkit.marketcenter
 				{
 					continue;
 				}
-				// Other types take the first row with a matching type, so their view and grouping
+				// Other types, and PinkSheet, take the first row with a matching type, so their view and grouping
 				// arguments are never compared and the -100 and -200 placeholders never matter.
-				if (!IsCanadianMarketDepth(marketDepthType))
+				if (!IsCanadianMarketDepth(marketDepthType) || marketDepthType == PinkSheet)
 				{
 					return item.DepthCode;
 				}
