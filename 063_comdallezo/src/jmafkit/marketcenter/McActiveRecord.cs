@@ -2597,10 +2597,10 @@ namespace com.dallezo.jmafkit.marketcenter
             double value = ReadDoubleField(StandardActiveFields.BID);
             if (Price.IsDefined(value))
             {
-                // A rising price, or the first defined price, gives 1. Only a 1 that differs from
-                // the stored direction is written; a lower or equal price leaves the stored
-                // direction as it is.
-                sbyte direction = -1;
+                // A rising price, or the first defined price, gives 1, and a lower price gives -1.
+                // Only a direction that differs from the stored one is written; an equal price
+                // leaves the stored direction as it is.
+                sbyte direction = 0;
                 if (Price.IsUndefined(myCurrentBid))
                 {
                     direction = 1;
@@ -2615,7 +2615,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 }
                 object prevDirectionObject = myValues.ContainsKey(StandardActiveFields.BID_DIRECTION) ? myValues[StandardActiveFields.BID_DIRECTION] : null;
                 if (prevDirectionObject == null) prevDirectionObject = (sbyte)(-1);
-                if (direction != -1 && direction != (sbyte)prevDirectionObject)
+                if (direction != 0 && direction != (sbyte)prevDirectionObject)
                 {
                     myValues[StandardActiveFields.BID_DIRECTION] = direction;
                     fields.Add(StandardActiveFields.BID_DIRECTION);
@@ -2630,7 +2630,7 @@ namespace com.dallezo.jmafkit.marketcenter
             double value = ReadDoubleField(StandardActiveFields.ASK);
             if (Price.IsDefined(value))
             {
-                sbyte direction = -1;
+                sbyte direction = 0;
                 if (Price.IsUndefined(myCurrentAsk))
                 {
                     direction = 1;
@@ -2646,7 +2646,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 object prevDirectionObject = myValues.ContainsKey(StandardActiveFields.ASK_DIRECTION) ? myValues[StandardActiveFields.ASK_DIRECTION] : null;
                 if (prevDirectionObject == null) prevDirectionObject = (sbyte)(-1);
 
-                if (direction != -1 && direction != (sbyte)prevDirectionObject)
+                if (direction != 0 && direction != (sbyte)prevDirectionObject)
                 {
                     myValues[StandardActiveFields.ASK_DIRECTION] = direction;
                     fields.Add(StandardActiveFields.ASK_DIRECTION);
