@@ -118,8 +118,11 @@ namespace com.dallezo.jmafkit.marketcenter
                 /// make up symbol options
                 var symOptions = new Dictionary<string, string>();
                 // The query is wrapped in double quotes, for example a query of A>1 is sent as
-                // "A>1". This line assumes myAggSymbol is not null.
-                symOptions["FILTERQUERY"] = "\"" + myAggSymbol.Query + "\"";
+                // "A>1". The option is left out when myAggSymbol is null.
+                if (myAggSymbol != null)
+                {
+                    symOptions["FILTERQUERY"] = "\"" + myAggSymbol.Query + "\"";
+                }
 
                 /// write
                 dataOutput.Write((Int16)symOptions.Count);
