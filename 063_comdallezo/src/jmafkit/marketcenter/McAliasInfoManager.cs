@@ -363,7 +363,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 /// if there are pending items, do nothing
                 /// this is to avoid partial clear
                 /// it could not be,but anyway
-                if (myPendingRoots.Count > 0 || myPendingSymbols.Count > 0)
+                if (myPendingRoots.Count > 0 || myPendingSymbols.Count > 0 || myCallbacks.Count > 0)
                 {
                     return;
                 }
