@@ -722,7 +722,7 @@ namespace com.dallezo.jmafkit.marketcenter
                     // The retry resends with the stored context, aggregation and intraday values,
                     // so SendRealRequest must have run once before this. The listener then removes
                     // itself so the request is sent only once.
-                    outerInstance.SendRealRequest(outerInstance.myContext, outerInstance.myAggregation, outerInstance.myIntraday);
+                    outerInstance.myRequestID = outerInstance.SendRealRequest(outerInstance.myContext, outerInstance.myAggregation, outerInstance.myIntraday);
 
                     SynchronizedTimer.DefaultTimer.RemoveListenerIfExists(this);
                 }
