@@ -2321,11 +2321,10 @@ namespace com.dallezo.jmafkit.marketcenter
                     }
                     prevBar = currentBar;
                 }
-                // The trailing bar is emitted as well. For the last bar, prevBarTime holds the
-                // time read one step earlier.
+                // The trailing bar is emitted as well, dated by its own time.
                 if (!lastTimeCovered && prevBar != null)
                 {
-                    prevBar.DateTime = MoveDateToAppropriatePeriod(prevBarTime);
+                    prevBar.DateTime = MoveDateToAppropriatePeriod(prevBar.DateTime);
                     outBars.Add(prevBar);
                 }
                 bars = outBars.ToArray();
@@ -5127,6 +5126,10 @@ namespace com.dallezo.jmafkit.marketcenter
                         myCompletedFieldsForRound[fld] = false;
                     }
                 }
+                myCurrentRequests.Clear();
+                myCurrentRequestsInverse.Clear();
+                myCurrentParserInfo.Clear();
+                myCurrentAdditionalRequestedFields.Clear();
             }
 
             public bool UseDefaultOrSearchAnotherAppropriateField()
