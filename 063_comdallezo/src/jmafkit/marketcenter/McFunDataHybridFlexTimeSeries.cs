@@ -45,6 +45,7 @@ namespace com.dallezo.jmafkit.marketcenter
         /// returns to 0.
         /// </summary>
         private TimeSeriesField myPrevRequestedTickField;
+        private Dictionary<TimeSeriesField, TimeSeriesField> myFlexToStandardFields = new Dictionary<TimeSeriesField, TimeSeriesField>();
 
         internal class InnerStatusListener : StatusListener
         {
@@ -142,6 +143,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 // Prefix routes the symbol to the fundamental-data feed; "@@@NO_FLEX@@@" below is
                 // passed as the reference field name.
                 string fundataSymbol = "HYBRID_FLEX@FUNDATA@" + mySymbol;
+                myFlexToStandardFields = ourFlexToStandardFieldsMap[myExchange.Name];
                 myLegacySeries = mySession.GetTimeSeriesFor(new TimeSeriesParameters(new RawSymbolName(fundataSymbol), myAggregation, myIntraday,
                     myIsCumulativeVOI, myShowAllSessions, myIsGapless, false, myTickFilterType, myShowAllInfo, myTimeTemplate, RequestedStartTime,
                     RequestedEndTime, RequestedNBars, "@@@NO_FLEX@@@", null, TickConditionFilter));
@@ -195,7 +197,7 @@ namespace com.dallezo.jmafkit.marketcenter
             // from nonzero to 0.
             if (myLegacySeries.Status != 0)
             {
-                myPrevRequestedTickField = tickField;
+                myPrevRequestedTickField = tickField ?? requestInfo.Field;
                 return;
             }
             try
@@ -366,7 +368,7 @@ namespace com.dallezo.jmafkit.marketcenter
             bool useBarter = time != DateTime.MinValue;
 
             List<GenericBarData> bars = new List<GenericBarData>();
-            var flexToStandardFields = ourFlexToStandardFieldsMap[myExchange.Name];
+            var flexToStandardFields = myFlexToStandardFields;
             var realFlexFields = myTSFields;
             // Starts with every field as missing; FillBarData removes a field on its first defined
             // value.
