@@ -185,7 +185,10 @@ namespace com.dallezo.jmafkit.marketcenter
         // The status listener is added before the observer. Adding it calls OnConnectedToSource
         // right away, which can read the series through StatusChanged. myTimeSeries is already
         // assigned at that point, so StatusChanged can use it.
-        myTimeSeries.AddStatusListener(this);
+        if (myTimeSeries != null)
+        {
+          myTimeSeries.AddStatusListener(this);
+        }
         if (myTimeSeries != null)
         {          
           myTimeSeries.AddObserver(this);
