@@ -306,11 +306,10 @@ namespace com.dallezo.jmafkit.marketcenter
                 if (pos < 0 || pos >= outerInstance.myBars.Count)
                     return Price.undefined;
                 BarData be;
-                // Integer fields are read through ReadIntField and converted. Note that the
-                // conversion call omits the offset.
+                // Integer fields are read through ReadIntField and converted.
                 if (field.FieldClass == typeof(int))
                 {
-                    return Price.ToDouble(ReadIntField(field));
+                    return Price.ToDouble(ReadIntField(field, offset));
                 }
 
                 if (field.IsSpecialField)
