@@ -127,9 +127,9 @@ namespace com.dallezo.jmafkit.marketcenter
         public virtual void Dispose()
         {
             myReferenceCount--;
-            // The symbol record is disposed on every Dispose call, not only the last one, so a
-            // shared instance loses it while clones are still alive.
-            if (symbolRecord != null)
+            // The symbol record is disposed only by the last Dispose call, so a shared instance
+            // keeps it while clones are still alive.
+            if (myReferenceCount == 0 && symbolRecord != null)
             {
                 symbolRecord.Dispose();
             }
@@ -535,10 +535,13 @@ namespace com.dallezo.jmafkit.marketcenter
         {
             if (symbol.Equals(mySymbol, StringComparison.CurrentCultureIgnoreCase) && myMarketDepthID == mdID)
             {
-                myBids.Clear();
-                myAsks.Clear();
-                myBidQuotesMap.Clear();
-                myAskQuotesMap.Clear();
+                lock (this)
+                {
+                    myBids.Clear();
+                    myAsks.Clear();
+                    myBidQuotesMap.Clear();
+                    myAskQuotesMap.Clear();
+                }
                 OnContentChanged();
             }
         }
