@@ -422,7 +422,7 @@ namespace com.dallezo.jmafkit.marketcenter
                         }
                         else
                         {
-                            mySender.NotifyCredentialsAcquired(new Tuple<string, string>("", ""));
+                            mySender.NotifyCredentialsAcquired(null);
                         }
                     }
                 }
@@ -578,7 +578,7 @@ namespace com.dallezo.jmafkit.marketcenter
                     try
                     {
                         var acquiredSocket = (Socket) null;
-                        var myAddressStr = new StringBuilder();
+                        var myAddressStr = new StringBuilder(outerInstance.myAddress);
                         try
                         {
                             if (outerInstance.myCM == null ||
