@@ -111,11 +111,10 @@ namespace com.dallezo.jmafkit.marketcenter
                         DalleZo.Utility.MessageQueuePoster.Post(new DalleZo.Utility.VoidFunction(new RunnableAnonymousInnerClassHelper(this, inputStreamY).Run));
                         try
                         {
-                            // MyReceiverThread.Run is called directly and loops until it throws.
-                            // The send loop below is reached only after that call returns
-                            // normally.
+                            // MyReceiverThread.Run is started on its own thread and loops until it
+                            // throws. The send loop below runs alongside it.
                             outerInstance.myReceiverThread = new MyReceiverThread(outerInstance, inputStream);
-                            outerInstance.myReceiverThread.Run();
+                            new System.Threading.Thread(outerInstance.myReceiverThread.Run) { IsBackground = true }.Start();
                         }
                         catch (Exception e1)
                         {
@@ -139,7 +138,7 @@ namespace com.dallezo.jmafkit.marketcenter
                                     // The loop waits when there is nothing to send, and also until
                                     // the server URL has been received, so queued requests are
                                     // held back until then.
-                                    if (outerInstance.mySendQueue.Count == 0 || !outerInstance.myServerURLReceived)
+                                    while ((outerInstance.mySendQueue.Count == 0 || !outerInstance.myServerURLReceived) && !outerInstance.mySenderThreadShouldQuit)
                                     {
                                         System.Threading.Monitor.Wait(outerInstance.mySendQueueSync);
                                     }
@@ -318,8 +317,17 @@ namespace com.dallezo.jmafkit.marketcenter
                             } while (length == 0);
 
                             byte[] packet = new byte[length];
-                            // A single Read call is used to fill the packet buffer.
-                            myReader.Read(packet, 0, length);
+                            // Read is called until the packet buffer is full.
+                            int received = 0;
+                            while (received < length)
+                            {
+                                int count = myReader.Read(packet, received, length - received);
+                                if (count <= 0)
+                                {
+                                    throw new System.IO.EndOfStreamException();
+                                }
+                                received += count;
+                            }
 
                             bool myIsCompressed = compressed;
                             // Until the server URL has been received, each packet goes to
