@@ -375,20 +375,20 @@ namespace com.dallezo.jmafkit.marketcenter
                 }
                 for (int i = 0; i < v.Size; i++)
                 {
-                    // The duplicate check compares the incoming ts with the arguments, not the
-                    // stored element v.ElementAt(i), so the loop repeats the same test on each
-                    // pass. The fields compared differ by aggregation kind.
-                    if (ts.Aggregation == aggregation && ts.RequestedEndTime == endTime)
+                    // The duplicate check compares each stored element v.ElementAt(i) with the
+                    // arguments. The fields compared differ by aggregation kind.
+                    McTimeSeries existing = v.ElementAt(i) as McTimeSeries;
+                    if (existing != null && existing.Aggregation == aggregation && existing.RequestedEndTime == endTime)
                     {
                         // if all match, don't add new instance to the list
                         if (aggregation == Aggregation.INTRADAY)
                         {
-                            if (ts.IntradayMinutesAggregation == intradayAggregation
-                                && ts.ShowAllSessions == showAllSessions
-                                && ts.GaplessIntraday == gaplessIntraday
-                                && ts.ShowAllInfos == showAllInfos
-                                && ((ts.TimeTemplate == null && timeTemplate == null) ||
-                                   (ts.TimeTemplate != null && ts.TimeTemplate.Equals(timeTemplate))))
+                            if (existing.IntradayMinutesAggregation == intradayAggregation
+                                && existing.ShowAllSessions == showAllSessions
+                                && existing.GaplessIntraday == gaplessIntraday
+                                && existing.ShowAllInfos == showAllInfos
+                                && ((existing.TimeTemplate == null && timeTemplate == null) ||
+                                   (existing.TimeTemplate != null && existing.TimeTemplate.Equals(timeTemplate))))
                             {
                                 //Note: isCumulativeVol parameter removed - handled now by MVA.MvInfo
                                 return;
@@ -396,8 +396,8 @@ namespace com.dallezo.jmafkit.marketcenter
                         }
                         else if (aggregation == Aggregation.TICK)
                         {
-                            if (ts.TickFilterType == tickFilterType
-                                && ts.ShowAllInfos == showAllInfos)
+                            if (existing.TickFilterType == tickFilterType
+                                && existing.ShowAllInfos == showAllInfos)
                             {
                                 //Note: isCumulativeVol parameter removed - handled now by MVA.MvInfo
                                 return;
@@ -405,10 +405,10 @@ namespace com.dallezo.jmafkit.marketcenter
                         }
                         else if (aggregation == Aggregation.DAILY)
                         {
-                            if (ts.ShowSettleAsClose == settleAsClose
-                                && ts.ShowAllInfos == showAllInfos
-                                && ((ts.TimeTemplate == null && timeTemplate == null) ||
-                                   (ts.TimeTemplate != null && ts.TimeTemplate.Equals(timeTemplate))))
+                            if (existing.ShowSettleAsClose == settleAsClose
+                                && existing.ShowAllInfos == showAllInfos
+                                && ((existing.TimeTemplate == null && timeTemplate == null) ||
+                                   (existing.TimeTemplate != null && existing.TimeTemplate.Equals(timeTemplate))))
                             {
                                 //Note: isCumulativeVol parameter removed - handled now by MVA.MvInfo
                                 return;
@@ -416,9 +416,9 @@ namespace com.dallezo.jmafkit.marketcenter
                         }
                         else
                         {
-                            if (ts.ShowAllInfos == showAllInfos
-                                && ((ts.TimeTemplate == null && timeTemplate == null) ||
-                                   (ts.TimeTemplate != null && ts.TimeTemplate.Equals(timeTemplate))))
+                            if (existing.ShowAllInfos == showAllInfos
+                                && ((existing.TimeTemplate == null && timeTemplate == null) ||
+                                   (existing.TimeTemplate != null && existing.TimeTemplate.Equals(timeTemplate))))
                             {
                                 //Note: isCumulativeVol parameter removed - handled now by MVA.MvInfo
                                 return;
