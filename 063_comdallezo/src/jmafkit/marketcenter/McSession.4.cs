@@ -609,9 +609,8 @@ namespace com.dallezo.jmafkit.marketcenter
         public int CheckSymbolCategory(string symbol, bool checkActiveRecords, int defaultValue)
         {
             // When active records are checked, a live or snapshot record gives the category only
-            // if its Status is 0. A record with any other status falls through, and its category
-            // is still read below. When active records are not checked, the symbol status records
-            // are used instead.
+            // if its Status is 0. A record with any other status is ignored, and the symbol status
+            // records are used instead, as they are when active records are not checked.
             ActiveRecord ar = null;
             if (checkActiveRecords)
             {
@@ -627,8 +626,9 @@ namespace com.dallezo.jmafkit.marketcenter
                 {
                     return ar.ReadIntField(StandardActiveFields.CATEGORY);
                 }
+                ar = null;
             }
-            else if (mySymbolStatusRecords.ContainsKey(symbol))
+            if (mySymbolStatusRecords.ContainsKey(symbol))
             {
                 ar = mySymbolStatusRecords[symbol];
             }
