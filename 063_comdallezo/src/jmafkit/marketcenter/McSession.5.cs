@@ -446,11 +446,11 @@ namespace com.dallezo.jmafkit.marketcenter
                 }
                 else
                 {
-                    // This path passes a null condition filter, unlike the earlier tracked-null
-                    // path, which passes tickConditionFilter.
+                    // This path passes tickConditionFilter, as the earlier tracked-null path
+                    // does.
                     retValue = new McTimeSeries(this, symbol, aggregation, intradayAggregation, cumulativeVOI, showAllSessions,
                         gaplessIntraday, settleAsClose, tickFilterType, showAllInfos, timetemplate, startTime,
-                        endTime, nBars, flexRequestField, null);
+                        endTime, nBars, flexRequestField, tickConditionFilter);
                 }
                 symbolSeriesList.AddElement(retValue);
                 return retValue;
@@ -506,7 +506,7 @@ namespace com.dallezo.jmafkit.marketcenter
             {
                 retValue = new McTimeSeries(this, symbol, aggregation, intradayAggregation, cumulativeVOI, showAllSessions,
                     gaplessIntraday, settleAsClose, tickFilterType, showAllInfos, timetemplate, startTime,
-                    endTime, nBars, flexRequestField, null);
+                    endTime, nBars, flexRequestField, tickConditionFilter);
             }
             symbolSeriesList2.AddElement(retValue);
             myTrackedSeries[symbolName] = symbolSeriesList2;
