@@ -312,7 +312,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                                     if (SupportsProtocol(244))
                                         oi = tis.ReadDouble();
                                     else
-                                        oi = (int)((long)tis.ReadInt32() << 32);
+                                        oi = tis.ReadInt32();
                                     double volume = tis.ReadDouble();
                                     double settle = Price.undefined;
                                     // Negative intervals carry an extra settle block under
@@ -385,7 +385,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                                     oi = (long)tis.ReadDouble();
                                 else {
                                     oi = tis.ReadInt32();
-                                    oi = (int)(oi << 32);
+                                    oi = (int)oi;
                                 }
 
                                 double volume = tis.ReadDouble();
@@ -597,9 +597,8 @@ namespace com.dallezo.jmafkit.marketcenter {
                             tis.ReadInt32(); // SessionIndex
                             int idx = 0;
                             FastVector bars = new FastVector();
-                            // A short index is used against an int count. A count above 32767
-                            // would overflow the index.
-                            for (short index = 0; index < ticksCount; ++index) {
+                            // An int index is used against the int count.
+                            for (int index = 0; index < ticksCount; ++index) {
                                 try {
                                     DateTime time = SupportsProtocol(285) ? IOHelpers.CreateFromEpochSeconds(tis.ReadInt64Native()) : tis.ReadInt32Native().ConvertTime();
                                     long volume = 0;
@@ -746,7 +745,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                             bool isCompleteInfo = (!includeClientData || responseType == 1 || responseType == 2); // daily - complete
                             FastVector bars2 = new FastVector();
                             int idx = 0;
-                            for (short index = 0; index < ticksCount; ++index) {
+                            for (int index = 0; index < ticksCount; ++index) {
                                 try {
                                     DateTime time = (SupportsProtocol(285) ? IOHelpers.CreateFromEpochSeconds(tis.ReadInt64()) : tis.ReadInt32().ConvertTime());
                                     char dataFlag2;
