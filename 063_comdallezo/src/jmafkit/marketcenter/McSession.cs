@@ -563,16 +563,15 @@ namespace com.dallezo.jmafkit.marketcenter
 			{
 				da = "";
 				aa = "";
-				// The test i < p.Length - 1 never consumes the last field. For example,
-				// "h,2812,x,y,1" yields da="x" and aa="y", but ct stays 0 because "1" is the final
-				// field.
-				if (i < p.Length - 1)
+				// Each optional field is read while one remains. For example,
+				// "h,2812,x,y,1" yields da="x", aa="y" and ct=1.
+				if (i < p.Length)
 					da = p[i++].Trim();
-				if (i < p.Length - 1)
+				if (i < p.Length)
 					aa = p[i++].Trim();
 
 				ct = 0;
-				if (i < p.Length - 1)
+				if (i < p.Length)
 					try { ct = Convert.ToInt32(p[i++].Trim()); }
 					catch (Exception) { }
 
@@ -631,7 +630,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
 
 			ct = -1;
-			if (i < p.Length - 1)
+			if (i < p.Length)
 				try
 				{
 					ct = Convert.ToInt32(p[i++].Trim());
@@ -648,7 +647,7 @@ namespace com.dallezo.jmafkit.marketcenter
 				}
 
 			int attempts = 2;
-			if (i < p.Length - 1)
+			if (i < p.Length)
 				try
 				{
 					attempts = Convert.ToInt32(p[i++].Trim());
@@ -672,7 +671,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			// The facet is this object itself, so this succeeds only when McSession implements T.
 			// Otherwise it throws ArgumentException.
 			if (this is T)
-				return (T)Convert.ChangeType(this, typeof(T));
+				return (T)(object)this;
 			else
 				throw new System.ArgumentException(
 					"Session " + GetType().ToString() + " does not support the " + typeof(T).ToString() + " facet.");
