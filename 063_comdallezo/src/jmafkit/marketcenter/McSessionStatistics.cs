@@ -114,9 +114,9 @@ namespace com.dallezo.jmafkit.marketcenter {
             // counting.
             currInStats = (uint[,]) McSession.ourInStats.Clone();
             currOutStats = (uint[,]) McSession.ourOutStats.Clone();
-            // Copies only the dictionary; the uint[] values are shared with McSession.
-            myCurrentOtherInStats = McSession.ourOtherInStats.ToDictionary(x => x.Key, x => x.Value);
-            myCurrentOtherOutStats = McSession.ourOtherOutStats.ToDictionary(x => x.Key, x => x.Value);
+            // Copies the dictionary and its uint[] values so they stay frozen as a baseline.
+            myCurrentOtherInStats = McSession.ourOtherInStats.ToDictionary(x => x.Key, x => (uint[]) x.Value.Clone());
+            myCurrentOtherOutStats = McSession.ourOtherOutStats.ToDictionary(x => x.Key, x => (uint[]) x.Value.Clone());
           }
         }
         McSessionStatisticsInfo info = new McSessionStatisticsInfo();
@@ -146,18 +146,24 @@ namespace com.dallezo.jmafkit.marketcenter {
             info.MessagesOut[ClientToServerMessages[(byte) i]] = new[] { messagesOut[i, 0], messagesOut[i, 1] };
         }
 
-        // Only keys that first appeared in this interval are reported, with their full current
-        // values rather than a delta.
+        // Named keys with new messages in this interval are reported with their per-interval
+        // delta.
         foreach (var kvIn in myCurrentOtherInStats) {
           var key = kvIn.Key;
-          if (!myLastOtherInStats.ContainsKey(key)) {
-            info.MessagesIn[key] = new[] { (int)kvIn.Value[0], (int)kvIn.Value[1] };
+          uint[] last;
+          if (!myLastOtherInStats.TryGetValue(key, out last))
+            last = new uint[2];
+          if ((int) (kvIn.Value[0] - last[0]) > 0) {
+            info.MessagesIn[key] = new[] { (int)(kvIn.Value[0] - last[0]), (int)(kvIn.Value[1] - last[1]) };
           }
         }
         foreach (var kvOut in myCurrentOtherOutStats) {
           var key = kvOut.Key;
-          if (!myLastOtherOutStats.ContainsKey(key)) {
-            info.MessagesOut[key] = new[] { (int)kvOut.Value[0], (int)kvOut.Value[1] };
+          uint[] last;
+          if (!myLastOtherOutStats.TryGetValue(key, out last))
+            last = new uint[2];
+          if ((int) (kvOut.Value[0] - last[0]) > 0) {
+            info.MessagesOut[key] = new[] { (int)(kvOut.Value[0] - last[0]), (int)(kvOut.Value[1] - last[1]) };
           }
         }
 
@@ -173,7 +179,7 @@ namespace com.dallezo.jmafkit.marketcenter {
         // Listeners run inside the lock, so adding or removing listeners from within the callback
         // happens on the same thread and is re-entrant, but a slow listener holds up the other
         // lock takers.
-        foreach (SessionStatisticsListener listener in myListeners) {
+        foreach (SessionStatisticsListener listener in myListeners.ToList()) {
           listener.OnSessionStatisticsChaged(info);
         }
       }
