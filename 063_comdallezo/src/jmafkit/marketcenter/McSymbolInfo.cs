@@ -262,11 +262,12 @@ namespace com.dallezo.jmafkit.marketcenter
 						int secondsFromGmt = myTimeZoneOffset.OffsetFromUTCInMinutes;
 						// Now, determine if session start and end time cross the GMT day boundary
 						int sessionStartTime = sessionInfo.SessionStartTime + secondsFromGmt;
-						// Any nonzero result is shifted by 1440 minutes, so the start and end are
-						// compared only after the same shift.
-						sessionStartTime = sessionStartTime < 0 ? sessionStartTime + 1440 : sessionStartTime > 0 ? sessionStartTime - 1440 : sessionStartTime;
+						// Each time is brought into one GMT day, the start to 0 to 1439 minutes and
+						// the end to 1 to 1440, so a session that ends at midnight GMT stays on its
+						// day and the start and end are compared on the same scale.
+						sessionStartTime = sessionStartTime < 0 ? sessionStartTime + 1440 : sessionStartTime >= 1440 ? sessionStartTime - 1440 : sessionStartTime;
 						int sessionEndTime = sessionInfo.SessionEndTime + secondsFromGmt;
-						sessionEndTime = sessionEndTime < 0 ? sessionEndTime + 1440 : sessionEndTime > 0 ? sessionEndTime - 1440 : sessionEndTime;
+						sessionEndTime = sessionEndTime <= 0 ? sessionEndTime + 1440 : sessionEndTime > 1440 ? sessionEndTime - 1440 : sessionEndTime;
 						if (sessionStartTime < sessionEndTime)
 						{
 							// Same day session
@@ -561,9 +562,9 @@ namespace com.dallezo.jmafkit.marketcenter
 					cs[i] = new charts.util.CanonicalSession(cs[i].StartingMinuteOfWeek, cs[i].Length - 1, cs[i].SessionNumber, cs[i].LogicalLength);
 				}
 			}
-			charts.util.CanonicalSession lastSession = cs[cs.Length-1];
+			charts.util.CanonicalSession lastSession = cs.Length > 0 ? cs[cs.Length-1] : null;
 			// The same trim applies when the last session ends exactly at the end of the week.
-			if (lastSession.StartingMinuteOfWeek + lastSession.Length == charts.util.CanonicalSession.MinutesPerWeek)
+			if (lastSession != null && lastSession.StartingMinuteOfWeek + lastSession.Length == charts.util.CanonicalSession.MinutesPerWeek)
 			{
 				cs[cs.Length-1] = new charts.util.CanonicalSession(lastSession.StartingMinuteOfWeek, lastSession.Length - 1, lastSession.SessionNumber, lastSession.LogicalLength);
 			}
