@@ -57,8 +57,8 @@ namespace com.dallezo.jmafkit.marketcenter
 		public DateTime Time => (DateTime)myBeaconTime + (DateTime.UtcNow - myReferenceTime);
 
 		/// <summary>
-		/// The time zone argument is ignored, and this returns the raw beacon with no time added
-		/// since it arrived.
+		/// Returns the beacon moved forward by the time since it arrived, converted from UTC to the
+		/// given time zone.
 		/// </summary>
 		public DateTime GetTime(TimeZoneInfo timeZone)
 		{
@@ -66,7 +66,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			{
 				if (myBeaconTime != null)
 				{
-					return (DateTime) myBeaconTime;
+					return TimeZoneInfo.ConvertTimeFromUtc(Time, timeZone);
 				}
 				return DateTime.MinValue;
 			}
