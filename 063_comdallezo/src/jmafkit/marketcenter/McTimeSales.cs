@@ -61,6 +61,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 
 	private List<TimeSalesData> myHistoryTicks = new List<TimeSalesData>();
 	private List<TimeSalesData> myRealTimeTicks = new List<TimeSalesData>();
+	private int myTrendedRealTimeCount = 0;
 
 	private AskBidTradePrices lastRealTimeValues = new AskBidTradePrices(0, 0, 0);
 	private AskBidTradePrices initialRealTimeValues = null;
@@ -354,6 +355,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 				if (!myInitialRequestSent) {
 				    lastRealTimeValues = new AskBidTradePrices(0, 0, 0);
 				    myRealTimeTicks.Clear();
+				    myTrendedRealTimeCount = 0;
 				    myHistoryTicks = new List<TimeSalesData>();
 				    historicalDataComplete = false;
 				    NotifyListenersOnTSInvalidated();
@@ -598,9 +600,8 @@ namespace com.dallezo.jmafkit.marketcenter {
 	}
 
 	/// <summary>
-	/// Oldest history ticks are removed first, from the end of the list. The realtime trim only
-	/// runs while history is non-empty, and history is already empty after the first loop, so live
-	/// ticks are in effect never trimmed.
+	/// Oldest history ticks are removed first, from the end of the list. Once history is empty, the
+	/// oldest live ticks are removed from the front of their list.
 	/// </summary>
 	private void TrimTics() {
 		if (UseCache())
@@ -609,8 +610,10 @@ namespace com.dallezo.jmafkit.marketcenter {
 			while (myHistoryTicks.Count > 0 && myTicsLimit < myHistoryTicks.Count + myRealTimeTicks.Count) {
 				myHistoryTicks.RemoveAt(myHistoryTicks.Count - 1);
 			}
-			while (myTicsLimit < myRealTimeTicks.Count && myHistoryTicks.Count > 0) {
+			while (myTicsLimit < myRealTimeTicks.Count && myRealTimeTicks.Count > 0) {
 				myRealTimeTicks.RemoveAt(0);
+				if (myTrendedRealTimeCount > 0)
+					myTrendedRealTimeCount--;
 			}
 		}
 	}
@@ -687,7 +690,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 
 	/// <summary>
 	/// Passing true resets the running ask, bid and trade baseline and recomputes trend info for
-	/// every live tick. Passing false sets i to size, so the loop body never runs in that case.
+	/// every live tick. Passing false updates only the live ticks added since the last run.
 	/// </summary>
 	private void UpdateRealTimeTrends(bool forceCompleteRecalculate) {
 	    int size = myRealTimeTicks.Count;
@@ -699,13 +702,12 @@ namespace com.dallezo.jmafkit.marketcenter {
 		    lastRealTimeValues = new AskBidTradePrices(0, 0, 0);
 		i = 0;
 	    } else {
-		i = size;
+		i = Math.Min(myTrendedRealTimeCount, size);
 	    }
-	    if (i < size) {
-		foreach (TimeSalesData tsData in myRealTimeTicks) {
-		    TimeSalesUtil.UpdateTrendInfo(tsData, lastRealTimeValues);
-		}
+	    for (; i < size; i++) {
+		TimeSalesUtil.UpdateTrendInfo(myRealTimeTicks[i], lastRealTimeValues);
 	    }
+	    myTrendedRealTimeCount = size;
 	}
 
 	private void OnContentChanged(int numberOfDynamicUpdates) {
