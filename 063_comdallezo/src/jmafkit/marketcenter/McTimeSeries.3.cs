@@ -279,12 +279,12 @@ namespace com.dallezo.jmafkit.marketcenter {
                         // previous-volume date.
                         if (prevCumVolumeUndefinedOrCurrentDay && prevCumVolumeDate > prevVolumeDate) {
                             prevCumVolumeDate = prevCumVolumeDate.Date;
-                            // The aligned date is discarded, so the comparison below uses the raw
-                            // calendar date.
-                            MoveDateToAppropriatePeriod(prevCumVolumeDate);
+                            // The date is aligned to the period of the series before the
+                            // comparison below.
+                            prevCumVolumeDate = MoveDateToAppropriatePeriod(prevCumVolumeDate);
                             ApplyNewVolume(newBar, currentDay, prevCumVolumeDate, myPreviousDayCumulativeVolume, myAggregation);
                         } else if (prevVolumeUndefinedOrCurrentDay) {
-                            MoveDateToAppropriatePeriod(prevVolumeDate);
+                            prevVolumeDate = MoveDateToAppropriatePeriod(prevVolumeDate);
                             ApplyNewVolume(newBar, currentDay, prevVolumeDate, myPreviousDayVolume, myAggregation);
                         }
                     }
