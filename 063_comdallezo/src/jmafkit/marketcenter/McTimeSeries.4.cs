@@ -90,12 +90,12 @@ namespace com.dallezo.jmafkit.marketcenter {
 							Int32 adjHours = mySymbolInfo.GetDSTOffsetFor(bar.StartTime);
 							if (requestForCurrentDay && adjHours == 0) {
 								TimeSpan offset = TimeSpan.FromHours(-1);
-								bar.StartTime.Add(offset);
-								bar.OpenTime.Add(offset);
+								bar.StartTime = bar.StartTime.Add(offset);
+								bar.OpenTime = bar.OpenTime.Add(offset);
 							} else if (!requestForCurrentDay && adjHours != 0) {
 								TimeSpan offset = TimeSpan.FromHours(1);
-								bar.StartTime.Add(offset);
-								bar.OpenTime.Add(offset);
+								bar.StartTime = bar.StartTime.Add(offset);
+								bar.OpenTime = bar.OpenTime.Add(offset);
 							}
 						}
 						barList.Add(bar);
@@ -263,7 +263,9 @@ namespace com.dallezo.jmafkit.marketcenter {
 								} else {
 									tic.Volume = Price.undefined;
 								}
-								newBars.Add(nextTic);
+								if (nextTic.TicType != 2 || myTickFilterType != 2) {
+									newBars.Add(nextTic);
+								}
 							}
 						}
 
