@@ -138,7 +138,7 @@ namespace com.dallezo.jmafkit.marketcenter
                     if (myStartEndTimeDifference > 0)
                     {
                         myCurrentIntervalStart = myCurrentIntervalEnd;
-                        myCurrentIntervalStart -= TimeSpan.FromMilliseconds(myStartEndTimeDifference);
+                        myCurrentIntervalStart -= TimeSpan.FromMinutes(myStartEndTimeDifference);
                         RequestMoreData(myCurrentIntervalStart);
                         return;
                     }
