@@ -885,13 +885,13 @@ namespace com.dallezo.jmafkit.marketcenter
 			for(var i = start; i < ElementCount; i++)
 			{
 				var time = getSeriesElement(i).StartTime;
-				if(time >= baseTime)
-				{
-					return time;
-				}
-				else if(time > limit)
+				if(time > limit)
 				{
 					return bound;
+				}
+				else if(time >= baseTime)
+				{
+					return time;
 				}
 			}
 			return bound;
