@@ -261,7 +261,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 // is returned instead of reading a bar.
                 if (myPos != -1)
                 {
-                    if (myPos > myTimeSeries.BarCount)
+                    if (myPos >= myTimeSeries.BarCount)
                     {
                         myPos = myTimeSeries.BarCount - 1;
                     }
@@ -358,7 +358,7 @@ namespace com.dallezo.jmafkit.marketcenter
                     // special case to solve bug 2272                  
                     Type t = field.FieldClass;
                     // Reading past the last bar gives an undefined value that matches the field
-                    // type. Other types get a default-constructed instance, or fall through if
+                    // type. Other types get a default-constructed instance, or null if
                     // they have no parameterless constructor.
                     if (t.IsAssignableFrom(typeof(double?)) || t.IsAssignableFrom(typeof(double)))
                         return Price.undefined;
@@ -377,6 +377,7 @@ namespace com.dallezo.jmafkit.marketcenter
                         logger.warn(e.ToString());
                         logger.warn(e.StackTrace);
                     }
+                    return null;
                 }
 
                 BarData barData = GetSeriesElement(position);
@@ -433,11 +434,11 @@ namespace com.dallezo.jmafkit.marketcenter
                 int position = myPos + offset;
                 if (position < 0 || position >= myTimeSeries.myBars.Count)
                     return Price.undefined;
-                // Integer fields are read through the int reader and converted. The offset is not
-                // passed on, so the current bar is used.
+                // Integer fields are read through the int reader and converted, at the same
+                // offset.
                 if (field.FieldClass == typeof(int))
                 {
-                    return Price.ToDouble(ReadIntField(field));
+                    return Price.ToDouble(ReadIntField(field, offset));
                 }
                 BarData barData = myTimeSeries.getSeriesElement(position);
                 switch (field.Ordinal)
