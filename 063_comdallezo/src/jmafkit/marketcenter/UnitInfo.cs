@@ -209,8 +209,7 @@ namespace com.dallezo.jmafkit.marketcenter
         }
 
         /// <summary>
-        /// The child map adds its reference-based hash, so two equal-looking units with separate
-        /// maps hash differently.
+        /// The child map adds only its entry count, so units that compare equal hash alike.
         /// </summary>
         public override int GetHashCode()
         {
@@ -219,7 +218,7 @@ namespace com.dallezo.jmafkit.marketcenter
             result = prime * result + ((code == null) ? 0 : (int) code.GetHashCode());
             result = prime * result + ((name == null) ? 0 : (int) name.GetHashCode());
             result = prime * result + ((type == null) ? 0 : (int) type.GetHashCode());
-            result = prime * result + ((typeUnits != null) ? typeUnits.GetHashCode() : 0);
+            result = prime * result + ((typeUnits != null) ? typeUnits.Count : 0);
             return result;
         }
 
@@ -271,11 +270,31 @@ namespace com.dallezo.jmafkit.marketcenter
             {
                 return false;
             }
-            // Dictionary.Equals compares references, so this is true only when both instances
-            // share the same map object.
-            if (typeUnits != null ? !typeUnits.Equals(other.typeUnits) : other.typeUnits != null)
+            // Child maps are compared by their keys and child units.
+            if (!SameTypeUnits(typeUnits, other.typeUnits))
             {
                 return false;
+            }
+            return true;
+        }
+
+        private static bool SameTypeUnits(IDictionary<string, UnitInfo> a, IDictionary<string, UnitInfo> b)
+        {
+            if (a == b)
+            {
+                return true;
+            }
+            if (a == null || b == null || a.Count != b.Count)
+            {
+                return false;
+            }
+            foreach (KeyValuePair<string, UnitInfo> entry in a)
+            {
+                UnitInfo value;
+                if (!b.TryGetValue(entry.Key, out value) || !object.Equals(entry.Value, value))
+                {
+                    return false;
+                }
             }
             return true;
         }
