@@ -314,7 +314,7 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
 					.Select(x => fields.Contains(x)).ToArray();
 
 
-				if (counts.Length == 4)
+				if (counts.All(x => x))
 				{
 					fields.Add(new TimeSeriesField("dummy chg", typeof(double), 9999, false, StandardActiveFields.NET_CHANGE, "dummy chg"));
 					fields.Add(new TimeSeriesField("dummy %chg", typeof(double), 9999, false, StandardActiveFields.PERCENT_CHANGE, "dummy %chg"));
