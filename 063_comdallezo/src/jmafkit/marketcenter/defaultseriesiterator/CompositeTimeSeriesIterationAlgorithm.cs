@@ -125,8 +125,11 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
             }
 
             // If no iterator is past the old time, nextTime stays MinValue and the shared time
-            // falls to MinValue.
-            myTime = nextTime;
+            // stays as it was.
+            if (nextTime != DateTime.MinValue)
+            {
+                myTime = nextTime;
+            }
 
             // Iterators that went past the new shared time are stepped back one place. They were
             // moved only so the next time could be found.
