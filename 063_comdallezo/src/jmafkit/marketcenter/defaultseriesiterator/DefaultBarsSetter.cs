@@ -220,14 +220,14 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
                 {
                     curDate = bar.DateTime;
                     // Weekly bars ending on Friday use the day map, and other weekdays use the
-                    // supplier's weekly bar day. The moved result is not assigned back to curDate.
+                    // supplier's weekly bar day. The moved result is assigned back to curDate.
                     if (weeklyBarDay == DayOfWeek.Friday)
                     {
-                        DateUtils.MoveDateToAppropriatePeriod(aggregation, curDate, possibleDateMapValue <=31);
+                        curDate = DateUtils.MoveDateToAppropriatePeriod(aggregation, curDate, possibleDateMapValue <=31);
                     }
                     else
                     {
-                        DateUtils.MoveDateToAppropriatePeriod(aggregation, curDate, weeklyBarDay, true);
+                        curDate = DateUtils.MoveDateToAppropriatePeriod(aggregation, curDate, weeklyBarDay, true);
                     }
 
                     // When two bars land on the same day, the later one is pushed 1 ms past the
