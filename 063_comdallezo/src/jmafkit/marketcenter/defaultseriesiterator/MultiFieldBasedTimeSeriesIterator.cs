@@ -84,8 +84,10 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
             }
             int L = fields.Length;
 
-            // With an empty field list the maps and field set stay null while the default
-            // algorithm is kept, so members that walk the map will throw on such an instance.
+            // With an empty field list the maps and field set stay empty while the default
+            // algorithm is kept.
+            myFieldToFieldIterator = new Dictionary<TimeSeriesField, FieldBasedTimeSeriesIterator>(0);
+            myFields = new HashSet<TimeSeriesField>(0);
             if (L > 0)
             {
                 myFieldToFieldIterator = new Dictionary<TimeSeriesField, FieldBasedTimeSeriesIterator>(L);
@@ -131,6 +133,8 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
             }
             int L = fields.Length;
 
+            myFieldToFieldIterator = new Dictionary<TimeSeriesField, FieldBasedTimeSeriesIterator>(0);
+            myFields = new HashSet<TimeSeriesField>(0);
             if (L > 0)
             {
                 myFieldToFieldIterator = new Dictionary<TimeSeriesField, FieldBasedTimeSeriesIterator>(L);
