@@ -188,10 +188,10 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
             myFieldsToEndDateTime.Clear();
             myFieldsToComplete.Clear();
             myRequestedFields.Clear();
+            myFieldsToStartDateTime.Clear();
             // Field is reassigned after the clears to re-register the current field; a null
             // current field would throw here.
             Field = myField;
-            myFieldsToStartDateTime.Clear();
             myFieldsToFutureFinished.Clear();
             myCurrentRequests.Clear();
             myCurrentRequestsInverse.Clear();
@@ -328,7 +328,10 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
             if (field != null)
             {
                 myCurrentRequests.Remove(clientData);
-                myCurrentRequestsInverse.Remove(field);
+                if (myCurrentRequestsInverse.TryGetValue(field, out int owner) && owner == clientData)
+                {
+                    myCurrentRequestsInverse.Remove(field);
+                }
                 HashSet<TimeSeriesField> remove = new HashSet<TimeSeriesField>();
                 foreach (KeyValuePair<TimeSeriesField, int> keyValue in myCurrentRequestsInverse)
                 {
