@@ -96,11 +96,11 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator.aggregators
                     if (startPos == -1)
                     {
                         // Scans back for the earliest existing bar at or after the first new bar's
-                        // time; the scan stops at the first bar that is later than it.
+                        // time; the scan stops at the first bar that is earlier than it.
                         for (int j = aggregatedTicks.Count - 1; j >= 0; j--)
                         {
                             aggregatedTickTime = aggregatedTicks[j].DateTime;
-                            if (newTick.DateTime < aggregatedTickTime)
+                            if (aggregatedTickTime < newTick.DateTime)
                             {
                                 break;
                             }
