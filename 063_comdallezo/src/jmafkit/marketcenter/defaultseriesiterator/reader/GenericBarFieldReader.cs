@@ -114,13 +114,9 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator.reader
                 if (value != null)
                 {
                     var valueType = value.GetType();
-                    // Only these boxed types are accepted; any other value type falls through to
+                    // Only a boxed int is accepted; any other value type falls through to
                     // the additional read.
-                    if (valueType == typeof(Nullable<double>)
-                        || valueType == typeof(Nullable<int>)
-                        || valueType == typeof(Nullable<long>)
-                        || valueType == typeof(Nullable<short>)
-                        || valueType == typeof(Nullable<sbyte>))
+                    if (valueType == typeof(int))
                     {
                         // The unboxing cast to int succeeds only when the boxed value is an int.
                         return Price.IsDefined((int)value) ? (int)value : Price.undefinedInt;
@@ -196,7 +192,7 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator.reader
                 // were replaced by their close child above.
                 if (field.IsSpecialField)
                 {
-                    var short_bar_data = (ShortBarData)ReadField(field);
+                    var short_bar_data = (ShortBarData)ReadField(field, historyOffset);
                     if (short_bar_data != null)
                     {
                         return short_bar_data.Close;
