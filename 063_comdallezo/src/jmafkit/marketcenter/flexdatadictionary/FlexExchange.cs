@@ -592,7 +592,7 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary
             {
                 // silent
             }
-            return ourAllTimeSeriesReferenceFields[M_DEFAULT_TIME_SERIES_REF_FIELD];
+            return GetTimeSeriesReferenceFieldForName(M_DEFAULT_TIME_SERIES_REF_FIELD) ?? GetDefaultTimeSeriesTimeReferenceField();
         }
 
         private const string M_DEFAULT_TIME_SERIES_REF_FIELD = "exchange_time";
@@ -822,6 +822,10 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary
         /// <returns>the time resolution this {@link TimeSeriesField} is modeled at, none otherwise</returns>
         public virtual FieldTimeResolution GetTimeResolutionForField(TimeSeriesField tickField)
 		{
+			if (myTimeResolutionsToFields == null)
+			{
+				return FieldTimeResolution.none;
+			}
 			// When a field sits in several sets, whichever key comes first in enumeration is
 			// returned.
 			foreach (FieldTimeResolution timeResolution in myTimeResolutionsToFields.Keys)
