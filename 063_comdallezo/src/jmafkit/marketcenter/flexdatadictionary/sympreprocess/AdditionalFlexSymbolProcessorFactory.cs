@@ -113,14 +113,13 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.sympreprocess {
             internal readonly string mySymRegex;
 
             public DefaultSymbolMatcher(string symRegex) {
-                // The pattern is upper-cased, so it matches only upper-case symbol text, and
-                // escapes such as \d become \D.
-                mySymRegex = symRegex.Trim().ToUpper();
+                // The pattern is kept as written and matched without regard to case.
+                mySymRegex = symRegex.Trim();
             }
 
             public bool MatchSymbol(string symbol) {
                 // The regex is rebuilt for every symbol checked.
-                var regex = new Regex(mySymRegex);
+                var regex = new Regex(mySymRegex, RegexOptions.IgnoreCase);
                 return regex.IsMatch(symbol);
             }
         }
