@@ -59,10 +59,10 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data {
                 || field.Type == typeof(int?)
                 || field.Type == typeof(short?)
                 || field.Type == typeof(sbyte?)) {
-                // A stored value of a wider type than int makes the cast throw; missing or null
+                // A stored long value outside the int range makes the conversion throw; missing or null
                 // values read as Price.undefinedInt.
                 var num = myValues.ContainsKey(field) ? myValues[field] : null;
-                return num == null ? Price.undefinedInt : (int)num;
+                return num == null ? Price.undefinedInt : Convert.ToInt32(num);
             }
             return Price.undefinedInt;
         }
@@ -79,9 +79,8 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data {
                 || field.Type == typeof(int?)
                 || field.Type == typeof(short?)) {
                 var num = (myValues.ContainsKey(field)) ? myValues[field] : null;
-                // The unboxing cast needs the stored object to be exactly a double; a boxed int,
-                // long or float throws here even though those field types pass the check.
-                return (num != null) ? (double)num : Price.undefined;
+                // The stored numeric value is converted to double whatever its boxed numeric type.
+                return (num != null) ? Convert.ToDouble(num) : Price.undefined;
             }
             return Price.undefined;
         }
