@@ -204,7 +204,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
             /// </summary>
             internal virtual void RequestRecordDatasets()
             {
-                // The flag is cleared only in OnConnected. Until then, later calls send nothing.
+                // The flag is cleared only in OnConnected and before the original-symbol retry. Until then, later calls send nothing.
                 if (myIsRequestSent) return;
                 myIsRequestSent = true;
 
@@ -345,6 +345,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                     // Turning off forward-first mode makes ExtractRequestSymbol return the
                     // original Symbol from now on.
                     myTryWithForwardSymbolFirst = false;
+                    myIsRequestSent = false;
                     this.RequestRecordDatasets();
                     return;
                 }
