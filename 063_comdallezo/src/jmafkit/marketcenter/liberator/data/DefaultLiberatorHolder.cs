@@ -101,6 +101,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
       // run once more after Dispose returns.
       StopLiberatorEventDispatchThread();
       (mySession as ServerStatusSession).RemoveServerStatusListener(myServerStatusListener);
+      myLiberator.Dispose();
     }
 
     public string SsoToken
