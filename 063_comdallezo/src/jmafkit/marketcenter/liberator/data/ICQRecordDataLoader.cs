@@ -10,12 +10,12 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
   public abstract class AICQRecordDataLoader : ICQRecordDataLoader, ICQCommunicationEventSource
   {
     /// <summary>
-    /// Pre-increment, so the first id is 1 and 0 is never issued; ++ on a static long is not
-    /// atomic, so concurrent calls can return the same id.
+    /// Pre-increment, so the first id is 1 and 0 is never issued; the increment is atomic, so
+    /// concurrent calls get distinct ids.
     /// </summary>
     public static long GenerateClientDataId()
     {
-      return ++ICQRecordDataLoader_ClientDataId.sClientDataId;
+      return System.Threading.Interlocked.Increment(ref ICQRecordDataLoader_ClientDataId.sClientDataId);
     }
 
     public abstract void AddCommunicationEventListener(ICQCommunicationEventSource_ICommunicationEventListener listener);
