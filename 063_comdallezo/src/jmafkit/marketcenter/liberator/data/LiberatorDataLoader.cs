@@ -854,7 +854,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
                 {
                     // Each context gets the failure once. The maps are cleared inside the loop, so
                     // the entry is gone after the first callback.
-                    foreach (var kvRequestToContext in CloudQuantSymbolsToContexts(contexts))
+                    foreach (var kvRequestToContext in contexts)
                     {
                         ICQRecordDataLoader_RecordDataLoaderContext context = kvRequestToContext.Value;
                         context.InvokeFailure(new ErrorDataEvent(context.ClientDataId, errorMessage));
