@@ -126,11 +126,17 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
 
             void ThreadProc(Object obj)
             {
-                // If the callback throws, the completion steps below are skipped, so the slot
-                // stays occupied and the pool runs with one fewer worker from then on.
-                myExternalWaitCallback.Invoke(obj);
-                myIsCompleted = true;
-                myParent.RequestItemCompletedCallback(this);
+                // The completion steps below run even if the callback throws, so the slot
+                // is always freed and waiting requests can start.
+                try
+                {
+                    myExternalWaitCallback.Invoke(obj);
+                }
+                finally
+                {
+                    myIsCompleted = true;
+                    myParent.RequestItemCompletedCallback(this);
+                }
             }
 
         }
