@@ -42,12 +42,13 @@ namespace com.dallezo.jmafkit.marketcenter.metadatainfo
 
             mySymbolInfo = session.GetSymbolInfoFor(mySymbol);
             // The listener is added before checking validity, so info that turns valid later is
-            // still caught. Info that is already valid sets only the arrived flag here, and the
-            // holiday checker stays null until a change event fires.
+            // still caught. Info that is already valid sets the arrived flag and holiday checker
+            // here.
             mySymbolInfo.AddSymbolInfoListener(myShowAllInfoHandler);
             if (mySymbolInfo.SymbolInfoValid)
             {
                 mySymbolInfoArrived = true;
+                myHolidayChecker = mySymbolInfo.HolidayCount == 0 ? null : new HolidayCheckerImpl(mySymbolInfo.Holidays);
             }
         }
 
