@@ -58,15 +58,16 @@ namespace com.dallezo.jmafkit.marketcenter.requestscheduler
         protected internal virtual void ExecuteFunctionalContexts()
         {
             // Every stored context must have had InvokeLater called before this runs. Otherwise
-            // the null callback throws, and the contexts after it stay queued.
-            foreach (DefaultFunctionalContext functionalContext in myTSRequestsData)
+            // the null callback throws, and the contexts after it do not run.
+            // The set is cleared before the loop, so a callback that adds a new request stores it
+            // for the next run instead of changing the set being enumerated.
+            List<DefaultFunctionalContext> pendingContexts = new List<DefaultFunctionalContext>(myTSRequestsData);
+            myTSRequestsData.Clear();
+
+            foreach (DefaultFunctionalContext functionalContext in pendingContexts)
             {
                 functionalContext.ExecuteInvokeLaterFunction();
             }
-
-            // Clearing after the loop means a callback that adds a new request changes the set
-            // during the loop and makes foreach throw.
-            myTSRequestsData.Clear();
         }
 
         protected internal class DefaultFunctionalContext : IRequestScheduler_FunctionalContext
