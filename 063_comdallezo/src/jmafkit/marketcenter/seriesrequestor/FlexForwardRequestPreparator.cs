@@ -94,10 +94,11 @@ namespace com.dallezo.jmafkit.marketcenter.seriesrequestor
 
         /// <summary>
         /// Registers a consumer that sets FORWARD=T for forward requests. The consumer passed in is
-        /// not added; only the FORWARD option is registered, once for each call.
+        /// added as well; the FORWARD option is registered once for each call.
         /// </summary>
         public override DefaultRequestPreparator<IDictionary<string, string>> AppendAdditionalOptions(System.Action<IDictionary<string, string>, IRequestInputData> consumer)
         {
+            base.AppendAdditionalOptions(consumer);
             base.AppendAdditionalOptions((@params, flexIData) => {
               if (flexIData.ForwardRequest)
               {
