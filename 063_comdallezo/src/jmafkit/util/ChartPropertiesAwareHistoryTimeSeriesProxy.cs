@@ -40,6 +40,7 @@ namespace com.dallezo.jmafkit.util
 		/// <param name="fldName"></param>
 		public void AddFieldRequest(string fldName)
 		{
+			myFieldsToRequest.Add(fldName);
 			if (myTimeSeries is McFlexTimeSeries)
 			{
 				((McFlexTimeSeries) myTimeSeries).AddFieldRequest(fldName);
@@ -50,9 +51,6 @@ namespace com.dallezo.jmafkit.util
 				((CompositeTimeSeries) myTimeSeries).AddFieldRequest(fldName);
 				return;
 			}
-			// The current series cannot take field requests, so they are stored and applied when
-			// the series is next built.
-			myFieldsToRequest.Add(fldName);
 		}
 
 		public ChartPropertiesAwareHistoryTimeSeriesProxy(HistoryTimeSeriesFetcher timeSeriesFetcher, jmaf.RawSymbolName symbol,
@@ -121,7 +119,7 @@ namespace com.dallezo.jmafkit.util
 																   chartProperties.IntradayAggregation, isCumulativeVOI,
 																   showAllSessions, gaplessIntraday,
 																   settleAsClose, tickFilterType, showAllInfo, timeTemplate, startTime,
-																   endTime, nBars, myChartProperties.SearchForward, myChartProperties.TimeRefType);
+																   endTime, nBars, myChartProperties.SearchForward, myTimeReferenceField);
 			}
 
 			// The listener is added before the loading starts. If a properties change comes in
