@@ -499,9 +499,8 @@ namespace com.dallezo.livecharts
 			}
 			catch (Exception)
 			{
-				// Request failures return empty results, not null. The callers' null check
-				// therefore sees only exceptions thrown while parsing.
-				return new CCSResults();
+				// Request failures return null, so the callers treat them as a failed retrieval.
+				return null;
 			}
 			if (String.IsNullOrWhiteSpace(responseStr)) return new CCSResults();
 
