@@ -49,6 +49,7 @@ namespace com.dallezo.livecharts.tick
 					string name = items[i];
 					var condition = new WeatherCondition(i, name);
 					availableConditions.Add(condition);
+					availableConditionsExtended.Add(condition);
 					availableConditionsExtended.Add(new WeatherCondition(items.Length + i, name, WeatherConditionOperator.EQUAL));
 				}
 			}
