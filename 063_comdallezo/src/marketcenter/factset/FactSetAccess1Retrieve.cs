@@ -138,9 +138,8 @@ namespace com.dallezo.marketcenter.factset
 				{
 					Info internalInfo = symbol1field2info[info];
 
-					// The walk stops at the first entry that is still inside its timeout, so
-					// expired entries that come after it in the order of the dictionary stay in
-					// place until a later call.
+					// An entry that is still inside its timeout is skipped, and the walk goes
+					// on to the entries that come after it in the order of the dictionary.
 					if (internalInfo.Time + TimeSpan.FromMilliseconds(timeout) > now)
 					{
 						if (logger.TraceEnabled)
@@ -148,7 +147,7 @@ namespace com.dallezo.marketcenter.factset
 							logger.trace(string.Format("_clearOut() | symbol={0}, field={1}, valid={2}", internalInfo.Symbol, internalInfo.Field, ((internalInfo.Time + TimeSpan.FromMilliseconds(timeout)) - now).TotalMilliseconds));
 						}
 
-						break;
+						continue;
 					}
 					else
 					{
