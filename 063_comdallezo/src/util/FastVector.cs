@@ -280,7 +280,7 @@ namespace com.dallezo.util
             {
                 throw new System.IndexOutOfRangeException(index.ToString());
             }
-            RemoveRange(index, index + count - 1);
+            RemoveRange(index, index + count);
         }
 
         public void InsertElementAt(object obj, int index)
