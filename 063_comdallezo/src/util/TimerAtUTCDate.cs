@@ -88,7 +88,7 @@ namespace com.dallezo.util
                 {
                     // Dispose may run between posting and execution; MinValue marks it as disposed
                     // so the handler is skipped.
-                    if (myDateTime == DateTime.MinValue) return;
+                    if (myDateTime == DateTime.MinValue || myHandler == null) return;
                     var dt = myHandler();
                     // The handler's result becomes the next condition, so each run decides whether
                     // and when the next one happens.
