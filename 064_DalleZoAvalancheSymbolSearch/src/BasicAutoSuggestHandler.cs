@@ -50,8 +50,8 @@ namespace DalleZo.Avalanche.SymbolSearch
             // case-insensitive; a null keyword throws here.
             myKeyword = keyword.Trim().ToUpperInvariant();
             mySearchType = srchType;
-            // Subscribes to the shared singleton and Dispose never unsubscribes, so this handler
-            // stays reachable and keeps receiving every later search-done event.
+            // Subscribes to the shared singleton; Dispose unsubscribes so this handler
+            // stops receiving later search-done events.
             SymbolsAutoComplete.Instance.AutoCompleteSearchDone += OnAutoCompleteSearchDone;
             SymbolsAutoComplete.Instance.AddQuery(myKeyword, mySearchType);
             myIsCompleted = false;
@@ -141,6 +141,7 @@ namespace DalleZo.Avalanche.SymbolSearch
 
         public void Dispose()
         {
+            SymbolsAutoComplete.Instance.AutoCompleteSearchDone -= OnAutoCompleteSearchDone;
             
         }
 
