@@ -39,6 +39,7 @@ namespace DalleZo.Avalanche.SymbolSearch
         private SymbolLookupResponse myCQResponse;
         private bool myUsingCQQuery = false;
         private bool myCQQueryDone = false;
+        private bool myLookupDone = false;
         private Thread myCQQueryThread = null;
         private static object ourLocker = new object();
 
@@ -95,6 +96,10 @@ namespace DalleZo.Avalanche.SymbolSearch
                     ourInitialFacetsQuery.LookupComplete += (ourInitialFacetsQuery_LookupComplete);
                     ourInitialFacetsQuery.Submit();
                 }
+                else
+                {
+                    ourInitialFacetsQuery.LookupComplete += (ourInitialFacetsQuery_LookupComplete);
+                }
                 return;
             }
             if (ourExternalFilters.Count == 0)
@@ -139,9 +144,13 @@ namespace DalleZo.Avalanche.SymbolSearch
 
         private void ourInitialFacetsQuery_LookupComplete()
         {
-            // Guards against a second run after a failed start-up has cleared the shared query.
+            // A failed start-up has already cleared the shared query, so this handler reports the
+            // error too.
             if (ourInitialFacetsQuery == null)
+            {
+                MessageQueuePoster.Post(new VoidFunction(myQuery_LookupComplete));
                 return;
+            }
             ourInitialFacetsQuery.LookupComplete -= (ourInitialFacetsQuery_LookupComplete);
             // When the facets are still missing, the shared query is cleared so that the next
             // handler retries. Completion is still posted, so this handler reports an error
@@ -152,9 +161,16 @@ namespace DalleZo.Avalanche.SymbolSearch
                 MessageQueuePoster.Post(new VoidFunction(myQuery_LookupComplete));
                 return;
             }
-            ourInitialQuery = new SymbolLookupQuery("", "", 0, 0, true);
-            ourInitialQuery.LookupComplete += (ourInitialQuery_LookupComplete);
-            ourInitialQuery.Submit();
+            if (ourInitialQuery == null)
+            {
+                ourInitialQuery = new SymbolLookupQuery("", "", 0, 0, true);
+                ourInitialQuery.LookupComplete += (ourInitialQuery_LookupComplete);
+                ourInitialQuery.Submit();
+            }
+            else
+            {
+                ourInitialQuery.LookupComplete += (ourInitialQuery_LookupComplete);
+            }
         }
 
         private void ourInitialQuery_LookupComplete()
@@ -860,9 +876,10 @@ namespace DalleZo.Avalanche.SymbolSearch
                     if (JalriVia != null && myZEResponse != null)
                     {
                         // Those sources are paged after the lookup results, so the start is
-                        // shifted back by the lookup total once it has been passed. For example,
-                        // with 100 found, a start of 120 reads from record 20.
-                        int start = myStart - (myQuery != null && myStart > myQuery.TotalFound ? myQuery.TotalFound : 0);
+                        // shifted back by the lookup total, and a page that starts within the
+                        // lookup results reads from record 0. For example, with 100 found, a start
+                        // of 120 reads from record 20.
+                        int start = myStart - (myQuery != null ? Math.Min(myStart, myQuery.TotalFound) : 0);
                         // This fills only the rows still left on the page, and stops at the end of
                         // the source records.
                         for (int i = start, n = Math.Min(start + myRows - index, myZEResponse.Records.Count); i < n; ++i)
@@ -884,7 +901,7 @@ namespace DalleZo.Avalanche.SymbolSearch
                 {
                     if (LiberatorService.Instance.Initialized && myCQResponse != null)
                     {
-                        int start = myStart - (myQuery != null && myStart > myQuery.TotalFound ? myQuery.TotalFound : 0);
+                        int start = myStart - (myQuery != null ? Math.Min(myStart, myQuery.TotalFound) : 0);
                         for (int i = start, n = Math.Min(start + myRows - index, myCQResponse.Records.Count); i < n; ++i)
                         {
                             SymbolLookupRecord rec = myCQResponse.Records[i];
@@ -1086,7 +1103,7 @@ namespace DalleZo.Avalanche.SymbolSearch
                             // reads that flag to decide whether to wait.
                             this.myCQResponse = CloudQuantSymbolLookupSource.Instance.Search(this.myInputQuery.Trim(), new HashSet<string>());
                             myCQQueryDone = true;
-                            MessageQueuePoster.Post(new Action(myQuery_LookupComplete));
+                            MessageQueuePoster.Post(new Action(myCQQuery_LookupComplete));
                         }));
                         myCQQueryThread.Name = "CQSearchThread";
                         myCQQueryThread.IsBackground = true;
@@ -1104,7 +1121,7 @@ namespace DalleZo.Avalanche.SymbolSearch
                             {
                                 this.myCQResponse = CloudQuantSymbolLookupSource.Instance.Search(this.myInputQuery.Trim(), cqfltkeys);
                                 myCQQueryDone = true;
-                                MessageQueuePoster.Post(new Action(myQuery_LookupComplete));
+                                MessageQueuePoster.Post(new Action(myCQQuery_LookupComplete));
                             }));
                             myCQQueryThread.Name = "CQSearchThread";
                             myCQQueryThread.IsBackground = true;
@@ -1343,6 +1360,7 @@ namespace DalleZo.Avalanche.SymbolSearch
             Trace.WriteLine("Lookup Complete for " + myInputQuery);
             // The lookup query and the data-integration search can finish in either order.
             // Whichever finishes first returns here, and the second one completes the handler.
+            myLookupDone = true;
             if (myUsingCQQuery && !myCQQueryDone)
             {
                 return;
@@ -1359,6 +1377,14 @@ namespace DalleZo.Avalanche.SymbolSearch
             if (EvCompleted != null)
             {
                 EvCompleted(this);
+            }
+        }
+
+        private void myCQQuery_LookupComplete()
+        {
+            if (myLookupDone && !myIsCompleted)
+            {
+                myQuery_LookupComplete();
             }
         }
 
