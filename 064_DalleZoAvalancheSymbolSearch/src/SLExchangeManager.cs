@@ -353,6 +353,7 @@ namespace DalleZo.Avalanche.SymbolSearch
                 foreach (SLExchangeGroup childGroup in sourceGroup.ExchangeGroups)
                 {
                     ChangeHitCountsForExchangeGroup(childGroup, codes, counts, hitsByPath, calculatedCodes);
+                    sourceGroup.ResCount += childGroup.ResCount;
                 }
             }
 
