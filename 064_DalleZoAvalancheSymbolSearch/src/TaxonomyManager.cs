@@ -151,8 +151,7 @@ namespace DalleZo.Avalanche.SymbolSearch
                             }
                             catch
                             {
-                                // Errors are posted through the message queue, but OnData below is
-                                // called directly on the pool thread.
+                                // Errors and OnData are both posted through the message queue.
                                 MessageQueuePoster.Post(() =>
                                 {
                                     callback.OnError(taxonomy, path, -1001, "Error parsing json response");
@@ -174,34 +173,42 @@ namespace DalleZo.Avalanche.SymbolSearch
                                 break;
                             }
 
-                            TaxonomyItem parent = taxonomy.GetItem(path);
-                            // If the item is no longer in the tree, the reply is dropped and no
-                            // callback is made.
-                            if (parent != null)
+                            List<TaxonomyItem> newChildren = new List<TaxonomyItem>();
+                            System.Collections.ArrayList children = result.ContainsKey("children") ? result["children"] as System.Collections.ArrayList : null;
+                            if (children != null)
                             {
-                                System.Collections.ArrayList children = result.ContainsKey("children") ? result["children"] as System.Collections.ArrayList : null;
-                                if (children != null)
+                                for (int i = 0; i < children.Count; i++)
                                 {
-                                    for (int i = 0; i < children.Count; i++)
+                                    Dictionary<string, object> childJson = children[i] as Dictionary<string, object>;
+                                    if (childJson != null)
                                     {
-                                        Dictionary<string, object> childJson = children[i] as Dictionary<string, object>;
-                                        if (childJson != null)
+                                        String id = childJson["id"] as String;
+                                        String name = childJson["name"] as String;
+                                        // A child without "hasChildren" throws and ends up as
+                                        // error -1000 without a retry.
+                                        bool hasChildren = (bool)childJson["hasChildren"];
+                                        if (!String.IsNullOrEmpty(id) && !String.IsNullOrEmpty(name))
                                         {
-                                            String id = childJson["id"] as String;
-                                            String name = childJson["name"] as String;
-                                            // A child without "hasChildren" throws and ends up as
-                                            // error -1000 without a retry.
-                                            bool hasChildren = (bool)childJson["hasChildren"];
-                                            if (!String.IsNullOrEmpty(id) && !String.IsNullOrEmpty(name))
-                                            {
-                                                parent.AddChild(new TaxonomyItem(id, name, hasChildren));
-                                            }
+                                            newChildren.Add(new TaxonomyItem(id, name, hasChildren));
                                         }
                                     }
                                 }
-                                parent.SetChildrenDownloaded();
-                                callback.OnData(taxonomy, path, parent);
                             }
+                            MessageQueuePoster.Post(() =>
+                            {
+                                TaxonomyItem parent = taxonomy.GetItem(path);
+                                // If the item is no longer in the tree, the reply is dropped and no
+                                // callback is made.
+                                if (parent != null)
+                                {
+                                    foreach (TaxonomyItem child in newChildren)
+                                    {
+                                        parent.AddChild(child);
+                                    }
+                                    parent.SetChildrenDownloaded();
+                                    callback.OnData(taxonomy, path, parent);
+                                }
+                            });
                         }
                         catch (Exception e)
                         {
