@@ -140,11 +140,17 @@ namespace DalleZo.Avalanche.SymbolSearch
 
 			private void ThreadProc(object obj)
 			{
-				// An exception thrown by the callback skips the completion call, so its slot is
-				// never freed and the pool's concurrency shrinks.
-				myExternalWaitCallback(obj);
-				myIsCompleted = true;
-				myParent.RequestItemCompletedCallback(this);
+				// The completion call runs even when the callback throws, so its slot is
+				// always freed.
+				try
+				{
+					myExternalWaitCallback(obj);
+				}
+				finally
+				{
+					myIsCompleted = true;
+					myParent.RequestItemCompletedCallback(this);
+				}
 			}
 		}
 	}
