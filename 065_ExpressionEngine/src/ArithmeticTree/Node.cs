@@ -15,8 +15,8 @@ namespace ExpressionEngine.ArithmeticTree
 
         private readonly ReaderWriterLockSlim _refCounterSyncObj = new ReaderWriterLockSlim();
         /// <summary>
-        /// Recursion is allowed because notifying subscribers under the write lock can re-enter
-        /// GetValue or IsDefaultValue on the same node.
+        /// Recursion is allowed so that code running under the lock can re-enter GetValue or
+        /// IsDefaultValue on the same node.
         /// </summary>
         private readonly ReaderWriterLockSlim _valueSyncObj = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
@@ -77,6 +77,7 @@ namespace ExpressionEngine.ArithmeticTree
                 _valueSyncObj.ExitReadLock();
             }
 
+            bool notify = false;
             _valueSyncObj.EnterWriteLock();
             try
             {
@@ -85,17 +86,23 @@ namespace ExpressionEngine.ArithmeticTree
                 if (_valueState != ValueState.NotifiedValueChange)
                 {
                     _valueState = ValueState.NotifiedValueChange;
-                    NotifyValueChanged();
+                    notify = true;
                 }
             }
             finally
             {
                 _valueSyncObj.ExitWriteLock();
             }
+
+            if (notify)
+            {
+                NotifyValueChanged();
+            }
         }
 
         protected void SetValue(IParameter value)
         {
+            bool notify = false;
             _valueSyncObj.EnterWriteLock();
             try
             {
@@ -112,7 +119,7 @@ namespace ExpressionEngine.ArithmeticTree
                 if (_valueState != ValueState.NotifiedValueChange)
                 {
                     _valueState = ValueState.Calculated;
-                    NotifyValueChanged();
+                    notify = true;
                 }
                 else
                 {
@@ -123,11 +130,32 @@ namespace ExpressionEngine.ArithmeticTree
             {
                 _valueSyncObj.ExitWriteLock();
             }
+
+            if (notify)
+            {
+                NotifyValueChanged();
+            }
         }
 
         protected void InvalidateValue()
         {
-            SetValue(Function.DefaultValue);
+            bool notify;
+            _valueSyncObj.EnterWriteLock();
+            try
+            {
+                _value = Function.DefaultValue;
+                notify = _valueState != ValueState.NotifiedValueChange;
+                _valueState = ValueState.Default;
+            }
+            finally
+            {
+                _valueSyncObj.ExitWriteLock();
+            }
+
+            if (notify)
+            {
+                NotifyValueChanged();
+            }
         }
 
         #endregion
