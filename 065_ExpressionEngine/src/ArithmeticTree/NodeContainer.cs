@@ -189,8 +189,16 @@ namespace ExpressionEngine.ArithmeticTree
 
         public IEnumerable<INode> GetAllNodes()
         {
-            // Reads both maps without taking the lock.
-            return _nodes.Values.Concat(_synonyms.Values.SelectMany(it => it));
+            // Returns a snapshot of both maps taken under the read lock.
+            _syncObj.EnterReadLock();
+            try
+            {
+                return _nodes.Values.Concat(_synonyms.Values.SelectMany(it => it)).ToList();
+            }
+            finally
+            {
+                _syncObj.ExitReadLock();
+            }
         }
 
         #endregion
