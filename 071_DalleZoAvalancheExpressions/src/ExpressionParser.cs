@@ -229,7 +229,7 @@ namespace DalleZo.Avalanche.Expressions
 				{
 					IdentifierToken token = ReadNextOperatorIdentifier();
 					Type right = ReadUnaryLogicalType();
-					Function f = FindFunction(token.Value, result, right, token.Position);
+					Function f = FindFunction(token.Value.ToUpper(CultureInfo.InvariantCulture), result, right, token.Position);
 					result = f.GetReturnType();
 				}
 				return result;
@@ -268,7 +268,7 @@ namespace DalleZo.Avalanche.Expressions
 				{
 					IdentifierToken token = ReadNextOperatorIdentifier();
 					Type left = ReadComparisonType();
-					Function f = FindFunction(token.Value, left, token.Position);
+					Function f = FindFunction(token.Value.ToUpper(CultureInfo.InvariantCulture), left, token.Position);
 					left = f.GetReturnType();
 					return left;
 				}
