@@ -800,6 +800,7 @@ namespace DalleZo.Avalanche.Expressions {
         }
       }
       catch {
+        throw;
       }
     }
 
