@@ -119,13 +119,12 @@ namespace DalleZo.Avalanche.Expressions
 			}
 
 			/// <summary>
-			/// The result is truncated to an int and then widened to double, so 2 ^ -1 gives 0
-			/// instead of 0.5.
+			/// The result is kept as a double, so 2 ^ -1 gives 0.5.
 			/// </summary>
 			[OverrideFunctionName("^")]
 			public static double Power(int i1, int i2)
 			{
-				return (int)Math.Pow(i1, i2);
+				return Math.Pow(i1, i2);
 			}
 
 			/// <summary>
