@@ -292,9 +292,9 @@ namespace FormulasAndCurves.Controls
                 }
                 // if not found add a new value to the box with and select it
                 UnitOfMeasureBase uom = new UnitOfMeasureBase(value);
-                // An unmatched value is added only when it carries a currency or a unit. Otherwise
-                // the selection stays as it was and false is returned.
-                if (uom.hasCurrency || uom.hasUnit)
+                // An unmatched value is added only to a field box and only when it carries a
+                // currency or a unit. Otherwise the selection stays as it was and false is returned.
+                if ((uom.hasCurrency || uom.hasUnit) && comboBox.ItemsSource != null)
                 {
                     // The list is rebuilt from "Default" plus the time series fields, so any
                     // earlier added unit value is dropped and only this new one is appended last.
