@@ -81,6 +81,8 @@ namespace JaltaZa.Implementation.ExpressionNodes
         {
             if (myBoundExpressionNode != null)
             {
+                myBoundExpressionNode.ValueChanged -= new ValueChangedEventHandler(myBoundExpressionNode_ValueChanged);
+                myBoundExpressionNode.ValueChanging -= new ValueChangingEventHandler(myBoundExpressionNode_ValueChanging);
                 myParentManager.DecrementNodeCount(myBoundExpressionNode);
                 // Clearing the field makes a second Dispose skip the decrement, so the count is
                 // not lowered twice. Disposing still fires on every call.
