@@ -52,7 +52,7 @@ namespace JaltaZa.Implementation.ExpressionTokens
                     NameRecognitionStatus status;
                     // Complete only when exactly one candidate is left and it has been read in
                     // full.
-                    if (parseNames.Count() == 1 && parseNames.First().Length == charIndex)
+                    if (parseNames.Count() == 1 && parseNames.First().Length == charIndex - 1)
                         status = NameRecognitionStatus.Complete;
                     else
                         status = NameRecognitionStatus.Unfinished;
