@@ -62,6 +62,8 @@ namespace JaltaZa.Implementation.ExpressionTokens
                     }
                     else
                     {
+                        parser.SetPos(lengthField);
+
                         return fieldRecognitionResult;
                     }
                 case NameRecognitionStatus.Unfinished:
@@ -82,6 +84,8 @@ namespace JaltaZa.Implementation.ExpressionTokens
                     }
                     else
                     {
+                        parser.SetPos(lengthField);
+
                         return fieldRecognitionResult;
                     }
 
