@@ -365,11 +365,15 @@ namespace JaltaZa.Implementation.ExpressionTokens
         public NameRecognitionResult RecognizeQuickSpreadEnd(Parser parser)
         {
             StringBuilder spreadEnd = new StringBuilder();
+            bool stoppedOnChar = false;
             while (!parser.IsEOS())
             {
                 char c = parser.GetChar();
                 if (!IsSupportedChar(c))
+                {
+                    stoppedOnChar = true;
                     break;
+                }
                 spreadEnd.Append(c);
             }
             string res = spreadEnd.ToString();
@@ -379,9 +383,10 @@ namespace JaltaZa.Implementation.ExpressionTokens
 
             if (IsSymbolNameChar(res[res.Length - 1]))
             {
-                // GetChar consumed the character that ended the loop. Stepping back one leaves
+                // When the loop stopped on a character, GetChar consumed it. Stepping back one leaves
                 // that position for the caller when the collected text ends in a name character.
-                parser.SetPos(parser.GetPos() - 1);
+                if (stoppedOnChar)
+                    parser.SetPos(parser.GetPos() - 1);
                 return new NameRecognitionResult(res, NameRecognitionStatus.Complete);
             }
 
@@ -559,8 +564,8 @@ namespace JaltaZa.Implementation.ExpressionTokens
 
         /// <summary>
         /// Tries the spread form and the plain form from the same start. The spread result is used
-        /// only when it is longer, or equally long and Complete; the parser then moves to the
-        /// spread's end.
+        /// when the plain form is Invalid, or when it is longer, or equally long and Complete; the
+        /// parser then moves to the spread's end.
         /// </summary>
         private NameRecognitionResult Match(SymbolDefinition symbolDefinition, Parser parser)
         {
@@ -581,9 +586,10 @@ namespace JaltaZa.Implementation.ExpressionTokens
                 case SymbolType.Spread:
                     break;
             }
-            if (spreadRes.Status != NameRecognitionStatus.Invalid && symbolRes.Status != NameRecognitionStatus.Invalid && spreadRes.Status != NameRecognitionStatus.Invalid)
+            if (spreadRes.Status != NameRecognitionStatus.Invalid)
             {
-                if ((spreadRes.RecognizedString.Length > symbolRes.RecognizedString.Length) ||
+                if (symbolRes.Status == NameRecognitionStatus.Invalid ||
+                    (spreadRes.RecognizedString.Length > symbolRes.RecognizedString.Length) ||
                     (spreadRes.RecognizedString.Length == symbolRes.RecognizedString.Length && spreadRes.Status == NameRecognitionStatus.Complete))
                 {
                     parser.SetPos(spreadPos);
@@ -639,7 +645,8 @@ namespace JaltaZa.Implementation.ExpressionTokens
             spreadEnd = MatchFutureSymbolName(dummyDefinition, parser, true);  // Ignore '&*\.' chars within Spread Appendix
 
             int newSpreadEndPos = parser.GetPos();
-            foreach (SymbolDefinition definition in SymbolRootManager.Instance.BareRoots.Where(br => string.Equals(parser.PeekLiteral(br.Length, false), br, StringComparison.InvariantCultureIgnoreCase)).SelectMany(br => SymbolRootManager.Instance.GetSymbolDefinition(br)))
+            parser.SetPos(spreadEndPos);
+            foreach (SymbolDefinition definition in SymbolRootManager.Instance.BareRoots.Where(br => string.Equals(parser.PeekLiteral(br.Length, false), br, StringComparison.InvariantCultureIgnoreCase)).SelectMany(br => SymbolRootManager.Instance.GetSymbolDefinition(br)).ToList())
             {
                 parser.SetPos(spreadEndPos);
                 NameRecognitionResult res = MatchFutureSymbolName(definition, parser, true);
