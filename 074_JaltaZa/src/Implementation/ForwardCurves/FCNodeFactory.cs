@@ -285,6 +285,11 @@ namespace JaltaZa.Implementation.ForwardCurves
         /// </summary>
         private IShortNode ParseConditionOperatorExpression(IShortNode leftExpression)
         {
+            if (leftExpression == null)
+            {
+                return null;
+            }
+
             int startPos = myPos;
             var unit = GetNextExpressionUnit();
 
@@ -297,6 +302,11 @@ namespace JaltaZa.Implementation.ForwardCurves
             var definition = unit.Definition;
 
             var mediumExpression = ParseExpression();
+            if (mediumExpression == null || mediumExpression is ShortNodeInvalid)
+            {
+                myPos = startPos;
+                return mediumExpression;
+            }
 
             unit = GetNextExpressionUnit();
 
@@ -310,6 +320,11 @@ namespace JaltaZa.Implementation.ForwardCurves
             }
 
             var rightExpression = ParseExpression();
+            if (rightExpression == null || rightExpression is ShortNodeInvalid)
+            {
+                myPos = startPos;
+                return rightExpression;
+            }
 
             var ternaryExpression =
                 new ShortNodeTernary
@@ -335,7 +350,7 @@ namespace JaltaZa.Implementation.ForwardCurves
         /// <summary>
         /// Left-associative: "a or b or c" becomes ((a or b) or c) by recursing with the new node
         /// as the left side. Unlike the other levels, the right operand is parsed at relational
-        /// level, and null or invalid results are not checked before the node is built.
+        /// level. An invalid right operand replaces the chain, and a null one rewinds the cursor.
         /// </summary>
         private IShortNode ParseOrListExpression(IShortNode leftExpression)
         {
@@ -356,6 +371,16 @@ namespace JaltaZa.Implementation.ForwardCurves
             if (IsConst(unit, GrammarSymbolType.Or))
             {
                 IShortNode rightExpression = ParseRelationExpression();
+                if (rightExpression == null)
+                {
+                    myPos = startPos;
+                    return leftExpression;
+                }
+
+                if (rightExpression is ShortNodeInvalid)
+                {
+                    return rightExpression;
+                }
                 var expr = new ShortNodeBinary
                 {
                     LeftNode = leftExpression,
@@ -686,7 +711,8 @@ namespace JaltaZa.Implementation.ForwardCurves
         /// <summary>
         /// Prefix +, - and Not can be stacked ("- - x"), and each one wraps the next unary
         /// expression. The inner if/else chain in each branch always picks that branch's own
-        /// operator. If the child is null, a unary node is still built, with a null ChildNode.
+        /// operator. In the + and Not branches a null child still yields a unary node with a null
+        /// ChildNode, while the - branch rewinds and returns null.
         /// </summary>
         private IShortNode ParseUnaryExpression()
         {
@@ -732,6 +758,11 @@ namespace JaltaZa.Implementation.ForwardCurves
             else if (IsConst(unit, GrammarSymbolType.Minus))
             {
                 var child = ParseUnaryExpression();
+                if (child == null)
+                {
+                    myPos = startPos;
+                    return null;
+                }
                 if (child is ShortNodeInvalid)
                 {
                     return child;
