@@ -153,17 +153,17 @@ namespace DalleZo.Avalanche.BlackScholes
 
                 if (put)
                 {
-                    th = (Math.Exp(-time * dividend) * (underlier * volatility / (2 * Math.Sqrt(time)) *
+                    th = (Math.Exp(-time * dividend) * underlier * volatility / (2 * Math.Sqrt(time)) *
                     SafeExp(-(d1 * d1) / 2) * 0.3989422804
                     - Math.Exp(-time * dividend) * underlier * dividend * (Nor(d1) - 1)
-                    + Math.Exp(-time * interest) * strike * interest * (Nor(d2) - 1))) / (365.0);
+                    + Math.Exp(-time * interest) * strike * interest * (Nor(d2) - 1)) / (365.0);
                 }
                 else
                 {
-                    th = (Math.Exp(-time * dividend) * (underlier * volatility / (2 * Math.Sqrt(time)) *
+                    th = (Math.Exp(-time * dividend) * underlier * volatility / (2 * Math.Sqrt(time)) *
                 SafeExp(-(d1 * d1) / 2) * 0.3989422804
                 - Math.Exp(-time * dividend) * underlier * dividend * Nor(d1)
-                + Math.Exp(-time * interest) * strike * interest * Nor(d2))) / (365.0);
+                + Math.Exp(-time * interest) * strike * interest * Nor(d2)) / (365.0);
                 }
             }
             // NaN stays NaN when the inputs are outside the domain; the /365 gives theta per
