@@ -45,6 +45,7 @@ namespace DalleZo.Avalanche.BlackScholes
 			((RefCounted) myBaseRecord).IncrementRefCount();
 			myOptionImpVolPriceFieldName = other.myOptionImpVolPriceFieldName;
 			myUnderImpVolPriceFieldName = other.myUnderImpVolPriceFieldName;
+			myUseDefaultParams = other.myUseDefaultParams;
 			// Handlers are attached after the copied values are set. The copy therefore raises no
 			// input-changed events of its own, and the single OnAnalyticFieldsChanged call below
 			// does the refresh.
