@@ -90,7 +90,7 @@ namespace DalleZo.Avalanche.BlackScholes
             bscalc.Premium = myInput.Option.OldSet.SafeValue;
             bscalc.PrepareCalculation();
             bscalc.CalcVolatility();
-            bscalc.DTE = wdTradingDaysUsed ? (int)myInput.Option.DTE_TD.SafeValue : (int)myInput.Option.DTE.SafeValue;
+            bscalc.DTE = wdTradingDaysUsed ? (int)Math.Round(myInput.Option.DTE_TD.SafeValue) : (int)Math.Round(myInput.Option.DTE.SafeValue);
             bscalc.UnderlierPrice = myInput.Underlying.Price.SafeValue;
             bscalc.Premium = myInput.Option.Premium.SafeValue;
             bscalc.PrepareCalculation();
