@@ -28,8 +28,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
 		double myConstant;
 
 		/// <summary>
-		/// Not serialized, so a deserialized instance has no field list until something assigns it;
-		/// OnDeserialization here does not recompute it.
+		/// Not serialized; OnDeserialization recomputes it from the operand.
 		/// </summary>
 		[NonSerialized] TimeSeriesField[] myOperandFields;
 		/// <summary>
@@ -405,6 +404,9 @@ namespace DalleZo.Avalanche.Charts.Expressions
 			// Restores the reference the constructor took, which serialization does not carry
 			// over.
 			myOperand.IncrementRefCount(); 
+			myOperandFields = new TimeSeriesField[] {myOperand.GetField()};
+			if(myOperand.GetField()==StandardFields.DefaultDoubleField)
+				OnFieldsChanged(null);
 		}
 
 		#endregion
