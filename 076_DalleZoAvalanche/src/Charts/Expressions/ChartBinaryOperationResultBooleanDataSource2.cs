@@ -286,7 +286,10 @@ namespace DalleZo.Avalanche.Charts.Expressions
                     // functions need only the current pair.
                     if(count == 4)
                         {
-                        myLastValue = ((BooleanComputeFunctionDoubleAndTimeParams)myComputeFunction).Compute(parms);
+                        // Times run parallel to parms; the constant holds at every bar, so its
+                        // slots take the series' times.
+                        DateTime[] times = new [] {myLastTimes[0], myLastTimes[0], myLastTimes[1], myLastTimes[1]};
+                        myLastValue = ((BooleanComputeFunctionDoubleAndTimeParams)myComputeFunction).Compute(parms, times);
                         myIsValueValid = true;
                         if(BooleanValueUpdated != null)
                             {
