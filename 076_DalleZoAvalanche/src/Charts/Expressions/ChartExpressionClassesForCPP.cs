@@ -300,6 +300,8 @@ namespace DalleZo.Avalanche.Charts.Expressions
 		}
 
 		private static System.Collections.Hashtable myCachedFunctionCollections = new System.Collections.Hashtable();
+		// Per kit, the proxy properties built for each changed aggregation, so the same proxy is reused.
+		private static System.Collections.Hashtable myAggregationProxies = new System.Collections.Hashtable();
 		/// <summary>
 		/// Disposal takes precedence. An object that is both IDisposable and RefCounted is disposed
 		/// and its count is not decremented.
@@ -386,7 +388,18 @@ namespace DalleZo.Avalanche.Charts.Expressions
 						// The proxy makes the new collection line up time like an expression, and
 						// it is cached like any other pair. Each distinct new aggregation
 						// therefore adds one lasting cache entry.
-						TimeSeriesProperties tsps = new ExpressionTimeSeriesPropertiesProxy(new SimpleTimeSeriesProperties(newAggregation));
+						System.Collections.Hashtable proxies = (System.Collections.Hashtable)myAggregationProxies[kp.Kit];
+						if (proxies == null)
+						{
+							proxies = new System.Collections.Hashtable();
+							myAggregationProxies[kp.Kit] = proxies;
+						}
+						TimeSeriesProperties tsps = (TimeSeriesProperties)proxies[newAggregation];
+						if (tsps == null)
+						{
+							tsps = new ExpressionTimeSeriesPropertiesProxy(new SimpleTimeSeriesProperties(newAggregation));
+							proxies[newAggregation] = tsps;
+						}
 						return GetLayerObjectExpressionFunctions(kp.Kit, tsps);
 					}
 				}
