@@ -47,7 +47,6 @@ namespace DalleZo.Avalanche.Charts.Expressions
             mySource = source;
             mySource.IncrementRefCount();
             myTimeSeriesProperties = tsp;
-            myTimeSeriesProperties.TimeSeriesPropertiesChangedEvent += OnTimeSeriesPropertiesChanged;
             // Only intervals above one minute need re-aggregation; one-minute or non-intraday
             // parents pass straight through.
             myActive = tsp.SpecialIntradayHandling &&
@@ -150,13 +149,13 @@ namespace DalleZo.Avalanche.Charts.Expressions
         [DalleZo.Utility.ListensTo("mySource", "FieldsChanged")]
         void SourceFieldsChanged(TimeSeries source)
         {
+            // Cache cleared before listeners are notified, so a listener reading back at once
+            // sees rebuilt bars.
+            myBars.Clear();
             if (FieldsChanged != null)
             {
                 FieldsChanged(this);
             }
-            // Cache cleared after listeners are notified, so a listener reading back at once may
-            // still see old bars.
-            myBars.Clear();
         }
 
         [DalleZo.Utility.ListensTo("mySource", "BarsInRangeChanged")]
@@ -166,7 +165,10 @@ namespace DalleZo.Avalanche.Charts.Expressions
             if (myActive && (from != DateTime.MinValue || to != DateTime.MaxValue))
             {
                 DateTime to_not_needed;
-                GetBarTimes(from, out from, out to_not_needed);
+                if (from != DateTime.MinValue)
+                {
+                    GetBarTimes(from, out from, out to_not_needed);
+                }
                 if (BarsInRangeChanged != null)
                 {
                     BarsInRangeChanged(this, from, to, changedField);
