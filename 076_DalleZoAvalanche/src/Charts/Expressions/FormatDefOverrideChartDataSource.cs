@@ -345,6 +345,17 @@ namespace DalleZo.Avalanche.Charts.Expressions
             base.OnDeserialization();
             // Takes back the reference on the input that the serializing constructor did not take.
             myInput.IncrementRefCount();
+
+            // The operand fields and the change handler are set up with the same rules as the
+            // constructor.
+            myOperandFields = new TimeSeriesField[] { myInput.GetField() };
+            if (myInput.GetField() == TimeSeriesFields.DefaultDoubleField)
+            {
+                TimeSeries ts = myInput.ChartDataSource.GetTimeSeries();
+                OnFieldsChanged(ts);
+                ts.FieldsChanged += OnFieldsChanged;
+                ts.DecrementRefCount();
+            }
         }
         private ChartDataSourceAndField myInput;
         private int myDecimalPlaces;
