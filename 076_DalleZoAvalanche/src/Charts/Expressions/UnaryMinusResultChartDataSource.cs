@@ -235,7 +235,7 @@ namespace DalleZo.Avalanche.Charts.Expressions
 		/// <returns>Name of the transformation</returns>
 		public override string GetIndividualName()
 		{
-            return myOperand.GetIndividualName(); // for the chart legend
+            return "-"+myOperand.GetIndividualName(); // for the chart legend
         }
 
 		/// <summary>
