@@ -137,6 +137,7 @@ namespace DalleZo.Avalanche.Expressions
 			if (myOneBangRecord != null)
 			{
 				myOneBangRecord.FieldsChangedEvent -= new FieldsChangedDelegate(OnOneBangRecordFieldsChanged);
+				myOneBangRecord.StatusChangedEvent -= new StatusChanged(OnOneBangRecordStatusChanged);
 				myOneBangRecord.DecrementRefCount();
 				myOneBangRecord = null;
 			}
@@ -413,9 +414,9 @@ namespace DalleZo.Avalanche.Expressions
 
 		void OnOneBangRecordFieldsChanged(Record record, RecordField[] changedFields)
 		{
-			// Skips only when DTE is the first changed field; any other change runs the resolver,
+			// Skips when DTE is not among the changed fields; a DTE change runs the resolver,
 			// which returns early itself when DTE has not moved.
-			if (Array.IndexOf(changedFields, StandardRecordFields.DTE) == 0)
+			if (Array.IndexOf(changedFields, StandardRecordFields.DTE) < 0)
 				return;
 
 			InitializeResolver();
