@@ -140,8 +140,8 @@ namespace DalleZo.Avalanche.ExtendedFunctionsCommon
 					if (retValues.Length <1) { throw new ExpressionException("Missing Symbol Parameter",pos); }
 					if (checker != null)
 					{
-						// The loop starts at 1, so the first symbol is not validated.
-						for (int i=1; i<retValues.Length; i++)
+						// Every symbol in the list is validated, starting with the first.
+						for (int i=0; i<retValues.Length; i++)
 						{
 							if (!IsValidSymbol(retValues[i], checker)) { throw new ExpressionException("Parameter #"+(i+1).ToString()+" is not a valid Symbol",pos); }
 						}
