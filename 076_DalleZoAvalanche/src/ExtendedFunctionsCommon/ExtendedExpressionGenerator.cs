@@ -407,7 +407,7 @@ namespace DalleZo.Avalanche.ExtendedFunctionsCommon
                         inputParameters.Add(somprice.Decoded);
 
                         // build expression string
-                        newExpression = soybean.Encoded + eol + " * 2.2 + " + socprice.Encoded + eol + " * 11 - " + somprice.Encoded + eol;
+                        newExpression = somprice.Encoded + eol + " * 2.2 + " + socprice.Encoded + eol + " * 11 - " + soybean.Encoded + eol;
 
                         break;
                     }
