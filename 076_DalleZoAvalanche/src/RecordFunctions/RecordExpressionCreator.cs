@@ -292,6 +292,10 @@ namespace DalleZo.Avalanche.RecordFunctions
 			{
 				return new RecordConstantDataSource((double)result);
 			}
+			else if(result is Int64)
+			{
+				return new RecordConstantDataSource((double)(Int64)result);
+			}
 
 			// Any other result is released before throwing, so nothing parsed leaks.
 			FreeObject(result);
