@@ -118,9 +118,10 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 		void IDeserializationCallback.OnDeserialization(Object sender)
 		{
-			// References are not part of the saved state, so the parent's count is restored after
-			// loading.
+			// References are not part of the saved state, so the parent's and the record's counts
+			// are restored after loading.
 			myDataSource.IncrementRefCount();
+			myRecord.IncrementRefCount();
 		}
 	}
 
