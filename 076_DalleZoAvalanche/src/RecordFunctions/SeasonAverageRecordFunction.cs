@@ -245,6 +245,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 			}
 
 			SetToolTipText();
+			SetStatus(StatusCode.Ok, new SimpleStatusDescription(StatusCode.Ok));
 		}
 
 
@@ -300,6 +301,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 	/// <summary>
 	/// A SeasonAverageRecord takes an array of symbols, calculate a weighted average;
 	/// </summary>
+	[Serializable]
 	internal class SeasonAverageRecord : RefCountedStatusSource, DalleZo.Avalanche.RecordSuite.Record
 	{
         private Kit myKit;
@@ -390,7 +392,10 @@ namespace DalleZo.Avalanche.RecordFunctions
 			myStatus.RemoveAll();
 
 			for(int i = 0; i < myRecords.Length; i++)
+			{
+				myRecords[i].FieldsChangedEvent -= new FieldsChangedDelegate(this.OnRecordFieldsChangedEvent);
 				myRecords[i].DecrementRefCount();
+			}
 			
 			myRecords = new Record[] {};
         }
@@ -469,6 +474,7 @@ namespace DalleZo.Avalanche.RecordFunctions
 
 		private void OnCompositeStatusChanged(StatusSource source)
 		{
+			OnRecordFieldsChangedEvent(null, null);
 			SetStatus(myStatus.StatusCode, myStatus.StatusDescription);
 		}
 	}
@@ -506,9 +512,12 @@ namespace DalleZo.Avalanche.RecordFunctions
 		{
 			// After deserialization the proxy takes its own reference on the inner record again
 			// and then rebinds the event handlers marked with ListensTo.
-			myInnerObject.IncrementRefCount();
-			// now subscribe to events
-			SubscribeToEventsOnDeserialization();
+			if(myInnerObject != null)
+			{
+				myInnerObject.IncrementRefCount();
+				// now subscribe to events
+				SubscribeToEventsOnDeserialization();
+			}
 		}
 
 		void System.Runtime.Serialization.IDeserializationCallback.OnDeserialization(object sender)
