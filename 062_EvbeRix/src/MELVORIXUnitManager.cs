@@ -438,8 +438,7 @@ namespace EvbeRix
         private WebClient myCCWebClient;
         private void OnDownloadCrossConversionCompleted(object sender, UploadStringCompletedEventArgs e)
         {
-            myCrossUnits.Clear();
-            // Same retry rule as the units download: three retries, then the table stays empty.
+            // Same retry rule as the units download: three retries, then the previous table stays in use.
             if (e.Error != null || e.Result.Length == 0)
             {
                 if (myCCRetries++ < 3)
@@ -465,6 +464,7 @@ namespace EvbeRix
                         resultStr = Encoding.ASCII.GetString(ZipUtils.decompress(base64EncodedBytes));
                     }
                     XDocument xml = XDocument.Parse(resultStr);
+                    myCrossUnits.Clear();
                     ParseCrossUnitsXml(xml);
                     xml.Save(ourCrossUnitsFilePath);
                     crossInitialized = true;
