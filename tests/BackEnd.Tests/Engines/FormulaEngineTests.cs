@@ -101,6 +101,22 @@ namespace BackEnd.Tests.Engines
         }
 
         [Fact]
+        public void PlotNamesPickTableColumnsAndPastTheLastGiveTheTable()
+        {
+            // A study's output table of two plots, as ElementAt (a formula's ["PLOTn"]) reads it.
+            var columnType = typeof(TimeSeriesRecord).Assembly.GetType("DORTANEX.FormulaValue.Parameters.TimeSeriesColumnParameter");
+            var columns = Array.CreateInstance(columnType, 2);
+            columns.SetValue(Column(new double[] { 5, 4, 3 }), 0);
+            columns.SetValue(Column(new double[] { 1, 2, 3 }), 1);
+            var table = (IParameter)Activator.CreateInstance(typeof(TimeSeriesRecord).Assembly.GetType("DORTANEX.FormulaValue.Parameters.TimeSeriesTableParameter"), new object[] { columns });
+            var at = Engine.Value.GetFunction("ElementAt");
+
+            Assert.Equal(new object[] { 1.0, 2.0, 3.0 }, Values(at.Invoke(new[] { table, new ExpressionEngine.Parameters.String("PLOT2") }).Value));
+            Assert.Same(table, at.Invoke(new[] { table, new ExpressionEngine.Parameters.String("PLOT3") }));
+            Assert.Same(table, at.Invoke(new[] { table, new ExpressionEngine.Parameters.String("PLOT0") }));
+        }
+
+        [Fact]
         public void SeriesArithmeticPairsBarsByTime()
         {
             var engine = Engine.Value;
