@@ -711,8 +711,7 @@ namespace JaltaZa.Implementation.ForwardCurves
         /// <summary>
         /// Prefix +, - and Not can be stacked ("- - x"), and each one wraps the next unary
         /// expression. The inner if/else chain in each branch always picks that branch's own
-        /// operator. In the + and Not branches a null child still yields a unary node with a null
-        /// ChildNode, while the - branch rewinds and returns null.
+        /// operator. If the child is null, the cursor is rewound and null is returned.
         /// </summary>
         private IShortNode ParseUnaryExpression()
         {
@@ -725,6 +724,11 @@ namespace JaltaZa.Implementation.ForwardCurves
             else if (IsConst(unit, GrammarSymbolType.Plus))
             {
                 var child = ParseUnaryExpression();
+                if (child == null)
+                {
+                    myPos = startPos;
+                    return null;
+                }
                 if (child is ShortNodeInvalid)
                 {
                     return child;
@@ -796,6 +800,11 @@ namespace JaltaZa.Implementation.ForwardCurves
             else if (IsConst(unit, GrammarSymbolType.Not))
             {
                 var child = ParseUnaryExpression();
+                if (child == null)
+                {
+                    myPos = startPos;
+                    return null;
+                }
                 if (child is ShortNodeInvalid)
                 {
                     return child;
