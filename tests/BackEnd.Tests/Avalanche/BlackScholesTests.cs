@@ -39,6 +39,14 @@ namespace BackEnd.Tests.Avalanche
         }
 
         [Fact]
+        public void ThetaWithADividendYieldDiscountsEachTermOnce()
+        {
+            // 2% dividend yield; theta per year (multiplier -365).
+            Assert.Equal(-5.0893, BaseBSCalculator.Theta(S, K, V, T, R, 0.02, false, -365), 3);
+            Assert.Equal(-2.2936, BaseBSCalculator.Theta(S, K, V, T, R, 0.02, true, -365), 3);
+        }
+
+        [Fact]
         public void ExpiredOptionsAreWorthTheirIntrinsicValue()
         {
             Assert.Equal(10, BaseBSCalculator.TheoreticalValue(110, 100, V, 0, R, Q, false));
