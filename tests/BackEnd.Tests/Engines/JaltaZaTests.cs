@@ -65,6 +65,17 @@ namespace BackEnd.Tests.Engines
             Assert.IsType<ShortNodeInvalid>(builder.BuildExpression("(CL 1! + 3"));
         }
 
+        [Fact]
+        public void ForwardCurveExpressionsWithAMissingOperandAreInvalid()
+        {
+            // Each would otherwise pass as a tree with a null operand.
+            var builder = FCNodeFactory.CreateForChainExpression(new NameProvider());
+            Assert.IsType<ShortNodeInvalid>(builder.BuildExpression("-*2"));
+            Assert.IsType<ShortNodeInvalid>(builder.BuildExpression("+*2"));
+            Assert.IsType<ShortNodeInvalid>(builder.BuildExpression("1?:2"));
+            Assert.IsType<ShortNodeInvalid>(builder.BuildExpression("(CL 1! | )"));
+        }
+
         /// <summary>The seasonal ATM date ("switch;date") of the forward-curve and expression links.</summary>
         [Fact]
         public void SeasonalDatesTakeOneDigitDaysRunTogetherMonthsAndTheIntradayForm()
