@@ -423,13 +423,17 @@ namespace UI.FormulaBuilder.Model.Implementations
         public NameRecognitionResult RecognizeQuickSpreadEnd(Parser parser)
         {
             StringBuilder sb = new StringBuilder();
+            bool stoppedOnChar = false;
 
             while (!parser.IsEOS())
             {
                 char c = parser.GetChar();
 
                 if (!IsSupportedChar(c))
+                {
+                    stoppedOnChar = true;
                     break;
+                }
 
                 sb.Append(c);
             }
@@ -438,11 +442,12 @@ namespace UI.FormulaBuilder.Model.Implementations
             if (string.IsNullOrEmpty(recog))
                 return new NameRecognitionResult(string.Empty, NameRecognitionStatus.Invalid);
 
-            // When input ends rather than a stop character being found, stepping back lands on the
-            // last read character, which is then read again.
+            // Only a stop character that was read is stepped back over; at the end of input
+            // nothing extra was consumed.
             if (IsSymbolNameChar(recog[recog.Length - 1]))
             {
-                parser.SetPos(parser.GetPos() - 1);
+                if (stoppedOnChar)
+                    parser.SetPos(parser.GetPos() - 1);
                 return new NameRecognitionResult(recog, NameRecognitionStatus.Complete);
             }
 
@@ -624,10 +629,10 @@ namespace UI.FormulaBuilder.Model.Implementations
             }
 
 
-            // A spread reading replaces the outright reading only when it is longer, or equally
-            // long and Complete; a tie with an Unfinished spread keeps the outright.
-            if (SpreadResult.Status != NameRecognitionStatus.Invalid && result.Status != NameRecognitionStatus.Invalid
-            && SpreadResult.Status != NameRecognitionStatus.Invalid && (SpreadResult.RecognizedString.Length > result.RecognizedString.Length ||
+            // A spread reading replaces the outright reading when that is Invalid, or when it is
+            // longer, or equally long and Complete; a tie with an Unfinished spread keeps the outright.
+            if (SpreadResult.Status != NameRecognitionStatus.Invalid && (result.Status == NameRecognitionStatus.Invalid
+            || SpreadResult.RecognizedString.Length > result.RecognizedString.Length ||
             (SpreadResult.RecognizedString.Length == result.RecognizedString.Length && SpreadResult.Status == NameRecognitionStatus.Complete)))
             {
                 parser.SetPos(endOfSpread);
@@ -695,7 +700,8 @@ namespace UI.FormulaBuilder.Model.Implementations
 
             // Each candidate is matched from the leg start, and the longest Complete or Unfinished
             // leg wins, along with the position where it ended.
-            foreach (var def in defs)
+            parser.SetPos(prevLegSym);
+            foreach (var def in defs.ToList())
             {
                 parser.SetPos(prevLegSym);
                 NameRecognitionResult temp = MatchFutureSymbolName(def, parser, true);
