@@ -98,6 +98,8 @@ namespace UI.Common.Data
         {
             if(myBoundExpressionNode != null)
             {
+                myBoundExpressionNode.ValueChanged -= myBoundExpressionNode_ValueChanged;
+                myBoundExpressionNode.ValueChanging -= myBoundExpressionNode_ValueChanging;
                 myParentManager.DecrementNodeCount(myBoundExpressionNode);
                 // Clearing the reference makes a second Dispose skip the decrement, so one proxy
                 // never releases its node twice.
