@@ -306,7 +306,10 @@ namespace DalleZo.Avalanche.Charts.Expressions
                     {
                     if(count == 4)
                         {
-                        myLastValue = ((BooleanComputeFunctionDoubleAndTimeParams)myComputeFunction).Compute(parms);
+                        // Times run parallel to parms; the record price stands in at both bars,
+                        // so its slots take the series' times.
+                        DateTime[] times = new [] {myLastTimes[0], myLastTimes[0], myLastTimes[1], myLastTimes[1]};
+                        myLastValue = ((BooleanComputeFunctionDoubleAndTimeParams)myComputeFunction).Compute(parms, times);
                         myIsValueValid = true;
                         if(BooleanValueUpdated != null)
                             {
