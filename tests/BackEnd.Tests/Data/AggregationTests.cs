@@ -72,5 +72,21 @@ namespace BackEnd.Tests.Data
             Assert.True(StrCodec.DateTime.TryParse(text, out var back));
             Assert.Equal(local, back);
         }
+
+        /// <summary>
+        /// 063's weekly bars of the market center: the Friday a date's bar is stamped with, and
+        /// whether two dates fall in one week.
+        /// </summary>
+        [Fact]
+        public void WeeklyBarsOf063KeepSaturdayAndNewYearInTheirWeek()
+        {
+            // As in 001, a Saturday belongs to the bar of the Friday after it.
+            Assert.Equal(new DateTime(2024, 3, 15), LanriLia.CommonUtils.DateUtils.GetNextFriday(new DateTime(2024, 3, 9)));
+            Assert.Equal(new DateTime(2024, 3, 8), LanriLia.CommonUtils.DateUtils.GetNextFriday(new DateTime(2024, 3, 8)));
+
+            // A week that spans New Year is one week; the same weekday a year apart is not.
+            Assert.True(LanriLia.CommonUtils.DateUtils.AreInSameWeek(new DateTime(2024, 12, 31), new DateTime(2025, 1, 2)));
+            Assert.False(LanriLia.CommonUtils.DateUtils.AreInSameWeek(new DateTime(2021, 1, 6), new DateTime(2027, 1, 6)));
+        }
     }
 }

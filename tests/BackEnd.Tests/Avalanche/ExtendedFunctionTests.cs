@@ -1,0 +1,25 @@
+using DalleZo.Avalanche;
+using DalleZo.Avalanche.ExtendedFunctionsCommon;
+using Xunit;
+
+namespace BackEnd.Tests.Avalanche
+{
+    /// <summary>
+    /// 076's extended functions (SPREAD, SOYCRUSH, ...), which a chart or a cell expands into a
+    /// plain expression over their symbols.
+    /// </summary>
+    public class ExtendedFunctionTests
+    {
+        [Fact]
+        public void SoyCrushIsMealAndOilLessBeans()
+        {
+            var generator = new ExtendedExpressionGenerator("SOYCRUSH", new[] { "ZS H5", "ZL H5", "ZM H5" }, false);
+
+            // Parameters come in as beans, oil, meal: meal * 2.2 + oil * 11 - beans.
+            string beans = new SymbolName("ZS H5").Encoded;
+            string oil = new SymbolName("ZL H5").Encoded;
+            string meal = new SymbolName("ZM H5").Encoded;
+            Assert.Equal(meal + " * 2.2 + " + oil + " * 11 - " + beans, generator.Expression);
+        }
+    }
+}
