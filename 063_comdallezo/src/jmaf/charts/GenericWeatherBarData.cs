@@ -99,6 +99,9 @@ namespace com.dallezo.jmaf.charts {
             switch (aggregationType) {
                 case TimeSeriesField.EAggregationType.CUMULATIVE: {
                     double myVal = dval ?? (double)0;
+                    if (double.IsNaN(myVal)) {
+                        myVal = 0;
+                    }
 
                     double newVal = dvalNew ?? (double)0;
                     SetValueFor(tickField, myVal + newVal);
