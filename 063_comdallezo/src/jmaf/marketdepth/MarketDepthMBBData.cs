@@ -149,7 +149,7 @@ namespace com.dallezo.jmaf.marketdepth
 				}
 				else // same price, size, order numebr
 				{
-					return MMID.CompareTo(other.MMID);
+					return (MMID ?? "").CompareTo(other.MMID ?? "");
 				}
 			}
 			else if (Open) // other closed
