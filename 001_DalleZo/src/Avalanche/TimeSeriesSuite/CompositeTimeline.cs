@@ -625,8 +625,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
         }
 
         /// <summary>
-        /// The copy's time is recomputed by the constructor as the latest inner time; it is not
-        /// copied from myTime.
+        /// The constructor takes the latest inner time, so the copy is given this iterator's
+        /// current time.
         /// </summary>
         public TimeIterator MakeCopy()
         {
@@ -635,7 +635,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             {
                 newIterators[i] = myIterators[i].MakeCopy();
             }
-            return new CompositeTimeIterator(newIterators);
+            CompositeTimeIterator copy = new CompositeTimeIterator(newIterators);
+            copy.myTime = myTime;
+            return copy;
         }
         #endregion
 
