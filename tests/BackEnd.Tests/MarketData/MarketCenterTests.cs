@@ -112,6 +112,19 @@ namespace BackEnd.Tests.MarketData
         }
     
         [Fact]
+        public void AQuotesOnlyTickSeriesLeavesOutTheTradeAfterABid()
+        {
+            // Newest first, as the stand-in sends them: a bid, a trade, an older bid (bid-only quotes: no ask side).
+            var t = DateTime.UtcNow.AddDays(-1);
+            Func<int, string> at = m => t.AddMinutes(m).ToString("yyyy-MM-ddTHH:mm:ssZ");
+            File.WriteAllText(_file, Symbols.Replace("'MSFT'", "'TCK': { 'fields': { 'TRADE': 10 }, 'trades': [ "
+                + $"{{ 'time': '{at(0)}', 'bid': 9.5, 'bidSize': 2 }}, {{ 'time': '{at(1)}', 'price': 10.5, 'size': 1 }}, {{ 'time': '{at(2)}', 'bid': 10, 'bidSize': 1 }} ] }}, 'MSFT'").Replace('\'', '"'));
+            File.SetLastWriteTimeUtc(_file, DateTime.UtcNow.AddMinutes(1));
+            var ticks = _session.GetTimeSeriesFor(new RawSymbolName("TCK"), new SimpleChartProperties(Aggregation.TICK, 0, false, false, 2, null));
+            Assert.Equal(2, Await(() => ticks.BarCount, 2));
+        }
+
+        [Fact]
         public void OptionChainListsTheFilesMembers()
         {
             var chain = _session.GetOptionChainFor(new RawSymbolName("IBM"), 0);
