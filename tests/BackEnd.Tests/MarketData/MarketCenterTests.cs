@@ -101,6 +101,14 @@ namespace BackEnd.Tests.MarketData
         }
 
         [Fact]
+        public void AFieldReadPastTheLastBarHasNoValue()
+        {
+            var daily = _session.GetTimeSeriesFor(new RawSymbolName("IBM"), new SimpleChartProperties(Aggregation.DAILY, 0, false, false, 0, null));
+            Assert.Equal(2, Await(() => daily.BarCount, 2));
+            Assert.Null(daily.LastBarIterator.ReadField(StandardFields.split, 1)); // a string: no parameterless constructor
+        }
+
+        [Fact]
         public void TimeAndSalesOfTheRequestedHourComeFromTheFile()
         {
             var ticks = _session.GetTimeSalesFor(new TimeSalesRequestData
