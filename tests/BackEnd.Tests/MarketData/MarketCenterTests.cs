@@ -81,6 +81,16 @@ namespace BackEnd.Tests.MarketData
         }
 
         [Fact]
+        public void AFallingBidAndAskTurnTheirDirectionsDown()
+        {
+            var ibm = _session.GetActiveRecordFor(new RawSymbolName("IBM"));
+            Assert.Equal((sbyte)1, Await(() => ibm.ReadField(StandardActiveFields.ASK_DIRECTION), (sbyte)1));
+            File.WriteAllText(_file, Symbols.Replace("'BID': 101.25, 'ASK': 101.75", "'BID': 101, 'ASK': 101.5").Replace('\'', '"'));
+            Assert.Equal((sbyte)-1, Await(() => ibm.ReadField(StandardActiveFields.BID_DIRECTION), (sbyte)-1));
+            Assert.Equal((sbyte)-1, Await(() => ibm.ReadField(StandardActiveFields.ASK_DIRECTION), (sbyte)-1));
+        }
+
+        [Fact]
         public void AnUnknownSymbolIsRefused()
         {
             var unknown = _session.GetActiveRecordFor(new RawSymbolName("NOPE"));
