@@ -91,6 +91,17 @@ namespace BackEnd.Tests.MarketData
         }
 
         [Fact]
+        public void ANewTradeMovesThePercentInRange()
+        {
+            var ranged = Symbols.Replace("'TRADE': 101.5,", "'TRADE': 101.5, 'HIGH': 103, 'LOW': 99,");
+            File.WriteAllText(_file, ranged.Replace('\'', '"'));
+            var ibm = _session.GetActiveRecordFor(new RawSymbolName("IBM"));
+            Assert.Equal(0.625, Await(() => ibm.ReadDoubleField(StandardActiveFields.PERCENT_IN_RANGE), 0.625)); // (101.5 - 99) / (103 - 99)
+            File.WriteAllText(_file, ranged.Replace("'TRADE': 101.5", "'TRADE': 102").Replace('\'', '"'));
+            Assert.Equal(0.75, Await(() => ibm.ReadDoubleField(StandardActiveFields.PERCENT_IN_RANGE), 0.75));
+        }
+
+        [Fact]
         public void AnUnknownSymbolIsRefused()
         {
             var unknown = _session.GetActiveRecordFor(new RawSymbolName("NOPE"));
