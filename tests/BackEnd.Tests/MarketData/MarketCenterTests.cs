@@ -164,6 +164,12 @@ namespace BackEnd.Tests.MarketData
         }
 
         [Fact]
+        public void APinkSheetBookHasItsOwnDepthCode()
+        {
+            Assert.Equal(5, McSession.GetMarketDepthCode(MarketDepthCode.PinkSheet, 100, 200));
+        }
+
+        [Fact]
         public void MarketDepthBookComesFromTheFile()
         {
             var book = _session.GetMarketDepthFor("IBM", 1, 2, 0, 0, 0);
