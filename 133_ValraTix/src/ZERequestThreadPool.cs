@@ -44,15 +44,20 @@ namespace ValraTix
             public int ItemID { get { return myItemID; } }
 
             /// <summary>
-            /// Runs on a pool thread. The parent is told only after the callback returns, so an
-            /// exception thrown by the callback skips the completion step and keeps its slot in
-            /// myInProc.
+            /// Runs on a pool thread. The parent is told after the callback returns or throws, so
+            /// the slot in myInProc is always freed.
             /// </summary>
             private void ThreadProc(object obj)
             {
-                myExternalWaitCallback.Invoke(obj);
-                myIsCompleted=true;
-                myParent.RequestItemCompletedCallback(this);
+                try
+                {
+                    myExternalWaitCallback.Invoke(obj);
+                }
+                finally
+                {
+                    myIsCompleted=true;
+                    myParent.RequestItemCompletedCallback(this);
+                }
             }
         }
 

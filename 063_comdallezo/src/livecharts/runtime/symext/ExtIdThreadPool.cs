@@ -150,14 +150,20 @@ namespace com.dallezo.livecharts.runtime.symext
 
 
             /// <summary>
-            /// The completion callback comes after the user callback, so an exception thrown by the
-            /// callback skips it and the slot stays taken.
+            /// The completion callback comes after the user callback and runs even if it throws,
+            /// so the slot is always freed.
             /// </summary>
             private void ThreadProc(object obj)
             {
-                myExternalWaitCallback.Invoke(obj);
-                myIsCompleted = true;
-                myParent.RequestItemCompletedCallback(this);
+                try
+                {
+                    myExternalWaitCallback.Invoke(obj);
+                }
+                finally
+                {
+                    myIsCompleted = true;
+                    myParent.RequestItemCompletedCallback(this);
+                }
             }
 
             private ExtIdThreadPool myParent;
