@@ -139,6 +139,31 @@ namespace BackEnd.Tests.MarketData
             Assert.Equal((TimeSalesInfo_Fields.TRADE, 101.5, 10.0), (trade.TypeId, trade.Price, trade.Size));
             Assert.Equal(101.25, ticks.GetTimeSalesData(2).Price);
         }
+
+        [Fact]
+        public void TicksSortBySizesWithTheTradeAmongQuotes()
+        {
+            var ticks = _session.GetTimeSalesFor(new TimeSalesRequestData
+                { Symbol = "IBM", TimeFrom = new DateTime(2024, 1, 3, 14, 0, 0), TimeTo = new DateTime(2024, 1, 3, 15, 0, 0) });
+            Assert.Equal(3, Await(() => ticks.Count, 3));
+            var sorted = new SortedTimeSales(ticks) { Paused = true };
+            sorted.SetSortCriteria(TimeSalesFields.SIZES, true); // a trade's sizes key is 0, the quotes' are their sizes
+            Assert.Equal(3, sorted.Count);
+            Assert.Equal(TimeSalesInfo_Fields.TRADE, sorted.GetTimeSalesData(0).TypeId);
+        }
+
+        [Fact]
+        public void FiltersTakeANewBoundAndABlankBrokerId()
+        {
+            var ticks = _session.GetTimeSalesFor(new TimeSalesRequestData
+                { Symbol = "IBM", TimeFrom = new DateTime(2024, 1, 3, 14, 0, 0), TimeTo = new DateTime(2024, 1, 3, 15, 0, 0) });
+            Assert.Equal(3, Await(() => ticks.Count, 3));
+            var price = new TimeSalesPriceFilter { FilterValue = ">=102" };
+            price.FilterValue = "<=101.6"; // replaces the low bound, so the 101.5 trade passes
+            Assert.True(price.IsCondition(ticks.GetTimeSalesData(0), ticks));
+            var broker = new TimeSalesBrokerIdFilter { FilterValue = "7" };
+            Assert.True(broker.IsCondition(new TimeSalesData { BuyerID = "", SellerID = "007" }, ticks));
+        }
     
         [Fact]
         public void AQuotesOnlyTickSeriesLeavesOutTheTradeAfterABid()
