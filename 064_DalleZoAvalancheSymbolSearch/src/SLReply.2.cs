@@ -12,8 +12,7 @@ namespace DalleZo.Avalanche.SymbolSearch
 	internal delegate void LookupCompleteDelegateInternal();
 
 	/// <summary>
-	/// OnData may arrive on a worker thread, while OnError from a load is posted through the
-	/// message queue.
+	/// OnData and OnError from a load are both posted through the message queue.
 	/// </summary>
 	public interface TaxonomyDownloadCallback
     {

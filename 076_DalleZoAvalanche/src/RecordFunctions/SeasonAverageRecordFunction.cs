@@ -354,7 +354,6 @@ namespace DalleZo.Avalanche.RecordFunctions
 			// may arrive to trigger it.
 			if(myStatus.StatusCode == StatusCode.Ok)
 			{
-				OnRecordFieldsChangedEvent(null, null);
 				OnCompositeStatusChanged(myStatus);
 			}
         }

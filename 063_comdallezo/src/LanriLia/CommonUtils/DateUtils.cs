@@ -8,7 +8,7 @@ namespace LanriLia.CommonUtils
 
         public static DateTime GetNextFriday(DateTime t)
         {
-            return t + TimeSpan.FromDays((5 - (int)t.DayOfWeek + 7) % 7);
+            return GetNextWeekDay(t, DayOfWeek.Friday);
         }
 
         public static DateTime GetNextWeekDay(DateTime t, DayOfWeek weekDay)

@@ -176,7 +176,7 @@ namespace com.dallezo.jmaf.dataaggregator
 
         public virtual string SymbolDescription {
             // The description is cached after first use; it is cleared whenever the symbol is
-            // rebuilt or the source is resolved.
+            // rebuilt.
             get {
                 UpdateSource();
                 if (this.symbolQuery != null) {

@@ -92,8 +92,8 @@ namespace com.dallezo.jmafkit.marketcenter
 		}
 
 		/// <summary>
-		/// Finds the first table row matching the type. For the listed types, view and grouping
-		/// must also match, for example Level2, 100, 201 gives TSXMBPBoardLotView, which is 23.
+		/// Finds the first table row matching the type. For the listed types other than PinkSheet,
+		/// view and grouping must also match, for example Level2, 100, 201 gives TSXMBPBoardLotView, which is 23.
 		/// When nothing matches, Level2 is returned.
 		/// </summary>
 		public static byte GetMarketDepthCode(int marketDepthType, int marketDepthView, int marketDepthGrouping)

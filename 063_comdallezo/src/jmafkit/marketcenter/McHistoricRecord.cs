@@ -186,11 +186,8 @@ namespace com.dallezo.jmafkit.marketcenter
         // right away, which can read the series through StatusChanged. myTimeSeries is already
         // assigned at that point, so StatusChanged can use it.
         if (myTimeSeries != null)
-        {
-          myTimeSeries.AddStatusListener(this);
-        }
-        if (myTimeSeries != null)
         {          
+          myTimeSeries.AddStatusListener(this);
           myTimeSeries.AddObserver(this);
         }
         

@@ -43,8 +43,8 @@ namespace com.dallezo.jmafkit.marketcenter
             private partial class MySenderThread
             {
                 /// <summary>
-                /// Runs the whole HTTP session on one thread: handshake, then receive, then the
-                /// send loop. Any failure reports OnCommunicationError once and returns, and the
+                /// Runs the handshake and then the send loop on this thread; the receiver runs on
+                /// its own thread alongside the send loop. Any failure reports OnCommunicationError once and returns, and the
                 /// finally block always logs the exit.
                 /// </summary>
                 public virtual void Run()

@@ -385,7 +385,6 @@ namespace com.dallezo.jmafkit.marketcenter {
                                     oi = (long)tis.ReadDouble();
                                 else {
                                     oi = tis.ReadInt32();
-                                    oi = (int)oi;
                                 }
 
                                 double volume = tis.ReadDouble();

@@ -310,7 +310,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
         public virtual bool MyEquals(UnitInfo unitInfo)
         {
-            return (this.Equals((object)unitInfo) && SameTypeUnits(this.typeUnits, unitInfo.typeUnits));
+            return this.Equals((object)unitInfo);
         }
 
     }

@@ -246,8 +246,8 @@ namespace com.dallezo.jmafkit.util
 			if (myReferenceCount > 0)
 			{ 
 				TimeSeries = createTimeSeries(myTimeSeriesFetcher, CreateTimeSeriesParameters());
-				// Field requests saved while the series was a placeholder are applied again on
-				// every rebuild, because each rebuild replaces the series object.
+				// Saved field requests are applied again on every rebuild, because each rebuild
+				// replaces the series object.
 				if (TimeSeries is McFlexTimeSeries)
 				{
 					foreach (var fld in myFieldsToRequest)

@@ -27,8 +27,8 @@ namespace com.dallezo.jmaf.charts.util
 
 		public virtual bool IsTradingDay(DateTime date)
 		{
-		  // Dates match exactly, so a lookup must use the same time-of-day as the added date,
-		  // normally midnight.
+		  // Days in the map match by weekday; other dates match exactly, so a lookup must use
+		  // the same time-of-day as the added date, normally midnight.
 		  return DayMap.IsDayInMap(date, myDayMap) || myTradingDays.Contains(date);
 		}
 

@@ -328,10 +328,6 @@ namespace com.dallezo.jmafkit.marketcenter.defaultseriesiterator
             if (field != null)
             {
                 myCurrentRequests.Remove(clientData);
-                if (myCurrentRequestsInverse.TryGetValue(field, out int owner) && owner == clientData)
-                {
-                    myCurrentRequestsInverse.Remove(field);
-                }
                 HashSet<TimeSeriesField> remove = new HashSet<TimeSeriesField>();
                 foreach (KeyValuePair<TimeSeriesField, int> keyValue in myCurrentRequestsInverse)
                 {
