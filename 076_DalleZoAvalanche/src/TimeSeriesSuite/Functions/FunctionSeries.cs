@@ -540,7 +540,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.Functions
 						return myCurrentValues[1];
 					else if (field == StandardFields.Low)
 						return myCurrentValues[2];
-					else if (field == StandardFields.Close || field == StandardFields.DefaultDoubleField)
+					else if (field == StandardFields.Close || field == StandardFields.Last || field == StandardFields.DefaultDoubleField)
 						return myCurrentValues[3];
 					else
 						return Double.NaN;
