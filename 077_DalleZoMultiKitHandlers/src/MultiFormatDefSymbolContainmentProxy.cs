@@ -72,6 +72,7 @@ namespace DalleZo.MultiKitHandlers
                     myInnerObject.StatusChangedEvent += OnInnerObjectStatusChanged;
                     myInnerObject.FormatDefChanged += OnInnerObjectFormatDefChanged;
                     myFormatDef = myInnerObject.FormatDef;
+                    SetStatus( myInnerObject.StatusCode, myInnerObject.StatusDescription );
                 }
             }
             else
