@@ -239,8 +239,15 @@ namespace DalleZo.MultiKitHandlers
 			mySBT = scf.SymbolBelongsTo(mySymbolName);
 			mySBT.StatusChangedEvent+=new StatusChanged(OnSBTStatusChanged);
 			// A query may already be complete when returned; in that case no status change fires,
-			// so the handler is called directly.
+			// so the handler call is posted and subscribers can attach first.
 			if (mySBT.StatusCode==StatusCode.Ok)
+				MessageQueuePoster.Post(new VoidFunction(OnSBTAlreadyOk));
+		}
+
+		private void OnSBTAlreadyOk()
+		{
+			// A status change may have resolved the symbol before this posted call runs.
+			if (mySBT!=null && !myResolved)
 				OnSBTStatusChanged(mySBT);
 		}
 		
@@ -270,6 +277,8 @@ namespace DalleZo.MultiKitHandlers
 						SymbolContainmentFacet scf = myParent.KitsToAsk[myAskingIndex] as SymbolContainmentFacet;
 						mySBT = scf.SymbolBelongsTo(mySymbolName);
 						mySBT.StatusChangedEvent+=new StatusChanged(OnSBTStatusChanged);
+						if (mySBT.StatusCode==StatusCode.Ok)
+							OnSBTStatusChanged(mySBT);
 					}
 					else
 					{
@@ -320,10 +329,11 @@ namespace DalleZo.MultiKitHandlers
 				mySBT.StatusChangedEvent-=new StatusChanged(OnSBTStatusChanged);
 				mySBT.DecrementRefCount();
 			}
-			// The retry tick only starts a new query; the Ok check done in StartSearching is not
-			// repeated here.
+			// The retry tick starts a new query and handles it at once if it is already complete.
 			mySBT = scf.SymbolBelongsTo(mySymbolName);
 			mySBT.StatusChangedEvent+=new StatusChanged(OnSBTStatusChanged);
+			if (mySBT.StatusCode==StatusCode.Ok)
+				OnSBTStatusChanged(mySBT);
 		}
 
 		private void OnSymbolResolved()
