@@ -49,7 +49,19 @@ namespace DalleZo.MultiKitHandlers
         /// </summary>
         private static void SaveTimeSeriesUpdateRateToRegistry()
         {
-            RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\DalleZo\Workstation", true);
+            RegistryKey key;
+            try
+            {
+                key = Registry.LocalMachine.OpenSubKey(@"Software\DalleZo\Workstation", true);
+            }
+            catch (System.Security.SecurityException)
+            {
+                return;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return;
+            }
             if (key == null)
             {
                 return;
