@@ -45,6 +45,7 @@ namespace DalleZo.MultiKitHandlers
 					OnInnerObjectStatusChanged(null);
 					return;
 				}
+				SetStatus(StatusCode.Error, new SimpleStatusDescription("Symbol does not belong to any kit"));
 			}
 			else
 			{
