@@ -45,8 +45,8 @@ namespace DalleZo.MultiKitHandlers
 			myNBars = nBars;
 
 			mySymbolResolver = MultiSymbolResolver.Instance.GetResolverFor(symbolName);
-			// If the symbol is already resolved to no kit, neither branch runs: the status is left
-			// as is and no inner series is ever created.
+			// If the symbol is already resolved to no kit, the status is set to an error and no
+			// inner series is ever created.
 			if (mySymbolResolver.Resolved)
 			{
 				if (mySymbolResolver.ResolvedToKit != null)
@@ -69,6 +69,8 @@ namespace DalleZo.MultiKitHandlers
 					ConnectEvents();
 					return;
 				}
+				else
+					SetStatus(StatusCode.Error, new SimpleStatusDescription("Symbol does not belong to any kit"));
 			}
 			else
 			{
