@@ -32,8 +32,8 @@ namespace DalleZo.Utility
 			return strValue.IndexOfAny( NamedParameterUtility.ForbiddenValueChars) < 0;
 		}
     /// <summary>
-    /// A backslash doubles; a forbidden character becomes 'x' plus four hex digits. Example: ','
-    /// becomes "x002C".
+    /// A backslash doubles; a forbidden character becomes a backslash plus four hex digits. Example: ','
+    /// becomes "\002C".
     /// </summary>
     private static string encodeChar( char ch)
 		{
@@ -42,7 +42,7 @@ namespace DalleZo.Utility
 			foreach ( char c in NamedParameterUtility.ForbiddenValueChars)
 			{
 				if ( ch == c)
-					return "x" + Convert.ToInt16( ch).ToString( "X").PadLeft( 4, '0');
+					return @"\" + Convert.ToInt16( ch).ToString( "X").PadLeft( 4, '0');
 			}
       return ch.ToString();
 		}
@@ -81,7 +81,7 @@ namespace DalleZo.Utility
       if ( strValue == null)
         return ".";
 			if ( strValue == ".")
-        return encodeChar( strValue[0]);
+        return @"\" + Convert.ToInt16( strValue[0]).ToString( "X").PadLeft( 4, '0');
 
       StringBuilder sb = new StringBuilder();
       foreach ( char ch in strValue.ToCharArray())
