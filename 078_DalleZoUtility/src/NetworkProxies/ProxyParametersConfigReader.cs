@@ -37,9 +37,9 @@ namespace DalleZo.Utility.NetworkProxies
 				// fetched.
 				xDoc.XmlResolver = null;
 				xDoc.Load(configFileInfo.FullName);
-				// FirstChild must itself be ProxyConfig; an XML declaration or comment placed
-				// first makes the whole file be skipped, while true is still returned.
-				XmlNode node = xDoc.FirstChild;
+				// The root element must be ProxyConfig; otherwise the whole file is skipped,
+				// while true is still returned.
+				XmlNode node = xDoc.DocumentElement;
 				if (node.Name.Equals("ProxyConfig"))
 				{
 					foreach (XmlNode child in node.ChildNodes)
