@@ -721,6 +721,10 @@ namespace DalleZo.Utility.Serialization
 			if (IsInnerNamedValuesNode)
 			{
 				NamedValues nvs = DeserializeNamedValues();
+				if (nvs == null)
+				{
+					return false;
+				}
 				val      = nvs;
 				name     = nvs.Name;
 				t        = nvs.GetType();
@@ -1857,11 +1861,11 @@ namespace DalleZo.Utility.Serialization
 					object item2     = fld.GetValue(item);
 					Type usedType    = (item2 == null) ? fld.FieldType : item2.GetType();
 					string name2     = fld.Name;
-					if (FieldHasAttribute(fld, typeof(SerializeAsIList)))
+					if ((item2 != null) && FieldHasAttribute(fld, typeof(SerializeAsIList)))
 					{
 						EmitIList(item2 as IList, name2, false, usedType);
 					}
-					else if (FieldHasAttribute(fld, typeof(SerializeAsIDictionary)))
+					else if ((item2 != null) && FieldHasAttribute(fld, typeof(SerializeAsIDictionary)))
 					{
 						EmitIDictionary(item2 as IDictionary, name2, false, usedType);
 					}
