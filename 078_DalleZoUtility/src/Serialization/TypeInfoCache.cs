@@ -200,9 +200,9 @@ namespace DalleZo.Utility.Serialization
 			if(!ourTypeToNameMap.Contains(t))
 				ourTypeToNameMap.Add(t, fqn);
 
-			ourNameToTypeMap.Contains(fqn);
-			// Hashtable.Add throws if the same joined name is added twice.
-			ourNameToTypeMap.Add(fqn, t);
+			if(!ourNameToTypeMap.Contains(fqn))
+				// Hashtable.Add throws if the same joined name is added twice.
+				ourNameToTypeMap.Add(fqn, t);
 
 		}
 		#endregion
