@@ -26,7 +26,8 @@ namespace DalleZo.Utility
 				first = value.Length + first;
 			if ( last < 0 && last <= -value.Length )
 				last = value.Length;
-			last = value.Length + last;
+			else if ( last <= 0 )
+				last = value.Length + last;
 			return value.Substring( first, last - first );
 		}
 
