@@ -87,6 +87,7 @@ namespace DalleZo.Utility
 							return;
 						}
 						wasCloseBracket = true;
+						wasOpenBracket = false;
 					}
 					else if( SymbolNameEncoder.Special.IndexOf(ch) >= 0 )
 					{
