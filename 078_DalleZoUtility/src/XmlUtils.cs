@@ -322,7 +322,7 @@ namespace DalleZo.Utility
         }
 
         /// <summary>
-        /// Reads the layout written by WritePenElement. Gradient and texture pens return null,
+        /// Reads the layout written by WritePenElement. Gradient, hatch and texture pens return null,
         /// because their brush is never written.
         /// </summary>
         public static Pen ReadPenElement( XmlReader reader, string name )
@@ -335,7 +335,7 @@ namespace DalleZo.Utility
                 // PenType must come first, because every child read moves the reader forward in
                 // document order.
                 PenType type = (PenType)Enum.Parse(typeof(PenType), ReadAttributeOnlyElement( reader, "PenType" ) );
-                if( type == PenType.TextureFill || type == PenType.LinearGradient || type == PenType.PathGradient )
+                if( type == PenType.TextureFill || type == PenType.LinearGradient || type == PenType.PathGradient || type == PenType.HatchFill )
                     return null;
 
                 Color color = ReadColorElement( reader, "Color" );
@@ -362,7 +362,7 @@ namespace DalleZo.Utility
                 // PenType is always written first, even for pen types whose other settings are
                 // skipped.
                 WriteAttributeOnlyElement( writer, "PenType", pen.PenType.ToString() );
-                if( pen.PenType == PenType.TextureFill || pen.PenType == PenType.LinearGradient || pen.PenType == PenType.PathGradient )
+                if( pen.PenType == PenType.TextureFill || pen.PenType == PenType.LinearGradient || pen.PenType == PenType.PathGradient || pen.PenType == PenType.HatchFill )
                     return;
                 WriteColorElement( writer, "Color", pen.Color );
                 // Omitting the defaults keeps the output small. The reader relies on the fixed
