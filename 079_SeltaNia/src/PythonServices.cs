@@ -1114,6 +1114,7 @@ namespace SeltaNia
 
         public void ClearSubscriptions()
         {
+            CheckExecutive();
             DoUsageTracking(CreateSubscribedSymbolsTrackingEntry("Clear"));
             myQRManager.ClearSubscriptions();
         }
