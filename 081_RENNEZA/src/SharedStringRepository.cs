@@ -61,8 +61,8 @@ namespace RENNEZA {
                 id = myNextID++;
                 myStringToID[s] = id;
                 // Lookup ignores case, so "abc" and "ABC" share one ID, and GetString returns the
-                // upper-cased form, e.g. "abc" comes back as "ABC".
-                myIDToString[id] = s.ToUpperInvariant();
+                // form that was added first.
+                myIDToString[id] = s;
             }
             return id;
         }
