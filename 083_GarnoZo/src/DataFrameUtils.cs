@@ -145,9 +145,10 @@ namespace GarnoZo
                     }
             } catch(Exception e)
             {
-                // Any failure is only written to the console. The grid is still returned with
-                // whatever cells had been filled before the exception.
+                // Any failure is written to the console and then passed on to the caller, so a
+                // partly filled grid is never returned.
                 Console.WriteLine(e);
+                throw;
             }
 
             // This loop starts at row 0, so it prints the header row paired with itself and stops
