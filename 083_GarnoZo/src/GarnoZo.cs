@@ -93,6 +93,7 @@ namespace GarnoZo
                     // generator.
                     Socket.Select(readSockets, writeSockets, null, Liberator.TimeoutMicros(timeoutMicros));
                 }
+                myResultsQueue.CompleteAdding();
             });
             myLiberatorThread.Name = "LiberatorLoop";
             myLiberatorThread.Start();
@@ -221,8 +222,8 @@ namespace GarnoZo
             {
                 myLiberator.Shutdown();
                 // Join waits for the loop thread to end after Shutdown. In blocking mode
-                // myLiberatorThread is null, so this throws there.
-                myLiberatorThread.Join();
+                // myLiberatorThread is null, so there is nothing to join.
+                myLiberatorThread?.Join();
                 myLiberator = null;
                 myLiberatorThread = null;
             }
