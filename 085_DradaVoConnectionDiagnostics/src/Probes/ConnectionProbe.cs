@@ -306,13 +306,18 @@ namespace DradaVo.ConnectionDiagnostics.Probes
                 // would mismatch the header.
                 request.ContentLength = bodyBytes.Length;
 
-                using (var reqStream = await Task.Factory.FromAsync(
-                    request.BeginGetRequestStream, request.EndGetRequestStream, null))
+                using (var cts = CancellationTokenSource.CreateLinkedTokenSource(ct))
+                using (cts.Token.Register(request.Abort))
                 {
-                    await reqStream.WriteAsync(bodyBytes, 0, bodyBytes.Length, ct);
-                }
+                    cts.CancelAfter(HTTP_TIMEOUT_MS);
+                    using (var reqStream = await Task.Factory.FromAsync(
+                        request.BeginGetRequestStream, request.EndGetRequestStream, null))
+                    {
+                        await reqStream.WriteAsync(bodyBytes, 0, bodyBytes.Length, cts.Token);
+                    }
 
-                await ReadHttpResponse(request, result);
+                    await ReadHttpResponse(request, result);
+                }
             }
             catch (WebException wex)
             {
@@ -425,13 +430,15 @@ namespace DradaVo.ConnectionDiagnostics.Probes
             string sessionHost;
             int    sessionPort;
 
-            // Used verbatim as the TCP host. Port precedence is PingPort when positive, then Port,
+            // The URL's host is the TCP host; a value without a scheme is used whole. Port
+            // precedence is PingPort when positive, then Port,
             // then 2812; with PingPort's 443 default a custom target connects to 443 unless
             // PingPort is changed.
             if (!string.IsNullOrWhiteSpace(target.Url))
             {
                 // Custom endpoint provided by the user — use it directly.
-                sessionHost = target.Url;
+                sessionHost = target.Url.Contains("://") && Uri.TryCreate(target.Url, UriKind.Absolute, out Uri eljUri)
+                    ? eljUri.Host : target.Url;
                 sessionPort = target.PingPort > 0 ? target.PingPort : (target.Port ?? 2812);
             }
             else
