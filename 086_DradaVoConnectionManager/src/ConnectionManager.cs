@@ -219,6 +219,10 @@ namespace DradaVo.ConnectionManager
         {
             _SAMLConnectionInfo = connInfo;
             _input.ClearSSOConnectionInfo();
+            _receivedGlobalId = null;
+            _receivedSSOEnvironment = null;
+            _receivedSSOCredentials = null;
+            _receivedEnvironment = null;
         }
 
         /// <summary>
