@@ -43,6 +43,7 @@ namespace DradaVo.ConnectionManager
         public GUIWorker(int sleepTimeout = DEFAULT_SLEEP_TIMEOUT)
         {
             _sleepTimeout = sleepTimeout;
+            _workerId = Environment.CurrentManagedThreadId;
 
             _workerTimer = new System.Windows.Forms.Timer();
             _workerTimer.Interval = _sleepTimeout;
@@ -52,8 +53,8 @@ namespace DradaVo.ConnectionManager
 
         private void OnStepTimerTick(object sender, EventArgs e)
         {
-            // The first tick records the UI thread id. Until then IsPostingThread is false on
-            // every thread.
+            // The constructor records the UI thread id, the thread that starts the timer and
+            // receives its ticks; this only fills it in if it is still unset.
             if (_workerId == null)
             {
                 _workerId = Environment.CurrentManagedThreadId;
