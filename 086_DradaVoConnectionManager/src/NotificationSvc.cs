@@ -124,8 +124,8 @@ namespace DradaVo.ConnectionManager
             {
                 return;
             }
-            myRpStatus = message;
-            myRpText = status;
+            myRpStatus = status;
+            myRpText = message;
 
             NotificationRecordSet.Instance.SetRecordsFromJson(message);
 

@@ -51,7 +51,7 @@ namespace BackEnd.Tests.Services
             using (var svc = NotificationSvc.CreateAndInit(global::WeldeFen.ConnectionManager.Instance, _ => changed.Set()))
             {
                 Assert.True(changed.WaitOne(10000), "no list");
-                Assert.Null(svc.RpText);
+                Assert.Null(svc.RpStatus);
                 var records = NotificationRecordSet.Instance;
                 Assert.Equal(new[] { a, b }, records.IDs.OrderBy(id => id));
                 Assert.Equal("Saturday 10:00", records[a].Text);
