@@ -139,7 +139,7 @@ namespace DradaVo.ConnectionManager.Common.Loggers
         {
             // Trace messages fall back to the debug logger, because the connection manager loggers
             // have no trace level.
-            var message = args != null ? string.Format(format, args) : format;
+            var message = args != null && args.Length > 0 ? string.Format(format, args) : format;
             if (_renviRio != null)
             {
                 _renviRio.trace(message);
