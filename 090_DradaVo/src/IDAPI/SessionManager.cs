@@ -48,7 +48,9 @@ namespace DradaVo.IDAPI
 
         internal void Reconnect(string serverURL, string listMgrURL, string token)
         {
+            var oldDataSource = _dataSource;
             _dataSource = new IDAPIDataSource(serverURL, listMgrURL, token);
+            oldDataSource?.Dispose();
         }
 
         internal void Deinitialize()
