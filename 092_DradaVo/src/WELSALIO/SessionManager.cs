@@ -49,9 +49,11 @@ namespace DradaVo.WELSALIO
 
         internal void Reconnect(string serverURL, string token, bool includeSystemPrices, bool includeBlockSystemPrices)
         {
-            // Replaces the source without calling Deinitialize, so the earlier instance stays
-            // undisposed unless disposed elsewhere.
+            // Replaces the source without calling Deinitialize; the earlier instance is disposed
+            // once the new one is in place.
+            var previous = _dataSource;
             _dataSource = new WELSALIODataSource(serverURL, token, includeSystemPrices, includeBlockSystemPrices);
+            previous?.Dispose();
         }
 
         internal void Deinitialize()
