@@ -160,6 +160,11 @@ namespace DradaVo.ConnectionManager.Launcher
                 Output.Status = Status.Disconnecting;
                 Output.Credentials = null;
                 Output.User = null;
+                lock (_recognitionSyncObj)
+                {
+                    this._lastMarketsSubscriptionRequestTimestamp = int.MinValue;
+                    this.VallariaDisconnect();
+                }
                 _connector.Disconnect();
                 Output.Status = Status.Disconnected;
             }
