@@ -13,7 +13,8 @@ namespace Microsoft.Office.Interop.Excel
   [
       ComImport,
       Guid("000208DB-0000-0000-C000-000000000046"),
-      TypeIdentifier
+      TypeIdentifier,
+      InterfaceType(ComInterfaceType.InterfaceIsIDispatch)
   ]
   public interface Workbooks : System.Collections.IEnumerable
   {
