@@ -40,9 +40,10 @@ namespace DradaVo.ConnectionManager.Monitor
             else if (name.ToLowerInvariant()== "token" || name.ToLowerInvariant() == "ssotoken")
             {
                 // Keeps the text before the second dot, so "aaa.bbb.ccc" becomes "aaa.bbb". A null
-                // or whitespace token becomes an empty string.
-                return string.IsNullOrWhiteSpace(value?.ToString()) ? string.Empty : value.ToString().Substring(0
-                    , value.ToString().IndexOf('.', value.ToString().IndexOf('.') + 1));
+                // or whitespace token, or one without a second dot, becomes an empty string.
+                if (string.IsNullOrWhiteSpace(value?.ToString())) return string.Empty;
+                var secondDot = value.ToString().IndexOf('.', value.ToString().IndexOf('.') + 1);
+                return secondDot < 0 ? string.Empty : value.ToString().Substring(0, secondDot);
             }
             return value;
         }
