@@ -1,3 +1,4 @@
+using System.Linq;
 using DradaVo.ConnectionManager.Common.Loggers;
 using DradaVo.ConnectionManager.Common.Net;
 using DradaVo.ConnectionManager.SSO.Entities;
@@ -147,7 +148,7 @@ namespace DradaVo.ConnectionManager.SSO.Proxy
                     }
                 }
             }
-            if(cqAuthorized)
+            if(cqAuthorized && attributes != null)
             {
                 // The user-specific data URL takes precedence over the general one; with neither
                 // present, the earlier value stays.
@@ -175,7 +176,7 @@ namespace DradaVo.ConnectionManager.SSO.Proxy
             if (!IsFault)
                 Error = response?.error?.ToString();
             // A null or empty data list gives null; it does not throw.
-            if (!string.IsNullOrEmpty(response?.result?.data?[0]?.credentials))
+            if (!string.IsNullOrEmpty(response?.result?.data?.FirstOrDefault()?.credentials))
                 return response.result.data[0].credentials;
             return null;
         }
