@@ -474,7 +474,7 @@ namespace DradaVo.ConnectionManager.Zephyr
                                otpCode: otpCode, proxySettings: proxySettings, isConnectFlex: isConnectFlex, isICERTD:isICERTD);
             _output = new Output(this, Int32.MaxValue)
             {
-                ZephyrHandler = new ZephyrLoginHandler() { SkipLoadingWorkspace = true, WakingAfterSuspend = true },
+                ZephyrHandler = new ZephyrLoginHandler() { SkipLoadingWorkspace = true, WakingAfterSuspend = true, IsConnectFlex = isConnectFlex },
             };
         }
         #endregion
@@ -503,7 +503,7 @@ namespace DradaVo.ConnectionManager.Zephyr
 
             try
             {
-                if (ecmgr.Output.ZephyrHandler.Connect(url, username, password, false, deviceId, token, otpCode, proxySettings))
+                if (ecmgr.Output.ZephyrHandler.Connect(url, username, password, ecmgr.Input.UseToken, deviceId, token, otpCode, proxySettings))
                 {
                     if (ecmgr.Output.LoginParameters?.SafeGetString("success")?.ToLower() == "true")
                         return true;
