@@ -7,7 +7,7 @@ namespace DradaVo.ConnectionTestAndMonitor.Models
         public string Url { get; set; }
         public int? Port { get; set; }
         /// <summary>
-        /// Defaults to 443; ELJ treats 0 or less as unset and falls back to Port.
+        /// Port of the follow-up ping; defaults to 443. The ELJ connect itself uses Port.
         /// </summary>
         public int PingPort { get; set; } = 443;
         public bool RequiresParent { get; set; }

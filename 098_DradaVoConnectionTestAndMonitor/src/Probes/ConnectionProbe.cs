@@ -265,9 +265,9 @@ namespace DradaVo.ConnectionTestAndMonitor.Probes
             {
                 // Direct endpoint given on the target
                 host = target.Url;
-                // A PingPort of 0 or less falls back to Port, then to 2812; with the default
-                // PingPort of 443 the raw connect uses 443 unless it is overridden.
-                port = target.PingPort > 0 ? target.PingPort : target.Port ?? 2812;
+                // The raw connect uses Port, falling back to 2812; PingPort is used only by the
+                // separate ping pass.
+                port = target.Port ?? 2812;
             }
             else
             {
@@ -397,8 +397,15 @@ namespace DradaVo.ConnectionTestAndMonitor.Probes
 
         private static async Task ReadHttpResponse(HttpWebRequest request, ConnectionTestResult result)
         {
-            var response = (HttpWebResponse)await Task.Factory.FromAsync(
+            var responseTask = Task.Factory.FromAsync(
                 request.BeginGetResponse, request.EndGetResponse, null);
+            if (await Task.WhenAny(responseTask, Task.Delay(request.Timeout)) != responseTask)
+            {
+                request.Abort();
+                _ = responseTask.ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted);
+                throw new WebException("The operation has timed out", WebExceptionStatus.Timeout);
+            }
+            var response = (HttpWebResponse)await responseTask;
 
             using (response)
             {
