@@ -80,9 +80,12 @@ namespace DradaVo.Core.Logging
         public string GetText()
         {
             StringBuilder sb = new StringBuilder();
-            foreach(var it in myItems)
+            lock(this)
             {
-                sb.AppendLine(it);
+                foreach(var it in myItems)
+                {
+                    sb.AppendLine(it);
+                }
             }
             return sb.ToString();
         }
@@ -166,11 +169,10 @@ namespace DradaVo.Core.Logging
             if(myFilters != null && myFilters.Count > 0 && myFilters.Where(it => it.Checked).Any())
             {
                 // Each matching row adds its own coloured copy, so a line matching two rows shows
-                // twice and a line matching none is hidden; the Checked flag is not looked at per
-                // row.
+                // twice and a line matching none is hidden; only checked rows are applied.
                 foreach(var filter in myFilters)
                 {
-                    if(filter.CheckFilter(str))
+                    if(filter.Checked && filter.CheckFilter(str))
                     {
                         var newItem = new ListViewItem();
                         newItem.BackColor = filter.Background;
@@ -230,13 +232,12 @@ namespace DradaVo.Core.Logging
                 switch(FilterType)
                 {
                     case EFilterLoggerType.Include:
-                        // A null Content makes Contains throw, so a row must have Content set
-                        // before filtering.
-                        if(s.Contains(Content))
+                        // A null Content is treated as an empty string.
+                        if(s.Contains(Content ?? string.Empty))
                             keep = true;
                         break;
                     case EFilterLoggerType.Exclude:
-                        if(!s.Contains(Content))
+                        if(!s.Contains(Content ?? string.Empty))
                             keep = true;
                         break;
                 }
