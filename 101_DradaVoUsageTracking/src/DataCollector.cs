@@ -26,12 +26,15 @@ namespace DradaVo.UsageTracking
         {
             get
             {
-                if (instance == null)
+                lock (instanceLock)
                 {
-                    instance = new DataCollector();
-                    instance.Init();
+                    if (instance == null)
+                    {
+                        instance = new DataCollector();
+                        instance.Init();
+                    }
+                    return instance;
                 }
-                return instance;
             }
         }
 
@@ -68,6 +71,7 @@ namespace DradaVo.UsageTracking
 
         #region IDisposable Support
         private static DataCollector instance;
+        private static readonly object instanceLock = new object();
         private bool disposedValue = false; // To detect redundant calls
 
         private DataCollector()
