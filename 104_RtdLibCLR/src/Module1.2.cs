@@ -1209,14 +1209,11 @@ internal partial class Module1
 
 	internal static unsafe hp* ctw(SfVariant* c)
 	{
-		if (*(byte*)((nint)c + 9 * 1) != 14)
-		{
-			csd(c);
-			*(sbyte*)((nint)c + 9 * 1) = 14;
-		}
+		csd(c);
+		*(sbyte*)((nint)c + 9 * 1) = 14;
 		// Always allocates a fresh 12-byte record of three zeroed words and stores its address in
-		// the value slot, even when the type was already 14; the previous list pointer is
-		// overwritten without being freed here.
+		// the value slot, even when the type was already 14; the previous list is released by csd
+		// first.
 		hp* data = (hp*)@new(12);
 		bool constructed = false;
 		hp* result;
