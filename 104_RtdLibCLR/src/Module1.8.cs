@@ -54,14 +54,14 @@ internal unsafe partial class Module1
     internal static unsafe bool dli(RtdClient* c) {
         if (dlj(c)) {
             int upperVersion = *(ushort*)((nint)c + 158);
-            if (upperVersion > 4) {
+            if (upperVersion < 4) {
                 return false;
             }
         }
 
         if (dlj(c)) {
             int lowerVersion = *(ushort*)((nint)c + 156);
-            if (lowerVersion >= 4) {
+            if (lowerVersion <= 4) {
                 return true;
             }
         }
