@@ -808,6 +808,7 @@ internal partial class Module1
             c->_fn = fn->_fn;
             c->_interval = (int)interval;
             c->_cycle = cycle;
+            c->_handle = -1;
             if (start)
             {
                 cmj(c);
