@@ -24,7 +24,7 @@ namespace RtdLibCLR
             [MarshalAs(UnmanagedType.U1)] bool isPublisher)
         {
             myClient = new RtdClientCLR(isFSXL, sid, name, isPublisher, true);
-            myEventInvokeControl= null;
+            myEventInvokeControl= ourDefaultEventInvokeControl;
             // The lock object must exist before the worker starts, because the worker takes this
             // lock when it handles a disconnect.
             myLockingObject= new Object();
