@@ -404,12 +404,12 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageCompilerSuite
             ExpressionNormalizer eri = new ExpressionNormalizer(idToTypeMap, functionFinder, variableFinder, enumFinder,
                 typeMap, functionCallOrIndexedAccessDataMap, isVecFunc);
             
-            // The function expression is visited for its side effects on typeMap, and its return
-            // value is ignored. Variable initializers instead take the returned expression.
-            f.Expression.Visit(eri);
+            // The function expression and attribute values take the returned expressions, as
+            // variable initializers do.
+            f.Expression = f.Expression.Visit(eri);
             foreach (FuncAttribute attrib in f.Attributes)
             {
-                attrib.AttributeValue.Visit(eri);
+                attrib.AttributeValue = attrib.AttributeValue.Visit(eri);
             }
 
             if (isVecFunc)
@@ -1011,7 +1011,7 @@ ctorBody.Emit(OpCodes.Call, typeof(Stud.VectorFunction).GetConstructor(new Type[
                     case 0: funcConstructorBody.Emit(OpCodes.Ldarg_1); break;
                     case 1: funcConstructorBody.Emit(OpCodes.Ldarg_2); break;
                     case 2: funcConstructorBody.Emit(OpCodes.Ldarg_3); break;
-                    default: funcConstructorBody.Emit(OpCodes.Ldarg_S, j + 1); break;
+                    default: funcConstructorBody.Emit(OpCodes.Ldarg_S, (byte)(j + 1)); break;
                 }
             }
             funcConstructorBody.Emit(OpCodes.Callvirt, 
@@ -1045,7 +1045,7 @@ ctorBody.Emit(OpCodes.Call, typeof(Stud.VectorFunction).GetConstructor(new Type[
                     case 1: funcConstructorBody.Emit(OpCodes.Ldarg_1); break;
                     case 2: funcConstructorBody.Emit(OpCodes.Ldarg_2); break;
                     case 3: funcConstructorBody.Emit(OpCodes.Ldarg_3); break;
-                    default: funcConstructorBody.Emit(OpCodes.Ldarg_S, j); break;
+                    default: funcConstructorBody.Emit(OpCodes.Ldarg_S, (byte)j); break;
                 }
             }
 
