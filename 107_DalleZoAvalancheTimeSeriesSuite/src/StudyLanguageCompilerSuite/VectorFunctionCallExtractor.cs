@@ -525,8 +525,12 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageCompilerSuite
 		public Expression Visiting(VectorBounding expr)
 		{
 			expr.VectorExpression.Visit(this);
-			// Only the vector side is inspected; the bounding expression is not checked for
-			// indexing.
+			// Both the vector side and the bounding expression are checked for indexing.
+			if(myContainsVectorIndexing)
+			{
+				return null;
+			}
+			expr.BoundingExpression.Visit(this);
 			return null;
 		}
 
