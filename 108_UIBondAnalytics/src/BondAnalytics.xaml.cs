@@ -554,6 +554,9 @@ namespace UI.BondAnalytics
         /// </summary>
         private void SetAsDefaultFields(IList<string> fields)
         {
+            if (folderDefaultFields == null)
+                return;
+
             folderDefaultFields.FavouriteItems.Clear();
 
             foreach (string field in fields)
