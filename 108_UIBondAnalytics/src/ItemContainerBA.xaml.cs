@@ -86,7 +86,7 @@ namespace UI.BondAnalytics
                     // Each column goes into the slot given by its Tag's position in the new order.
                     // With order {"Date","Symbol"}, the Symbol column lands in temp[1] and the
                     // Date column in temp[0].
-                    var temp = new GridViewColumn[columns.Count()];
+                    var temp = new GridViewColumn[Math.Max(columns.Count(), value.Count)];
 
                     for (int columnIndex = 0; columnIndex < columns.Count(); columnIndex++)
                     {
@@ -112,11 +112,13 @@ namespace UI.BondAnalytics
                         }
                     }
                     (lvItemPanel.View as GridView).Columns.Clear();
-                    // Any slot that no column claimed stays null, and a null is added here as
-                    // well.
+                    // Any slot that no column claimed stays null and is skipped here.
                     foreach (var tempColumn in temp)
                     {
-                        (lvItemPanel.View as GridView).Columns.Add(tempColumn);
+                        if (tempColumn != null)
+                        {
+                            (lvItemPanel.View as GridView).Columns.Add(tempColumn);
+                        }
                     }
                 }
             }
@@ -803,6 +805,10 @@ namespace UI.BondAnalytics
                         {
                             ItemDataBA item = items[i];
                             ItemList.Remove(item);
+                            if (i > 0)
+                            {
+                                index = ItemList.IndexOf(items[i - 1]) + 1;
+                            }
                             // Once the target index runs past the end after a removal, the row is
                             // appended instead.
                             if (index < ItemList.Count())
