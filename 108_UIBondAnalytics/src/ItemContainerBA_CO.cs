@@ -488,7 +488,7 @@ namespace UI.BondAnalytics
             dudPrice.SetBinding(UpDownBase<decimal?>.ValueProperty, new System.Windows.Data.Binding("Price"));
             // Negative prices are not accepted by the editor. Spinning is off so Up/Down keys
             // reach DudPrice_KeyDown and move between rows.
-            dudPrice.SetValue(UpDownBase<decimal?>.MinimumProperty, 0.0);
+            dudPrice.SetValue(UpDownBase<decimal?>.MinimumProperty, (decimal?)0m);
             dudPrice.SetValue(MarginProperty, new Thickness(1d));
             dudPrice.SetValue(FocusableProperty, true);
             dudPrice.SetValue(UpDownBase<decimal?>.ShowButtonSpinnerProperty, false);
@@ -550,7 +550,7 @@ namespace UI.BondAnalytics
             dudQuantity.SetBinding(UpDownBase<decimal?>.ValueProperty, new System.Windows.Data.Binding("Quantity"));
             // Same rules as the price editor: minimum 0, and no spinner so the arrow keys move to
             // the neighbouring row.
-            dudQuantity.SetValue(UpDownBase<decimal?>.MinimumProperty, 0.0);
+            dudQuantity.SetValue(UpDownBase<decimal?>.MinimumProperty, (decimal?)0m);
             dudQuantity.SetValue(MarginProperty, new Thickness(1d));
             dudQuantity.SetValue(FocusableProperty, true);
             dudQuantity.SetValue(UpDownBase<decimal?>.ShowButtonSpinnerProperty, false);
@@ -761,10 +761,10 @@ namespace UI.BondAnalytics
                         quantity = result2;
 
                     bool calculate;
-                    // Only "true"/"false" (any case) parse here. Anything else, including "Yes"
-                    // and "No", leaves Calculate set to true.
+                    // "true"/"false" and "Yes"/"No" (any case) parse here. Anything else leaves
+                    // Calculate set to true.
                     if (!bool.TryParse(data[6], out calculate))
-                        calculate = true;
+                        calculate = !string.Equals(data[6]?.Trim(), "No", StringComparison.OrdinalIgnoreCase);
 
                     this.InsertItemData(new ItemDataBA(data[0], DateTime.MinValue, date, calculate, priceType, price, quantityType, quantity), -1);
                 }
