@@ -44,6 +44,7 @@ namespace UI.Common.Contollers
         private SymbolSearchProvider mySymbolSearchProvider;
         private ISymbolSearchView mySymbolSearchView;
         private HashSet<long> myHandles = new HashSet<long>();
+        private int myGetSymbolsVersion;
 
         public CommonUIController(IAutoSuggestView view)
         {
@@ -156,6 +157,7 @@ namespace UI.Common.Contollers
         /// </summary>
         public async void GetSymbols(string symbolsCommandLine, bool withoutDescription = false)
         {
+            int version = ++myGetSymbolsVersion;
             mySymbolList = symbolsCommandLine.Trim().ToUpper().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).Select(it => it.Trim()).Where(s => !string.IsNullOrEmpty(s)).ToList();
 
             List<string> parsedSymbols = new List<string>();
@@ -165,6 +167,9 @@ namespace UI.Common.Contollers
                 var res = await ParseSymbolForForwardSpread(symbol);
                 parsedSymbols.AddRange(res.mySymbols);
             }
+
+            if (version != myGetSymbolsVersion)
+                return;
 
             mySymbolsView.SetSymbols(parsedSymbols);
         }
@@ -191,19 +196,28 @@ namespace UI.Common.Contollers
             bool prefixForwardSpread = !string.IsNullOrWhiteSpace(name) && name.Length >= 3 && name.StartsWith("**");
             bool prefixForward = (!prefixForwardSpread && !string.IsNullOrWhiteSpace(name) && name.Length >= 2 && name.StartsWith("*"));
 
-            // A "**" entry returns here, so the range parsing below only ever runs for "*"
-            // entries.
+            // A "**" entry without a range returns here; one with a range goes on to the range
+            // parsing below.
             if (prefixForwardSpread)
             {
                 name = name.Substring(2).Trim();
                 ans.myType = EParsingForwardSpreadRes.eSpreadAll;
 
-                mySpreadsListProvider = new SpreadsListProvider();
-                var spreads = await mySpreadsListProvider.GetSpreads(name);
+                if (name.IndexOf(' ') < 0)
+                {
+                    mySpreadsListProvider = new SpreadsListProvider();
+                    var spreads = await mySpreadsListProvider.GetSpreads(name);
 
-                ans.mySymbols = new List<string>(spreads);
+                    ans.mySymbols = new List<string>(spreads);
+                    if (ans.mySymbols.Count == 0)
+                    {
+                        ans.mySymbols.Add(symbolName);
+                        ans.myType = EParsingForwardSpreadRes.eNormal;
+                    }
 
-                return ans;
+                    return ans;
+                }
+                ans.myType = EParsingForwardSpreadRes.eSpread;
             }
 
             if (prefixForward)
@@ -414,6 +428,7 @@ namespace UI.Common.Contollers
 
         public void GetSymbolSearch(SearchDataRequest filterRequest)
         {
+            Clear();
             mySymbolSearchProvider = new SymbolSearchProvider();
             mySymbolSearchProvider.Search(filterRequest);
             mySymbolSearchProvider.SymbolSearchReady += MySymbolSearchProvider_SymbolSearchReady;
