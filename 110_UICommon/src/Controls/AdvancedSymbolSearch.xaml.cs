@@ -411,8 +411,9 @@ namespace UI.Common.Controls
 
         private void UnCheckAllResults(object args)
         {
-            // Unchecking covers every cached page, while CheckAllResults only affects the current
-            // page.
+            // Unchecking covers every cached page and the stored selection, while CheckAllResults
+            // only affects the current page.
+            _result = new List<string>();
             if (AllResults != null)
             {
                 foreach (var value in AllResults.Values)
@@ -471,13 +472,13 @@ namespace UI.Common.Controls
 
         private void MoveUpResults(object args)
         {
-            // Indexes are read from the unchanged SearchResult while tempCollection is edited.
-            // Items are handled in selection order, so two adjacent selected rows at 2 and 3 end
-            // at 1 and 2. CanMoveUp keeps index - 1 from going below 0.
+            // Indexes are read from tempCollection as it is edited. Items are handled from the
+            // top down, so two adjacent selected rows at 2 and 3 end at 1 and 2. CanMoveUp keeps
+            // index - 1 from going below 0.
             var tempCollection = SearchResult.ToList();
-            foreach (var item in SymbolSearchResultGrid.SelectedItems)
+            foreach (var item in SymbolSearchResultGrid.SelectedItems.Cast<SymbolSearchResult>().OrderBy(x => SearchResult.IndexOf(x)))
             {
-                var index = SearchResult.IndexOf((SymbolSearchResult)item);
+                var index = tempCollection.IndexOf((SymbolSearchResult)item);
                 tempCollection.RemoveAt(index);
                 tempCollection.Insert(index - 1, (SymbolSearchResult)item);
             }
@@ -555,10 +556,9 @@ namespace UI.Common.Controls
             _allResultsPage = _allResultsPagesCount = 0;
             SearchPattern = null;
             FilterStr = null;
-            // The dictionary indexer requires an entry already stored under the key built from
-            // page 0 and the cleared pattern and filter.
-            SearchFilter = AllFilters[$"{_allResultsPage}{SearchPattern}{FilterStr}"].Copy();
-            SearchResult = AllResults[$"{_allResultsPage}{SearchPattern}{FilterStr}"];
+            // Search uses the entry stored under the key built from page 0 and the cleared pattern
+            // and filter when present; otherwise it requests the initial search again.
+            Search(new SymbolSearchRequestData() { Pattern = string.Empty, IsInitSearch = true });
             IsHeaderChecked = false;
             UnCheckAllResults(null);
         }
