@@ -187,7 +187,7 @@ namespace UI.Common.Controls
                 if (lbNext.Items.Count > 0)
                 {
                     lbNext.SelectedIndex = 0;
-                    ((ListBoxItem)lbNext.ItemContainerGenerator.ContainerFromItem(lbNext.SelectedItem)).Focus();
+                    (lbNext.ItemContainerGenerator.ContainerFromItem(lbNext.SelectedItem) as ListBoxItem)?.Focus();
                 }
             }
         }
