@@ -1374,7 +1374,7 @@ namespace UI.Common.Controls
 					{
 						foreach (FieldTreeItem item in AvailableFields)
 						{
-							if (item.DisplayName == field.DisplayName)
+							if (item.DisplayName == GetFieldNameWithoutUoM(field.DisplayName))
 							{
 								alreadyExists = true;
 								break;
@@ -1385,7 +1385,7 @@ namespace UI.Common.Controls
 						// Flat FixedIncome lists re-add from the leaf children of all inputs.
 						if (FieldType != FieldType.Quotes && FieldType != FieldType.FixedIncome && !isOptions && !alreadyExists)
 						{
-							AvailableFields.Add(InputFields.First(x => x.DisplayName == field.DisplayName));
+							AvailableFields.Add(InputFields.First(x => x.DisplayName == GetFieldNameWithoutUoM(field.DisplayName)));
 						}
 						else if (FieldType == FieldType.FixedIncome && !treeVersionCheck)
 						{
