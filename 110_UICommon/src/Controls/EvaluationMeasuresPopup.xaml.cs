@@ -81,7 +81,7 @@ namespace UI.Common.Controls
                 {
                     itemName = AddEnding(itemName, GetSnapFrom(newEvalFlavor));
                 }
-                else if ((oldEvalFlavor == "MC" && !newIsOnlySnapFlavor)
+                else if ((oldEvalFlavor == "MC")
                     || (oldEvalFlavor == "AE" && newIsOnlySnapFlavor))
                 {
                     itemName = AddEnding(itemName, newEvalFlavor);
