@@ -655,15 +655,15 @@ namespace UI.Common.Controls
                 var selectedItemArgs = PrepareSelectedItemDoubleClickEventArgs();
                 // The flag alternates, so of two successive calls only the first raises
                 // SelectedItemDoubleClick. A double-click on a nested entry reaches this handler
-                // through the entry's container and its folder's container. The flag still flips
-                // when an empty folder sends nothing.
+                // through the entry's container and its folder's container. A folder double-click
+                // reaches it once, so the flag stays clear for folders.
                 if (!_sentForDoubleClick)
                 {
                     if (selectedItemArgs.SelectedItem.Count > 0)
                     {
                         SelectedItemDoubleClick?.Invoke(this, selectedItemArgs);
                     }
-                    _sentForDoubleClick = true;
+                    _sentForDoubleClick = !(treeFavourites.SelectedItem is FavouriteCategoryViewModel);
                 }
                 else
                 {
@@ -938,11 +938,11 @@ namespace UI.Common.Controls
                         FavouritesBaseItemViewModel _targetItem = treeViewItem.Header as FavouritesBaseItemViewModel;
                         if (_draggedItem != null && CheckDropTarget(_draggedItem, _targetItem, e))
                         {
-                            // && binds tighter than ||. The test is therefore: Ctrl held, or a
-                            // read-only non-folder, or an entry with a parent folder. A folder
-                            // dragged without Ctrl is the case that shows Move.
+                            // The test is: Ctrl held, or a read-only item that is a non-folder or
+                            // an entry with a parent folder. Other items dragged without Ctrl
+                            // show Move.
                             if (e.KeyStates.HasFlag(DragDropKeyStates.ControlKey) || (_draggedItem.IsReadOnly &&
-                                !(_draggedItem is FavouriteCategoryViewModel) || (_draggedItem is FavouriteItemViewModel && (_draggedItem as FavouriteItemViewModel).Parent != null)
+                                (!(_draggedItem is FavouriteCategoryViewModel) || (_draggedItem is FavouriteItemViewModel && (_draggedItem as FavouriteItemViewModel).Parent != null))
                                 ))
                             {
                                 e.Effects = DragDropEffects.Copy;
