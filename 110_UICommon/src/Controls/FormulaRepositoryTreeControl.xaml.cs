@@ -394,7 +394,7 @@ namespace UI.Common.Controls
 					RepositoryTreeFolderItem folder;
 					if (myRepositoryFoldersByID.TryGetValue(arg1.ID, out folder))
 					{
-						folder.RepositoryItems.Insert(index, item);
+						folder.RepositoryItems.Insert(args.Index, item);
 						item.Parent = folder;
 					}
 					else
@@ -628,8 +628,10 @@ namespace UI.Common.Controls
 			foreach (var item in repository.Structure.GetStructureCopy())
 			{
 				// CreateTreeItem returns null for a formula that the type filter rejects. That
-				// null is still added to the collection.
+				// null is skipped.
 				RepositoryTreeBaseItem structureItem = CreateTreeItem(item, repository, folder);
+				if (structureItem == null)
+					continue;
 				if (folder != null)
 					folder.RepositoryItems.Add(structureItem);
 				else
