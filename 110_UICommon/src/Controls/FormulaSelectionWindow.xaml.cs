@@ -67,13 +67,15 @@ namespace UI.Common.Controls {
 
             if (e.Key == System.Windows.Input.Key.Return) {
                 // Return inside the filter box runs the filter instead of closing. Return anywhere
-                // else accepts the dialog.
+                // else accepts the dialog while a formula is selected.
                 if (focusedControl != null && focusedControl.Equals(this.filterTextControl.tbFilter)) {
                     this.filterTextControl.DoFilter();
                     e.Handled = true;
                 }
                 else {
-                    DialogResult = true;
+                    if (this.SelectedFormula != null) {
+                        DialogResult = true;
+                    }
                     e.Handled = true;
                 }
             }
