@@ -23,7 +23,20 @@ namespace UI.Common.Controls
 
 		public FieldType FieldType { get; set; }
 
-		public bool WithoutDescriptionMode { get; set; } = false;
+		private bool withoutDescriptionMode = false;
+
+		public bool WithoutDescriptionMode
+		{
+			get { return withoutDescriptionMode; }
+			set
+			{
+				withoutDescriptionMode = value;
+				if (stbItem != null)
+				{
+					stbItem.WithoutDescriptionMode = value;
+				}
+			}
+		}
 
 		public bool IsSearchBtnEnabled { set { btnSearch.IsEnabled = value; } }
 
@@ -31,8 +44,8 @@ namespace UI.Common.Controls
 		{
 			InitializeComponent();
 
-			// Copied once at construction, so assigning WithoutDescriptionMode afterwards does not
-			// reach stbItem.
+			// Copied at construction; later assignments to WithoutDescriptionMode are passed on to
+			// stbItem by the setter.
 			stbItem.WithoutDescriptionMode = WithoutDescriptionMode;
 
 			stbItem.DelayedSearch += StbItem_DelayedSearch;
