@@ -269,7 +269,7 @@ namespace UI.Common.Controls
 
 			// The volume checkbox is offered only while the first empty-number option is selected,
 			// the same rule as the selection handler.
-			if (this.cbDisplayNullNumberAs.SelectedItem.ToString().Equals(CommonPluginSettings.DisplayNullNumberOptions[0]))
+			if (this.cbDisplayNullNumberAs.SelectedItem != null && this.cbDisplayNullNumberAs.SelectedItem.ToString().Equals(CommonPluginSettings.DisplayNullNumberOptions[0]))
 			{
 				this.cbDisplayEmptyVolumeAs0.Visibility = Visibility.Visible;
 			}
