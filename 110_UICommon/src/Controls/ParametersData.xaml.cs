@@ -248,9 +248,9 @@ namespace UI.Common.Controls
             // Lowest with granularity 2 disables them, and Lowest with granularity 1 enables them.
             rbMergeIntersection.IsEnabled = !seasonality && ((!isGranularity || (isLowest && outputGranularity == 1)) || isTimeStamp);
             rbMergeLeftmost.IsEnabled = !seasonality && ((!isGranularity || (isLowest && outputGranularity == 1)) || isTimeStamp);
-            // With seasonality, Union stays enabled only for Highest or Lowest. For other
+            // With seasonality, Union stays enabled only for Highest, Lowest or TimeStamp. For other
             // aggregations, Calendar is the remaining choice.
-            rbMergeUnion.IsEnabled = !seasonality || (seasonality && isGranularity);
+            rbMergeUnion.IsEnabled = !seasonality || (seasonality && (isGranularity || isTimeStamp));
             rbMergeCalendar.IsEnabled = (!isGranularity || (isLowest && outputGranularity == 1)) || isTimeStamp;
 
             // With seasonality on Highest, or on Lowest above granularity 1, Union is the only
@@ -366,9 +366,9 @@ namespace UI.Common.Controls
             spDisplayNullNumberAs.Visibility = Visibility.Visible;
 
             // This test must match the one in the selection handler: the "empty volume as 0" box
-            // appears only while the first number option is selected. SelectedItem is non-null
-            // here because the constructor preselects the first option.
-            if (cbDisplayNullNumberAs.SelectedItem.ToString().Equals(DORLABEX.Common.CommonPluginSettings.DisplayNullNumberOptions[0]))
+            // appears only while the first number option is selected. SelectedItem can be null
+            // when a value outside the option list was assigned; the box is then collapsed.
+            if (cbDisplayNullNumberAs.SelectedItem != null && cbDisplayNullNumberAs.SelectedItem.ToString().Equals(DORLABEX.Common.CommonPluginSettings.DisplayNullNumberOptions[0]))
                 cbDisplayEmptyVolumeAs0.Visibility = Visibility.Visible;
             else
                 cbDisplayEmptyVolumeAs0.Visibility = Visibility.Collapsed;
