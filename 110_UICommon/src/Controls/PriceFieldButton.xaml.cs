@@ -117,8 +117,8 @@ namespace UI.Common.Controls
 
         private void OptionsPrice_ItemSelected(object sender, System.EventArgs e)
         {
-            // The popup's child is the selector created in OpenOptionsPricePopup.
-            btnOptionsPrice.Content = (runningPopup.Child as PriceFieldSelector).Result;
+            // The sender is the selector created in OpenOptionsPricePopup.
+            btnOptionsPrice.Content = (sender as PriceFieldSelector).Result;
         }
     }
 }
