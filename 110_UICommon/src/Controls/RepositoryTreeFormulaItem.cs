@@ -21,9 +21,9 @@ namespace UI.Common.Controls {
             }
 
             set {
-                // Only a non-null description that differs gets replaced. When the bound
-                // description is null, the edit is dropped.
-                if (BoundItem.Description != null && BoundItem.Description != value) {
+                // Only a description that differs gets replaced. When the bound
+                // description is null, the new value is stored as its description.
+                if (BoundItem.Description != value) {
                     base.Text = value;
                     BoundItem.Description = value;
                 }
