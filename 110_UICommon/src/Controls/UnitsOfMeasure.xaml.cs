@@ -379,7 +379,7 @@ namespace UI.Common.Controls
                 btnCurrencyMode.IsOpen = false;
             }
             var unitOfMeasureItem = (e.Source as ListBox)?.SelectedItem as UnitOfMeasureItem;
-            var str = unitOfMeasureItem.Code;
+            var str = unitOfMeasureItem?.Code;
             btnCurrencyMode.Content = str;
         }
 
