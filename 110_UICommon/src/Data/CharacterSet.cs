@@ -77,7 +77,8 @@ namespace CommonUtility
         }
         public void Remove(Char ch)
         {
-            List.Remove(ch);
+            if (List.Contains(ch))
+                List.Remove(ch);
         }
         /// <summary>
         /// Undoes a case-insensitive Add, but each call removes just one of each case.
