@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 
 namespace UI.Common.Data
@@ -28,16 +29,16 @@ namespace UI.Common.Data
         }
 
         /// <summary>
-        /// double.Parse follows the current culture, so a decimal comma or point must match the
-        /// culture that wrote the file; a missing element throws.
+        /// double.Parse uses the invariant culture, so values must use a decimal point;
+        /// a missing element throws.
         /// </summary>
         public static new DoubleParameter Deserialize(XElement node)
         {
             DoubleParameter param = new DoubleParameter();
             param.Name = node.Attribute("name").Value;
-            param.Default = double.Parse(node.Element("Default").Value);
-            param.Min = double.Parse(node.Element("Min").Value);
-            param.Max = double.Parse(node.Element("Max").Value);
+            param.Default = double.Parse(node.Element("Default").Value, CultureInfo.InvariantCulture);
+            param.Min = double.Parse(node.Element("Min").Value, CultureInfo.InvariantCulture);
+            param.Max = double.Parse(node.Element("Max").Value, CultureInfo.InvariantCulture);
             return param;
         }
     }
