@@ -140,7 +140,7 @@ namespace UI.Common.Data
                 {
                 }
             }
-            foreach (var symbol in symbolList.Distinct())
+            foreach (var symbol in symbolList.Distinct(StringComparer.OrdinalIgnoreCase))
             {
                 if (_additionalFields.ContainsKey(symbol))
                 {
