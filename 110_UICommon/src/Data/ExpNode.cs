@@ -95,8 +95,10 @@ namespace UI.Common.Data
             IsCalculationNeeded = true;
             if (!IsChanging)
             {
+                var valueWasRead = ValueChanged != null;
                 FireValueChanged();
-                IsCalculationNeeded = false;
+                if (valueWasRead)
+                    IsCalculationNeeded = false;
             }
         }
 
