@@ -121,12 +121,13 @@ namespace UI.Common.Data
                         ExpNode node;
                         if (myValues.TryGetValue(definition, out node))
                         {
-                            // A queued node that got new references during the transaction is
-                            // removed from the cache but not disposed, so later lookups of that
-                            // definition return null.
+                            // A queued node that got new references during the transaction
+                            // stays cached and is not disposed.
                             if (node.ReferenceCount == 0)
+                            {
                                 node.Dispose();
-                            myValues.Remove(definition);
+                                myValues.Remove(definition);
+                            }
                         }
                     }
                     nodesToRemove.Clear();
