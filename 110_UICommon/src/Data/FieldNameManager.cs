@@ -147,12 +147,21 @@ namespace UI.Common.Data
         }
 
         /// <summary>
-        /// async void, so exceptions from the retrieval are not observable by the caller. The same
-        /// list instance sent in the first event is extended in place and sent again.
+        /// async void, so a failed retrieval is dropped here rather than rethrown. The same list
+        /// instance sent in the first event is extended in place and sent again.
         /// </summary>
         private async void GetAdditionalFieldsAndFireAgain(string symbol, List<string> fields, string key)
         {
-            var adFields = await DynamicRetrievalFieldProvider.Instance.GetAditionalFields(symbol);
+            Dictionary<string, FieldDefinition> adFields;
+            try
+            {
+                adFields = await DynamicRetrievalFieldProvider.Instance.GetAditionalFields(symbol);
+            }
+            catch (Exception)
+            {
+                // Additional fields are optional; the first event already delivered the base list.
+                return;
+            }
             if (adFields != null && adFields.Any())
             {
                 var needed = adFields.Values.Select(f => f.LongName).Where(f => !fields.Contains(f));
