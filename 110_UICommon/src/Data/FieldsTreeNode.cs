@@ -33,7 +33,7 @@ namespace UI.Common.Data
             }
 
             int start = 0;
-            while (rawTree.Length > start + 1)
+            while (rawTree.Length > start)
             {
                 var idx = rawTree.IndexOfAny(new char[] { '{', '}' }, start);
                 // idx 0, meaning a '{' at the very start with no name, falls into the leaf branch,
@@ -89,11 +89,16 @@ namespace UI.Common.Data
                         item.Deserialize(rawTree.Substring(idx + 1, leaveEnd - idx - 1));
                         start = leaveEnd + 1;
                     }
+                    else
+                    {
+                        // error, inbalanced.
+                        return false;
+                    }
                 }
                 else
                 {
                     // just leaaves
-                    var tmpLeaves = rawTree.Split(new char[]{','});
+                    var tmpLeaves = rawTree.Substring(start).Split(new char[]{','});
                     foreach (var leave in tmpLeaves)
                     {
                         Leaves.Add(leave);
