@@ -11,7 +11,7 @@ namespace UI.Common.Data
     /// </summary>
     public class RTDTopicManager : IDisposable
     {
-        private readonly Dictionary<string, Dictionary<string, FieldDefinition>> myFields;
+        private readonly Dictionary<string, Dictionary<string, FieldDefinition>> myFields = new Dictionary<string, Dictionary<string, FieldDefinition>>();
         private Dictionary<string, FieldDefinition> myDefaultFields;
 
         private Dictionary<uint, IValue> myTopics = new Dictionary<uint, IValue>();
