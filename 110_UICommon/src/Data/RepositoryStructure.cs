@@ -32,7 +32,7 @@ namespace UI.Common.Data
             }
 
             // The list is taken as given, not copied, and its directories are not added to the ID
-            // index, so GetDirectoryByID and the delete path will not find them.
+            // index, so GetDirectoryByID will not find them.
             Structure = structure;
             FireStructureChanged();
         }
@@ -140,8 +140,8 @@ namespace UI.Common.Data
 
         /// <summary>
         /// Moves an item from oldParent to newParent; null on either side means top level. Only
-        /// directories are looked up at top level, and a directory under a parent is found without
-        /// being removed from oldParent's subdirectory list.
+        /// directories are looked up at top level, and a directory under a parent is removed from
+        /// oldParent's subdirectory list.
         /// </summary>
         public void MoveRepositoryStructureItem(string itemToMoveID, DirectoryItem oldParent, DirectoryItem newParent, int newIndex)
         {
@@ -172,11 +172,12 @@ namespace UI.Common.Data
             }
             else
             {
-                // Index of a plain item within its parent; stays -1 when the moved entry is a
-                // subdirectory.
+                // Index of the moved entry within its parent, counting subdirectories first, then
+                // item IDs.
                 index = oldParent.ItemIDs.IndexOf(itemToMoveID);
                 if (oldParent.ItemIDs.Contains(itemToMoveID))
                 {
+                    index += oldParent.SubDirectories.Count;
                     oldParent.ItemIDs.Remove(itemToMoveID);
                 }
                 else
@@ -186,8 +187,14 @@ namespace UI.Common.Data
                         if (subDir.ID == itemToMoveID)
                         {
                             item = subDir;
+                            index = oldParent.SubDirectories.IndexOf(subDir);
                             break;
                         }
+                    }
+
+                    if (item != null)
+                    {
+                        oldParent.SubDirectories.Remove(item);
                     }
                 }
             }
@@ -261,7 +268,7 @@ namespace UI.Common.Data
         }
 
         /// <summary>
-        /// Directory IDs are resolved through the index; any other ID is treated as a plain item of
+        /// Directory IDs are resolved among parent's subdirectories; any other ID is treated as a plain item of
         /// parent. Without a parent only top-level directories are matched.
         /// </summary>
         public void DeleteRepositoryStructureItem(string itemToDeleteID, DirectoryItem parent = null)
@@ -269,7 +276,8 @@ namespace UI.Common.Data
             if (parent != null)
             {
                 DirectoryItem dir;
-                if (this.myDirectoriesByID.TryGetValue(itemToDeleteID, out dir))
+                dir = parent.SubDirectories.FirstOrDefault(d => d.ID == itemToDeleteID);
+                if (dir != null)
                 {
                     parent.SubDirectories.Remove(dir);
                     this.myDirectoriesByID.Remove(itemToDeleteID);
