@@ -254,7 +254,7 @@ namespace UI.Common.Data
 
         /// <summary>
         /// Builds left-associative "or" chains: "a or b or c" becomes ((a or b) or c). The right
-        /// operand is parsed at relation level, which skips the "and" and equality levels.
+        /// operand is parsed at "and" level, so "and" and equality bind tighter than "or".
         /// </summary>
         private Interfaces.IShortNode ParseOrListExpression(Interfaces.IShortNode leftExpression)
         {
@@ -274,7 +274,7 @@ namespace UI.Common.Data
 
             if (IsConst(expressionUnit, GrammarSymbolType.Or))
             {
-                rightExpression = ParseRelationExpression();
+                rightExpression = ParseAndExpression();
                 ShortNodeBinary orNode = new ShortNodeBinary
                 {
                     LeftNode = leftExpression,
@@ -338,9 +338,9 @@ namespace UI.Common.Data
                         NameValue = new ExpTokenValue(expressionUnit.Definition, ValueFactory.AndType)
                     };
 
-                    // After an "and", the chain continues through the addition-list parser, not
-                    // the and-list, so a following "+" is applied to the whole "and" node.
-                    return ParseAdditionListExpression(andNode);
+                    // After an "and", the chain continues through the and-list parser, so further
+                    // "and" operators fold to the left.
+                    return ParseAndListExpression(andNode);
                 }
             }
 
