@@ -80,12 +80,16 @@ namespace UI.Common.Data
         {
             chkBOS();
 
+            if (myPos > myString.Length) { myPos--; return EosChar; }
+
             return (myPos > 0) ? myString[--myPos] : EosChar;
         }
 
         public char PeekBackChar()
         {
             chkBOS();
+
+            if (myPos > myString.Length) return EosChar;
 
             return (myPos > 0) ? myString[myPos - 1] : EosChar;
         }
