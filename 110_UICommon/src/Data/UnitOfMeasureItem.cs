@@ -110,6 +110,7 @@ namespace UI.Common.Data
 
         private void writeItem(StrWriter wr, List<UnitOfMeasureItem> value, bool isFirst = false)
         {            
+            StrLoadSave.BeginListItem(wr, isFirst);
             StrLoadSave.TList<UnitOfMeasureItem>.Save(wr, value);
         }
 
