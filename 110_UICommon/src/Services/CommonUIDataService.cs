@@ -173,7 +173,7 @@ namespace UI.Common.Services
             fieldsFromDl = FieldsFromDL(FieldType.BondCurves);
             services.AddRange(fieldsFromDl);
 
-            var waitStatus = NodeSvcUtil.WaitForAll(30000, fieldsFromDl.ToArray());
+            var waitStatus = NodeSvcUtil.WaitForAll(30000, services.ToArray());
             DebugLogFile.AppendLine($"Initializing wait status {waitStatus}", "CommonUIDataService");
 
             // The time and sales sets are built locally and need no reply from the data link.
@@ -426,11 +426,11 @@ namespace UI.Common.Services
                     }
                     else
                     {
-                        // On timeout, the lookup for "$FACTSET_FIELDS$" returns an empty list
+                        // On timeout, the lookup for "$FACTSET_FIELDS$" or "DEFAULT" returns an empty list
                         // without caching it. Any other symbol falls back to the "DEFAULT" tree,
                         // which is cached under "DEFAULT" only, so the requested symbol is retried
                         // on its next call.
-                        if (symbol == "$FACTSET_FIELDS$")
+                        if (symbol == "$FACTSET_FIELDS$" || symbol == "DEFAULT")
                             return new List<FieldTreeItem>();
                         return GetTimeSeriesFields("DEFAULT");
                     }
@@ -605,7 +605,7 @@ namespace UI.Common.Services
                     }
                     else
                     {
-                        if (symbol == "$FACTSET_FIELDS$")
+                        if (symbol == "$FACTSET_FIELDS$" || symbol == "DEFAULT")
                             return new List<FieldTreeItem>();
                         return GetTickFields("DEFAULT");
                     }
