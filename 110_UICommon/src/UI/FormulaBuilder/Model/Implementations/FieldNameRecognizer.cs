@@ -44,10 +44,10 @@ namespace UI.FormulaBuilder.Model.Implementations
                     }
                 
                     NameRecognitionStatus status;
-                    // n was already incremented, so n - 1 is the number of characters consumed.
-                    // For example, with names "Bid" and "Ask", typing "bid)" leaves one candidate
-                    // of length 3 when ')' is read, so the name is Complete.
-                    if (names.Count() == 1 && names.First().Length == n - 1)
+                    // As at the end of the stream, the name is Complete if the text read equals any
+                    // remaining candidate, ignoring case: with names "Bid" and "BidSize", typing
+                    // "bid)" is Complete when ')' is read.
+                    if (names.Any(f => f.Equals(recognizedString.ToString(), StringComparison.InvariantCultureIgnoreCase)))
                     {
                         status = NameRecognitionStatus.Complete;
                     }
