@@ -167,9 +167,12 @@ namespace UI.Common.Utility {
 
             ch = aggregationCode[0];
             switch (ch) {
+                case 'S':
+                    aggregation = "Second";
+                    break;
                 case 'I':
                     if (aggregationCode.Length > 1 && aggregationCode[1] == 's') {
-                        aggregation = "second";
+                        aggregation = "Second";
                     } else if (amount % 60 == 0) {
                         aggregation = "Hour";
                         amount = amount / 60;
@@ -391,7 +394,7 @@ namespace UI.Common.Utility {
                 // time, the whole hours between the two times are added to StartDelta.
                 if (sdt == "" && StartType == ETimeRangeType.RelativeToOther) {
                     DateTime.TryParse(edt, out var st);
-                    sdt = ResolveDate(st, isIntraday && test.HasValue ? (test.Value - st).Hours + StartDelta : StartDelta, StartUnit, isIntradayOrSecond);
+                    sdt = ResolveDate(st, isIntraday && test.HasValue ? (int)(test.Value - st).TotalHours + StartDelta : StartDelta, StartUnit, isIntradayOrSecond);
                 }
                 // A flexible end is resolved the same way, from the start.
                 if (edt == "" && EndType == ETimeRangeType.RelativeToOther) {
