@@ -82,6 +82,7 @@ namespace UI.Common.ViewModel
             IsLevel0 = false;
             Path = null;
             HasChildren = false;
+            Entitled = true;
         }
         private bool myIsExpanded = false;
         private FilterViewModel myParent = null;
@@ -423,12 +424,7 @@ namespace UI.Common.ViewModel
 
         public FilterViewModel Clone(FilterViewModel parent)
         {
-            FilterViewModel fvm = null;
-            // Nodes with a Path are not copied deeply. They get a placeholder and reload on
-            // expansion.
-            if (!string.IsNullOrEmpty(Path))
-                fvm = new DummyFilterViewModel();
-            else fvm = new FilterViewModel(false);
+            FilterViewModel fvm = new FilterViewModel(false);
 
             fvm.Key = Key;
             fvm.Level = Level;
@@ -443,6 +439,8 @@ namespace UI.Common.ViewModel
             fvm.myParent = parent;
             fvm.Path = Path;
             fvm.HasChildren = HasChildren;
+            // Nodes with a Path are not copied deeply. They get a placeholder and reload on
+            // expansion.
             if (string.IsNullOrEmpty(Path))
             {
                 fvm.Children.Clear();
