@@ -78,7 +78,7 @@ namespace UI.ConnectionSettings.Common
 						return false;
 					}
 
-					if ((result.Hour != date.Hour && Math.Abs(result.Hour - date.Hour) != 12) || result.Minute != date.Minute || result.Second != date.Second)
+					if ((result.Hour != date.Hour && Math.Abs(result.Hour - date.Hour) != 12) || result.Minute != date.Minute || (result.Second != date.Second && result.Second != 0))
 					{
 						return false;
 					}
