@@ -115,9 +115,9 @@ namespace UI.DataPoint
             // An interval must be selected, because unboxing a null SelectedValue to EAggregation
             // throws.
             _xlDataPointParams.Interval.Set((EAggregation)dataPointControl.cbInterval.SelectedValue);
-            // A Minute interval always stores 60, whatever the minutes spinner shows. Every other
-            // interval takes the spinner value, so Hour with the spinner at 15 stores 15.
-            _xlDataPointParams.Minutes.Value = _xlDataPointParams.Interval.Value == EAggregation.Minute ? 60 : dataPointControl.nudMinutes.Value.Value;
+            // A Minute interval takes the minutes spinner value, so Minute with the spinner at 15
+            // stores 15. Every other interval always stores 60, whatever the spinner shows.
+            _xlDataPointParams.Minutes.Value = _xlDataPointParams.Interval.Value == EAggregation.Minute ? dataPointControl.nudMinutes.Value.Value : 60;
 
             _xlDataPointParams.Fill.Set(dataPointControl.Fill);
             _xlDataPointParams.TimeRefType.Set(dataPointControl.DateType);
@@ -607,14 +607,14 @@ namespace UI.DataPoint
 
             FilterSymbolFields((EAggregation)dataPointControl.cbInterval.SelectedValue);
 
-            var filteredFields = CommonUIDataService.Instance.GetFilteredTimeSeriesFields(keyword);
+            var filteredFields = CommonUIDataService.Instance.GetFilteredTimeSeriesFields(keyword) ?? new List<FieldTreeItem>();
             if (dataPointControl.TimeType == EDPTimeType.Index)
             {
                 var newItems = CommonUIDataService.Instance.GetFilteredTimeSeriesFields("X-$IDXDP$");
                 if(newItems != null)
                     filteredFields.AddRange(newItems);
             }
-            return filteredFields ?? new List<FieldTreeItem>();
+            return filteredFields;
         }
 
         /// <summary>
