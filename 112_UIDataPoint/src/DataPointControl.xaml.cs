@@ -489,7 +489,7 @@ public partial class DataPointControl : UserControl
             // compared, case-insensitively, against the list.
             UnitOfMeasureBase tmpCurrentUom = new(tmpCurrentField);
 
-            bool tmpFieldExists = myCachedFields.Any(x => string.Compare(x.Name, tmpCurrentUom.item, true) == 0);
+            bool tmpFieldExists = myCachedFields.Any(x => string.Compare(x.Name, tmpCurrentUom.item, true) == 0 || string.Compare(x.Id, tmpCurrentUom.item, true) == 0);
 
             if (tmpFieldExists)
             {
