@@ -583,6 +583,8 @@ namespace UI.FixedIncome
 			// Each list is cleared before appending, so parameters holds exactly the current
 			// selection and nothing from an earlier run. This must finish before the callback
 			// reads it.
+			if( parameters == null )
+				parameters = new XLFixedIncomeParams();
 			parameters.FieldList.Clear();
 			parameters.FieldList.AppendRange(fields);
 			parameters.SymbolList.Clear();
