@@ -196,7 +196,7 @@ namespace UI.FormulaBuilder
 
             parametersTime.ToTime = data.EndPeriod.Time.Value;
             parametersTime.ToUnit = data.EndPeriod.Unit.Value;
-            parametersTime.ToDelta = data.EndPeriod.Delta.Value > Int32.MinValue ? Math.Abs(data.EndPeriod.Delta.Value) : 0;
+            parametersTime.ToDelta = data.EndPeriod.Delta.Value > Int32.MinValue ? data.EndPeriod.Delta.Value : 0;
             parametersTime.ToBars = data.EndPeriod.Bars.Value;
             parametersTime.IsToDate = data.EndPeriod.RangeType.Value == ETimeRangeType.Fixed;
             if (parametersTime.ToBars == Int32.MinValue)
