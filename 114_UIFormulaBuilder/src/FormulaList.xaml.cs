@@ -427,9 +427,6 @@ namespace UI.FormulaBuilder
 
             if (obj is DataGridRow row)
             {
-                if (formulasGrid.SelectedItems.Count > 1)
-                    return;
-
                 if (row.IsSelected)
                 {
                     formulasGrid.UpdateLayout();
