@@ -474,6 +474,11 @@ namespace UI.Help
             myAutoUpdateInfoSvc.Deinit();
             myAutoUpdateInfoSvc = null;
          }
+         if (myConnectionInfoSvc != null)
+         {
+            myConnectionInfoSvc.Deinit();
+            myConnectionInfoSvc = null;
+         }
          if (myCommandSvc != null)
          {
             myCommandSvc.Deinit();
@@ -516,7 +521,10 @@ namespace UI.Help
                }
                break;
             default: 
-               pathToInstaller = AvailableInstallers[cbSelectInstaller.SelectedIndex].Value;
+               if (cbSelectInstaller.SelectedIndex >= 0)
+               {
+                  pathToInstaller = AvailableInstallers[cbSelectInstaller.SelectedIndex].Value;
+               }
                break;
          }
 
