@@ -117,8 +117,8 @@ namespace UI.Managers
             private const int RefreshIntervalMS = 900000;
 
             /// <summary>
-            /// Keyed by UtcNow at enqueue or reply time. Add throws on a duplicate key, so two
-            /// items stamped with the same tick cannot both be inserted.
+            /// Keyed by UtcNow at enqueue or reply time. Add throws on a duplicate key, so Enqueue
+            /// moves a colliding stamp forward one tick at a time until it is free.
             /// </summary>
             private SortedDictionary<DateTime, AutoRefreshItem> myItems = new SortedDictionary<DateTime, AutoRefreshItem>();
             private BondCurvesManager myManager;
@@ -138,6 +138,10 @@ namespace UI.Managers
                 AutoRefreshItem item = new AutoRefreshItem();
                 // Instance is thread-static, so the item joins the queue of the calling thread.
                 item.Init(rq, position, Instance);
+                while (Instance.myItems.ContainsKey(item.LastRefresh))
+                {
+                    item.LastRefresh = item.LastRefresh.AddTicks(1);
+                }
                 Instance.myItems.Add(item.LastRefresh, item);
 
                 return true;
@@ -183,14 +187,12 @@ namespace UI.Managers
                 }
             }
             /// <summary>
-            /// First picks up cells registered since the last pass, then restarts every queued
-            /// item. Items are removed before Reinit and re-added with a new timestamp only when
-            /// their reply arrives, so an item whose reply never comes drops out of the queue.
+            /// First detaches and releases every queued item, then queues one fresh item for each
+            /// active definition cell. Items are re-added with a new timestamp only when their
+            /// reply arrives, so an item whose reply never comes drops out of the queue.
             /// </summary>
             private void onTimer(CU.ShMem.NodeTimer src)
             {
-                EnqueuePendingAutoRefreshPositions();
-
                 while (myItems.Count > 0)
                 {
                     // The dictionary is sorted by time, so First() is the item refreshed longest
@@ -198,8 +200,11 @@ namespace UI.Managers
                     var item = myItems.First();
                     myItems.Remove(item.Key);
 
-                    item.Value.Reinit();
+                    item.Value.Parent = null;
+                    item.Value.Deinit();
                 }
+
+                EnqueuePendingAutoRefreshPositions();
             }
 
             private static bool IsRefreshable(ParamsType rq)
