@@ -204,8 +204,8 @@ namespace UI.Managers
             if (myProgessDlg != null)
                 myProgessDlg.Close();
 
-            // A completion that is not fulfilled writes nothing and never signals the refresh
-            // callback or the result matrix, so a headless run waits until its timeout.
+            // A rejected completion writes no values; it marks the result matrix as rejected and
+            // still completes the refresh. Other changes (pending, disconnected) are ignored.
             if (myService.Status.IsFulfilled)
             {
                 myFITableBuilder.WriteSnapshotValues(svc.RpView);
@@ -219,6 +219,19 @@ namespace UI.Managers
                     IsRefreshDone = true;
                     // In refresh mode no Execute call follows to dispose the service, so it is
                     // released here before the caller is told the refresh is done.
+                    DeInit();
+                    _refreshDone();
+                }
+            }
+            else if (myService.Status.IsRejected)
+            {
+                if (IsResultMatrix)
+                    onResultMatrixRejected();
+
+                if (_isRefreshMode)
+                {
+                    XLLink.WriteFormula(_refreshCellPosition, _refreshCellFormula);
+                    IsRefreshDone = true;
                     DeInit();
                     _refreshDone();
                 }
