@@ -100,7 +100,11 @@ namespace UI.Managers
             // up with the later data rows.
             for (int i = 0; i < replyView.RowCount; i++)
             {
-                timeline[i] = replyView.Keys.GetAt((uint)(replyView.RowCount - i - 1)).ToLocalTime();
+                timeline[i] = (_params.AggregationType.Value == EAggregation.Minute ||
+                               _params.AggregationType.Value == EAggregation.Hour ||
+                               _params.AggregationType.Value == EAggregation.Second)
+                    ? replyView.Keys.GetAt((uint)(replyView.RowCount - i - 1)).ToLocalTime()
+                    : replyView.Keys.GetAt((uint)(replyView.RowCount - i - 1));
             }
 
             WriteToExcelAndCloseView(null, timeline);
