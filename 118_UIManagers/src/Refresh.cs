@@ -64,6 +64,8 @@ namespace UI.Managers
                 _counter = 0;
             }
 
+            try
+            {
             // Cleared so that a RefreshDone arriving before the window is shown only decrements
             // the counter and doesn't close an old window.
             _progessDlg = null;
@@ -87,17 +89,23 @@ namespace UI.Managers
 
             // The window is shown only while refreshes are still pending. If every manager has
             // already called RefreshDone, the counter is zero and no window appears.
+            bool showDialog;
             lock (_locker)
             {
-                if (_counter > 0)
-                {
-                    ShowProgresDialog();
-                }
+                showDialog = _counter > 0;
             }
+            if (showDialog)
+            {
+                ShowProgresDialog();
+            }
+            }
+            finally
+            {
             // Runs after the modal window returns. Managers that never reported done are
             // de-initialised, and the list is emptied for the next run.
             DeInit();
             _inProgress = false;
+            }
             return string.Empty;
         }
 
