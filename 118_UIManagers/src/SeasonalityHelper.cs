@@ -324,7 +324,8 @@ namespace UI.Managers
                         if (tmp.Day == 29)
                         {
                             var localIndex = result.FindIndex(x => x.Month == 2 && x.Day == 28);
-                            result.Insert(localIndex, tmp);
+                            if (localIndex > -1)
+                                result.Insert(localIndex, tmp);
                         }
                     }
 
