@@ -515,7 +515,7 @@ namespace UI.Managers
         /// </summary>
         private static string strEncode(DateTime t)
         {
-            return t.ToString("dd/MM/yyyy hh:mm:ss");
+            return t.ToString("dd/MM/yyyy HH:mm:ss");
         }
 
         private static string strEncode(int i)
