@@ -298,6 +298,9 @@ namespace DalleZo.Avalanche {
                 return false;
 
             string suffix = normalSymbol.Substring(firstSeperator + 1);
+            int sessionPos = suffix.IndexOf('=');
+            if (sessionPos >= 0)
+                suffix = suffix.Substring(0, sessionPos);
             // LME options use month-then-year order even though LME futures are reversed.
             if (suffix == "LME" && isOption)
                 return false;
@@ -374,7 +377,7 @@ namespace DalleZo.Avalanche {
 
         public string YearChar {
             get {
-                if ((this.myIsAmerex == false)) {
+                if ((this.myIsAmerex == false) || (this.myYearChar == null)) {
                     return this.myYearChar;
                 }
                 // Years of three characters or fewer are passed through; longer ones lose the
