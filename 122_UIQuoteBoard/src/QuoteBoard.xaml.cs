@@ -651,7 +651,11 @@ namespace UI.QuoteBoard
         void SetAsDefaultFields(IList<string> fields)
         {
             // Changes the Defaults folder in the side bar; it is written to the file only when the
-            // side bar raises SaveDefaults.
+            // side bar raises SaveDefaults. Without a Defaults folder there is nothing to change.
+            if (folderDefaultFields == null)
+            {
+                return;
+            }
             folderDefaultFields.FavouriteItems.Clear();
             foreach (var f in fields)
             {
