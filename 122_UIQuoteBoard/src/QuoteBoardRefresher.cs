@@ -179,6 +179,7 @@ namespace UI.QuoteBoard
 
                         return;
                     }
+                    p.Release();
                 }
                 var dt = new List<IList<Object>>();
                 var rp = service.RpView;
