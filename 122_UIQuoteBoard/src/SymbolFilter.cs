@@ -36,7 +36,7 @@ namespace UI.QuoteBoard
         {
             // Loading a fresh tree starts with no selected IDs or symbols, so any selection passed
             // to the constructor is not carried over.
-            itemTree.Init(new List<int>(), new List<string>(), treeData);
+            this.Dispatcher.Invoke(() => { itemTree.Init(new List<int>(), new List<string>(), treeData); });
 
             // Visibility is changed through the dispatcher because this method may be called from
             // a loader thread.
