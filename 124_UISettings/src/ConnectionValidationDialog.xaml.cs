@@ -18,6 +18,7 @@ namespace UI.Settings
         /// </summary>
         private readonly bool? myIsBackgroundTest = null;
         private readonly bool myThrowOnError = true;
+        private bool myIsClosed = false;
         public ConnectionValidationDialog(bool throwOnError, bool isBackgroundTest)
         {
             myIsBackgroundTest = isBackgroundTest;
@@ -66,9 +67,13 @@ namespace UI.Settings
                     TestResult = testResult;
                     Message = message;
                     SSOAttributes = ssoAttributes;
-                    // Throws if the dialog was not shown with ShowDialog or is already closed, for
-                    // example after Cancel; the catch handles that.
-                    DialogResult = true;
+                    // Throws if the dialog was not shown with ShowDialog; the catch handles that.
+                    // A result that arrives after the dialog has closed, for example after Cancel,
+                    // leaves DialogResult alone.
+                    if (!myIsClosed)
+                    {
+                        DialogResult = true;
+                    }
                 }
             }
             catch (Exception ex)
@@ -84,6 +89,7 @@ namespace UI.Settings
 
         private void Window_Closed(object sender, EventArgs e)
         {
+            myIsClosed = true;
             FSSettingsManager.Instance.FSConnectionTested -= OnConnectionTested;
         }
         public String Username { get; set; }
