@@ -316,6 +316,7 @@ namespace UI.Settings
         /// </summary>
         protected override void OnClosed(EventArgs e)
         {
+            StopTimer();
             if (myConnectionInfoSvc != null)
             {
                 myConnectionInfoSvc.Deinit();
@@ -831,12 +832,11 @@ namespace UI.Settings
             if (!commonSettings.Equals(CommonPluginSettings.CurrentSettings))
             {
                 CommonPluginSettings.CurrentSettings = commonSettings;
-                // The Excel throttle interval is pushed only when some common setting changed. A
-                // change to the interval alone does not count, because CommonPluginSettings does
-                // not hold it.
-                if (udUpdateFrequency.Value.HasValue)
-                    setRTDThrottleInterval((int)udUpdateFrequency.Value);
             }
+            // The Excel throttle interval is pushed on every save, because CommonPluginSettings
+            // does not hold it.
+            if (udUpdateFrequency.Value.HasValue)
+                setRTDThrottleInterval((int)udUpdateFrequency.Value);
 
             if (myFSSettingsChanged ||
                 !blsch.Equals(FSSettingsManager.Instance.BSSettings) ||
