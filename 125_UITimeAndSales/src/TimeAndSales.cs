@@ -94,6 +94,7 @@ namespace UI.TimeAndSales
         private XLTimeAndSalesParams parameters;
         private ItemSearch focusedSearch;
         private EDLTimeAndSalesFieldTypeID viewType;
+        private bool sideBarDataLoaded;
 
         public TimeAndSales(Window owner, XLTimeAndSalesParams data, Action callback)
         {
@@ -391,6 +392,7 @@ namespace UI.TimeAndSales
                                         readDefaultFieldsService, readFrequentFieldsService, readRecentFieldsService,
                                         readFrequentSymbolsService, readRecentSymbolsService))
             {
+                sideBarDataLoaded = true;
                 var frequentFieldsView = readFrequentFieldsService.RpView;
                 fieldCategories.Add(new CoreNameCategory("Frequent", frequentFieldsView.Names.NotNull
                         ? frequentFieldsView.GetFrequentNames()
@@ -607,8 +609,8 @@ namespace UI.TimeAndSales
                 }
             }
 
-            SetFieldsInFolder(frequentFields, folderFrequentFields);
-            SetFieldsInFolder(recentFields, folderRecentFields);
+            SetFieldsInFolder(frequentFields ?? new List<string>(), folderFrequentFields);
+            SetFieldsInFolder(recentFields ?? new List<string>(), folderRecentFields);
         }
 
         /// <summary>
@@ -949,14 +951,20 @@ namespace UI.TimeAndSales
 
 
         /// <summary>
-        /// Folders and UI state are saved on every close, including Escape, and before the services
+        /// Folders are saved on close only if the sidebars were loaded, and UI state on every close,
+        /// including Escape. Both are saved before the services
         /// are deinitialised. Read services are not listed here because ReadSideBarData and
         /// SetFrequentAndRecentFields deinit them after each use.
         /// </summary>
         private void Window_Closed(object sender, EventArgs e)
         {
-            SaveFieldFolders();
-            SaveSymbolFolders();
+            ItemRow.SetAutoSuggestData -= SetAutoSuggestFieldData;
+            ItemRow.SetAsDefault -= SetAsDefaultFields;
+            if (sideBarDataLoaded)
+            {
+                SaveFieldFolders();
+                SaveSymbolFolders();
+            }
             SaveUIState(GetUIState());
             fieldListService.Deinit();
             fieldAutoCompleteService.Deinit();
