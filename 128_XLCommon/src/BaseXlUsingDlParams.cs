@@ -185,7 +185,7 @@ namespace XL.Common
             if (blockAddress == null)
                 return null;
             // Add formatting
-            IXLBlock ret = new XLPropertiesBlock(Bold, xlContext, new BlockSize(headerSpan, column), blockAddress.Add(0, colOffset), xlPosition.Worksheet, xlPosition.Workbook);
+            IXLBlock ret = new XLPropertiesBlock(Bold, xlContext, new BlockSize(headerSpan, column - colOffset), blockAddress.Add(0, colOffset), xlPosition.Worksheet, xlPosition.Workbook);
             return ret;
         }
 
@@ -1039,7 +1039,7 @@ namespace XL.Common
                 {
                     using (var selectedRange = xlGeneric?.AsRange())
                     {
-                        if (selectedRange.Address.Address.Contains(":"))
+                        if (selectedRange != null && selectedRange.Address.Address.Contains(":"))
                         {
                             Range range = selectedRange.Find(Name, null, Excel.XlFindLookIn.xlFormulas, Excel.XlLookAt.xlPart, Excel.XlSearchOrder.xlByColumns, Excel.XlSearchDirection.xlNext, false, false, null);
                             // FindNext wraps around to the first hit, so the loop stops when an
