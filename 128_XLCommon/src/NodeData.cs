@@ -135,9 +135,9 @@ namespace XL.Common
         {
           if (first)
           {
-            // Only the first element is inspected. It must be a StringNode, or the cast gives null
-            // and the Value access throws. The other three elements are not checked here.
-            if ((node as StringNode).Value == "TIME")
+            // Only the first element is inspected. It must be a StringNode, or the list is not a
+            // TIME entry. The other three elements are not checked here.
+            if (!node.IsArray && (node as StringNode).Value == "TIME")
               first = false;
             else
               return false;
@@ -157,7 +157,7 @@ namespace XL.Common
         {
           if (first)
           {
-            if ((node as StringNode).Value == "DATE")
+            if (!node.IsArray && (node as StringNode).Value == "DATE")
               first = false;
             else
               return false;
@@ -264,7 +264,7 @@ namespace XL.Common
           {
             // The name is accepted in the upper-case form of either enum description, so a
             // function name written in lower or mixed case does not match.
-            if ((node as StringNode).Value == (Helpers.GetEnumDescription(EExcelFunction.eRangeDef)).ToUpper() || (node as StringNode).Value == Helpers.GetEnumDescription(EFsxlExcelFunction.eRangeDef).ToUpper())
+            if (!node.IsArray && ((node as StringNode).Value == (Helpers.GetEnumDescription(EExcelFunction.eRangeDef)).ToUpper() || (node as StringNode).Value == Helpers.GetEnumDescription(EFsxlExcelFunction.eRangeDef).ToUpper()))
               first = false;
             else
               return false;
@@ -302,9 +302,9 @@ namespace XL.Common
     {
       //Have to check if array of one element! List can not be null
       IListNodeTypes two;
-      // A list wrapping a single element is compared through that element. If that element is a
-      // string, the cast gives null and the Count access throws.
-      if (ilNodeTypes.Value.Count == 1)
+      // A list wrapping a single list element is compared through that element, unless this list
+      // also wraps a single list. A single string element is compared as it stands.
+      if (ilNodeTypes.Value.Count == 1 && ilNodeTypes.Value[0].IsArray && !(myValue.Count == 1 && myValue[0].IsArray))
         two = ilNodeTypes.Value[0] as IListNodeTypes;
       else
         two = ilNodeTypes;
