@@ -123,21 +123,21 @@ namespace XL.Common {
             myCellFrom.Set(cellFrom);
             myNRows = cellTo.Row - cellFrom.Row + 1;
             myNCols = cellTo.Col - cellFrom.Col + 1;
-            // A negative count means the end cell lay above or left of the start; normalize moves
+            // A count below one means the end cell lay above or left of the start; normalize moves
             // the start to the top-left so the counts become positive. Example: from row 5 to row
-            // 3 gives 3 - 5 + 1 = -1 rows, and normalize moves up by 1 to row 4 with 1 row.
+            // 3 gives 3 - 5 + 1 = -1 rows, and normalize moves up by 2 to row 3 with 3 rows.
             normalize();
         }
         public void Set(XLEasyCell cellFrom, XLEasyCell cellTo) => Set(cellFrom, cellTo.LocalCell);
 
         void normalize() {
-            if (myNRows < 0) {
-                myCellFrom.MoveBy(myNRows, 0);
-                myNRows = -myNRows;
+            if (myNRows <= 0) {
+                myCellFrom.MoveBy(myNRows - 1, 0);
+                myNRows = 2 - myNRows;
             }
-            if (myNCols < 0) {
-                myCellFrom.MoveBy(0, myNCols);
-                myNCols = -myNCols;
+            if (myNCols <= 0) {
+                myCellFrom.MoveBy(0, myNCols - 1);
+                myNCols = 2 - myNCols;
             }
         }
         public bool SetA1(StrReader rd) {
@@ -363,8 +363,8 @@ namespace XL.Common {
             return cells.ToArray();
         }
 
-        public bool ContainsRow(int row) => Row <= row && row <= ToRow;
-        public bool ContainsCol(int col) => Col <= col && col <= ToCol;
+        public bool ContainsRow(int row) => Row <= row && row < ToRow;
+        public bool ContainsCol(int col) => Col <= col && col < ToCol;
         public bool Contains(XLEasyLocalCell cell) => ContainsRow(cell.Row) && ContainsCol(cell.Col);
 
         /// <summary>
