@@ -52,7 +52,7 @@ namespace XL.Common
                 // path and text after ']' becomes the sheet.
                 if (p == -1 || q == -1 || p > q) return null;
                 if (p > 0) path = t.Substring(0, p);
-                book = t.Substring(p + 1, q - p - 1);
+                book = t.Substring(p + 1, q - p - 1).Replace("''", "'");
                 sheet = t.Substring(q + 1);
             }
 
@@ -240,12 +240,12 @@ namespace XL.Common
         {
             // A null on either side gives false, even when both are null.
             if (sheet1 == null || sheet2 == null) return false;
-            return sheet1.Book.Equals(sheet2.Book);
+            return string.Equals(sheet1.Book, sheet2.Book);
         }
 
         public static bool IsEqualWorkbook(XLEasySheet sheet, string bookName)
         {
-            return sheet?.Book.Equals(bookName) == true;
+            return sheet?.Book?.Equals(bookName) == true;
         }
         #endregion
 
