@@ -29,8 +29,8 @@ namespace XL.Common
       // The formula is accepted when its function name maps to any one of the three requested
       // plugin families; an unmatched name maps to eNone in each family.
       if ((plugin != SetPluginType(m.Groups[1].Value))
-        && (legacyPlugin != SetLegacyPluginType(m.Groups[1].Value))
-        && (oldPlugin != SetOldPluginType(m.Groups[1].Value)))
+        && (legacyPlugin == ELegacyPluginType.eNone || legacyPlugin != SetLegacyPluginType(m.Groups[1].Value))
+        && (oldPlugin == EFsxlPluginType.eNone || oldPlugin != SetOldPluginType(m.Groups[1].Value)))
       {
         // Null, not an empty list, means the formula calls none of the requested plugins.
         return null;
@@ -107,9 +107,9 @@ namespace XL.Common
       t = t.Trim();
       double validNum;
 
-      // Parsing follows the current culture, so the decimal separator depends on the user's
-      // regional settings.
-      if (!Double.TryParse(t.ToString(), out validNum))
+      // Parsing uses the invariant culture, so the decimal separator is always '.' regardless of
+      // the user's regional settings.
+      if (!Double.TryParse(t.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out validNum))
         return false;
 
       // Only a literal '.' in the text decides between date and date+time, so 45000 gives DATE
