@@ -114,18 +114,18 @@ namespace XL.Core.Block
         #region Clear
 
         /// <summary>
-        /// Clear resets formatting to the enum defaults and null number formats, and unmerges only
+        /// Clear resets formatting to the spreadsheet default styles and null number formats, and unmerges only
         /// when the range is merged.
         /// </summary>
         protected internal override void Clear(Range range)
         {
             range.Font.IsItalic = false;
             range.Font.IsBold = false;
-            range.Font.UnderlineStyle = default(Excel.XlUnderlineStyle);
+            range.Font.UnderlineStyle = Excel.XlUnderlineStyle.xlUnderlineStyleNone;
             range.NumberFormat = null;
             range.NumberFormatLocal = null;
-            range.HorizontalAlignment = default(Excel.XlHAlign);
-            range.VerticalAlignment = default(Excel.XlVAlign);
+            range.HorizontalAlignment = Excel.XlHAlign.xlHAlignGeneral;
+            range.VerticalAlignment = Excel.XlVAlign.xlVAlignBottom;
             if (range.IsMerged)
                 range.UnMerge();
 
