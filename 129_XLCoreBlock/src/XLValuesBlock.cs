@@ -226,12 +226,31 @@ namespace XL.Core.Block
             var rowCount = RowCount;
             var colCount = ColumnCount;
 
+            // A transposed block reads the range in its transposed view and stores it swapped,
+            // so that _values keeps its original shape.
+            if (IsTransposed)
+            {
+                var view = CreateValueMatrix(rowCount, colCount);
+                FillValueMatrix(view, readValues, rowCount, colCount);
+                if (_values == null)
+                    _values = CreateValueMatrix(colCount, rowCount);
+                var target = _values;
+                for (var row = 0; row < rowCount; row++)
+                {
+                    for (var col = 0; col < colCount; col++)
+                    {
+                        target[col, row] = view[row, col];
+                    }
+                }
+                return;
+            }
+
             // An existing matrix is filled in place. The reused matrix must be at least RowCount
             // by ColumnCount.
             if (_values == null)
                 _values = CreateValueMatrix(rowCount, colCount);
 
-            // The write goes directly into _values, ignoring the transposed view.
+            // Untransposed, the write goes directly into _values.
             FillValueMatrix(_values, readValues, rowCount, colCount);
         }
 
