@@ -28,6 +28,13 @@ namespace XL.Rtd {
 				myRpValue.Dispose();
 				myRpValue = null;
 			}
+
+			if (myRq!=null) {
+				myRq.Dispose();
+				myRq = null;
+			}
+
+			base.Dispose();
 		}
 
 		void onChanged(ConnectionInfoSvc svc) {
