@@ -242,8 +242,11 @@ namespace XL.Rtd
                 }
                 else if (timeType == EDPTimeType.Index)
                 {
-                    // int.Parse throws on a non-numeric index.
-                    rq.Index.Value = int.Parse(index);
+                    // A non-numeric index reports an error.
+                    int iIndex;
+                    if (!int.TryParse(index, out iIndex))
+                        return SetError("Invalid index");
+                    rq.Index.Value = iIndex;
                 }
                 rq.Fill.Value = fill;
                 rq.TimeRefType.Value = timeRefType;
