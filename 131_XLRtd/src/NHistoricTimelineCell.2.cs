@@ -11,7 +11,7 @@ using Enums = DORLABEX.Base.Enums;
 namespace XL.Rtd
 {
 	/// <summary>
-	/// Parses the *HTN topic: [1] is the symbol count N, [1..N] are taken as symbols, then
+	/// Parses the *HTN topic: [1] is the symbol count N, [2..N+1] are taken as symbols, then
 	/// aggregation, time range, index and an optional time reference type.
 	/// </summary>
 	internal class NHistoricTimelineCellParser : RtdTopicParser
@@ -36,15 +36,14 @@ namespace XL.Rtd
 			try { length = int.Parse(lengthTxt); }
 			catch { return SetError("Invalid parameters count"); }
 
-			// Accepts exactly N+4 or N+5 arguments; with N=2 that is 6 or 7, the last one being
+			// Accepts exactly N+5 or N+6 arguments; with N=2 that is 7 or 8, the last one being
 			// the optional time reference type.
-			if (args.Length != 1 + length + 3 && args.Length != 1 + length + 4)
+			if (args.Length != 2 + length + 3 && args.Length != 2 + length + 4)
 				return SetError("Invalid number of parameters");
 
 			string joinedParam;
-			// Symbols are taken from position 1, which is the count slot itself, so the count text
-			// becomes the first joined entry and the last symbol is not included.
-			joinedParam = String.Join(";", args.Skip(1).Take(length).Select(x => x.EscapePunctuation()));
+			// Symbols are taken from position 2, right after the count slot.
+			joinedParam = String.Join(";", args.Skip(2).Take(length).Select(x => x.EscapePunctuation()));
 
 			string aggregation = StringAt(1 + length + 1);
 			string timeRange = StringAt(1 + length + 2);
