@@ -37,6 +37,9 @@ namespace XL.Rtd {
 			if (!isValidCount) {
 				return @"Unexpected RTD arguments count";
 			}
+			if (!isValidParameter) {
+				return @"Invalid RTD parameter";
+			}
 
 			return @"OK";
 		}
