@@ -39,7 +39,7 @@ namespace XL.Rtd
         {
             var current = Environment.TickCount;
 
-            if (_qbRefreshTime + THROTTLING_PERIOD <= current)
+            if (unchecked(current - _qbRefreshTime) >= THROTTLING_PERIOD)
             {
                 _qbRefreshTime = current;
 
