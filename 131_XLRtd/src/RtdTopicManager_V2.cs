@@ -110,7 +110,10 @@ namespace XL.Rtd
 		/// </summary>
 		public void OnUpdateNotify(IRtdTopic topic)
 		{
-			myLockFreeUpdatedValues[topic.TopicID] = topic.GetValue();
+			var value = topic.GetValue();
+			lock(myLockFreeUpdatedValues) {
+				myLockFreeUpdatedValues[topic.TopicID] = value;
+			}
 		}
 
 		public object MissingValue => RtdSettings.MissingValue;
@@ -178,10 +181,12 @@ namespace XL.Rtd
 
 		private void nodeMergeUpdates()
 		{
-			if(myLockFreeUpdatedValues.Count == 0) return;
-			foreach(var pair in myLockFreeUpdatedValues)
-				myUpdatedValues[pair.Key] = pair.Value;
-			myLockFreeUpdatedValues.Clear();
+			lock(myLockFreeUpdatedValues) {
+				if(myLockFreeUpdatedValues.Count == 0) return;
+				foreach(var pair in myLockFreeUpdatedValues)
+					myUpdatedValues[pair.Key] = pair.Value;
+				myLockFreeUpdatedValues.Clear();
+			}
 			if(myUpdatedValues.Count > 0)
 				updateNotify();
 		}
