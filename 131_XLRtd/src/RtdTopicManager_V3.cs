@@ -152,14 +152,17 @@ namespace XL.Rtd
             }
 
             /// <summary>
-            /// TryEnter does not wait: if the lock is held, false is returned and the work runs
-            /// unlocked.
+            /// Waits for the lock; if the current thread already holds it, false is returned and
+            /// the work runs under the outer lock.
             /// </summary>
             public bool Lock()
             {
                 bool res = false;
 
-                mySpinLock.TryEnter(ref res);
+                if (!mySpinLock.IsHeldByCurrentThread)
+                {
+                    mySpinLock.Enter(ref res);
+                }
 
                 return res;
             }
@@ -322,8 +325,8 @@ namespace XL.Rtd
 
         private void updateNotify()
         {
-            // Called while the tick already holds the lock; TryEnter then fails and the call runs
-            // unlocked.
+            // Called while the tick already holds the lock; the call then runs under the tick's
+            // lock.
             using (mySpinLock.GetLocker())
             {
                 try
