@@ -146,9 +146,16 @@ namespace XL.Rtd
             double oaDate;
             if (double.TryParse(sDateTime, out oaDate))
             {
-                // FromOADate throws ArgumentException for numbers outside its range, and this call
-                // does not catch it.
-                result = DateTime.FromOADate(oaDate);
+                // FromOADate throws ArgumentException for numbers outside its range; such numbers
+                // give DateTime.MinValue.
+                try
+                {
+                    result = DateTime.FromOADate(oaDate);
+                }
+                catch (ArgumentException)
+                {
+                    return DateTime.MinValue;
+                }
                 return result;
             }
             return DateTime.MinValue;
