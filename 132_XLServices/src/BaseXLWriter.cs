@@ -823,6 +823,7 @@ namespace XL.Services
 
           if (!rd.Skip(')', false))
           {
+            bool afterParam = false;
             while (true)
             {
               rd.Blanks.Skip();
@@ -832,19 +833,21 @@ namespace XL.Services
                 case '\0':
                   result = null;
                   return false;
-                // A ')' met here closes the list and always appends a Null entry. The entry stands
-                // for an empty last slot or for the position after the final argument.
+                // A ')' met here closes the list. It appends a Null entry only when the last slot
+                // is empty, that is when no argument follows the final comma.
                 case ')':
                   rd.SkipChar();
-                  parms.Add(StrView.Null);
+                  if (!afterParam)
+                    parms.Add(StrView.Null);
                   result = parms.ToArray();
                   return true;
                 // A comma seen before any argument text marks an empty slot, so it adds a Null
-                // placeholder. A comma that follows an argument is not consumed by the argument
-                // itself, so it reaches this case too and adds a Null after that argument.
+                // placeholder. A comma that follows an argument only separates it from the next.
                 case ',':
                   rd.SkipChar();
-                  parms.Add(StrView.Null);
+                  if (!afterParam)
+                    parms.Add(StrView.Null);
+                  afterParam = false;
                   continue;
               }
 
@@ -853,6 +856,7 @@ namespace XL.Services
               if (!readFnParam(rd, out fnParm))
                 break;
               parms.Add(fnParm.Trim());
+              afterParam = true;
             }
             result = null;
             return false;
