@@ -323,6 +323,7 @@ namespace XL.Services
             else
             {
                 ipaHeaderOrder = _extendedSymbolHeaders;
+                pluginParams.IPAHeaderOrder.AppendRange(_extendedSymbolHeaders);
             }
 
             if (XLGenParser.IsValidExcelRange(arguments[0]))
@@ -336,7 +337,7 @@ namespace XL.Services
                     // 7..13.
                     if (!IsVertical(arguments))
                     {
-                        while (counter < symbolsData.Count)
+                        while (counter + ipaHeaderOrder.Count <= symbolsData.Count)
                         {
                             string sigmillionParams = string.Join(";", Enumerable.Range(0, ipaHeaderOrder.Count)
                                 .Select(idx => ParseSymbolsData(counter + idx, symbolsData, ipaHeaderOrder[idx])));
