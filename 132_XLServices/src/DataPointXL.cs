@@ -430,6 +430,8 @@ namespace XL.Services
 					// example "0.000" gives 3 and "#,##0" gives 0, while a format made only of
 					// digits such as "000" falls to the else branch and gives 0.
 					var backCount = format.Reverse().TakeWhile(it => Char.IsDigit(it)).Count();
+					if (backCount < format.Length && format[format.Length - backCount - 1] == '#')
+						backCount = 0; // trailing digits belong to the integer part, as in "#,##0"
 					if (backCount != format.Length)
 					{
 						pluginParams.Base.Precision.Value = backCount;
