@@ -183,7 +183,7 @@ namespace XL.Services
 
             var desc = rq.Sort.Value == ESortDirection.Descending;
             var cells = values;
-            if (rq.Seasonality.Value)
+            if (rq.Seasonality.Value && _timeline != null)
             {
                 // Seasonal rows show day and month (or time) as text only. The "@" format block is
                 // added before the values so that Excel keeps them as strings.
@@ -1035,7 +1035,7 @@ namespace XL.Services
                     return TXLRect.Empty;
                 }
 
-                var shift = seasonIndex * SeasonCount + formulaIndex + 1;
+                var shift = formulaIndex * SeasonCount + seasonIndex + 1;
                 return GetTimelineRect(topLeft, timelineLength).Move(0, shift);
             }
         }
