@@ -539,13 +539,13 @@ namespace XL.Services
           foreach (var f in _curvesWithFields)
           {
             // Bond cells refer to the symbol at row 0 of the curve's first column, but to the
-            // field at row 1 of their own column. The curve index therefore stays fixed while the
+            // field at row 2 of their own column. The curve index therefore stays fixed while the
             // field column advances.
             var colAddr1 = new XLFormattedAddress(f2, 0, col);
 
             foreach (var value in f.Value)
             {
-              var colAddr2 = new XLFormattedAddress(f2, 1, col);
+              var colAddr2 = new XLFormattedAddress(f2, 2, col);
               var rowAddr = new XLFormattedAddress(f1, i, firstColumn - 1);
               table[i, col] = Common.XLUdfInfo.TimeSeries.FNCell.GetXLFunction(colAddr1, colAddr2, new XLStringArgument(rq.DataAggregationString.Value), rowAddr);
               col++;
@@ -747,7 +747,7 @@ namespace XL.Services
     private IEnumerable<string> FillParams(XLForwardCurvesParams pluginParams, IList<XLGeneric> evaluatedArgs, IList<string> arguments, Worksheet worksheet)
     {
       // Any argument containing "curvestype=bca" (case-insensitive) switches parsing to the
-      // bond-curve layout. This matches the "CurvesType=BondCurves" option that GetRootFormula
+      // bond-curve layout. This matches the "CurvesType=BCA" option that GetRootFormula
       // writes.
       if (arguments.Where(x => x.ToLower().Contains("curvestype=bca")).Any())
       {
