@@ -292,15 +292,14 @@ namespace XL.Services
         {
             Top = topLeft.Row;
             Left = topLeft.Col;
-            // The bottom-right point is treated as exclusive on both ends, so the size is one less
-            // than the difference. For example, (2,2) to (6,5) gives a height of 3 and a width of
-            // 2.
-            Height = bottomRight.Row - topLeft.Row - 1;
-            Width = bottomRight.Col - topLeft.Col - 1;
+            // The bottom-right point is treated as exclusive, so the size is the difference. For
+            // example, (2,2) to (6,5) gives a height of 4 and a width of 3.
+            Height = bottomRight.Row - topLeft.Row;
+            Width = bottomRight.Col - topLeft.Col;
         }
 
         /// <summary>
-        /// Bottom and Right are Top+Height and Left+Width, so they do not use the same convention
+        /// Bottom and Right are Top+Height and Left+Width, so they use the same convention
         /// as the point-pair constructor.
         /// </summary>
         public int Bottom => Top + Height;
