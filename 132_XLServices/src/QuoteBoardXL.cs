@@ -249,8 +249,12 @@ public class QuoteBoardXL : BaseXlUsingDlParams<XLCScreenTableParams, XLCScreenT
 
     protected override void FillSnapshotValues(IXLCell[,] table, int firstRow, int firstColumn, XLCScreenTableParamsView @params)
     {
-        // Unlike FillReferenceValues, there is no null check here, so callers must supply snapshot
-        // values first.
+        // As in FillReferenceValues, without snapshot values only the row headers remain.
+        if (_snapshotValues == null)
+        {
+            return;
+        }
+
         for (var i = 0; i < _snapshotValues.Count; i++)
         {
             for (var j = 0; j < _snapshotValues[0].Count; j++)
