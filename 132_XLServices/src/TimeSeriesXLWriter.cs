@@ -1514,14 +1514,14 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
         }
         else
         {
-            // This branch indexes the symbol and field by colIndex whatever the orientation is.
-            var symbol = Aligner.GetFieldsSymbolName(colIndex);
-            var fieldName = FieldHeaderList[colIndex];
+            // This branch indexes the symbol and field by the season index for the orientation.
+            var symbol = Aligner.GetFieldsSymbolName(seasonIndex);
+            var fieldName = FieldHeaderList[seasonIndex];
             var builder = XLFunctionBuilder.Begin("ICEHistory")
                 .AppendParam(symbol)
                 .AppendParam(fieldName)
                 .AppendParam(aggregation)
-                .AppendParam(offsetFormat);
+                .AppendRawParam(offsetFormat);
 
             return builder.ToString();
         }
@@ -1534,9 +1534,9 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
         var rowCount = IsTransposed ? SeasonalityBuilder.MasterCount : SeasonalityBuilder.DetailCount;
         var colCount = IsTransposed ? SeasonalityBuilder.DetailCount : SeasonalityBuilder.MasterCount;
         var matrix = new CoreMatrixXL(rowCount, colCount);
-        // The anchor row is the newest period. That is row 0 when newest is on top, and the last
-        // row otherwise.
-        var topTimelineIndex = IsNewestOnTop ? 0 : matrix.NRows - 1;
+        // The anchor is the newest period. That is timeline entry 0 when newest is on top, and the
+        // last timeline entry otherwise.
+        var topTimelineIndex = IsNewestOnTop ? 0 : SeasonalityBuilder.DetailCount - 1;
         for (int colIndex = 0; colIndex < matrix.NCols; colIndex++)
         {
             try
