@@ -157,7 +157,7 @@ namespace XL.Services
         {
             if(!string.IsNullOrWhiteSpace(value) && value.StartsWith("\"") && value.EndsWith("\""))
             {
-                return value.Substring(1, value.Length - 2);
+                return value.Length > 1 ? value.Substring(1, value.Length - 2) : string.Empty;
             }
             return value;
         }
