@@ -193,10 +193,16 @@ namespace ValraTix {
       }
 
       /// <summary>
-      /// Builds a new data manager on each call without disposing the previous one.
-      /// DisconnectAndReconnect is the path that releases the old manager first.
+      /// Builds a new data manager on each call, releasing any previous one first.
+      /// DisconnectAndReconnect also releases the old manager first.
       /// </summary>
       public void Connect() {
+         if (myRalraVel != null) {
+            myRalraVel.RemoveFieldListener(this);
+            myRalraVel.StatusChangedEvent -= new StatusChanged(OnRalraVelStatusChanged);
+            myRalraVel.Dispose();
+            myRalraVel = null;
+         }
          myRalraVel = new RalraVel(this);
          myRalraVel.StatusChangedEvent += new StatusChanged(OnRalraVelStatusChanged);
          myRalraVel.WebServiceURL = myAddress;
@@ -287,12 +293,14 @@ namespace ValraTix {
       }
 
       /// <summary>
-      /// Only removes keys from myTimeSeries. Entries in myHistTimeSeries are not removed by this
-      /// method.
+      /// Removes keys from myTimeSeries or myHistTimeSeries.
       /// </summary>
       internal void OnTimeSeriesDisposed(ZEAliasTimeSeries ts) {
          if (myTimeSeries.ContainsKey(ts.Key)) {
             myTimeSeries.Remove(ts.Key);
+         }
+         else if (myHistTimeSeries.ContainsKey(ts.Key)) {
+            myHistTimeSeries.Remove(ts.Key);
          }
          else {
             logger.info("Removing nonexisting time series " + ts.ToString());
@@ -450,8 +458,8 @@ namespace ValraTix {
          // Start, end and bar count are all in the key, so each distinct window is fetched and
          // cached separately.
          var key = symbol.Decoded + ":" + timeSeriesProperties.Aggregation.ToString() + ":" +
-            startTime.ToInvariantShortDateString() + ":" +
-            endTime.ToInvariantShortDateString() + ":" + nBars.ToString();
+            startTime.Ticks.ToString() + ":" +
+            endTime.Ticks.ToString() + ":" + nBars.ToString();
          if (myHistTimeSeries.ContainsKey(key)) {
             result = myHistTimeSeries[key];
             result.IncrementRefCount();
@@ -585,9 +593,9 @@ namespace ValraTix {
          foreach (var s in aliasStrings) {
             using (Stream ms = s.ToStream()) {
                PrileZa alias = ZEAliasSaverLoader.Load(new Dictionary<string, string>().Load(ms, false), "ze.");
-               // Names are made unique against the aliases already imported from this file, not
-               // against the existing list.
-               var name = ZEUtil.GenerateZESymbolName(list, alias.SymbolName);
+               // Names are made unique against the aliases already imported from this file and,
+               // when they are added to the existing list, against that list too.
+               var name = ZEUtil.GenerateZESymbolName(clearExisting ? list : myRalraVel.PrileZaList.Concat(list).ToList(), alias.SymbolName);
                alias.SymbolName = name;
                alias.Kit = this;
                list.Add(alias);
@@ -598,11 +606,14 @@ namespace ValraTix {
          tr.Dispose();
 
          if (clearExisting) {
-            // The assignment below replaces the list in either case, so clearExisting only clears
-            // the old list object before it is swapped out.
+            // The old list object is cleared and then replaced by the imported aliases.
             myRalraVel.PrileZaList.Clear();
+            myRalraVel.PrileZaList = list;
          }
-         myRalraVel.PrileZaList = list;
+         else {
+            // Hidden invisible aliases are left out, as the setter re-adds them itself.
+            myRalraVel.PrileZaList = myRalraVel.PrileZaList.Where(a => !(RalraVel.HideInvisibleAliases && a is GarnoTo)).Concat(list).ToList();
+         }
 
          return list.Count;
       }
