@@ -49,15 +49,14 @@ namespace ValraTix
 
 		/// <summary>
 		/// Copies another alias but leaves the symbol name empty, so the copy does not clash with
-		/// the original by name. Source, report and observations are cloned, while the path builder
-		/// is shared with the original.
+		/// the original by name. Source, report, observations and the path builder are copied.
 		/// </summary>
 		public PrileZa(PrileZa alias) : this(alias.myKit)
 		{
 			mySymbolName = "";
 			myCategory = alias.myCategory;
 			myDescription = alias.myDescription;
-			myPath = alias.myPath;
+			myPath = new StringBuilder(alias.myPath.ToString());
 			// This throws if the source alias has no data source or report set.
 			myDataSource = alias.myDataSource.Clone();
 			myDataReport = alias.myDataReport.Clone();
@@ -307,8 +306,7 @@ namespace ValraTix
 				if (myPath.Length > 0)
 				{
 					// This clears the builder in place rather than replacing it. A copy made with
-					// the copy constructor shares this same StringBuilder, so rebuilding the path
-					// here changes the path seen by that copy too.
+					// the copy constructor holds its own StringBuilder.
 					myPath.Remove(0, (myPath.Length - 0));
 				}
 				myPath.Append(myDataSource.label);
