@@ -1729,9 +1729,8 @@ namespace ValraTix
                     sb.Append(report.label);
                     sb.Append("{");
                     List<string> fieldNames = new List<string>();
-                    // The key is built from the source label, not its value as in other lookups,
-                    // so it matches only where label and value are the same.
-                    string key = GenerateKey(source.label, report.value);
+                    // The key is built from the source and report values, as in other lookups.
+                    string key = GenerateKey(source.value, report.value);
                     List<ZETimeSeriesField> fields = null;
                     if (tsFMap.TryGetValue(key, out fields))
                     {
