@@ -29,7 +29,7 @@ namespace ValraTix
         }
 
         /// <summary>
-        /// Creates the service client only once. Later calls reuse it and only fetch a new token.
+        /// Creates the service client once per address. Later calls reuse it and only fetch a new token.
         /// On failure the token becomes null and the status changes to ERROR, INVALID_LOGIN or
         /// DISCONNECTED.
         /// </summary>
@@ -86,6 +86,10 @@ namespace ValraTix
 
         public void Connect(string address, string username, string password, string ClientID)
         {
+            if (address != myAddress)
+            {
+                myDDService = null;
+            }
             myAddress = address;
             myUsername = username;
             myPassword = password;
@@ -156,6 +160,7 @@ namespace ValraTix
             else
             {
                 myConnectionStatus = status;
+                IsConnected = status == EConnectionStatus.Connected;
                 myConnectionStatusDescription = statusDescription;
                 FireConnectionStatusChanged();
             }
