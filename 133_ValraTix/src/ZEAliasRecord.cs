@@ -356,6 +356,12 @@ namespace ValraTix
                 if (myPrileZa != null)
                 {
                     myRequestType = ZERecordRequest.READ_LAST_DAILY;
+                    // MinValue means no end date was known, so today (UTC) is used. Subtracting
+                    // days from MinValue would overflow.
+                    if (myEndingDate == DateTime.MinValue)
+                    {
+                        myEndingDate = DateTime.UtcNow;
+                    }
                     DateTime to = myEndingDate;
                     DateTime from = DateTime.UtcNow;
 
