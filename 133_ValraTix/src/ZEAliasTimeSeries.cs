@@ -830,15 +830,13 @@ namespace ValraTix {
                     NotifyTimeSeriesObserversOnTimeLineChange();
                 }
             } else if (myPrileZa == prileZa && myRequestNewlyDataID == requestID) {
-                // Reads data.Bars before the null check below. A null reply to the refresh probe
-                // therefore throws here.
-                logger.debug("OnDataDownloaded (n), data len = " + (data.Bars.Count));
+                logger.debug("OnDataDownloaded (n), data len = " + (data == null ? "(null)" : data.Bars.Count.ToString()));
                 myRequestNewlyDataID = -1;
 
                 // The first refresh reply is only a probe for the newest date. Its date drives the
                 // real fetch in RequestNewlyData. The flag is cleared after the call, and
                 // RequestNewlyData may replace the state anyway.
-                if (myRequestingNewlyData) {
+                if (myRequestingNewlyData && data != null) {
                     myNewEndDate = data.Date;
                     RequestNewlyData();
                     myRequestingNewlyData = false;
