@@ -199,7 +199,7 @@ namespace ValraTix
             {
                 var interval = intervalValue.GetValueOrDefault();
             }
-            var booleanInterval = object.Equals(myPrileZa.Interval, System.StringComparison.CurrentCultureIgnoreCase);
+            var booleanInterval = object.Equals(myPrileZa.Interval, intervalValue);
             var dsResultSet = mainData.dataSourceResultSet;
             var dsHeaderData = mainData.dataSourceList;
 
