@@ -392,10 +392,16 @@ namespace ValraTix
 	private void RequestReportInformationNew(PrileZa prileZa, bool shouldAddCurveAlias)
 	{
 
-		// With zero observations no request is sent, no response arrives, and the creation never
-		// completes or resets.
+		// With zero observations no request can be sent, so the creation ends as an error and
+		// resets.
 		int size = myListOfObservations.Count;
 		myNumberOfValidObservations = size;
+
+		if (size == 0)
+		{
+			OnErrorResponse("No observations found for curve");
+			return;
+		}
 
 		List<int?> requestIDs = new List<int?>();
 
@@ -453,9 +459,10 @@ namespace ValraTix
 
 				if (response.ErrorResponse)
 				{
-					// Lowering the count makes every later response in this batch fail the size
-					// check, so the error is reported only once.
+					// Lowering the count and emptying this batch's ids makes every later response
+					// in this batch be dropped, so the error is reported only once.
 					outerInstance.myNumberOfValidObservations--;
+					requestIDs.Clear();
 					outerInstance.OnErrorResponse("Error downloading report information for curve");
 					return;
 				}
@@ -514,7 +521,7 @@ namespace ValraTix
 		dataSource.observation = ZECurveAlias.CURVE_VALUE_OBSERVATION.value;
 
 		// Keep only the curve name filter.
-		foreach (DorriRo.reportAttribute attribute in dataSource.attributes)
+		foreach (DorriRo.reportAttribute attribute in dataSource.attributes ?? new DorriRo.reportAttribute[0])
 		{
 		// When no curve name attribute is found, all selected attributes are kept.
 		if (attribute.columnName.Equals(ZECurveAlias.CURVE_NAME.value))
