@@ -253,9 +253,9 @@ namespace ValraTix
             dataSourceHeaderData[] dataSources = mainData.dataSourceList;
             dsResultSet[] results = mainData.dataSourceResultSet;
 
-            ZEUtil.IntervalFromString(mainData.profileOptions.interval);
+            var returnedInterval = ZEUtil.IntervalFromString(mainData.profileOptions.interval);
 
-            bool labelsOnly = object.Equals(this.myPrileZa.Interval, StringComparison.CurrentCultureIgnoreCase);
+            bool labelsOnly = object.Equals(this.myPrileZa.Interval, returnedInterval);
 
             if (results.Length > 0 && dataSources.Length > 0)
             {
