@@ -25,9 +25,8 @@ namespace DalleZo.MultiKitHandlers
             {
                 if (myInnerObject != null)
                     return myInnerObject.IsSnapshot;
-                // Before resolution the stored value is unboxed, so a null objIsSnapshot throws
-                // here.
-                return (bool)myObjIsSnapshot;
+                // Reports false if objIsSnapshot was null and no inner object exists yet.
+                return myObjIsSnapshot != null && (bool)myObjIsSnapshot;
             }
             set
             {

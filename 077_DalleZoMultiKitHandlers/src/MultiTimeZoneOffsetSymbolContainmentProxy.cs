@@ -28,8 +28,8 @@ namespace DalleZo.MultiKitHandlers
             {
                 if (myInnerObject != null)
                     return myInnerObject.IsSnapshot;
-                // Throws if objIsSnapshot was null and no inner object exists yet.
-                return (bool)myObjIsSnapshot;
+                // Reports false if objIsSnapshot was null and no inner object exists yet.
+                return myObjIsSnapshot != null && (bool)myObjIsSnapshot;
             }
             set
             {
