@@ -59,8 +59,8 @@ class MultiRandomAccessTimeSeriesSymbolContainmentProxy : DisposableStatusSource
 			// If it is resolved already the data structures can be set up right away.
 			if (mySymbolResolver.Resolved)
 			{
-				// A resolved symbol can still have no kit, and then the proxy keeps its initial
-				// status and the inner object stays null.
+				// A resolved symbol can still have no kit, and then the proxy reports an error
+				// and the inner object stays null.
 				if (this.mySymbolResolver.ResolvedToKit != null)
 				{
 					/// The resolved symbol has to be one on the MultiSymbolLookup for where it comes from - this symbol will be passed on to the appropriate function on the facet.
@@ -71,6 +71,8 @@ class MultiRandomAccessTimeSeriesSymbolContainmentProxy : DisposableStatusSource
 					OnInnerObjectStatusChanged(null);
 					ConnectEvents();
 				}
+				else
+					SetStatus(StatusCode.Error, new SimpleStatusDescription("Symbol does not belong to any kit"));
 			}
 			else
 			{
