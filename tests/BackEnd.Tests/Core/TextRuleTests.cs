@@ -38,5 +38,26 @@ namespace BackEnd.Tests.Core
             Assert.DoesNotContain("|", escaped);
             Assert.Equal(formula, EncryptionManager.DecodeSeparatorString(escaped));
         }
+
+        [Fact]
+        public void NamedParameterTextComesBackAsWritten()
+        {
+            // Text parameters are stored inside comma-separated name=value lists.
+            foreach (var value in new[] { "a,b=c'd\"e\nf", "x\\y", ".", "" })
+            {
+                var encoded = DalleZo.Utility.NamedParameterUtility.EncodeStrValue(value);
+                Assert.True(DalleZo.Utility.NamedParameterUtility.IsStrValueValid(encoded));
+                Assert.Equal(value, DalleZo.Utility.NamedParameterUtility.DecodeStrValue(encoded));
+            }
+            Assert.Null(DalleZo.Utility.NamedParameterUtility.DecodeStrValue(DalleZo.Utility.NamedParameterUtility.EncodeStrValue(null)));
+        }
+
+        [Fact]
+        public void RangeTakesIndexesFromEitherEnd()
+        {
+            Assert.Equal("BC", DalleZo.Utility.StringExtensions.Range("ABCDE", 1, 3));
+            Assert.Equal("BCD", DalleZo.Utility.StringExtensions.Range("ABCDE", 1, -1));
+            Assert.Equal("CDE", DalleZo.Utility.StringExtensions.Range("ABCDE", -3, -9));
+        }
     }
 }

@@ -53,6 +53,18 @@ namespace BackEnd.Tests.Data
             Assert.False(KitSymbolNameParser.Parse("'IBM'").hasUnitsOfMeasure);
         }
 
+        /// <summary>078's check for symbols that may end in one bracketed analytic suffix.</summary>
+        [Fact]
+        public void ClosedAnalyticSuffixMakesAWholeSymbol()
+        {
+            var checker = new DalleZo.Utility.SymbolValidityChecker_GenericWithAnalytics();
+            Assert.True(checker.IsValidSymbol("IBM[RSI]"));
+            Assert.True(checker.IsValidSymbol("'CL H24-NYM'[RSI]"));
+            // Still being typed: a valid beginning but not yet a symbol.
+            Assert.False(checker.IsValidSymbol("IBM[RSI"));
+            Assert.True(checker.IsValidSymbolBeginning("IBM[RSI"));
+        }
+
         /// <summary>039's identifier check knows an RTS ticker in its source,ticker:symbol form.</summary>
         [Fact]
         public void RtsTickerIsTypedAsSuch() =>
