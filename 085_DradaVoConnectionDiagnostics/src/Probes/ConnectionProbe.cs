@@ -358,7 +358,12 @@ namespace DradaVo.ConnectionDiagnostics.Probes
                 request.Timeout           = HTTP_TIMEOUT_MS;
                 request.AllowAutoRedirect = false;
 
-                await ReadHttpResponse(request, result);
+                using (var cts = CancellationTokenSource.CreateLinkedTokenSource(ct))
+                using (cts.Token.Register(request.Abort))
+                {
+                    cts.CancelAfter(HTTP_TIMEOUT_MS);
+                    await ReadHttpResponse(request, result);
+                }
             }
             catch (WebException wex)
             {
@@ -373,7 +378,12 @@ namespace DradaVo.ConnectionDiagnostics.Probes
                         fallback.Method            = "GET";
                         fallback.Timeout           = HTTP_TIMEOUT_MS;
                         fallback.AllowAutoRedirect = false;
-                        await ReadHttpResponse(fallback, result);
+                        using (var cts = CancellationTokenSource.CreateLinkedTokenSource(ct))
+                        using (cts.Token.Register(fallback.Abort))
+                        {
+                            cts.CancelAfter(HTTP_TIMEOUT_MS);
+                            await ReadHttpResponse(fallback, result);
+                        }
                     }
                     catch (WebException wex2)
                     {
@@ -672,6 +682,9 @@ namespace DradaVo.ConnectionDiagnostics.Probes
                 // of the final response.
                 request.AllowAutoRedirect = true;
 
+                using (var cts = new CancellationTokenSource(HTTP_TIMEOUT_MS))
+                using (cts.Token.Register(request.Abort))
+                using (ct.Register(request.Abort))
                 using (var response = (HttpWebResponse)await Task.Factory
                     .FromAsync(request.BeginGetResponse, request.EndGetResponse, null))
                 {
