@@ -263,8 +263,9 @@ namespace DradaVo.ConnectionTestAndMonitor.Probes
 
             if (!string.IsNullOrWhiteSpace(target.Url))
             {
-                // Direct endpoint given on the target
-                host = target.Url;
+                // Direct endpoint given on the target; a URL with a scheme gives its host
+                host = target.Url.Contains("://") && Uri.TryCreate(target.Url, UriKind.Absolute, out Uri eljUri)
+                    ? eljUri.Host : target.Url;
                 // The raw connect uses Port, falling back to 2812; PingPort is used only by the
                 // separate ping pass.
                 port = target.Port ?? 2812;
