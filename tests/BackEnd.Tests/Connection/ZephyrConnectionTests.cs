@@ -122,5 +122,16 @@ namespace BackEnd.Tests.Connection
             }
             Directory.Delete(root, true);
         }
+
+        /// <summary>087's ProxyLogger, which the manager puts in front of the login handler's logger.</summary>
+        [Fact]
+        public void TraceOfAJsonBodyReachesTheLogListeners()
+        {
+            var zephyr = new ZephyrConnectionManager(null, false, "https://zephyr.example/", false, "user", null, "password");
+            string logged = null;
+            zephyr.OnLogUpdated += (sender, message) => logged = message;
+            new DradaVo.ConnectionManager.Common.Loggers.ProxyLogger(zephyr).trace("reply {\"success\":true}");
+            Assert.Equal("reply {\"success\":true}", logged);
+        }
     }
 }

@@ -1,0 +1,21 @@
+using DradaVo.ConnectionManager;
+using Xunit;
+
+namespace BackEnd.Tests.Connection
+{
+    /// <summary>086's GUIWorker, which runs queued actions on the thread that created it.</summary>
+    public class GUIWorkerTests
+    {
+        [Fact]
+        public void ExecuteSyncOnTheCreatingThreadRunsAtOnceBeforeAnyTick()
+        {
+            using (var worker = new GUIWorker())
+            {
+                var ran = false;
+                Assert.True(worker.IsPostingThread);
+                Assert.True(worker.ExecuteSync(() => ran = true, 500, null));
+                Assert.True(ran);
+            }
+        }
+    }
+}
