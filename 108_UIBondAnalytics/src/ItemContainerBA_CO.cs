@@ -84,7 +84,7 @@ namespace UI.BondAnalytics
                 if (columns != null && columns.Count() > 0)
                 {
                     GridViewColumnCollection colls = (lvItemPanel.View as GridView).Columns;
-                    GridViewColumn[] array = new GridViewColumn[colls.Count()];
+                    GridViewColumn[] array = new GridViewColumn[Math.Max(colls.Count(), value.Count)];
                     // Each column goes into the slot where its Tag sits in the given list. If any
                     // header is missing or its Tag is not in the list, the method returns before
                     // Clear, so the visible order stays as it was.
@@ -106,7 +106,10 @@ namespace UI.BondAnalytics
                     (lvItemPanel.View as GridView).Columns.Clear();
                     foreach (var item in array)
                     {
-                        (lvItemPanel.View as GridView).Columns.Add(item);
+                        if (item != null)
+                        {
+                            (lvItemPanel.View as GridView).Columns.Add(item);
+                        }
                     }
                 }
             }
@@ -1304,8 +1307,12 @@ namespace UI.BondAnalytics
                         {
                             ItemDataBA item = items[i];
                             ItemList.Remove(item);
-                            // Every dragged row is reinserted at the same target index, so the
-                            // target row and anything after it shift down.
+                            // Each row after the first goes in just after the row placed before
+                            // it, so the dragged rows keep their relative order.
+                            if (i > 0)
+                            {
+                                index = ItemList.IndexOf(items[i - 1]) + 1;
+                            }
                             if (index < ItemList.Count)
                             {
                                 ItemList.Insert(index, item);
