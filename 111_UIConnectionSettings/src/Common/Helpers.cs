@@ -26,7 +26,7 @@ namespace UI.ConnectionSettings.Common
 
 					// An hour off by exactly 12 is accepted so 12-hour formats without an AM/PM
 					// designator pass, e.g. 15:xx parsed back as 03:xx.
-					if (result.Date != date.Date || (result.Hour != date.Hour && Math.Abs(result.Hour - date.Hour) != 12) || result.Minute != date.Minute || result.Second != date.Second)
+					if (result.Date != date.Date || (result.Hour != date.Hour && Math.Abs(result.Hour - date.Hour) != 12) || result.Minute != date.Minute || (result.Second != date.Second && result.Second != 0))
 					{
 						return false;
 					}
