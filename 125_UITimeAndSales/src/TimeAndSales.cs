@@ -548,6 +548,9 @@ namespace UI.TimeAndSales
 
         private void SetAsDefaultFields(IList<string> fields)
         {
+            if (folderDefaultFields == null)
+                return;
+
             SetFieldsInFolder(fields, folderDefaultFields);
         }
 

@@ -130,8 +130,8 @@ namespace UI.TimeSeries
             fieldSideBar.SetData(fieldCategories);
             symbolSideBar.SetData(symbolCategories);
             // Must run after fieldSideBar.SetData, because SetAsDefaultFields writes into this
-            // category; if no Defaults category was loaded this is not set up and
-            // SetAsDefaultFields would fail.
+            // category; if no Defaults category was loaded this stays null and
+            // SetAsDefaultFields leaves the side bar as it is.
             folderDefaultFields = fieldSideBar.GetCategory("Defaults");
 
             SetUIState(uiState);
@@ -510,6 +510,9 @@ namespace UI.TimeSeries
         #region SetAutoSuggest Methods
         private void SetAsDefaultFields(IList<string> fields)
         {
+            if (folderDefaultFields == null)
+                return;
+
             folderDefaultFields.FavouriteItems.Clear();
 
             foreach (var field in fields)
