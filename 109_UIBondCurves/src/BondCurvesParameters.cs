@@ -160,7 +160,7 @@ namespace UI.BondCurves
 
             parametersTime.ToTime = data.EndPeriod.Time.Value;
             parametersTime.ToUnit = data.EndPeriod.Unit.Value;
-            parametersTime.ToDelta = data.EndPeriod.Delta.Value > int.MinValue ? Math.Abs(data.EndPeriod.Delta.Value) : 0;
+            parametersTime.ToDelta = data.EndPeriod.Delta.Value > int.MinValue ? data.EndPeriod.Delta.Value : 0;
             parametersTime.ToBars = data.EndPeriod.Bars.Value;
             parametersTime.IsToDate = data.EndPeriod.RangeType.Value == ETimeRangeType.Fixed;
             if (parametersTime.ToBars == int.MinValue)

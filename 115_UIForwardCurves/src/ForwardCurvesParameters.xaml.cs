@@ -209,9 +209,9 @@ namespace UI.ForwardCurves
 
 			parametersTime.ToTime = data.EndPeriod.Time.Value;
 			parametersTime.ToUnit = data.EndPeriod.Unit.Value;
-			// int.MinValue is mapped to 0 for the same reason as the start delta: Math.Abs would
-			// overflow on it.
-			parametersTime.ToDelta = data.EndPeriod.Delta.Value > int.MinValue ? Math.Abs(data.EndPeriod.Delta.Value) : 0;
+			// int.MinValue is mapped to 0, as for the start delta. The end delta keeps its sign, as
+			// GetData writes it.
+			parametersTime.ToDelta = data.EndPeriod.Delta.Value > int.MinValue ? data.EndPeriod.Delta.Value : 0;
 			parametersTime.ToBars = data.EndPeriod.Bars.Value;
 			parametersTime.IsToDate = data.EndPeriod.RangeType.Value == ETimeRangeType.Fixed;
 

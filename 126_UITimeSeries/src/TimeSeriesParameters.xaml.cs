@@ -226,7 +226,7 @@ namespace UI.TimeSeries
 
 			parametersTime.ToTime = data.EndPeriod.Time.Value;
 			parametersTime.ToUnit = data.EndPeriod.Unit.Value;
-			parametersTime.ToDelta = data.EndPeriod.Delta.Value > int.MinValue ? Math.Abs(data.EndPeriod.Delta.Value) : 0;
+			parametersTime.ToDelta = data.EndPeriod.Delta.Value > int.MinValue ? data.EndPeriod.Delta.Value : 0;
 			parametersTime.ToBars = data.EndPeriod.Bars.Value;
 			parametersTime.IsToDate = data.EndPeriod.RangeType.Value == DORLABEX.Base.Enums.ETimeRangeType.Fixed;
 			if (parametersTime.ToBars == int.MinValue)
