@@ -36,5 +36,16 @@ namespace BackEnd.Tests.Avalanche
             Assert.ThrowsAny<StudyLanguageException>(() => Compile("double F(double a) = NoSuchFunction(a)\n"));
             Assert.ThrowsAny<StudyLanguageException>(() => Compile("double F(double a) = (a +\n"));
         }
+
+        [Fact]
+        public void FunctionBodyNamingAParameterlessFunctionCallsIt()
+        {
+            // "Two" stands for "Two()"; the normalizer replaces the body with the call.
+            Type study = Compile(
+                "double Two() = 2.0\n" +
+                "double G() = Two\n");
+
+            Assert.Equal(2.0, study.GetMethod("G").Invoke(null, new object[0]));
+        }
     }
 }

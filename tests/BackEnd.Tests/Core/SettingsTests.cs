@@ -41,5 +41,14 @@ namespace BackEnd.Tests.Core
             Assert.Equal("s3cret", EncryptionManager.DecryptPassword(cipher, key));
             Assert.ThrowsAny<CryptographicException>(() => EncryptionManager.DecryptPassword(cipher, new byte[32]));
         }
+
+        [Fact]
+        public void TimeFormatsWithoutSecondsAreValid()
+        {
+            // The global settings' QuotesTime and TimelineIntraday formats (GlobalSettingsModel).
+            Assert.True(UI.ConnectionSettings.Common.Helpers.IsValidTimeFormat("HH:mm:ss"));
+            Assert.True(UI.ConnectionSettings.Common.Helpers.IsValidTimeFormat("HH:mm"));
+            Assert.True(UI.ConnectionSettings.Common.Helpers.IsValidDateTimeFormat("MM/dd/yyyy HH:mm"));
+        }
     }
 }
