@@ -489,12 +489,11 @@ namespace UI.Common.Controls
         private void MoveDownResults(object args)
         {
             var tempCollection = SearchResult.ToList();
-            // The selection is walked from its end, so items further down move first. CanMoveDown
-            // keeps index + 1 within the list.
-            for (int i = SymbolSearchResultGrid.SelectedItems.Count - 1; i >= 0; i--)
+            // Items are handled from the bottom up, so items further down move first; indexes are
+            // read from tempCollection as it is edited. CanMoveDown keeps index + 1 within the list.
+            foreach (var item in SymbolSearchResultGrid.SelectedItems.Cast<SymbolSearchResult>().OrderByDescending(x => SearchResult.IndexOf(x)))
             {
-                var item = SymbolSearchResultGrid.SelectedItems[i];
-                var index = SearchResult.IndexOf((SymbolSearchResult)item);
+                var index = tempCollection.IndexOf((SymbolSearchResult)item);
                 tempCollection.RemoveAt(index);
                 tempCollection.Insert(index + 1, (SymbolSearchResult)item);
             }
