@@ -983,7 +983,7 @@ namespace UI.Common.Controls
 			}
 
 			var selectedItem = (e.Source as ListBox)?.SelectedItem as UnitOfMeasureItem;
-			var uom = selectedItem.Code;
+			var uom = selectedItem?.Code;
 			uomCurrencyModeButton.Content = uom;
 			if (MultiSelectMode == Visibility.Visible)
 			{
