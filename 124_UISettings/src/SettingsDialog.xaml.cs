@@ -1289,13 +1289,13 @@ namespace UI.Settings
             OptionPricePopup = new PriceFieldSelector(btOptionsPrice.ActualWidth);
             ShowPopup(OptionPricePopup, fe);
             // Subscribed after ShowPopup, which sets runningPopup. The handler reads its result
-            // through runningPopup.
+            // from the sender, because the selector closes the popup first.
             OptionPricePopup.ItemSelected += OptionPricePopup_ItemSelected;
         }
 
         private void OptionPricePopup_ItemSelected(object sender, EventArgs args)
         {
-            btOptionsPrice.Content = (runningPopup.Child as PriceFieldSelector).Result;
+            btOptionsPrice.Content = (sender as PriceFieldSelector).Result;
         }
 
         private void UnderlyingPrice_Click(object sender, RoutedEventArgs e)
@@ -1313,7 +1313,7 @@ namespace UI.Settings
 
         private void UnderlyingPricePopup_ItemSelected(object sender, EventArgs args)
         {
-            btUnderlyingPrice.Content = (runningPopup.Child as PriceFieldSelector).Result;
+            btUnderlyingPrice.Content = (sender as PriceFieldSelector).Result;
         }
 
         private event EventHandler PopupClosed;
