@@ -705,8 +705,8 @@ public partial class DataPointControl : UserControl
         spDisplayNullNumberAs.Visibility = Visibility.Visible;
 
         // The empty-volume option is only shown when null numbers use the first display option;
-        // SelectedItem is assumed set by the constructor.
-        if (cbDisplayNullNumberAs.SelectedItem.ToString().Equals(CommonPluginSettings.DisplayNullNumberOptions[0]))
+        // SelectedItem is null when a value outside the option list was assigned.
+        if (cbDisplayNullNumberAs.SelectedItem != null && cbDisplayNullNumberAs.SelectedItem.ToString().Equals(CommonPluginSettings.DisplayNullNumberOptions[0]))
         {
             cbDisplayEmptyVolumeAs0.Visibility = Visibility.Visible;
         }
