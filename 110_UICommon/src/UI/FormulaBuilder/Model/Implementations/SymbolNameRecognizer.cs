@@ -754,6 +754,7 @@ namespace UI.FormulaBuilder.Model.Implementations
             NameRecognitionResult firstLegResult = MatchFutureOptionsSymbolName(symbolDefinition, parser, false);
             if (firstLegResult.Status == NameRecognitionStatus.Invalid || firstLegResult.Status == NameRecognitionStatus.Unfinished)
                 return firstLegResult;
+            sb.Append(firstLegResult.RecognizedString);
 
             NameRecognitionResult exchResult = null;
             if (!parser.IsEOS(skipWhitespace: true))
