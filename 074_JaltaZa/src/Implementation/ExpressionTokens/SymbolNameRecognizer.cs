@@ -689,6 +689,7 @@ namespace JaltaZa.Implementation.ExpressionTokens
             NameRecognitionResult symbolRes = MatchFutureOptionsSymbolName(symbolDefinition, parser, false);
             if (symbolRes.Status == NameRecognitionStatus.Invalid || symbolRes.Status == NameRecognitionStatus.Unfinished)
                 return symbolRes;
+            nameBuilder.Append(symbolRes.RecognizedString);
 
             NameRecognitionResult exchRes;
             // Test if this is an expression only had index name
