@@ -50,9 +50,9 @@ namespace JaltaZa.Implementation.ExpressionTokens
                     }
 
                     NameRecognitionStatus status;
-                    // Complete only when exactly one candidate is left and it has been read in
-                    // full.
-                    if (parseNames.Count() == 1 && parseNames.First().Length == charIndex - 1)
+                    // Complete when the text read equals any remaining candidate, ignoring case, as
+                    // at the end of the input.
+                    if (parseNames.Any(f => f.Equals(recognizedString.ToString(), StringComparison.InvariantCultureIgnoreCase)))
                         status = NameRecognitionStatus.Complete;
                     else
                         status = NameRecognitionStatus.Unfinished;
