@@ -94,10 +94,12 @@ namespace JaltaZa.Implementation.ExpressionNodes
             // stays marked for recalculation; only a settled change propagates upward.
             if (!this.IsChanging)
             {
+                var valueWasRead = ValueChanged != null;
                 this.FireValueChanged();
-                // FireValueChanged reads Value first, which recalculates, so the flag is cleared
-                // after that read.
-                this.IsCalculationNeeded = false;
+                // FireValueChanged reads Value only when there are listeners, which recalculates,
+                // so only then is the flag cleared after that read.
+                if (valueWasRead)
+                    this.IsCalculationNeeded = false;
             }
         }
 
