@@ -176,14 +176,13 @@ namespace JaltaZa.Implementation.ExpressionNodes
                         ExpNode value;
                         if (myValues.TryGetValue(exp, out value))
                         {
-                            // A queued node that was referenced again before commit is removed
-                            // from the cache but not disposed, because live proxies still point at
-                            // it.
+                            // A queued node that was referenced again before commit stays
+                            // cached and is not disposed, because live proxies still point at it.
                             if (value.ReferenceCount == 0)
                             {
                                 value.Dispose();
+                                myValues.Remove(exp);
                             }
-                            myValues.Remove(exp);
                         }
                     }
                     nodesToRemove.Clear();
