@@ -250,13 +250,16 @@ namespace JaltaZa.Implementation.Values
                     case ExpressionValueType.None:
                         return otherValue.Type == ExpressionValueType.None;
                     case ExpressionValueType.LongInteger:
-                        return AsLong.Equals(otherValue.AsLong);
+                        try { return AsLong.Equals(otherValue.AsLong); }
+                        catch (FormatException) { return false; }
                     case ExpressionValueType.Double:
-                        return AsDouble.Equals(otherValue.AsDouble);
+                        try { return AsDouble.Equals(otherValue.AsDouble); }
+                        catch (FormatException) { return false; }
                     case ExpressionValueType.String:
                         return AsString.Equals(otherValue.AsString);
                     case ExpressionValueType.Bool:
-                        return AsBool.Equals(otherValue.AsBool);
+                        try { return AsBool.Equals(otherValue.AsBool); }
+                        catch (FormatException) { return false; }
                     case ExpressionValueType.Array:
                         var thisArray = this.AsArray;
                         var otherArray = otherValue.AsArray;
