@@ -242,9 +242,9 @@ namespace UI.Common.Data
 
 			if (IsConst(actualExpressionUnit, GrammarSymbolType.Or))
 			{
-				// The right operand is parsed at relation level, so an equality test on the right
-				// of the operator is not taken as its operand.
-				IExpNode rightPart = ParseRelationExpression();
+				// The right operand is parsed at "and" level, so "and" and equality bind tighter
+				// than "or".
+				IExpNode rightPart = ParseAndExpression();
 				if (rightPart is ExpNodeInvalid)
 					return rightPart;
 				if (rightPart != null)

@@ -284,7 +284,7 @@ namespace JaltaZa.Implementation.ExpressionNodes
             }
             else if (IsConst(nextToken, GrammarSymbolType.Or))
             {
-                var rightExpression = ParseRelationExpression();
+                var rightExpression = ParseAndExpression();
 
                 if (rightExpression is ExpNodeInvalid) { return rightExpression; }
 
