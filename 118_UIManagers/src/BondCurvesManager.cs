@@ -118,7 +118,7 @@ namespace UI.Managers
 
             /// <summary>
             /// Keyed by UtcNow at enqueue or reply time. Add throws on a duplicate key, so Enqueue
-            /// moves a colliding stamp forward one tick at a time until it is free.
+            /// and OnSnapshotReply move a colliding stamp forward one tick at a time until it is free.
             /// </summary>
             private SortedDictionary<DateTime, AutoRefreshItem> myItems = new SortedDictionary<DateTime, AutoRefreshItem>();
             private BondCurvesManager myManager;
@@ -218,6 +218,10 @@ namespace UI.Managers
                 // The item gets a new key on each reply, which places it last in the refresh
                 // order.
                 item.LastRefresh = DateTime.UtcNow;
+                while (myItems.ContainsKey(item.LastRefresh))
+                {
+                    item.LastRefresh = item.LastRefresh.AddTicks(1);
+                }
                 myItems.Add(item.LastRefresh, item);
 
                 WriteReply(item);
