@@ -230,8 +230,8 @@ namespace UI.Managers
         {
             if (myProgessDlg != null)
                 myProgessDlg.Close();
-            // When the request was not fulfilled, nothing is written and, in refresh mode, the
-            // refresh callback never fires and IsRefreshDone stays false.
+            // A rejected request writes no values but, in refresh mode, still completes the
+            // refresh. Other changes (pending, disconnected) are ignored.
             if (myService.Status.IsFulfilled)
             {
                 myQuoteTableBuilder.WriteSnapshotValues(svc.RpView);
@@ -247,6 +247,13 @@ namespace UI.Managers
                     DeInit();
                     _refreshDone();
                 }
+            }
+            else if (myService.Status.IsRejected && _isRefreshMode)
+            {
+                XLLink.WriteFormula(_refreshCellPosition, _refreshCellFormula);
+                IsRefreshDone = true;
+                DeInit();
+                _refreshDone();
             }
         }
 
