@@ -349,6 +349,11 @@ namespace DalleZo.Avalanche
         return false;
       }
       string sfx = s.Substring(dashPos + 1);
+      int sessionPos = sfx.IndexOf('=');
+      if (sessionPos >= 0)
+      {
+        sfx = sfx.Substring(0, sessionPos);
+      }
       // LME options are not reversed, unlike LME futures.
       if(sfx == "LME" && isOption)
       {
