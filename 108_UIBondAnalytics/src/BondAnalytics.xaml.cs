@@ -26,6 +26,7 @@ namespace UI.BondAnalytics
         private const string uiStateFileName = "UIState.IPA";
         private const string defaultFieldsFileName = "DefaultFields.IPA";
         private FavouriteCategoryViewModel folderDefaultFields;
+        private bool sideBarDataLoaded;
         /// <summary>
         /// The built-in field list, used when there are no saved defaults and by reset in the
         /// selection dialog.
@@ -368,6 +369,7 @@ namespace UI.BondAnalytics
                                        this.readFrequentFieldsService, this.readRecentFieldsService,
                                        readFrequentSymbolsService, readRecentSymbolsService))
             {
+                this.sideBarDataLoaded = true;
                 TVarRecordView rpView;
 
                 rpView = this.readFrequentFieldsService.RpView;
@@ -852,8 +854,11 @@ namespace UI.BondAnalytics
         /// </summary>
         private void Window_Closed(object sender, EventArgs e)
         {
-            this.SaveFieldFolders();
-            this.SaveSymbolFolders();
+            if (this.sideBarDataLoaded)
+            {
+                this.SaveFieldFolders();
+                this.SaveSymbolFolders();
+            }
             this.SaveUIState(GetUIState());
 
             this.fieldAutoCompleteService.Deinit();

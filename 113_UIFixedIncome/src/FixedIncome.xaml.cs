@@ -24,6 +24,7 @@ namespace UI.FixedIncome
 		/// Timeout in milliseconds for side bar reads and the default field read.
 		/// </summary>
 		private const int toutMs = 5000;
+		private bool sideBarDataLoaded;
 
 		public const string FREQUENT_SYMBOL_LIST_FILE = "FrequentFixedIncomeSymbols";
 		public const string RECENT_SYMBOL_LIST_FILE = "RecentFixedIncomeSymbols";
@@ -217,6 +218,7 @@ namespace UI.FixedIncome
 				readFrequentSymbolsService,
 				readRecentSymbolsService) )
 			{
+				sideBarDataLoaded = true;
 				var frequentResult = readFrequentFieldsService.RpView;
 				fieldCategories.Add(new CoreNameCategory("Frequent", frequentResult.Names.NotNull ? frequentResult.GetFrequentNames() : Array.Empty<string>()));
 
@@ -515,11 +517,14 @@ namespace UI.FixedIncome
 		{
 			using( TProfiler.BeginEvent("QuoteTable:Window_Closed") )
 			{
-				// Folders and side bar layout are written on close so they persist between
-				// sessions. The create and update services are deinitialised only after their
-				// requests are sent.
-				SaveFieldFolders();
-				SaveSymbolFolders();
+				// Folders (only if the side bars were loaded) and side bar layout are written on
+				// close so they persist between sessions. The create and update services are
+				// deinitialised only after their requests are sent.
+				if( sideBarDataLoaded )
+				{
+					SaveFieldFolders();
+					SaveSymbolFolders();
+				}
 				SaveUIState(GetUIState());
 
 				createFieldFoldersService.Deinit();

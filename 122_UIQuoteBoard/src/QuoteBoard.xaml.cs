@@ -85,6 +85,7 @@ namespace UI.QuoteBoard
 
         XLCScreenTableParams parameters;
         FavouriteCategoryViewModel folderDefaultFields;
+        bool sideBarDataLoaded;
 
         ItemSearch focusedSearch = null;
         string focusedSearchText = string.Empty;
@@ -468,6 +469,7 @@ namespace UI.QuoteBoard
                     readFrequentSymbolsService,
                     readRecentSymbolsService))
             {
+                sideBarDataLoaded = true;
                 #region Read field side bar
 
                 var rpView = readFrequentFieldsService.RpView;
@@ -970,10 +972,14 @@ namespace UI.QuoteBoard
 
         void Window_Closed(object sender, EventArgs e)
         {
-            // Folders and panel state are saved when the window closes; the write requests are
-            // started before the services are deinitialised.
-            SaveFieldFolders();
-            SaveSymbolFolders();
+            // Folders are saved when the window closes only if the side bars were loaded, and
+            // panel state always; the write requests are started before the services are
+            // deinitialised.
+            if (sideBarDataLoaded)
+            {
+                SaveFieldFolders();
+                SaveSymbolFolders();
+            }
             SaveUIState(GetUIState());
 
             categoryTreeService.Deinit();

@@ -28,6 +28,7 @@ namespace UI.TimeSeries
         private FieldsLoadingTracker fieldsLoadingTracker = new FieldsLoadingTracker();
 
         private FavouriteCategoryViewModel folderDefaultFields;
+        private bool sideBarDataLoaded;
 
         private const int toutMs = 5000;
         private const string fieldFoldersFileName = "FieldFolders.TS";
@@ -350,6 +351,7 @@ namespace UI.TimeSeries
                 readFieldFoldersService, readSymbolFoldersService, readDefaultParamsService, readDefaultFieldsService,
                 readFrequentFieldsService, readRecentFieldsService, readFrequentSymbolsService, readRecentSymbolsService))
             {
+                sideBarDataLoaded = true;
                 {
                     TVarRecordView freqFildsRpView = readFrequentFieldsService.RpView;
                     fieldCategories.Add(new CoreNameCategory("Frequent", freqFildsRpView.Names.NotNull ? freqFildsRpView.GetFrequentNames() : new string[0]));
@@ -634,9 +636,12 @@ namespace UI.TimeSeries
             // it has closed.
             ItemRow.SetTimeSeriesFields -= FilterSymbolFields;
 
-            // Save the folders info.
-            SaveFieldFolders();
-            SaveSymbolFolders();
+            // Save the folders info, only if the side bars were loaded.
+            if (sideBarDataLoaded)
+            {
+                SaveFieldFolders();
+                SaveSymbolFolders();
+            }
 
             SaveUIState(GetUIState());
 

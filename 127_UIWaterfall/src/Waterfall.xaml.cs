@@ -211,6 +211,7 @@ namespace UI.Waterfall {
           readFieldFoldersService, readSymbolFoldersService, readDefaultParamsService, 
           readDefaultFieldsService, readFrequentFieldsService, readRecentFieldsService, 
           readFrequentSymbolsService, readRecentSymbolsService})) {
+        sideBarDataLoaded = true;
         {
           var result = readFrequentFieldsService.RpView;
           // A missing names list becomes an empty category, so "Frequent" and "Recent" always
@@ -448,13 +449,15 @@ namespace UI.Waterfall {
       }
     }
     /// <summary>
-    /// Folders and panel state are saved on close, before the services are deinitialised. The save
-    /// calls only Init on services that are deinitialised right afterwards, so Init has to finish
-    /// the write before Deinit runs.
+    /// Folders (only if the side bars were loaded) and panel state are saved on close, before the
+    /// services are deinitialised. The save calls only Init on services that are deinitialised
+    /// right afterwards, so Init has to finish the write before Deinit runs.
     /// </summary>
     private void Window_Closed(object sender, EventArgs e) {
-      SaveFieldFolders();
-      SaveSymbolFolders();
+      if (sideBarDataLoaded) {
+        SaveFieldFolders();
+        SaveSymbolFolders();
+      }
       SaveUIState(GetUIState());
       fieldAutoCompleteService.Deinit();
       symbolAutoCompleteService.Deinit();
@@ -535,6 +538,7 @@ namespace UI.Waterfall {
         }
       }
     }
+    private bool sideBarDataLoaded;
     private readonly DORLABEX.Common.Services.WaterfallFieldAutoCompleteService fieldAutoCompleteService = new WaterfallFieldAutoCompleteService();
     private readonly DORLABEX.Common.Services.SymbolAutoCompleteService symbolAutoCompleteService = new SymbolAutoCompleteService();
     private readonly CreateDefaultParamsService createFieldFoldersService = new CreateDefaultParamsService();
