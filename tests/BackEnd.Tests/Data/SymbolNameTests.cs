@@ -34,6 +34,16 @@ namespace BackEnd.Tests.Data
             Assert.Equal(("2", (string)null), (forward.ForwardChar, forward.MonthChar));
         }
 
+        /// <summary>A session marker after the exchange code leaves ICE's year-before-month order in force.</summary>
+        [Fact]
+        public void SessionMarkerKeepsTheReversedMonthYearOrder()
+        {
+            Assert.True(ESignalSymbolNameSegmenter.IsRevMYSymbol("BRN 24H-ICE=2"));
+            var brn = new ESignalSymbolNameSegmenter("BRN 24H-ICE=2");
+            Assert.True(brn.ReverseMonthYear);
+            Assert.Equal(("H", 2024, "ICE", "BRN-ICE=2"), (brn.MonthChar, brn.ExpYear, brn.ExchangeCode, brn.Root));
+        }
+
         [Fact]
         public void KitNameCarriesCurrencyAndUnitCasts()
         {
