@@ -137,7 +137,11 @@ namespace XL.Rtd
         /// </summary>
         public void OnUpdateNotify(IRtdTopic topic)
         {
-            myLockFreeUpdatedValues[topic.TopicID] = topic.GetValue();
+            var value = topic.GetValue();
+            lock (myLockFreeUpdatedValues)
+            {
+                myLockFreeUpdatedValues[topic.TopicID] = value;
+            }
         }
 
         public object MissingValue => RtdSettings.MissingValue;
@@ -304,17 +308,20 @@ namespace XL.Rtd
 
         private void nodeMergeUpdates()
         {
-            if (myLockFreeUpdatedValues.Count == 0)
+            lock (myLockFreeUpdatedValues)
             {
-                return;
-            }
+                if (myLockFreeUpdatedValues.Count == 0)
+                {
+                    return;
+                }
 
-            foreach (var kp in myLockFreeUpdatedValues)
-            {
-                myUpdatedValues[kp.Key] = kp.Value;
-            }
+                foreach (var kp in myLockFreeUpdatedValues)
+                {
+                    myUpdatedValues[kp.Key] = kp.Value;
+                }
 
-            myLockFreeUpdatedValues.Clear();
+                myLockFreeUpdatedValues.Clear();
+            }
 
             // Excel is signalled only when values are waiting for RefreshData.
             if (myUpdatedValues.Count > 0)
