@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using XL.Common;
+using Xunit;
+
+namespace BackEnd.Tests.XLRibbon
+{
+    /// <summary>
+    /// The worksheet-side helpers the ribbon and the writers read formulas with: cell references and
+    /// the parsed argument nodes of a root formula.
+    /// </summary>
+    public class XLCommonTests
+    {
+        [Fact]
+        public void AReferenceWrittenBottomUpCoversTheSameCells()
+        {
+            Assert.Equal("A3:A5", XLEasyBlock.Parse("A5:A3").ToStringA1());
+            Assert.Equal("B3:D4", XLEasyBlock.Parse("D4:B3").ToStringA1());
+            Assert.Equal("A4:A5", XLEasyBlock.Parse("A5:A4").ToStringA1());
+
+            // B2 with 3 rows and 2 columns holds rows 2 to 4 and columns 2 and 3, no more.
+            var block = new XLEasyBlock(2, 2, 3, 2);
+            Assert.True(block.ContainsRow(4));
+            Assert.False(block.ContainsRow(5));
+            Assert.True(block.ContainsCol(3));
+            Assert.False(block.ContainsCol(4));
+        }
+
+        [Fact]
+        public void ListsWhoseFirstElementIsAListAreNoDateTimeOrRange()
+        {
+            ListNode list(params IBaseNode[] nodes) => new ListNode(new List<IBaseNode>(nodes));
+            StringNode s(string text) => new StringNode(text);
+
+            var nested = list(list(s("DATE"), s("2024"), s("3"), s("5")), s("1"), s("2"), s("3"));
+            Assert.False(nested.IsTime);
+            Assert.False(nested.IsDate);
+            Assert.False(list(nested, s("+"), list(s("TIME"), s("1"), s("2"), s("3"))).IsDatePlusTime);
+            Assert.False(list(nested, s("a"), s("b"), s("c"), s("d"), s("e"), s("f")).IsRangeDef);
+
+            // Two equal lists that each wrap one list are equal; a list against a single string is not.
+            Assert.True(list(list(s("A1"), s("+"), s("1"))).IsEqual(list(list(s("A1"), s("+"), s("1")))));
+            Assert.False(list(s("A1"), s("B1")).IsEqual(list(s("A1"))));
+        }
+    }
+}
