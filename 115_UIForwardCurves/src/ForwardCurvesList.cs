@@ -37,7 +37,7 @@ namespace UI.ForwardCurves
 
             var btnParameters = new Button { Content = "Parameters...", MinWidth = 90 };
             var btnRetrieve = new Button { Content = "Retrieve", MinWidth = 90, Margin = new Thickness(6, 0, 0, 0) };
-            btnParameters.Click += (s, e) => { StoreFormulas(); var rq = parameters; ForwardCurvesParameters.Execute(ref rq, this); };
+            btnParameters.Click += (s, e) => { StoreFormulas(); var rq = parameters; ForwardCurvesParameters.Execute(ref rq, this); if (Visibility != Visibility.Visible) ShowDialog(); };
             btnRetrieve.Click += (s, e) => { StoreFormulas(); retrieveData?.Invoke(); };
 
             var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
