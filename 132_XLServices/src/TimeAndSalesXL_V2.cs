@@ -181,7 +181,7 @@ namespace XL.Services
             // quote of length 1 passes both checks and becomes an empty string.
             if (!string.IsNullOrWhiteSpace(value) && value.StartsWith("\"") && value.EndsWith("\""))
             {
-                return value.Substring(1, value.Length - 2);
+                return value.Length > 1 ? value.Substring(1, value.Length - 2) : string.Empty;
             }
 
             return value;
