@@ -104,18 +104,7 @@ namespace DalleZo.Avalanche.SymbolSearch
             }
             if (ourExternalFilters.Count == 0)
             {
-                if (ourInitialQuery == null)
-                {
-                    ourInitialQuery = new SymbolLookupQuery("", "", 0, 0, true);
-                    ourInitialQuery.LookupComplete += (ourInitialQuery_LookupComplete);
-                    ourInitialQuery.Submit();
-                }
-                else
-                {
-                    // When the initial query is already in flight, this handler also subscribes,
-                    // so that it continues once the shared filters exist.
-                    ourInitialQuery.LookupComplete += (ourInitialQuery_LookupComplete);
-                }
+                startOrJoinInitialQuery();
                 return;
             }
             postCQQueryIfNeeded();
@@ -161,6 +150,11 @@ namespace DalleZo.Avalanche.SymbolSearch
                 MessageQueuePoster.Post(new VoidFunction(myQuery_LookupComplete));
                 return;
             }
+            startOrJoinInitialQuery();
+        }
+
+        private void startOrJoinInitialQuery()
+        {
             if (ourInitialQuery == null)
             {
                 ourInitialQuery = new SymbolLookupQuery("", "", 0, 0, true);
@@ -169,6 +163,8 @@ namespace DalleZo.Avalanche.SymbolSearch
             }
             else
             {
+                // When the initial query is already in flight, this handler also subscribes,
+                // so that it continues once the shared filters exist.
                 ourInitialQuery.LookupComplete += (ourInitialQuery_LookupComplete);
             }
         }
