@@ -24,14 +24,12 @@ namespace BackEnd.Tests.XLRibbon
             TView written, IList<IList<object>> values, string rootFormulaStart)
             where TParams : IXLBaseParams where TView : IXLBaseParamsView
         {
-            var excel = new ExcelHost();
+            var excel = TableWriteTests.write(service, written, values);
             var position = new XLPosition { Cell = "B2" };
+            Assert.StartsWith(rootFormulaStart, (string)excel["B2"]);
             using (ExcelHost.ActAsExcelProcess())
             using (var factory = new XLContextFactory(excel.Application))
             {
-                var writer = service(factory);
-                Assert.True(writer.Write(position, written, null, values), writer.ErrorMessage);
-                Assert.StartsWith(rootFormulaStart, (string)excel["B2"]);
                 var reader = service(factory);
                 Assert.True(reader.Read(position, out var back), reader.ErrorMessage);
                 return back;

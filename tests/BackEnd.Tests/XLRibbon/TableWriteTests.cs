@@ -17,7 +17,7 @@ namespace BackEnd.Tests.XLRibbon
     /// </summary>
     public class TableWriteTests
     {
-        private static ExcelHost write<TParams, TView>(Func<IXLContextFactory, BaseXlUsingDlParams<TParams, TView>> service, TView written,
+        internal static ExcelHost write<TParams, TView>(Func<IXLContextFactory, BaseXlUsingDlParams<TParams, TView>> service, TView written,
             IList<IList<object>> values = null)
             where TParams : IXLBaseParams where TView : IXLBaseParamsView
         {
