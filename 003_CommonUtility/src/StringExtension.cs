@@ -46,7 +46,6 @@ namespace CommonUtility
             foreach (var str in splits)
             {
                 var number = Convert.ToInt32(str, 16);
-                var utf = ((char)number).ToString();
                 // Each value becomes one UTF-16 char.
                 var c = (char)number;
                 sb += c.ToString();

@@ -109,10 +109,6 @@ namespace DORLABEX.Recognition.Data
       var symbolKey = symbolName;
       RecognitionRecord result;
       lock(_symbols)
-        if(_symbols.TryGetValue(symbolKey, out result))
-          return result;
-
-      lock(_symbols)
       {
         if(_symbols.TryGetValue(symbolKey, out result))
           return result;

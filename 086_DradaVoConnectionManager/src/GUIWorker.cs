@@ -53,13 +53,6 @@ namespace DradaVo.ConnectionManager
 
         private void OnStepTimerTick(object sender, EventArgs e)
         {
-            // The constructor records the UI thread id, the thread that starts the timer and
-            // receives its ticks; this only fills it in if it is still unset.
-            if (_workerId == null)
-            {
-                _workerId = Environment.CurrentManagedThreadId;
-            }
-
             if (!_isDisposed && !_timers.IsEmpty)
             {
                 int tickCount = Environment.TickCount;

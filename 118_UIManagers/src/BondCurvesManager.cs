@@ -138,11 +138,7 @@ namespace UI.Managers
                 AutoRefreshItem item = new AutoRefreshItem();
                 // Instance is thread-static, so the item joins the queue of the calling thread.
                 item.Init(rq, position, Instance);
-                while (Instance.myItems.ContainsKey(item.LastRefresh))
-                {
-                    item.LastRefresh = item.LastRefresh.AddTicks(1);
-                }
-                Instance.myItems.Add(item.LastRefresh, item);
+                Instance.AddItem(item);
 
                 return true;
             }
@@ -218,13 +214,17 @@ namespace UI.Managers
                 // The item gets a new key on each reply, which places it last in the refresh
                 // order.
                 item.LastRefresh = DateTime.UtcNow;
+                AddItem(item);
+
+                WriteReply(item);
+            }
+            private void AddItem(AutoRefreshItem item)
+            {
                 while (myItems.ContainsKey(item.LastRefresh))
                 {
                     item.LastRefresh = item.LastRefresh.AddTicks(1);
                 }
                 myItems.Add(item.LastRefresh, item);
-
-                WriteReply(item);
             }
             private void WriteReply(AutoRefreshItem item)
             {

@@ -212,29 +212,20 @@ namespace UI.Managers
 
                 if (IsResultMatrix)
                     onResultMatrixCompleted();
-
-                if (_isRefreshMode)
-                {
-                    XLLink.WriteFormula(_refreshCellPosition, _refreshCellFormula);
-                    IsRefreshDone = true;
-                    // In refresh mode no Execute call follows to dispose the service, so it is
-                    // released here before the caller is told the refresh is done.
-                    DeInit();
-                    _refreshDone();
-                }
             }
-            else if (myService.Status.IsRejected)
-            {
-                if (IsResultMatrix)
-                    onResultMatrixRejected();
+            else if (!myService.Status.IsRejected)
+                return;
+            else if (IsResultMatrix)
+                onResultMatrixRejected();
 
-                if (_isRefreshMode)
-                {
-                    XLLink.WriteFormula(_refreshCellPosition, _refreshCellFormula);
-                    IsRefreshDone = true;
-                    DeInit();
-                    _refreshDone();
-                }
+            if (_isRefreshMode)
+            {
+                XLLink.WriteFormula(_refreshCellPosition, _refreshCellFormula);
+                IsRefreshDone = true;
+                // In refresh mode no Execute call follows to dispose the service, so it is
+                // released here before the caller is told the refresh is done.
+                DeInit();
+                _refreshDone();
             }
         }
 

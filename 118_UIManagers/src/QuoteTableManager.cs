@@ -233,25 +233,18 @@ namespace UI.Managers
             // A rejected request writes no values but, in refresh mode, still completes the
             // refresh. Other changes (pending, disconnected) are ignored.
             if (myService.Status.IsFulfilled)
-            {
                 myQuoteTableBuilder.WriteSnapshotValues(svc.RpView);
+            else if (!myService.Status.IsRejected)
+                return;
 
-                if (_isRefreshMode)
-                {
-                    // Restore the original formula only after values are written, so the cell ends
-                    // with its formula and the table beside it.
-                    XLLink.WriteFormula(_refreshCellPosition, _refreshCellFormula);
-                    IsRefreshDone = true;
-                    // Releases the service before notifying the caller, since in refresh mode
-                    // Execute never runs its own DeInit.
-                    DeInit();
-                    _refreshDone();
-                }
-            }
-            else if (myService.Status.IsRejected && _isRefreshMode)
+            if (_isRefreshMode)
             {
+                // Restore the original formula only after values are written, so the cell ends
+                // with its formula and the table beside it.
                 XLLink.WriteFormula(_refreshCellPosition, _refreshCellFormula);
                 IsRefreshDone = true;
+                // Releases the service before notifying the caller, since in refresh mode
+                // Execute never runs its own DeInit.
                 DeInit();
                 _refreshDone();
             }

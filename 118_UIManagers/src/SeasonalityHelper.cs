@@ -324,8 +324,7 @@ namespace UI.Managers
                         if (tmp.Day == 29)
                         {
                             var localIndex = result.FindIndex(x => x.Month == 2 && x.Day == 28);
-                            if (localIndex > -1)
-                                result.Insert(localIndex, tmp);
+                            result.Insert(localIndex, tmp);
                         }
                     }
 

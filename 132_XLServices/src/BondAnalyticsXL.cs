@@ -316,15 +316,11 @@ namespace XL.Services
             // Whichever header order was parsed, IPAHeaderOrder is filled with the extended seven
             // headers only. The parsed order is used solely to pick cells out of symbolsData
             // below.
-            if (ipaHeaderOrder != null)
-            {
-                pluginParams.IPAHeaderOrder.AppendRange(_extendedSymbolHeaders);
-            }
-            else
+            if (ipaHeaderOrder == null)
             {
                 ipaHeaderOrder = _extendedSymbolHeaders;
-                pluginParams.IPAHeaderOrder.AppendRange(_extendedSymbolHeaders);
             }
+            pluginParams.IPAHeaderOrder.AppendRange(_extendedSymbolHeaders);
 
             if (XLGenParser.IsValidExcelRange(arguments[0]))
             {

@@ -194,7 +194,6 @@ namespace ValraTix {
 
       /// <summary>
       /// Builds a new data manager on each call, releasing any previous one first.
-      /// DisconnectAndReconnect also releases the old manager first.
       /// </summary>
       public void Connect() {
          if (myRalraVel != null) {
@@ -220,17 +219,12 @@ namespace ValraTix {
       }
 
       /// <summary>
-      /// The listener is removed before Dispose so the old manager cannot call back into this kit
-      /// after it has been dropped.
+      /// Connect removes the listener and status handler before Dispose, so the old manager cannot
+      /// call back into this kit after it has been dropped.
       /// </summary>
       void DisconnectAndReconnect() {
          logger.trace("JalriVia: DisconnectAndReconnect()");
 
-         if (myRalraVel != null) {
-            myRalraVel.RemoveFieldListener(this);
-            myRalraVel.Dispose();
-            myRalraVel = null;
-         }
          Connect();
       }
 

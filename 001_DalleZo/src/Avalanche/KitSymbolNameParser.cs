@@ -419,11 +419,12 @@ namespace DalleZo.Avalanche
                     {
                         sVal.myIntrinsicUnit = o as String;
                         myDictSymbols[s] = sVal;
-                        // Symbol might not have any intrinsic unit, but this doesn't make any difference
                     }
                 }
             }
 
+            // A symbol without an intrinsic unit still counts; Ok waits only for downloads still
+            // running.
             if (myDictSymbols.Count > 0 && !myDictSymbols.Values.Any(item => item.myRecord != null && item.myRecord.StatusCode == StatusCode.Downloading))
             {
                 SetStatus(StatusCode.Ok, new SimpleStatusDescription("Ok"));

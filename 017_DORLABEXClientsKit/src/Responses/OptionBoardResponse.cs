@@ -803,13 +803,7 @@ namespace DORLABEX.Clients.Kit.Responses
                         }
                         _chain = null;
                     }
-                    if (_underlierRecord != null)
-                    {
-                        _underlierRecord.StatusChangedEvent -= new StatusChanged(OnUnderlierStatusChanged);
-                        _underlierRecord.FieldsChangedEvent -= new FieldsChangedDelegate(OnUnderlierFieldsChanged);
-                        ((DalleZo.Utility.RefCounted)_underlierRecord).DecrementRefCount();
-                        _underlierRecord = null;
-                    }
+                    ReleaseUnderlierRecord();
                 }
                 _disposedValue = true;
             }

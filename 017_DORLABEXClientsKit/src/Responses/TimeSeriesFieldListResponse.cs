@@ -45,7 +45,7 @@ namespace DORLABEX.Clients.Kit.Responses
 			// Flex infos the comparer treats as equal collapse into one entry keyed by the first;
 			// their exchange suffixes are merged without case-sensitive duplicates.
 			var elJFlexFields =
-				kitConnector?.GetFlexFieldsInfo()
+				(kitConnector?.GetFlexFieldsInfo() ?? Enumerable.Empty<EvbeRix.ELJFieldInfo>())
 									?.GroupBy(it => it, new ELJFieldInfoEqualityComparer())
 									?.Select(info => new
 									{
@@ -87,7 +87,7 @@ namespace DORLABEX.Clients.Kit.Responses
 											? nonParentFields.Take(Request.Count)
 											: nonParentFields
 										)
-										.GroupJoin(elJFlexFields ?? Enumerable.Repeat(elJFlexFields?.FirstOrDefault(), 0), tsFld => tsFld.Name.ToLowerInvariant(), flex => flex.Info.Name.ToLowerInvariant(), (tsFld, flexFlds) => new
+										.GroupJoin(elJFlexFields, tsFld => tsFld.Name.ToLowerInvariant(), flex => flex.Info.Name.ToLowerInvariant(), (tsFld, flexFlds) => new
 										{
 											tsFld,
 											flexFlds,

@@ -306,14 +306,12 @@ namespace DradaVo.ConnectionDiagnostics.Probes
                 // would mismatch the header.
                 request.ContentLength = bodyBytes.Length;
 
-                using (var cts = CancellationTokenSource.CreateLinkedTokenSource(ct))
-                using (cts.Token.Register(request.Abort))
+                using (AbortOnTimeoutOrCancel(request, ct))
                 {
-                    cts.CancelAfter(HTTP_TIMEOUT_MS);
                     using (var reqStream = await Task.Factory.FromAsync(
                         request.BeginGetRequestStream, request.EndGetRequestStream, null))
                     {
-                        await reqStream.WriteAsync(bodyBytes, 0, bodyBytes.Length, cts.Token);
+                        await reqStream.WriteAsync(bodyBytes, 0, bodyBytes.Length, ct);
                     }
 
                     await ReadHttpResponse(request, result);
@@ -358,12 +356,8 @@ namespace DradaVo.ConnectionDiagnostics.Probes
                 request.Timeout           = HTTP_TIMEOUT_MS;
                 request.AllowAutoRedirect = false;
 
-                using (var cts = CancellationTokenSource.CreateLinkedTokenSource(ct))
-                using (cts.Token.Register(request.Abort))
-                {
-                    cts.CancelAfter(HTTP_TIMEOUT_MS);
+                using (AbortOnTimeoutOrCancel(request, ct))
                     await ReadHttpResponse(request, result);
-                }
             }
             catch (WebException wex)
             {
@@ -378,12 +372,8 @@ namespace DradaVo.ConnectionDiagnostics.Probes
                         fallback.Method            = "GET";
                         fallback.Timeout           = HTTP_TIMEOUT_MS;
                         fallback.AllowAutoRedirect = false;
-                        using (var cts = CancellationTokenSource.CreateLinkedTokenSource(ct))
-                        using (cts.Token.Register(fallback.Abort))
-                        {
-                            cts.CancelAfter(HTTP_TIMEOUT_MS);
+                        using (AbortOnTimeoutOrCancel(fallback, ct))
                             await ReadHttpResponse(fallback, result);
-                        }
                     }
                     catch (WebException wex2)
                     {
@@ -594,6 +584,18 @@ namespace DradaVo.ConnectionDiagnostics.Probes
         // -----------------------------------------------------------------
         // Shared HTTP helpers
         // -----------------------------------------------------------------
+        /// <summary>
+        /// The async Begin/End calls ignore request.Timeout, so the request is aborted once the
+        /// timeout has passed or ct is cancelled, until the returned object is disposed.
+        /// </summary>
+        private static IDisposable AbortOnTimeoutOrCancel(HttpWebRequest request, CancellationToken ct)
+        {
+            var cts = CancellationTokenSource.CreateLinkedTokenSource(ct);
+            cts.Token.Register(request.Abort);
+            cts.CancelAfter(HTTP_TIMEOUT_MS);
+            return cts;
+        }
+
         private static async Task ReadHttpResponse(HttpWebRequest request, ConnectionTestResult result)
         {
             using (var response = (HttpWebResponse)await Task.Factory
@@ -682,9 +684,7 @@ namespace DradaVo.ConnectionDiagnostics.Probes
                 // of the final response.
                 request.AllowAutoRedirect = true;
 
-                using (var cts = new CancellationTokenSource(HTTP_TIMEOUT_MS))
-                using (cts.Token.Register(request.Abort))
-                using (ct.Register(request.Abort))
+                using (AbortOnTimeoutOrCancel(request, ct))
                 using (var response = (HttpWebResponse)await Task.Factory
                     .FromAsync(request.BeginGetResponse, request.EndGetResponse, null))
                 {

@@ -591,10 +591,6 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 					// The document element is the root, so an XML declaration or a leading
 					// comment before it is skipped.
 					XmlNode root = doc.DocumentElement;
-					if (root.Name != "TimeTemplates")
-					{
-						IsInValidState = false;
-					}
 					Clear();
 					foreach( XmlNode templateNode in root.ChildNodes )
 					{

@@ -127,14 +127,14 @@ namespace com.dallezo.jmafkit.marketcenter
         public virtual void Dispose()
         {
             myReferenceCount--;
-            // The symbol record is disposed only by the last Dispose call, so a shared instance
-            // keeps it while clones are still alive.
-            if (myReferenceCount == 0 && symbolRecord != null)
-            {
-                symbolRecord.Dispose();
-            }
             if (myReferenceCount == 0)
             {
+                // The symbol record is disposed only by the last Dispose call, so a shared
+                // instance keeps it while clones are still alive.
+                if (symbolRecord != null)
+                {
+                    symbolRecord.Dispose();
+                }
                 SendUnsubscribeQuery();
                 mySession.RemoveMarketDepthFromRegistry(mySymbol, myMarketDepthID);
                 mySession.RemoveCommunicationEventsListener(this);

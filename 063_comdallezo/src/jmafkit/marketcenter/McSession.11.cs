@@ -581,12 +581,6 @@ namespace com.dallezo.jmafkit.marketcenter
                         var myAddressStr = new StringBuilder(outerInstance.myAddress);
                         try
                         {
-                            if (outerInstance.myCM == null ||
-                                "none".Equals(outerInstance.myCM, StringComparison.InvariantCultureIgnoreCase) ||
-                                "".Equals(outerInstance.myCM))
-                            {
-                                myAddressStr = new StringBuilder(outerInstance.myAddress);
-                            }
                             logger.info("** Trying 443 proxy connection");
                             var proxyAddress = outerInstance.SSLProxyAddress;
                             if (proxyAddress != null)

@@ -47,11 +47,7 @@ namespace DORTANEX.FuturesChainGenerator.Operands
             // Without '!' this is a plain symbol with a single fixed value.
             if (_symbol.IndexOf('!') < 0)
             {
-                _isChain = false;
-                _items = new[] { GetName(_symbol, _field) };
-
-                _isInitialized = true;
-                NotifyInitialization();
+                InitializeAsSingle();
             }
             else
             {
@@ -65,6 +61,15 @@ namespace DORTANEX.FuturesChainGenerator.Operands
             }
         }
 
+        private void InitializeAsSingle()
+        {
+            _isChain = false;
+            _items = new[] { GetName(_symbol, _field) };
+
+            _isInitialized = true;
+            NotifyInitialization();
+        }
+
         private void OnFuturesChain(INodeSvcT<XLFuturesChainParamsView, TFlatListView<TFuturesChain, TFuturesChainView>> service)
         {
             using (service)
@@ -72,10 +77,7 @@ namespace DORTANEX.FuturesChainGenerator.Operands
                 if (service.IsError)
                 {
                     // On a service error the chain symbol itself is used as a single non-chain value.
-                    _isChain = false;
-                    _items = new[] { GetName(_symbol, _field) };
-                    _isInitialized = true;
-                    NotifyInitialization();
+                    InitializeAsSingle();
 
                     throw new ServiceError(service.ErrorView.GetString());
                 }

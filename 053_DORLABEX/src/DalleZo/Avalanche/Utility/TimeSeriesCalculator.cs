@@ -112,12 +112,7 @@ namespace DalleZo.Avalanche.Utility
 
             void NotifyResolved(TimeSeriesField field)
             {
-                // GetTimeSeries takes a reference, which is released three lines below once both
-                // handlers are detached.
-                TimeSeries ts = myChartDataSource.GetTimeSeries();
-                ts.FieldsChanged -= TimeSeries_FieldsChanged;
-                ts.StatusChangedEvent -= TimeSeries_StatusChanged;
-                ts.DecrementRefCount();
+                DetachFromSeries();
 
                 // The parent releases the chart data source reference that this helper held since
                 // the constructor.
@@ -129,6 +124,16 @@ namespace DalleZo.Avalanche.Utility
                 myParent = null;
             }
 
+            void DetachFromSeries()
+            {
+                // GetTimeSeries takes a reference, which is released three lines below once both
+                // handlers are detached.
+                TimeSeries ts = myChartDataSource.GetTimeSeries();
+                ts.FieldsChanged -= TimeSeries_FieldsChanged;
+                ts.StatusChangedEvent -= TimeSeries_StatusChanged;
+                ts.DecrementRefCount();
+            }
+
             // Detaches from the series and releases the chart data source reference if the
             // field has not been resolved yet.
             public void Cancel()
@@ -138,10 +143,7 @@ namespace DalleZo.Avalanche.Utility
                     return;
                 }
 
-                TimeSeries ts = myChartDataSource.GetTimeSeries();
-                ts.FieldsChanged -= TimeSeries_FieldsChanged;
-                ts.StatusChangedEvent -= TimeSeries_StatusChanged;
-                ts.DecrementRefCount();
+                DetachFromSeries();
 
                 myChartDataSource.DecrementRefCount();
                 myChartDataSource = null;

@@ -119,11 +119,10 @@ namespace DalleZo.Avalanche.Utility
                     return;
                 }
 
-                if (myUnitScaleRates != null && symbol != mySymbol)
+                // Dispose releases only the rates, which belong to the old symbol.
+                if (symbol != mySymbol)
                 {
-                    myUnitScaleRates.StatusChangedEvent -= myUnitScaleFactors_StatusChangedEvent;
-                    myUnitScaleRates.DecrementRefCount();
-                    myUnitScaleRates = null;
+                    Dispose();
                 }
                 mySymbol = symbol;
                 myUnitOfMeasureString = un;

@@ -102,12 +102,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 			if (isToResolveDatasets)
 			{
-				if (myRecord != null)
-				{
-					myRecord.StatusChangedEvent -= OnRecordStatusChanged;
-					myRecord.FieldsChangedEvent -= OnRecordFieldsChanged;
-					myRecord.DecrementRefCount();
-				}
+				ReleaseRecord();
 				myRecord = ((RecordFacet)kit).GetRecordFor (new SymbolName (mySymbol), true);
 				myRecord.ReadField (StandardRecordFields.LAST);
 				// An Initialized record has no data yet, so the reply waits for status or field
@@ -138,12 +133,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 			if (isToResolveDatasets)
 			{
-				if (myRecord != null)
-				{
-					myRecord.StatusChangedEvent -= OnRecordStatusChanged;
-					myRecord.FieldsChangedEvent -= OnRecordFieldsChanged;
-					myRecord.DecrementRefCount();
-				}
+				ReleaseRecord();
 				myRecord = ((RecordFacet)myKit).GetRecordFor (new SymbolName (mySymbol), true);
 				myRecord.ReadField (StandardRecordFields.LAST);
 				if (myRecord.StatusCode == StatusCode.Downloading)
@@ -240,6 +230,14 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
 		public override void Release()
 		{
+			ReleaseRecord();
+
+			KitProvider.Instance.RemoveListener (this);
+			base.Release ();
+		}
+
+		private void ReleaseRecord()
+		{
 			if (myRecord != null)
 			{
 				// Releases the reference obtained from GetRecordFor.
@@ -248,9 +246,6 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 				myRecord.DecrementRefCount();
 				myRecord = null;
 			}
-
-			KitProvider.Instance.RemoveListener (this);
-			base.Release ();
 		}
 	}
 
