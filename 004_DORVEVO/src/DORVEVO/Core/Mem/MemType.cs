@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace CU.Core.Mem
 {
-    // IMemType stands in MemType.2.cs.
+    // IMemType stands in MemType.InterfacesAndIDs.cs.
     public abstract class MemTypeBase : IMemType
     {
         public ushort ID { get; private set; }
