@@ -199,9 +199,9 @@ namespace DalleZo.Avalanche.Charts
         public static string EncodeYear(int contractYear, int expiryMonth, string prefix, string suffix, bool invertedMY)
         {
             System.DateTime now = System.DateTime.Now;
-            string s1 = contractYear.ToString();
-            string yy = s1.Substring(s1.Length - 1);
-            string yyy = s1.Substring(s1.Length - 2);
+            string yearText = contractYear.ToString();
+            string oneDigitYear = yearText.Substring(yearText.Length - 1);
+            string twoDigitYear = yearText.Substring(yearText.Length - 2);
             char c = "FGHJKMNQUVXZ"[expiryMonth - 1];
             string symbol;
             if (invertedMY)
@@ -214,19 +214,19 @@ namespace DalleZo.Avalanche.Charts
                 // A contract already past its expiry keeps all four digits, so the short form
                 // always means a live contract.
                 if (IsAfterExpiryDate(now, expDate))
-                    return s1;
+                    return yearText;
                 // From 2018 on, active contracts use two digits; earlier ones use one.
-                return (contractYear >= 2018) ? yyy : yy;
+                return (contractYear >= 2018) ? twoDigitYear : oneDigitYear;
             }
             // With no mapped expiry, years from 2018 on always get two digits, whether expired or
             // not.
             if (contractYear >= 2018)
-                return yyy;
+                return twoDigitYear;
             // Before 2018, contracts in the current month or later use one digit; older ones keep
             // four.
             if (contractYear > now.Year || (contractYear == now.Year && expiryMonth >= now.Month))
-                return yy;
-            return s1;
+                return oneDigitYear;
+            return yearText;
         }
         /// <summary>
         /// Rewrites every quoted short-year symbol in the expression to four digits once it has
@@ -321,20 +321,20 @@ namespace DalleZo.Avalanche.Charts
             Param.Check(y.Length == 1 || y.Length == 2);
             // eval the new year, since this one is active - convert to 4 digits
             System.DateTime now = System.DateTime.Now;
-            string s1 = now.Year.ToString();
-            string ds = s1.Substring(s1.Length - y.Length);
+            string currentYearText = now.Year.ToString();
+            string currentYearDigits = currentYearText.Substring(currentYearText.Length - y.Length);
             int mul = (y.Length == 2) ? 100 : 10;
             int cdecade = now.Year / mul;
             // The year lands in the current decade or century, moved forward when it is below the
             // current digits. With a current year of 2025, "3" becomes 2030 and "27" becomes 2027.
-            int field = int.Parse(y) + (cdecade * mul) + ((y.CompareTo(ds) < 0) ? mul : 0);
+            int fullYear = int.Parse(y) + (cdecade * mul) + ((y.CompareTo(currentYearDigits) < 0) ? mul : 0);
             if (invertedMY)
-                return match.Result("'${prefix} " + field.ToString() + "${month}${suffix}'");
-            return match.Result("'${prefix} ${month}" + field.ToString() + "${suffix}'");
+                return match.Result("'${prefix} " + fullYear.ToString() + "${month}${suffix}'");
+            return match.Result("'${prefix} ${month}" + fullYear.ToString() + "${suffix}'");
         }
         /// <summary>
         /// Returns the four-digit form if the contract has expired, otherwise the short form it
-        /// came in with. The second name holds the quoted form despite "WithoutQuotes".
+        /// came in with.
         /// </summary>
         private static string EvalFromActiveToActiveOrExpired(Match match, bool invertedMY)
         {
@@ -344,37 +344,37 @@ namespace DalleZo.Avalanche.Charts
             Param.Check(y.Length == 1 || y.Length == 2);
             // eval the new year, since this one is active - convert to 4 digits
             System.DateTime now = System.DateTime.Now;
-            string s1 = now.Year.ToString();
-            string ds = s1.Substring(s1.Length - y.Length);
+            string currentYearText = now.Year.ToString();
+            string currentYearDigits = currentYearText.Substring(currentYearText.Length - y.Length);
             int mul = (y.Length == 2) ? 100 : 10;
             int cdecade = now.Year / mul;
-            int field = int.Parse(y) + (cdecade * mul) + ((y.CompareTo(ds) < 0) ? mul : 0);
-            string matchWithNewYearStrWithoutQuotesInverted;
-            string matchWithNewYearStrWithoutQuotes;
-            string matchWithFulLYear;
+            int fullYear = int.Parse(y) + (cdecade * mul) + ((y.CompareTo(currentYearDigits) < 0) ? mul : 0);
+            string fullYearSymbol;
+            string quotedFullYearSymbol;
+            string quotedSymbolAsWritten;
             if (invertedMY)
             {
-                matchWithNewYearStrWithoutQuotesInverted = match.Result("${prefix} " + field.ToString() + "${month}${suffix}");
-                matchWithNewYearStrWithoutQuotes = match.Result("'${prefix} " + field.ToString() + "${month}${suffix}'");
-                matchWithFulLYear = match.Result("'${prefix} ${year}${month}${suffix}'");
+                fullYearSymbol = match.Result("${prefix} " + fullYear.ToString() + "${month}${suffix}");
+                quotedFullYearSymbol = match.Result("'${prefix} " + fullYear.ToString() + "${month}${suffix}'");
+                quotedSymbolAsWritten = match.Result("'${prefix} ${year}${month}${suffix}'");
             } else {
-                matchWithNewYearStrWithoutQuotesInverted = match.Result("${prefix} ${month}" + field.ToString() + "${suffix}");
-                matchWithNewYearStrWithoutQuotes = match.Result("'${prefix} ${month}" + field.ToString() + "${suffix}'");
-                matchWithFulLYear = match.Result("'${prefix} ${month}${year}${suffix}'");
+                fullYearSymbol = match.Result("${prefix} ${month}" + fullYear.ToString() + "${suffix}");
+                quotedFullYearSymbol = match.Result("'${prefix} ${month}" + fullYear.ToString() + "${suffix}'");
+                quotedSymbolAsWritten = match.Result("'${prefix} ${month}${year}${suffix}'");
             }
             // determine if front month expired yet
-            if (SymbolToExpDateMapper.HasExpDateFor(matchWithNewYearStrWithoutQuotesInverted))
+            if (SymbolToExpDateMapper.HasExpDateFor(fullYearSymbol))
             {
-                DateTime dt = SymbolToExpDateMapper.GetExpDateFor(matchWithNewYearStrWithoutQuotesInverted);
+                DateTime dt = SymbolToExpDateMapper.GetExpDateFor(fullYearSymbol);
                 if (IsAfterExpiryDate(now, dt))
-                    return matchWithNewYearStrWithoutQuotes;
-                return matchWithFulLYear;
+                    return quotedFullYearSymbol;
+                return quotedSymbolAsWritten;
             }
             // if expired - use the 4 digit year
-            if ((field < System.DateTime.Now.Year) || (field == now.Year && tmonth < now.Month))
-                return matchWithNewYearStrWithoutQuotes;
+            if ((fullYear < System.DateTime.Now.Year) || (fullYear == now.Year && tmonth < now.Month))
+                return quotedFullYearSymbol;
             // keep as it is - since the year is active
-            return matchWithFulLYear;
+            return quotedSymbolAsWritten;
         }
         /// <summary>
         /// Maps a four-digit-year match back to the width chosen by EncodeYear. The result is
