@@ -22,11 +22,11 @@ namespace DalleZo.Utility
 			if (argStack.Count < 2)
 				return false;
 			// The right operand is on top, so the pops are reversed to keep 8-3 giving 5.
-			object o1 = argStack.Pop();
-			object o2 = argStack.Pop();
-			double a2 = (double) o2;
-			double a1 = (double) o1;
-			argStack.Push(Calculate(a2, a1));
+			object rightOperand = argStack.Pop();
+			object leftOperand = argStack.Pop();
+			double left = (double) leftOperand;
+			double right = (double) rightOperand;
+			argStack.Push(Calculate(left, right));
 			return true;
 		}
 
@@ -40,7 +40,7 @@ namespace DalleZo.Utility
 			get{ return myIsRightAssociative; }
 		}
 
-		protected abstract double Calculate (double arg1, double arg2);
+		protected abstract double Calculate (double left, double right);
 	}
 	#endregion
 
@@ -92,9 +92,9 @@ namespace DalleZo.Utility
 				: base(priority, false)
 			{
 			}
-			protected override double Calculate (double arg1, double arg2)
+			protected override double Calculate (double left, double right)
 			{
-				return arg1 + arg2;
+				return left + right;
 			}
 		}
 
@@ -104,9 +104,9 @@ namespace DalleZo.Utility
 				: base(priority, false)
 			{
 			}
-			protected override double Calculate (double arg1, double arg2)
+			protected override double Calculate (double left, double right)
 			{
-				return arg1 - arg2;
+				return left - right;
 			}
 		}
 
@@ -116,9 +116,9 @@ namespace DalleZo.Utility
 				: base(priority, false)
 			{
 			}
-			protected override double Calculate (double arg1, double arg2)
+			protected override double Calculate (double left, double right)
 			{
-				return arg1 * arg2;
+				return left * right;
 			}
 		}
 		public class DivideOperator : BinaryInfixDoubleOperatorBase
@@ -127,9 +127,9 @@ namespace DalleZo.Utility
 				: base(priority, false)
 			{
 			}
-			protected override double Calculate (double arg1, double arg2)
+			protected override double Calculate (double left, double right)
 			{
-				return arg1 / arg2;
+				return left / right;
 			}
 		}
 		public class PowerOperator : BinaryInfixDoubleOperatorBase
@@ -138,9 +138,9 @@ namespace DalleZo.Utility
 				: base(priority, true)
 			{
 			}
-			protected override double Calculate (double arg1, double arg2)
+			protected override double Calculate (double left, double right)
 			{
-				return Math.Pow(arg1, arg2);
+				return Math.Pow(left, right);
 			}
 		}
 		public class PlusSignOperator : UnaryPrefixDoubleOperatorBase
