@@ -21,9 +21,9 @@ namespace CommonUtility
 
             foreach (var o in input.ToCharArray())
             {
-                var tmp = Convert.ToInt32(o);
-                var s2 = string.Format("{0:X}", tmp);
-                sb += s2 + " ";
+                var charCode = Convert.ToInt32(o);
+                var hex = string.Format("{0:X}", charCode);
+                sb += hex + " ";
             }
             return sb.Trim();
         }

@@ -214,9 +214,9 @@ namespace DalleZo.Avalanche
             // written in this format.
             if (checkFormat && p.IsDefined())
             {
-                string str1 = UnifyPriceString(priceStr);
-                string str2 = UnifyPriceString(Format(p));
-                if (str1 != str2)
+                string unifiedInput = UnifyPriceString(priceStr);
+                string unifiedFormatted = UnifyPriceString(Format(p));
+                if (unifiedInput != unifiedFormatted)
                 {
                     p = Price.UNDEFINED;
                 }

@@ -58,12 +58,12 @@ namespace DalleZo.Avalanche
             this.postfixUnit = sp.postfixUnit;
             this.castUnit = sp.castUnit;
 
-            string s1, s2;
+            string castForexAndUnit, postfixForexAndUnit;
 
-            s1 = createForexAndUnit(castCurrency, castUnit); s2 = createForexAndUnit(postfixCurrency, postfixUnit);
+            castForexAndUnit = createForexAndUnit(castCurrency, castUnit); postfixForexAndUnit = createForexAndUnit(postfixCurrency, postfixUnit);
             // The display name is cast currency and unit, then the item, then postfix currency and
             // unit, leaving out empty parts.
-            itemWithUoM = (!string.IsNullOrWhiteSpace(s1) ? s1 : "") + item + (!string.IsNullOrWhiteSpace(s2) ? s2 : "");
+            itemWithUoM = (!string.IsNullOrWhiteSpace(castForexAndUnit) ? castForexAndUnit : "") + item + (!string.IsNullOrWhiteSpace(postfixForexAndUnit) ? postfixForexAndUnit : "");
         }
 
 

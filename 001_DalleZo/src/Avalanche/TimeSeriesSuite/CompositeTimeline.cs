@@ -325,12 +325,12 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             // Sessions are concatenated in provider order, then sorted by starting minute. The
             // overlap pass compares only neighbours in this order.
             CanonicalSession[] result = new CanonicalSession[allCandles];
-            int s2 = 0;
+            int destIndex = 0;
             for (int i = 0; i < sessions.Length; ++i)
             {
                 int len = sessions[i].Length;
-                Array.Copy(sessions[i], 0, result, s2, len);
-                s2 += len;
+                Array.Copy(sessions[i], 0, result, destIndex, len);
+                destIndex += len;
             }
             Array.Sort(result, delegate(CanonicalSession a, CanonicalSession b)
             {

@@ -110,9 +110,9 @@ namespace CU.Core
 				while(comparer.Compare(arr.GetAt(right),pivot) > 0) right--;
 				if(left >= right) return right;
 
-				T temp = arr.GetAt(left);
-				T temp2 = arr.GetAt(right);
-				if(comparer.Compare(temp,temp2) == 0) return right;
+				T leftValue = arr.GetAt(left);
+				T rightValue = arr.GetAt(right);
+				if(comparer.Compare(leftValue,rightValue) == 0) return right;
 				CoreArrayRange.Swap(arr,left,right);
 			}
 		}
