@@ -100,8 +100,8 @@ public struct Price : IComparable {
 	/// null.
 	/// </summary>
 	public int CompareTo(object obj) {
-		double my = (double) myValue; // for safety
-		double other = (double) ((Price) obj).myValue;
+		double my = myValue;
+		double other = ((Price) obj).myValue;
 
 		if (double.IsNaN(my)) {
 			if (!double.IsNaN(other)) {

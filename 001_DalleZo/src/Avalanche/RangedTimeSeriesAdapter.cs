@@ -2166,7 +2166,7 @@ namespace DalleZo.Avalanche
             {
                 // The first forward request spans twice the bar count to request, e.g. 10
                 // requested bars gives (10+4)*2 = 28 bars of timeline after the start.
-                requestAmount = (int) (rts.BarCountToRequest*2);
+                requestAmount = rts.BarCountToRequest*2;
                 internalRequestData(rts);
             }
 

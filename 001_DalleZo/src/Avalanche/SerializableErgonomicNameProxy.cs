@@ -51,7 +51,7 @@ namespace DalleZo.Avalanche
 
       public void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
       {
-         info.AddValue("mySymbolName", (object) this.mySymbolName);
+         info.AddValue("mySymbolName", this.mySymbolName);
       }
 
       private SymbolName mySymbolName;

@@ -93,8 +93,8 @@ public struct TCurrency: IComparable {
 	/// Throws InvalidCastException when obj is not a TCurrency.
 	/// </summary>
 	public int CompareTo(object obj) {
-		double my = (double) myValue; // for safety
-		double other =  (double) ((TCurrency)obj).myValue;
+		double my = myValue;
+		double other =  ((TCurrency)obj).myValue;
 		
 		if (double.IsNaN(my)) {
 			if (!double.IsNaN(other)) { return -1; // NaN is less than other

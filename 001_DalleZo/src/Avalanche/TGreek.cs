@@ -105,8 +105,8 @@ public struct TGreek : IComparable {
     /// Throws InvalidCastException when obj is not a TGreek.
     /// </summary>
     public int CompareTo(object obj) {
-        double my = (double) myValue; // for safety
-        double other =  (double) ((TGreek)obj).myValue;
+        double my = myValue;
+        double other =  ((TGreek)obj).myValue;
         
         if (double.IsNaN(my)) {
             if (!double.IsNaN(other)) { return -1; // NaN is less than other

@@ -120,8 +120,8 @@ public struct TVolatility : IComparable {
     /// Throws InvalidCastException when obj is not a TVolatility.
     /// </summary>
     public int CompareTo(object obj) {
-        double my = (double) myValue; // for safety
-        double other =  (double) ((TVolatility)obj).myValue;
+        double my = myValue;
+        double other =  ((TVolatility)obj).myValue;
         
         if (double.IsNaN(my)) {
             if (!double.IsNaN(other)) { return -1; // NaN is less than other

@@ -298,7 +298,7 @@ namespace DalleZo.Avalanche {
 				return 0; //Too close
 			} else {
 				// For ±Infinity, eps can be NaN, and Math.Sign then throws ArithmeticException.
-				return (int) Math.Sign(eps); 
+				return Math.Sign(eps); 
 			} 		
 		}
 		

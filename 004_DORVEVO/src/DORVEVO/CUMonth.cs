@@ -331,7 +331,7 @@ namespace CU
     public static string GetName(int iMonth)
     {
       byte i = CalcIndex(iMonth);
-      return Names[(int)i];
+      return Names[i];
     }
 
     /// <summary>
@@ -340,7 +340,7 @@ namespace CU
     public static string GetShortName(int iMonth)
     {
       byte i = CalcIndex(iMonth);
-      return ShortNames[(int)i];
+      return ShortNames[i];
     }
     #endregion
   }

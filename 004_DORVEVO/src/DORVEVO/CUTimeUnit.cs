@@ -85,8 +85,8 @@ namespace CU
         /// 365.25 days times 864000000000 ticks per day gives 315576000000000 ticks, exact with no
         /// rounding.
         /// </summary>
-        const long avgTicksPerYear = (long)(avgDaysPerYear * (long)TimeSpan.TicksPerDay);
-        const long avgTicksPerMonth = (long)(avgDaysPerMonth * (long)TimeSpan.TicksPerDay);
+        const long avgTicksPerYear = (long)(avgDaysPerYear * TimeSpan.TicksPerDay);
+        const long avgTicksPerMonth = (long)(avgDaysPerMonth * TimeSpan.TicksPerDay);
 
         public bool IsAligned(DateTime t) { return IsAligned(t, ID); }
         public bool IsAligned(TimeSpan ts) { return IsAligned(ts, ID); }

@@ -526,7 +526,7 @@ namespace DalleZo.Avalanche.ProxyKitSupport {
                 types[i] = parms[i].ParameterType;
             }
 
-            return ourType.GetMethod(method.Name, types) != (MethodInfo)null;
+            return ourType.GetMethod(method.Name, types) != null;
         }
 
         private static Type ourType = typeof(ProxyKit);

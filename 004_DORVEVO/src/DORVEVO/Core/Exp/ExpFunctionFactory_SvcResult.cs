@@ -612,7 +612,7 @@ namespace CU.Core.Exp
 
         private static IExpValue ConstructValue(StrView fnName, string value)
         {
-            return new ExpConstString(fnName, (string) value);
+            return new ExpConstString(fnName, value);
         }
 
         /// <summary>

@@ -14,9 +14,9 @@ namespace CU.Core.Mem
 
         private static Lazy<MemStringArrayType> ourInstance = new Lazy<MemStringArrayType>(() => new MemStringArrayType());
 
-        private MemStringArrayType() : base((ushort) MemTypeID.StringArray, "StringArray")
+        private MemStringArrayType() : base(MemTypeID.StringArray, "StringArray")
         {
-            myInner = new MemArrayType<MemHandle>((ushort) MemTypeID.StringArray);
+            myInner = new MemArrayType<MemHandle>(MemTypeID.StringArray);
         }
 
         public Type ItemType => typeof(string);

@@ -8,7 +8,7 @@ namespace CU.Core.Mem
     /// </summary>
     public class MemStringType : MemValueTypeBase<string>
     {
-        private const ushort TypeID = (ushort) MemTypeID.String;
+        private const ushort TypeID = MemTypeID.String;
         private const uint StrHeaderSize = 4; // MemString : MemComposite { byteCount: int };
 
         private static Lazy<MemStringType> ourInstance = new Lazy<MemStringType>();

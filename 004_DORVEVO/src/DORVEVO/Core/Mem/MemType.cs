@@ -192,29 +192,29 @@ namespace CU.Core.Mem
 
     public class MemType
     {
-        public static MemScalarType<bool> Bool => MemScalarType<bool>.InitInstance((ushort) MemTypeID.Bool);
-        public static MemScalarType<byte> Byte => MemScalarType<byte>.InitInstance((ushort) MemTypeID.Byte);
-        public static MemScalarType<short> Short => MemScalarType<short>.InitInstance((ushort) MemTypeID.Short);
-        public static MemScalarType<int> Int => MemScalarType<int>.InitInstance((ushort) MemTypeID.Int);
-        public static MemScalarType<long> Long => MemScalarType<long>.InitInstance((ushort) MemTypeID.Long);
-        public static MemScalarType<double> Double => MemScalarType<double>.InitInstance((ushort) MemTypeID.Double);
-        public static MemScalarType<Date> Date => MemScalarType<Date>.InitInstance((ushort) MemTypeID.Date);
-        public static MemScalarType<DateTime> DateTime => MemScalarType<DateTime>.InitInstance((ushort) MemTypeID.DateTime);
+        public static MemScalarType<bool> Bool => MemScalarType<bool>.InitInstance(MemTypeID.Bool);
+        public static MemScalarType<byte> Byte => MemScalarType<byte>.InitInstance(MemTypeID.Byte);
+        public static MemScalarType<short> Short => MemScalarType<short>.InitInstance(MemTypeID.Short);
+        public static MemScalarType<int> Int => MemScalarType<int>.InitInstance(MemTypeID.Int);
+        public static MemScalarType<long> Long => MemScalarType<long>.InitInstance(MemTypeID.Long);
+        public static MemScalarType<double> Double => MemScalarType<double>.InitInstance(MemTypeID.Double);
+        public static MemScalarType<Date> Date => MemScalarType<Date>.InitInstance(MemTypeID.Date);
+        public static MemScalarType<DateTime> DateTime => MemScalarType<DateTime>.InitInstance(MemTypeID.DateTime);
         public static MemStringType String => MemStringType.Instance;
 
         /// <summary>
         /// These are fields, unlike the scalar properties above. Each one is created once in static
         /// initialization, which runs before the static constructor registers the lists.
         /// </summary>
-        public static MemArrayType<MemHandle> VarArray = new MemArrayType<MemHandle>((ushort) MemTypeID.VarArray);
-        public static MemArrayType<bool> BoolArray = new MemArrayType<bool>((ushort) MemTypeID.BoolArray);
-        public static MemArrayType<byte> ByteArray = new MemArrayType<byte>((ushort) MemTypeID.ByteArray);
-        public static MemArrayType<short> ShortArray = new MemArrayType<short>((ushort) MemTypeID.ShortArray);
-        public static MemArrayType<int> IntArray = new MemArrayType<int>((ushort) MemTypeID.IntArray);
-        public static MemArrayType<long> LongArray = new MemArrayType<long>((ushort) MemTypeID.LongArray);
-        public static MemArrayType<double> DoubleArray = new MemArrayType<double>((ushort) MemTypeID.DoubleArray);
-        public static MemArrayType<Date> DateArray = new MemArrayType<Date>((ushort) MemTypeID.DateArray);
-        public static MemArrayType<DateTime> DateTimeArray = new MemArrayType<DateTime>((ushort) MemTypeID.DateTimeArray);
+        public static MemArrayType<MemHandle> VarArray = new MemArrayType<MemHandle>(MemTypeID.VarArray);
+        public static MemArrayType<bool> BoolArray = new MemArrayType<bool>(MemTypeID.BoolArray);
+        public static MemArrayType<byte> ByteArray = new MemArrayType<byte>(MemTypeID.ByteArray);
+        public static MemArrayType<short> ShortArray = new MemArrayType<short>(MemTypeID.ShortArray);
+        public static MemArrayType<int> IntArray = new MemArrayType<int>(MemTypeID.IntArray);
+        public static MemArrayType<long> LongArray = new MemArrayType<long>(MemTypeID.LongArray);
+        public static MemArrayType<double> DoubleArray = new MemArrayType<double>(MemTypeID.DoubleArray);
+        public static MemArrayType<Date> DateArray = new MemArrayType<Date>(MemTypeID.DateArray);
+        public static MemArrayType<DateTime> DateTimeArray = new MemArrayType<DateTime>(MemTypeID.DateTimeArray);
         public static MemStringArrayType StringArray => MemStringArrayType.Instance;
 
 

@@ -3,17 +3,17 @@ namespace CU.Core.Test
   public struct TestRecordType
   {
     // ReSharper disable once InconsistentNaming
-    public static readonly TestRecordType None = (ETestRecordTypeID) ETestRecordTypeID.None;
+    public static readonly TestRecordType None = ETestRecordTypeID.None;
     // ReSharper disable once InconsistentNaming
-    public static readonly TestRecordType Rq = (ETestRecordTypeID) ETestRecordTypeID.Rq;
+    public static readonly TestRecordType Rq = ETestRecordTypeID.Rq;
     // ReSharper disable once InconsistentNaming
-    public static readonly TestRecordType LastRp = (ETestRecordTypeID) ETestRecordTypeID.LastRp;
+    public static readonly TestRecordType LastRp = ETestRecordTypeID.LastRp;
     // ReSharper disable once InconsistentNaming
-    public static readonly TestRecordType ExpectedRp = (ETestRecordTypeID) ETestRecordTypeID.ExpectedRp;
+    public static readonly TestRecordType ExpectedRp = ETestRecordTypeID.ExpectedRp;
     // ReSharper disable once InconsistentNaming
-    public static readonly TestRecordType Report = (ETestRecordTypeID) ETestRecordTypeID.Report;
+    public static readonly TestRecordType Report = ETestRecordTypeID.Report;
     // ReSharper disable once InconsistentNaming
-    public static readonly TestRecordType StringList = (ETestRecordTypeID) ETestRecordTypeID.StringList;
+    public static readonly TestRecordType StringList = ETestRecordTypeID.StringList;
 
     /// <summary>
     /// StringList and None are left out of All, so IsAnyFileExtMatch(All, ...) ignores ".sl" files.
