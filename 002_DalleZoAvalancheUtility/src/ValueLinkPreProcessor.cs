@@ -54,8 +54,7 @@ namespace DalleZo.Avalanche.Utility
 		private string	adjustSymbolName(string sym)
 		{
 			// Every symbol gets the "ES@" prefix after normalization, whichever root it came from.
-			string result = "ES@" + DalleZo.Utility.SymbolNameEncoder.Normalize(sym);
-			return result;
+			return "ES@" + DalleZo.Utility.SymbolNameEncoder.Normalize(sym);
 		}
 
 		public int	RootCount
@@ -414,8 +413,7 @@ namespace DalleZo.Avalanche.Utility
 
 		private static string	createKey(string[] items)
 		{
-			string			result	= string.Concat(items);
-			return result;
+			return string.Concat(items);
 		}
 
 		private static Kit	Kit	{ get { return KitSingleton.Kit; } }

@@ -88,16 +88,14 @@ namespace CU {
 			long d = value % alignToStep;
 			if (d < 0) d += alignToStep;
 			long delta = (d == 0) ? 0 : alignToStep - d;
-			long result = value + delta;
-			return result;
+			return value + delta;
 		}
 
 		public static long AlignDown(long value, long alignToStep)
 		{
 			long d = value % alignToStep;
 			if (d < 0) d += alignToStep;
-			long result = value - d;
-			return result;
+			return value - d;
 		}
 
 		public static bool IsAligned(long value, long alignToStep, long alignToBase)
@@ -111,8 +109,7 @@ namespace CU {
 			// 13 is already aligned.
 			long d = (value - alignToBase) % alignToStep;
 			if (d < 0) d += alignToStep;
-			long result = value - d;
-			return result;
+			return value - d;
 		}
 
 		public static long AlignUp(long value, long alignToStep, long alignToBase)
@@ -120,8 +117,7 @@ namespace CU {
 			long d = (value - alignToBase) % alignToStep;
 			if (d < 0) d += alignToStep;
 			long delta = (d == 0) ? 0 : alignToStep - d;
-			long result = value + delta;
-			return result;
+			return value + delta;
 		}
 
 		#region Unsafe

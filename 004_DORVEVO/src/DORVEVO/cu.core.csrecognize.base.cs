@@ -14,8 +14,7 @@ namespace CU {
                 myMaxLength = maxLength;
             }
             public int Recognize(StrView s) {
-                int result = s.LeftCount(isChar, myMaxLength);
-                return result;
+                return s.LeftCount(isChar, myMaxLength);
             }
             public bool isChar(char ch) {
                 return ch == myChar;
@@ -50,8 +49,7 @@ namespace CU {
                 myMaxLength = maxLength;
             }
             public int Recognize(StrView s) {
-                int result = s.LeftCount(isChar, myMaxLength);
-                return result;
+                return s.LeftCount(isChar, myMaxLength);
             }
             public bool isChar(char ch) {
                 return char.ToLower(ch) == myChar;
@@ -108,8 +106,7 @@ namespace CU {
                 myMaxLength = maxLength;
             }
             public int Recognize(StrView s) {
-                int result = s.LeftCount(includeChar, myMaxLength);
-                return result;
+                return s.LeftCount(includeChar, myMaxLength);
             }
 
             /// <summary>
@@ -148,8 +145,7 @@ namespace CU {
             }
 
             public int Recognize(StrView s) {
-                var result = s.LeftCount( Contains, myMaxLength);
-                return result;
+                return s.LeftCount( Contains, myMaxLength);
             }
 
             public static TCharSet Single(IEnumerable<char> chars) {
@@ -174,8 +170,7 @@ namespace CU {
             }
 
             public int Recognize(StrView s) {
-                var result = s.LeftCount(Contains, myMaxLength);
-                return result;
+                return s.LeftCount(Contains, myMaxLength);
             }
 
             public bool Contains(char ch) {

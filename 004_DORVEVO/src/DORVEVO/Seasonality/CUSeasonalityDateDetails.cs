@@ -164,8 +164,7 @@ namespace CU.Seasonality
 		#region static
 		public static string FormatItem(CUTimeOfDay tod)
 		{
-			string result = formatTimeOfDay(tod);
-			return result;
+			return formatTimeOfDay(tod);
 		}
 		#endregion
 

@@ -104,8 +104,7 @@ namespace CU.Seasonality
 			bool isDownDate = timeOfDay > TopTimeOfDay;
 			var k = myDateHeaders.GetDateAt(colIndex % myDateHeaders.Count, isDownDate);
 
-			var result = timeOfDay.ToDateTime(k);
-			return result;
+			return timeOfDay.ToDateTime(k);
 		}
 
 		public ICoreMapViewT<DateTime> GetDataSourceAt(int colIndex)
@@ -120,8 +119,7 @@ namespace CU.Seasonality
 		{
 			var t = GetTimeAt(rowIndex, colIndex);
 			var src = GetDataSourceAt(colIndex);
-			var result = CoreMapView.GetObjValue(src, t);
-			return result;
+			return CoreMapView.GetObjValue(src, t);
 		}
 
 		public object[,] GetValueMatrix()

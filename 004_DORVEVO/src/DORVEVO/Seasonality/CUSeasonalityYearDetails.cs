@@ -175,8 +175,7 @@ namespace CU.Seasonality
 
 			// Headers become pairs only when some item lies after the top day, so that rows span
 			// two calendar years.
-			bool result = !(myTopDayOfYear >= firstItem && myTopDayOfYear >= lastItem);
-			return result;
+			return !(myTopDayOfYear >= firstItem && myTopDayOfYear >= lastItem);
 		}
 
 		private static string formatDay(int iDay)
@@ -193,14 +192,12 @@ namespace CU.Seasonality
 		}
 		private static string formatDayOfYear(CUDayOfYear doy)
 		{
-			string result = formatDay(doy.Day) + " " + formatMonth(doy.Month);
-			return result;
+			return formatDay(doy.Day) + " " + formatMonth(doy.Month);
 		}
 
 		private static string formatItem(CUDayOfYear doy)
 		{
-			string result = formatDayOfYear(doy);
-			return result;
+			return formatDayOfYear(doy);
 		}
 
 		private static IEnumerable<CUDayOfYear> convertEnumerable(IEnumerable<Date> srcEnumerable)

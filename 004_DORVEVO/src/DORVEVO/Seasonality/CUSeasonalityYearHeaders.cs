@@ -49,8 +49,7 @@ namespace CU.Seasonality
 				if (myCountLimit <= 0)
 					return myItems.Count;
 
-				var result = Math.Min(myItems.Count, myCountLimit);
-				return result;
+				return Math.Min(myItems.Count, myCountLimit);
 			}
 		}
 
@@ -197,8 +196,7 @@ namespace CU.Seasonality
 
 		private string formatItem(int year)
 		{
-			string result = formatYear(year, myIsPair);
-			return result;
+			return formatYear(year, myIsPair);
 		}
 		#endregion
 
@@ -224,15 +222,13 @@ namespace CU.Seasonality
 		private static IEnumerable<int> convertEnumerable(IEnumerable<Date> srcEnumerable)
 		{
 			int convert(Date d) { return d.Year; }
-			var result = new ProxyEnumerable<int, Date>(srcEnumerable, convert);
-			return result;
+			return new ProxyEnumerable<int, Date>(srcEnumerable, convert);
 		}
 
 		private static IEnumerable<int> convertEnumerable(IEnumerable<DateTime> srcEnumerable)
 		{
 			int convert(DateTime t) { return t.Year; }
-			var result = new ProxyEnumerable<int, DateTime>(srcEnumerable, convert);
-			return result;
+			return new ProxyEnumerable<int, DateTime>(srcEnumerable, convert);
 		}
 		#endregion
 	}

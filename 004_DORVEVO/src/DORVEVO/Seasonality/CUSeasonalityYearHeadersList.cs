@@ -298,15 +298,13 @@ namespace CU.Seasonality
 		private static IEnumerable<int> convertEnumerable(IEnumerable<Date> srcEnumerable)
 		{
 			int convert(Date d) { return d.Year; }
-			var result = new ProxyEnumerable<int, Date>(srcEnumerable, convert);
-			return result;
+			return new ProxyEnumerable<int, Date>(srcEnumerable, convert);
 		}
 
 		private static IEnumerable<int> convertEnumerable(IEnumerable<DateTime> srcEnumerable)
 		{
 			int convert(DateTime t) { return t.Year; }
-			var result = new ProxyEnumerable<int, DateTime>(srcEnumerable, convert);
-			return result;
+			return new ProxyEnumerable<int, DateTime>(srcEnumerable, convert);
 		}
 		#endregion
 	}
