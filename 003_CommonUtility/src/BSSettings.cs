@@ -134,10 +134,10 @@ namespace CommonUtility
             att = elementNode.Attribute("OverrideServerSetting");
             if (att != null)
             {
-                bool flag;
-                if (bool.TryParse(att.Value, out flag))
+                bool overrideServerSetting;
+                if (bool.TryParse(att.Value, out overrideServerSetting))
                 {
-                    bs.OverrideServerSetting = flag;
+                    bs.OverrideServerSetting = overrideServerSetting;
                 }
                 else
                 {

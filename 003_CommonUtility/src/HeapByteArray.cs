@@ -25,10 +25,10 @@ namespace CommonUtility
         public HeapByteArray(SerializationInfo info, StreamingContext context)
         {
             // A null stored value leaves the instance empty, with IsNull true.
-            object tmp = info.GetValue("Content", typeof(byte[]));
-            if (tmp != null)
+            object storedContent = info.GetValue("Content", typeof(byte[]));
+            if (storedContent != null)
             {
-                Content = tmp as byte[];
+                Content = storedContent as byte[];
             }
         }
 

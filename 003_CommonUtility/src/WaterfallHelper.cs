@@ -55,20 +55,20 @@ namespace CommonUtility
         {
             var result = new List<string>();
             List<string> items = input.Split(separator).ToList();
-            string temp = "";
+            string chunk = "";
             for (int i = 0;i < items.Count; ++i)
             {
                 var item = items[i];
                 // The +1 counts the separator added in front of the item.
-                if (temp.Length + item.Length + 1 > myMaxCellCharacters)
+                if (chunk.Length + item.Length + 1 > myMaxCellCharacters)
                 {
-                    result.Add(temp.Trim(separator));
-                    temp = "";
+                    result.Add(chunk.Trim(separator));
+                    chunk = "";
                 }
                 
-                temp += separator + item;
+                chunk += separator + item;
             }
-            result.Add(temp.Trim(separator));
+            result.Add(chunk.Trim(separator));
 
             return result.ToArray();
         }

@@ -117,8 +117,8 @@ namespace DalleZo.Avalanche.PlugIn
 			// always put common fields at end
 			myOutputRecordFields.AddRange(CommonAnalyticsRecordFields.AsArray());
 
-			foreach (object temp in templates)
-				AddTemplateInstance(temp as RecordAnalyticsTemplate);
+			foreach (object template in templates)
+				AddTemplateInstance(template as RecordAnalyticsTemplate);
 
 			// Outputs accumulated so far are copied into the additional fields, and only the
 			// CombineFields call below publishes them to subscribers.

@@ -490,9 +490,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 				foreach (TimeTemplate tt in this)
 				{
 					XmlNode node = doc.CreateNode(XmlNodeType.Element, "Template", "");
-					XmlNode tmp = doc.CreateNode(XmlNodeType.Element, "Name", "");
-					tmp.InnerText = tt.Name;
-					node.AppendChild(tmp);
+					XmlNode nameNode = doc.CreateNode(XmlNodeType.Element, "Name", "");
+					nameNode.InnerText = tt.Name;
+					node.AppendChild(nameNode);
 
 					foreach (TimeTemplateEntry tte in tt.Entries)
 					{
@@ -599,13 +599,13 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
 						// The first child is read as the template name whatever its tag, and items
 						// are read from the second child on.
-						XmlNode tmp = templateNode.FirstChild;
-						if (tmp == null)
+						XmlNode nameNode = templateNode.FirstChild;
+						if (nameNode == null)
 						{
 							continue;
 						}
 
-						TimeTemplate tt = new TimeTemplate(tmp.InnerText);
+						TimeTemplate tt = new TimeTemplate(nameNode.InnerText);
 
 						try
 						{
