@@ -495,22 +495,22 @@ namespace CommonUtility
         }
 
 
-        private void localRepositoryItem_DescriptionChanged(RepositoryItem arg1, string arg2)
+        private void localRepositoryItem_DescriptionChanged(RepositoryItem item, string description)
         {
             this.SaveLocalFormulaRepository();
         }
 
-        private void localRepositoryItem_DefinitionChanged(RepositoryItem arg1, string arg2)
+        private void localRepositoryItem_DefinitionChanged(RepositoryItem item, string definition)
         {
             this.SaveLocalFormulaRepository();
         }
 
-        private void localForwardCurveRepositoryItem_DescriptionChanged(RepositoryItem arg1, string arg2)
+        private void localForwardCurveRepositoryItem_DescriptionChanged(RepositoryItem item, string description)
         {
             this.SaveLocalForwardCurveRepository();
         }
 
-        private void localForwardCurveRepositoryItem_DefinitionChanged(RepositoryItem arg1, string arg2)
+        private void localForwardCurveRepositoryItem_DefinitionChanged(RepositoryItem item, string definition)
         {
             this.SaveLocalForwardCurveRepository();
         }
