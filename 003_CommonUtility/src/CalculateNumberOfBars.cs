@@ -116,10 +116,10 @@ namespace CommonUtility
       {
         return base.Equals(other);
       }
-      CalculateNumberOfBars l = other as CalculateNumberOfBars;
-      return (start_ == l.start_ && end_ == l.end_ && StartBarNumber == l.StartBarNumber && EndBarNumber == l.EndBarNumber
-          && aggregation_ == l.aggregation_ && CompareLists(dayFilter_, l.dayFilter_) && CompareLists(monthFilter_, l.monthFilter_) && startTimeFilter_ == l.startTimeFilter_
-          && endTimeFilter_ == l.endTimeFilter_ && multilplier_ == l.multilplier_);
+      CalculateNumberOfBars otherBars = other as CalculateNumberOfBars;
+      return (start_ == otherBars.start_ && end_ == otherBars.end_ && StartBarNumber == otherBars.StartBarNumber && EndBarNumber == otherBars.EndBarNumber
+          && aggregation_ == otherBars.aggregation_ && CompareLists(dayFilter_, otherBars.dayFilter_) && CompareLists(monthFilter_, otherBars.monthFilter_) && startTimeFilter_ == otherBars.startTimeFilter_
+          && endTimeFilter_ == otherBars.endTimeFilter_ && multilplier_ == otherBars.multilplier_);
     }
 
     /// <summary>

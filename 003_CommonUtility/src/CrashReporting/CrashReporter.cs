@@ -330,7 +330,7 @@ namespace CrashReporting
 		/// </summary>
 		private string[] GetStackTrace(Exception ex)
 		{
-			var a = new ArrayList();
+			var lines = new ArrayList();
 			if (ex == null)
 			{
 				// Reached on recursion only if an inner exception was null, which the caller
@@ -387,20 +387,20 @@ namespace CrashReporting
 					sb.Append(ilOffset.ToString());
 					sb.Append(" IL]");
 				}
-				a.Add(sb.ToString());
+				lines.Add(sb.ToString());
 			}
 			if (ex.InnerException != null)
 			{
-				a.Add("--->" + ex.InnerException.GetType().ToString() + ": " + ex.InnerException.Message);
-				a.AddRange(GetStackTrace(ex.InnerException));
+				lines.Add("--->" + ex.InnerException.GetType().ToString() + ": " + ex.InnerException.Message);
+				lines.AddRange(GetStackTrace(ex.InnerException));
 			}
-			return (string[])a.ToArray(typeof(string));
+			return (string[])lines.ToArray(typeof(string));
 		}
 
 		private string[] GetAssemblies()
 		{
 			var assemblies = AppDomain.CurrentDomain.GetAssemblies();
-			var a = new ArrayList();
+			var entries = new ArrayList();
 			foreach (var assembly in assemblies)
 			{
 				var str = assembly.FullName;
@@ -417,9 +417,9 @@ namespace CrashReporting
 				catch
 				{
 				}
-				a.Add(str);
+				entries.Add(str);
 			}
-			return (string[])a.ToArray(typeof(string));
+			return (string[])entries.ToArray(typeof(string));
 		}
 
 		private string EncodeXmlAttributeString(string s)
