@@ -130,7 +130,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 				referenceMinuteInWeek = referenceMinuteInWeek + 10080;
 			} 
 
-            int d = (int)referenceMinuteInWeek - (int)myCanonicalSessions[session].StartingMinuteOfWeek;
+            int d = referenceMinuteInWeek - myCanonicalSessions[session].StartingMinuteOfWeek;
 
             t = reference;
             Time.TruncateToMinutePrecision( ref t );

@@ -50,7 +50,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             Param.check(0 <= day && day < 7);
             // A valid map uses only the low 7 bits, so it lies in 0..127.
             Param.check(0 <= dayMap && dayMap < 128);
-            return ((1 << day) & (int)dayMap) != 0;
+            return ((1 << day) & dayMap) != 0;
         }
 
         public static bool IsDayInMap(DateTime d, int dayMap)
@@ -236,8 +236,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 daystr += "Sat ";
             }
 
-            int startingHour = (int)(myStartingMinute / 60);
-            int startingMinute = (int)(myStartingMinute % 60);
+            int startingHour = myStartingMinute / 60;
+            int startingMinute = myStartingMinute % 60;
             // Wraps the end back into one day. The end is left unwrapped when it equals 1440
             // exactly, so it prints as 24:0. Minutes are printed without zero padding.
             int endingMinute = this.myStartingMinute + this.mySessionLength;
@@ -245,8 +245,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
             {
                 endingMinute = endingMinute - MinutesInADay;
             }
-            int endingHour = (int)(endingMinute / 60);
-            int endingSeconds = (int)(endingMinute % 60);
+            int endingHour = endingMinute / 60;
+            int endingSeconds = endingMinute % 60;
 
             daystr += startingHour.ToString() + ":" + startingMinute.ToString() + "-" + endingHour.ToString() + ":" + endingSeconds.ToString();
             return daystr;
@@ -319,12 +319,12 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
         public override string ToString()
         {
-            string day2 = ourWeekdays[((int)myStartingMinuteOfWeek / 24 / 60) % 7];
-            string time2 = (((int)myStartingMinuteOfWeek % (24 * 60)) / 60).ToString() + ":" + (((int)myStartingMinuteOfWeek % 60)).ToString();
+            string day2 = ourWeekdays[(myStartingMinuteOfWeek / 24 / 60) % 7];
+            string time2 = ((myStartingMinuteOfWeek % (24 * 60)) / 60).ToString() + ":" + ((myStartingMinuteOfWeek % 60)).ToString();
 
-            string day1 = ourWeekdays[((int)(myStartingMinuteOfWeek + mySessionLength) / 24 / 60) % 7];
+            string day1 = ourWeekdays[((myStartingMinuteOfWeek + mySessionLength) / 24 / 60) % 7];
             // The end can pass minute 10080, and the "% 7" wraps its day back to Sunday.
-            string time1 = (((int)(myStartingMinuteOfWeek + mySessionLength) % (24 * 60)) / 60).ToString() + ":" + (((int)(myStartingMinuteOfWeek + mySessionLength) % 60)).ToString();
+            string time1 = (((myStartingMinuteOfWeek + mySessionLength) % (24 * 60)) / 60).ToString() + ":" + (((myStartingMinuteOfWeek + mySessionLength) % 60)).ToString();
 
             return "CanonicalSession (Day = " + day2 + ", Time = " + (time2.ToString() +
                                 ", (Starts at) = " + myStartingMinuteOfWeek.ToString() +
