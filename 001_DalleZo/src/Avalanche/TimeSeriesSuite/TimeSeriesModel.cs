@@ -246,9 +246,9 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 endingMinute = endingMinute - MinutesInADay;
             }
             int endingHour = endingMinute / 60;
-            int endingSeconds = endingMinute % 60;
+            int endingMinuteOfHour = endingMinute % 60;
 
-            daystr += startingHour.ToString() + ":" + startingMinute.ToString() + "-" + endingHour.ToString() + ":" + endingSeconds.ToString();
+            daystr += startingHour.ToString() + ":" + startingMinute.ToString() + "-" + endingHour.ToString() + ":" + endingMinuteOfHour.ToString();
             return daystr;
         }
 
