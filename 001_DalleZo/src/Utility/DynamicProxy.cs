@@ -232,8 +232,8 @@ namespace DalleZo.Utility
 		public Type Find(Type[] interfaces)
 		{
 			foreach(Type t in List)
-				if (IsMatch(interfaces, t as Type))
-					return t as Type;
+				if (IsMatch(interfaces, t))
+					return t;
 			return null;
 		}
 	}

@@ -320,7 +320,7 @@ namespace CU
       if (iMonth < 1 || 12 < iMonth) return 0;
       // Bit n stands for month n, e.g. March gives 1<<3 = 0x0008. This keeps values up to 1<<12,
       // inside a ushort.
-      return (ushort)((ushort)1 << iMonth);
+      return (ushort)(1 << iMonth);
     }
 
     private static ushort CalcMask(DateTime dt)

@@ -586,11 +586,11 @@ using DalleZo.Avalanche.RecordSuite;
     {
       get
       {
-        return RecordAnalyticsManager.Instance.GetAnalyticsNameFor(AnalyticsOrOriginalRecord as Record);
+        return RecordAnalyticsManager.Instance.GetAnalyticsNameFor(AnalyticsOrOriginalRecord);
       }
       set
       {
-        RecordAnalyticsManager.Instance.SetAnalyticsNameFor(AnalyticsOrOriginalRecord as Record, value);
+        RecordAnalyticsManager.Instance.SetAnalyticsNameFor(AnalyticsOrOriginalRecord, value);
       }
     }
 
