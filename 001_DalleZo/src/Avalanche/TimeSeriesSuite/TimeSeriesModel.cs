@@ -319,18 +319,18 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 
         public override string ToString()
         {
-            string day2 = ourWeekdays[(myStartingMinuteOfWeek / 24 / 60) % 7];
-            string time2 = ((myStartingMinuteOfWeek % (24 * 60)) / 60).ToString() + ":" + ((myStartingMinuteOfWeek % 60)).ToString();
+            string startDay = ourWeekdays[(myStartingMinuteOfWeek / 24 / 60) % 7];
+            string startTime = ((myStartingMinuteOfWeek % (24 * 60)) / 60).ToString() + ":" + ((myStartingMinuteOfWeek % 60)).ToString();
 
-            string day1 = ourWeekdays[((myStartingMinuteOfWeek + mySessionLength) / 24 / 60) % 7];
+            string endDay = ourWeekdays[((myStartingMinuteOfWeek + mySessionLength) / 24 / 60) % 7];
             // The end can pass minute 10080, and the "% 7" wraps its day back to Sunday.
-            string time1 = (((myStartingMinuteOfWeek + mySessionLength) % (24 * 60)) / 60).ToString() + ":" + (((myStartingMinuteOfWeek + mySessionLength) % 60)).ToString();
+            string endTime = (((myStartingMinuteOfWeek + mySessionLength) % (24 * 60)) / 60).ToString() + ":" + (((myStartingMinuteOfWeek + mySessionLength) % 60)).ToString();
 
-            return "CanonicalSession (Day = " + day2 + ", Time = " + (time2.ToString() +
+            return "CanonicalSession (Day = " + startDay + ", Time = " + (startTime.ToString() +
                                 ", (Starts at) = " + myStartingMinuteOfWeek.ToString() +
                                 ", Length = " + mySessionLength.ToString() +
                                 ", SessionNumber = " + mySessionNumber.ToString() +
-                                ", EDay = " + day1 + ", ETime = " + time1 + ")");
+                                ", EDay = " + endDay + ", ETime = " + endTime + ")");
         }
 
         #region IComparable Members
