@@ -127,7 +127,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 			if (-1 == session)
 			{
 				session = myCanonicalSessions.Length - 1;
-				referenceMinuteInWeek = referenceMinuteInWeek + 10080;
+				referenceMinuteInWeek = referenceMinuteInWeek + FuturesConstants.SERIES_MINUTES_PER_WEEK;
 			} 
 
             int d = referenceMinuteInWeek - myCanonicalSessions[session].StartingMinuteOfWeek;
@@ -163,17 +163,17 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 		/// </summary>
 		private int MakeCookie(int session, int minutesInside)
 		{
-			return session*7*24*60 + minutesInside;
+			return session*FuturesConstants.SERIES_MINUTES_PER_WEEK + minutesInside;
 		}
 
 		private int GetSessionFromCookie(int cookie)
 		{
-			return cookie / (10080);
+			return cookie / FuturesConstants.SERIES_MINUTES_PER_WEEK;
 		}
 
 		private int GetMinutesInsideSessionFromCookie(int cookie)
 		{
-			return cookie % (10080);
+			return cookie % FuturesConstants.SERIES_MINUTES_PER_WEEK;
 		}
 
 		private int IncrementSession ( int session , ref DateTime sessionBeginning )
