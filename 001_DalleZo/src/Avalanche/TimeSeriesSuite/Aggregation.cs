@@ -45,7 +45,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
                 {
                     myIntradayMinutes = Int32.Parse(block.GetAttribute("Minutes"), CultureInfo.InvariantCulture);
                     // Minutes must lie from 1 to 1439, so a bar is shorter than one day.
-                    Param.Check(0 < myIntradayMinutes && myIntradayMinutes < 1440);
+                    Param.Check(0 < myIntradayMinutes && myIntradayMinutes < TradingSession.MinutesInADay);
                 }
                 else if (myAggregationType == AggregationType.TickBar)
                 {
@@ -88,7 +88,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
         {
             if (ag == AggregationType.Intraday)
             {
-                if ((intradayMinutes < 1) || (intradayMinutes >= 1440))
+                if ((intradayMinutes < 1) || (intradayMinutes >= TradingSession.MinutesInADay))
                 {
                     throw new System.ArgumentException("Intraday aggregation must be a number between 1 and 1439");
                 }

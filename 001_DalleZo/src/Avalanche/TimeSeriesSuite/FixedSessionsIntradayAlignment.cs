@@ -39,14 +39,14 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 				// A floor later than the value is counted as the previous day's session; for
 				// example, a floor at 1380 with the value at 60 gives a distance of 120 minutes.
 				if (sesMinutesValue > valueMinutes)
-					sesMinutesValue -= 1440;
+					sesMinutesValue -= TradingSession.MinutesInADay;
 				double selDist = valueMinutes - sesMinutesValue;
 					
 				foreach (var iEntry in sessionsBefore)
 				{
 					sesMinutesValue = iEntry.Floor.TotalMinutes;
 					if (sesMinutesValue > valueMinutes)
-						sesMinutesValue -= 1440;
+						sesMinutesValue -= TradingSession.MinutesInADay;
 					double tmpDist = valueMinutes - sesMinutesValue;
 
 					if (tmpDist < selDist)
