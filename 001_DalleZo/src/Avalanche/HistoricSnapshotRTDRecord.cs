@@ -787,7 +787,7 @@ namespace DalleZo.Avalanche
 						// SingleOrDefault throws if two series map to the same symbol name. Each
 						// requested symbol is expected to resolve to at most one series.
 						FilledTimeSeriesAdapter tsAdapter =
-							timeSeriesList.SingleOrDefault(ftsa => ItemWithUnitOfMeasure.getItemWithUoM_From_KitUomSymbolName(ftsa.SymbolName).itemWithUoM == symbolUoM.itemWithUoM) as FilledTimeSeriesAdapter;
+							timeSeriesList.SingleOrDefault(ftsa => ItemWithUnitOfMeasure.getItemWithUoM_From_KitUomSymbolName(ftsa.SymbolName).itemWithUoM == symbolUoM.itemWithUoM);
 
 						if (tsAdapter != null)
 						{
@@ -855,7 +855,7 @@ namespace DalleZo.Avalanche
 			                                default:
 				                                tsField =
 					                                tsAdapter.RangedTimeSeries.Fields.SingleOrDefault(
-						                                f => TimeSeriesFieldWithForex.IsEqualTSFieldAndItemWithUnitOfMeasure(f,fieldUoM)) as TimeSeriesField;
+						                                f => TimeSeriesFieldWithForex.IsEqualTSFieldAndItemWithUnitOfMeasure(f,fieldUoM));
 				                                if (tsField != null)
 				                                {
 					                                if (String.IsNullOrEmpty(tsField.Name))
@@ -1150,7 +1150,7 @@ namespace DalleZo.Avalanche
 				{
 					ItemWithUnitOfMeasure symbolUoM = new ItemWithUnitOfMeasure(symbol);
 
-					FilledTimeSeriesAdapter tsAdapter = timeSeriesList.SingleOrDefault(ftsa => ItemWithUnitOfMeasure.getItemWithUoM_From_KitUomSymbolName(ftsa.SymbolName).itemWithUoM == symbolUoM.itemWithUoM) as FilledTimeSeriesAdapter;
+					FilledTimeSeriesAdapter tsAdapter = timeSeriesList.SingleOrDefault(ftsa => ItemWithUnitOfMeasure.getItemWithUoM_From_KitUomSymbolName(ftsa.SymbolName).itemWithUoM == symbolUoM.itemWithUoM);
 
 					if (tsAdapter != null)
 					{
@@ -1225,7 +1225,7 @@ namespace DalleZo.Avalanche
 										default:
 											tsField =
 												tsAdapter.RangedTimeSeries.Fields.SingleOrDefault(
-													f => TimeSeriesFieldWithForex.IsEqualTSFieldAndItemWithUnitOfMeasure(f, fieldUoM)) as TimeSeriesField;
+													f => TimeSeriesFieldWithForex.IsEqualTSFieldAndItemWithUnitOfMeasure(f, fieldUoM));
 											if (tsField != null)
 											{
 												if (String.IsNullOrEmpty(tsField.Name))
@@ -1262,7 +1262,7 @@ namespace DalleZo.Avalanche
 			                            default:
 				                            tsField =
 					                            tsAdapter.RangedTimeSeries.Fields.SingleOrDefault(
-						                            f => TimeSeriesFieldWithForex.IsEqualTSFieldAndItemWithUnitOfMeasure(f, fieldUoM)) as TimeSeriesField;
+						                            f => TimeSeriesFieldWithForex.IsEqualTSFieldAndItemWithUnitOfMeasure(f, fieldUoM));
 				                            if (tsField != null)
 				                            {
 					                            if (String.IsNullOrEmpty(tsField.Name))

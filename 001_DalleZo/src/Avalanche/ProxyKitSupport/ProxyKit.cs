@@ -47,8 +47,7 @@ namespace DalleZo.Avalanche.ProxyKitSupport {
             myBaseRecordFacet.FieldsChanged -= this.OnBaseRecordFacetFieldsChanged;
 
             foreach (var r in myRecords) {
-                var p = r as ProxyRecord;
-                p.Dispose();
+                r.Dispose();
             }
 
             myRecords.Clear();

@@ -272,7 +272,7 @@ namespace DalleZo.Avalanche.RecordSuite
             IDictionary dict = (IDictionary)context.Context;
             // The context entry is a SerializableKitInterface wrapper; its UnderlyingKit is the
             // real kit used for the lookup.
-            Kit baseKit = (Kit)((SerializableKitInterface)dict[typeof(Kit)]).UnderlyingKit;
+            Kit baseKit = ((SerializableKitInterface)dict[typeof(Kit)]).UnderlyingKit;
 
             RecordFacet rf = (RecordFacet)baseKit;
             Record record = rf.GetRecordFor(mySymbolName);
