@@ -2,7 +2,7 @@ using CU.ShMem;
 
 namespace DORLABEX.Base
 {
-    // The view XLVallariaQuoteCellParamsView is built from XLVallariaQuoteCellParamsView.2.cs, the fuller copy.
+    // The view XLVallariaQuoteCellParamsView is built from XLVallariaQuoteCellParamsView.ViewStruct.cs, the fuller copy.
 
     /// <summary>
     /// Alternate quote-cell record: symbol, field and snapshot flag, with its own type number.
