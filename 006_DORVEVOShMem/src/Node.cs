@@ -530,22 +530,22 @@ namespace CU.ShMem
 
         private void onMsgPingRq(NodeMsg msg)
         {
-            var tmp = NodeMsgExt.ReadPingRq(msg);
-            Log.Write(String.Format("PingRq from {0}", tmp.Item2));
-            NodeMsgExt.SendPingRp(tmp.Item2, ID);
+            var pingRq = NodeMsgExt.ReadPingRq(msg);
+            Log.Write(String.Format("PingRq from {0}", pingRq.Item2));
+            NodeMsgExt.SendPingRp(pingRq.Item2, ID);
         }
 
         private void onMsgPingRp(NodeMsg msg)
         {
-            var tmp = NodeMsgExt.ReadPingRp(msg);
-            Log.Write(String.Format("PingRp from {0}", tmp.Item2));
+            var pingRp = NodeMsgExt.ReadPingRp(msg);
+            Log.Write(String.Format("PingRp from {0}", pingRp.Item2));
         }
 
         private void onMsgConnectRq(NodeMsg msg)
         {
             if(myAcceptor == null) {
-                var tmp = NodeMsgExt.ReadConnectRq(msg);
-                TPtpConnection.Decline(myID, tmp.Item2);
+                var connectRq = NodeMsgExt.ReadConnectRq(msg);
+                TPtpConnection.Decline(myID, connectRq.Item2);
                 return;
             }
 
@@ -608,32 +608,32 @@ namespace CU.ShMem
 
         private void onMsgUnlinkRq(NodeMsg msg)
         {
-            var tmp = NodeMsgExt.ReadUnlinkRq(msg);
-            NodeSvcLinkManager.Instance.Remove(tmp.Item2);
+            var unlinkRq = NodeMsgExt.ReadUnlinkRq(msg);
+            NodeSvcLinkManager.Instance.Remove(unlinkRq.Item2);
         }
 
         private void onMsgRefresh(NodeMsg msg)
         {
-            var tmp = NodeMsgExt.ReadRefreshRq(msg);
-            NodeSvcLinkManager.Instance.Refresh(tmp.Item2);
+            var refreshRq = NodeMsgExt.ReadRefreshRq(msg);
+            NodeSvcLinkManager.Instance.Refresh(refreshRq.Item2);
         }
 
         private void onMsgRefreshXLWorkbook(NodeMsg msg)
         {
-            var tmp = NodeMsgExt.ReadRefreshXLWorkbookRq(msg);
-            NodeSvcLinkManager.Instance.RefreshXLWorkbook(tmp.Item2);
+            var workbookRq = NodeMsgExt.ReadRefreshXLWorkbookRq(msg);
+            NodeSvcLinkManager.Instance.RefreshXLWorkbook(workbookRq.Item2);
         }
 
         private void onMsgRefreshXLWorksheet(NodeMsg msg)
         {
-            var tmp = NodeMsgExt.ReadRefreshXLWorksheetRq(msg);
-            NodeSvcLinkManager.Instance.RefreshXLWorksheet(tmp.Item2);
+            var worksheetRq = NodeMsgExt.ReadRefreshXLWorksheetRq(msg);
+            NodeSvcLinkManager.Instance.RefreshXLWorksheet(worksheetRq.Item2);
         }
 
         private void onMsgRefreshXLSelection(NodeMsg msg)
         {
-            var tmp = NodeMsgExt.ReadRefreshXLSelectionRq(msg);
-            NodeSvcLinkManager.Instance.RefreshXLSelection(tmp.Item2);
+            var selectionRq = NodeMsgExt.ReadRefreshXLSelectionRq(msg);
+            NodeSvcLinkManager.Instance.RefreshXLSelection(selectionRq.Item2);
         }
 
         private void addToActionQueue(NodeMsg msg)
