@@ -399,10 +399,10 @@ namespace CU.RegUtil
 						// product is uninstalled.
 						if (curName == ProgramName)
 						{
-							var obj1  = obj.InvokeMethod("Uninstall", null);
+							var uninstallResult = obj.InvokeMethod("Uninstall", null);
 							// The Uninstall method returns 0 on success. A null result or any
 							// other value counts as failure.
-							var ret   = obj1 != null && Convert.ToUInt32(obj1) == 0;
+							var ret   = uninstallResult != null && Convert.ToUInt32(uninstallResult) == 0;
 
 							return ret;
 						}

@@ -36,10 +36,10 @@ namespace CU.RegUtil
 
     public static bool IsRegistryPermissionIssue()
     {
-      var x1 =  RegKey_v4.TestPermissionIssue(false);
-      var x2 =  RegKey_v4R.TestPermissionIssue(false);
+      var isV4Issue =  RegKey_v4.TestPermissionIssue(false);
+      var isV4RIssue =  RegKey_v4R.TestPermissionIssue(false);
       // Non-short-circuit OR, so both keys are always tested.
-      return x1 | x2;
+      return isV4Issue | isV4RIssue;
     }
 
     static TRegKey RegKey_VstoRoot
