@@ -402,9 +402,7 @@ namespace CU.RegUtil
 							var uninstallResult = obj.InvokeMethod("Uninstall", null);
 							// The Uninstall method returns 0 on success. A null result or any
 							// other value counts as failure.
-							var ret   = uninstallResult != null && Convert.ToUInt32(uninstallResult) == 0;
-
-							return ret;
+							return uninstallResult != null && Convert.ToUInt32(uninstallResult) == 0;
 						}
 					}
 					catch (Exception)

@@ -29,8 +29,7 @@ namespace CU.RegUtil
       if (regFile == null)
         return false;
 
-      var res = XLLUtil.AppendOpenValue(IsCmdLineAU, regFile);
-      return res;
+      return XLLUtil.AppendOpenValue(IsCmdLineAU, regFile);
     }
 
     /// <summary>

@@ -98,8 +98,7 @@ namespace CU.ShMem
 
         public static GlobalMsgBlock* Peek(FlatHandle blkHandle)
         {
-            var blk = (GlobalMsgBlock*) Allocator.GetBlock(blkHandle);
-            return blk;
+            return (GlobalMsgBlock*) Allocator.GetBlock(blkHandle);
         }
     }
 }

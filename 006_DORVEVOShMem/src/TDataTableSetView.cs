@@ -102,8 +102,7 @@ namespace CU.ShMem
 
             var table = GetColumnParentTable(index);
             var col = ColumnIndexer.GetAt(index);
-            var result = table.Columns.GetAt((UInt32)col);
-            return result;
+            return table.Columns.GetAt((UInt32)col);
         }
 
         /// <summary> Acquire the full name of the column, given its index. </summary>

@@ -320,13 +320,11 @@ namespace CU.ShMem
 		#region IEquatable<TString>, IComparable<TString> Members
 		public bool Equals(TString other)
 		{
-			var result = GetView().IsEqual(other.GetView(), true);
-			return result;
+			return GetView().IsEqual(other.GetView(), true);
 		}
 		public int CompareTo(TString other)
 		{
-			var result = GetView().CompareTo(other.GetView(), true);
-			return result;
+			return GetView().CompareTo(other.GetView(), true);
 		}
 		#endregion IEquatable<TString>, IComparable<TString> Members
 
