@@ -8,11 +8,11 @@ public unsafe partial struct FlatBlock
 {
 
 // fields ===========
-	const int	InUseFlag = (int)0x0080;
+	const int	InUseFlag = 0x0080;
 	/// <summary>
 	/// The low seven bits of Flags hold the size index and the top bit marks the block as in use.
 	/// </summary>
-	const int	SizeMask =  (int)(~InUseFlag);
+	const int	SizeMask =  ~InUseFlag;
 	/// <summary>
 	/// Counts at or above this limit are treated as stuck, so such blocks are reported as never
 	/// released.

@@ -1367,7 +1367,7 @@ namespace CU.ShMem {
     /// </summary>
     public static bool SortedDifference(TFlatArray<TItem, TItemView, TXItem> result, TFlatArrayReader<TItem, TItemView, TXItem> rd1, TFlatArrayReader<TItem, TItemView, TXItem> rd2, DCompare<TItem> compareItem = null) {
       result.RemoveAll();
-      var resMaxCount = (int)0;
+      var resMaxCount = 0;
       // The reservation only covers the count difference when rd1 is larger; appends grow further
       // as needed.
       if (rd1.Count > rd2.Count) {
