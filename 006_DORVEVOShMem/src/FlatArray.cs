@@ -208,19 +208,19 @@ public unsafe struct FlatArray
 	}
 
 // ptr to data =========
-	public static void* PtrArrayInfo(FlatArray* arr) {return (arr == null? null: (byte*)arr+8);}
-	public static void* PtrBegin(FlatArray* arr) {return (arr == null? null: (void*)((byte*)arr+16));}
+	public static void* PtrArrayInfo(FlatArray* arr) {return (arr == null? null: (byte*)arr+FlatBlock.HeaderSize);}
+	public static void* PtrBegin(FlatArray* arr) {return (arr == null? null: (void*)((byte*)arr+HeaderSize));}
 	public static void* PtrEnd(FlatArray* arr)
 	{
 		if(arr == null) return null;
 		uint size = (*arr).Count * (*arr).ItemSize;
-		return (void*)((byte*)arr+16+size);
+		return (void*)((byte*)arr+HeaderSize+size);
 	}
 	public static void* PtrAt(FlatArray* arr, uint index)
 	{
 		if(arr == null) return null;
 		uint offset = index * (*arr).ItemSize;
-		return (void*)((byte*)arr+16+offset);
+		return (void*)((byte*)arr+HeaderSize+offset);
 	}
 	
 	public static uint GetCountFor(FlatArray* arr) {return (arr == null? 0: (*arr).Count);}

@@ -337,7 +337,7 @@ namespace DORLABEX.Base.Enums {
 		/// <summary>
 		/// The service counts intraday periods in minutes, so "H5" is sent as a count of 300.
 		/// </summary>
-		int getSvcCount() => Type == EDLAggregationType.Hours ? Count * 60 : Count;
+		int getSvcCount() => Type == EDLAggregationType.Hours ? Count * EAggregationUtil.MinutesInHour : Count;
 
 		EAggregation getGuiType() {
 			switch (Type) {
