@@ -905,10 +905,10 @@ namespace WeldeFen
         {
             if (txtRecurringRefreshFrequency.Text == myOldTxtRecurringRefreshFrequency)
                 return;
-            double d;
-            if (double.TryParse(txtRecurringRefreshFrequency.Text, out d))
+            double seconds;
+            if (double.TryParse(txtRecurringRefreshFrequency.Text, out seconds))
             {
-                if (d >= 1d && d <= 30d)
+                if (seconds >= 1d && seconds <= 30d)
                 {
                     e.Cancel = false;
                     myOldTxtRecurringRefreshFrequency = txtRecurringRefreshFrequency.Text;
@@ -934,10 +934,10 @@ namespace WeldeFen
 
             if (!chkCscreenOverride.Checked)
             {
-                double d;
+                double seconds;
                 // The frequency is entered in seconds and stored in milliseconds, so 2.5 becomes
                 // 2500. Text that cannot be parsed falls back to 10 seconds, which is 10000.
-                int val = (int)((double.TryParse(txtRecurringRefreshFrequency.Text, out d) ? d : 10d) * 1000d);
+                int frequencyMs = (int)((double.TryParse(txtRecurringRefreshFrequency.Text, out seconds) ? seconds : 10d) * 1000d);
 
                 if (myCSSettings != null)
                 {
@@ -951,7 +951,7 @@ namespace WeldeFen
                     // restart.
                     if (old.OverrideSSO)
                     {
-                        myCSSettings.RecurringRefreshFrequency = val;
+                        myCSSettings.RecurringRefreshFrequency = frequencyMs;
                         Disconnect();
                         SaveSettings();
 
@@ -970,9 +970,9 @@ namespace WeldeFen
                     }
                     else
                     {
-                        if (myCSSettings != null && val != myCSSettings.RecurringRefreshFrequency)
+                        if (myCSSettings != null && frequencyMs != myCSSettings.RecurringRefreshFrequency)
                         {
-                            myCSSettings.RecurringRefreshFrequency = val;
+                            myCSSettings.RecurringRefreshFrequency = frequencyMs;
                             ConnectionManager.Instance.SetRecurringRefreshFrequency(myCSSettings.RecurringRefreshFrequency);
 
                             SaveSettings();
@@ -1006,12 +1006,12 @@ namespace WeldeFen
                         myCSSettings.RecurringRefreshFrequency = old.RecurringRefreshFrequency;
                     }
 
-                    double dd;
-                    int val = (int)((double.TryParse(txtRecurringRefreshFrequency.Text, out dd) ? dd : 10d) * 1000d);
+                    double seconds;
+                    int frequencyMs = (int)((double.TryParse(txtRecurringRefreshFrequency.Text, out seconds) ? seconds : 10d) * 1000d);
 
                     if (old == null || myCSSettings.Equals(old) == false)
                     {
-                        myCSSettings.RecurringRefreshFrequency = val;
+                        myCSSettings.RecurringRefreshFrequency = frequencyMs;
 
                         Disconnect();
                         SaveSettings();
@@ -1031,9 +1031,9 @@ namespace WeldeFen
                     }
                     else
                     {
-                        if (myCSSettings.RecurringRefreshFrequency != val)
+                        if (myCSSettings.RecurringRefreshFrequency != frequencyMs)
                         {
-                            myCSSettings.RecurringRefreshFrequency = val;
+                            myCSSettings.RecurringRefreshFrequency = frequencyMs;
                             ConnectionManager.Instance.SetRecurringRefreshFrequency(myCSSettings.RecurringRefreshFrequency);
 
                             SaveSettings();
