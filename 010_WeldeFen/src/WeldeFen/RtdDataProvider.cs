@@ -188,19 +188,19 @@ namespace WeldeFen
             Int32 tmp = (Int32)value;
             // Both arms are typed Int32?, so an undefined value comes back as a boxed null rather
             // than a number.
-            return Value.IsDefined( tmp ) ? (Int32)tmp : (Int32?)null;
+            return Value.IsDefined( tmp ) ? tmp : (Int32?)null;
          }
          
          if ( value is Int64 )
          {
             Int64 tmp = (Int64)value;
-            return Value.IsDefined( tmp ) ? (Int64)tmp : (Int64?)null;
+            return Value.IsDefined( tmp ) ? tmp : (Int64?)null;
          }
          
          if ( value is Double )
          {
             Double tmp = (Double)value;
-            return Value.IsDefined( tmp ) ? (Double)tmp : (Double?)null;
+            return Value.IsDefined( tmp ) ? tmp : (Double?)null;
          }
          
          // Booleans and strings have no undefined form here and pass through as they are.
@@ -217,7 +217,7 @@ namespace WeldeFen
          if ( value is DateTime )
          {
             DateTime tmp = (DateTime)value;
-            return Value.IsDefined( tmp ) ? (DateTime)tmp : (DateTime?)null;
+            return Value.IsDefined( tmp ) ? tmp : (DateTime?)null;
          }
          
          if ( value is DateOrDateTime )
