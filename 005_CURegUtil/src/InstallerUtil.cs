@@ -445,8 +445,8 @@ namespace CU.RegUtil
 		{
 			// The MSI removal and the NSIS removal both run, and each one reports its own result.
 			var msi = UninstallLegacyRtdMSI(isCU);
-			var str = UninstallLegacyRtdNSIS(isCU);
-			return msi && str;
+			var nsis = UninstallLegacyRtdNSIS(isCU);
+			return msi && nsis;
 		}
 
 		public static bool IsInstalledLegacyRTD(bool isCU)
