@@ -600,8 +600,7 @@ namespace CU.RegUtil
 
 			public static bool UninstallAndWait(bool isCU, int toutMS)
 			{
-				var ret = Uninstall(isCU);
-				return ret && WaitForNotInstalled(isCU, toutMS);
+				return Uninstall(isCU) && WaitForNotInstalled(isCU, toutMS);
 			}
 
 			public static bool IsInstalled()
@@ -619,8 +618,7 @@ namespace CU.RegUtil
 
 			public static bool UninstallAndWait(int toutMS)
 			{
-				var ret = Uninstall();
-				return ret && WaitForNotInstalled(toutMS);
+				return Uninstall() && WaitForNotInstalled(toutMS);
 			}
 		}
 
@@ -640,8 +638,7 @@ namespace CU.RegUtil
 
 			public static bool UninstallAndWait(bool isCU, int toutMS)
 			{
-				var ret = Uninstall(isCU);
-				return ret && WaitForNotInstalled(isCU, toutMS);
+				return Uninstall(isCU) && WaitForNotInstalled(isCU, toutMS);
 			}
 
 			public static bool IsInstalled()
@@ -655,8 +652,7 @@ namespace CU.RegUtil
 
 			public static bool UninstallAndWait(int toutMS)
 			{
-				var ret = Uninstall();
-				return ret && WaitForNotInstalled(toutMS);
+				return Uninstall() && WaitForNotInstalled(toutMS);
 			}
 		}
 
@@ -683,8 +679,7 @@ namespace CU.RegUtil
 
 			public static bool UninstallAndWait(bool isCU, int toutMS)
 			{
-				var ret = Uninstall(isCU);
-				return ret && WaitForNotInstalled(isCU, toutMS);
+				return Uninstall(isCU) && WaitForNotInstalled(isCU, toutMS);
 			}
 
 			public static bool IsInstalled()
@@ -698,8 +693,7 @@ namespace CU.RegUtil
 
 			public static bool UninstallAndWait(int toutMS)
 			{
-				var ret = Uninstall();
-				return ret && WaitForNotInstalled(toutMS);
+				return Uninstall() && WaitForNotInstalled(toutMS);
 			}
 		}
 
@@ -725,8 +719,7 @@ namespace CU.RegUtil
 
 			public static bool UninstallAndWait(bool isCU, int toutMS)
 			{
-				var ret = Uninstall(isCU);
-				return ret && WaitForNotInstalled(isCU, toutMS);
+				return Uninstall(isCU) && WaitForNotInstalled(isCU, toutMS);
 			}
 
 			public static bool IsInstalled()
@@ -740,8 +733,7 @@ namespace CU.RegUtil
 
 			public static bool UninstallAndWait(int toutMS)
 			{
-				var ret = Uninstall();
-				return ret && WaitForNotInstalled(toutMS);
+				return Uninstall() && WaitForNotInstalled(toutMS);
 			}
 		}
 

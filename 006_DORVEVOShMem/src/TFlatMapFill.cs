@@ -137,8 +137,7 @@
                 var full = gtKey.TotalDays - ltKey.TotalDays;
                 var toLt = (dstKey.TotalDays - ltKey.TotalDays) / full;
                 var toGt = 1.0 - toLt;
-                var dstValue = ltValue * toGt + gtValue * toLt;
-                return dstValue;
+                return ltValue * toGt + gtValue * toLt;
                 }
             //----------------------
             private static int
@@ -279,8 +278,7 @@
                 double full = gtKey.Ticks - ltKey.Ticks;
                 var toLt = (dstKey.Ticks - ltKey.Ticks) / full;
                 var toGt = 1.0 - toLt;
-                var dstValue = ltValue * toGt + gtValue * toLt;
-                return dstValue;
+                return ltValue * toGt + gtValue * toLt;
                 }
             //----------------------
             private static int

@@ -121,8 +121,7 @@ namespace CU.ShMem
                 myPrevBlocks.Add(ptr);
             }
             myActiveBlock = next;
-            var done = myActiveBlock != null;
-            return done;
+            return myActiveBlock != null;
         }
 
         /// <summary>
