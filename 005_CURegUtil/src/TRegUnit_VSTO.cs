@@ -77,8 +77,8 @@ namespace CU.RegUtil
       {
         if (value == null)
           return null;
-        var encoded = Decode(value);
-        return ourPrefix + encoded + ourSufix;
+        var decoded = Decode(value);
+        return ourPrefix + decoded + ourSufix;
       }
     }
 
