@@ -70,79 +70,79 @@ namespace DORLABEX.Clients.Kit.Responses
                 return;
             }
 
-            bool flag = false;
-            bool flag2 = false;
-            string text = fnParams[0].ToUpper();
-            if (text == "LONG" || text == "TRUE")
+            bool isLong = false;
+            bool isTick = false;
+            string mode = fnParams[0].ToUpper();
+            if (mode == "LONG" || mode == "TRUE")
             {
-                flag = true;
+                isLong = true;
             }
-            else if (text == "TICK")
+            else if (mode == "TICK")
             {
-                flag2 = true;
+                isTick = true;
             }
 
-            string[] array = fnParams[1].Split(new string[1] { "//" }, StringSplitOptions.RemoveEmptyEntries);
-            Dictionary<string, List<string>> dictionary = new Dictionary<string, List<string>>();
-            string[] array2 = array.Select((string x) => x.Trim().ToUpper()).ToArray();
-            foreach (string text2 in array2)
+            string[] entries = fnParams[1].Split(new string[1] { "//" }, StringSplitOptions.RemoveEmptyEntries);
+            Dictionary<string, List<string>> symbolsWithFields = new Dictionary<string, List<string>>();
+            string[] upperEntries = entries.Select((string x) => x.Trim().ToUpper()).ToArray();
+            foreach (string entry in upperEntries)
             {
-                int num = -1;
-                bool quoted = text2.Trim().StartsWith("'");
+                int fieldDot = -1;
+                bool quoted = entry.Trim().StartsWith("'");
                 // A quoted symbol like 'AB.C'.FIELD splits at the dot right after the closing
                 // quote, so dots inside the quotes stay in the symbol; unquoted ones split at the
                 // last dot.
-                int num2 = ((!quoted) ? text2.LastIndexOf('.') : text2.IndexOf('\'', 1));
-                if (num2 >= 0)
+                int splitSearchStart = ((!quoted) ? entry.LastIndexOf('.') : entry.IndexOf('\'', 1));
+                if (splitSearchStart >= 0)
                 {
-                    num = text2.IndexOf('.', num2);
+                    fieldDot = entry.IndexOf('.', splitSearchStart);
                 }
 
                 // Entries with no field part, or a quoted symbol not followed directly by a dot,
                 // are skipped silently.
-                if (num < 0 || (quoted && num != num2 + 1))
+                if (fieldDot < 0 || (quoted && fieldDot != splitSearchStart + 1))
                 {
                     continue;
                 }
 
                 // Groups fields by symbol and drops duplicate fields, e.g.
                 // "ES.LAST//ES.VOL//ES.LAST" gives ES -> [LAST, VOL].
-                string text3 = text2.Substring(0, num);
-                string item = text2.Substring(num + 1);
-                List<string> value = new List<string>();
-                if (dictionary.ContainsKey(text3))
+                string symbol = entry.Substring(0, fieldDot);
+                string field = entry.Substring(fieldDot + 1);
+                List<string> fields = new List<string>();
+                if (symbolsWithFields.ContainsKey(symbol))
                 {
-                    value = dictionary[text3];
+                    fields = symbolsWithFields[symbol];
                 }
                 else
                 {
-                    dictionary[text3] = value;
+                    symbolsWithFields[symbol] = fields;
                 }
 
-                if (!value.Contains(item))
+                if (!fields.Contains(field))
                 {
-                    value.Add(item);
+                    fields.Add(field);
                 }
             }
 
-            if (dictionary.Keys.Count == 0)
+            if (symbolsWithFields.Keys.Count == 0)
             {
                 status.SetError("<*Error*>Found no valid symbols");
                 OnStatusChanged();
                 return;
             }
 
-            string text4 = ((fnParams.Length > 2) ? fnParams[2].Trim() : "");
+            string interval = ((fnParams.Length > 2) ? fnParams[2].Trim() : "");
             // Turns upper-cased units into short form, e.g. "5MIN" becomes "5m". "MIN" is replaced
             // before "H" so "MIN" is untouched by the later replacements.
-            text4 = text4.Replace("MIN", "m").Replace("H", "h").Replace("SEC", "s");
+            interval = interval.Replace("MIN", "m").Replace("H", "h").Replace("SEC", "s");
             string startDate = ((fnParams.Length > 3) ? fnParams[3].Trim() : "");
             string endDate = ((fnParams.Length > 4) ? fnParams[4].Trim() : "");
             string marketDelay = ((fnParams.Length > 5 && !string.IsNullOrWhiteSpace(fnParams[5])) ? fnParams[5].Trim() : "");
             string noTradeFilter = ((fnParams.Length > 6 && !string.IsNullOrWhiteSpace(fnParams[6])) ? fnParams[6].Trim() : "");
             string tradeFilter = ((fnParams.Length > 7 && !string.IsNullOrWhiteSpace(fnParams[7])) ? fnParams[7].Trim() : "");
-            string text5 = ((fnParams.Length > 8 && !string.IsNullOrWhiteSpace(fnParams[8])) ? fnParams[8].Trim() : "");
-            int num3 = 0;
+            string extra = ((fnParams.Length > 8 && !string.IsNullOrWhiteSpace(fnParams[8])) ? fnParams[8].Trim() : "");
+            int filterType = 0;
             // A filter type that is present but not an integer fails the whole request instead of
             // defaulting to 0.
             if (fnParams.Length > 9)
@@ -150,7 +150,7 @@ namespace DORLABEX.Clients.Kit.Responses
                 int result = -1;
                 if (int.TryParse(fnParams[9].Trim(), out result))
                 {
-                    num3 = result;
+                    filterType = result;
                 }
                 else
                 {
@@ -162,8 +162,8 @@ namespace DORLABEX.Clients.Kit.Responses
 
             string legArgumentsDef = ((fnParams.Length > 10 && !string.IsNullOrWhiteSpace(fnParams[10])) ? fnParams[10].Trim() : "");
             string strategyName = ((fnParams.Length > 11) ? fnParams[11].Trim() : "");
-            string text6 = ((fnParams.Length > 12 && !string.IsNullOrWhiteSpace(fnParams[12])) ? fnParams[12].Trim() : "");
-            if (text6 == "python" && !EnablementsHandler.Instance.AllowPython)
+            string engine = ((fnParams.Length > 12 && !string.IsNullOrWhiteSpace(fnParams[12])) ? fnParams[12].Trim() : "");
+            if (engine == "python" && !EnablementsHandler.Instance.AllowPython)
             {
                 status.SetError("<*Error*>Not Entitled for Python");
                 OnStatusChanged();
@@ -172,15 +172,15 @@ namespace DORLABEX.Clients.Kit.Responses
 
             HistoricRTDRecordFactory.InitializeIfNeeded(kit);
             Record record = null;
-            if (!flag2)
+            if (!isTick)
             {
                 // With fewer than six parameters the short constructor is used, so the later
                 // filters are not passed.
-                record = ((fnParams.Length < 6) ? new TimeAndSalesAggregateRecord(kit as TimeAndSalesFacet, dictionary, text4, startDate, endDate, flag) : new TimeAndSalesAggregateRecord(kit as TimeAndSalesFacet, dictionary, text4, startDate, endDate, marketDelay, tradeFilter, noTradeFilter, text5, (ETimeAndSalesTickTypeFilter)num3, flag, legArgumentsDef, strategyName, text6));
+                record = ((fnParams.Length < 6) ? new TimeAndSalesAggregateRecord(kit as TimeAndSalesFacet, symbolsWithFields, interval, startDate, endDate, isLong) : new TimeAndSalesAggregateRecord(kit as TimeAndSalesFacet, symbolsWithFields, interval, startDate, endDate, marketDelay, tradeFilter, noTradeFilter, extra, (ETimeAndSalesTickTypeFilter)filterType, isLong, legArgumentsDef, strategyName, engine));
             }
             else
             {
-                record = new TickAggregateRecord(kit as TimeSeriesFacet, dictionary, text4, startDate, endDate);
+                record = new TickAggregateRecord(kit as TimeSeriesFacet, symbolsWithFields, interval, startDate, endDate);
             }
 
             record.FieldsChangedEvent += FieldsChangedEvent;
