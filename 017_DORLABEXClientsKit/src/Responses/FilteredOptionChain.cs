@@ -17,24 +17,24 @@ namespace DORLABEX.Clients.Kit.Responses
         public FilteredOptionChain(string root, int month, int year, int forward, DateTime expDate, IOptionChainItem[] items)
         {
             // Keys are "yyMMdd,MY,Underlying" so sorting orders them by expiry date first.
-            HashSet<string> set = new HashSet<string>();
-            HashSet<string> set2 = new HashSet<string>();
-            foreach (IOptionChainItem item2 in items ?? new IOptionChainItem[0])
+            HashSet<string> expiries = new HashSet<string>();
+            HashSet<string> forwardExpiries = new HashSet<string>();
+            foreach (IOptionChainItem chainItem in items ?? new IOptionChainItem[0])
             {
-                set.Add(item2.ExpDate.ToString("yyMMdd") + "," + item2.MY + "," + item2.Underlying);
+                expiries.Add(chainItem.ExpDate.ToString("yyMMdd") + "," + chainItem.MY + "," + chainItem.Underlying);
                 // Only three-character month codes not starting with 'C' count toward the forward
                 // index.
-                if (item2.MY.Length == 3 && item2.MY[0] != 'C')
+                if (chainItem.MY.Length == 3 && chainItem.MY[0] != 'C')
                 {
-                    set2.Add(item2.ExpDate.ToString("yyMMdd") + "," + item2.MY + "," + item2.Underlying);
+                    forwardExpiries.Add(chainItem.ExpDate.ToString("yyMMdd") + "," + chainItem.MY + "," + chainItem.Underlying);
                 }
             }
 
-            List<string> list = set.ToList();
-            list.Sort();
+            List<string> sortedExpiries = expiries.ToList();
+            sortedExpiries.Sort();
 
-            List<string> list2 = set2.ToList();
-            list2.Sort();
+            List<string> sortedForwardExpiries = forwardExpiries.ToList();
+            sortedForwardExpiries.Sort();
 
             ExpDate = expDate;
             // Month goes in the ten-thousands, e.g. month 3 and year 2024 give 32024; zero means
@@ -50,9 +50,9 @@ namespace DORLABEX.Clients.Kit.Responses
             // the earliest one when forward is 0.
             if (YearMonth == 0 && ExpDate == DateTime.MinValue)
             {
-                if (forward > 0 && forward <= list2.Count)
+                if (forward > 0 && forward <= sortedForwardExpiries.Count)
                 {
-                    ExpDate = DateTime.ParseExact(list2[forward - 1].Split(',')[0], "yyMMdd", null);
+                    ExpDate = DateTime.ParseExact(sortedForwardExpiries[forward - 1].Split(',')[0], "yyMMdd", null);
                 }
                 else
                 {
@@ -64,7 +64,7 @@ namespace DORLABEX.Clients.Kit.Responses
                         return;
                     }
 
-                    ExpDate = DateTime.ParseExact(list[0].Split(',')[0], "yyMMdd", null);
+                    ExpDate = DateTime.ParseExact(sortedExpiries[0].Split(',')[0], "yyMMdd", null);
                 }
             }
 
@@ -97,10 +97,10 @@ namespace DORLABEX.Clients.Kit.Responses
         /// </summary>
         public FilteredOptionChain(string root, string quarter, int year, IOptionChainItem[] items)
         {
-            int num = 0;
-            if (quarter.Length != 2 || quarter.IndexOf("Q", 0, StringComparison.CurrentCultureIgnoreCase) != 0 || int.TryParse(quarter[1].ToString(), out num))
+            int month = 0;
+            if (quarter.Length != 2 || quarter.IndexOf("Q", 0, StringComparison.CurrentCultureIgnoreCase) != 0 || int.TryParse(quarter[1].ToString(), out month))
             {
-                num *= 3;
+                month *= 3;
             }
 
             if (items == null || items.Length == 0)
@@ -109,7 +109,7 @@ namespace DORLABEX.Clients.Kit.Responses
             }
             else
             {
-                Items = items.Where((IOptionChainItem item) => item.Month == num && item.Year == year && item.Symbol.IndexOf(quarter, 0, StringComparison.CurrentCultureIgnoreCase) >= 0).ToArray();
+                Items = items.Where((IOptionChainItem item) => item.Month == month && item.Year == year && item.Symbol.IndexOf(quarter, 0, StringComparison.CurrentCultureIgnoreCase) >= 0).ToArray();
             }
         }
         /// <summary>
