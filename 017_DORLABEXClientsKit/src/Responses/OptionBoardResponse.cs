@@ -513,33 +513,33 @@ namespace DORLABEX.Clients.Kit.Responses
                     }
                     else
                     {
-                        IOptionChainItem item0 = _allItems[midIndx].IsCall ? _allItems[midIndx] : null;
-                        IOptionChainItem item1 = _allItems[midIndx].IsPut ? _allItems[midIndx] : null;
+                        IOptionChainItem callItem = _allItems[midIndx].IsCall ? _allItems[midIndx] : null;
+                        IOptionChainItem putItem = _allItems[midIndx].IsPut ? _allItems[midIndx] : null;
                         // The matching neighbour fills in whichever side, call or put, the
                         // midpoint item lacks.
                         if (midIndx > 0 && _allItems[midIndx - 1].StrikePrice - _epsilon < _strikePrice && _allItems[midIndx - 1].StrikePrice + _epsilon > _strikePrice)
                         {
                             if (_allItems[midIndx - 1].IsCall)
                             {
-                                item0 = _allItems[midIndx - 1];
+                                callItem = _allItems[midIndx - 1];
                             }
                             else
                             {
-                                item1 = _allItems[midIndx - 1];
+                                putItem = _allItems[midIndx - 1];
                             }
                         }
                         else if (midIndx < _allItems.Length - 1 && _allItems[midIndx + 1].StrikePrice - _epsilon < _strikePrice && _allItems[midIndx + 1].StrikePrice + _epsilon > _strikePrice)
                         {
                             if (_allItems[midIndx + 1].IsCall)
                             {
-                                item0 = _allItems[midIndx + 1];
+                                callItem = _allItems[midIndx + 1];
                             }
                             else
                             {
-                                item1 = _allItems[midIndx + 1];
+                                putItem = _allItems[midIndx + 1];
                             }
                         }
-                        var item = (_optionType == EOBOptionType.EOBOTCall) ? item0 : item1;
+                        var item = (_optionType == EOBOptionType.EOBOTCall) ? callItem : putItem;
                         if (item == null)
                         {
                             ObjValue = null;
