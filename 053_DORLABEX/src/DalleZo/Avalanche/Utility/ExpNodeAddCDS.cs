@@ -59,47 +59,47 @@ namespace DalleZo.Avalanche.Utility
                 // The result uses the left series' aggregation.
                 TimeSeriesProperties properties = new SimpleTimeSeriesProperties(cadcVal.Aggregation);
                 var functions = new DataSourceFunctions(CommonExpressionEngineValueLinkFactory.CurrentKit, properties);
-                ChartDataSourceAndField val1 = null;
+                ChartDataSourceAndField leftSeries = null;
                 if (cadcVal.PreferredField != null)
                 {
-                    val1 = new ChartDataSourceAndField(cadcVal.InnerExpValue, cadcVal.PreferredField);
+                    leftSeries = new ChartDataSourceAndField(cadcVal.InnerExpValue, cadcVal.PreferredField);
                 }
                 else
                 {
                     // Without a preferred field the source's default field is used.
-                    val1 = new ChartDataSourceAndField(cadcVal.InnerExpValue, cadcVal.InnerExpValue.DefaultField);
+                    leftSeries = new ChartDataSourceAndField(cadcVal.InnerExpValue, cadcVal.InnerExpValue.DefaultField);
                 }
                 if (this.RightNode.Value is ExpValueChartDataSource)
                 {
                     ExpValueChartDataSource cadcVal2 = this.RightNode.Value as ExpValueChartDataSource;
-                    ChartDataSourceAndField val2 = null;
+                    ChartDataSourceAndField rightSeries = null;
                     if (cadcVal2.PreferredField != null)
                     {
-                        val2 = new ChartDataSourceAndField(cadcVal2.InnerExpValue, cadcVal2.PreferredField);
+                        rightSeries = new ChartDataSourceAndField(cadcVal2.InnerExpValue, cadcVal2.PreferredField);
                     }
                     else
                     {
-                        val2 = new ChartDataSourceAndField(cadcVal2.InnerExpValue, cadcVal2.InnerExpValue.DefaultField);
+                        rightSeries = new ChartDataSourceAndField(cadcVal2.InnerExpValue, cadcVal2.InnerExpValue.DefaultField);
                     }
                     // Both operands are held for the duration of Add; the result series takes its
                     // own reference and newCds's creation reference is then dropped.
-                    val1.IncrementRefCount();
-                    val2.IncrementRefCount();
-                    ChartDataSource newCds = functions.Add(val1, val2);
-                    val2.DecrementRefCount();
-                    val1.DecrementRefCount();
+                    leftSeries.IncrementRefCount();
+                    rightSeries.IncrementRefCount();
+                    ChartDataSource newCds = functions.Add(leftSeries, rightSeries);
+                    rightSeries.DecrementRefCount();
+                    leftSeries.DecrementRefCount();
                     TimeSeriesField field = newCds.DefaultField;
                     this.Value = new ExpValueChartDataSource(newCds, field);
                     newCds.DecrementRefCount();
                 }
                 else if (RightNode.Value.IsDouble)
                 {
-                    val1.IncrementRefCount();
-                    var newCds = functions.Add(val1, RightNode.Value.AsDouble);
+                    leftSeries.IncrementRefCount();
+                    var newCds = functions.Add(leftSeries, RightNode.Value.AsDouble);
                     var field = newCds.DefaultField;
                     this.Value = new ExpValueChartDataSource(newCds, field);
                     newCds.DecrementRefCount();
-                    val1.DecrementRefCount();
+                    leftSeries.DecrementRefCount();
                 }
                 else
                 {
@@ -110,24 +110,24 @@ namespace DalleZo.Avalanche.Utility
             else if (this.LeftNode.Value.IsLong && this.RightNode.Value is ExpValueChartDataSource)
             {
                 ExpValueChartDataSource cadcVal = this.RightNode.Value as ExpValueChartDataSource;
-                ChartDataSourceAndField val1 = null;
+                ChartDataSourceAndField rightSeries = null;
 
                 TimeSeriesProperties properties = new SimpleTimeSeriesProperties(cadcVal.Aggregation);
                 var functions = new DataSourceFunctions(CommonExpressionEngineValueLinkFactory.CurrentKit, properties);
 
                 if (cadcVal.PreferredField != null)
                 {
-                    val1 = new ChartDataSourceAndField(cadcVal.InnerExpValue, cadcVal.PreferredField);
+                    rightSeries = new ChartDataSourceAndField(cadcVal.InnerExpValue, cadcVal.PreferredField);
                 }
                 else
                 {
-                    val1 = new ChartDataSourceAndField(cadcVal.InnerExpValue, cadcVal.InnerExpValue.DefaultField);
+                    rightSeries = new ChartDataSourceAndField(cadcVal.InnerExpValue, cadcVal.InnerExpValue.DefaultField);
                 }
-                val1.IncrementRefCount();
+                rightSeries.IncrementRefCount();
                 // The integer is converted to double so the number-plus-series overload is used.
-                ChartDataSource newCds = functions.Add((double)LeftNode.Value.AsLong, val1);
+                ChartDataSource newCds = functions.Add((double)LeftNode.Value.AsLong, rightSeries);
 
-                val1.DecrementRefCount();
+                rightSeries.DecrementRefCount();
                 TimeSeriesField field = newCds.DefaultField;
                 this.Value = new ExpValueChartDataSource(newCds, field);
                 newCds.DecrementRefCount();
