@@ -133,14 +133,14 @@ namespace DORLABEX.IPA
                     values.AppendChild(value);
                     continue;
                 }
-                System.Xml.XmlNode value1 = doc.CreateNode(XmlNodeType.Element, "Value", "");
+                System.Xml.XmlNode rowNode = doc.CreateNode(XmlNodeType.Element, "Value", "");
                 for (int col = 0; col < fields.Length; col++)
                 {
-                    XmlNode value2 = doc.CreateNode(XmlNodeType.Element, "F" + col.ToString(), "");
-                    value2.InnerText = data[row, col] ?? "";
-                    value1.AppendChild(value2);
+                    XmlNode cellNode = doc.CreateNode(XmlNodeType.Element, "F" + col.ToString(), "");
+                    cellNode.InnerText = data[row, col] ?? "";
+                    rowNode.AppendChild(cellNode);
                 }
-                values.AppendChild(value1);
+                values.AppendChild(rowNode);
             }
             recordArray.AppendChild(values);
 
