@@ -149,10 +149,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             }
 
             // With a bar count the start time is ignored and left at MinValue.
-            DateTime value1 = (numberOfPeriods > 0) ? DateTime.MinValue : RqView.StartPeriod.Time.Value;
-            DateTime value2 = RqView.EndPeriod.Time.Value;
-            var start = MakeUtcIfNeeded(value1);
-            var end = MakeUtcIfNeeded(value2);
+            DateTime requestedStart = (numberOfPeriods > 0) ? DateTime.MinValue : RqView.StartPeriod.Time.Value;
+            DateTime requestedEnd = RqView.EndPeriod.Time.Value;
+            var start = MakeUtcIfNeeded(requestedStart);
+            var end = MakeUtcIfNeeded(requestedEnd);
             myTimeRange = new TimeRangeSpec(start, end, numberOfPeriods);
             myTimeRange.Aggregation = myAggregation;
             if (myAggregation.IsIntraday || myAggregation.IsTickBar)
