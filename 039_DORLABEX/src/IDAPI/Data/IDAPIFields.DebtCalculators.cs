@@ -376,12 +376,12 @@ namespace DORLABEX.IDAPI.Data
 					}
 					return toDoubleValue(value);
 				}
-				object value2 = rvmap.ContainsKey("debt.cmoDetails.originalDealAmount") ? rvmap["debt.cmoDetails.originalDealAmount"] : null;
-				if (value2 == null)
+				object originalDealAmount = rvmap.ContainsKey("debt.cmoDetails.originalDealAmount") ? rvmap["debt.cmoDetails.originalDealAmount"] : null;
+				if (originalDealAmount == null)
 				{
 					return null;
 				}
-				return toDoubleValue(value2);
+				return toDoubleValue(originalDealAmount);
 		   }
 
 		private static object calculateWholeCallFlag(idapiStringDitionaryWithKeyObj vmap, idapiStringDictionary rvmap)
