@@ -326,7 +326,7 @@ namespace DORLABEX.Providers.KitProvider
             {
                 if (myIsHistoric)
                 {
-                    myPriceMasterRequest = (IIDAPIHistoricRequest?)myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded },
+                    myPriceMasterRequest = myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded },
                                                                                                        priceMasterReqFields.ToArray(), myRequestedStartTime,
                                                                                                        myRequestedEndTime,
                                                                                                        EHistoricDataRequestType.Pricing);
@@ -334,7 +334,7 @@ namespace DORLABEX.Providers.KitProvider
                 else
                 {
                     // A non-historic series passes MinValue for both start and end.
-                    myPriceMasterRequest = (IIDAPIHistoricRequest?)myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded },
+                    myPriceMasterRequest = myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded },
                                                                                                         priceMasterReqFields.ToArray(), DateTime.MinValue,
                                                                                                         DateTime.MinValue,
                                                                                                         EHistoricDataRequestType.Pricing);
@@ -360,12 +360,12 @@ namespace DORLABEX.Providers.KitProvider
                 {
                     if (myIsHistoric)
                     {
-                        myNAVRequest = (IIDAPIHistoricRequest?)myConnector?.GetDataSource().GetHistoricDataFor(new[] { myPrimarySedol ?? mySymbolName.Decoded },
+                        myNAVRequest = myConnector?.GetDataSource().GetHistoricDataFor(new[] { myPrimarySedol ?? mySymbolName.Decoded },
                             new IIDAPIField[0], myRequestedStartTime, myRequestedEndTime, EHistoricDataRequestType.NAV);
                     }
                     else
                     {
-                        myNAVRequest = (IIDAPIHistoricRequest?)myConnector?.GetDataSource().GetHistoricDataFor(new[] { myPrimarySedol ?? mySymbolName.Decoded },
+                        myNAVRequest = myConnector?.GetDataSource().GetHistoricDataFor(new[] { myPrimarySedol ?? mySymbolName.Decoded },
                             new IDAPIField[0], myRequestedStartTime, DateTime.MinValue, EHistoricDataRequestType.NAV);
                     }
                     if (myNAVRequest == null)
@@ -476,12 +476,12 @@ namespace DORLABEX.Providers.KitProvider
         {
             if (myIsHistoric)
             {
-                request = (IIDAPIHistoricRequest?)myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded }, new IIDAPIField[0],
+                request = myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded }, new IIDAPIField[0],
                     myRequestedStartTime, myRequestedEndTime, type);
             }
             else
             {
-                request = (IIDAPIHistoricRequest?)myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded }, new IDAPIField[0],
+                request = myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded }, new IDAPIField[0],
                     myRequestedStartTime, DateTime.MinValue, type);
             }
             if (request == null)
@@ -504,7 +504,7 @@ namespace DORLABEX.Providers.KitProvider
             {
                 // On reconnect, only a price request for asset type, issuer name and evaluation
                 // snap is issued.
-                myPriceMasterRequest = (IIDAPIHistoricRequest?)myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded },
+                myPriceMasterRequest = myConnector?.GetDataSource().GetHistoricDataFor(new[] { mySymbolName.Decoded },
                                                                             new[]
                                                                             {
                                                                                 IDAPIFields.GetFieldByName(

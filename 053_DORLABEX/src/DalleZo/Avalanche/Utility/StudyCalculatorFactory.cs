@@ -272,7 +272,7 @@ namespace DalleZo.Avalanche.Utility
             // Historic Volatility is built by its own factory; all other studies go through the
             // generic data source with the template copied to StudyTemplate5.
             StudyChartDataSource cds = actualTemplate.LongName == "Historic Volatility" ?
-                (StudyChartDataSource)HistoricVolatility.CreateDataSource(properties, CommonExpressionEngineValueLinkFactory.CurrentKit, prop) :
+                HistoricVolatility.CreateDataSource(properties, CommonExpressionEngineValueLinkFactory.CurrentKit, prop) :
                 new StudyChartDataSource(templateVersion5, properties, CommonExpressionEngineValueLinkFactory.CurrentKit, prop);
             TimeSeriesField preferredField = null;
             foreach (TimeSeriesField tmpField in cds.Fields)

@@ -200,7 +200,7 @@ namespace DalleZo.Avalanche.Utility
             //If we are unable to get the scale rate, show N/A in place of the field on the table study explicitly i.e. both isError = true and SpecialFormatError = true
             if (scaleRate == null)
             {
-                ExpValue eval = (ExpValue)JaltaZa.Implementation.Values.ExpValue.CreateError("N/A");
+                ExpValue eval = JaltaZa.Implementation.Values.ExpValue.CreateError("N/A");
                 eval.SpecialFormatError = true;
                 FireValueCalculated(this, eval);
                 return;

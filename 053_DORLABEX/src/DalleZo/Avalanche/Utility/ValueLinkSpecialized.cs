@@ -135,7 +135,7 @@ namespace DalleZo.Avalanche.Utility
 
 			ItemWithUnitOfMeasure encodedSymbolList = new ItemWithUnitOfMeasure(values);
 
-			string realSymbolList = (string)encodedSymbolList.item;
+			string realSymbolList = encodedSymbolList.item;
 
 			// "//" inside the decoded item separates symbols; the historic record expects ';'
 			// instead.

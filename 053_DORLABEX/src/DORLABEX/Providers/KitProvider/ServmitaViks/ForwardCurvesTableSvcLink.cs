@@ -358,7 +358,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             foreach (string key in mySnapshotInfo.Keys)
             {
-                IExpFunction snapshot = CommonExpressionEngineValueLinkFactory.ExpNodeFactory.Functions.Get("Snapshot") as IExpFunction;
+                IExpFunction snapshot = CommonExpressionEngineValueLinkFactory.ExpNodeFactory.Functions.Get("Snapshot");
 
                 IExpNode content;
                 // Only "Snapshot(" keys carry a buildable formula. A field-name key becomes an

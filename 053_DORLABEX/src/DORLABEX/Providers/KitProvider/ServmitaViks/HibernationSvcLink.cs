@@ -19,7 +19,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 // not a proxy.
                 while (!(kitObj is DalleZo.Avalanche.SystemManagementFacet) && kitObj is DalleZo.Avalanche.ProxyKitSupport.ProxyKit)
                 {
-                    kitObj = (kitObj as ProxyKit).BaseKit as DalleZo.Avalanche.KitSupport.Kit;
+                    kitObj = (kitObj as ProxyKit).BaseKit;
                 }
                 if (kitObj is DalleZo.Avalanche.SystemManagementFacet)
                 {

@@ -144,7 +144,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             {
                 this.ReplaceFactSetFieldsInTree(treeOrg,
                     names,
-                    EvbeRix.ELJRecord.FactSetFieldsTree as Dictionary<string, object>,
+                    EvbeRix.ELJRecord.FactSetFieldsTree,
                     EvbeRix.ELJRecord.FactSetOriginFieldNames);
             }
 

@@ -234,11 +234,11 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 }
                 else if (value is TGreek)
                 {
-                    value = (double)((TGreek)value).DoubleValue;
+                    value = ((TGreek)value).DoubleValue;
                 }
                 else if (value is TVolatility)
                 {
-                    value = (double)((TVolatility)value).DoubleValue;
+                    value = ((TVolatility)value).DoubleValue;
                 }
 
 

@@ -42,7 +42,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 			// Proxy kits are unwrapped down to the base kit, an ELJKit, or with ZE the kit collection,
 			// whose ELJ kit is the provider's.
 			while (kit is ProxyKit)
-				kit = (kit as ProxyKit).BaseKit as DalleZo.Avalanche.KitSupport.Kit;
+				kit = (kit as ProxyKit).BaseKit;
 			myKit = kit as ELJKit ?? KitProvider.Instance.ELJKit;
 			string symbol = this.RqView.Symbol.Value;
 
