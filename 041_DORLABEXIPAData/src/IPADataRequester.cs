@@ -494,7 +494,7 @@ public class IPADataRequester : IDisposable
                                 myExecutingSymbolRequests.Remove(sender as WebClient);
                             }
                             (sender as WebClient).Dispose();
-                            ProcessReply(reqInfo, (Dictionary<string, object>)errorReply);
+                            ProcessReply(reqInfo, errorReply);
 
                             return;
                         }

@@ -53,7 +53,7 @@ namespace DORLABEX.Providers.ELJProvider.Services
             // group its display name.
             names["activefields.groups.undef"] = "Uncategorized";
             
-            return SMValueFactory.Instance.ConstructRecordSet<TQuoteFieldTree_BAK, TQuoteFieldTreeView_BAK>((System.Collections.Generic.IEnumerable<TQuoteFieldTree_BAK>)BuildQ(tree, allFields, "activefields.groups.undef", names));
+            return SMValueFactory.Instance.ConstructRecordSet<TQuoteFieldTree_BAK, TQuoteFieldTreeView_BAK>(BuildQ(tree, allFields, "activefields.groups.undef", names));
         }
 
 

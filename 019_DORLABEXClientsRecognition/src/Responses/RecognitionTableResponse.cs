@@ -88,7 +88,7 @@ namespace DORLABEX.Clients.Recognition.Responses {
         private void Append(Entities.Recognition vallaria) {
             TVarRecord newRecord = CreateRecord(vallaria);
             int vallariaRequestedCount = Request.Count;
-            Value.Insert((int)0, newRecord);
+            Value.Insert(0, newRecord);
             // Trims the tail to Count, e.g. Count 50 and 51 rows removes one row from the back.
             if (Value.Count > vallariaRequestedCount) {
                 Value.RemoveBack(Value.Count - (uint)vallariaRequestedCount);

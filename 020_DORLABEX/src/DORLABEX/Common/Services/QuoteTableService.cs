@@ -87,7 +87,7 @@ namespace DORLABEX.Common.Services
             if(this.isRowHeaderName(colName))
                 return 0;
 
-            Int32 i = (Int32)this.FieldList.IndexOf(colName, true, 0u);
+            Int32 i = this.FieldList.IndexOf(colName, true, 0u);
             
             if (i < 0)
                 return -1;
