@@ -1397,29 +1397,29 @@ namespace DORLABEX.CScreen.Data
                     cachedStartDates[currentLeg] = leg.startDate;
                     if (leg.exchangeSpecified)
                     {
-                        string tmp = leg.exchange == exchangeType.EXCHANGE ? "X" : "O";
-                        tradeCategories.Add(tmp);
-                        cachedTradeCategories[currentLeg] = tmp;
+                        string tradeCategory = leg.exchange == exchangeType.EXCHANGE ? "X" : "O";
+                        tradeCategories.Add(tradeCategory);
+                        cachedTradeCategories[currentLeg] = tradeCategory;
                     }
                     legTypes[currentLeg] = leg.instrumentType.ToString();
                     if (leg.expirationSpecified)
                     {
-                        string tmp = "";
+                        string expiryType = "";
                         switch (leg.expiration)
                         {
-                            case expirationType.FIXED: tmp = fixExpiryTypeFixed; break;
-                            case expirationType.FLOAT: tmp = fixExpiryTypeFloat; break;
-                            default: tmp = fixExpiryTypeUnknown; break;
+                            case expirationType.FIXED: expiryType = fixExpiryTypeFixed; break;
+                            case expirationType.FLOAT: expiryType = fixExpiryTypeFloat; break;
+                            default: expiryType = fixExpiryTypeUnknown; break;
                         }
-                        expiryTypes.Add(tmp);
-                        cachedExpiryTypes[currentLeg] = tmp;
+                        expiryTypes.Add(expiryType);
+                        cachedExpiryTypes[currentLeg] = expiryType;
                     }
                     if (leg.optionStyleSpecified)
                     {
-                        string tmp = leg.optionStyle == optionType.AMERICAN ? "A" : "E";
-                        if (!optionStyles.Contains(tmp))
-                            optionStyles.Add(tmp);
-                        cachedOptionStyles[currentLeg] = tmp;
+                        string optionStyle = leg.optionStyle == optionType.AMERICAN ? "A" : "E";
+                        if (!optionStyles.Contains(optionStyle))
+                            optionStyles.Add(optionStyle);
+                        cachedOptionStyles[currentLeg] = optionStyle;
                     }
 
                 }
