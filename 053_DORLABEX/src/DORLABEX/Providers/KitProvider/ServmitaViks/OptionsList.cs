@@ -282,17 +282,17 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         private void ReturnAllOptions()
         {
-            List<string> temp = new List<string>();
+            List<string> symbols = new List<string>();
 
             // A whitespace character selects both sides, and anything other than P or C selects
             // neither. Puts are always listed before calls.
             if (string.IsNullOrWhiteSpace(myCallsOrPuts) || myCallsOrPuts[0] == 'P')
-                temp.AddRange(myAllItems.Where(x => x.IsPut).Select(x => x.Symbol));
+                symbols.AddRange(myAllItems.Where(x => x.IsPut).Select(x => x.Symbol));
 
             if (string.IsNullOrWhiteSpace(myCallsOrPuts) || myCallsOrPuts[0] == 'C')
-                temp.AddRange(myAllItems.Where(x => x.IsCall).Select(x => x.Symbol));
+                symbols.AddRange(myAllItems.Where(x => x.IsCall).Select(x => x.Symbol));
 
-            myItems = temp.ToArray();
+            myItems = symbols.ToArray();
             myIsReady = true;
             if (StatusChanged != null)
                 StatusChanged(this, null);
@@ -360,7 +360,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
             bool hasPuts = string.IsNullOrWhiteSpace(myCallsOrPuts) || myCallsOrPuts[0] == 'P';
             bool hasCalls = string.IsNullOrWhiteSpace(myCallsOrPuts) || myCallsOrPuts[0] == 'C';
-            List<string> temp = new List<string>();
+            List<string> symbols = new List<string>();
             int startIndex = 0;
             int endIndex = myAllStrikes.Length - 1;
 
@@ -380,10 +380,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     // above every strike.
                     for (int u = startIndex; u <= index && u < myAllStrikes.Length; u++)
                         if (hasPuts && myPutsByStrike.ContainsKey(myAllStrikes[u]))
-                            temp.Add(myPutsByStrike[myAllStrikes[u]]);
+                            symbols.Add(myPutsByStrike[myAllStrikes[u]]);
                     for (int u = index; u < endIndex; u++)
                         if (hasCalls && myCallsByStrike.ContainsKey(myAllStrikes[u]))
-                            temp.Add(myCallsByStrike[myAllStrikes[u]]);
+                            symbols.Add(myCallsByStrike[myAllStrikes[u]]);
                     break;
 
                 // In the money reverses the sides: puts from index upward, calls from startIndex
@@ -397,10 +397,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                         endIndex = myAllStrikes.Length;
                     for (int u = index; u < endIndex; u++)
                         if (hasPuts && myPutsByStrike.ContainsKey(myAllStrikes[u]))
-                            temp.Add(myPutsByStrike[myAllStrikes[u]]);
+                            symbols.Add(myPutsByStrike[myAllStrikes[u]]);
                     for (int u = startIndex; u <= index && u < myAllStrikes.Length; u++)
                         if (hasCalls && myCallsByStrike.ContainsKey(myAllStrikes[u]))
-                            temp.Add(myCallsByStrike[myAllStrikes[u]]);
+                            symbols.Add(myCallsByStrike[myAllStrikes[u]]);
                     break;
 
                 // Any other range letter gives a window centred on the price. With index 5 and
@@ -415,17 +415,17 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     for (int u = startIndex; u < endIndex; u++)
                     {
                         if (hasPuts && myPutsByStrike.ContainsKey(myAllStrikes[u]))
-                            temp.Add(myPutsByStrike[myAllStrikes[u]]);
+                            symbols.Add(myPutsByStrike[myAllStrikes[u]]);
                     }
                     for (int u = startIndex; u < endIndex; u++)
                     {
                         if (hasCalls && myCallsByStrike.ContainsKey(myAllStrikes[u]))
-                            temp.Add(myCallsByStrike[myAllStrikes[u]]);
+                            symbols.Add(myCallsByStrike[myAllStrikes[u]]);
                     }
                     break;
 
             }
-            myItems = temp.ToArray();
+            myItems = symbols.ToArray();
             myIsReady = true;
             if (StatusChanged != null)
                 StatusChanged(this, null);
