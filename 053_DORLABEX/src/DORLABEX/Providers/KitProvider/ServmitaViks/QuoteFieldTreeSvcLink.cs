@@ -129,11 +129,11 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     // entry, and the later one wins.
                     foreach (var nn in com.dallezo.jmafkit.marketcenter.liberator.LiberatorService.Instance.GetDatasetNames().OrderBy(x => x, System.StringComparer.OrdinalIgnoreCase).ToList())
                     {
-                        var tmp = new Dictionary<string, object>();
+                        var datasetFields = new Dictionary<string, object>();
                         var ds = com.dallezo.jmafkit.marketcenter.liberator.LiberatorService.Instance.GetCQDataSetByName(nn);
                         if (string.IsNullOrEmpty(ds.Title)) continue;
-                        foreach (com.dallezo.jmaf.tuple.ActiveField f in ds.ActiveFields) tmp[f.Name] = f.Name;
-                        d[ds.Title] = tmp;
+                        foreach (com.dallezo.jmaf.tuple.ActiveField f in ds.ActiveFields) datasetFields[f.Name] = f.Name;
+                        d[ds.Title] = datasetFields;
                     }
                     treeOrg["activefields.groups.cloudquant"] = d;
                 }
@@ -173,7 +173,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         void WriteReply_v1(DateTime start, Dictionary<string, List<RecordField>> result)
         {
-            var tmp00 = DateTime.UtcNow;
+            var writeStart = DateTime.UtcNow;
 
             var fields = RecordFieldSet.MasterSet.AsArray;
             int nFields = 0;
@@ -242,7 +242,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         void WriteReply_v0(DateTime start, Dictionary<string, List<RecordField>> result)
         {
-            var tmp00 = DateTime.UtcNow;
+            var writeStart = DateTime.UtcNow;
             var cache = new TStringCache();
             RecordField[] fields_t = RecordFieldSet.MasterSet.AsArray;
             int nFields = 0;
@@ -268,7 +268,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 if (!string.IsNullOrEmpty(field.UnitCode)) ReplyBuilder.Fields.SetUnit(field.UnitCode);
             }
             var whileStop = DateTime.UtcNow;
-            var diff = whileStop - tmp00;
+            var diff = whileStop - writeStart;
 
             foreach (var nn in result.Keys)
             {
