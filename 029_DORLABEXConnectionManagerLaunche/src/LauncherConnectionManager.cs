@@ -352,10 +352,10 @@ namespace DORLABEX.ConnectionManager.Launcher {
                 _logger.Append(null, null, null, $"ICELauncher - {messageType}", data, true);
                 OnMessageReceived?.Invoke(this, e);
 
-            } catch (Exception e1) {
+            } catch (Exception ex) {
                 StringBuilder details = new StringBuilder();
                 details.AppendLine("ICELauncher - " + messageType);
-                e1.GetDescription(details);
+                ex.GetDescription(details);
                 var message = details.ToString();
                 _logger.AppendError(message, true);
             }
