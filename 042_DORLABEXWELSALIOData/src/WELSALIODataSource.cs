@@ -739,8 +739,7 @@ namespace DORLABEX.WELSALIO.Data
         internal void sendSymbolMappingRequest( IEnumerable<string> webIceSymbols )
         {
             // A copy is sent because the caller clears the pending set right after.
-            List<string> temp = new List<string>( webIceSymbols );
-            sendMappingRequest( temp );
+            sendMappingRequest( new List<string>( webIceSymbols ) );
         }
 
         internal void RequestData( int marketKey )

@@ -357,9 +357,7 @@ namespace DalleZo.Avalanche.Utility
             if (currentDateIndex == myDateTimes.Length || dataInfo.IsExhausted)
             {
                 // The array follows the reversed order from CalculateValue, newest date first.
-                IExpValue value4 = new ExpValue(values);
-
-                FireValueCalculated(this, value4);
+                FireValueCalculated(this, new ExpValue(values));
             }
             else
             {
