@@ -1248,8 +1248,7 @@ namespace DORLABEX.Providers.KitProvider
         {
             // The time iterator walks every day of the week independently of the stored bars.
             DayTraverser dtr = new DayTraverser(DayOfWeek.Monday, DayOfWeek.Sunday);
-            SimulatedTimeIterator sti = new SimulatedTimeIterator(d, dtr);
-            return sti;
+            return new SimulatedTimeIterator(d, dtr);
         }
 
         internal Bar? GetBarAt(Int32 pos)

@@ -21,8 +21,7 @@ namespace DORLABEX.Providers.KitProvider
         {
             get 
             {
-                object[] ret = RecognitionFacets.Instance.ToRecordFields.Keys.ToArray();
-                return ret;
+                return RecognitionFacets.Instance.ToRecordFields.Keys.ToArray();
             }
         }
         public bool HasValue

@@ -660,8 +660,7 @@ namespace DalleZo.Avalanche.Utility
 
         public static long Interpolate(DateTime barDateTime, DateTime bottomDateTime, long bottomValue, DateTime topDateTime, long topValue)
         {
-            long result = ((barDateTime.Ticks - bottomDateTime.Ticks) * (topValue - bottomValue)) / (topDateTime.Ticks - bottomDateTime.Ticks) + bottomValue;
-            return result;
+            return ((barDateTime.Ticks - bottomDateTime.Ticks) * (topValue - bottomValue)) / (topDateTime.Ticks - bottomDateTime.Ticks) + bottomValue;
         }
     }
 

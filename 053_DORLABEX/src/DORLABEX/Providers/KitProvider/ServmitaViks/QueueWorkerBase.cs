@@ -203,8 +203,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
           {
             Task<string> contentTask = response.Content.ReadAsStringAsync();
             contentTask.Wait();
-            string result = contentTask.Result;
-            return result;
+            return contentTask.Result;
           }
 
           return $"#Error: HTTP request failed with status code {response.StatusCode}";
@@ -225,8 +224,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
           HttpResponseMessage response = await ourClient.PostAsync (url, content);
           if (response.IsSuccessStatusCode)
           {
-            string rpXml = await response.Content.ReadAsStringAsync();
-            return rpXml;
+            return await response.Content.ReadAsStringAsync();
           }
 
           return $"#Error: HTTP request failed with status code {response.StatusCode}";
@@ -250,8 +248,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
           Task<string> contentTask = response.Content.ReadAsStringAsync();
           contentTask.Wait();
-          string result = contentTask.Result;
-          return result;
+          return contentTask.Result;
         }
 
         return $"#Error: HTTP request failed with status code {response.StatusCode}";
