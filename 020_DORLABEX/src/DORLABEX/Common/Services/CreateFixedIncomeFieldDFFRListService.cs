@@ -10,11 +10,11 @@ namespace DORLABEX.Common.Services
     /// </summary>
     public class CreateFixedIncomeFieldDFFRListService : NodeSvcT<XLCreateDefaultFIFieldListParams, XLCreateFileView, TScalarView<int>>
     {
-        public CreateFixedIncomeFieldDFFRListService() : base(new TSvcType(24))
+        public CreateFixedIncomeFieldDFFRListService() : base(new TSvcType(SvcNumbers.CreateDefault))
         {
         }
 
-        public CreateFixedIncomeFieldDFFRListService(XLCreateDefaultFIFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(24), rqData, onChanged)
+        public CreateFixedIncomeFieldDFFRListService(XLCreateDefaultFIFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.CreateDefault), rqData, onChanged)
         {
         }
     }

@@ -9,13 +9,13 @@ namespace DORLABEX.Common.Services {
     /// </summary>
     public class CreateVallariaQuoteFieldDFFRListService : NodeSvcT<XLCreateDefaultVallariaQuoteFieldListParams, XLCreateFileView, TScalarView<int>> {
         public CreateVallariaQuoteFieldDFFRListService()
-            : base(new TSvcType((ushort)24))
+            : base(new TSvcType((ushort)SvcNumbers.CreateDefault))
         {}
         /// <summary>
         /// Code 24 is fixed here; only the params type tells the two create services apart.
         /// </summary>
         public CreateVallariaQuoteFieldDFFRListService(XLCreateDefaultVallariaQuoteFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged)
-            : base(new TSvcType((ushort)24), rqData, onChanged)
+            : base(new TSvcType((ushort)SvcNumbers.CreateDefault), rqData, onChanged)
         {}
     }
 }

@@ -9,10 +9,10 @@ namespace DORLABEX.Common.Services {
     /// </summary>
     public class CreateVallariaTimeSeriesFieldDFFRListService : NodeSvcT<XLCreateDefaultVallariaTimeSeriesFieldListParams, XLCreateFileView, TScalarView<int>> {
         public CreateVallariaTimeSeriesFieldDFFRListService()
-            : base(new TSvcType((ushort)24))
+            : base(new TSvcType((ushort)SvcNumbers.CreateDefault))
         {}
         public CreateVallariaTimeSeriesFieldDFFRListService(XLCreateDefaultVallariaTimeSeriesFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged)
-            : base(new TSvcType((ushort)24), rqData, onChanged)
+            : base(new TSvcType((ushort)SvcNumbers.CreateDefault), rqData, onChanged)
         {}
     }
 }

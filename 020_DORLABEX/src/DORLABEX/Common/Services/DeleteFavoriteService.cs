@@ -9,11 +9,11 @@ namespace DORLABEX.Common.Services
     /// </summary>
     public class DeleteFavoriteService : NodeSvcT<XLDeleteFavorite, XLDeleteFileView, TScalarView<int>>
     {
-        public DeleteFavoriteService() : base(new TSvcType(18))
+        public DeleteFavoriteService() : base(new TSvcType(SvcNumbers.DeleteFavorite))
         {
         }
 
-        public DeleteFavoriteService(XLDeleteFavorite rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged) : base(new TSvcType(18), rqData, onChanged)
+        public DeleteFavoriteService(XLDeleteFavorite rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.DeleteFavorite), rqData, onChanged)
         {
         }
     }

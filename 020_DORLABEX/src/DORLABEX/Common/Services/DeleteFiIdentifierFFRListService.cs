@@ -10,11 +10,11 @@ namespace DORLABEX.Common.Services
     /// </summary>
     public class DeleteFIIdentifierFFRListService : NodeSvcT<XLDeleteFavoriteFIIdentifierListParams, XLDeleteFileView, TScalarView<int>>
     {
-        public DeleteFIIdentifierFFRListService() : base(new TSvcType(18))
+        public DeleteFIIdentifierFFRListService() : base(new TSvcType(SvcNumbers.DeleteFavorite))
         {
         }
 
-        public DeleteFIIdentifierFFRListService(XLDeleteFavoriteFIIdentifierListParams rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged) : base(new TSvcType(18), rqData, onChanged)
+        public DeleteFIIdentifierFFRListService(XLDeleteFavoriteFIIdentifierListParams rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.DeleteFavorite), rqData, onChanged)
         {
         }
     }

@@ -27,11 +27,11 @@ namespace DORLABEX.Common.Services
         /// <summary>
         /// Each params overload casts to XLDeleteFile and fixes its code from the argument type.
         /// </summary>
-        public DeleteFixedIncomeFieldDFFRListService(XLDeleteDefaultFIFieldListParams rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged) : base(new TSvcType(25), (XLDeleteFile)rqData, onChanged)
+        public DeleteFixedIncomeFieldDFFRListService(XLDeleteDefaultFIFieldListParams rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.DeleteDefault), (XLDeleteFile)rqData, onChanged)
         {
         }
 
-        public DeleteFixedIncomeFieldDFFRListService(XLDeleteFavoriteFIFieldListParams rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged) : base(new TSvcType(18), (XLDeleteFile)rqData, onChanged)
+        public DeleteFixedIncomeFieldDFFRListService(XLDeleteFavoriteFIFieldListParams rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.DeleteFavorite), (XLDeleteFile)rqData, onChanged)
         {
         }
     }

@@ -9,11 +9,11 @@ namespace DORLABEX.Common.Services
     /// </summary>
     public class ReadFavoriteService : NodeSvcT<XLReadFavorite, XLReadFileView, TVarRecordView>
     {
-        public ReadFavoriteService() : base(new TSvcType(16))
+        public ReadFavoriteService() : base(new TSvcType(SvcNumbers.ReadFavorite))
         {
         }
 
-        public ReadFavoriteService(XLReadFavorite rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(16), rqData, onChanged)
+        public ReadFavoriteService(XLReadFavorite rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(SvcNumbers.ReadFavorite), rqData, onChanged)
         {
         }
     }

@@ -29,15 +29,15 @@ namespace DORLABEX.Common.Services
         /// Each typed params class is cast to XLReadFile. Its overload fixes the service code, so a
         /// caller cannot pair the wrong list with the wrong code.
         /// </summary>
-        public ReadFIIdentifierFFRListService(XLReadFavoriteFIIdentifierListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(16), (XLReadFile)rqData, onChanged)
+        public ReadFIIdentifierFFRListService(XLReadFavoriteFIIdentifierListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(SvcNumbers.ReadFavorite), (XLReadFile)rqData, onChanged)
         {
         }
 
-        public ReadFIIdentifierFFRListService(XLReadFrequentFIIdentifierListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(19), (XLReadFile)rqData, onChanged)
+        public ReadFIIdentifierFFRListService(XLReadFrequentFIIdentifierListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(SvcNumbers.ReadFrequent), (XLReadFile)rqData, onChanged)
         {
         }
 
-        public ReadFIIdentifierFFRListService(XLReadRecentFIIdentifierListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(21), (XLReadFile)rqData, onChanged)
+        public ReadFIIdentifierFFRListService(XLReadRecentFIIdentifierListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(SvcNumbers.ReadRecent), (XLReadFile)rqData, onChanged)
         {
         }
     }

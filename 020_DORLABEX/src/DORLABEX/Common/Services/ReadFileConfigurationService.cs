@@ -9,11 +9,11 @@ namespace DORLABEX.Common.Services
     /// </summary>
     public class ReadFileConfigurationService : NodeSvcT<XLReadFileConfiguration, XLReadFileView, TVarRecordView>
     {
-        public ReadFileConfigurationService() : base(new TSvcType(7))
+        public ReadFileConfigurationService() : base(new TSvcType(SvcNumbers.ReadFileConfiguration))
         {
         }
 
-        public ReadFileConfigurationService(XLReadFileConfiguration rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(7), rqData, onChanged)
+        public ReadFileConfigurationService(XLReadFileConfiguration rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(SvcNumbers.ReadFileConfiguration), rqData, onChanged)
         {
         }
     }

@@ -30,19 +30,19 @@ namespace DORLABEX.Common.Services
         /// Each params overload casts to XLReadFile and fixes its own code, so the list kind
         /// follows the argument type.
         /// </summary>
-        public ReadFixedIncomeFieldDFFRListService(XLReadDefaultFIFieldListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(23), (XLReadFile)rqData, onChanged)
+        public ReadFixedIncomeFieldDFFRListService(XLReadDefaultFIFieldListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(SvcNumbers.ReadDefault), (XLReadFile)rqData, onChanged)
         {
         }
 
-        public ReadFixedIncomeFieldDFFRListService(XLReadFavoriteFIFieldListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(16), (XLReadFile)rqData, onChanged)
+        public ReadFixedIncomeFieldDFFRListService(XLReadFavoriteFIFieldListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(SvcNumbers.ReadFavorite), (XLReadFile)rqData, onChanged)
         {
         }
 
-        public ReadFixedIncomeFieldDFFRListService(XLReadFrequentFIFieldListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(19), (XLReadFile)rqData, onChanged)
+        public ReadFixedIncomeFieldDFFRListService(XLReadFrequentFIFieldListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(SvcNumbers.ReadFrequent), (XLReadFile)rqData, onChanged)
         {
         }
 
-        public ReadFixedIncomeFieldDFFRListService(XLReadRecentFIFieldListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(21), (XLReadFile)rqData, onChanged)
+        public ReadFixedIncomeFieldDFFRListService(XLReadRecentFIFieldListParams rqData, Action<INodeSvcT<XLReadFileView, TVarRecordView>> onChanged) : base(new TSvcType(SvcNumbers.ReadRecent), (XLReadFile)rqData, onChanged)
         {
         }
     }

@@ -66,12 +66,12 @@ namespace DORLABEX.Common.Services {
     /// <summary>
     /// CreateTickFieldDFFRListService
     /// </summary>
-    public CreateTickFieldDFFRListService() : base(new TSvcType((ushort)24)) { }
+    public CreateTickFieldDFFRListService() : base(new TSvcType((ushort)SvcNumbers.CreateDefault)) { }
     /// <summary>
     /// Id 24 is written as a literal in both constructors, so changing one without the other would
     /// send the parameterless and the typed form to different services.
     /// </summary>
-    public CreateTickFieldDFFRListService(XLCreateDefaultTickFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged) : base(new TSvcType((ushort)24), rqData, onChanged) { }
+    public CreateTickFieldDFFRListService(XLCreateDefaultTickFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged) : base(new TSvcType((ushort)SvcNumbers.CreateDefault), rqData, onChanged) { }
   }
 
   /// <summary>

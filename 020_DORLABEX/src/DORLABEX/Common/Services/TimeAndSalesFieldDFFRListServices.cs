@@ -95,12 +95,12 @@ namespace DORLABEX.Common.Services {
     /// <summary>
     /// CreateTimeAndSalesFieldDFFRListService
     /// </summary>
-    public CreateTimeAndSalesFieldDFFRListService() : base(new TSvcType((ushort)24)) { }
+    public CreateTimeAndSalesFieldDFFRListService() : base(new TSvcType((ushort)SvcNumbers.CreateDefault)) { }
     /// <summary>
     /// Create uses id 24 for every field family, and only the default list can be created. The
     /// parameter type is also the generic request type, so no other parameters are accepted.
     /// </summary>
-    public CreateTimeAndSalesFieldDFFRListService(XLCreateDefaultTimeAndSalesFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged) : base(new TSvcType((ushort)24), rqData, onChanged) { }
+    public CreateTimeAndSalesFieldDFFRListService(XLCreateDefaultTimeAndSalesFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged) : base(new TSvcType((ushort)SvcNumbers.CreateDefault), rqData, onChanged) { }
   }
 
   /// <summary>

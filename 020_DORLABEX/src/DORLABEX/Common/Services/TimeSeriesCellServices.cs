@@ -124,11 +124,11 @@ namespace DORLABEX.Common.Services {
     /// <summary>
     /// CreateTimeSeriesFieldDFFRListService
     /// </summary>
-    public CreateTimeSeriesFieldDFFRListService() : base(new TSvcType((ushort)24)) { }
+    public CreateTimeSeriesFieldDFFRListService() : base(new TSvcType((ushort)SvcNumbers.CreateDefault)) { }
     /// <summary>
     /// Id 24 matches both other create services. The parameter type is the only thing that
     /// separates a time-series create request from the others.
     /// </summary>
-    public CreateTimeSeriesFieldDFFRListService(XLCreateDefaultTimeSeriesFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged) : base(new TSvcType((ushort)24), rqData, onChanged) { }
+    public CreateTimeSeriesFieldDFFRListService(XLCreateDefaultTimeSeriesFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged) : base(new TSvcType((ushort)SvcNumbers.CreateDefault), rqData, onChanged) { }
   }
 }

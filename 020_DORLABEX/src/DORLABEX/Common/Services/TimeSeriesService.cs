@@ -32,14 +32,14 @@ namespace DORLABEX.Common.Services
         /// parameter type fixes which list is deleted.
         /// </summary>
         public DeleteTimeSeriesFieldDFFRListService(XLDeleteDefaultTimeSeriesFieldListParams rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged)
-            : base(new TSvcType(25), rqData, onChanged)
+            : base(new TSvcType(SvcNumbers.DeleteDefault), rqData, onChanged)
         {
         } 
         /// <summary>
         /// Always uses service id 18 (DeleteFavorite), matching SvcType.DeleteFavorite.
         /// </summary>
         public DeleteTimeSeriesFieldDFFRListService(XLDeleteFavoriteTimeSeriesFieldListParams rqData, Action<INodeSvcT<XLDeleteFileView, TScalarView<int>>> onChanged)
-            : base(new TSvcType(18), rqData, onChanged)
+            : base(new TSvcType(SvcNumbers.DeleteFavorite), rqData, onChanged)
         {
         } 
         #endregion

@@ -9,11 +9,11 @@ namespace DORLABEX.Common.Services
     /// </summary>
     public class UpdateFavoriteService : NodeSvcT<XLUpdateFavorite, XLUpdateFileView, TScalarView<int>>
     {
-        public UpdateFavoriteService() : base(new TSvcType(17))
+        public UpdateFavoriteService() : base(new TSvcType(SvcNumbers.UpdateFavorite))
         {
         }
 
-        public UpdateFavoriteService(XLUpdateFavorite rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(17), rqData, onChanged)
+        public UpdateFavoriteService(XLUpdateFavorite rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.UpdateFavorite), rqData, onChanged)
         {
         }
     }

@@ -28,15 +28,15 @@ namespace DORLABEX.Common.Services
         /// <summary>
         /// Each params overload casts to XLUpdateFile and fixes its own code: 17, 20 or 22.
         /// </summary>
-        public UpdateFIIdentifierFFRListService(XLUpdateFavoriteFIIdentifierListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(17), (XLUpdateFile)rqData, onChanged)
+        public UpdateFIIdentifierFFRListService(XLUpdateFavoriteFIIdentifierListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.UpdateFavorite), (XLUpdateFile)rqData, onChanged)
         {
         }
 
-        public UpdateFIIdentifierFFRListService(XLUpdateFrequentFIIdentifierListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(20), (XLUpdateFile)rqData, onChanged)
+        public UpdateFIIdentifierFFRListService(XLUpdateFrequentFIIdentifierListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.UpdateFrequent), (XLUpdateFile)rqData, onChanged)
         {
         }
 
-        public UpdateFIIdentifierFFRListService(XLUpdateRecentFIIdentifierListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(22), (XLUpdateFile)rqData, onChanged)
+        public UpdateFIIdentifierFFRListService(XLUpdateRecentFIIdentifierListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.UpdateRecent), (XLUpdateFile)rqData, onChanged)
         {
         }
     }

@@ -9,11 +9,11 @@ namespace DORLABEX.Common.Services
     /// </summary>
     public class UpdateFileConfigurationService : NodeSvcT<XLUpdateFileConfiguration, XLUpdateFileView, TScalarView<int>>
     {
-        public UpdateFileConfigurationService() : base(new TSvcType(9))
+        public UpdateFileConfigurationService() : base(new TSvcType(SvcNumbers.UpdateFileConfiguration))
         {
         }
 
-        public UpdateFileConfigurationService(XLUpdateFileConfiguration rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(9), rqData, onChanged)
+        public UpdateFileConfigurationService(XLUpdateFileConfiguration rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.UpdateFileConfiguration), rqData, onChanged)
         {
         }
     }

@@ -28,15 +28,15 @@ namespace DORLABEX.Common.Services
         /// <summary>
         /// Each params overload casts to XLUpdateFile and fixes its code from the argument type.
         /// </summary>
-        public UpdateFixedIncomeFieldDFFRListService(XLUpdateFavoriteFIFieldListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(17), (XLUpdateFile)rqData, onChanged)
+        public UpdateFixedIncomeFieldDFFRListService(XLUpdateFavoriteFIFieldListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.UpdateFavorite), (XLUpdateFile)rqData, onChanged)
         {
         }
 
-        public UpdateFixedIncomeFieldDFFRListService(XLUpdateFrequentFIFieldListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(20), (XLUpdateFile)rqData, onChanged)
+        public UpdateFixedIncomeFieldDFFRListService(XLUpdateFrequentFIFieldListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.UpdateFrequent), (XLUpdateFile)rqData, onChanged)
         {
         }
 
-        public UpdateFixedIncomeFieldDFFRListService(XLUpdateRecentFIFieldListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(22), (XLUpdateFile)rqData, onChanged)
+        public UpdateFixedIncomeFieldDFFRListService(XLUpdateRecentFIFieldListParams rqData, Action<INodeSvcT<XLUpdateFileView, TScalarView<int>>> onChanged) : base(new TSvcType(SvcNumbers.UpdateRecent), (XLUpdateFile)rqData, onChanged)
         {
         }
     }
