@@ -92,11 +92,11 @@ namespace DORLABEX.Clients.Kit.Responses
 
         private void Initialize()
         {
-            string text = base.Request.SearchString;
-            if (!string.IsNullOrWhiteSpace(text))
+            string searchString = base.Request.SearchString;
+            if (!string.IsNullOrWhiteSpace(searchString))
             {
                 // A cut-off of N selects the Nth chain entry, e.g. 3 gives skip 2 and take 1.
-                SymbolParser.ParseChain(text, out var _, out var cutOffs);
+                SymbolParser.ParseChain(searchString, out var _, out var cutOffs);
                 if (cutOffs > 0)
                 {
                     _skip = cutOffs - 1;
