@@ -58,15 +58,15 @@ namespace DORLABEX.IDAPI.Data
             string key = assetType ?? ""; // Use an empty string as an indicator for default tags
 
             // Make sure repeated asset types get added
-            int num = 1;
+            int suffix = 1;
             // A repeated asset type gets a numbered key: a second "X" becomes "X1", a third "X2",
             // so earlier tags are kept.
             if (myAssetToTag.ContainsKey(key))
             {
-                while (myAssetToTag.ContainsKey(key + num.ToString()))
-                    num++;
+                while (myAssetToTag.ContainsKey(key + suffix.ToString()))
+                    suffix++;
 
-                myAssetToTag[key + num.ToString()] = tag;
+                myAssetToTag[key + suffix.ToString()] = tag;
             }
             else
             {
