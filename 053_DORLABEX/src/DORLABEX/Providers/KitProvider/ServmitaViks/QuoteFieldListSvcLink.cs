@@ -83,7 +83,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 using (ReplyBuilder.ThrottleReindex())
                 {
                     ReplyBuilder.RemoveAll();
-                    var num = 0;
+                    var addedCount = 0;
                     foreach (RecordField recordField in RecordFieldSet.MasterSet.AsArray)
                     {
                         if (recordField.IsPresentable)
@@ -100,7 +100,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                                     {
                                         // The heartbeat timer is updated every 100 added fields so
                                         // a long rebuild does not look stalled.
-                                        if (++num % 100 == 0)
+                                        if (++addedCount % 100 == 0)
                                         {
                                             HeartbeatManager.LockFreeUpdateTimerIfNeeded();
                                         }

@@ -272,8 +272,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             // fields are looked up by the real name.
             if (myIsExtId && Array.IndexOf(changedFields, StandardRecordFields.DISPSYMBOL) >= 0)
             {
-                object obj = myRecord.ReadField(StandardRecordFields.DISPSYMBOL);
-                SymbolName symName = obj is SymbolName ? (SymbolName)obj : new SymbolName("");
+                object dispSymbol = myRecord.ReadField(StandardRecordFields.DISPSYMBOL);
+                SymbolName symName = dispSymbol is SymbolName ? (SymbolName)dispSymbol : new SymbolName("");
                 if (!String.IsNullOrWhiteSpace(symName.Decoded))
                     mySymbol = symName.Decoded;
             }
