@@ -283,9 +283,9 @@ namespace DORLABEX.ConnectionManager.ServerInfoConfigurations
                             // and later returned as port 0.
                             AddOrEditLocalConfigurationKey("Zephyr", environment, "port", (responseData.TryGetValue("port", out v) ? v.GetInt() : 0).ToString());
                         }
-                        AddOrEditLocalConfigurationKey("Zephyr", environment, "username", responseData.TryGetValue("user", out TVarView v1) ? v1.GetString() : null);
-                        AddOrEditLocalConfigurationKey("Zephyr", environment, "password", responseData.TryGetValue("password", out TVarView v2) ? v2.GetString() : null);
-                        AddOrEditLocalConfigurationKey("Zephyr", environment, "token", responseData.TryGetValue("SSOToken", out TVarView v3) ? v3.GetString() : null);
+                        AddOrEditLocalConfigurationKey("Zephyr", environment, "username", responseData.TryGetValue("user", out TVarView user) ? user.GetString() : null);
+                        AddOrEditLocalConfigurationKey("Zephyr", environment, "password", responseData.TryGetValue("password", out TVarView password) ? password.GetString() : null);
+                        AddOrEditLocalConfigurationKey("Zephyr", environment, "token", responseData.TryGetValue("SSOToken", out TVarView token) ? token.GetString() : null);
                     }
                 }
 
@@ -300,8 +300,8 @@ namespace DORLABEX.ConnectionManager.ServerInfoConfigurations
                             {
                                 AddOrEditLocalConfigurationKey("CScreen", environment, "url", responseData.TryGetValue("url", out TVarView v) ? v.GetString() : null);
                             }
-                            AddOrEditLocalConfigurationKey("CScreen", environment, "username", responseData.TryGetValue("user", out TVarView v1) ? v1.GetString() : null);
-                            AddOrEditLocalConfigurationKey("CScreen", environment, "password", responseData.TryGetValue("password", out TVarView v2) ? v2.GetString() : null);
+                            AddOrEditLocalConfigurationKey("CScreen", environment, "username", responseData.TryGetValue("user", out TVarView user) ? user.GetString() : null);
+                            AddOrEditLocalConfigurationKey("CScreen", environment, "password", responseData.TryGetValue("password", out TVarView password) ? password.GetString() : null);
                         }
                     }
 
@@ -317,8 +317,8 @@ namespace DORLABEX.ConnectionManager.ServerInfoConfigurations
                                 {
                                     AddOrEditLocalConfigurationKey("IPA", environment, "url", responseData.TryGetValue("url", out TVarView v) ? v.GetString() : null);
                                 }
-                                AddOrEditLocalConfigurationKey("IPA", environment, "username", responseData.TryGetValue("user", out TVarView v1) ? v1.GetString() : null);
-                                AddOrEditLocalConfigurationKey("IPA", environment, "password", responseData.TryGetValue("password", out TVarView v2) ? v2.GetString() : null);
+                                AddOrEditLocalConfigurationKey("IPA", environment, "username", responseData.TryGetValue("user", out TVarView user) ? user.GetString() : null);
+                                AddOrEditLocalConfigurationKey("IPA", environment, "password", responseData.TryGetValue("password", out TVarView password) ? password.GetString() : null);
                             }
                         }
                     }
