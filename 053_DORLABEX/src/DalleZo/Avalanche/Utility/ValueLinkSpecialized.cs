@@ -300,15 +300,15 @@ namespace DalleZo.Avalanche.Utility
 						ErrorMessage = f,
 					};
 
-				IExpNode p2 = new ExpNodeConst(myDates) { Definition = barTimeValue };
-				IExpNode p3 = new ExpNodeConst(new ExpValue(myFill)) { Definition = myFill };
+				IExpNode datesNode = new ExpNodeConst(myDates) { Definition = barTimeValue };
+				IExpNode fillNode = new ExpNodeConst(new ExpValue(myFill)) { Definition = myFill };
 
 				if (CommonExpressionEngineValueLinkFactory.ExpNodeFactory is ExpNodeFactory)
 				{
-					p2 = (CommonExpressionEngineValueLinkFactory.ExpNodeFactory as ExpNodeFactory).NodeManager.CreateProxyExpressionNode(p2 as ExpNodeConst);
+					datesNode = (CommonExpressionEngineValueLinkFactory.ExpNodeFactory as ExpNodeFactory).NodeManager.CreateProxyExpressionNode(datesNode as ExpNodeConst);
 				}
 
-				IExpNode argumentNode = fc.Create(new[] { node, p2, p3 });
+				IExpNode argumentNode = fc.Create(new[] { node, datesNode, fillNode });
 				// The definition must equal the dictionary key; TryMergeValues looks up results by
 				// node.Definition.
 				argumentNode.Definition = f;
@@ -434,7 +434,7 @@ namespace DalleZo.Avalanche.Utility
 
 			// The result XML is produced only when no formula is still pending, so the cell gets
 			// one complete result rather than partial ones.
-			if (mySnapshotInfo.Values.All(v2 => v2.Status != StatusCode.Downloading))
+			if (mySnapshotInfo.Values.All(info => info.Status != StatusCode.Downloading))
 			{
 				Value = CreateXML();
 				FireValueChanged();
