@@ -237,9 +237,9 @@ namespace DORLABEX.IDAPI.Data
 
             // This is the fallback for every asset type not already answered above, including
             // types 1, 2 and 6 that have no coupon-reset frequency.
-            object objval2;
+            object resetFrequency;
             
-            if (rvmap.TryGetValue("debt.floatingRateInstruments.resetFrequency", out objval2)) return GetMappedValueForTag("debt.floatingRateInstruments.resetFrequency", objval2 as string, null);
+            if (rvmap.TryGetValue("debt.floatingRateInstruments.resetFrequency", out resetFrequency)) return GetMappedValueForTag("debt.floatingRateInstruments.resetFrequency", resetFrequency as string, null);
             
             return null;
         }
