@@ -57,9 +57,9 @@ namespace DORLABEX.Providers.FileProvider
             }
 
             // Heaviest first; entries past MAX_CAPACITY are dropped.
-            var file1 = dict.OrderByDescending(it => it.Value);
-            if (dict.Count > MAX_CAPACITY) return file1.Take(MAX_CAPACITY);
-            return file1;
+            var ordered = dict.OrderByDescending(it => it.Value);
+            if (dict.Count > MAX_CAPACITY) return ordered.Take(MAX_CAPACITY);
+            return ordered;
         }
 
         protected override IEnumerable<KeyValuePair<string, double>> Read(string path, string startsWith, IEnumerable<KeyValuePair<string, double>> defaults, int count)

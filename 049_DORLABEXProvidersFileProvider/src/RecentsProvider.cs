@@ -29,9 +29,9 @@ namespace DORLABEX.Providers.FileProvider
                 if (!dict.ContainsKey(it.Key)) dict[it.Key] = --val; //важно!
             }
 
-            var file1 = dict.OrderByDescending(it => it.Value);
-            if (dict.Count > MAX_CAPACITY) return file1.Take(MAX_CAPACITY);
-            return file1;
+            var ordered = dict.OrderByDescending(it => it.Value);
+            if (dict.Count > MAX_CAPACITY) return ordered.Take(MAX_CAPACITY);
+            return ordered;
         }
 
         /// <summary>
