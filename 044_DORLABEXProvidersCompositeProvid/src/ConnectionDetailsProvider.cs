@@ -176,14 +176,14 @@ namespace DORLABEX.Providers.CompositeProvider
                 object input = type.GetProperty(HK_INPUT)?.GetValue(it);
 
                 if (input != null)
-                    foreach (var it2 in ToPropertyValuePairs($"{key}.Input", input))
-                        yield return it2;
+                    foreach (var pair in ToPropertyValuePairs($"{key}.Input", input))
+                        yield return pair;
 
                 object output = type.GetProperty(HK_OUTPUT)?.GetValue(it);
 
                 if (output != null)
-                    foreach (var it2 in ToPropertyValuePairs($"{key}.Output", output))
-                        yield return it2;
+                    foreach (var pair in ToPropertyValuePairs($"{key}.Output", output))
+                        yield return pair;
             }
         }
 

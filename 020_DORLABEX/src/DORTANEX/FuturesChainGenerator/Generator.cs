@@ -81,8 +81,8 @@ namespace DORTANEX.FuturesChainGenerator
                         if (item == '-' && (j != 0 && !char.IsWhiteSpace(expression[j - 1]) && j + 1 != expression.Length && char.IsLetter(expression[j + 1])))
                             continue;
 
-                        var count1 = j - i;
-                        var str = expression.Substring(i, count1).Trim();
+                        var length = j - i;
+                        var str = expression.Substring(i, length).Trim();
 
                         if (string.Empty != str)
                             yield return CreateOperands(str, filter, isRelative, count);

@@ -236,9 +236,9 @@ namespace DalleZo.Avalanche.Utility
                 var cdsAndField2 = new ChartDataSourceAndField(adder, StandardFields.DefaultDoubleField);
                 adder.DecrementRefCount();
                 adder = dataSourceFunctions.Multiply(cdsAndField2, scaleRate.Rate);
-                var cdsAndFiel3 = new ChartDataSourceAndField(adder, StandardFields.DefaultDoubleField);
+                var cdsAndField3 = new ChartDataSourceAndField(adder, StandardFields.DefaultDoubleField);
                 adder.DecrementRefCount();
-                adder = dataSourceFunctions.Subtract(cdsAndFiel3, scaleRate.OffsetTo);
+                adder = dataSourceFunctions.Subtract(cdsAndField3, scaleRate.OffsetTo);
             }
             else
             {

@@ -97,11 +97,11 @@ namespace DalleZo.Avalanche.Utility
 
 			// Formulas are ';'-separated; joining them with '+' makes one expression so the symbol
 			// lookup sees every instrument used by any formula.
-			ExpValue ev2 = new ExpValue(CommonUtility.EncryptionManager.DecodeSeparatorString(myExpression.Replace(';', '+')));
+			ExpValue joinedFormulas = new ExpValue(CommonUtility.EncryptionManager.DecodeSeparatorString(myExpression.Replace(';', '+')));
 
-			TSSymbolNamesCalculator calc2 = new TSSymbolNamesCalculator();
-			calc2.ValueCalculated += symbolNamesCalculator_TSValueCalculated;
-			calc2.CalculateValue(ev2);
+			TSSymbolNamesCalculator symbolNamesCalculator = new TSSymbolNamesCalculator();
+			symbolNamesCalculator.ValueCalculated += symbolNamesCalculator_TSValueCalculated;
+			symbolNamesCalculator.CalculateValue(joinedFormulas);
 		}
 
 		private void symbolNamesCalculator_ValueCalculated(IFunctionValueCalculator sender, IExpValue result)
