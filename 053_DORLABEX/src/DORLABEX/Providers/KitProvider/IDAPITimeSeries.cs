@@ -1436,37 +1436,37 @@ namespace DORLABEX.Providers.KitProvider
             // each tagsEvalMarket list, which were filled in the same order.
             for (Int32 ix = 0; ix < ourPricingTimeSeriesFields.Length; ix++)
             {
-                IIDAPIField field1 = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1300[ix]);
-                IIDAPIField field2 = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1615[ix]);
-                IIDAPIField field3 = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1500[ix]);
-                IIDAPIField field4 = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1600[ix]);
-                IIDAPIField field5 = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1730[ix]);
+                IIDAPIField london1300Field = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1300[ix]);
+                IIDAPIField london1615Field = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1615[ix]);
+                IIDAPIField newYork1500Field = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1500[ix]);
+                IIDAPIField newYork1600Field = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1600[ix]);
+                IIDAPIField asia1730Field = IDAPIHistoryFields.GetFieldByName(tagsEvalMarket1730[ix]);
 
-                ourToLondon1300Fields[ourPricingTimeSeriesFields[ix]] = field1;
-                ourToLondon1615Fields[ourPricingTimeSeriesFields[ix]] = field2;
-                ourToNewYork1500Fields[ourPricingTimeSeriesFields[ix]] = field3;
-                ourToNewYork1600Fields[ourPricingTimeSeriesFields[ix]] = field4;
-                ourToAustraliaFields[ourPricingTimeSeriesFields[ix]] = field5;
+                ourToLondon1300Fields[ourPricingTimeSeriesFields[ix]] = london1300Field;
+                ourToLondon1615Fields[ourPricingTimeSeriesFields[ix]] = london1615Field;
+                ourToNewYork1500Fields[ourPricingTimeSeriesFields[ix]] = newYork1500Field;
+                ourToNewYork1600Fields[ourPricingTimeSeriesFields[ix]] = newYork1600Field;
+                ourToAustraliaFields[ourPricingTimeSeriesFields[ix]] = asia1730Field;
 
-                ourNameToLondon1300Fields[ourPricingTimeSeriesFields[ix].Name] = field1;
-                ourNameToLondon1615Fields[ourPricingTimeSeriesFields[ix].Name] = field2;
-                ourNameToNewYork1500Fields[ourPricingTimeSeriesFields[ix].Name] = field3;
-                ourNameToNewYork1600Fields[ourPricingTimeSeriesFields[ix].Name] = field4;
-                ourNameToAsiaFields[ourPricingTimeSeriesFields[ix].Name] = field5;
+                ourNameToLondon1300Fields[ourPricingTimeSeriesFields[ix].Name] = london1300Field;
+                ourNameToLondon1615Fields[ourPricingTimeSeriesFields[ix].Name] = london1615Field;
+                ourNameToNewYork1500Fields[ourPricingTimeSeriesFields[ix].Name] = newYork1500Field;
+                ourNameToNewYork1600Fields[ourPricingTimeSeriesFields[ix].Name] = newYork1600Field;
+                ourNameToAsiaFields[ourPricingTimeSeriesFields[ix].Name] = asia1730Field;
 
                 // All five snapshot fields map back to one end-of-day field, so incoming values
                 // land in the same column whichever snapshot sent them.
-                ourFromFields[field1] = ourPricingTimeSeriesFields[ix];
-                ourFromFields[field2] = ourPricingTimeSeriesFields[ix];
-                ourFromFields[field3] = ourPricingTimeSeriesFields[ix];
-                ourFromFields[field4] = ourPricingTimeSeriesFields[ix];
-                ourFromFields[field5] = ourPricingTimeSeriesFields[ix];
+                ourFromFields[london1300Field] = ourPricingTimeSeriesFields[ix];
+                ourFromFields[london1615Field] = ourPricingTimeSeriesFields[ix];
+                ourFromFields[newYork1500Field] = ourPricingTimeSeriesFields[ix];
+                ourFromFields[newYork1600Field] = ourPricingTimeSeriesFields[ix];
+                ourFromFields[asia1730Field] = ourPricingTimeSeriesFields[ix];
 
-                ourGenericEvalFieldsToSnap[field1] = EHistoricPricingSnapshot.EHPSLondon1300;
-                ourGenericEvalFieldsToSnap[field2] = EHistoricPricingSnapshot.EHPSLondon1615;
-                ourGenericEvalFieldsToSnap[field3] = EHistoricPricingSnapshot.EHPSNewYork1500;
-                ourGenericEvalFieldsToSnap[field4] = EHistoricPricingSnapshot.EHPSNewYork1600;
-                ourGenericEvalFieldsToSnap[field5] = EHistoricPricingSnapshot.EHPSAsiaPacific;
+                ourGenericEvalFieldsToSnap[london1300Field] = EHistoricPricingSnapshot.EHPSLondon1300;
+                ourGenericEvalFieldsToSnap[london1615Field] = EHistoricPricingSnapshot.EHPSLondon1615;
+                ourGenericEvalFieldsToSnap[newYork1500Field] = EHistoricPricingSnapshot.EHPSNewYork1500;
+                ourGenericEvalFieldsToSnap[newYork1600Field] = EHistoricPricingSnapshot.EHPSNewYork1600;
+                ourGenericEvalFieldsToSnap[asia1730Field] = EHistoricPricingSnapshot.EHPSAsiaPacific;
             }
 
             //Now add the snapshot-specific fields
