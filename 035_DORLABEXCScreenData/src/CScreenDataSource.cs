@@ -943,22 +943,22 @@ namespace DORLABEX.CScreen.Data
             // make display categories
             List<DisplayCategory> cats = new List<DisplayCategory>();
             int index = 0;
-            foreach (var key1 in myCategories.Keys)
+            foreach (var name in myCategories.Keys)
             {
                 ++index;
                 // Top-level keys are "G1", "G2", and so on in dictionary enumeration order, so
                 // they are not stable across rebuilds.
-                DisplayCategory cat = new DisplayCategory(key1, "G" + index.ToString());
-                object cat1 = myCategories[key1];
-                if (cat1 is Dictionary<string, object>)
-                    FillDisplayCategory(cat, cat1 as Dictionary<string, object>);
+                DisplayCategory cat = new DisplayCategory(name, "G" + index.ToString());
+                object subcats = myCategories[name];
+                if (subcats is Dictionary<string, object>)
+                    FillDisplayCategory(cat, subcats as Dictionary<string, object>);
                 else
-                    if (cat1 is Dictionary<string, Dictionary<string, object>>)
+                    if (subcats is Dictionary<string, Dictionary<string, object>>)
                     {
-                        Dictionary<string, Dictionary<string, object>> cat2 = cat1 as Dictionary<string, Dictionary<string, object>>;
+                        Dictionary<string, Dictionary<string, object>> subcatsByName = subcats as Dictionary<string, Dictionary<string, object>>;
                         Dictionary<string, object> buf = new Dictionary<string, object>();
-                        foreach (string k in cat2.Keys)
-                            buf.Add(k, cat2[k]);
+                        foreach (string k in subcatsByName.Keys)
+                            buf.Add(k, subcatsByName[k]);
                         FillDisplayCategory(cat, buf);
                     }
                 cats.Add(cat);
