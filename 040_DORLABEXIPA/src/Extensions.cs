@@ -138,11 +138,11 @@ namespace DORLABEX.IPA
 
             if (nameof(IIPASymbol.Quantity).Equals(field, StringComparison.OrdinalIgnoreCase))
             {
-                var quanitity = symbol.Quantity;
-                if (double.IsNaN(quanitity))
+                var quantity = symbol.Quantity;
+                if (double.IsNaN(quantity))
                     return null;
 
-                return (object)quanitity;
+                return (object)quantity;
             }
 
             if (nameof(IIPASymbol.Calculate).Equals(field, StringComparison.OrdinalIgnoreCase))
