@@ -82,7 +82,7 @@ namespace StandIns
             lock (_clients) foreach (var client in _clients) client.Close();
         }
 
-        // The field tags a delta carries and how each is written (McSession.7.cs ParseSnapshotDelta).
+        // The field tags a delta carries and how each is written (McSession.SnapshotDeltaParsing.cs ParseSnapshotDelta).
         private static readonly F[] Prices = { F.OPEN, F.HIGH, F.LOW, F.TRADE, F.PREV, F.BID, F.ASK, F.FIFTYTWO_HIGH, F.FIFTYTWO_LOW, F.NAV, F.OPENINTEREST, F.OLD_SETTLE, F.NEW_SETTLE };
         private static readonly F[] Doubles = { F.SHARES, F.TSIZE, F.CUMULATIVE_VOLUME, F.VWAP };
         private static readonly F[] Ints = { F.BSIZE, F.ASIZE };
@@ -203,7 +203,7 @@ namespace StandIns
                 }
             }
 
-            /// <summary>The full snapshot (McSession.9.cs ParseSnapshot at protocol 285); bid and ask follow as a delta.</summary>
+            /// <summary>The full snapshot (McSession.SnapshotParsing.cs ParseSnapshot at protocol 285); bid and ask follow as a delta.</summary>
             private static byte[] Snapshot(string name, JObject symbol, JObject fields)
             {
                 double P(F f) => (double?)fields[f.ToString()] ?? double.NaN;
@@ -322,7 +322,7 @@ namespace StandIns
             }
 
             /// <summary>32 (the older protocol, McTimeSeries.UseNewProtocol off): symbol, periodicity (below 0 daily, else
-            /// minutes), adjustment -> 33: all the file's daily or intraday bars, oldest first (McSession.6.cs).</summary>
+            /// minutes), adjustment -> 33: all the file's daily or intraday bars, oldest first (McSession.PacketHandling.cs).</summary>
             private void OldBars(NetworkBinaryReader rd)
             {
                 var name = rd.readByteEncodedPascalString();
@@ -342,7 +342,7 @@ namespace StandIns
             }
 
             /// <summary>64 (the kit's bars by time when the QA tab's protocol is off, as by default): id, symbol, periodicity
-            /// (below 0 daily), start and end epoch, adjustment (McTimeSeries.6.cs) -> 67: the bars in range, oldest first (McSession.6.cs).</summary>
+            /// (below 0 daily), start and end epoch, adjustment (McTimeSeries.6.cs) -> 67: the bars in range, oldest first (McSession.PacketHandling.cs).</summary>
             private void BarsByTime(NetworkBinaryReader rd)
             {
                 var id = rd.ReadInt32();
@@ -360,13 +360,13 @@ namespace StandIns
                     foreach (var b in bars)
                     {
                         w.Write(daily ? IOHelpers.ConvertDate(b.Time) : IOHelpers.ConvertTime(b.Time));
-                        foreach (var k in new[] { "open", "high", "low", "close", "volume", "openInterest" }) w.Write((double?)b.Bar[k] ?? 0.0); // as McSession.6.cs hands them to BarData
+                        foreach (var k in new[] { "open", "high", "low", "close", "volume", "openInterest" }) w.Write((double?)b.Bar[k] ?? 0.0); // as McSession.PacketHandling.cs hands them to BarData
                         if (daily) { w.Write((double?)b.Bar["close"] ?? 0.0); w.Write(0); w.Write(0); w.Write(0.0); w.Write(0); } // settle, sessions
                     }
                 }));
             }
 
-            /// <summary>69: id, symbol, start and end epoch, options (McTimeSales.cs) -> 70 ticks (McSession.6.cs).</summary>
+            /// <summary>69: id, symbol, start and end epoch, options (McTimeSales.cs) -> 70 ticks (McSession.PacketHandling.cs).</summary>
             private void TimeAndSales(NetworkBinaryReader rd)
             {
                 var id = rd.ReadInt32();
@@ -405,7 +405,7 @@ namespace StandIns
                 }));
             }
 
-            /// <summary>20: symbol, type, "", id (McSession.4.cs) -> 20: options (types 0, 1) or futures (3) of the chain.</summary>
+            /// <summary>20: symbol, type, "", id (McSession.ListenersAndProviders.cs) -> 20: options (types 0, 1) or futures (3) of the chain.</summary>
             private void SymbolList(NetworkBinaryReader rd)
             {
                 var name = rd.readByteEncodedPascalString();
@@ -432,7 +432,7 @@ namespace StandIns
             }
 
             /// <summary>65: id, symbol -> 32: the symbol's trading sessions ("sessions": [{"start": "hh:mm", "end": "hh:mm"}],
-            /// Monday to Friday; the whole day when the file names none), no holidays, no daylight-saving rule, no splits (McSession.6.cs).</summary>
+            /// Monday to Friday; the whole day when the file names none), no holidays, no daylight-saving rule, no splits (McSession.PacketHandling.cs).</summary>
             private void SessionInfo(NetworkBinaryReader rd)
             {
                 var id = rd.ReadInt32();
