@@ -282,7 +282,7 @@ namespace StandIns
                 });
             }
 
-            /// <summary>10: id, symbol, start date, end date, options; 12: id, symbol, start epoch, 1, end epoch, options (McTimeSeries.6.cs;
+            /// <summary>10: id, symbol, start date, end date, options; 12: id, symbol, start epoch, 1, end epoch, options (McTimeSeries.ObserversAndLookups.cs;
             /// 0 leaves a side open) -> the bars in range, newest first, at most NBARS.</summary>
             private void Bars(byte code, NetworkBinaryReader rd)
             {
@@ -342,7 +342,7 @@ namespace StandIns
             }
 
             /// <summary>64 (the kit's bars by time when the QA tab's protocol is off, as by default): id, symbol, periodicity
-            /// (below 0 daily), start and end epoch, adjustment (McTimeSeries.6.cs) -> 67: the bars in range, oldest first (McSession.PacketHandling.cs).</summary>
+            /// (below 0 daily), start and end epoch, adjustment (McTimeSeries.ObserversAndLookups.cs) -> 67: the bars in range, oldest first (McSession.PacketHandling.cs).</summary>
             private void BarsByTime(NetworkBinaryReader rd)
             {
                 var id = rd.ReadInt32();
