@@ -21,38 +21,38 @@ namespace com.dallezo.jmaf.charts
     {
 		public static StretchPeriod GetStretchPeriod(string intervalString)
 		{
-			int num = intervalString.IndexOf('/');
-			if (num == -1)
+			int slashIndex = intervalString.IndexOf('/');
+			if (slashIndex == -1)
 			{
 				return StretchPeriod.None;
 			}
-			return StretchPeriod.ParseStretchPeriod(intervalString.Substring(0, num).ToUpper());
+			return StretchPeriod.ParseStretchPeriod(intervalString.Substring(0, slashIndex).ToUpper());
 		}
 
 		public static Aggregation GetAggregation(string intervalString)
 		{
-			int num = intervalString.IndexOf('/');
-			if (num == -1)
+			int slashIndex = intervalString.IndexOf('/');
+			if (slashIndex == -1)
 			{
 				return Aggregation.FromShortName(intervalString.ToUpper());
 			}
-			return Aggregation.FromShortName(intervalString.Substring(num + 1).ToUpper());
+			return Aggregation.FromShortName(intervalString.Substring(slashIndex + 1).ToUpper());
 		}
 
 		public static string ExtractStretchPeriodPart(string intervalString)
 		{
-			int num = intervalString.IndexOf('/');
-			if (num == -1)
+			int slashIndex = intervalString.IndexOf('/');
+			if (slashIndex == -1)
 			{
 				return StretchPeriod.serializeNoneValue;
 			}
-			return intervalString.Substring(0, num);
+			return intervalString.Substring(0, slashIndex);
 		}
 
 		public static string ExtractAggregationPart(string intervalString)
 		{
-			int num = intervalString.IndexOf('/');
-			if (num == -1)
+			int slashIndex = intervalString.IndexOf('/');
+			if (slashIndex == -1)
 			{
 				string operand = intervalString.ToLower();
 				// The middle pattern parses as "^tick", "d", or "w|m$". This means any text
@@ -65,15 +65,15 @@ namespace com.dallezo.jmaf.charts
 			}
 			else
 			{
-				return intervalString.Substring(num + 1);
+				return intervalString.Substring(slashIndex + 1);
 			}
 		}
 
 		public static string GetInterval(string intervalString)
 		{
 			intervalString = intervalString.ToLower();
-			int num = intervalString.IndexOf('/');
-			if (num == -1)
+			int slashIndex = intervalString.IndexOf('/');
+			if (slashIndex == -1)
 			{
 				// Anything that is not a bar-size token falls back to daily. So does an all-zero
 				// minute count such as "0" or "00".
@@ -101,81 +101,81 @@ namespace com.dallezo.jmaf.charts
 			}
 			else
 			{
-				string text = intervalString.Substring(0, num);
-				string text2 = intervalString.Substring(num + 1);
+				string periodText = intervalString.Substring(0, slashIndex);
+				string aggregationText = intervalString.Substring(slashIndex + 1);
 				// F, YTD and CY are checked by name first. A year parse would not recognise them,
 				// because "CY" ends in Y but is not a number.
-				if (text.Matches("^f$") && StretchPeriod.Fixed.IsValidAggregation(text2))
+				if (periodText.Matches("^f$") && StretchPeriod.Fixed.IsValidAggregation(aggregationText))
 				{
-					return text.ToUpper() + "/" + text2.ToUpper();
+					return periodText.ToUpper() + "/" + aggregationText.ToUpper();
 				}
-				if (text.Matches("^ytd$") && StretchPeriod.YearToDate.IsValidAggregation(text2))
+				if (periodText.Matches("^ytd$") && StretchPeriod.YearToDate.IsValidAggregation(aggregationText))
 				{
-					return text.ToUpper() + "/" + text2.ToUpper();
+					return periodText.ToUpper() + "/" + aggregationText.ToUpper();
 				}
-				if (text.Matches("^cy$") && StretchPeriod.CurrentYear.IsValidAggregation(text2))
+				if (periodText.Matches("^cy$") && StretchPeriod.CurrentYear.IsValidAggregation(aggregationText))
 				{
-					return text.ToUpper() + "/" + text2.ToUpper();
+					return periodText.ToUpper() + "/" + aggregationText.ToUpper();
 				}
 				// Each period kind falls back in its own way when the aggregation is not allowed.
 				// Year periods reset the whole interval to "1Y/D". Day periods switch to 60-minute
 				// bars. Custom and month periods switch to daily bars. Week and month-count spans
 				// are tried last and fall back to "1Y/D".
-				StretchPeriod stretchPeriod = StretchPeriod.YearStretchPeriod.Parse(text.ToUpper());
-				if (stretchPeriod != null)
+				StretchPeriod yearPeriod = StretchPeriod.YearStretchPeriod.Parse(periodText.ToUpper());
+				if (yearPeriod != null)
 				{
-					if (stretchPeriod.IsValidAggregation(text2))
+					if (yearPeriod.IsValidAggregation(aggregationText))
 					{
-						return text.ToUpper() + "/" + text2.ToUpper();
+						return periodText.ToUpper() + "/" + aggregationText.ToUpper();
 					}
 					return "1Y/D";
 				}
 				else
 				{
-					StretchPeriod stretchPeriod2 = StretchPeriod.DayStretchPeriod.Parse(text.ToUpper());
-					if (stretchPeriod2 != null)
+					StretchPeriod dayPeriod = StretchPeriod.DayStretchPeriod.Parse(periodText.ToUpper());
+					if (dayPeriod != null)
 					{
-						if (!stretchPeriod2.IsValidAggregation(text2))
+						if (!dayPeriod.IsValidAggregation(aggregationText))
 						{
-							text2 = "60";
+							aggregationText = "60";
 						}
-						return text.ToUpper() + "/" + text2.ToUpper();
+						return periodText.ToUpper() + "/" + aggregationText.ToUpper();
 					}
 					else
 					{
 						// Custom and specific-month periods are parsed from the lower-cased text.
 						// Their formats are numeric, so case does not matter.
-						StretchPeriod stretchPeriod3 = StretchPeriod.CustomStretchPeriod.Parse(text);
-						if (stretchPeriod3 != null)
+						StretchPeriod customPeriod = StretchPeriod.CustomStretchPeriod.Parse(periodText);
+						if (customPeriod != null)
 						{
-							if (!stretchPeriod3.IsValidAggregation(text2))
+							if (!customPeriod.IsValidAggregation(aggregationText))
 							{
-								text2 = "D";
+								aggregationText = "D";
 							}
-							return text.ToUpper() + "/" + text2.ToUpper();
+							return periodText.ToUpper() + "/" + aggregationText.ToUpper();
 						}
 						else
 						{
-							StretchPeriod stretchPeriod4 = StretchPeriod.SpecificMonthStretchPeriod.Parse(text);
-							if (stretchPeriod4 != null)
+							StretchPeriod specificMonthPeriod = StretchPeriod.SpecificMonthStretchPeriod.Parse(periodText);
+							if (specificMonthPeriod != null)
 							{
-								if (!stretchPeriod4.IsValidAggregation(text2))
+								if (!specificMonthPeriod.IsValidAggregation(aggregationText))
 								{
-									text2 = "D";
+									aggregationText = "D";
 								}
-								return text.ToUpper() + "/" + text2.ToUpper();
+								return periodText.ToUpper() + "/" + aggregationText.ToUpper();
 							}
 						}
 					}
 				}
-				StretchPeriod stretchPeriod5 = StretchPeriod.WeekStretchPeriod.Parse(text.ToUpper());
-				if (stretchPeriod5 == null)
+				StretchPeriod weekOrMonthPeriod = StretchPeriod.WeekStretchPeriod.Parse(periodText.ToUpper());
+				if (weekOrMonthPeriod == null)
 				{
-					stretchPeriod5 = StretchPeriod.MonthStretchPeriod.Parse(text.ToUpper());
+					weekOrMonthPeriod = StretchPeriod.MonthStretchPeriod.Parse(periodText.ToUpper());
 				}
-				if (stretchPeriod5 != null && stretchPeriod5.IsValidAggregation(text2))
+				if (weekOrMonthPeriod != null && weekOrMonthPeriod.IsValidAggregation(aggregationText))
 				{
-					return text.ToUpper() + "/" + text2.ToUpper();
+					return periodText.ToUpper() + "/" + aggregationText.ToUpper();
 				}
 				return "1Y/D";
 			}
@@ -183,8 +183,8 @@ namespace com.dallezo.jmaf.charts
 
 		public static bool IsValid(string intervalString)
 		{
-			int num = intervalString.IndexOf('/');
-			if (num == -1)
+			int slashIndex = intervalString.IndexOf('/');
+			if (slashIndex == -1)
 			{
 				// A bare aggregation with no '/' is checked against the None limits. An all-zero
 				// string is always invalid.
@@ -196,21 +196,21 @@ namespace com.dallezo.jmaf.charts
 			else
 			{
 				intervalString = intervalString.ToLower();
-				string text = intervalString.Substring(0, num);
-				string aggregation = intervalString.Substring(num + 1);
-				if (text.Matches("^f$"))
+				string periodText = intervalString.Substring(0, slashIndex);
+				string aggregation = intervalString.Substring(slashIndex + 1);
+				if (periodText.Matches("^f$"))
 				{
 					return StretchPeriod.Fixed.IsValidAggregation(aggregation);
 				}
-				if (text.Matches("^ytd$"))
+				if (periodText.Matches("^ytd$"))
 				{
 					return StretchPeriod.YearToDate.IsValidAggregation(aggregation);
 				}
-				if (text.Matches("^cy$"))
+				if (periodText.Matches("^cy$"))
 				{
 					return StretchPeriod.CurrentYear.IsValidAggregation(aggregation);
 				}
-				StretchPeriod stretchPeriod = StretchPeriod.ParseStretchPeriod(text.ToUpper());
+				StretchPeriod stretchPeriod = StretchPeriod.ParseStretchPeriod(periodText.ToUpper());
 				if (stretchPeriod != null)
 				{
 					return stretchPeriod.IsValidAggregation(aggregation);
@@ -287,36 +287,36 @@ namespace com.dallezo.jmaf.charts
 		public static int GetIntradayMinutes(string intervalString)
 		{
 			intervalString = intervalString.ToLower();
-			int num = intervalString.IndexOf('/');
-			if (num == -1)
+			int slashIndex = intervalString.IndexOf('/');
+			if (slashIndex == -1)
 			{
 				// A value with no numeric parse is treated as a count with a one-letter suffix,
 				// such as "5t". The default here is 10. A value with a '/' is clamped to between 0
 				// and 1440. A value without one is returned unclamped.
-				int num2 = CommonUtils.ParseInt(intervalString, -1);
-				if (num2 == -1)
+				int count = CommonUtils.ParseInt(intervalString, -1);
+				if (count == -1)
 				{
-					num2 = CommonUtils.ParseInt(intervalString.Substring(0, intervalString.Length - 1), 10);
+					count = CommonUtils.ParseInt(intervalString.Substring(0, intervalString.Length - 1), 10);
 				}
-				return num2;
+				return count;
 			}
-			string text = intervalString.Substring(num + 1);
-			int num3 = CommonUtils.ParseInt(text, -1);
-			if (num3 == -1)
+			string aggregationText = intervalString.Substring(slashIndex + 1);
+			int minutes = CommonUtils.ParseInt(aggregationText, -1);
+			if (minutes == -1)
 			{
-				return CommonUtils.ParseInt(text.Substring(0, text.Length - 1), 10);
+				return CommonUtils.ParseInt(aggregationText.Substring(0, aggregationText.Length - 1), 10);
 			}
 			// ParseInt returns -1 on failure, and that case is handled above. So only other
 			// negative values reach this branch.
-			if (num3 < 0)
+			if (minutes < 0)
 			{
 				return 10;
 			}
-			if (num3 > StretchPeriod.dayMinutes)
+			if (minutes > StretchPeriod.dayMinutes)
 			{
 				return StretchPeriod.dayMinutes;
 			}
-			return num3;
+			return minutes;
 		}
 
 		public static DateTime GetFirstTime(DateTime time, StretchPeriod stretchPeriod)
@@ -632,10 +632,10 @@ namespace com.dallezo.jmaf.charts
 				int year = result.Year - this.years;
 				int month = result.Month;
 				int day = result.Day;
-				int num = DateTime.DaysInMonth(year, month);
-				if (day > num)
+				int daysInMonth = DateTime.DaysInMonth(year, month);
+				if (day > daysInMonth)
 				{
-					day = num;
+					day = daysInMonth;
 				}
 				result = new DateTime(year, month, day);
 				return result;
@@ -1002,11 +1002,11 @@ namespace com.dallezo.jmaf.charts
 					}
 					if (value.ToUpper().EndsWith("D"))
 					{
-						int num = Convert.ToInt32(value.Substring(0, value.Length - 1));
+						int days = Convert.ToInt32(value.Substring(0, value.Length - 1));
 						// A count of 1 must use 1D(T) or 1D(Y). The failed check is assumed to be
 						// swallowed below, and the method then returns null.
-						Param.Check(num > 1, "Number of days is invalid. For 1 day use 1D(T) or 1D(Y).");
-						return new DayStretchPeriod(num, false, false);
+						Param.Check(days > 1, "Number of days is invalid. For 1 day use 1D(T) or 1D(Y).");
+						return new DayStretchPeriod(days, false, false);
 					}
 				}
 				catch (Exception)
@@ -1373,24 +1373,24 @@ namespace com.dallezo.jmaf.charts
 			/// </summary>
 			internal static DateTime ParseTime(string @string)
 			{
-				string text = @string;
-				int num = @string.IndexOf(" ");
+				string datePart = @string;
+				int spaceIndex = @string.IndexOf(" ");
 				int hour = 0;
 				int minute = 0;
-				if (num != -1)
+				if (spaceIndex != -1)
 				{
-					string text2 = @string.Substring(num + 1);
-					text = @string.Substring(0, num);
-					int num2 = text2.IndexOf(":");
-					hour = Convert.ToInt32(text2.Substring(0, num2));
-					minute = Convert.ToInt32(text2.Substring(num2 + 1));
+					string timePart = @string.Substring(spaceIndex + 1);
+					datePart = @string.Substring(0, spaceIndex);
+					int colonIndex = timePart.IndexOf(":");
+					hour = Convert.ToInt32(timePart.Substring(0, colonIndex));
+					minute = Convert.ToInt32(timePart.Substring(colonIndex + 1));
 				}
-				int num3 = text.IndexOf(".");
-				int month = Convert.ToInt32(text.Substring(0, num3));
-				string text3 = text.Substring(num3 + 1);
-				int num4 = text3.IndexOf(".");
-				int day = Convert.ToInt32(text3.Substring(0, num4));
-				return new DateTime(Convert.ToInt32(text3.Substring(num4 + 1)), month, day, hour, minute, 0);
+				int firstDotIndex = datePart.IndexOf(".");
+				int month = Convert.ToInt32(datePart.Substring(0, firstDotIndex));
+				string dayAndYear = datePart.Substring(firstDotIndex + 1);
+				int secondDotIndex = dayAndYear.IndexOf(".");
+				int day = Convert.ToInt32(dayAndYear.Substring(0, secondDotIndex));
+				return new DateTime(Convert.ToInt32(dayAndYear.Substring(secondDotIndex + 1)), month, day, hour, minute, 0);
 			}
 
 			public override string Serialize()
@@ -1453,30 +1453,30 @@ namespace com.dallezo.jmaf.charts
 					// this one.
 					if (this.applicablePeriod == null)
 					{
-						long num = this.Days;
+						long days = this.Days;
 						// Under 2 days maps to today. From 2 to 379 days maps to a day period,
 						// capped at 360 days. For example, 370 days becomes "360D".
-						if (num < 2L)
+						if (days < 2L)
 						{
 							this.applicablePeriod = DayStretchPeriod.Parse("1D(T)");
 						}
-						else if (num < 380L)
+						else if (days < 380L)
 						{
-							if (num > 360L)
+							if (days > 360L)
 							{
-								num = 360L;
+								days = 360L;
 							}
-							this.applicablePeriod = DayStretchPeriod.Parse(((int)num) + "D");
+							this.applicablePeriod = DayStretchPeriod.Parse(((int)days) + "D");
 						}
 						else
 						{
 							// Integer division happens before the cast to double, so the year
 							// count is truncated. For example, 800 days / 365 gives 2 years.
 							// Beyond 40 years no period applies, so every aggregation is invalid.
-							double num2 = (double)(num / 365L);
-							if (num2 <= 40.0)
+							double years = (double)(days / 365L);
+							if (years <= 40.0)
 							{
-								this.applicablePeriod = YearStretchPeriod.Parse(((int)num2) + "Y");
+								this.applicablePeriod = YearStretchPeriod.Parse(((int)years) + "Y");
 							}
 						}
 					}
@@ -1498,15 +1498,15 @@ namespace com.dallezo.jmaf.charts
 			{
 				// The split is on the first '-'. A date containing a '-' before the separator
 				// would fail to parse.
-				int num = @string.IndexOf('-');
+				int dashIndex = @string.IndexOf('-');
 				StretchPeriod.CustomStretchPeriod result;
-				if (num != -1)
+				if (dashIndex != -1)
 				{
 					try
 					{
-						string @string2 = @string.Substring(0, num);
-						string string3 = @string.Substring(num + 1);
-						result = new StretchPeriod.CustomStretchPeriod(StretchPeriod.CustomStretchPeriod.ParseTime(@string2), StretchPeriod.CustomStretchPeriod.ParseTime(string3));
+						string firstText = @string.Substring(0, dashIndex);
+						string lastText = @string.Substring(dashIndex + 1);
+						result = new StretchPeriod.CustomStretchPeriod(StretchPeriod.CustomStretchPeriod.ParseTime(firstText), StretchPeriod.CustomStretchPeriod.ParseTime(lastText));
 					}
 					catch (Exception)
 					{
@@ -1715,8 +1715,8 @@ namespace com.dallezo.jmaf.charts
 			{
 				try
 				{
-					int num = 0;
-					int num2 = 0;
+					int fromValue = 0;
+					int toValue = 0;
 					bool isTick = false;
 					int minuteMin = 0;
 					int minuteMax = 0;
@@ -1725,94 +1725,93 @@ namespace com.dallezo.jmaf.charts
 					bool isMonth = false;
 					bool isQuarter = false;
 					bool isYear = false;
-					int[] array = new int[2];
-					int[] array2 = new int[2];
-					int[] array3 = new int[2];
-					int[] array4 = new int[2];
-					float[] array5 = new float[2];
-					int num3 = @string.IndexOf("=");
-					string[] array6;
-					if (num3 != -1)
+					int[] ticsPB = new int[2];
+					int[] secsPB = new int[2];
+					int[] volsPB = new int[2];
+					int[] pricesPB = new int[2];
+					float[] rangePB = new float[2];
+					int equalsIndex = @string.IndexOf("=");
+					string[] tokens;
+					if (equalsIndex != -1)
 					{
-						string @string2 = @string.Substring(0, num3);
-						int num4 = @string2.IndexOf("-");
-						num = Convert.ToInt32(@string2.Substring(0, num4));
-						num2 = Convert.ToInt32(@string2.Substring(num4 + 1));
-						array6 = @string.Substring(num3 + 1).Split(new char[]
+						string rangeText = @string.Substring(0, equalsIndex);
+						int dashIndex = rangeText.IndexOf("-");
+						fromValue = Convert.ToInt32(rangeText.Substring(0, dashIndex));
+						toValue = Convert.ToInt32(rangeText.Substring(dashIndex + 1));
+						tokens = @string.Substring(equalsIndex + 1).Split(new char[]
 						{
 							','
 						});
 					}
 					else
 					{
-						array6 = @string.Split(new char[]
+						tokens = @string.Split(new char[]
 						{
 							','
 						});
 					}
-					string[] array7 = array6;
-					for (int i = 0; i < array7.Length; i++)
+					for (int i = 0; i < tokens.Length; i++)
 					{
-						string text = array7[i];
+						string token = tokens[i];
 						// "tick" counts only while ticks are allowed globally. Letter prefixes are
 						// case-sensitive: T, V, S, P and R must be upper case.
-						if ("tick".Equals(text, StringComparison.CurrentCultureIgnoreCase))
+						if ("tick".Equals(token, StringComparison.CurrentCultureIgnoreCase))
 						{
 							isTick = StretchPeriod.isTickAllowed;
 						}
-						else if ("d".Equals(text, StringComparison.CurrentCultureIgnoreCase))
+						else if ("d".Equals(token, StringComparison.CurrentCultureIgnoreCase))
 						{
 							isDay = true;
 						}
-						else if ("m".Equals(text, StringComparison.CurrentCultureIgnoreCase))
+						else if ("m".Equals(token, StringComparison.CurrentCultureIgnoreCase))
 						{
 							isMonth = true;
 						}
-						else if ("q".Equals(text, StringComparison.CurrentCultureIgnoreCase))
+						else if ("q".Equals(token, StringComparison.CurrentCultureIgnoreCase))
 						{
 							isQuarter = true;
 						}
-						else if ("y".Equals(text, StringComparison.CurrentCultureIgnoreCase))
+						else if ("y".Equals(token, StringComparison.CurrentCultureIgnoreCase))
 						{
 							isYear = true;
 						}
-						else if ("w".Equals(text, StringComparison.CurrentCultureIgnoreCase))
+						else if ("w".Equals(token, StringComparison.CurrentCultureIgnoreCase))
 						{
 							isWeek = true;
 						}
-						else if (text.StartsWith("T"))
+						else if (token.StartsWith("T"))
 						{
-							array = StretchPeriod.StretchPeriodLimit.ParseLimit(text.Substring(1));
+							ticsPB = StretchPeriod.StretchPeriodLimit.ParseLimit(token.Substring(1));
 						}
-						else if (text.StartsWith("V"))
+						else if (token.StartsWith("V"))
 						{
-							array3 = StretchPeriod.StretchPeriodLimit.ParseLimit(text.Substring(1));
+							volsPB = StretchPeriod.StretchPeriodLimit.ParseLimit(token.Substring(1));
 						}
-						else if (text.StartsWith("S"))
+						else if (token.StartsWith("S"))
 						{
-							array2 = StretchPeriod.StretchPeriodLimit.ParseLimit(text.Substring(1));
+							secsPB = StretchPeriod.StretchPeriodLimit.ParseLimit(token.Substring(1));
 						}
-						else if (text.StartsWith("P"))
+						else if (token.StartsWith("P"))
 						{
-							array4 = StretchPeriod.StretchPeriodLimit.ParseLimit(text.Substring(1));
+							pricesPB = StretchPeriod.StretchPeriodLimit.ParseLimit(token.Substring(1));
 						}
-						else if (text.StartsWith("R"))
+						else if (token.StartsWith("R"))
 						{
-							array5 = StretchPeriod.StretchPeriodLimit.ParseFloatLimit(text.Substring(1));
+							rangePB = StretchPeriod.StretchPeriodLimit.ParseFloatLimit(token.Substring(1));
 						}
 						else
 						{
-							int num5 = text.IndexOf("-");
-							if (num5 != -1)
+							int dashIndex = token.IndexOf("-");
+							if (dashIndex != -1)
 							{
-								int num6 = Convert.ToInt32(text.Substring(0, num5));
-								int num7 = Convert.ToInt32(text.Substring(num5 + 1));
+								int minuteFrom = Convert.ToInt32(token.Substring(0, dashIndex));
+								int minuteTo = Convert.ToInt32(token.Substring(dashIndex + 1));
 								// A minute range is kept only if both ends are positive. Otherwise
 								// it stays 0-0, which means no minute bars.
-								if (0 < num6 && 0 < num7)
+								if (0 < minuteFrom && 0 < minuteTo)
 								{
-									minuteMin = num6;
-									minuteMax = num7;
+									minuteMin = minuteFrom;
+									minuteMax = minuteTo;
 								}
 							}
 						}
@@ -1822,9 +1821,9 @@ namespace com.dallezo.jmaf.charts
 					// is valid on its own. Upper bounds are exclusive here: ticks below 5000,
 					// seconds below 60, volumes below 100000, prices below 500 and range below
 					// 5000. So "T1-5000" leaves the tick bound out.
-					if ((0 <= num && 0 <= num2 && num <= num2 && (isTick || isDay || isWeek || isMonth || isQuarter || isYear || (0 < minuteMin && 0 < minuteMax && minuteMin < minuteMax && minuteMax <= StretchPeriod.dayMinutes))) || ((0 < array[0] && 0 < array[1] && array[0] < array[1] && array[1] < 5000) || ((0 < array2[0] && 0 < array2[1] && array2[0] < array2[1] && array2[1] < 60) || ((0 < array3[0] && 0 < array3[1] && array3[0] < array3[1] && array3[1] < 100000) || ((0 < array4[0] && 0 < array4[1] && array4[0] < array4[1] && array4[1] < 500) || (0f < array5[0] && 0f < array5[1] && array5[0] < array5[1] && array5[1] < 5000f))))))
+					if ((0 <= fromValue && 0 <= toValue && fromValue <= toValue && (isTick || isDay || isWeek || isMonth || isQuarter || isYear || (0 < minuteMin && 0 < minuteMax && minuteMin < minuteMax && minuteMax <= StretchPeriod.dayMinutes))) || ((0 < ticsPB[0] && 0 < ticsPB[1] && ticsPB[0] < ticsPB[1] && ticsPB[1] < 5000) || ((0 < secsPB[0] && 0 < secsPB[1] && secsPB[0] < secsPB[1] && secsPB[1] < 60) || ((0 < volsPB[0] && 0 < volsPB[1] && volsPB[0] < volsPB[1] && volsPB[1] < 100000) || ((0 < pricesPB[0] && 0 < pricesPB[1] && pricesPB[0] < pricesPB[1] && pricesPB[1] < 500) || (0f < rangePB[0] && 0f < rangePB[1] && rangePB[0] < rangePB[1] && rangePB[1] < 5000f))))))
 					{
-						return new StretchPeriod.StretchPeriodLimit(num, num2, isTick, minuteMin, minuteMax, isDay, isWeek, isMonth, isQuarter, isYear, array, array2, array3, array4, array5);
+						return new StretchPeriod.StretchPeriodLimit(fromValue, toValue, isTick, minuteMin, minuteMax, isDay, isWeek, isMonth, isQuarter, isYear, ticsPB, secsPB, volsPB, pricesPB, rangePB);
 					}
 				}
 				catch (Exception)
