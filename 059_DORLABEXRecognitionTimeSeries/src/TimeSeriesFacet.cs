@@ -275,45 +275,45 @@ namespace DORLABEX.Recognition.TimeSeries
         /// </summary>
         private double? ReadForwardOpen<T>(RecognitionTimeSeriesField field, IList<T> vallariaCollection, CurrentContext currentContext) where T : DORLABEX.Recognition.Context.Entities.Recognition
         {
-            int num = currentContext.Index;
+            int index = currentContext.Index;
             DateTime SentDate = this.Time;
             do
             {
-                if (string.Equals(this.Symbol, vallariaCollection[num].Symbol, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(this.Symbol, vallariaCollection[index].Symbol, StringComparison.OrdinalIgnoreCase))
                 {
-                    if (currentContext.LastKnownIndex < num)
+                    if (currentContext.LastKnownIndex < index)
                     {
-                        currentContext.LastKnownIndex = num;
+                        currentContext.LastKnownIndex = index;
                     }
-                    return vallariaCollection[num].Value;
+                    return vallariaCollection[index].Value;
                 }
-                num++;
+                index++;
             }
-            while (num < vallariaCollection.Count && this._aggregationComparison(SentDate, vallariaCollection[num].SentDate) == 0);
+            while (index < vallariaCollection.Count && this._aggregationComparison(SentDate, vallariaCollection[index].SentDate) == 0);
             return null;
         }
 
         private double? ReadForwardHigh<T>(RecognitionTimeSeriesField field, IList<T> vallariaCollection, CurrentContext currentContext) where T : DORLABEX.Recognition.Context.Entities.Recognition
         {
-            int num = currentContext.Index;
+            int index = currentContext.Index;
             // The starting record is compared with != here, which is case-sensitive, while every
             // later record is compared ignoring case.
-            double? result = (vallariaCollection[num].Symbol != this.Symbol) ? null : vallariaCollection[num].Value;
+            double? result = (vallariaCollection[index].Symbol != this.Symbol) ? null : vallariaCollection[index].Value;
             DateTime SentDate = this.Time;
             // The scan runs while records fall in the same aggregated bar as Time, so High is the
             // maximum over that bar. Null values are ignored.
-            while (++num < vallariaCollection.Count && this._aggregationComparison(SentDate, vallariaCollection[num].SentDate) == 0)
+            while (++index < vallariaCollection.Count && this._aggregationComparison(SentDate, vallariaCollection[index].SentDate) == 0)
             {
-                if (string.Equals(this.Symbol, vallariaCollection[num].Symbol, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(this.Symbol, vallariaCollection[index].Symbol, StringComparison.OrdinalIgnoreCase))
                 {
-                    if (currentContext.LastKnownIndex < num)
+                    if (currentContext.LastKnownIndex < index)
                     {
-                        currentContext.LastKnownIndex = num;
+                        currentContext.LastKnownIndex = index;
                     }
-                    double? num2 = vallariaCollection[num].Value;
-                    if (num2 != null && (result == null || num2.Value > result.Value))
+                    double? value = vallariaCollection[index].Value;
+                    if (value != null && (result == null || value.Value > result.Value))
                     {
-                        result = num2;
+                        result = value;
                     }
                 }
             }
@@ -322,21 +322,21 @@ namespace DORLABEX.Recognition.TimeSeries
 
         private double? ReadForwardLow<T>(RecognitionTimeSeriesField field, IList<T> vallariaCollection, CurrentContext currentContext) where T : DORLABEX.Recognition.Context.Entities.Recognition
         {
-            int num = currentContext.Index;
-            double? result = (!string.Equals(this.Symbol, vallariaCollection[num].Symbol, StringComparison.OrdinalIgnoreCase)) ? null : vallariaCollection[num].Value;
+            int index = currentContext.Index;
+            double? result = (!string.Equals(this.Symbol, vallariaCollection[index].Symbol, StringComparison.OrdinalIgnoreCase)) ? null : vallariaCollection[index].Value;
             DateTime SentDate = this.Time;
-            while (++num < vallariaCollection.Count && this._aggregationComparison(SentDate, vallariaCollection[num].SentDate) == 0)
+            while (++index < vallariaCollection.Count && this._aggregationComparison(SentDate, vallariaCollection[index].SentDate) == 0)
             {
-                if (string.Equals(this.Symbol, vallariaCollection[num].Symbol, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(this.Symbol, vallariaCollection[index].Symbol, StringComparison.OrdinalIgnoreCase))
                 {
-                    if (currentContext.LastKnownIndex < num)
+                    if (currentContext.LastKnownIndex < index)
                     {
-                        currentContext.LastKnownIndex = num;
+                        currentContext.LastKnownIndex = index;
                     }
-                    double? num2 = vallariaCollection[num].Value;
-                    if (num2 != null && (result == null || num2.Value < result.Value))
+                    double? value = vallariaCollection[index].Value;
+                    if (value != null && (result == null || value.Value < result.Value))
                     {
-                        result = num2;
+                        result = value;
                     }
                 }
             }
@@ -349,16 +349,16 @@ namespace DORLABEX.Recognition.TimeSeries
         /// </summary>
         private double? ReadForwardClose<T>(RecognitionTimeSeriesField field, IList<T> vallariaCollection, CurrentContext currentContext) where T : DORLABEX.Recognition.Context.Entities.Recognition
         {
-            int num = currentContext.Index;
-            double? result = (!string.Equals(this.Symbol, vallariaCollection[num].Symbol, StringComparison.OrdinalIgnoreCase)) ? null : vallariaCollection[num].Value;
+            int index = currentContext.Index;
+            double? result = (!string.Equals(this.Symbol, vallariaCollection[index].Symbol, StringComparison.OrdinalIgnoreCase)) ? null : vallariaCollection[index].Value;
             DateTime SentDate = this.Time;
-            while (++num < vallariaCollection.Count && this._aggregationComparison(SentDate, vallariaCollection[num].SentDate) == 0)
+            while (++index < vallariaCollection.Count && this._aggregationComparison(SentDate, vallariaCollection[index].SentDate) == 0)
             {
-                if (string.Equals(this.Symbol, vallariaCollection[num].Symbol, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(this.Symbol, vallariaCollection[index].Symbol, StringComparison.OrdinalIgnoreCase))
                 {
                     // This is assigned without a max check, because the scan only moves forward.
-                    currentContext.LastKnownIndex = num;
-                    result = vallariaCollection[num].Value;
+                    currentContext.LastKnownIndex = index;
+                    result = vallariaCollection[index].Value;
                 }
             }
             return result;

@@ -292,19 +292,19 @@ namespace DORTANEX.FormulaValue.Functions
                 // for it.
                 double sum = Math.Abs(val - ma);
                 int cnt = 1;
-                int count2 = ix + 1;
+                int nextIndex = ix + 1;
                 // Collects the next p - 1 valid points after ix, skipping non-numeric ones, and
                 // measures each against this point's average.
-                while (cnt < p && count2 < count)
+                while (cnt < p && nextIndex < count)
                 {
-                    var ts = result.Get(count2++);
-                    double val2 = 0.0;
-                    if (!(ts.Value?.TryGetDoubleValue(out val2) ?? false))
+                    var ts = result.Get(nextIndex++);
+                    double nextVal = 0.0;
+                    if (!(ts.Value?.TryGetDoubleValue(out nextVal) ?? false))
                     {
                         continue;
                     }
                     ++cnt;
-                    sum += Math.Abs(val2 - ma);
+                    sum += Math.Abs(nextVal - ma);
                 }
 
                 // Too few following points leaves the result empty, so the tail end of the series

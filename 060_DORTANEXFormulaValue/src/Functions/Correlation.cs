@@ -181,14 +181,14 @@ namespace DORTANEX.FormulaValue.Functions
                     while (ixYOld < yMax)
                     {
                         var ts2 = y.Get(ixYOld++);
-                        double val2 = 0.0;
-                        if (!(ts2.Value?.TryGetDoubleValue(out val2) ?? false))
+                        double oldY = 0.0;
+                        if (!(ts2.Value?.TryGetDoubleValue(out oldY) ?? false))
                         {
                             continue;
                         }
-                        sumY -= val2;
-                        sumYY -= val2 * val2;
-                        tempY = val2;
+                        sumY -= oldY;
+                        sumYY -= oldY * oldY;
+                        tempY = oldY;
                         break;
                     }
 
@@ -205,14 +205,14 @@ namespace DORTANEX.FormulaValue.Functions
                         {
                             var ts2 = x.Get(ixX);
                             ++ixX;
-                            double val3 = 0.0;
-                            if (!(ts2.Value?.TryGetDoubleValue(out val3) ?? false))
+                            double newX = 0.0;
+                            if (!(ts2.Value?.TryGetDoubleValue(out newX) ?? false))
                             {
                                 continue;
                             }
-                            sumX += val3;
-                            sumXX += val3 * val3;
-                            tempX = val3;
+                            sumX += newX;
+                            sumXX += newX * newX;
+                            tempX = newX;
                             break;
                         }
 
@@ -220,14 +220,14 @@ namespace DORTANEX.FormulaValue.Functions
                         {
                             var ts2 = y.Get(ixY);
                             ++ixY;
-                            double val3 = 0.0;
-                            if (!(ts2.Value?.TryGetDoubleValue(out val3) ?? false))
+                            double newY = 0.0;
+                            if (!(ts2.Value?.TryGetDoubleValue(out newY) ?? false))
                             {
                                 continue;
                             }
-                            sumY += val3;
-                            sumYY += val3 * val3;
-                            tempY = val3;
+                            sumY += newY;
+                            sumYY += newY * newY;
+                            tempY = newY;
                             break;
                         }
 

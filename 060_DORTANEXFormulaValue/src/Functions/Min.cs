@@ -87,15 +87,15 @@ namespace DORTANEX.FormulaValue.Functions
                     while (index < totalCount)
                     {
                         var ts = result.Get(index++);
-                        double val2 = 0.0;
-                        if (!(ts.Value?.TryGetDoubleValue(out val2) ?? false))
+                        double nextVal = 0.0;
+                        if (!(ts.Value?.TryGetDoubleValue(out nextVal) ?? false))
                         {
                             continue;
                         }
 
                         ++cnt;
-                        int val3 = data.ContainsKey(val2) ? 1 + data[val2] : 1;
-                        data[val2] = val3;
+                        int count = data.ContainsKey(nextVal) ? 1 + data[nextVal] : 1;
+                        data[nextVal] = count;
                         break;
                     }
                 }

@@ -108,27 +108,27 @@ namespace DORTANEX.FormulaValue.Functions
                                           lastField, period, kPeriod,
                                           kmaType, dPeriod, dmaType, id);
             }
-            if (parameters.Current.TryCast(out String s1))
+            if (parameters.Current.TryCast(out String lastFieldName))
             {
-                lastField = s1;
+                lastField = lastFieldName;
                 if (!parameters.MoveNext())
                 {
                     return CreateNodes(e, symbol, highField, lowField,
                                               lastField, period, kPeriod,
                                               kmaType, dPeriod, dmaType, id);
                 }
-                if (parameters.Current.TryCast(out String s2))
+                if (parameters.Current.TryCast(out String lowFieldName))
                 {
-                    lowField = s2;
+                    lowField = lowFieldName;
                     if (!parameters.MoveNext())
                     {
                         return CreateNodes(e, symbol, highField, lowField,
                                               lastField, period, kPeriod,
                                               kmaType, dPeriod, dmaType, id);
                     }
-                    if (parameters.Current.TryCast(out String s3))
+                    if (parameters.Current.TryCast(out String highFieldName))
                     {
-                        highField = s3;
+                        highField = highFieldName;
                         if (!parameters.MoveNext())
                         {
                             return CreateNodes(e, symbol, highField, lowField,
@@ -140,9 +140,9 @@ namespace DORTANEX.FormulaValue.Functions
             }
             // This is reached either straight after the symbol or after one to three field names.
             // The first Integer is the range period, not the %K period.
-            if (parameters.Current.TryCast(out Integer i))
+            if (parameters.Current.TryCast(out Integer periodValue))
             {
-                period = i;
+                period = periodValue;
                 if (!parameters.MoveNext())
                 {
                     return CreateNodes(e, symbol, highField, lowField,
@@ -152,18 +152,18 @@ namespace DORTANEX.FormulaValue.Functions
             }
             // A second Integer sets the %K period. A String right after it is read as the %K
             // average type, not as the %D type.
-            if (parameters.Current.TryCast(out Integer i2))
+            if (parameters.Current.TryCast(out Integer kPeriodValue))
             {
-                kPeriod = i2;
+                kPeriod = kPeriodValue;
                 if (!parameters.MoveNext())
                 {
                     return CreateNodes(e, symbol, highField, lowField,
                                               lastField, period, kPeriod,
                                               kmaType, dPeriod, dmaType, id);
                 }
-                if (parameters.Current.TryCast(out String s4))
+                if (parameters.Current.TryCast(out String kmaTypeName))
                 {
-                    kmaType = s4;
+                    kmaType = kmaTypeName;
                     if (!parameters.MoveNext())
                     {
                         return CreateNodes(e, symbol, highField, lowField,
@@ -175,9 +175,9 @@ namespace DORTANEX.FormulaValue.Functions
             // The third Integer sets the %D period. If an argument here is neither an Integer nor
             // a String, it reaches the type check below and fails with a type mismatch, not a
             // syntax error.
-            if (parameters.Current.TryCast(out Integer i3))
+            if (parameters.Current.TryCast(out Integer dPeriodValue))
             {
-                dPeriod = i3;
+                dPeriod = dPeriodValue;
                 if (!parameters.MoveNext())
                 {
                     return CreateNodes(e, symbol, highField, lowField,
@@ -188,11 +188,11 @@ namespace DORTANEX.FormulaValue.Functions
 
             // Whatever is still left must be the %D average type, and it must be the last
             // argument. Any further argument is a count mismatch.
-            if (!parameters.Current.TryCast(out String s6))
+            if (!parameters.Current.TryCast(out String dmaTypeName))
             {
                 throw new ArgumentEEException("Parameter type mismatch. Expected String type.");
             }
-            dmaType = s6;
+            dmaType = dmaTypeName;
             if (parameters.MoveNext())
             {
                 throw new SyntaxError("Parameter count mismatch.");

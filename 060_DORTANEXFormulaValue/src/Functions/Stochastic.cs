@@ -89,25 +89,25 @@ namespace DORTANEX.FormulaValue.Functions
                 return CreateNodes(e, symbol, highField, lowField,
                                           lastField, period, dPeriod, maType, id);
             }
-            if (parameters.Current.TryCast(out String s))
+            if (parameters.Current.TryCast(out String lastFieldName))
             {
-                lastField = s;
+                lastField = lastFieldName;
                 if (!parameters.MoveNext())
                 {
                     return CreateNodes(e, symbol, highField, lowField,
                                               lastField, period, dPeriod, maType, id);
                 }
-                if (parameters.Current.TryCast(out String s1))
+                if (parameters.Current.TryCast(out String lowFieldName))
                 {
-                    lowField = s1;
+                    lowField = lowFieldName;
                     if (!parameters.MoveNext())
                     {
                         return CreateNodes(e, symbol, highField, lowField,
                                               lastField, period, dPeriod, maType, id);
                     }
-                    if (parameters.Current.TryCast(out String s2))
+                    if (parameters.Current.TryCast(out String highFieldName))
                     {
-                        highField = s2;
+                        highField = highFieldName;
                         if (!parameters.MoveNext())
                         {
                             return CreateNodes(e, symbol, highField, lowField,
@@ -118,17 +118,17 @@ namespace DORTANEX.FormulaValue.Functions
             }
             // The %D period is recognised only right after the range period. A lone Integer is
             // always the range period.
-            if (parameters.Current.TryCast(out Integer i))
+            if (parameters.Current.TryCast(out Integer periodValue))
             {
-                period = i;
+                period = periodValue;
                 if (!parameters.MoveNext())
                 {
                     return CreateNodes(e, symbol, highField, lowField,
                                               lastField, period, dPeriod, maType, id);
                 }
-                if (parameters.Current.TryCast(out Integer i2))
+                if (parameters.Current.TryCast(out Integer dPeriodValue))
                 {
-                    dPeriod = i2;
+                    dPeriod = dPeriodValue;
                     if (!parameters.MoveNext())
                     {
                         return CreateNodes(e, symbol, highField, lowField,
@@ -139,11 +139,11 @@ namespace DORTANEX.FormulaValue.Functions
 
             // Anything left after the periods must be the average type, and it must be the last
             // argument.
-            if (!parameters.Current.TryCast(out String s3))
+            if (!parameters.Current.TryCast(out String maTypeName))
             {
                 throw new ArgumentEEException("Parameter type mismatch. Expected String type.");
             }
-            maType = s3;
+            maType = maTypeName;
             if (parameters.MoveNext())
             {
                 throw new SyntaxError("Parameter count mismatch.");

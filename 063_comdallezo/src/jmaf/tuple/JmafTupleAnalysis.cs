@@ -221,12 +221,12 @@ namespace com.dallezo.jmaf.tuple
         /// </summary>
         private int RefreshLimitReachedRecords(int resubscribeCount)
         {
-            int num = resubscribeCount;
-            int num2 = 0;
+            int remaining = resubscribeCount;
+            int refreshedCount = 0;
             IEnumerator enumerator = myElements.Values.GetEnumerator();
             while (enumerator.MoveNext())
             {
-                if (num <= 0)
+                if (remaining <= 0)
                 {
                     break;
                 }
@@ -234,11 +234,11 @@ namespace com.dallezo.jmaf.tuple
                 if (element.WantsRefreshRecord() && !element.SubscriptionSent)
                 {
                     element.RefreshRecord();
-                    num2++;
-                    num--;
+                    refreshedCount++;
+                    remaining--;
                 }
             }
-            return num2;
+            return refreshedCount;
         }
 
         /// <summary>
@@ -248,40 +248,40 @@ namespace com.dallezo.jmaf.tuple
         /// </summary>
         public virtual int RefreshRecordsIfNeeded(int recordCountLimit)
         {
-            int num = 0;
-            int num2 = 0;
-            int num3 = 0;
+            int pendingCount = 0;
+            int refreshedCount = 0;
+            int waitingCount = 0;
             IEnumerator enumerator = myElements.Values.GetEnumerator();
             while (enumerator.MoveNext())
             {
                 Element element = (Element)enumerator.Current;
                 if (element.SubscriptionSent)
                 {
-                    num++;
+                    pendingCount++;
                     if (element.WantsRefreshRecord())
                     {
                         element.RefreshRecord();
-                        num2++;
+                        refreshedCount++;
                     }
                 }
                 else if (element.WantsRefreshRecord())
                 {
                     // These unsent status-4 records are held back for RefreshLimitReachedRecords,
                     // so they are not refreshed here.
-                    num3++;
+                    waitingCount++;
                 }
                 element.RefreshSnapshotIfNeeded();
             }
-            if (num3 > 0)
+            if (waitingCount > 0)
             {
                 // Free room is the limit minus billable live records minus pending requests. For
                 // example, a limit of 250 with 240 counted and 6 pending leaves 4, so of 10
                 // waiting records only 4 are resubscribed on this pass.
-                int val = recordCountLimit - myCountedRealTimeCount - num;
-                int resubscribeCount = Math.Min(num3, val);
-                num2 += RefreshLimitReachedRecords(resubscribeCount);
+                int freeRoom = recordCountLimit - myCountedRealTimeCount - pendingCount;
+                int resubscribeCount = Math.Min(waitingCount, freeRoom);
+                refreshedCount += RefreshLimitReachedRecords(resubscribeCount);
             }
-            return num2;
+            return refreshedCount;
         }
         private Element FindElement(string symbol)
         {
