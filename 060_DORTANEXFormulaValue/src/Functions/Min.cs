@@ -58,8 +58,7 @@ namespace DORTANEX.FormulaValue.Functions
                     continue;
                 }
                 ++cnt;
-                int val2 = data.ContainsKey(val) ? 1 + data[val] : 1;
-                data[val] = val2;
+                data[val] = data.ContainsKey(val) ? 1 + data[val] : 1;
             }
 
             for (int ix = 0; ix < totalCount; ++ix)
@@ -94,8 +93,7 @@ namespace DORTANEX.FormulaValue.Functions
                         }
 
                         ++cnt;
-                        int count = data.ContainsKey(nextVal) ? 1 + data[nextVal] : 1;
-                        data[nextVal] = count;
+                        data[nextVal] = data.ContainsKey(nextVal) ? 1 + data[nextVal] : 1;
                         break;
                     }
                 }
