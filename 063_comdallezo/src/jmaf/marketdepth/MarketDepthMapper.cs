@@ -94,10 +94,10 @@ namespace com.dallezo.jmaf.marketdepth
 				}
 				string[] exchs = exch.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 				string[] vals = types.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-				List<MarketDepthType> types1 = new List<MarketDepthType>();
-				foreach (string value1 in vals)
+				List<MarketDepthType> permittedTypes = new List<MarketDepthType>();
+				foreach (string entry in vals)
 				{
-					string value = value1;
+					string value = entry;
 					// Let's see if type name for values came in 'name:source:type' format.
 					string[] smallArr = value.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
 					int sourceId = -1;
@@ -113,91 +113,91 @@ namespace com.dallezo.jmaf.marketdepth
 					// Type names match case-insensitively; the Contains check stops a name listed
 					// twice from being added twice, though a cloned type with a new id does not
 					// equal the shared one and can slip through.
-					if (TYPE_LEVEL2.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_LEVEL2) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_LEVEL2))
+					if (TYPE_LEVEL2.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_LEVEL2) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_LEVEL2))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_LEVEL2, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_LEVEL2, sourceId, typeId));
 					}
-					else if (TYPE_TOTALVIEW.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_TOTALVIEW) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_TOTAL_VIEW))
+					else if (TYPE_TOTALVIEW.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_TOTALVIEW) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_TOTAL_VIEW))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_TOTALVIEW, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_TOTALVIEW, sourceId, typeId));
 					}
-					else if (TYPE_NYOB.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_NYOB) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_NYOB))
+					else if (TYPE_NYOB.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_NYOB) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_NYOB))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_NYOB, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_NYOB, sourceId, typeId));
 					}
-					else if (TYPE_TSXBOOK_OLD.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_TSXBOOK_OLD) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_TSX_BOOK))
+					else if (TYPE_TSXBOOK_OLD.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_TSXBOOK_OLD) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_TSX_BOOK))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_TSXBOOK_OLD, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_TSXBOOK_OLD, sourceId, typeId));
 						// Once any item lists the old book, the default list uses it in place of
 						// the newer book and drops the combined and ATS types below.
 						deprecatedTSX = true;
 					}
 					else if (TYPE_TSXBOOK.Equals(value, StringComparison.CurrentCultureIgnoreCase))
 					{
-						if (!types1.Contains(MarketDepthTypes.TYPE_TSXBOOK) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_TSX_BOOK))
+						if (!permittedTypes.Contains(MarketDepthTypes.TYPE_TSXBOOK) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_TSX_BOOK))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_TSXBOOK, sourceId, typeId));
+							permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_TSXBOOK, sourceId, typeId));
 						}
 						// SR-1044: add L2 sources to permissions if multi-source
-						if (!types1.Contains(MarketDepthTypes.TYPE_CACOMBINED) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_CACOMBINED))
+						if (!permittedTypes.Contains(MarketDepthTypes.TYPE_CACOMBINED) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_CACOMBINED))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_CACOMBINED, -1, -1));
+							permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_CACOMBINED, -1, -1));
 						}
-						if (!types1.Contains(MarketDepthTypes.TYPE_ATSALPHA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSALPHA))
+						if (!permittedTypes.Contains(MarketDepthTypes.TYPE_ATSALPHA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSALPHA))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSALPHA, -1, -1));
+							permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_ATSALPHA, -1, -1));
 						}
-						if (!types1.Contains(MarketDepthTypes.TYPE_ATSCA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSCA))
+						if (!permittedTypes.Contains(MarketDepthTypes.TYPE_ATSCA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSCA))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSCA, -1, -1));
+							permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_ATSCA, -1, -1));
 						}
-						if (!types1.Contains(MarketDepthTypes.TYPE_ATSPURE) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSPURE))
+						if (!permittedTypes.Contains(MarketDepthTypes.TYPE_ATSPURE) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSPURE))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSPURE, -1, -1));
+							permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_ATSPURE, -1, -1));
 						}
-						if (!types1.Contains(MarketDepthTypes.TYPE_ATSOMEGA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSOMEGA))
+						if (!permittedTypes.Contains(MarketDepthTypes.TYPE_ATSOMEGA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSOMEGA))
 						{
-							types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSOMEGA, -1, -1));
+							permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_ATSOMEGA, -1, -1));
 						}
 					}
-					else if (TYPE_ARCA.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_ARCA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ARCA))
+					else if (TYPE_ARCA.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_ARCA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ARCA))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_ARCA, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_ARCA, sourceId, typeId));
 					}
-					else if (TYPE_CACOMBINED.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_CACOMBINED) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_CACOMBINED))
+					else if (TYPE_CACOMBINED.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_CACOMBINED) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_CACOMBINED))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_CACOMBINED, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_CACOMBINED, sourceId, typeId));
 					}
-					else if (TYPE_ATSALPHA.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_ATSALPHA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSALPHA))
+					else if (TYPE_ATSALPHA.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_ATSALPHA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSALPHA))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSALPHA, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_ATSALPHA, sourceId, typeId));
 					}
-					else if (TYPE_ATSCA.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_ATSCA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSCA))
+					else if (TYPE_ATSCA.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_ATSCA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSCA))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSCA, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_ATSCA, sourceId, typeId));
 					}
-					else if (TYPE_ATSPURE.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_ATSPURE) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSPURE))
+					else if (TYPE_ATSPURE.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_ATSPURE) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSPURE))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSPURE, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_ATSPURE, sourceId, typeId));
 					}
-					else if (TYPE_ATSOMEGA.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_ATSOMEGA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSOMEGA))
+					else if (TYPE_ATSOMEGA.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_ATSOMEGA) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_ATSOMEGA))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_ATSOMEGA, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_ATSOMEGA, sourceId, typeId));
 					}
-					else if (TYPE_PINK_SHEET.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !types1.Contains(MarketDepthTypes.TYPE_PINK_SHEET) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_PINK_SHEET))
+					else if (TYPE_PINK_SHEET.Equals(value, StringComparison.CurrentCultureIgnoreCase) && !permittedTypes.Contains(MarketDepthTypes.TYPE_PINK_SHEET) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_PINK_SHEET))
 					{
-						types1.Add(PrepareType(MarketDepthTypes.TYPE_PINK_SHEET, sourceId, typeId));
+						permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_PINK_SHEET, sourceId, typeId));
 					}
 				}
 				// An item whose types are all unpermitted or unknown leaves its exchanges
 				// unmapped, so GetTypes returns null for them.
-				if (types1.Count > 0)
+				if (permittedTypes.Count > 0)
 				{
-					foreach (string exch1 in exchs)
+					foreach (string exchange in exchs)
 					{
 						// All exchanges of one item share the same list instance; a later item
 						// naming the same exchange replaces its entry.
-						ourMap[exch1] = types1;
+						ourMap[exchange] = permittedTypes;
 					}
 				}
 			}

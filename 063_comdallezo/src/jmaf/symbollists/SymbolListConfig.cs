@@ -23,25 +23,25 @@ namespace com.dallezo.jmaf.symbollists
             {
                 // With no exchanges key, the empty default splits into one empty entry, so the set
                 // holds "".
-                String[] str1 = properties.SafeGetString(symbolListNames[list] + ".exchanges", "").Split(new char[] { ',' });
-                HashSet<String> tmp1 = new HashSet<String>();
-                exchanges[list] = tmp1;
-                foreach (String s in str1)
+                String[] exchangeNames = properties.SafeGetString(symbolListNames[list] + ".exchanges", "").Split(new char[] { ',' });
+                HashSet<String> listExchanges = new HashSet<String>();
+                exchanges[list] = listExchanges;
+                foreach (String s in exchangeNames)
                 {
                     // Exchanges are stored trimmed and upper-cased.
-                    tmp1.Add(s.Trim().ToUpper());
+                    listExchanges.Add(s.Trim().ToUpper());
                 }
 
                 // Used only when the categories key is absent.
-                String[] str2 = properties.SafeGetString(symbolListNames[list] + ".categiories", "1,34,37,5").Split(new char[] { ',' });
-                HashSet<int> tmp2 = new HashSet<int>();
-                symbolCategories[list] = tmp2;
-                foreach (String s in str2)
+                String[] categoryNames = properties.SafeGetString(symbolListNames[list] + ".categiories", "1,34,37,5").Split(new char[] { ',' });
+                HashSet<int> listCategories = new HashSet<int>();
+                symbolCategories[list] = listCategories;
+                foreach (String s in categoryNames)
                 {
                     try
                     {
                         // Entries that are not integers are skipped without error.
-                        tmp2.Add(Convert.ToInt32(s.Trim()));
+                        listCategories.Add(Convert.ToInt32(s.Trim()));
                     }
                     catch (Exception)
                     {

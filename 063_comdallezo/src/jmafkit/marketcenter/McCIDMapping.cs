@@ -52,19 +52,19 @@ namespace com.dallezo.jmafkit.marketcenter
                     string content = System.Text.Encoding.UTF8.GetString(data);
 
                     // Extract the root element from the data
-                    int i0 = content.IndexOf("<qualifiers>");
+                    int startIndex = content.IndexOf("<qualifiers>");
                     // Text before the root tag is dropped so XDocument.Parse gets a single XML
                     // document.
-                    if (i0 >= 0)
+                    if (startIndex >= 0)
                     {
-                        content = content.Substring(i0);
+                        content = content.Substring(startIndex);
                     }
-                    int i1 = content.IndexOf("</qualifiers>");
-                    if (i1 >= 0)
+                    int endIndex = content.IndexOf("</qualifiers>");
+                    if (endIndex >= 0)
                     {
                         // 13 is the length of "</qualifiers>", so the closing tag is kept and
                         // anything after it is cut.
-                        content = content.Substring(0, i1 + 13);
+                        content = content.Substring(0, endIndex + 13);
                     }
 
                     content = content.Replace("\"normal\"", "&quot;normal&quot;");

@@ -165,77 +165,77 @@ namespace com.dallezo.jmafkit.marketcenter.metadatainfo
             ActiveRecord activeRecord = mySupplierConsumer.ActiveRecord;
             if (activeRecord != null && IsRecordInitialized(activeRecord))
             {
-                bool flag = false;
-                bool flag2 = false;
-                DateTime dateTime = DateTime.MinValue;
-                DateTime dateTime2 = DateTime.MinValue;
+                bool highMarked = false;
+                bool lowMarked = false;
+                DateTime highDate = DateTime.MinValue;
+                DateTime lowDate = DateTime.MinValue;
                 if (Price.IsDefined(activeRecord.ReadDoubleField(StandardActiveFields.FIFTYTWO_HIGH)))
                 {
-                    object obj = activeRecord.ReadField(StandardActiveFields.FIFTYTWO_HIGH_DATE);
-                    if (obj != null && obj is DateTime)
+                    object highDateValue = activeRecord.ReadField(StandardActiveFields.FIFTYTWO_HIGH_DATE);
+                    if (highDateValue != null && highDateValue is DateTime)
                     {
-                        dateTime = (DateTime)obj;
+                        highDate = (DateTime)highDateValue;
                     }
                 }
                 else
                 {
-                    object obj2 = activeRecord.ReadField(StandardActiveFields.CONTRACT_HIGH_DATE);
-                    if (obj2 != null && obj2 is DateTime)
+                    object highDateValue = activeRecord.ReadField(StandardActiveFields.CONTRACT_HIGH_DATE);
+                    if (highDateValue != null && highDateValue is DateTime)
                     {
-                        dateTime = (DateTime)obj2;
+                        highDate = (DateTime)highDateValue;
                     }
                 }
                 // Time of day is dropped so that a bar stamped at midnight on the high day still
                 // matches with <=.
-                if (dateTime != DateTime.MinValue)
+                if (highDate != DateTime.MinValue)
                 {
-                    dateTime = dateTime.Date;
+                    highDate = highDate.Date;
                 }
                 if (Price.IsDefined(activeRecord.ReadDoubleField(StandardActiveFields.FIFTYTWO_LOW)))
                 {
-                    object obj3 = activeRecord.ReadField(StandardActiveFields.FIFTYTWO_LOW_DATE);
-                    if (obj3 != null && obj3 is DateTime)
+                    object lowDateValue = activeRecord.ReadField(StandardActiveFields.FIFTYTWO_LOW_DATE);
+                    if (lowDateValue != null && lowDateValue is DateTime)
                     {
-                        dateTime2 = (DateTime)obj3;
+                        lowDate = (DateTime)lowDateValue;
                     }
                 }
                 else
                 {
-                    object obj4 = activeRecord.ReadField(StandardActiveFields.CONTRACT_LOW_DATE);
-                    if (obj4 != null && obj4 is DateTime)
+                    object lowDateValue = activeRecord.ReadField(StandardActiveFields.CONTRACT_LOW_DATE);
+                    if (lowDateValue != null && lowDateValue is DateTime)
                     {
-                        dateTime2 = (DateTime)obj4;
+                        lowDate = (DateTime)lowDateValue;
                     }
                 }
-                if (dateTime2 != DateTime.MinValue)
+                if (lowDate != DateTime.MinValue)
                 {
-                    dateTime2 = dateTime2.Date;
+                    lowDate = lowDate.Date;
                 }
                 // With neither date known there is nothing to mark.
-                if (dateTime == DateTime.MinValue && dateTime2 == DateTime.MinValue)
+                if (highDate == DateTime.MinValue && lowDate == DateTime.MinValue)
                 {
                     return;
                 }
-                DateTime dateTime3 = DateTime.MinValue;
+                DateTime barTime = DateTime.MinValue;
                 for (int i = mySupplierConsumer.BarCount - 1; i >= 0; i--)
                 {
                     AbstractBarData bar = mySupplierConsumer.GetBar(i);
-                    dateTime3 = bar.DateTime;
+                    barTime = bar.DateTime;
                     // DateTime.MinValue means no date, so that side is skipped. Each flag stops
                     // the side after its first mark.
-                    if (!flag && dateTime != DateTime.MinValue && dateTime3 <= dateTime)
+                    if (!highMarked && highDate != DateTime.MinValue && barTime <= highDate)
                     {
                         bar.SetValueFor(StandardFields.hasyearlyhigh, true);
-                        flag = true;
+                        highMarked = true;
                     }
-                    if (!flag2 && dateTime2 != DateTime.MinValue && dateTime3 <= dateTime2)
+                    if (!lowMarked && lowDate != DateTime.MinValue && barTime <= lowDate)
                     {
                         bar.SetValueFor(StandardFields.hasyearlylow, true);
-                        flag2 = true;
+                        lowMarked = true;
                     }
                     // Exits early once both sides are marked. If one date is before every bar, the
                     // loop scans all bars.
-                    if (flag & flag2)
+                    if (highMarked & lowMarked)
                     {
                         return;
                     }
