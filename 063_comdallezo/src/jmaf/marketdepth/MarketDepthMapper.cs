@@ -138,7 +138,7 @@ namespace com.dallezo.jmaf.marketdepth
 						{
 							permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_TSXBOOK, sourceId, typeId));
 						}
-						// SR-1044: add L2 sources to permissions if multi-source
+						// add L2 sources to permissions if multi-source
 						if (!permittedTypes.Contains(MarketDepthTypes.TYPE_CACOMBINED) && ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_CACOMBINED))
 						{
 							permittedTypes.Add(PrepareType(MarketDepthTypes.TYPE_CACOMBINED, -1, -1));
@@ -234,7 +234,7 @@ namespace com.dallezo.jmaf.marketdepth
 				defaultTypes.Add(MarketDepthTypes.TYPE_ARCA);
 			}
 			if (!deprecatedTSX)
-			{ // SR-1044: add L2 sources to permissions if multi-source
+			{ // add L2 sources to permissions if multi-source
 				if (ourPermissions.HasPermission(Permissions.PARAM_PERMISSION_CACOMBINED))
 				{
 					defaultTypes.Add(MarketDepthTypes.TYPE_CACOMBINED);

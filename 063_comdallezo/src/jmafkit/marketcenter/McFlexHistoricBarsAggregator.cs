@@ -415,7 +415,7 @@ namespace com.dallezo.jmafkit.marketcenter
                         if (!reqFld.StaticField)
                         {
                             requestParamMap["BAR_LENGTH"] = Convert.ToString(intraday);
-                            requestParamMap["NOCLOSETIME"] = "T"; // see CVN-76841
+                            requestParamMap["NOCLOSETIME"] = "T";
                         }
                         else
                         {

@@ -393,7 +393,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			myKeyIsPassword = sessionInfoBean.KeyPassword;
 			myUseCmRouting = sessionInfoBean.ConnCmRouting;
 
-			// ELJ-5673: Use the default port and protocol from session string to connect to ELJ for WebSocket.
+			// Use the default port and protocol from session string to connect to ELJ for WebSocket.
 			if (myAddress.StartsWith("ws://", StringComparison.InvariantCultureIgnoreCase) || myAddress.StartsWith("wss://", StringComparison.InvariantCultureIgnoreCase))
 			{
 				// WebSocket addresses always use port 443 and connection type 5, overriding both

@@ -352,10 +352,8 @@ namespace com.dallezo.jmafkit.marketcenter
                 int position = myPos + offset;
                 if (position < 0)
                     return null;
-                // bug 7666
                 if (position >= myTimeSeries.myBars.Count)
                 {
-                    // special case to solve bug 2272                  
                     Type t = field.FieldClass;
                     // Reading past the last bar gives an undefined value that matches the field
                     // type. Other types get a default-constructed instance, or null if

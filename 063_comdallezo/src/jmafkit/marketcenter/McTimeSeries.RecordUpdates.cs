@@ -417,7 +417,7 @@ namespace com.dallezo.jmafkit.marketcenter
                             isBid = (tradeStatusTick & 16) != 0;
                             isAsk = (tradeStatusTick & 32) != 0;
 
-                            // add a separate quote tick for forex instruments (CORE-16196)
+                            // add a separate quote tick for forex instruments
                             bool forex_bid = (myIsForex && gotBid) || (!myIsIndex && isBid);
                             bool forex_ask = (myIsForex && gotAsk) || (!myIsIndex && isAsk);
                             if (forex_ask || forex_bid) {

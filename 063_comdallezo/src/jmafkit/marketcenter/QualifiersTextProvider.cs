@@ -153,7 +153,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 // after it are never shown.
                 for (int i = 0; i < 4; ++i)
                 {
-                    if ((qb[i] == 0) || (qb[i] == BUYER_SELLER_QUALIFIER)) // FN-55453
+                    if ((qb[i] == 0) || (qb[i] == BUYER_SELLER_QUALIFIER))
                     { // Empty Qualifier
                         break;
                     }
@@ -244,7 +244,7 @@ namespace com.dallezo.jmafkit.marketcenter
         /// Runs only while the list is empty, so the lists are built once per process even though
         /// Dispose clears the maps.
         /// </summary>
-        private static void CreateUniqueQualifiers() // FN-57767
+        private static void CreateUniqueQualifiers()
         {
             if (uniqueQualifierConditions.Count == 0)
             {

@@ -1085,7 +1085,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.data
         }
         private GenericBarData ConvertBatchToBarData(string queryId, CloudQuantDataSet dataset, HashSet<TimeSeriesField> requestedFields, Aggregation agg, int interval, Dictionary<string, object> recData)
         {
-            // FX-2436: muts column may not be returned when we request only close value.
+            // muts column may not be returned when we request only close value.
             if (!recData.ContainsKey(sMetaDateTimeColumn))
             {
                 // A row without muts becomes a bar stamped with the current time and no field
