@@ -226,7 +226,7 @@ namespace EvbeRix
                 }
                 if (specifiedTics > 50000)
                     specifiedTics = 50000;
-                requestData.NumberOfTicksPerRequest = (int)specifiedTics;
+                requestData.NumberOfTicksPerRequest = specifiedTics;
             }
             else
                 requestData.NumberOfTicksPerRequest = 10000;

@@ -13,7 +13,7 @@ namespace com.dallezo.jmaf.charts {
             if (values.ContainsKey(StandardFields.barLengthForAverage)) {
                 Object barlenObj = values[StandardFields.barLengthForAverage];
                 // These casts require a boxed int and a boxed double; other types throw.
-                int barLen = barlenObj == null ? (int)0 : (int)barlenObj;
+                int barLen = barlenObj == null ? 0 : (int)barlenObj;
                 UpdateAdditionalField(StandardFields.barLengthForAverage, values, barLen);
             }
             if (values.ContainsKey(StandardFields.percentComplete)) {

@@ -347,7 +347,7 @@ namespace com.dallezo.jmaf.tuple
             }
             else
             {
-                index = (int)fieldIndexes[key];
+                index = fieldIndexes[key];
             }
             object response = null;
             if (values.Count <= index)

@@ -76,7 +76,7 @@ namespace com.dallezo.jmafkit.marketcenter
             }
             else
             {
-                myProviderForAllPeriods = (FuturesChain)session.GetFuturesChainFor(myRoot + "\\*");
+                myProviderForAllPeriods = session.GetFuturesChainFor(myRoot + "\\*");
                 myProviderForAllPeriods.AddFuturesChainListener(this);
                 OnFuturesChainChanged();
                 return;

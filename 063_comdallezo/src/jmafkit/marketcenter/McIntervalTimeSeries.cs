@@ -929,15 +929,15 @@ namespace com.dallezo.jmafkit.marketcenter
                 dateLow = dateLow.TruncatedToDayPrecision();
                 for (int i = myBars.Count - 1; i >= 0; i--)
                 {
-                    BarData br = (BarData) myBars[i];
+                    BarData br = myBars[i];
                     if (!foundHigh && br.StartTime <= dateHigh)
                     {
-                        ((BarData) myBars[i]).YearlyHigh = true;
+                        myBars[i].YearlyHigh = true;
                         foundHigh = true;
                     }
                     if (!foundLow && br.StartTime <= dateLow)
                     {
-                        ((BarData) myBars[i]).YearlyLow = true;
+                        myBars[i].YearlyLow = true;
                         foundLow = true;
                     }
                     if (foundHigh & foundLow)
@@ -1531,7 +1531,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 // A new client data value is taken for every request. Replies carrying an older
                 // value are dropped by OnBarsSet.
                 m_clientData = McSession.GetAndIncrementClientData();
-                buf.Write((int)m_clientData);
+                buf.Write(m_clientData);
                 IOHelpers.writeByteEncodedPascalString(buf, mySymbolName); // symbolName
                 buf.Write((short)1); // type of series
 
@@ -1604,7 +1604,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 // A new client data value is taken for every request. Replies carrying an older
                 // value are dropped by OnBarsSet.
                 m_clientData = McSession.GetAndIncrementClientData();
-                buf.Write((int) m_clientData);
+                buf.Write(m_clientData);
                 IOHelpers.writeByteEncodedPascalString(buf, mySymbolName);
 
                 if (McSession.SupportsProtocol(285))

@@ -346,97 +346,97 @@ namespace com.dallezo.jmafkit.marketcenter
                                 {
                                     // ReadByte returns an int, and the cast keeps only the low 8
                                     // bits. Qualifiers are stored as a boxed byte, not an int.
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.LAST_QUALIFIER_1] = value;
                                 }
                                 break;
                             case 68: //FID_LAST_QUALIFIER_2:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.LAST_QUALIFIER_2] = value;
                                 }
                                 break;
                             case 69: //FID_LAST_QUALIFIER_3:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.LAST_QUALIFIER_3] = value;
                                 }
                                 break;
                             case 70: //FID_LAST_QUALIFIER_4:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.LAST_QUALIFIER_4] = value;
                                 }
                                 break;
                             case 71://FID_BID_QUALIFIER_1:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.BID_QUALIFIER_1] = value;
                                 }
                                 break;
                             case 72://FID_BID_QUALIFIER_2:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.BID_QUALIFIER_2] = value;
                                 }
                                 break;
                             case 73: //FID_BID_QUALIFIER_3:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.BID_QUALIFIER_3] = value;
                                 }
                                 break;
                             case 74: //FID_BID_QUALIFIER_4:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.BID_QUALIFIER_4] = value;
                                 }
                                 break;
                             case 75: //FID_ASK_QUALIFIER_1:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.ASK_QUALIFIER_1] = value;
                                 }
                                 break;
                             case 76: //FID_ASK_QUALIFIER_2:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.ASK_QUALIFIER_2] = value;
                                 }
                                 break;
                             case 77: //FID_ASK_QUALIFIER_3:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.ASK_QUALIFIER_3] = value;
                                 }
                                 break;
                             case 78: //FID_ASK_QUALIFIER_4:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.ASK_QUALIFIER_4] = value;
                                 }
                                 break;
                             case 79: //FID_FORMT_QUALIFIER_1:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.FORMT_QUALIFIER_1] = value;
                                 }
                                 break;
                             case 80: //FID_FORMT_QUALIFIER_2:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.FORMT_QUALIFIER_2] = value;
                                 }
                                 break;
                             case 81: //FID_FORMT_QUALIFIER_3:
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.FORMT_QUALIFIER_3] = value;
                                 }
                                 break;
                             case 82:  //FID_FORMT_QUALIFIER_4
                                 {
-                                    byte value = (byte)dstream.ReadByte();
+                                    byte value = dstream.ReadByte();
                                     values[StandardActiveFields.FORMT_QUALIFIER_4] = value;
                                 }
                                 break; 

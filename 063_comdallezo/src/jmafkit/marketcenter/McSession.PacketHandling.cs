@@ -759,7 +759,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                                         dataFlag2 = (qualifiers & 1) != 0 ? 'T' : 'Q';
                                         long tsTimeUpdated = SupportsProtocol(285) ? tis.ReadInt64() : tis.ReadInt32();
                                         timeUpdated = SupportsProtocol(285) ? IOHelpers.CreateFromEpochSeconds(tsTimeUpdated) : ((int)tsTimeUpdated).ConvertTime();
-                                        volume = SupportsProtocol(285) ? (long)tis.ReadInt64() : tis.ReadUInt32();
+                                        volume = SupportsProtocol(285) ? tis.ReadInt64() : tis.ReadUInt32();
                                         if (volume == 0)
                                             volume = outerInstance.NextTimeSalesSequenceNumber;
                                         tis.ReadInt32();

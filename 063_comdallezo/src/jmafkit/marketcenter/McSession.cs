@@ -77,7 +77,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
 		private static com.dallezo.jmaf.session.SessionStatistics ourSessionStatistics = null;
 
-		private static int ourClientData = (int)1; //MC_STANDARD_LITE;
+		private static int ourClientData = 1; //MC_STANDARD_LITE;
 		private static int protocolNum = 285;
 		private const int MAX_DIVIDEND_EARNINGS_CACHE_SIZE = 30;
 		private System.Timers.Timer myWatchdogTimer;

@@ -645,8 +645,8 @@ namespace com.dallezo.jmafkit.marketcenter
             try
             {
                 dataOut.Write(messageCode);
-                dataOut.Write((int)0);
-                dataOut.Write((int)1);
+                dataOut.Write(0);
+                dataOut.Write(1);
                 LanriLia.IOHelpers.IOHelpers.writeByteEncodedPascalString(dataOut, symbolName);
 
                 byte[] res = out_Renamed.ToArray();

@@ -242,7 +242,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 		myStatusDescription = new SimpleStatusDescription(description);
 		for (int i = 0; i < myStatusListeners.Count; i++) {
 		    try {
-			((StatusListener)myStatusListeners[i]).OnStatusChanged(this, oldStatus, myStatus);
+			myStatusListeners[i].OnStatusChanged(this, oldStatus, myStatus);
 		    } catch (Exception e) {
 			logger.error("", e);
 		    }
@@ -721,7 +721,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 	    if (myTimeSalesListeners != null) {
 		for (int i = 0; i < myTimeSalesListeners.Count; i++) {
 		    try {
-			TimeSalesListener listener = (TimeSalesListener)myTimeSalesListeners[i];
+			TimeSalesListener listener = myTimeSalesListeners[i];
 			if (listener != null) {
 			    listener.OnTimeSalesContentChanged(numberOfDynamicUpdates, newPosition);
 			}
@@ -736,7 +736,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 	    if (myTimeSalesListeners != null) {
 		for (int i = 0; i < myTimeSalesListeners.Count; i++) {
 		    try {
-			TimeSalesListener listener = (TimeSalesListener)myTimeSalesListeners[i];
+			TimeSalesListener listener = myTimeSalesListeners[i];
 			if (listener != null) {
 			    listener.OnTimeSalesContentInvalidated();
 			}

@@ -138,17 +138,17 @@ namespace com.dallezo.jmafkit.marketcenter
         /// Fields this series can store; POSSIBLE_FIELD_STORAGE lists the allowed storage layouts.
         /// </summary>
         private static TimeSeriesField[] FIELD_STORAGE = {
-            (TimeSeriesField)StandardFields.defaultDoubleField,
-            (TimeSeriesField)StandardFields.open,
-            (TimeSeriesField)StandardFields.high,
-            (TimeSeriesField)StandardFields.low,
-            (TimeSeriesField)StandardFields.close,
-            (TimeSeriesField)StandardFields.settlement,
-            (TimeSeriesField)StandardFields.bid,
-            (TimeSeriesField)StandardFields.ask,
-            (TimeSeriesField)StandardFields.volume,
-            (TimeSeriesField)StandardFields.openInterest,
-            (TimeSeriesField)StandardFields.midpoint
+            StandardFields.defaultDoubleField,
+            StandardFields.open,
+            StandardFields.high,
+            StandardFields.low,
+            StandardFields.close,
+            StandardFields.settlement,
+            StandardFields.bid,
+            StandardFields.ask,
+            StandardFields.volume,
+            StandardFields.openInterest,
+            StandardFields.midpoint
         };
 
         private static TimeSeriesField[][] POSSIBLE_FIELD_STORAGE = {

@@ -632,7 +632,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			int i = myObservers.Count;
 			while (i-- > 0)
 			{
-				TimeSeriesObserver observer = (TimeSeriesObserver) myObservers[i];
+				TimeSeriesObserver observer = myObservers[i];
 				try
 				{
 					// MinValue as the first argument means the change is not bounded from below.
@@ -665,7 +665,7 @@ namespace com.dallezo.jmafkit.marketcenter
 				int c = myObservers.Count;
 				while (c-- > 0)
 				{
-					TimeSeriesObserver observer = (TimeSeriesObserver) myObservers[c];
+					TimeSeriesObserver observer = myObservers[c];
 					try
 					{
 						observer.OnBarsInRangeChanged(this, rangeFirst, rangeLast);
@@ -695,7 +695,7 @@ namespace com.dallezo.jmafkit.marketcenter
 					int c = myObservers.Count;
 					while (c-- > 0)
 					{
-						TimeSeriesObserver observer = (TimeSeriesObserver) myObservers[c];
+						TimeSeriesObserver observer = myObservers[c];
 						try
 						{
 							observer.OnBarsInRangeChanged(this, rangeMin, rangeMax);
@@ -721,7 +721,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			{
 				try
 				{
-					((StatusListener) myStatusListeners[i]).OnStatusChanged(this, old, myStatus);
+					myStatusListeners[i].OnStatusChanged(this, old, myStatus);
 				}
 				catch (System.Exception)
 				{
@@ -742,7 +742,7 @@ namespace com.dallezo.jmafkit.marketcenter
 				else
 				{
 					int stop = myBars.Count;
-					return ((com.dallezo.jmaf.charts.BarData) myBars[stop - 1]).StartTime;
+					return myBars[stop - 1].StartTime;
 				}
 			}
 			
@@ -753,7 +753,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			get
 			{
 				// No empty check: calling this with no bars throws.
-				return ((BarData) myBars[myBars.Count - 1]).StartTime;
+				return myBars[myBars.Count - 1].StartTime;
 			}
 		}
 		
@@ -770,7 +770,7 @@ namespace com.dallezo.jmafkit.marketcenter
 			}
 			else
 			{
-				return (BarData) myBars[index];
+				return myBars[index];
 			}
 		}
 		

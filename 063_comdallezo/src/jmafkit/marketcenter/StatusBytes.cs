@@ -63,7 +63,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 
 		public const int STATUS3_BIT_ROSNOMINALDAYCLOSE = 32;
 
-		public const int STATUS3_BIT_WROSSECSTATBITSOK = (int)0x80;        // send it to the client if s1b7 set
+		public const int STATUS3_BIT_WROSSECSTATBITSOK = 0x80;        // send it to the client if s1b7 set
 
 		public const int STATUS4_BIT_WROSBONDTB = 1;      // Bond Technical Break
 		public const int STATUS4_BIT_WROSBANKRUPTCY = 1;  // Equity
@@ -78,7 +78,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 		public const int STATUS4_BIT_ROSTICKBITUP = 0;
 		public const int STATUS4_BIT_ROSTICKBITDOWN = 16;
 		public const int STATUS4_BIT_ROSTICKCALCULATE = 32;
-		public const int STATUS4_BIT_WROSVALIDUPC = (int)0x80;
+		public const int STATUS4_BIT_WROSVALIDUPC = 0x80;
 
 		public const int STATUS5_BIT_ROSINVALIDATEALL = 1;
 		public const int STATUS5_BIT_ROSFREE = 2;
@@ -139,8 +139,8 @@ namespace com.dallezo.jmafkit.marketcenter {
 		/// <summary>
 		/// Symbol status values are plain codes, not bit positions. ACTIVE is zero.
 		/// </summary>
-		public const int SYMBOL_STATUS_ACTIVE = (int)0x00;
-		public const int SYMBOL_STATUS_EXPIRED = (int)0x01;     // Exported symbol has expired
-		public const int SYMBOL_STATUS_EXPORTABLE = (int)0x02;  // Symbol exportable from data-store
+		public const int SYMBOL_STATUS_ACTIVE = 0x00;
+		public const int SYMBOL_STATUS_EXPIRED = 0x01;     // Exported symbol has expired
+		public const int SYMBOL_STATUS_EXPORTABLE = 0x02;  // Symbol exportable from data-store
 	}
 }

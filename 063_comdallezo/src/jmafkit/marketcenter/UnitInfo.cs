@@ -50,7 +50,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 IDictionary<string, UnitInfo> map = new Dictionary<string, UnitInfo>(typeUnits.Count);
                 foreach (KeyValuePair<string, UnitInfo> entry in typeUnits)
                 {
-                    map[entry.Key] = ((UnitInfo)entry.Value).Clone();
+                    map[entry.Key] = entry.Value.Clone();
                 }
                 unitInfo.TypeUnits = map;
             }
@@ -121,7 +121,7 @@ namespace com.dallezo.jmafkit.marketcenter
         /// </summary>
         public virtual UnitInfo GetTypeUnit(string key)
         {
-            return (UnitInfo)typeUnits[key];
+            return typeUnits[key];
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace com.dallezo.jmafkit.marketcenter
                     StringBuilder sb = new StringBuilder("{");
                     foreach (KeyValuePair<string, UnitInfo> typeUnit in typeUnits)
                     {
-                        UnitInfo unitInfo = ((UnitInfo)typeUnit.Value);
+                        UnitInfo unitInfo = typeUnit.Value;
                         sb.Append(unitInfo.Code);
                         sb.Append(":");
                         sb.Append(typeUnit.Key);
@@ -215,9 +215,9 @@ namespace com.dallezo.jmafkit.marketcenter
         {
             const int prime = 31;
             int result = 1;
-            result = prime * result + ((code == null) ? 0 : (int) code.GetHashCode());
-            result = prime * result + ((name == null) ? 0 : (int) name.GetHashCode());
-            result = prime * result + ((type == null) ? 0 : (int) type.GetHashCode());
+            result = prime * result + ((code == null) ? 0 : code.GetHashCode());
+            result = prime * result + ((name == null) ? 0 : name.GetHashCode());
+            result = prime * result + ((type == null) ? 0 : type.GetHashCode());
             result = prime * result + ((typeUnits != null) ? typeUnits.Count : 0);
             return result;
         }

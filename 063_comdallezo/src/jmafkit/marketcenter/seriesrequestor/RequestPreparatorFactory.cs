@@ -295,7 +295,7 @@ namespace com.dallezo.jmafkit.marketcenter.seriesrequestor
                     {
                         // An entry with a bad matcher or builder is skipped. The error goes to the
                         // debug log only.
-                        myBuilders[outerInstance.CreateMatcher((Dictionary<string, object>) JSONUtility.GetJSONObject(prepCfg, "matcher"))] = outerInstance.CreateBuilder(JSONUtility.GetString(prepCfg, "builderId", null));
+                        myBuilders[outerInstance.CreateMatcher(JSONUtility.GetJSONObject(prepCfg, "matcher"))] = outerInstance.CreateBuilder(JSONUtility.GetString(prepCfg, "builderId", null));
                     }
                     catch(Exception e)
                     {

@@ -109,7 +109,7 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.exchangesconfig
 							// load.
 							try
 							{
-								IConfigObject parse = reader.Parse((Dictionary<string, object>)CommonUtility.JSONUtility.GetJSONObject(exchangeAdditionalConfiguration, configKey));
+								IConfigObject parse = reader.Parse(CommonUtility.JSONUtility.GetJSONObject(exchangeAdditionalConfiguration, configKey));
 								// Entries accumulate across LoadConfiguration calls, and a later
 								// load overwrites the same exchange and key.
 								CommonUtility.DictionaryUtility.ComputeIfAbsent(myConfigObjets, exchNameCloseOver)[configKey] = parse;

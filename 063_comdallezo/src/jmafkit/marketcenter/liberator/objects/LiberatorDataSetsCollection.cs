@@ -80,7 +80,7 @@ namespace com.dallezo.jmafkit.marketcenter.liberator.objects {
             // collection may hold fewer entries than the config, or none.
             foreach (string name in dataSetsConfig.Keys) {
                 try {
-                    dataSets.Add(CreateCQDataSet((Dictionary<string, object>)JSONUtility.GetJSONObject(dataSetsConfig, name)));
+                    dataSets.Add(CreateCQDataSet(JSONUtility.GetJSONObject(dataSetsConfig, name)));
                 } catch (Exception e) {
                     sLogger.error("LiberatorDataSetsCollection.create() -> Error for data set (" + name + ") detected: " + e.Message);
                 }
