@@ -21,7 +21,7 @@ namespace com.dallezo.jmaf.charts.util
 		  localTime += TimeSpan.FromMinutes(timeZoneOffset);
   
 		  // Minute of the week counted from Sunday; for example Monday 09:30 is 1440 + 570 = 2010.
-		  int minuteOfWeek = (((int) localTime.DayOfWeek) * 1440) + (localTime.Hour * 60) + localTime.Minute;
+		  int minuteOfWeek = (((int) localTime.DayOfWeek) * TradingSession.minutesInADay) + (localTime.Hour * 60) + localTime.Minute;
 		  int originalMinuteOfWeek = minuteOfWeek;
   
 		  int foundSessionIndex = sessions.Length - 1; //Last session is the default
@@ -38,8 +38,8 @@ namespace com.dallezo.jmaf.charts.util
 		  if (foundSessionIndex == -1)
 		  {
 			foundSessionIndex = sessions.Length - 1;
-			minuteOfWeek += 1440 * 7;
-			originalMinuteOfWeek += 1440 * 7;
+			minuteOfWeek += CanonicalSession.MinutesPerWeek;
+			originalMinuteOfWeek += CanonicalSession.MinutesPerWeek;
 		  }
   
 		  int minutesIntoSession = minuteOfWeek - sessions[foundSessionIndex].StartingMinuteOfWeek;
@@ -65,7 +65,7 @@ namespace com.dallezo.jmaf.charts.util
 			}
 			else
 			{
-			  minuteOfWeek += sessions[0].StartingMinuteOfWeek + (1440 * 7) - sessions[foundSessionIndex].StartingMinuteOfWeek;
+			  minuteOfWeek += sessions[0].StartingMinuteOfWeek + CanonicalSession.MinutesPerWeek - sessions[foundSessionIndex].StartingMinuteOfWeek;
 			  foundSessionIndex = 0;
 			}
 		  }
