@@ -138,12 +138,12 @@ namespace com.dallezo.jmaf.tuple
             {
                 DecrementCountableCount(isSnapshot);
             }
-            bool flag = element.SetStatus(isSnapshot, status);
+            bool statusSet = element.SetStatus(isSnapshot, status);
             if (element.IsCountable(isSnapshot, true))
             {
                 IncrementCountableCount(isSnapshot);
             }
-            return flag;
+            return statusSet;
         }
 
         /// <summary>
@@ -314,32 +314,32 @@ namespace com.dallezo.jmaf.tuple
         {
             get
             {
-                string[] array = new string[myElements.Keys.Count];
-                int num = 0;
+                string[] symbols = new string[myElements.Keys.Count];
+                int index = 0;
                 IEnumerator enumerator = myElements.Keys.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
                     string key = (string)enumerator.Current;
                     Element element = (Element)myElements[key];
-                    array[num++] = element.ReadSymbol(false, true);
+                    symbols[index++] = element.ReadSymbol(false, true);
                 }
-                return array;
+                return symbols;
             }
         }
         private string[] Symbols_v2
         {
             get
             {
-                string[] array = new string[myElements.Keys.Count];
-                int num = 0;
+                string[] symbols = new string[myElements.Keys.Count];
+                int index = 0;
                 IEnumerator enumerator = myElements.Keys.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
                     string key = (string)enumerator.Current;
                     Element element = (Element)myElements[key];
-                    array[num++] = element.ReadSymbol(true, true);
+                    symbols[index++] = element.ReadSymbol(true, true);
                 }
-                return array;
+                return symbols;
             }
         }
 
@@ -347,7 +347,7 @@ namespace com.dallezo.jmaf.tuple
         {
             get
             {
-                List<object> list = new List<object>();
+                List<object> foundSymbols = new List<object>();
                 IEnumerator enumerator = myElements.Keys.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
@@ -356,15 +356,15 @@ namespace com.dallezo.jmaf.tuple
                     string item = element.ReadSymbol(true, false);
                     if (item != null)
                     {
-                        list.Add(item);
+                        foundSymbols.Add(item);
                     }
                 }
-                string[] array = new string[list.Count];
-                for (int i = 0; i < list.Count; i++)
+                string[] symbols = new string[foundSymbols.Count];
+                for (int i = 0; i < foundSymbols.Count; i++)
                 {
-                    array[i] = (string)list[i];
+                    symbols[i] = (string)foundSymbols[i];
                 }
-                return array;
+                return symbols;
             }
         }
         /// <summary>
@@ -551,18 +551,18 @@ namespace com.dallezo.jmaf.tuple
                 {
                     if (this.realTimeRecord != null)
                     {
-                        object obj = this.realTimeRecord.ReadField(StandardActiveFields.SYMBOL);
-                        if (obj is string)
+                        object realTimeSymbol = this.realTimeRecord.ReadField(StandardActiveFields.SYMBOL);
+                        if (realTimeSymbol is string)
                         {
-                            return (string)obj;
+                            return (string)realTimeSymbol;
                         }
                     }
                     if (this.snapshotRecord != null)
                     {
-                        object obj2 = this.snapshotRecord.ReadField(StandardActiveFields.SYMBOL);
-                        if (obj2 is string)
+                        object snapshotSymbol = this.snapshotRecord.ReadField(StandardActiveFields.SYMBOL);
+                        if (snapshotSymbol is string)
                         {
-                            return (string)obj2;
+                            return (string)snapshotSymbol;
                         }
                     }
                 }
@@ -591,14 +591,14 @@ namespace com.dallezo.jmaf.tuple
                 {
                     return false;
                 }
-                int num = this.realTimeRecord.ReadIntField(StandardActiveFields.CATEGORY);
-                if (num == 5 || num == 3 || num == StandardActiveFields.CATEGORY_UNDEFINED)
+                int category = this.realTimeRecord.ReadIntField(StandardActiveFields.CATEGORY);
+                if (category == 5 || category == 3 || category == StandardActiveFields.CATEGORY_UNDEFINED)
                 {
                     return false;
                 }
                 if (outputSymType)
                 {
-                    logger.info("Counting symbol " + this.symbol + ", Category = " + num.ToString());
+                    logger.info("Counting symbol " + this.symbol + ", Category = " + category.ToString());
                 }
 
                 return true;
@@ -633,8 +633,8 @@ namespace com.dallezo.jmaf.tuple
                 {
                     return false;
                 }
-                int num = this.realTimeLastStatus;
-                if (num == 4)
+                int status = this.realTimeLastStatus;
+                if (status == 4)
                 {
                     return true;
                 }

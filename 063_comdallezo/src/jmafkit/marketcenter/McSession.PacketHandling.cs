@@ -930,8 +930,8 @@ namespace com.dallezo.jmafkit.marketcenter {
                             tis = packet.ByteArrayToStream(1);
                             eljError = tis.ReadInt32();
                             int clientData = tis.ReadInt32();
-                            string text = tis.readByteEncodedPascalString();
-                            outerInstance.NotifyListenersBarsWithClientDataError(clientData, eljError, text);
+                            string errorMessage = tis.readByteEncodedPascalString();
+                            outerInstance.NotifyListenersBarsWithClientDataError(clientData, eljError, errorMessage);
                         }
                             break;
                         case 34: {
@@ -1049,7 +1049,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                             short count = tis.ReadInt16();
                             OptionInfo[] info = new OptionInfo[count];
                             for (short index = 0; index < count; ++index) {
-                                string text = tis.readByteEncodedPascalString();
+                                string optionRoot = tis.readByteEncodedPascalString();
                                 double strike = tis.ReadDouble();
                                 double step = tis.ReadDouble();
                                 short dataLength = tis.ReadInt16();
@@ -1060,7 +1060,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                                     mData[i] = new OptionMaturityData(y, m);
                                 }
 
-                                info[index] = new OptionInfo(text, strike, step, mData);
+                                info[index] = new OptionInfo(optionRoot, strike, step, mData);
                             }
 
                             outerInstance.NotifyListenersOptionInfo(rootSymbol, info);
@@ -1072,11 +1072,11 @@ namespace com.dallezo.jmafkit.marketcenter {
                             short count = tis.ReadInt16();
                             OptionData[] data2 = new OptionData[count];
                             for (short index = 0; index < count; ++index) {
-                                string text = tis.readByteEncodedPascalString();
+                                string optionSymbol = tis.readByteEncodedPascalString();
                                 DateTime time = tis.ReadInt32().ConvertTime();
                                 double strike = tis.ReadDouble();
                                 byte type = tis.ReadByte();
-                                data2[index] = new OptionData(text, time, strike, type, symbol);
+                                data2[index] = new OptionData(optionSymbol, time, strike, type, symbol);
                             }
 
                             outerInstance.NotifyListenersOptionList(symbol, data2);
@@ -1105,7 +1105,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                                                    (type == 1 || !SupportsProtocol(261));
                                 OptionData[] data2 = new OptionData[count];
                                 for (short index = 0; index < count; ++index) {
-                                    string text = tis.readByteEncodedPascalString();
+                                    string optionSymbol = tis.readByteEncodedPascalString();
                                     DateTime time = tis.ReadInt32().ConvertTime();
                                     double strike = tis.ReadDouble();
                                     byte additionalType = tis.ReadByte();
@@ -1114,7 +1114,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                                         exchange = tis.readByteEncodedPascalString();
                                     }
 
-                                    data2[index] = new OptionData(text, time, strike, additionalType, exchange);
+                                    data2[index] = new OptionData(optionSymbol, time, strike, additionalType, exchange);
                                 }
 
                                 outerInstance.NotifyListenersOptionChain(symbol, type, data2, complete == 0);
