@@ -181,8 +181,7 @@ namespace EvbeRix
             // 2015, the year text at that position becomes "2015".
             if(segmenter.IsExpired)
             {
-                SymbolName newSym = new SymbolName(decodedString.Substring(0, segmenter.YearPos) + segmenter.ExpYear.ToString() + decodedString.Substring(segmenter.YearPos + segmenter.YearChar.Length)){ Original = decodedString };
-                return newSym;
+                return new SymbolName(decodedString.Substring(0, segmenter.YearPos) + segmenter.ExpYear.ToString() + decodedString.Substring(segmenter.YearPos + segmenter.YearChar.Length)){ Original = decodedString };
             }
 
             // Single-digit year text is already in its shortest form, so nothing is changed.

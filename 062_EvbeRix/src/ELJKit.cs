@@ -185,8 +185,7 @@ namespace EvbeRix {
       }
       // The two groups are joined by one '|', so with no starred exchanges the result ends in '|',
       // e.g. "CME|EUREX|".
-      var rv = String.Join("|", exchangeNames) + "|" + String.Join("|", additionalExchanges);
-      return rv;
+      return String.Join("|", exchangeNames) + "|" + String.Join("|", additionalExchanges);
     }
 
     public string GetAdditionalFieldsForSymbol(string symbol, string exchange) {

@@ -589,8 +589,7 @@ namespace EvbeRix
                     return null;
                 else
                 {
-                    ELJTimeAndSalesInfo info = new ELJTimeAndSalesInfo(myTimeAndSalesProvider.GetTimeSalesData(index));
-                    return info;
+                    return new ELJTimeAndSalesInfo(myTimeAndSalesProvider.GetTimeSalesData(index));
                 }
             }
         }
@@ -667,8 +666,7 @@ namespace EvbeRix
         {
             if (myTimeAndSalesProvider != null)
             {
-                ELJTimeAndSalesInfo info = new ELJTimeAndSalesInfo(myTimeAndSalesProvider.GetHistoricalData(index));
-                return info;
+                return new ELJTimeAndSalesInfo(myTimeAndSalesProvider.GetHistoricalData(index));
             }
             return null;
         }

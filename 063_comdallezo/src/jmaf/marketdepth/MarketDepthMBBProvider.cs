@@ -89,8 +89,7 @@ namespace com.dallezo.jmaf.marketdepth
 		/// <param name="bidQuotes"> if true, gets all bid quotes, otherwise gets all ask quotes. </param>
 		public virtual MarketDepthData[] GetMarketDepthData(bool bidQuotes)
 		{
-			MarketDepthData[] array = GetQuotes(bidQuotes).ToArray();
-			return array;
+			return GetQuotes(bidQuotes).ToArray();
 		}
 
 		/// <summary>

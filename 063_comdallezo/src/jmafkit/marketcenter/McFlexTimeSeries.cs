@@ -1225,8 +1225,7 @@ namespace com.dallezo.jmafkit.marketcenter
                 {
                     return new TimeSeriesField[0];
                 }
-                TimeSeriesField[] result = mySpecialFields;
-                return result;
+                return mySpecialFields;
             }
         }
 

@@ -1762,8 +1762,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
         private BarData GetSeriesElement(int index)
         {
-            BarData result = myBars[index];
-            return result;
+            return myBars[index];
         }
 
         private int ElementCount
