@@ -451,14 +451,14 @@ namespace com.dallezo.jmafkit.marketcenter
                 {
                     if (mySession.IsProvided(field))
                     {
-                        object value1 = mySession.FindProviderFor(field).ReadField(mySymbol, field, this, true, true);
-                        if (value1 != null)
+                        object providedValue = mySession.FindProviderFor(field).ReadField(mySymbol, field, this, true, true);
+                        if (providedValue != null)
                         {
                             McActiveRecord.ExpiredUpdatedField updatedField = new McActiveRecord.ExpiredUpdatedField();
-                            value1 = CorrectValueForExpiredFutureSymbol(field, value1, updatedField);
+                            providedValue = CorrectValueForExpiredFutureSymbol(field, providedValue, updatedField);
                             // CATEGORY is rerouted into CATEGORY_IF_EXPIRED, so the feed's
                             // CATEGORY value stays in place.
-                            myValues[updatedField.IsOk() ? updatedField.UpdatedField : field] = value1;
+                            myValues[updatedField.IsOk() ? updatedField.UpdatedField : field] = providedValue;
                             additionalFields.Add(field);
                             isExpiredProviderFields = true;
                         }
@@ -867,8 +867,8 @@ namespace com.dallezo.jmafkit.marketcenter
                 field = StandardActiveFields.LAST_TIME;
             else if (field == StandardActiveFields.EXPIRED)
             {
-                object value1 = myValues.ContainsKey(StandardActiveFields.SYMBOL_STATUS) ? myValues[StandardActiveFields.SYMBOL_STATUS] : null;
-                int status = value1 != null && value1 is int ? (int)value1 : int.MinValue;
+                object symbolStatus = myValues.ContainsKey(StandardActiveFields.SYMBOL_STATUS) ? myValues[StandardActiveFields.SYMBOL_STATUS] : null;
+                int status = symbolStatus != null && symbolStatus is int ? (int)symbolStatus : int.MinValue;
                 // Example: SYMBOL_STATUS 5 has bit 0 set, so the record reads as expired. A
                 // missing or non-int status reads as not expired.
                 return status != int.MinValue && (status & 1) != 0;
@@ -1746,11 +1746,11 @@ namespace com.dallezo.jmafkit.marketcenter
                         quotes.Values[StandardActiveFields.CATEGORY] = category;
                     }
 
-                    int s3 = (int)quotes.Values[StandardActiveFields.STATUS3];
-                    int futureBits = (s3 & (1 << 5)) != 0 ? 1 : 0;
+                    int status3 = (int)quotes.Values[StandardActiveFields.STATUS3];
+                    int futureBits = (status3 & (1 << 5)) != 0 ? 1 : 0;
 
-                    int s1 = (int)quotes.Values[StandardActiveFields.STATUS1];
-                    int adjustedBits = (s1 & (1 << 3)) != 0 ? 2 : 0;
+                    int status1 = (int)quotes.Values[StandardActiveFields.STATUS1];
+                    int adjustedBits = (status1 & (1 << 3)) != 0 ? 2 : 0;
 
                     int mstat = (int)quotes.Values[StandardActiveFields.MSTATUS];
                     // A cleardown is never flagged for category 5. The flag becomes bit 1024.
@@ -1997,7 +1997,7 @@ namespace com.dallezo.jmafkit.marketcenter
 
                     CalcTheoChange(changedFields);
 
-                    calcTradeQualifiers(s1, status6, foundFormt);
+                    calcTradeQualifiers(status1, status6, foundFormt);
 
                     if (McSession.SupportsProtocol(278))
                     {
@@ -2137,7 +2137,7 @@ namespace com.dallezo.jmafkit.marketcenter
                     changedFields.Add(StandardActiveFields.LAST_TRADE_TYPE);
                     changedFields.Add(StandardActiveFields.LAST_TRADE_TYPE_DESCRIPTION);
                     CheckFieldSubstitutions();
-                    CheckForRollover(category, s3, changedFields);
+                    CheckForRollover(category, status3, changedFields);
                     // An expired record waiting for provider data stays in "Downloading" and holds
                     // its notification.
                     if (myWaitForExpiredProviderFields)
