@@ -552,7 +552,7 @@ namespace com.dallezo.jmafkit.marketcenter
         /// </summary>
         public virtual MarketDepthProvider GetMarketDepthFor(string symbol, int marketDepthType, int marketDepthView, int marketDepthGrouping)
         {
-            string symbol1 = symbol.Trim().ToUpperInvariant();
+            string normalizedSymbol = symbol.Trim().ToUpperInvariant();
             if (MarketDepthCode.IsCanadianMarketDepth(marketDepthType))
             {
                 var mapping2 = GetMappingProviderFor(0);
@@ -560,15 +560,15 @@ namespace com.dallezo.jmafkit.marketcenter
 			}
 			byte marketDepthCode = MarketDepthCode.GetMarketDepthCode(marketDepthType, marketDepthView, marketDepthGrouping);
 
-            if (myMarketDepths.ContainsKey(symbol1))
+            if (myMarketDepths.ContainsKey(normalizedSymbol))
             {
-                FastVector symbolMarketDepths = (FastVector)myMarketDepths[symbol1];
+                FastVector symbolMarketDepths = (FastVector)myMarketDepths[normalizedSymbol];
                 if (symbolMarketDepths == null)
                 {
                     McMarketDepth marketDepth = new McMarketDepth(this, symbol, marketDepthCode, marketDepthType, marketDepthView, marketDepthGrouping);
                     symbolMarketDepths = new FastVector();
                     symbolMarketDepths.AddElement(marketDepth);
-                    myMarketDepths[symbol1] = symbolMarketDepths;
+                    myMarketDepths[normalizedSymbol] = symbolMarketDepths;
                     return marketDepth;
                 }
                 for (int i = 0; i < symbolMarketDepths.Size; i++)
@@ -591,7 +591,7 @@ namespace com.dallezo.jmafkit.marketcenter
             McMarketDepth marketDepth2 = new McMarketDepth(this, symbol, marketDepthCode, marketDepthType, marketDepthView, marketDepthGrouping);
             FastVector symbolMarketDepths2 = new FastVector();
             symbolMarketDepths2.AddElement(marketDepth2);
-            myMarketDepths[symbol1] = symbolMarketDepths2;
+            myMarketDepths[normalizedSymbol] = symbolMarketDepths2;
             return marketDepth2;
         }
 

@@ -1070,16 +1070,16 @@ namespace com.dallezo.jmafkit.marketcenter {
                             tis = packet.ByteArrayToStream(1);
                             string symbol = tis.readByteEncodedPascalString();
                             short count = tis.ReadInt16();
-                            OptionData[] data2 = new OptionData[count];
+                            OptionData[] options = new OptionData[count];
                             for (short index = 0; index < count; ++index) {
                                 string optionSymbol = tis.readByteEncodedPascalString();
                                 DateTime time = tis.ReadInt32().ConvertTime();
                                 double strike = tis.ReadDouble();
                                 byte type = tis.ReadByte();
-                                data2[index] = new OptionData(optionSymbol, time, strike, type, symbol);
+                                options[index] = new OptionData(optionSymbol, time, strike, type, symbol);
                             }
 
-                            outerInstance.NotifyListenersOptionList(symbol, data2);
+                            outerInstance.NotifyListenersOptionList(symbol, options);
                         }
                             break;
                         case 20: {
@@ -1103,7 +1103,7 @@ namespace com.dallezo.jmafkit.marketcenter {
                                 // always and for type 0 only when 261 is absent.
                                 bool hasFMStatus = SupportsProtocol(260) &&
                                                    (type == 1 || !SupportsProtocol(261));
-                                OptionData[] data2 = new OptionData[count];
+                                OptionData[] options = new OptionData[count];
                                 for (short index = 0; index < count; ++index) {
                                     string optionSymbol = tis.readByteEncodedPascalString();
                                     DateTime time = tis.ReadInt32().ConvertTime();
@@ -1114,13 +1114,13 @@ namespace com.dallezo.jmafkit.marketcenter {
                                         exchange = tis.readByteEncodedPascalString();
                                     }
 
-                                    data2[index] = new OptionData(optionSymbol, time, strike, additionalType, exchange);
+                                    options[index] = new OptionData(optionSymbol, time, strike, additionalType, exchange);
                                 }
 
-                                outerInstance.NotifyListenersOptionChain(symbol, type, data2, complete == 0);
+                                outerInstance.NotifyListenersOptionChain(symbol, type, options, complete == 0);
                             }
                             else if (type == 3) {
-                                FuturesChainItem[] data3 = new FuturesChainItem[count];
+                                FuturesChainItem[] futures = new FuturesChainItem[count];
                                 for (short index = 0; index < count; ++index) {
                                     string symbolStr = tis.readByteEncodedPascalString();
                                     DateTime date = tis.ReadInt32().ConvertTime();
@@ -1139,12 +1139,12 @@ namespace com.dallezo.jmafkit.marketcenter {
                                         contractDate = FuturesChainItem.ExtractDelivery(symbolStr);
                                     }
 
-                                    data3[index] = new FuturesChainItem(symbolStr, contractDate.Month,
+                                    futures[index] = new FuturesChainItem(symbolStr, contractDate.Month,
                                         contractDate.Year, date);
-                                    data3[index].Active = true;
+                                    futures[index].Active = true;
                                 }
 
-                                outerInstance.NotifyListenersFuturesChain(symbol, data3, complete == 0);
+                                outerInstance.NotifyListenersFuturesChain(symbol, futures, complete == 0);
                             }
                             else if (type == 2 || type == 4) {
                                 string[] result = new string[count];
