@@ -1250,14 +1250,14 @@ namespace com.dallezo.jmafkit.marketcenter
 						return new Price((v / 1000) + (v % 1000) / 640.0);
 					case 'G':
 					{
-						double val2 = val;
+						double adjustedValue = val;
 						// A final digit of 2 or 7 adds a half before dividing by 100. For example,
 						// 1232 becomes 12.325.
 						if ((v % 10) == 2 || (v % 10) == 7)
 						{
-							val2 += 0.5;
+							adjustedValue += 0.5;
 						}
-						return new Price(val2 / 100.0);
+						return new Price(adjustedValue / 100.0);
 					}
 					default:
 						return new Price((double) v);
