@@ -310,7 +310,7 @@ namespace EvbeRix
 
         public double ConvertForex(string currencyFrom, string currencyTo, double amount)
         {
-            double list = double.NaN;
+            double convertedAmount = double.NaN;
             // This returns NaN when either code is unknown, either status is not exactly "ok", or
             // either open price failed to parse.
             if (string.IsNullOrEmpty(currencyTo))
@@ -332,18 +332,18 @@ namespace EvbeRix
                             {
                                 double fromRate = fromItem.open;
                                 double toRate = toItem.open;
-                                list = ConvertForex(currencyFrom, fromRate, currencyTo, toRate, amount);
+                                convertedAmount = ConvertForex(currencyFrom, fromRate, currencyTo, toRate, amount);
                             }
                         }
                     }
                 }
             }
-            return list;
+            return convertedAmount;
         }
 
         public double ConvertForex(string currencyFrom, double fromRate, string currencyTo, double toRate, double amount)
         {
-            double list = double.NaN;
+            double convertedAmount = double.NaN;
             // An empty target means no conversion was asked for, so the amount passes through
             // unchanged, even before data is loaded.
             if (string.IsNullOrEmpty(currencyTo))
@@ -356,7 +356,7 @@ namespace EvbeRix
             // guessed value. Callers must check the result with double.IsNaN.
             if (string.IsNullOrEmpty(currencyFrom) || !IsInitialized || double.IsNaN(fromRate) || double.IsNaN(toRate))
             {
-                return list;
+                return convertedAmount;
             }
 
             // Rates are normalised through USD. A quote whose from_currency is USD is read as
@@ -368,23 +368,23 @@ namespace EvbeRix
             {
                 if (fromItem.from_currency == "USD")
                 {
-                    list = amount / fromRate;
+                    convertedAmount = amount / fromRate;
                 }
                 else
                 {
-                    list = amount * fromRate;
+                    convertedAmount = amount * fromRate;
                 }
                 if (toItem.from_currency == "USD")
                 {
-                    list *= toRate;
+                    convertedAmount *= toRate;
                 }
                 else
                 {
-                    list /= toRate;
+                    convertedAmount /= toRate;
                 }
             }
 
-            return list;
+            return convertedAmount;
         }
 
         public List<string> AllCurrencyCodes()

@@ -117,12 +117,12 @@ namespace DORTANEX.FormulaValue.Functions
 		/// </summary>
 		private static INode CreateTSNode(IExpressionEngine e, String symbol, String field, IParameter id)
 		{
-			var str = Add.Invoke(e,
+			var columnName = Add.Invoke(e,
 				Constant.Invoke(symbol),
 				Constant.Invoke((global::ExpressionEngine.Parameters.String)"."),
 				Constant.Invoke(field));
 
-			return TimeSeries.Invoke(e, str, Constant.Invoke(id));
+			return TimeSeries.Invoke(e, columnName, Constant.Invoke(id));
 		}
 	}
 }

@@ -1683,23 +1683,23 @@ namespace com.dallezo.jmaf.charts
 			{
 				try
 				{
-					bool flag = false;
+					bool isOpen = false;
 					// A trailing '+' marks the month as open, so its last time comes from the data
 					// source.
 					if (value.EndsWith("+"))
 					{
-						flag = true;
+						isOpen = true;
 						value = value.Substring(0, value.Length - 1);
 					}
-					string[] array = value.Split(new char[]
+					string[] parts = value.Split(new char[]
 					{
 						'.'
 					});
-					if (array.Length == 2)
+					if (parts.Length == 2)
 					{
-						int month = Convert.ToInt32(array[0]);
-						int year = Convert.ToInt32(array[1]);
-						return new StretchPeriod.SpecificMonthStretchPeriod(month, year, flag);
+						int month = Convert.ToInt32(parts[0]);
+						int year = Convert.ToInt32(parts[1]);
+						return new StretchPeriod.SpecificMonthStretchPeriod(month, year, isOpen);
 					}
 				}
 				catch (Exception)
