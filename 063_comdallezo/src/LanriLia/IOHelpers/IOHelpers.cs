@@ -34,7 +34,7 @@ namespace LanriLia.IOHelpers
         {
             try
             {
-                wr.Write((int)str.Length);
+                wr.Write(str.Length);
                 byte[] b = new ASCIIEncoding().GetBytes(str);
                 wr.Write(b);
 
@@ -71,7 +71,7 @@ namespace LanriLia.IOHelpers
             try
             {
                 int len = rd.ReadInt32();
-                byte[] tempbuf = rd.ReadBytes((int)len);
+                byte[] tempbuf = rd.ReadBytes(len);
                 return new ASCIIEncoding().GetString(tempbuf);
             }
             catch (Exception e)

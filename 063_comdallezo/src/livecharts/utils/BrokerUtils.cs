@@ -100,7 +100,7 @@ namespace com.dallezo.livecharts.utils
                     int brokerCode = (int)qualifiers[l];
 
                     if (brokerCode < 0) {
-                        brokerCode = (int)(brokerCode + 256);
+                        brokerCode = brokerCode + 256;
                     }
                     return GetBrokerIdAsString(brokerCode);
                 }
@@ -125,7 +125,7 @@ namespace com.dallezo.livecharts.utils
                     brokerCode = (int)qualifiers[m];
 
                     if (brokerCode < 0) {
-                        brokerCode = (int)(brokerCode + 256);
+                        brokerCode = brokerCode + 256;
                     }
                     return GetBrokerIdAsString(brokerCode);
                 }
