@@ -48,11 +48,11 @@ namespace DORLABEX.Recognition.Context {
                     if (NodeSvcUtil.WaitForReply(service.InnerNodeSvc, 2000) && service.IsReady && !service.IsError) {
                         if (service.RpView.Count > 0) {
                             var chn = service.RpView.GetViewAt(0);
-                            string symbol1 = chn.Symbol.Value;
-                            SymbolParser.Parse(filter, out _, out _, out string symbol3);
+                            string contractSymbol = chn.Symbol.Value;
+                            SymbolParser.Parse(filter, out _, out _, out string semicolonSuffix);
                             // When the filter has a third part, the match target is
                             // "contract;part", for example "ESZ;X".
-                            string filterByParts = string.IsNullOrEmpty(symbol3) ? symbol1 : $"{symbol1};{symbol3}";
+                            string filterByParts = string.IsNullOrEmpty(semicolonSuffix) ? contractSymbol : $"{contractSymbol};{semicolonSuffix}";
                             if (!string.IsNullOrWhiteSpace(filterByParts)) {
                                 return filterByParts.Equals(symbol, StringComparison.OrdinalIgnoreCase);
                             }
