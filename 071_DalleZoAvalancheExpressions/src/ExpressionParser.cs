@@ -977,7 +977,7 @@ namespace DalleZo.Avalanche.Expressions
 					LexerToken myToken = MoveToNextToken();
 					if (myToken is IntToken)
 					{
-						int num = ((IntToken)myToken).Value;
+						int first = ((IntToken)myToken).Value;
 
 						if (IsNext('-'))
 						{
@@ -987,18 +987,18 @@ namespace DalleZo.Avalanche.Expressions
 							myToken = myLexer.Current;
 							if (myToken is IntToken)
 							{
-								int num2 = ((IntToken)myToken).Value;
+								int second = ((IntToken)myToken).Value;
 								MoveToNextToken();
-								return new ContractRange(num, num2);
+								return new ContractRange(first, second);
 							}
 							else
 							{
-								return new ContractRange(num, 0);
+								return new ContractRange(first, 0);
 							}
 						}
 						else
 						{
-							return new ContractRange(0, num);
+							return new ContractRange(0, first);
 						}
 					}
 					else if ((myToken is CharToken) && (((CharToken)myToken).Value == '-'))
@@ -1006,8 +1006,8 @@ namespace DalleZo.Avalanche.Expressions
 						myToken = MoveToNextToken();
 						if (myToken is IntToken)
 						{
-							int num = ((IntToken)myToken).Value;
-							return new ContractRange(0, num);
+							int max = ((IntToken)myToken).Value;
+							return new ContractRange(0, max);
 						}
 						else
 						{
