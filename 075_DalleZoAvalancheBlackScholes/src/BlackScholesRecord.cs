@@ -488,13 +488,13 @@ namespace DalleZo.Avalanche.BlackScholes
 			// none of the three types leaves the calculator uninitialised.
 			if (!myCalculator.IsInitialized())
 			{
-				bool flag = false;
+				bool isUserDefinedVolatility = false;
 				if (IsFutureOption(record))
-					myCalculator.SetCalculator(new FuturesBlackScholesCalculator(false, flag));
+					myCalculator.SetCalculator(new FuturesBlackScholesCalculator(false, isUserDefinedVolatility));
 				else if (IsEquityOption(record))
-					myCalculator.SetCalculator(new StockBlackScholesCalculator(flag));
+					myCalculator.SetCalculator(new StockBlackScholesCalculator(isUserDefinedVolatility));
 				else if (IsIndexOption(record))
-					myCalculator.SetCalculator(new IndicesBlackScholesCalculator(flag));
+					myCalculator.SetCalculator(new IndicesBlackScholesCalculator(isUserDefinedVolatility));
 			}
 
 			// Events are blocked while the option inputs are filled, so the calculation does not
