@@ -22,12 +22,12 @@ namespace JaltaZa.Implementation.ExpressionTokens
             this.CSType = csType;
             this.TypeName = tokenType;
             this.BaseTypes = new HashSet<ExpTokenType>();
-            foreach (var item in baseTypes)
+            foreach (var baseType in baseTypes)
             {
-                BaseTypes.Add(item);
-                foreach (var item2 in item.BaseTypes)
+                BaseTypes.Add(baseType);
+                foreach (var inheritedType in baseType.BaseTypes)
                 {
-                    BaseTypes.Add(item2);
+                    BaseTypes.Add(inheritedType);
                 }
             }
         }
