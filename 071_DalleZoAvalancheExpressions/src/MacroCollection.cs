@@ -102,7 +102,7 @@ namespace DalleZo.Avalanche.Expressions
 
 			foreach (string key in myMacros.Keys)
 			{
-				newMacros[key] = updateValue((string)this[key], svc);
+				newMacros[key] = updateValue(this[key], svc);
 			}
 
 			RecreateFrom(newMacros);
@@ -123,7 +123,7 @@ namespace DalleZo.Avalanche.Expressions
 
 		private string updateValue(string value, DalleZo.Utility.SymbolValidityChecker svc)
 		{
-			return ExpressionLexer.UpdateExpression((string)value, svc);
+			return ExpressionLexer.UpdateExpression(value, svc);
 		}
 	}
 }

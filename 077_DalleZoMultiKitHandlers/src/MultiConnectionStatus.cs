@@ -25,7 +25,7 @@ namespace DalleZo.MultiKitHandlers
 	        {
 				ourMCSInstance = new MFMultiConnectionStatus(kits);
 	        }                
-			return method.Invoke((MFMultiConnectionStatus)ourMCSInstance, parameters);
+			return method.Invoke(ourMCSInstance, parameters);
 		}
 
 		public static void DeinitInstance()

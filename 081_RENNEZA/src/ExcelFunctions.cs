@@ -1538,7 +1538,7 @@ namespace RENNEZA
 
             if (date != null)
             {
-                sOffset = (String)date;
+                sOffset = date;
             }
 
             if (offset > 0)

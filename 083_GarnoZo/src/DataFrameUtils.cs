@@ -53,7 +53,7 @@ namespace GarnoZo
                         }
                         for (int c = 0; c < num_cols; c++)
                         {
-                            IArrowArray arrow_arr = (IArrowArray)rb[rb_num].Column(c);
+                            IArrowArray arrow_arr = rb[rb_num].Column(c);
                             // Types outside the listed cases fall to default and leave their cells
                             // null. The header name is still filled in.
                             switch (schema.GetFieldByIndex(c).DataType.TypeId)
@@ -182,7 +182,7 @@ namespace GarnoZo
                 }
                 for (int c = 0; c < num_cols; c++)
                 {
-                    IArrowArray arrow_arr = (IArrowArray)rb.Column(c);
+                    IArrowArray arrow_arr = rb.Column(c);
                     switch (schema.GetFieldByIndex(c).DataType.TypeId)
                     {
                         case ArrowTypeId.Boolean:
@@ -293,7 +293,7 @@ namespace GarnoZo
                         // not null.
                         if (double_arr.GetValue(index) == null || double_arr.GetValue(index).Value.Equals(Double.NaN))
                         {
-                            return (double)Double.NaN;
+                            return Double.NaN;
                         }
                         else
                         {

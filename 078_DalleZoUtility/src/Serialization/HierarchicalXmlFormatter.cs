@@ -1663,7 +1663,7 @@ namespace DalleZo.Utility.Serialization
 				}
 				else
 				{
-					WriteItemValue(((object)item).ToString());
+					WriteItemValue(item.ToString());
 				}
 			}
 

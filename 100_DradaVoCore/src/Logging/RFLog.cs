@@ -427,7 +427,7 @@ namespace DradaVo.Core.Logging
             myTimer = new Timer();
             // File writes are batched every 3 seconds, so up to that much output is held in
             // memory.
-            myTimer.Interval = (int)(3 * 1000);
+            myTimer.Interval = 3 * 1000;
             myTimer.Tick += OnGuiTimer;
             myTimer.Start();
         }
