@@ -1309,8 +1309,8 @@ namespace DalleZo.Avalanche.Expressions
 					// where it was written.
 					InputPosition pos2 = myLexer.Current.Position;
 					AlignmentOrExpDateOverride aeodo = parseAlignmentOrExpDateOverride();
-					int a1 = aeodo.Alignment;
-					DateTime e1 = aeodo.ExpDateOverride;
+					int alignment = aeodo.Alignment;
+					DateTime expDateOverride = aeodo.ExpDateOverride;
 
 					if (IsNext('/'))
 					{
@@ -1326,7 +1326,7 @@ namespace DalleZo.Avalanche.Expressions
 
 						// A continuation accepts an integer alignment but not an explicit expiry
 						// date.
-						if (!e1.Equals(DateTime.MaxValue))
+						if (!expDateOverride.Equals(DateTime.MaxValue))
 						{
 							throw new ExpressionException("Invalid alignment", pos2);
 						}
@@ -1357,8 +1357,8 @@ namespace DalleZo.Avalanche.Expressions
 						// More than one contract to be frozen together
 
 						elems.Add(result);
-						aligns.Add(a1);
-						expOvr.Add(e1);
+						aligns.Add(alignment);
+						expOvr.Add(expDateOverride);
 						
 						while (IsNext(','))
 						{
@@ -1373,8 +1373,8 @@ namespace DalleZo.Avalanche.Expressions
 					else
 					{
 						elems.Add(result);
-						aligns.Add(a1);
-						expOvr.Add(e1);
+						aligns.Add(alignment);
+						expOvr.Add(expDateOverride);
 					}
 
 					ReadExpected('}');
@@ -1479,8 +1479,8 @@ namespace DalleZo.Avalanche.Expressions
 
 					InputPosition pos2 = myLexer.Current.Position;
 					AlignmentOrExpDateOverride aeodo = parseAlignmentOrExpDateOverride();
-					int a1 = aeodo.Alignment;
-					DateTime e1 = aeodo.ExpDateOverride;
+					int alignment = aeodo.Alignment;
+					DateTime expDateOverride = aeodo.ExpDateOverride;
 
 
 					
@@ -1501,7 +1501,7 @@ namespace DalleZo.Avalanche.Expressions
 							throw new ExpressionException("Expected root", myToken.Position);
 						}
 
-						if (!e1.Equals(DateTime.MaxValue))
+						if (!expDateOverride.Equals(DateTime.MaxValue))
 						{
 							throw new ExpressionException("Invalid alignment", pos2);
 						}
@@ -1529,8 +1529,8 @@ namespace DalleZo.Avalanche.Expressions
 						// More than one contract to be frozen together
 
 						elems.Add(result);
-						aligns.Add(a1);
-						expOvr.Add(e1);
+						aligns.Add(alignment);
+						expOvr.Add(expDateOverride);
 						
 						while (IsNext(','))
 						{
@@ -1545,8 +1545,8 @@ namespace DalleZo.Avalanche.Expressions
 					else
 					{
 						elems.Add(result);
-						aligns.Add(a1);
-						expOvr.Add(e1);
+						aligns.Add(alignment);
+						expOvr.Add(expDateOverride);
 					}
 
 					ReadExpected('}');
@@ -1612,7 +1612,7 @@ namespace DalleZo.Avalanche.Expressions
 							}
 							return Call(f,
 								new object[] {
-									root, a1, months, ctr.MinContractNum, ctr.MaxContractNum,
+									root, alignment, months, ctr.MinContractNum, ctr.MaxContractNum,
 									atDate, aggName, fullCreation },
 								bToken.Position);
 						}
@@ -1672,7 +1672,7 @@ namespace DalleZo.Avalanche.Expressions
 							}
 							return Call(f,
 								new object[] {
-									root, a1, months, ctr.MinContractNum, ctr.MaxContractNum,
+									root, alignment, months, ctr.MinContractNum, ctr.MaxContractNum,
 									n, unit, aggName, fullCreation },
 								bToken.Position);
 						}
