@@ -1063,8 +1063,7 @@ namespace DalleZo.Avalanche.Expressions
 
 					try
 					{
-						DateTime dt = new DateTime(year, month, day);
-						return dt;
+						return new DateTime(year, month, day);
 					}
 					catch
 					{

@@ -163,10 +163,7 @@ namespace DalleZo.Avalanche.Expressions {
       public int Compare(object x, object y) {
         MacroRecord c1 = x as MacroRecord;
         MacroRecord c2 = y as MacroRecord;
-        string s1 = c1.Name;
-        string s2 = c2.Name;
-        int res = String.Compare(s1, s2);
-        return res;
+        return String.Compare(c1.Name, c2.Name);
       }
     }
 

@@ -14,8 +14,7 @@ namespace RenviRio
         {            
             if (!ourLoggers.ContainsKey(type))
             {
-                var log = new TraceLogger(type.Name);
-                return log;
+                return new TraceLogger(type.Name);
             }
             return ourLoggers[type];
         }

@@ -13,8 +13,7 @@ namespace DalleZo.Utility
 			// With no factory, the generic checker is used.
 			if( svcf == null )
 			{
-				SymbolValidityChecker svc = new SymbolValidityChecker_Generic();
-				return svc;
+				return new SymbolValidityChecker_Generic();
 			}
 			else
 				return svcf.GetSymbolValidityChecker();

@@ -310,8 +310,7 @@ namespace DalleZo.Utility.Serialization
 		public static string DecodeString(byte[] buff)
 		{
 			Param.NotNull(buff);
-			string s = ourEncoding.GetString(buff);
-			return s;
+			return ourEncoding.GetString(buff);
 		}
 
 		//...........................................................................
@@ -1062,8 +1061,7 @@ namespace DalleZo.Utility.Serialization
 				{
 					return "";
 				}
-				string s = DecodeString(mySavedMemBuffer);
-				return s;
+				return DecodeString(mySavedMemBuffer);
 			}
 			set
 			{

@@ -673,8 +673,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageParserSuite
 					SourceLocation location = SourceLocation;
 
 					lexer.ExtractTokenValue();
-					Identifier id = new Identifier("this", location);
-					return id;
+					return new Identifier("this", location);
 				}
 
 				// Is the token a double?
@@ -736,8 +735,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite.StudyLanguageParserSuite
 		public static AbstractSyntaxTree Parse(TextReader sourceCode, SourceLocationExtractor sourceLocationExtractor)
 		{
 			ParserImpl impl = new ParserImpl(sourceCode, sourceLocationExtractor);
-			AbstractSyntaxTree ast = impl.Parse();
-			return ast;
+			return impl.Parse();
 		}
 
 		/// <summary>
