@@ -895,7 +895,7 @@ ctorBody.Emit(OpCodes.Call, typeof(Stud.VectorFunction).GetConstructor(new Type[
             MethodBuilder ParameterEquals = innerType.DefineMethod("ParameterEquals", MethodAttributes.Public, typeof(bool), paramTypes);
             ILGenerator ptlIL = ParameterEquals.GetILGenerator();
 
-            Label label3 = ptlIL.DefineLabel();
+            Label returnFalse = ptlIL.DefineLabel();
             // ParameterEquals compares each stored parameter with the matching argument using ceq.
             // Primitives compare by value and objects by reference. A NaN double never equals
             // itself, so such an instance never matches.
@@ -912,11 +912,11 @@ ctorBody.Emit(OpCodes.Call, typeof(Stud.VectorFunction).GetConstructor(new Type[
                     default: ptlIL.Emit(OpCodes.Ldarg_S, (byte)(i+1)); break;
                 }
                 ptlIL.Emit(OpCodes.Ceq);
-                ptlIL.Emit(OpCodes.Brfalse, label3);
+                ptlIL.Emit(OpCodes.Brfalse, returnFalse);
             }
             ptlIL.Emit(OpCodes.Ldc_I4_1);
             ptlIL.Emit(OpCodes.Ret);
-            ptlIL.MarkLabel(label3);
+            ptlIL.MarkLabel(returnFalse);
             ptlIL.Emit(OpCodes.Ldc_I4_0);
             ptlIL.Emit(OpCodes.Ret);
 
@@ -928,13 +928,13 @@ ctorBody.Emit(OpCodes.Call, typeof(Stud.VectorFunction).GetConstructor(new Type[
 
             // Stloc_0 and Ldloc_0 below depend on this being the first local of StructuralEquals.
             LocalBuilder innerTypeLocal = seIL.DeclareLocal(innerType);
-            label3 = seIL.DefineLabel();
+            returnFalse = seIL.DefineLabel();
             seIL.Emit(OpCodes.Ldarg_1);
             // Isinst yields null for any other type, which branches to return false.
             seIL.Emit(OpCodes.Isinst, innerType);
             seIL.Emit(OpCodes.Stloc_0);
             seIL.Emit(OpCodes.Ldloc_0);
-            seIL.Emit(OpCodes.Brfalse, label3);
+            seIL.Emit(OpCodes.Brfalse, returnFalse);
 
             foreach (FieldBuilder fb in paramFieldBuilders)
             {
@@ -943,7 +943,7 @@ ctorBody.Emit(OpCodes.Call, typeof(Stud.VectorFunction).GetConstructor(new Type[
                 seIL.Emit(OpCodes.Ldloc_0);
                 seIL.Emit(OpCodes.Ldfld, fb);
                 seIL.Emit(OpCodes.Ceq);
-                seIL.Emit(OpCodes.Brfalse, label3);
+                seIL.Emit(OpCodes.Brfalse, returnFalse);
             }
 
             // Besides the parameters, the fields of the extracted inner vector functions must also
@@ -959,14 +959,14 @@ ctorBody.Emit(OpCodes.Call, typeof(Stud.VectorFunction).GetConstructor(new Type[
                     seIL.Emit(OpCodes.Ldloc_0);
                     seIL.Emit(OpCodes.Ldfld, fb);
                     seIL.Emit(OpCodes.Ceq);
-                    seIL.Emit(OpCodes.Brfalse, label3);
+                    seIL.Emit(OpCodes.Brfalse, returnFalse);
                 }
             }
 
             seIL.Emit(OpCodes.Ldc_I4_1);
             seIL.Emit(OpCodes.Ret);
 
-            seIL.MarkLabel(label3);
+            seIL.MarkLabel(returnFalse);
             seIL.Emit(OpCodes.Ldc_I4_0);
             seIL.Emit(OpCodes.Ret);
 
