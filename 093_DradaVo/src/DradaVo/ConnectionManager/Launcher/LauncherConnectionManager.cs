@@ -549,13 +549,13 @@ namespace DradaVo.ConnectionManager.Launcher
                     try
                     {
                         // focus the next app
-                        using (var wndzz = new DisposableWindows())
+                        using (var windows = new DisposableWindows())
                         {
-                            if (wndzz.Count > 0)
+                            if (windows.Count > 0)
                             {
                                 // Applications are ordered by active workbook name so that the
                                 // cycling order stays the same between requests.
-                                var apps = (from it in wndzz select it.Application)
+                                var apps = (from it in windows select it.Application)
                                     .OrderBy(it => it.ActiveWorkbookName)
                                     .ToList();
 
@@ -573,19 +573,19 @@ namespace DradaVo.ConnectionManager.Launcher
                                 // The index wraps around the application list. Starting from -1,
                                 // the first request picks index 0. With 3 applications, index 2
                                 // goes to 0.
-                                var app1 = apps[_lreFocused = (_lreFocused + 1) % apps.Count];
-                                XlWindowState lreState = app1.WindowState;
-                                var wbks1 = app1.Workbooks;
-                                var cnt = wbks1.Count;
-                                var focusedName = app1.ActiveWorkbookName;
+                                var app = apps[_lreFocused = (_lreFocused + 1) % apps.Count];
+                                XlWindowState lreState = app.WindowState;
+                                var workbooks = app.Workbooks;
+                                var cnt = workbooks.Count;
+                                var focusedName = app.ActiveWorkbookName;
                                 String nextName = null;
                                 for (var i = 1; i <= cnt; i++)
-                                    if (string.Equals(wbks1[i].Name, focusedName, StringComparison.InvariantCulture))
+                                    if (string.Equals(workbooks[i].Name, focusedName, StringComparison.InvariantCulture))
                                     {
                                         // Workbooks are numbered from 1, so (i % cnt) + 1 moves to
                                         // the next one and wraps the last back to the first. With
                                         // cnt = 3, i = 3 gives 1.
-                                        nextName = wbks1[(i % cnt) + 1].Name;
+                                        nextName = workbooks[(i % cnt) + 1].Name;
                                         break;
                                     }
 
@@ -593,16 +593,16 @@ namespace DradaVo.ConnectionManager.Launcher
                                 // comes back to the front.
                                 for (var i = 1; i <= cnt; i++)
                                 {
-                                    wbks1[i]?.Activate();
-                                    app1.ActiveWindow.WindowState = XlWindowState.xlMinimized;
-                                    app1.WindowState = XlWindowState.xlMinimized;
+                                    workbooks[i]?.Activate();
+                                    app.ActiveWindow.WindowState = XlWindowState.xlMinimized;
+                                    app.WindowState = XlWindowState.xlMinimized;
                                 }
 
-                                wbks1[nextName]?.Activate();
-                                app1.WindowState = XlWindowState.xlNormal;
+                                workbooks[nextName]?.Activate();
+                                app.WindowState = XlWindowState.xlNormal;
                                 // The earlier window state is restored, but a minimised
                                 // application is shown maximised so the focus change can be seen.
-                                app1.ActiveWindow.WindowState =
+                                app.ActiveWindow.WindowState =
                                     lreState != XlWindowState.xlMinimized ? lreState : XlWindowState.xlMaximized;
                                 _lreFocusedName = nextName;
                                 // This return leaves through the finally block, so the focus lock
