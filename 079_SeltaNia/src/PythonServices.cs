@@ -339,15 +339,15 @@ namespace SeltaNia
                                     // so Python receives strings in a fixed format.
                                     if (cellGenValue is CU.Date)
                                     {
-                                        var dv1 = (CU.Date)cellGenValue;
-                                        System.DateTime dv2 = dv1.ToDateTime();
-                                        cellGenValue = dv2.ToString("yyyy-MM-dd");
+                                        var date = (CU.Date)cellGenValue;
+                                        System.DateTime dateTime = date.ToDateTime();
+                                        cellGenValue = dateTime.ToString("yyyy-MM-dd");
                                     }
                                     else if (cellGenValue is System.DateTime)
                                     {
-                                        System.DateTime dv2 = (System.DateTime)cellGenValue;
-                                        dv2 = dv2.ToLocalTime();
-                                        cellGenValue = dv2.ToString("yyyy-MM-ddTHH:mm:ss");
+                                        System.DateTime timestamp = (System.DateTime)cellGenValue;
+                                        timestamp = timestamp.ToLocalTime();
+                                        cellGenValue = timestamp.ToString("yyyy-MM-ddTHH:mm:ss");
                                     }
 
                                     if ((cellGenValue == null) && strOrDate)
