@@ -457,13 +457,13 @@ namespace GarnoZo
                 // replaced by the handle's hex value, which Run turns back into the writer.
                 if (dict.ContainsKey("debug_stream"))
                 {
-                    IntPtr ip2 = GCHandle.ToIntPtr(GCHandle.Alloc((System.IO.TextWriter)dict["debug_stream"], GCHandleType.Normal));
-                    dict["debug_stream"] = ip2.ToString("X");
+                    IntPtr handlePtr = GCHandle.ToIntPtr(GCHandle.Alloc((System.IO.TextWriter)dict["debug_stream"], GCHandleType.Normal));
+                    dict["debug_stream"] = handlePtr.ToString("X");
                 }
                 if (dict.ContainsKey("warning_stream"))
                 {
-                    IntPtr ip2 = GCHandle.ToIntPtr(GCHandle.Alloc((System.IO.TextWriter)dict["warning_stream"], GCHandleType.Normal));
-                    dict["warning_stream"] = ip2.ToString("X");
+                    IntPtr handlePtr = GCHandle.ToIntPtr(GCHandle.Alloc((System.IO.TextWriter)dict["warning_stream"], GCHandleType.Normal));
+                    dict["warning_stream"] = handlePtr.ToString("X");
                 }
                 #pragma warning restore
                 // Only the id crosses the socket; the dictionary waits in myXferDict, which other
