@@ -116,13 +116,13 @@ namespace DalleZo.Avalanche.RecordFunctions
 		public RecordWithFieldDataSource Convert2(SymbolToken t)
 		{
 			SymbolName symbol = new SymbolName(t.Value);
-			SymbolBoundRecordDataSource sbrds1 = new SymbolBoundRecordDataSource(myKit, symbol
+			SymbolBoundRecordDataSource symbolSource = new SymbolBoundRecordDataSource(myKit, symbol
 				);
-			RecordWithFieldDataSource rwfds = new RecordWithFieldDataSource(sbrds1, StandardRecordFields
+			RecordWithFieldDataSource rwfds = new RecordWithFieldDataSource(symbolSource, StandardRecordFields
 				.LAST);
 			// The symbol-bound source was built here only to be wrapped. Its own reference is
 			// released once the field wrapper exists, so the method keeps no reference of its own.
-			sbrds1.DecrementRefCount();
+			symbolSource.DecrementRefCount();
 			return rwfds;
 		}
 
@@ -149,10 +149,10 @@ namespace DalleZo.Avalanche.RecordFunctions
 		[ImplicitConversion]
 		public ChartDataSourceBasedRecordDataSource Convert(ChartDataSource cds)
 		{
-			ChartDataSourceBasedRecordDataSource cdsbrds1 = new ChartDataSourceBasedRecordDataSource
+			ChartDataSourceBasedRecordDataSource recordSource = new ChartDataSourceBasedRecordDataSource
 				(cds);
 			cds.DecrementRefCount();
-			return cdsbrds1;
+			return recordSource;
 		}
 
 		[ImplicitConversion]
@@ -168,19 +168,19 @@ namespace DalleZo.Avalanche.RecordFunctions
 			// wrapped, so only the returned record source remains held by this method's work.
 			cds1.DecrementRefCount();
 			dsaf.DecrementRefCount();
-			ChartDataSourceBasedRecordDataSource cdsbrds1 = new ChartDataSourceBasedRecordDataSource
+			ChartDataSourceBasedRecordDataSource recordSource = new ChartDataSourceBasedRecordDataSource
 				(cds2);
 			cds2.DecrementRefCount();
-			return cdsbrds1;
+			return recordSource;
 		}
 
 		[OverrideFunctionName(",")]
 		public RecordDataSource OverrideFormatDef(RecordDataSource o, int decimalPlaces)
 		{
 			// The "," operator attaches a decimal-place count to the output format of the series.
-			FormatDefOverrideRecordDataSource rds2 = new FormatDefOverrideRecordDataSource(o, decimalPlaces);
+			FormatDefOverrideRecordDataSource formatOverride = new FormatDefOverrideRecordDataSource(o, decimalPlaces);
 			o.DecrementRefCount();
-			return rds2;
+			return formatOverride;
 		}
 
 		[OverrideFunctionName("+")]
