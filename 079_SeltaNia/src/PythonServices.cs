@@ -547,16 +547,16 @@ namespace SeltaNia
 
             CommonUtility.Parser p = new CommonUtility.Parser(s);
 
-            var hestr = p.GetUpToDelimiter('-', true);
-            if (hestr == null)
+            var startTime = p.GetUpToDelimiter('-', true);
+            if (startTime == null)
                 return false;
 
-            if (!checkTimeOfDayString(hestr))
+            if (!checkTimeOfDayString(startTime))
                 return false;
 
-            var hestr1 = p.GetRemainingContent(true);
+            var endTime = p.GetRemainingContent(true);
 
-            return checkTimeOfDayString(hestr1);
+            return checkTimeOfDayString(endTime);
         }
 
         /// <summary>

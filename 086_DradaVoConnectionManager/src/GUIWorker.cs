@@ -115,7 +115,7 @@ namespace DradaVo.ConnectionManager
                 // Holds the elapsed wait time so the warning can report the limit that ran out.
                 int timestamp = -1;
 
-                Action action1 = () =>
+                Action signallingAction = () =>
                 {
                     action();
                     try
@@ -129,7 +129,7 @@ namespace DradaVo.ConnectionManager
                         Trace.TraceWarning($"[WARNING]: Action is executed too late. Timeout ({timestamp} milliseconds) has expired.");
                     }
                 };
-                Post(action1);
+                Post(signallingAction);
 
                 timestamp = 0;
                 // Waits in 100 ms steps. A timeout of 250, for example, allows three waits, about

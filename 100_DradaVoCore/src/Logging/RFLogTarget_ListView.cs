@@ -302,10 +302,10 @@ namespace DradaVo.Core.Logging
                 if(chkElement != null)
                 {
                     // A Checked value that is not a boolean leaves it false and raises an assert.
-                    var res2 = false;
-                    if(bool.TryParse((string)chkElement, out res2))
+                    var isChecked = false;
+                    if(bool.TryParse((string)chkElement, out isChecked))
                     {
-                        res.Checked = res2;
+                        res.Checked = isChecked;
                     }
                     else
                     {

@@ -779,12 +779,12 @@ ctorBody.Emit(OpCodes.Call, typeof(Stud.VectorFunction).GetConstructor(new Type[
 
             ExpressionToVariableLocation expLoc = new ExpressionToVariableLocation();
 
-            VectorFunctionCallExtractor vnme1 = new VectorFunctionCallExtractor(innerType, ctorBody, ComputeNextResolver, functionFinder,
+            VectorFunctionCallExtractor vectorCallExtractor = new VectorFunctionCallExtractor(innerType, ctorBody, ComputeNextResolver, functionFinder,
                 variableFinder, enumFinder, typeMap, functionCallOrIndexedAccessDataMap, expLoc);
             // The extractor emits constructor code that creates the vector functions called inside
             // the expression, and it records their fields in expLoc. It must run before
             // ComputeNext is compiled, because that compilation reads the same expLoc.
-            f.Expression.Visit(vnme1);
+            f.Expression.Visit(vectorCallExtractor);
 
             foreach (VariableLocation vl in expLoc.Locations)
             {

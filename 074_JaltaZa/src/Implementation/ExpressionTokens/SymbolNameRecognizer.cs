@@ -458,9 +458,9 @@ namespace JaltaZa.Implementation.ExpressionTokens
                 {
                     while (!parser.IsEOS())
                     {
-                        char chr1 = parser.GetChar(false);
-                        nameBuilder.Append(chr1);
-                        if (chr1 == ']')
+                        char ch = parser.GetChar(false);
+                        nameBuilder.Append(ch);
+                        if (ch == ']')
                             break;
                     }
                     if (parser.IsEOS())
