@@ -184,7 +184,7 @@ namespace UI.Managers
                 }
                 else if (rq.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToToday)
                 {
-                    rq.StartPeriod.Time.Set(CalculateDateTime(DateTime.Now, (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Delta.Value : (-rq.StartPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  //#XLL-317 and #XLL-316, subtracting barsCount*OutputGranularityAmount if the start is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
+                    rq.StartPeriod.Time.Set(CalculateDateTime(DateTime.Now, (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Delta.Value : (-rq.StartPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  // subtracting barsCount*OutputGranularityAmount if the start is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
                 }
                 if ((rq.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToToday) && (rq.EndPeriod.Delta.Value == 0) && (rq.EndPeriod.Bars.Value == Int32.MinValue))
                 {
@@ -194,7 +194,7 @@ namespace UI.Managers
                 {
                     // The end mirrors the start except that the bar offset is added, not
                     // subtracted.
-                    rq.EndPeriod.Time.Set(CalculateDateTime(DateTime.Now, (rq.EndPeriod.Unit.Value != "B" ? rq.EndPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.EndPeriod.Unit.Value != "B" ? rq.EndPeriod.Delta.Value : (rq.EndPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  //#XLL-317 and #XLL-316, adding barsCount*OutputGranularityAmount if the end is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
+                    rq.EndPeriod.Time.Set(CalculateDateTime(DateTime.Now, (rq.EndPeriod.Unit.Value != "B" ? rq.EndPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.EndPeriod.Unit.Value != "B" ? rq.EndPeriod.Delta.Value : (rq.EndPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  // adding barsCount*OutputGranularityAmount if the end is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
                 }
 
                 // This must run after the Period branches, since it reads the end time those
@@ -202,13 +202,13 @@ namespace UI.Managers
                 // start before the end wins over an end after the start.
                 if (rq.StartPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                 {
-                    rq.StartPeriod.Time.Set(CalculateDateTime(rq.EndPeriod.Time.Value, (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Delta.Value : (-rq.StartPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  //#XLL-317 and #XLL-316, subtracting barsCount*OutputGranularityAmount if the start is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
+                    rq.StartPeriod.Time.Set(CalculateDateTime(rq.EndPeriod.Time.Value, (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.StartPeriod.Unit.Value != "B" ? rq.StartPeriod.Delta.Value : (-rq.StartPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  // subtracting barsCount*OutputGranularityAmount if the start is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
                 }
                 else if (rq.EndPeriod.RangeType.Value == ETimeRangeType.RelativeToOther)
                 {
                     // The start time used here is either set above or already holds an absolute
                     // value.
-                    rq.EndPeriod.Time.Set(CalculateDateTime(rq.StartPeriod.Time.Value, (rq.EndPeriod.Unit.Value != "B" ? rq.EndPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.EndPeriod.Unit.Value != "B" ? rq.EndPeriod.Delta.Value : (rq.EndPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  //#XLL-317 and #XLL-316, adding barsCount*OutputGranularityAmount if the end is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
+                    rq.EndPeriod.Time.Set(CalculateDateTime(rq.StartPeriod.Time.Value, (rq.EndPeriod.Unit.Value != "B" ? rq.EndPeriod.Unit.Value : TTimeRangePeriodUtils.PeriodFromAggregation(rq.Aggregation.Value)), (rq.EndPeriod.Unit.Value != "B" ? rq.EndPeriod.Delta.Value : (rq.EndPeriod.Bars.Value * Math.Max(rq.OutputGranularityAmount.Value, 1)))));  // adding barsCount*OutputGranularityAmount if the end is specified in bars (return bars count will be multiplied by OutputGranularityAmount)
                 }
 
                 // AggregationCount is overwritten with OutputGranularityAmount on every call,
