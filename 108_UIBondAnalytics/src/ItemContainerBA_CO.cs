@@ -749,19 +749,19 @@ namespace UI.BondAnalytics
                     Enum.TryParse<EIPAInputType>(data[2].Replace(' ', '_'), out priceType);
 
                     double? price = null;
-                    double result1;
+                    double parsedPrice;
                     // Price and quantity use the current culture. An unparsable value becomes null
                     // rather than zero.
-                    if (double.TryParse(data[3], out result1))
-                        price = result1;
+                    if (double.TryParse(data[3], out parsedPrice))
+                        price = parsedPrice;
 
                     EIPAQuantityType quantityType;
                     Enum.TryParse<EIPAQuantityType>(data[4].Replace(' ', '_'), out quantityType);
 
                     double? quantity = null;
-                    double result2;
-                    if (double.TryParse(data[5], out result2))
-                        quantity = result2;
+                    double parsedQuantity;
+                    if (double.TryParse(data[5], out parsedQuantity))
+                        quantity = parsedQuantity;
 
                     bool calculate;
                     // "true"/"false" and "Yes"/"No" (any case) parse here. Anything else leaves

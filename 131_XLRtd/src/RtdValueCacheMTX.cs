@@ -22,10 +22,10 @@ namespace XL.Rtd
 		{
 			// The key is removed from both stages so a staged value cannot come back on the next
 			// flush.
-			var result = myPending.Remove(key);
-			bool result2;
-			lock(this) result2 = myData.Remove(key);
-			return result || result2;
+			var removedPending = myPending.Remove(key);
+			bool removedData;
+			lock(this) removedData = myData.Remove(key);
+			return removedPending || removedData;
 		}
 
 		public bool FlushUpdates()

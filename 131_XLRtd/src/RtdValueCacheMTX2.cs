@@ -20,10 +20,10 @@ namespace XL.Rtd
 		public bool Remove(int key)
 		{
 			// Clears the key from both stages so a staged handle is not merged back after removal.
-			var result = myPending.Remove(key);
-			bool result2;
-			lock(this) result2 = myData.Remove(key);
-			return result || result2;
+			var removedPending = myPending.Remove(key);
+			bool removedData;
+			lock(this) removedData = myData.Remove(key);
+			return removedPending || removedData;
 		}
 
 		public bool FlushUpdates()

@@ -368,7 +368,7 @@ namespace XL.Services
       {
         var resultBlocks = new XLBlockCollection();
 
-        var thisThoroghFix = 1;
+        var column = 1;
         var fList = @params.ForwardCurvesList.AsEnumerable().ToArray();
         var oList = @params.Formulas.GetStringArray();
         for (int i = 0; i <= oList.Length - 1; i++)
@@ -394,33 +394,33 @@ namespace XL.Services
           else
             gvalues[0, 0] = new XLValue<string>(PrependTickIfNeeded(oList[i]));
 
-          values[0, thisThoroghFix] = fvalues[0, 0];
-          values[1, thisThoroghFix] = tvalues[0, 0];
+          values[0, column] = fvalues[0, 0];
+          values[1, column] = tvalues[0, 0];
 
           for (int j = 0; j < size; j++)
-            values[2, thisThoroghFix + j] = gvalues[0, j];
+            values[2, column + j] = gvalues[0, j];
 
 
           if (@params.MergeSymbolHeaders.Value)
           {
-            resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(0, thisThoroghFix), xlPosition.Worksheet, xlPosition.Workbook));
-            resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(1, thisThoroghFix), xlPosition.Worksheet, xlPosition.Workbook));
+            resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(0, column), xlPosition.Worksheet, xlPosition.Workbook));
+            resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(1, column), xlPosition.Worksheet, xlPosition.Workbook));
           }
 
           // The cursor starts at 1 because column 0 is the timeline column.
-          thisThoroghFix += size;
+          column += size;
         }
         return resultBlocks;
       }
       else
       {
         var resultBlocks = new XLBlockCollection();
-        var thisThoroghFix = 1;
-        var thisThorouHeaderSpan = 0;
+        var column = 1;
+        var curveNumber = 0;
 
         foreach (var f in _curvesWithFields)
         {
-          thisThorouHeaderSpan++;
+          curveNumber++;
           var symbol = f.Key;
           var size = f.Value.Count; // including symbol
 
@@ -431,7 +431,7 @@ namespace XL.Services
           values0_[0, 0] = new XLValue<string>(PrependTickIfNeeded(symbol));
           // Descriptions are matched to curves by position. A missing or blank description leaves
           // an empty header.
-          var descriptionAndDefaultField = @params.CurveDescriptions.Count <= thisThorouHeaderSpan - 1 ? string.Empty : @params.CurveDescriptions.GetStringArray()[thisThorouHeaderSpan - 1];
+          var descriptionAndDefaultField = @params.CurveDescriptions.Count <= curveNumber - 1 ? string.Empty : @params.CurveDescriptions.GetStringArray()[curveNumber - 1];
           var description = !string.IsNullOrWhiteSpace(descriptionAndDefaultField)
             ? PrependTickIfNeeded(descriptionAndDefaultField)
             : string.Empty;
@@ -444,17 +444,17 @@ namespace XL.Services
             if (i > 0)
               values0_[0, i] = new XLValue<string>(string.Empty);
 
-            values[0, thisThoroghFix + i] = values0_[0, i];
+            values[0, column + i] = values0_[0, i];
           }
 
           if (@params.MergeSymbolHeaders.Value)
-            resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(0, thisThoroghFix), xlPosition.Worksheet,
+            resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(0, column), xlPosition.Worksheet,
               xlPosition.Workbook));
 
-          values[1, thisThoroghFix] = valuesDescription_[0, 0];
+          values[1, column] = valuesDescription_[0, 0];
 
           // The description row is merged for bond curves even when MergeSymbolHeaders is off.
-          resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(1, thisThoroghFix), xlPosition.Worksheet, xlPosition.Workbook));
+          resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(1, column), xlPosition.Worksheet, xlPosition.Workbook));
 
           #region Add field values
 
@@ -463,22 +463,22 @@ namespace XL.Services
 
           // add all the fields 
 
-          var i1 = 0;
+          var fieldIndex = 0;
 
           foreach (var field in f.Value)
           {
-            fieldValues[0, i1] = new XLValue<string>(field);
-            i1++;
+            fieldValues[0, fieldIndex] = new XLValue<string>(field);
+            fieldIndex++;
           }
 
           for (int i = 0; i <= fieldValues.GetLength(1) - 1; i++)
-            values[2, thisThoroghFix + i] = fieldValues[0, i];
+            values[2, column + i] = fieldValues[0, i];
 
-          resultBlocks.Add(new XLPropertiesBlock(Bold, xlContext, new BlockSize(1, size), blockAddress?.Add(2, thisThoroghFix), xlPosition.Worksheet, xlPosition.Workbook));
+          resultBlocks.Add(new XLPropertiesBlock(Bold, xlContext, new BlockSize(1, size), blockAddress?.Add(2, column), xlPosition.Worksheet, xlPosition.Workbook));
 
           #endregion
 
-          thisThoroghFix += size;
+          column += size;
         }
         return resultBlocks;
       }

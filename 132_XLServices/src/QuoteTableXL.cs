@@ -248,16 +248,16 @@ namespace XL.Services
         protected override IEnumerable<string> FillParams(XLQuoteTableParams pluginParams, 
             IList<string> arguments, Worksheet worksheet)
         {
-            var arg1 = arguments[0];
+            var symbolsArgument = arguments[0];
             pluginParams.SymbolList.Clear();
-            pluginParams.SymbolList.AppendRange(XLGenParser.IsValidExcelRange(arg1) ? 
-                worksheet[(CellAddressRange) arg1].ToXLStringEnumerable().ToList() : // Referenced range
-                arg1?.Split(',').ToList()); // Not a range: Pass contents to parser
-            var arg2 = arguments[1];
+            pluginParams.SymbolList.AppendRange(XLGenParser.IsValidExcelRange(symbolsArgument) ? 
+                worksheet[(CellAddressRange) symbolsArgument].ToXLStringEnumerable().ToList() : // Referenced range
+                symbolsArgument?.Split(',').ToList()); // Not a range: Pass contents to parser
+            var fieldsArgument = arguments[1];
             pluginParams.FieldList.Clear();
-            pluginParams.FieldList.AppendRange(XLGenParser.IsValidExcelRange(arg2) ?
-                worksheet[(CellAddressRange) arg2].ToXLStringSupportsEmptyEnumerable().ToList():
-                arg2?.Split(',').ToList());
+            pluginParams.FieldList.AppendRange(XLGenParser.IsValidExcelRange(fieldsArgument) ?
+                worksheet[(CellAddressRange) fieldsArgument].ToXLStringSupportsEmptyEnumerable().ToList():
+                fieldsArgument?.Split(',').ToList());
 
             return arguments.Skip(2);
         }

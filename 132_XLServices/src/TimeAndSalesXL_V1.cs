@@ -283,7 +283,7 @@ namespace XL.Services
                 : new IXLCell[2, _symbolsWithFields.SelectMany(x => x.Value).ToList().Count];
             var index = 0;
             // Starts at -1 so the first increment points at the first symbol's description.
-            var index2 = -1;
+            var descriptionIndex = -1;
             foreach (var pair in _symbolsWithFields)
             {
                 // A symbol with several fields gets its name and description cells merged across
@@ -305,10 +305,10 @@ namespace XL.Services
 
                 if (@params.ShowSymbolDescriptions.Value)
                 {
-                    index2++;
+                    descriptionIndex++;
                     // Symbols beyond the description list, and blank descriptions, get an empty
                     // cell.
-                    var symbolDescription = (@params.SymbolDescriptionList.Count > index2) ? @params.SymbolDescriptionList.GetStringArray()[index2] : string.Empty;
+                    var symbolDescription = (@params.SymbolDescriptionList.Count > descriptionIndex) ? @params.SymbolDescriptionList.GetStringArray()[descriptionIndex] : string.Empty;
                     var symbolDescriptionText = !string.IsNullOrWhiteSpace(symbolDescription) ? symbolDescription : string.Empty;
                     newValues[2, index] = new XLValue<string>(symbolDescriptionText);
                 }

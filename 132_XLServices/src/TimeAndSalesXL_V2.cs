@@ -301,8 +301,8 @@ namespace XL.Services
                     descCounter++;
                     // Descriptions are matched to symbols by position. When the list is shorter
                     // than the symbol list, the remaining symbols get an empty description.
-                    string item5 = @params.SymbolDescriptionList.Count > descCounter ? @params.SymbolDescriptionList.GetStringArray()[descCounter] : string.Empty;
-                    string text = !string.IsNullOrWhiteSpace(item5) ? item5 : string.Empty;
+                    string symbolDescription = @params.SymbolDescriptionList.Count > descCounter ? @params.SymbolDescriptionList.GetStringArray()[descCounter] : string.Empty;
+                    string text = !string.IsNullOrWhiteSpace(symbolDescription) ? symbolDescription : string.Empty;
                     tableValues[2, i] = new XLValue<string>(text);
                 }
 

@@ -231,44 +231,44 @@ namespace UI.Common.Contollers
                 bool bError = false;
                 int start = -1;
                 int end = -1;
-                int m_int_forward_index = -1;
+                int hyphenIndex = -1;
                 // The range is the text after the first space, so "ES 2-4" gives root "ES" and
                 // range "2-4".
-                int index_hyphen = name.IndexOf(' ');
+                int spaceIndex = name.IndexOf(' ');
                 myFutureslInfoProvider = new FutureslInfoProvider();
 
                 {
-                    var fuuturesRoots = new List<string>();
+                    var futuresRoots = new List<string>();
                     int countInRoot = -1;
                     // A space that ends the name leaves no range text, and the whole name is then
                     // taken as the root.
-                    if (index_hyphen > -1 && index_hyphen < name.Length - 1)
+                    if (spaceIndex > -1 && spaceIndex < name.Length - 1)
                     {
-                        string string_index = name.Substring(index_hyphen + 1);
-                        name = name.Substring(0, index_hyphen);
-                        fuuturesRoots.Add(name);
-                        countInRoot = await myFutureslInfoProvider.GetFutures(fuuturesRoots);
+                        string rangeText = name.Substring(spaceIndex + 1);
+                        name = name.Substring(0, spaceIndex);
+                        futuresRoots.Add(name);
+                        countInRoot = await myFutureslInfoProvider.GetFutures(futuresRoots);
 
 
-                        if (string_index.Trim().Length < 1)
+                        if (rangeText.Trim().Length < 1)
                         {
                             ans.myType = prefixForward ? EParsingForwardSpreadRes.eForwardAll : EParsingForwardSpreadRes.eSpreadAll;
                             ans.mySymbols.Add(name);
                             return ans;
                         }
 
-                        m_int_forward_index = string_index.IndexOf('-');
+                        hyphenIndex = rangeText.IndexOf('-');
                         // A leading hyphen gives index 0 and fails this check, so "-8" falls to
                         // the single number branch, fails the start of 1 test and returns
                         // unchanged.
-                        if (m_int_forward_index > 0 && m_int_forward_index < string_index.Length)
+                        if (hyphenIndex > 0 && hyphenIndex < rangeText.Length)
                         {
-                            string str2 = string_index.Substring(m_int_forward_index + 1);
-                            if (!string.IsNullOrEmpty(str2))
+                            string boundText = rangeText.Substring(hyphenIndex + 1);
+                            if (!string.IsNullOrEmpty(boundText))
                             {
                                 // An upper bound past the contract count is clamped, so "3-13"
                                 // with 5 contracts gives 3 to 5.
-                                if (!int.TryParse(str2, out end))
+                                if (!int.TryParse(boundText, out end))
                                     bError = true;
                                 else
                                     end = Math.Min(countInRoot, end);
@@ -277,10 +277,10 @@ namespace UI.Common.Contollers
                                 end = countInRoot;
                             // A missing lower bound, as in "-4", would mean 1; a lower bound below
                             // 1 is an error.
-                            str2 = string_index.Substring(0, m_int_forward_index);
-                            if (!string.IsNullOrEmpty(str2))
+                            boundText = rangeText.Substring(0, hyphenIndex);
+                            if (!string.IsNullOrEmpty(boundText))
                             {
-                                if (!int.TryParse(str2, out start) || start < 1)
+                                if (!int.TryParse(boundText, out start) || start < 1)
                                     bError = true;
                             }
                             else
@@ -290,7 +290,7 @@ namespace UI.Common.Contollers
                         {
                             // A single number N means contracts 1 to N, clamped to the contract
                             // count, so "2" gives 1! and 2!.
-                            if (!int.TryParse(string_index, out end) || end < 1)
+                            if (!int.TryParse(rangeText, out end) || end < 1)
                                 bError = true;
                             else if (end > countInRoot)
                                 end = countInRoot;
@@ -298,8 +298,8 @@ namespace UI.Common.Contollers
                     }
                     else
                     {
-                        fuuturesRoots.Add(name);
-                        countInRoot = await myFutureslInfoProvider.GetFutures(fuuturesRoots);
+                        futuresRoots.Add(name);
+                        countInRoot = await myFutureslInfoProvider.GetFutures(futuresRoots);
                         start = 1;
                         end = countInRoot;
                         if (prefixForward)

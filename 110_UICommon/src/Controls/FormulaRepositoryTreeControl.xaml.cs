@@ -279,10 +279,10 @@ namespace UI.Common.Controls
 				(repository as StructuredRepository).StructureChanged += repository_StructureChanged;
 		}
 
-		void repository_NameChanged(IRepository arg1, string newName)
+		void repository_NameChanged(IRepository repository, string newName)
 		{
 			RepositoryTreeFolderItem folder;
-			if (myRepositoryFoldersByID.TryGetValue(arg1.ID, out folder))
+			if (myRepositoryFoldersByID.TryGetValue(repository.ID, out folder))
 			{
 				// An empty or null name is shown as "offline", the same as in
 				// CreateDirectoryFromRepository.
@@ -316,11 +316,11 @@ namespace UI.Common.Controls
 				(repository as StructuredRepository).StructureChanged -= repository_StructureChanged;
 		}
 
-		void repository_RepositoryRelationChanged(IRepository arg1, RepositoryRelationChangedEventArgs arg2)
+		void repository_RepositoryRelationChanged(IRepository repository, RepositoryRelationChangedEventArgs e)
 		{
-			if (arg2 is RepositoryItemMovedEventArgs)
+			if (e is RepositoryItemMovedEventArgs)
 			{
-				var args = arg2 as RepositoryItemMovedEventArgs;
+				var args = e as RepositoryItemMovedEventArgs;
 				RepositoryTreeBaseItem item = null;
 				System.Collections.ObjectModel.ObservableCollection<RepositoryTreeBaseItem> oldItems = null;
 				// A null OldDirectoryID means the item sat at the repository's top level. That is
@@ -329,7 +329,7 @@ namespace UI.Common.Controls
 				if(args.OldDirectoryID == null)
 				{
 					RepositoryTreeFolderItem folder;
-					if (myRepositoryFoldersByID.TryGetValue(arg1.ID, out folder))
+					if (myRepositoryFoldersByID.TryGetValue(repository.ID, out folder))
 					{
 						oldItems = folder.RepositoryItems;
 					}
@@ -392,7 +392,7 @@ namespace UI.Common.Controls
 					if (index < offset)
 						index = offset;
 					RepositoryTreeFolderItem folder;
-					if (myRepositoryFoldersByID.TryGetValue(arg1.ID, out folder))
+					if (myRepositoryFoldersByID.TryGetValue(repository.ID, out folder))
 					{
 						folder.RepositoryItems.Insert(args.Index, item);
 						item.Parent = folder;

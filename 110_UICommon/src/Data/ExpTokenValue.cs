@@ -36,14 +36,14 @@ namespace UI.Common.Data
 
         public override bool Equals(object obj)
         {
-            ExpTokenValue item2 = obj as ExpTokenValue;
+            ExpTokenValue other = obj as ExpTokenValue;
 
-            if (item2 == null)
+            if (other == null)
                 return base.Equals(obj);
 
             // Equality and the hash both use Key, so values with the same type name and text are
             // equal.
-            return item2.Key == this.Key;
+            return other.Key == this.Key;
         }
 
         public override int GetHashCode()
