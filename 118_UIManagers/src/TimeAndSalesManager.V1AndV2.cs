@@ -53,12 +53,12 @@ namespace UI.Managers
                 foreach (var line in rp.Values.AsEnumerable())
                 {
                     List<object> rowValues = new List<object>();
-                    // Despite its name, this list holds the upper-cased names of the fields
+                    // This list holds the upper-cased names of the fields
                     // present in the line, so they match the upper-case column keys.
-                    List<string> lowerCaseNames = line.Names.Count > 0 ? line.Names.GetStringList().Select(x => x.ToUpper()).ToList() : new List<string>();
+                    List<string> upperCaseNames = line.Names.Count > 0 ? line.Names.GetStringList().Select(x => x.ToUpper()).ToList() : new List<string>();
                     foreach (var col in columns)
                     {
-                        if (lowerCaseNames.Contains(col))
+                        if (upperCaseNames.Contains(col))
                         {
                             // The value is fetched with the upper-case key, which relies on
                             // GetValue matching names without regard to case.
@@ -222,10 +222,10 @@ namespace UI.Managers
                 foreach (var line in rp.Values.AsEnumerable())
                 {
                     List<object> rowValues = new List<object>();
-                    List<string> lowerCaseNames = line.Names.Count > 0 ? line.Names.GetStringList().Select(x => x.ToUpper()).ToList() : new List<string>();
+                    List<string> upperCaseNames = line.Names.Count > 0 ? line.Names.GetStringList().Select(x => x.ToUpper()).ToList() : new List<string>();
                     foreach (var col in columns)
                     {
-                        if (lowerCaseNames.Contains(col))
+                        if (upperCaseNames.Contains(col))
                         {
                             rowValues.Add(line.GetValue(col).ToValueObject());
                         }
