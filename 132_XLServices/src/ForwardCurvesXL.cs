@@ -373,16 +373,13 @@ namespace XL.Services
         var oList = @params.Formulas.GetStringArray();
         for (int i = 0; i <= oList.Length - 1; i++)
         {
-          var to = new XLValue<string>[1, 1];
-          var tvalues = to;
-          to = new XLValue<string>[1, 1];
-          var fvalues = to;
+          var tvalues = new XLValue<string>[1, 1];
+          var fvalues = new XLValue<string>[1, 1];
           tvalues[0, 0] = new XLValue<string>(PrependTickIfNeeded(oList[i]));
           fvalues[0, 0] = new XLValue<string>(PrependTickIfNeeded(@params.FormulaDefinitions.Count <= i ? string.Empty : @params.FormulaDefinitions.GetStringAt((uint)i)));
           // A formula with no expanded curve list still takes one column, showing its own name.
           var size = fList.Length >= i + 1 && fList[i].Count > 0 ? (int)fList[i].Count : 1;
-          to = new XLValue<string>[1, size];
-          var gvalues = to;
+          var gvalues = new XLValue<string>[1, size];
           if (fList.Length >= i + 1 && fList[i].Count > 0)
           {
             for (int j = 0; j <= fList[i].Count - 1; j++)
@@ -424,10 +421,8 @@ namespace XL.Services
           var symbol = f.Key;
           var size = f.Value.Count; // including symbol
 
-          var values_ = new XLValue<string>[1, size];
-          var values0_ = values_;
-          values_ = new XLValue<string>[1, 1];
-          var valuesDescription_ = values_;
+          var values0_ = new XLValue<string>[1, size];
+          var valuesDescription_ = new XLValue<string>[1, 1];
           values0_[0, 0] = new XLValue<string>(PrependTickIfNeeded(symbol));
           // Descriptions are matched to curves by position. A missing or blank description leaves
           // an empty header.
@@ -458,8 +453,7 @@ namespace XL.Services
 
           #region Add field values
 
-          var fieldValue_ = new XLValue<string>[1, size];
-          var fieldValues = fieldValue_;
+          var fieldValues = new XLValue<string>[1, size];
 
           // add all the fields 
 
