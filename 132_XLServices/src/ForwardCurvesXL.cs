@@ -421,32 +421,32 @@ namespace XL.Services
           var symbol = f.Key;
           var size = f.Value.Count; // including symbol
 
-          var values0_ = new XLValue<string>[1, size];
-          var valuesDescription_ = new XLValue<string>[1, 1];
-          values0_[0, 0] = new XLValue<string>(PrependTickIfNeeded(symbol));
+          var symbolValues = new XLValue<string>[1, size];
+          var descriptionValues = new XLValue<string>[1, 1];
+          symbolValues[0, 0] = new XLValue<string>(PrependTickIfNeeded(symbol));
           // Descriptions are matched to curves by position. A missing or blank description leaves
           // an empty header.
           var descriptionAndDefaultField = @params.CurveDescriptions.Count <= curveNumber - 1 ? string.Empty : @params.CurveDescriptions.GetStringArray()[curveNumber - 1];
           var description = !string.IsNullOrWhiteSpace(descriptionAndDefaultField)
             ? PrependTickIfNeeded(descriptionAndDefaultField)
             : string.Empty;
-          valuesDescription_[0, 0] = new XLValue<string>(description);
+          descriptionValues[0, 0] = new XLValue<string>(description);
 
           for (int i = 0; i < size; i++)
           {
             // Only the first cell of the symbol row holds the symbol; the others are blanked so
             // merging keeps a single label.
             if (i > 0)
-              values0_[0, i] = new XLValue<string>(string.Empty);
+              symbolValues[0, i] = new XLValue<string>(string.Empty);
 
-            values[0, column + i] = values0_[0, i];
+            values[0, column + i] = symbolValues[0, i];
           }
 
           if (@params.MergeSymbolHeaders.Value)
             resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(0, column), xlPosition.Worksheet,
               xlPosition.Workbook));
 
-          values[1, column] = valuesDescription_[0, 0];
+          values[1, column] = descriptionValues[0, 0];
 
           // The description row is merged for bond curves even when MergeSymbolHeaders is off.
           resultBlocks.Add(new XLPropertiesBlock(Merged, xlContext, new BlockSize(1, size), blockAddress?.Add(1, column), xlPosition.Worksheet, xlPosition.Workbook));
