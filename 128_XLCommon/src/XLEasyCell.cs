@@ -599,7 +599,7 @@ namespace XL.Common
                 {
                     // Round-trips every column from 1 through 16384 from number to A1 text and
                     // back, logging each result.
-                    for (int i = 1;i <= 16384;i++)
+                    for (int i = 1;i <= XLEasyColumn.MaxValue;i++)
                     {
                         var c = new XLEasyCell();
                         c.Col = i;
