@@ -266,10 +266,10 @@ namespace XL.Services
       {
         var resultBlocks = new XLBlockCollection();
 
-        var h1 = !string.IsNullOrWhiteSpace(rq.FullAggregationString.Value) &&
+        var hasTime = !string.IsNullOrWhiteSpace(rq.FullAggregationString.Value) &&
             (rq.FullAggregationString.Value.StartsWith("I") || rq.FullAggregationString.Value.StartsWith("S"));
 
-        var tf = rq.Sort.Value == ESortDirection.Descending;
+        var descending = rq.Sort.Value == ESortDirection.Descending;
 
         for (var i = 0; i < _timeline.Length; i++)
         {
@@ -277,7 +277,7 @@ namespace XL.Services
           {
             // In snapshot mode the date order is reversed for descending sort, so dates line up
             // with rows reversed by FillSnapshotValues.
-            var t = _timeline[tf ? _timeline.Length - i - 1 : i];
+            var t = _timeline[descending ? _timeline.Length - i - 1 : i];
             var fd = new XLFunction("DATE", new XLValue(t.Year),
               new XLValue(t.Month),
               new XLValue(t.Day));
@@ -288,7 +288,7 @@ namespace XL.Services
 
             // DATE and TIME are summed so that one cell holds both date and time, and the
             // date-time number format is applied below.
-            values[i + rowOffset, 0] = h1 ? new XLFunction("SUM", new IXLArgument[] { fd, td }) : fd;
+            values[i + rowOffset, 0] = hasTime ? new XLFunction("SUM", new IXLArgument[] { fd, td }) : fd;
           }
           else
           {
@@ -296,7 +296,7 @@ namespace XL.Services
             var rangeTypeStr = new XLStringArgument(rq.RangeString.Value);
             // The timeline index runs in the opposite direction: ascending rows pass length-1-i,
             // so the first row reads the last element. Descending rows pass i.
-            var argsList = new XLStringArgument(tf ? i.ToString() : (_timeline.Length - i - 1).ToString());
+            var argsList = new XLStringArgument(descending ? i.ToString() : (_timeline.Length - i - 1).ToString());
             if (UseExpressionBuilder)
             {
               var joinRange = Common.XLUdfInfo.XllUtil.FNJoinRange.GetXLFunction(
@@ -319,7 +319,7 @@ namespace XL.Services
         }
         // The number format is applied to a block offset three rows down, past the three header
         // rows.
-        resultBlocks.Add(new XLPropertiesBlock(new XLProperties { NumberFormatLocal = h1 ? rq.Base.DateFormat.Value + " " + rq.Base.TimeFormat.Value : rq.Base.DateFormat.Value }, xlContext, new BlockSize(_timeline.Length, 1), blockAddress?.Add(3, 0), xlPosition.Worksheet, xlPosition.Workbook));
+        resultBlocks.Add(new XLPropertiesBlock(new XLProperties { NumberFormatLocal = hasTime ? rq.Base.DateFormat.Value + " " + rq.Base.TimeFormat.Value : rq.Base.DateFormat.Value }, xlContext, new BlockSize(_timeline.Length, 1), blockAddress?.Add(3, 0), xlPosition.Worksheet, xlPosition.Workbook));
         return resultBlocks;
       }
 
@@ -502,18 +502,18 @@ namespace XL.Services
     {
       if (rq.CurvesType.Value == EDLCurvesTypeID.FC)
       {
-        var f1 = XLFormattedAddress.Format.RowRelative;
-        var f2 = XLFormattedAddress.Format.RelativeRowAndColumn;
+        var rowFormat = XLFormattedAddress.Format.RowRelative;
+        var columnFormat = XLFormattedAddress.Format.RelativeRowAndColumn;
 
         var agg = new XLStringArgument(rq.FullAggregationString.Value);
 
         for (int i = firstRow; i < _timeline.Length + firstRow; i++)
         {
-          var rowAddr = new XLFormattedAddress(f1, i, firstColumn - 1);
+          var rowAddr = new XLFormattedAddress(rowFormat, i, firstColumn - 1);
 
           for (int j = firstColumn; j < _columns.Count + firstColumn; j++)
           {
-            var colAddr = new XLFormattedAddress(f2, firstRow - 1, j);
+            var colAddr = new XLFormattedAddress(columnFormat, firstRow - 1, j);
 
             table[i, j] = getXLCellFunction(colAddr, agg, rowAddr);
           }
@@ -521,8 +521,8 @@ namespace XL.Services
       }
       else
       {
-        var f1 = XLFormattedAddress.Format.RowRelative;
-        var f2 = XLFormattedAddress.Format.RelativeRowAndColumn;
+        var rowFormat = XLFormattedAddress.Format.RowRelative;
+        var columnFormat = XLFormattedAddress.Format.RelativeRowAndColumn;
 
         var flist_offset = _timeline.Length;
 
@@ -535,12 +535,12 @@ namespace XL.Services
             // Bond cells refer to the symbol at row 0 of the curve's first column, but to the
             // field at row 2 of their own column. The curve index therefore stays fixed while the
             // field column advances.
-            var colAddr1 = new XLFormattedAddress(f2, 0, col);
+            var colAddr1 = new XLFormattedAddress(columnFormat, 0, col);
 
             foreach (var value in f.Value)
             {
-              var colAddr2 = new XLFormattedAddress(f2, 2, col);
-              var rowAddr = new XLFormattedAddress(f1, i, firstColumn - 1);
+              var colAddr2 = new XLFormattedAddress(columnFormat, 2, col);
+              var rowAddr = new XLFormattedAddress(rowFormat, i, firstColumn - 1);
               table[i, col] = Common.XLUdfInfo.TimeSeries.FNCell.GetXLFunction(colAddr1, colAddr2, new XLStringArgument(rq.DataAggregationString.Value), rowAddr);
               col++;
             }
