@@ -430,7 +430,7 @@ namespace UI.BondAnalytics
                 return null;
             }
 
-            return lvItemPanel.ItemContainerGenerator.ContainerFromItem(item as object) as ListViewItem;
+            return lvItemPanel.ItemContainerGenerator.ContainerFromItem(item) as ListViewItem;
         }
 
         /// <summary>

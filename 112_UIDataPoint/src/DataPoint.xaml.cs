@@ -142,7 +142,7 @@ namespace UI.DataPoint
             // only after EndBulkUpdate.
             dataPointControl.BeginBulkUpdate();
 
-            dataPointControl.TimeType = (EDPTimeType)data.TimeType.Value;
+            dataPointControl.TimeType = data.TimeType.Value;
             dataPointControl.symbolSearch.SetText(data.Symbol.Value);
 
             CommonPluginSettings.DecodeNullDisplayOptions(data.Base, out var displayOverridden, out var volAs0, out var dateDisplay, out var numDisplay);
@@ -154,13 +154,13 @@ namespace UI.DataPoint
             dataPointControl.cbFormatDecimals.IsChecked = data.Base.UsePrecision.Value;
             dataPointControl.decimalPlaces.Value = data.Base.Precision.Value;
             dataPointControl.iudIndex.Value = data.Index.Value;
-            dataPointControl.cbInterval.SelectedValue = (EAggregation)data.Interval.Value;
+            dataPointControl.cbInterval.SelectedValue = data.Interval.Value;
             dataPointControl.nudMinutes.Value = data.Minutes.Value;
             dataPointControl.dtpStartTime.Value = data.Time.Value;
             // Exactly one of the three time buttons ends up checked, matching TimeType.
-            dataPointControl.btnDate.IsChecked = (EDPTimeType)data.TimeType.Value == EDPTimeType.DateTime;
-            dataPointControl.btnIndex.IsChecked = (EDPTimeType)data.TimeType.Value == EDPTimeType.Index;
-            dataPointControl.btnNow.IsChecked = (EDPTimeType)data.TimeType.Value == EDPTimeType.Now;
+            dataPointControl.btnDate.IsChecked = data.TimeType.Value == EDPTimeType.DateTime;
+            dataPointControl.btnIndex.IsChecked = data.TimeType.Value == EDPTimeType.Index;
+            dataPointControl.btnNow.IsChecked = data.TimeType.Value == EDPTimeType.Now;
             // The Fill value is used directly as the combo index, so the combo items must follow
             // the enum order.
             dataPointControl.cbFill.SelectedIndex = (int)data.Fill.Value;

@@ -63,7 +63,7 @@ namespace UI.Managers
             if (_params.Base.IsSnapshot.Value)
                 _showProgresDialog = true;
 
-            _serviceId = (int)QuoteBoardRefresher.Instance.Add(_params,
+            _serviceId = QuoteBoardRefresher.Instance.Add(_params,
                 CommonUIDataService.Instance.GetFieldDefinitions(FieldType.CScreen));
 
             try
@@ -89,7 +89,7 @@ namespace UI.Managers
             _params.Worksheet.Set(cellPosition.Worksheet);
             _params.WorkbookName.Set(cellPosition.Workbook);
 
-            _serviceId = (int)QuoteBoardRefresher.Instance.Add(_params,
+            _serviceId = QuoteBoardRefresher.Instance.Add(_params,
                 CommonUIDataService.Instance.GetFieldDefinitions(FieldType.CScreen), cellPosition,
                 _params.Base.IsSnapshot.Value ? refreshDone : null);
 

@@ -104,7 +104,7 @@ namespace UI.QuoteTable
             parametersOutput.Plot = data.Base.Plot.Value;
             parametersOutput.Snapshot = data.Base.IsSnapshot.Value;
             parametersOutput.FormatDecimals = data.Base.UsePrecision.Value;
-            parametersOutput.DecimalPlaces = (int)data.Base.Precision.Value;
+            parametersOutput.DecimalPlaces = data.Base.Precision.Value;
         }
 
         /// <summary>

@@ -694,14 +694,14 @@ namespace XL.Common
                             pair = XLGenParser.GetRefStringParams(strParameter);
                         }
 
-                        var fieldInfo = fields.FirstOrDefault(x => (x as FieldInfo).Name == pair.Key);
+                        var fieldInfo = fields.FirstOrDefault(x => x.Name == pair.Key);
                         if (fieldInfo != null)
                         {
                             SetXlParamValue(rdParams, fieldInfo, pair.Value);
                         }
                         else
                         {
-                            var paramsFieldInfo = localBaseParamsFields.FirstOrDefault(x => (x as FieldInfo).Name == pair.Key);
+                            var paramsFieldInfo = localBaseParamsFields.FirstOrDefault(x => x.Name == pair.Key);
                             if (paramsFieldInfo != null)
                             {
                                 SetXlParamValue(rdParams.Base, paramsFieldInfo, pair.Value);

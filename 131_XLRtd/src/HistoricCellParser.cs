@@ -80,7 +80,7 @@ namespace XL.Rtd
                         iIntervalCount = iMinutes;
                         break;
                     case EAggregation.Hour:
-                        iIntervalCount = iMinutes / (int)EAggregationUtil.MinutesInHour;
+                        iIntervalCount = iMinutes / EAggregationUtil.MinutesInHour;
                         break;
                     default:
                         iIntervalCount = iMinutes = 0;

@@ -550,7 +550,7 @@ namespace XL.Services
             const XLFormattedAddress.Format headerFormat = XLFormattedAddress.Format.AbsoluteColumn;
 
             var timelineCount = _snapshotTimeline.Length;
-            var seasonalityZones = @params.Seasonality.Value ? (uint)@params.SeasonalityZones.Count : 1;
+            var seasonalityZones = @params.Seasonality.Value ? @params.SeasonalityZones.Count : 1;
 
             for (var row = firstRow; row < timelineCount + firstRow; row++)
             {

@@ -628,8 +628,8 @@ namespace ValraTix
 				// Existing fields registered for this source/report key and observation are
 				// reused, so the same observation across aliases with a shared key maps to one
 				// field instance.
-				var zeStand = (ZEStandardRecordField)zeManager.CheckWhetherZEStandardFieldExist(mySrcRepKey, zeFieldName, Type.GetType(type));
-				var zeTS = (ZETimeSeriesField)zeManager.CheckWhetherZETimeSeriesFieldExist(mySrcRepKey, zeFieldName, Type.GetType(type));
+				var zeStand = zeManager.CheckWhetherZEStandardFieldExist(mySrcRepKey, zeFieldName, Type.GetType(type));
+				var zeTS = zeManager.CheckWhetherZETimeSeriesFieldExist(mySrcRepKey, zeFieldName, Type.GetType(type));
 				if ((object)zeStand == null)
 				{
 					// A numerator containing "%" marks the field as a percentage. Data type

@@ -478,9 +478,9 @@ namespace UI.Common.Controls
             var tempCollection = SearchResult.ToList();
             foreach (var item in SymbolSearchResultGrid.SelectedItems.Cast<SymbolSearchResult>().OrderBy(x => SearchResult.IndexOf(x)))
             {
-                var index = tempCollection.IndexOf((SymbolSearchResult)item);
+                var index = tempCollection.IndexOf(item);
                 tempCollection.RemoveAt(index);
-                tempCollection.Insert(index - 1, (SymbolSearchResult)item);
+                tempCollection.Insert(index - 1, item);
             }
 
             SearchResult = new ObservableCollection<SymbolSearchResult>(tempCollection);
@@ -493,9 +493,9 @@ namespace UI.Common.Controls
             // read from tempCollection as it is edited. CanMoveDown keeps index + 1 within the list.
             foreach (var item in SymbolSearchResultGrid.SelectedItems.Cast<SymbolSearchResult>().OrderByDescending(x => SearchResult.IndexOf(x)))
             {
-                var index = tempCollection.IndexOf((SymbolSearchResult)item);
+                var index = tempCollection.IndexOf(item);
                 tempCollection.RemoveAt(index);
-                tempCollection.Insert(index + 1, (SymbolSearchResult)item);
+                tempCollection.Insert(index + 1, item);
             }
 
             SearchResult = new ObservableCollection<SymbolSearchResult>(tempCollection);

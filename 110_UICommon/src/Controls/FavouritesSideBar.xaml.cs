@@ -404,7 +404,7 @@ namespace UI.Common.Controls
             indexSelectedLeaf = -1;
             if (parentCategory == null)
             {
-                parentCategory = selectedItem.Parent as FavouriteCategoryViewModel;
+                parentCategory = selectedItem.Parent;
                 if (parentCategory != null)
                 {
                     indexSelectedLeaf = parentCategory.FavouriteItems.IndexOf(selectedItem);
@@ -531,7 +531,7 @@ namespace UI.Common.Controls
             FavouritesSideBarModel model = new FavouritesSideBarModel(null);
             for (int i = 0; i < Items.Count; i++)
             {
-                FavouriteCategoryViewModel category = Items[i] as FavouriteCategoryViewModel;
+                FavouriteCategoryViewModel category = Items[i];
                 // This is a snapshot of names only, and tooltips are not included.
                 string[] items = new string[category.FavouriteItems.Count];
                 for (int j = 0; j < category.FavouriteItems.Count; j++)
