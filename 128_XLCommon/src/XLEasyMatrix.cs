@@ -144,8 +144,7 @@ namespace XL.Common
             // boxed double read as int gives 0.
             if (obj is T)
             {
-                T v = (T)obj;
-                return v;
+                return (T)obj;
             }
             return default(T);
         }

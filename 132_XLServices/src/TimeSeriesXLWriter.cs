@@ -1189,8 +1189,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
     {
         var block = Aligner.GetSymbolNamesBlock();
         block = block.GetLocal(false, false);
-        var str = "ICEJoinRange(" + block.ToStringA1() + ")";
-        return str;
+        return "ICEJoinRange(" + block.ToStringA1() + ")";
     }
 
     string buildSymbolAndFieldListRangeArg()
@@ -1199,8 +1198,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
         var fieldBlock = Aligner.GetFieldNamesBlock();
         symbolBlock = symbolBlock.GetLocal(false, false);
         fieldBlock = fieldBlock.GetLocal(false, false);
-        var str = "ICEJoinRanges(" + symbolBlock.ToStringA1() + "," + fieldBlock.ToStringA1() + ")";
-        return str;
+        return "ICEJoinRanges(" + symbolBlock.ToStringA1() + "," + fieldBlock.ToStringA1() + ")";
     }
 
     string buildJoinRangeArg()
@@ -1463,8 +1461,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
     {
         var view = CoreMatrixView.TransposeIf(BuildSeasonalityDataValues(dataView), IsTransposed);
         var block = Aligner.GetDataBlock();
-        var forReturn = WriteValues(block, view);
-        return forReturn;
+        return WriteValues(block, view);
     }
 
     public bool WriteSeasonalityDataValues()
@@ -1572,8 +1569,7 @@ public class TimeSeriesXLWriter : BaseXLWriter<XLTimeSeriesParamsView>
         var matrix = BuildSeasonalityDataFormulas();
 
         var block = Aligner.GetDataBlock();
-        var forReturn = WriteFormulas(block, matrix);
-        return forReturn;
+        return WriteFormulas(block, matrix);
     }
 
     #endregion

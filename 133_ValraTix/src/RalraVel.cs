@@ -1101,8 +1101,7 @@ namespace ValraTix
         {
             get
             {
-                RecordField[] RecordFieldsArray = myStandardRecordFields.ToArray();
-                return RecordFieldsArray;
+                return myStandardRecordFields.ToArray();
             }
         }
 
