@@ -115,18 +115,18 @@ namespace UI.FormulaBuilder
                 {
                     ArrayList jason = fastJSON.JSON.Instance.Parse(fileContent) as ArrayList;
 
-                    foreach (Dictionary<string, object> iTem1 in jason)
+                    foreach (Dictionary<string, object> folderItem in jason)
                     {
-                        string folder = iTem1["Folder"] as string;
-                        ArrayList formulas = iTem1["Formulas"] as ArrayList;
+                        string folder = folderItem["Folder"] as string;
+                        ArrayList formulas = folderItem["Formulas"] as ArrayList;
 
                         List<string> descriptions = new List<string>();
                         List<string> formula = new List<string>();
 
-                        foreach (Dictionary<string, object> iTem2 in formulas)
+                        foreach (Dictionary<string, object> formulaItem in formulas)
                         {
-                            string definition = iTem2["Definition"] as string;
-                            string description = iTem2["Description"] as string;
+                            string definition = formulaItem["Definition"] as string;
+                            string description = formulaItem["Description"] as string;
 
                             // A Recent entry is skipped when its definition already appears among
                             // the display texts gathered so far for this folder. Entries without a
@@ -140,7 +140,7 @@ namespace UI.FormulaBuilder
 
                             if (folder == "Frequent" || folder == "Recent")
                             {
-                                int frequency = iTem2.ContainsKey("Frequency") ? Convert.ToInt32(iTem2["Frequency"]) : 1;
+                                int frequency = formulaItem.ContainsKey("Frequency") ? Convert.ToInt32(formulaItem["Frequency"]) : 1;
                                 // Counts are keyed by the trimmed definition and the first folder
                                 // that lists a definition sets its count. A missing Frequency
                                 // value counts as 1.

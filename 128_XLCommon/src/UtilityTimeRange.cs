@@ -118,7 +118,7 @@ namespace XL.Common
 
             string tsUnit = string.Empty;
             string lastTS = defs[1].Trim();
-            int wt2 = 0;
+            int endDelta = 0;
 
             // The end also accepts the "FSTODAY" prefix. The cut starts where "TODAY()" is found,
             // so "FSTODAY()+5D" leaves "+5D".
@@ -131,10 +131,10 @@ namespace XL.Common
 
                 if (lastTS.Length > 0)
                 {
-                    ParseOffset(lastTS, ref tsUnit, ref wt2);
+                    ParseOffset(lastTS, ref tsUnit, ref endDelta);
                 }
 
-                endPeriod.Delta.Set(wt2);
+                endPeriod.Delta.Set(endDelta);
                 endPeriod.RangeType.Set(ETimeRangeType.RelativeToToday);
             }
             else

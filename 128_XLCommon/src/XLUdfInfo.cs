@@ -259,13 +259,13 @@ namespace XL.Common
 					string fromDate = input.Substring((1 + input.IndexOf(";")), 5);
 					string fromYear = input.Substring(input.Length - 4);
 					int toYear;
-					int fromYear2;
+					int parsedFromYear;
 					// When the year just before the '\' is later than the trailing year, that
 					// earlier-placed year is used instead. Example: "01/15;03/20\2024 2023" uses
 					// 2024.
 					if (input.Contains("\\") &&
 						int.TryParse(input.Substring((input.IndexOf("\\") - 4), 4), out toYear) &&
-						int.TryParse(fromYear, out fromYear2) && toYear > fromYear2)
+						int.TryParse(fromYear, out parsedFromYear) && toYear > parsedFromYear)
 						fromYear = input.Substring((input.IndexOf("\\") - 4), 4);
 
 					// Parse it to DateTime

@@ -366,10 +366,10 @@ namespace XL.Services
             var treeCliqueNodes = new List<IBaseNode>();
 
             //time from
-            var node2 = XLGenParser.GetTimeParams(arguments[2]);
-            if (node2 != null)
+            var timeNode = XLGenParser.GetTimeParams(arguments[2]);
+            if (timeNode != null)
             {
-                treeCliqueNodes.Add(node2);
+                treeCliqueNodes.Add(timeNode);
             }
             else if (genResults[2].IsTypeOf<DateTime>())
             {
@@ -387,10 +387,10 @@ namespace XL.Services
             }
 
             //time to
-            node2 = XLGenParser.GetTimeParams(arguments[3]);
-            if (node2 != null)
+            timeNode = XLGenParser.GetTimeParams(arguments[3]);
+            if (timeNode != null)
             {
-                treeCliqueNodes.Add(node2);
+                treeCliqueNodes.Add(timeNode);
             }
             else if (genResults[3].IsTypeOf<DateTime>())
             {
@@ -405,14 +405,14 @@ namespace XL.Services
                 treeCliqueNodes.Add(null);
             }
 
-            node2 = null;
+            timeNode = null;
             if (arguments.Count > 4)
             {
                 //time bars
-                node2 = XLGenParser.IsValidExcelRange(arguments[4]) ? XLGenParser.GetTimeParams(genResults[4].ToString()) : XLGenParser.GetTimeParams(arguments[4]);
+                timeNode = XLGenParser.IsValidExcelRange(arguments[4]) ? XLGenParser.GetTimeParams(genResults[4].ToString()) : XLGenParser.GetTimeParams(arguments[4]);
             }
 
-            treeCliqueNodes.Add(node2);
+            treeCliqueNodes.Add(timeNode);
 
             UtilityTimeRange.ParseTSTimeRange(treeCliqueNodes, pluginParams);
 

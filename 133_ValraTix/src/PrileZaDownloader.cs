@@ -886,16 +886,16 @@ namespace ValraTix
 
 				if (month != -1 && day != -1 && year != -1)
 				{
-					DateTime minDate2 = new DateTime(year, month, day);
+					DateTime parsedMinDate = new DateTime(year, month, day);
 					if (minDate == null)
 					{
-						minDate = minDate2;
+						minDate = parsedMinDate;
 					}
 					else
 					{
-						if (minDate2 < minDate.Value)
+						if (parsedMinDate < minDate.Value)
 						{
-							minDate = minDate2;
+							minDate = parsedMinDate;
 						}
 					}
 				}
