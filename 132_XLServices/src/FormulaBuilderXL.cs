@@ -410,7 +410,7 @@ namespace XL.Services
             const XLFormattedAddress.Format descriptionFormat
               = XLFormattedAddress.Format.ColumnRelative;
 
-            var fn1 = new XLStringArgument(rq.FullAggregationString.Value);
+            var aggregation = new XLStringArgument(rq.FullAggregationString.Value);
             var seasonsCount = rq.Seasonality.Value
               ? (int)rq.SeasonalityZones.Count
               : 1;
@@ -426,18 +426,18 @@ namespace XL.Services
             for (var rw = firstRow; rw < _timeline.Length + firstRow; rw++)
             {
                 var ownColumn = firstColumn;
-                foreach (var formula1 in columnHeaders)
+                foreach (var formula in columnHeaders)
                 {
                     var description = new XLFormattedAddress(descriptionFormat, 1, ownColumn);
                     for (var season = 0; season < seasonsCount; season++)
                     {
-                        IXLArgument timeRange1;
+                        IXLArgument timeRange;
                         if (!rq.Seasonality.Value)
                         {
                             // Without seasonality, each data cell refers to the timeline cell in
                             // its own row, one column left of the data.
                             var data = new XLFormattedAddress(dataFormat, rw, firstColumn - 1);
-                            timeRange1 = data;
+                            timeRange = data;
                         }
                         else
                         {
@@ -445,10 +445,10 @@ namespace XL.Services
                             // sort-dependent first row down to the current row with the season
                             // label cell in the row above the data.
                             var data = new XLConcatAddress((rq.Sort.Value == ESortDirection.Descending ? firstRow + _timeline.Length - 1 : firstRow), firstColumn - 1, rw, firstColumn - 1, firstRow - 1, ownColumn);
-                            timeRange1 = data;
+                            timeRange = data;
                         }
 
-                        table[rw, ownColumn] = getXLCellFunction(description, fn1, timeRange1);
+                        table[rw, ownColumn] = getXLCellFunction(description, aggregation, timeRange);
                         ownColumn++;
                     }
                 }
@@ -462,33 +462,33 @@ namespace XL.Services
               ? (int)rq.SeasonalityZones.Count
               : 1;
 
-            var fn1 = new XLStringArgument(rq.FullAggregationString.Value);
+            var aggregation = new XLStringArgument(rq.FullAggregationString.Value);
             var columnHeaders = rq.Formulas.GetStringArray();
 
             // Unlike the referencing variant, this method requires _timeline to be set.
             for (var rw = firstRow; rw < _timeline.Length + firstRow; rw++)
             {
                 var ownColumn = firstColumn;
-                foreach (var formula1 in columnHeaders)
+                foreach (var formula in columnHeaders)
                 {
                     // Here the formula text is passed literally instead of a reference to its
                     // header cell.
-                    var description = new XLStringArgument(formula1);
+                    var description = new XLStringArgument(formula);
                     for (var season = 0; season < seasonsCount; season++)
                     {
-                        IXLArgument timeRange1;
+                        IXLArgument timeRange;
                         if (!rq.Seasonality.Value)
                         {
                             var data = new XLFormattedAddress(XLFormattedAddress.Format.RowRelative, rw, firstColumn - 1);
-                            timeRange1 = data;
+                            timeRange = data;
                         }
                         else
                         {
                             var data = new XLConcatAddress((rq.Sort.Value == ESortDirection.Descending ? firstRow + _timeline.Length - 1 : firstRow), firstColumn - 1, rw, firstColumn - 1, firstRow - 1, ownColumn);
-                            timeRange1 = data;
+                            timeRange = data;
                         }
 
-                        table[rw, ownColumn] = getXLCellFunction(description, fn1, timeRange1);
+                        table[rw, ownColumn] = getXLCellFunction(description, aggregation, timeRange);
                         ownColumn++;
                     }
                 }
@@ -509,9 +509,9 @@ namespace XL.Services
 
         private static XLRange getDescriptionRange(int rowOffset, int colOffset, XLFormulaBuilderParamsView rq)
         {
-            var delta1 = rq.Seasonality.Value ? (int)rq.SeasonalityZones.Count : 1;
-            var delta2 = (int)rq.Formulas.Count;
-            return getDescriptionRange(rowOffset, colOffset, delta2, delta1);
+            var nSeasons = rq.Seasonality.Value ? (int)rq.SeasonalityZones.Count : 1;
+            var nFormulas = (int)rq.Formulas.Count;
+            return getDescriptionRange(rowOffset, colOffset, nFormulas, nSeasons);
         }
 
         private static XLRange getFormulaRange(int rowOffset, int colOffset, int nFormulas, int nSeasons)
@@ -523,9 +523,9 @@ namespace XL.Services
 
         private static XLRange getFormulaRange(int rowOffset, int colOffset, XLFormulaBuilderParamsView rq)
         {
-            var delta1 = rq.Seasonality.Value ? (int)rq.SeasonalityZones.Count : 1;
-            var delta2 = (int)rq.Formulas.Count;
-            return getFormulaRange(rowOffset, colOffset, delta2, delta1);
+            var nSeasons = rq.Seasonality.Value ? (int)rq.SeasonalityZones.Count : 1;
+            var nFormulas = (int)rq.Formulas.Count;
+            return getFormulaRange(rowOffset, colOffset, nFormulas, nSeasons);
         }
 
         private static XLRange getTimelineRange(int rowOffset, int colOffset, int timelineLength)
