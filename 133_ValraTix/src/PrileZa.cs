@@ -489,13 +489,13 @@ namespace ValraTix
 			var attSel = props.SafeGetString(zeAliasPrefix + "attsel", "");
 			if (!string.IsNullOrEmpty(attLabels) && !string.IsNullOrEmpty(attIds) && !string.IsNullOrEmpty(attSel))
 			{
-				var label2 = attLabels.Split(new char[]{','});
-				var ids2 = attIds.Split(new char[]{','});
+				var attributeLabels = attLabels.Split(new char[]{','});
+				var attributeIds = attIds.Split(new char[]{','});
 				var sel = attSel.Split(new char[]{','});
 				myAttributes.Clear();
-				for (int i = 0; i < label2.Length; i++)
+				for (int i = 0; i < attributeLabels.Length; i++)
 				{
-					var key = new LabelValue(label2[i], ids2[i]);
+					var key = new LabelValue(attributeLabels[i], attributeIds[i]);
 					// This reverses the comma escaping done in Save. Labels and ids are not
 					// escaped, so a comma inside an attribute label or id shifts the split arrays
 					// out of step.
