@@ -4,14 +4,16 @@ using DORLABEX.IDAPI.Interfaces;
 namespace DORLABEX.Clients.IDAPI
 {
     /// <summary>
-    /// Typed over IIDAPIConnector so the base client holds the connector this class delegates to.
+    /// Exposes the data source from the connector held by the shared base client.
     /// </summary>
-    public class Client : DORLABEX.Clients.Common.Client<IIDAPIConnector>
+    public class Client : Common.Client<IIDAPIConnector>
     {
-        public Client(IIDAPIConnector connector) : base(connector) { }
-        /// <summary>
-        /// Each call asks the connector again; no data source is cached here.
-        /// </summary>
-        public IIDAPIDataSource GetDataSource() => base.Connector.GetDataSource();
+        public Client(IIDAPIConnector connector)
+            : base(connector) { }
+
+        public IIDAPIDataSource GetDataSource()
+        {
+            return Connector.GetDataSource();
+        }
     }
 }

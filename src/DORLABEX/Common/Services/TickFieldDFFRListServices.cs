@@ -68,8 +68,8 @@ namespace DORLABEX.Common.Services {
     /// </summary>
     public CreateTickFieldDFFRListService() : base(new TSvcType((ushort)SvcNumbers.CreateDefault)) { }
     /// <summary>
-    /// Id 24 is written as a literal in both constructors, so changing one without the other would
-    /// send the parameterless and the typed form to different services.
+    /// Both constructors take SvcNumbers.CreateDefault (24), so the parameterless and the typed form
+    /// reach the same service.
     /// </summary>
     public CreateTickFieldDFFRListService(XLCreateDefaultTickFieldListParams rqData, Action<INodeSvcT<XLCreateFileView, TScalarView<int>>> onChanged) : base(new TSvcType((ushort)SvcNumbers.CreateDefault), rqData, onChanged) { }
   }

@@ -14,7 +14,8 @@ namespace DORLABEX.Common.Services
     {
         /// <summary>
         /// The enum values are the wire service ids passed to TSvcType; the parameterised
-        /// constructors below hard-code the same 25 and 18, so the two must change together.
+        /// constructors below use the same 25 and 18 (SvcNumbers.DeleteDefault and DeleteFavorite),
+        /// so the two must change together.
         /// </summary>
         public enum SvcType : byte
         {
