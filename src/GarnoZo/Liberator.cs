@@ -510,13 +510,13 @@ namespace GarnoZo
                 #pragma warning disable CS0612 // convert any stream parms to GCHandles
                 if (dict.ContainsKey("debug_stream"))
                 {
-                    IntPtr ip2 = GCHandle.ToIntPtr(GCHandle.Alloc((System.IO.TextWriter)dict["debug_stream"], GCHandleType.Normal));
-                    dict["debug_stream"] = ip2.ToString("X");
+                    IntPtr handlePtr = GCHandle.ToIntPtr(GCHandle.Alloc((System.IO.TextWriter)dict["debug_stream"], GCHandleType.Normal));
+                    dict["debug_stream"] = handlePtr.ToString("X");
                 }
                 if (dict.ContainsKey("warning_stream"))
                 {
-                    IntPtr ip2 = GCHandle.ToIntPtr(GCHandle.Alloc((System.IO.TextWriter)dict["warning_stream"], GCHandleType.Normal));
-                    dict["warning_stream"] = ip2.ToString("X");
+                    IntPtr handlePtr = GCHandle.ToIntPtr(GCHandle.Alloc((System.IO.TextWriter)dict["warning_stream"], GCHandleType.Normal));
+                    dict["warning_stream"] = handlePtr.ToString("X");
                 }
                 #pragma warning restore
                 myXferDict[myId] = dict;
@@ -913,14 +913,14 @@ namespace GarnoZo
                             {
                                 // Reverses the hex encoding done by Query and Datasets to recover
                                 // the writers from their GCHandles.
-                                IntPtr ip2 = new IntPtr(Convert.ToInt64(dict["debug_stream"], 16));
-                                GCHandle handle = GCHandle.FromIntPtr(ip2);
+                                IntPtr handlePtr = new IntPtr(Convert.ToInt64(dict["debug_stream"], 16));
+                                GCHandle handle = GCHandle.FromIntPtr(handlePtr);
                                 dict["debug_stream"] = (TextWriter)handle.Target;
                             }
                             if (dict.ContainsKey("warning_stream"))
                             {
-                                IntPtr ip2 = new IntPtr(Convert.ToInt64(dict["warning_stream"], 16));
-                                GCHandle handle = GCHandle.FromIntPtr(ip2);
+                                IntPtr handlePtr = new IntPtr(Convert.ToInt64(dict["warning_stream"], 16));
+                                GCHandle handle = GCHandle.FromIntPtr(handlePtr);
                                 dict["warning_stream"] = (TextWriter)handle.Target;
                             }
 

@@ -738,15 +738,15 @@ namespace SeltaNia
 
                                     if (cellGenValue is CU.Date)
                                     {
-                                        var dv1 = (CU.Date)cellGenValue;
-                                        DateTime dv2 = dv1.ToDateTime();
-                                        cellGenValue = dv2.ToString("yyyy-MM-dd");
+                                        var date = (CU.Date)cellGenValue;
+                                        DateTime dateTime = date.ToDateTime();
+                                        cellGenValue = dateTime.ToString("yyyy-MM-dd");
                                     }
                                     else if (cellGenValue is System.DateTime)
                                     {
-                                        DateTime dv2 = (DateTime)cellGenValue;
-                                        dv2 = dv2.ToLocalTime();
-                                        cellGenValue = dv2.ToString("yyyy-MM-ddTHH:mm:ss");
+                                        DateTime timestamp = (DateTime)cellGenValue;
+                                        timestamp = timestamp.ToLocalTime();
+                                        cellGenValue = timestamp.ToString("yyyy-MM-ddTHH:mm:ss");
                                     }
 
                                     if ((cellGenValue == null) && strOrDate)
@@ -936,15 +936,15 @@ namespace SeltaNia
 
                                     if (cellGenValue is CU.Date)
                                     {
-                                        var dv1 = (CU.Date)cellGenValue;
-                                        DateTime dv2 = dv1.ToDateTime();
-                                        cellGenValue = dv2.ToString("yyyy-MM-dd");
+                                        var date = (CU.Date)cellGenValue;
+                                        DateTime dateTime = date.ToDateTime();
+                                        cellGenValue = dateTime.ToString("yyyy-MM-dd");
                                     }
                                     else if (cellGenValue is System.DateTime)
                                     {
-                                        DateTime dv2 = (DateTime)cellGenValue;
-                                        dv2 = dv2.ToLocalTime();
-                                        cellGenValue = dv2.ToString("yyyy-MM-ddTHH:mm:ss");
+                                        DateTime timestamp = (DateTime)cellGenValue;
+                                        timestamp = timestamp.ToLocalTime();
+                                        cellGenValue = timestamp.ToString("yyyy-MM-ddTHH:mm:ss");
                                     }
 
                                     if ((cellGenValue == null) && strOrDate)

@@ -33,10 +33,10 @@ namespace com.dallezo.jmaf.symbollists
                 }
 
                 // Used only when the categories key is absent.
-                String[] categoryNames = properties.SafeGetString(symbolListNames[list] + ".categiories", "1,34,37,5").Split(new char[] { ',' });
+                String[] categoryIds = properties.SafeGetString(symbolListNames[list] + ".categiories", "1,34,37,5").Split(new char[] { ',' });
                 HashSet<int> listCategories = new HashSet<int>();
                 symbolCategories[list] = listCategories;
-                foreach (String s in categoryNames)
+                foreach (String s in categoryIds)
                 {
                     try
                     {
