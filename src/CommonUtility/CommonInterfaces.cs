@@ -54,7 +54,7 @@ namespace CommonUtility
         Initializing,
 		[Description("Shutting down")]
 		ShuttingDown,
-		// The settings dialog's connection-test states (124 SettingsDialog.GetEnabled/GetImage).
+		// The settings dialog's connection-test states (UI.Settings' SettingsDialog.GetEnabled/GetImage).
 		ConnectionInit,
 		ConnectionRestarting,
 		UpdatingConnection,

@@ -13,12 +13,12 @@ namespace CommonUtility
 {
     /// <summary>
     /// The connection tests the settings dialogs run before they store connection parameters, and
-    /// the SSO credentials a restart signs in with. The settings themselves are kept by the part
-    /// in 003.
+    /// the SSO credentials a restart signs in with. The settings themselves are kept by
+    /// FSSettingsManager.cs.
     /// </summary>
     public partial class FSSettingsManager
     {
-        // The application key the connection manager (086) signs in to SSO with.
+        // The application key the connection manager (DradaVo.ConnectionManager) signs in to SSO with.
         private const string ApplicationKey = "YOUR_APP_KEY";
         private const int ZETestTimeout = 30000;
 

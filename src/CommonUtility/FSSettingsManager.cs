@@ -108,7 +108,7 @@ namespace CommonUtility
                 ProxySettings = Read(root, "ProxySettings", ProxySettings.Deserialize);
                 BSSettings = Read(root, "BSSettings", BSSettings.Deserialize) ?? BSSettings;
                 ApplyOverrides(fs);
-                // The server-info entries take the loaded Zephyr, ZE, CScreen and IPA settings (086 reads those).
+                // The server-info entries take the loaded Zephyr, ZE, CScreen and IPA settings (DradaVo.ConnectionManager reads those).
                 ServerInfoConfigurations.ServerInfoConfigurationManager.SetFSSettingsOverrides();
                 return true;
             }

@@ -14,7 +14,7 @@ namespace WeldeFen
     /// </summary>
     public class SSOLoginHandler
     {
-        // The application key the connection manager (086) signs in to SSO with.
+        // The application key the connection manager (DradaVo.ConnectionManager) signs in to SSO with.
         private const string ApplicationKey = "YOUR_APP_KEY";
 
         public string Credentials { get; private set; }

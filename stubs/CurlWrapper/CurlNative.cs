@@ -1,5 +1,5 @@
 // Stand-in for the CurlWrapper library (a thin .NET binding of libcurl), which no registry serves: the members
-// 083_GarnoZo calls, bound straight to libcurl's C API (libcurl.dll on Windows; libcurl.so.4 from Debian's
+// GarnoZo calls, bound straight to libcurl's C API (libcurl.dll on Windows; libcurl.so.4 from Debian's
 // libcurl4 package under Mono, mapped in Stubs.dll.config). libcurl does the HTTP work; this file only declares
 // the calls, callbacks and structures.
 using System;

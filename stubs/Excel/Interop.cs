@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Office.Interop.Excel (the Excel primary interop assembly; Excel is the host, no
-// registry serves it). Only the types and members the back end calls, beyond those 093 and 131 declare
+// registry serves it). Only the types and members the back end calls, beyond those src/Microsoft/Office/Interop/Excel/ declares
 // themselves (Workbooks, Window, XlWindowState, IRtdServer, IRTDUpdateEvent). Excel implements these
 // interfaces at run time; the GUIDs are Excel's own. Members whose type is one of the declarations in the
 // back end (Workbooks, Window, XlWindowState) are typed dynamic here, as this assembly cannot name those.

@@ -1,5 +1,5 @@
 // Stand-in for ExcelDna.Integration (the Excel-DNA add-in runtime inside the Excel host; the back end
-// references the host's copy, no registry package is used). Only what the worksheet functions (081) call:
+// references the host's copy, no registry package is used). Only what the worksheet functions (RENNEZA) call:
 // the registration attributes, the C API gateway XlCall, ExcelReference and the marker values Excel
 // hands to functions. The C API calls go to XlCall.Host, which whoever plays Excel sets; with none set
 // XlCall and ExcelReference.GetValue fail with XlCallException, as Excel-DNA does when no Excel is there.

@@ -1,7 +1,7 @@
 // Stand-in for the desktop launcher's SDK (the sign-in/launcher host's client library), which no registry
 // serves. A plain stand-in of the launcher host: it counts as installed and running for the environment named
 // in its own account file, and answers a credentials request from that file. It builds into BackEnd (not
-// Stubs) because it raises the message types that 084_ICE declares.
+// Stubs) because it raises the message types that ICE.Launcher.SDK.Data declares.
 // Account file: %LAUNCHER_STANDIN_ACCOUNT%, else %APPDATA%\LauncherStandIn\account.json, e.g.
 //   { "environment": "Production", "user": "...", "credentials": "...", "recognition": [ quote, ... ] }
 // With "recognition" (the user's chat), a markets subscription to the chat ("idp") is answered "Subscribed", then
@@ -77,7 +77,7 @@ namespace ICE.Launcher.SDK
                 }
                 _connected = true;
             }
-            // A running, signed-in launcher answers within the call: the publisher (086) reads the launcher's
+            // A running, signed-in launcher answers within the call: the publisher's DradaVo.ConnectionManager reads the launcher's
             // status right after Connect, and a later Connecting -> Connected turn restarts it.
             Connected?.Invoke(this, EventArgs.Empty);
         }

@@ -1,7 +1,7 @@
-// Stands in for CScreen's SOAP service (035's WCF client CSApiConnection: BasicHttpBinding, SOAP 1.1, XmlSerializer):
+// Stands in for CScreen's SOAP service (DORLABEX.CScreen.Data's WCF client CSApiConnection: BasicHttpBinding, SOAP 1.1, XmlSerializer):
 // loginRequest / loginSSORequest, getUnderlyingListRequest (one underlying type a call), getStrategyListRequest,
 // getMarketDataRequest (polled every 2 s: the structures changed since the session's last poll, with removed orders
-// and trades sent as DELETE) and logoutRequest. Replies are 035's own wrapper types (CScreenTypes.cs), serialized
+// and trades sent as DELETE) and logoutRequest. Replies are DORLABEX.CScreen.Data's own wrapper types (CScreenTypes.cs), serialized
 // into the envelope; they are computed from the data file's "cscreen" section (README, "Server stand-ins").
 using System;
 using System.Collections.Concurrent;

@@ -1,4 +1,4 @@
-// Stand-in for the IDAPI data server and its field catalogue (039 IDAPIConnection; 086's "IDAPI" and "FIELDCATALOG"
+// Stand-in for the IDAPI data server and its field catalogue (IDAPIConnection; the connection manager's "IDAPI" and "FIELDCATALOG"
 // entries point at Address). Every call needs "Authorization: Bearer <token>" (the SSO token; when the "idapi"
 // section names a "token", that one). GET: the field catalogue (security.config, organization.config, field.{tag:
 // {export}}), from the section's "fields". POST: a RequestMessage, answered {"results":[one per identifier],

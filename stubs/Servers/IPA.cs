@@ -1,4 +1,4 @@
-// Stands in for IPA's REST API (041's IPAAuthenticator, IPADataRequester, IPAMinimumDateRequester):
+// Stands in for IPA's REST API (DORLABEX.IPA.Data's IPAAuthenticator, IPADataRequester, IPAMinimumDateRequester):
 // POST /openapi/authenticate {userName,password} -> {token}; POST /openapi/authenticateToken (header iceSSOToken);
 // POST /openapi/calculate (Bearer) one row a call -> {"apiPyResults":[{serverName: "value", ...}]};
 // GET /openapi/date?type=PREVIOUS-MONTH-END -> {date}. Answers from the data file's "ipa" section (README,

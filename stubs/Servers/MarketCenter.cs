@@ -1,4 +1,4 @@
-// Stands in for the market centre (ELJ) that 063's McSession reaches over TCP (README, "Server stand-ins"):
+// Stands in for the market centre (ELJ) that McSession reaches over TCP (README, "Server stand-ins"):
 // loopback, big-endian, the client's frames [int32 length][packet] and the server's frames [int32 length][uint16
 // length][packet]..., at protocol 285 (McSession.protocolNum). Answers from the data file's "symbols" section:
 //   "symbols": { "IBM": { "description": "...", "exchange": "NYSE", "category": "B",

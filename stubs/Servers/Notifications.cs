@@ -1,9 +1,9 @@
-// Stands in for the admin-messages list that 086's NotificationsRequester posts after sign-in (form POST
+// Stands in for the admin-messages list that NotificationsRequester posts after sign-in (form POST
 // {zephyr}/api/adminMessages/list, or the same path under the SSO notifications URL, which is the Zephyr address
 // too); the Zephyr stand-in hands that path's body to Notifications.Answer. Data file section "notifications":
 //   { "messages": [ { "id": 17, "type": "M", "title": "...", "content": "{XLSeverity=High;}text", "users": ["..."] } ] }
 // A message with "users" goes only to those users (the form's "username"; the SSO path sends none, so it gets only
-// the messages for everyone). The reply is 043's {"adminMessageRecords":[...]}.
+// the messages for everyone). The reply is NotificationRecordSet's {"adminMessageRecords":[...]}.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;

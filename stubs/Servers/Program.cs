@@ -28,7 +28,7 @@ namespace StandIns
             ["xref"] = data => new XRef(data),
         };
 
-        /// <summary>The server-info services (003's configuration, "Configuration") each stand-in serves, by name.</summary>
+        /// <summary>The server-info services (ServerInfoConfigurationManager's configuration, "Configuration") each stand-in serves, by name.</summary>
         public static readonly Dictionary<string, string[]> Services = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
         {
             ["sso"] = new[] { "SSO" },
@@ -43,7 +43,7 @@ namespace StandIns
         };
 
         /// <summary>
-        /// Points the publisher's own settings at the started stand-ins: 003's forced server-info file
+        /// Points the publisher's own settings at the started stand-ins: ServerInfoConfigurationManager's forced server-info file
         /// (Data/ForcedServerInfoConfig.json, read once when the publisher starts) gets each one's address as its
         /// services' DEFAULT url.
         /// </summary>

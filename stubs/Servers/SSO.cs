@@ -1,4 +1,4 @@
-// Stand-in for the SSO service's API (095 SSOApiHandler, 010 SSOLoginHandler): JSON POSTs to /api/startAppSession,
+// Stand-in for the SSO service's API (SSOApiHandler, WeldeFen's SSOLoginHandler): JSON POSTs to /api/startAppSession,
 // /api/checkPermissions, /api/heartbeatAppSession, /api/continueAppSession, /api/endAppSession and
 // /api/makeCredentials, answered from the data file's "accounts" section (README, "Server stand-ins"). Unknown
 // credentials, user or password and unknown tokens are refused with SSO's error object; a permission is granted
@@ -89,7 +89,7 @@ namespace StandIns
                     break;
                 case "makeCredentials":
                 {
-                    // By user and password (010's sign-in dialog) or for a live session's user (095's partner credentials).
+                    // By user and password (WeldeFen's sign-in dialog) or for a live session's user (SSOConnectionManager's partner credentials).
                     var user = (string)request["username"];
                     var account = token != null ? Account(Data, UserOf(Data, token)) : Account(Data, user);
                     if (account == null || token == null && (string)account["password"] != (string)request["password"])

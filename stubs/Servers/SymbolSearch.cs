@@ -1,5 +1,5 @@
 // Part of the servers' stand-ins (stubs/Servers): the symbol search server ("symsrch.server" of the Zephyr init
-// parameters) that 064's SymbolLookupQuery and 001's SymbolsAutoComplete post forms to: /facets, /search
+// parameters) that SymbolLookupQuery and SymbolsAutoComplete post forms to: /facets, /search
 // (query s, paging start/rows, group=<facet>, filter.<facet>=a,b), /suggest (s, type t), /feedback. It answers
 // from the data file's "symbols" section: { "IBM": { "description": ..., "exchange": ..., "type": ... }, ... }.
 using System;

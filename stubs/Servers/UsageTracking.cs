@@ -1,5 +1,5 @@
-// Stands in for the usage-tracking server (086's "UsageTracking" address), which the publisher's
-// UsageTrackingSender (010) posts each rolled-over activity-log file to, gzip-compressed, as one JSON array.
+// Stands in for the usage-tracking server (the connection manager's "UsageTracking" address), which the publisher's
+// UsageTrackingSender (WeldeFen) posts each rolled-over activity-log file to, gzip-compressed, as one JSON array.
 // Data file section "usage": { "folder": "<where the uploads are kept>" } (relative to the data file); each upload
 // accepted is stored there as upload-N.json, N counting the files already there. A body that is not a JSON array
 // is refused (400), so the sender keeps the file for its next run.

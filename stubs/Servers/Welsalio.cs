@@ -1,5 +1,5 @@
-// Stand-in for the WELSALIO WebSocket service (042 WELSALIOConnection; 086's "WELSALIO" entry points at Address,
-// ws://). Binary protobuf of the project's own 082 EvdaTia messages. Login needs the iceSsoCookie cookie (when
+// Stand-in for the WELSALIO WebSocket service (WELSALIOConnection; the connection manager's "WELSALIO" entry points at Address,
+// ws://). Binary protobuf of the project's own EvdaTia messages. Login needs the iceSsoCookie cookie (when
 // the "welsalio" section names a "token", that one): LoginResponse Accepted, then ConnectionStatus with market data
 // active. MarketDataOnDemand symbols → market keys from the section's "markets" (symbol → {key, orders, deals,
 // settle, prevSettle}); a market-data interest → one MarketDataNotification event per market (best bid and offer

@@ -1,8 +1,8 @@
-// Stands in for the symbol cross-reference lookup that 053's SymbolXRefRequester posts to (form POST s=<text>&apikey=...,
+// Stands in for the symbol cross-reference lookup that SymbolXRefRequester posts to (form POST s=<text>&apikey=...,
 // at the server-info configuration's "XRef" address). Answers from the data file's "symbols" section: each served symbol
 // lists the other names it is known by,
 //   "symbols": { "CAT": { "description": "...", "exchange": "NYSE", "type": "Stock", "xref": [ "CAT UN EQUITY" ] } }
-// and a lookup (case-insensitive) answers the reply 011's SymbolXRefParser reads, one entry per symbol listing the text:
+// and a lookup (case-insensitive) answers the reply SymbolXRefParser reads, one entry per symbol listing the text:
 //   {"results":[{"t":"CAT","d":"...","e":"NYSE","type":"Stock"}]}      (no symbol: {"results":[]})
 using System;
 using System.Linq;

@@ -1,6 +1,6 @@
-// Stands in for the ZE data-direct service (086's "ZE" address) that 133's WelriViaConnection reaches through its WCF
+// Stands in for the ZE data-direct service (the connection manager's "ZE" address) that ValraTix's WelriViaConnection reaches through its WCF
 // client (BasicHttpBinding, SOAP 1.1, XmlSerializer): getAccessTokenForAccount, isTokenValid, logout,
-// retrieveReportInformation and sendDataRequest (its reply a "Profile" XML document, as 133's
+// retrieveReportInformation and sendDataRequest (its reply a "Profile" XML document, as ValraTix's
 // SendDataRequestResponseExtractor reads it). Data file section "ze":
 //   { "accounts": [ { "user", "password", "clientId" } ],
 //     "reports": [ { "dataSource", "dataReport", "interval": "Daily", "rows": [ { "date": "2024-03-01", "values": { "<observation>": "1.5" } } ] } ] }

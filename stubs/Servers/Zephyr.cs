@@ -1,11 +1,11 @@
-// Stand-in for the Zephyr login server (003 ZephyrLoginHandler, 097 ZephyrConnectionManager, 063/031
-// ZephyrHeartbeatSender): form POSTs to /login (user with password, or with a live SSO token of the SSO stand-in),
+// Stand-in for the Zephyr login server (ZephyrLoginHandler, ZephyrConnectionManager, the two
+// ZephyrHeartbeatSenders): form POSTs to /login (user with password, or with a live SSO token of the SSO stand-in),
 // /initparams and /heartbeat, answered from the data file's "accounts" section (README, "Server stand-ins"): the
 // session string carries the account's "session" values (the market centre's conn.dflt.url/conn.dflt.port/conn.type),
 // the init parameters are the account's "initParams". An unknown user, a wrong password or token is refused with
 // the reason; an unknown session key is refused too. A heartbeat answers with a new session key, which the client
 // uses from then on (ZephyrHeartbeatSender); the old key stays valid. The admin-messages list (Notifications.Path),
-// which 086 posts with the Zephyr session or with an SSO token's cookie, is answered by Notifications.Answer. The
+// which NotificationsRequester posts with the Zephyr session or with an SSO token's cookie, is answered by Notifications.Answer. The
 // workspace download (/persistence, action=read, the session key as password) is the account's "workspace" properties
 // (e.g. the ZE aliases, "global.zenvinex.*"), packed as the client asked ("#VERSION2;": deflated, base64). The web
 // server's /futureschain lists a root's expired contracts from the "symbols" section's chain.
@@ -69,7 +69,7 @@ namespace StandIns
                 }
                 case "futureschain":
                 {
-                    // A root's contracts (063 FuturesChainProvider): the file's expired chain members ("e:"); the client takes the
+                    // A root's contracts (FuturesChainProvider): the file's expired chain members ("e:"); the client takes the
                     // live ones from the market centre's symbol list when the page lists none.
                     var query = context.Request.QueryString;
                     if (UserOf(query) == null) { Reply(context, 200, "text/plain", "error:unknown session"); return; }

@@ -1,4 +1,4 @@
-// Stand-in for CommonUtility.StringObfuscator, the program's own string-hiding scheme that 001's
+// Stand-in for CommonUtility.StringObfuscator, the program's own string-hiding scheme that
 // StudyCodeObfuscator calls and that the tree does not hold. Hidden strings are not decoded here: both
 // calls refuse, so only study code that is not encoded (StudyCodeObfuscator.Decode passes it through) runs.
 using System;

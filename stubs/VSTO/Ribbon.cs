@@ -1,7 +1,7 @@
 // Stand-in for the VSTO ribbon runtime (Microsoft.Office.Tools.Ribbon, Microsoft.Office.Tools.Common;
 // with Office's Microsoft.Office.Core.RibbonControlSize). Office is the host that loads the add-in,
 // shows the ribbon and raises its events; no registry serves these assemblies. Only the members the
-// ribbon (130) calls: plain controls holding their properties, and the factory that makes them; and the
+// ribbon (XL.Ribbon) calls: plain controls holding their properties, and the factory that makes them; and the
 // host's calls into the ribbon: showing it (Load), clicking a control (Click) and closing it (Close).
 using System;
 using System.Collections.Generic;

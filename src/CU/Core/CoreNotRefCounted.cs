@@ -2,7 +2,7 @@ using System;
 
 namespace CU.Core
 {
-	// ICoreRefCounted itself stands in DORVEVO/Core/ICoreRefCounted.cs (the copy its implementors fit).
+	// ICoreRefCounted itself stands in src/CU/Core/ICoreRefCounted.cs (the copy its implementors fit).
 	/// <summary> Allows embedding non-ref-counted objects IN ref counted constructs. </summary>
 	public class CoreNotRefCounted : ICoreRefCounted, IDisposable
 	{

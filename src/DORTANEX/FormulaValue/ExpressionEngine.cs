@@ -23,7 +23,7 @@ namespace DORTANEX.FormulaValue
         /// Ready only when no pending argument entries remain on the shared stack.
         /// </summary>
         public bool IsReady => ArgumentStack.Instance.IsEmpty;
-        // The back end is one assembly: the base constructor's scan of it already registers this part's
+        // The back end is one assembly: the base constructor's scan of it already registers DORTANEX.FormulaValue's
         // functions (with this engine) and parameters, so a second scan would register every name twice.
         public ExpressionEngine() : base(true, new Parser.Parser(","))
         {

@@ -44,7 +44,7 @@ namespace DalleZo.Utility
 
 		public DateTime ToDateTime()
 		{
-			// An undefined date reads as the undefined DateTime (DateTime.MinValue, as Value.ToDateTime gives): 075 reads
+			// An undefined date reads as the undefined DateTime (DateTime.MinValue, as Value.ToDateTime gives): BlackScholesRecord reads
 			// an underlying's ex-dividend date this way before, or without, the market centre sending one.
 			if (IsUndefined)
 				return DateTime.MinValue;

@@ -5,7 +5,7 @@ using Xunit;
 namespace BackEnd.Tests.Avalanche
 {
     /// <summary>
-    /// 075's Black-Scholes rules, which the Black-Scholes analytics template (quote cells' analytics
+    /// DalleZo.Avalanche.BlackScholes' rules, which the Black-Scholes analytics template (quote cells' analytics
     /// fields) and the publisher's option calculator rest on.
     /// </summary>
     public class BlackScholesTests

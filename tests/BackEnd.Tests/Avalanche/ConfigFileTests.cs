@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.Avalanche
 {
     /// <summary>
-    /// 078's text configuration files (the user's expression shortcuts and other settings): a save
+    /// DalleZo.Utility's text configuration files (the user's expression shortcuts and other settings): a save
     /// replaces the file through a ".new" file and a ".bak" copy, and loading recovers from a save
     /// that stopped half-way.
     /// </summary>

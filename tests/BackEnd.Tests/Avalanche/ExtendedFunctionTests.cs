@@ -5,7 +5,7 @@ using Xunit;
 namespace BackEnd.Tests.Avalanche
 {
     /// <summary>
-    /// 076's extended functions (SPREAD, SOYCRUSH, ...), which a chart or a cell expands into a
+    /// DalleZo.Avalanche's extended functions (SPREAD, SOYCRUSH, ...), which a chart or a cell expands into a
     /// plain expression over their symbols.
     /// </summary>
     public class ExtendedFunctionTests

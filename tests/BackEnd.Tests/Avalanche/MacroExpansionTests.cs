@@ -5,7 +5,7 @@ using Xunit;
 namespace BackEnd.Tests.Avalanche
 {
     /// <summary>
-    /// 071's expression shortcuts (macros), as the symbol input validator (076) expands them before
+    /// DalleZo.Avalanche.Expressions' expression shortcuts (macros), as the symbol input validator (InputValidator) expands them before
     /// an expression is charted or put in a cell.
     /// </summary>
     public class MacroExpansionTests

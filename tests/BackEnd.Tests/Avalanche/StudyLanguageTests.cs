@@ -7,7 +7,7 @@ using Xunit;
 namespace BackEnd.Tests.Avalanche
 {
     /// <summary>
-    /// 107's study language, parsed and compiled the way a study chart data source (001) builds a
+    /// DalleZo.Avalanche.TimeSeriesSuite's study language, parsed and compiled the way StudyChartDataSource builds a
     /// template's study code into a type.
     /// </summary>
     public class StudyLanguageTests

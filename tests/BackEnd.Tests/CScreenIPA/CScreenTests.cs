@@ -9,8 +9,8 @@ using Xunit;
 namespace BackEnd.Tests.CScreenIPA
 {
     /// <summary>
-    /// The quote board's requests as the add-in sends them to the publisher's provider (046 over 088/034), answered by
-    /// the CScreen stand-in that 086 signed in to with the SSO token (the account is granted CSCREEN): each value
+    /// The quote board's requests as the add-in sends them to the publisher's provider (the CScreen provider over CScreenConnectionManager/SessionManager), answered by
+    /// the CScreen stand-in that the connection manager signed in to with the SSO token (the account is granted CSCREEN): each value
     /// comes from the data file's "cscreen" section written here.
     /// </summary>
     [Collection(PublisherCollection.Name)]
@@ -87,7 +87,7 @@ namespace BackEnd.Tests.CScreenIPA
 
         /// <summary>
         /// A live quote board (the table) and a cell of a quote-board subscription show each structure's strategy and best
-        /// bid and offer. (A live table fills at 034's recurring refresh, every 10 s.)
+        /// bid and offer. (A live table fills at SessionManager's recurring refresh, every 10 s.)
         /// </summary>
         [Fact]
         public void QuoteBoardTableAndCellShowTheStructuresOrders()

@@ -9,8 +9,8 @@ using static BackEnd.Tests.CScreenIPA.CScreenTests;
 namespace BackEnd.Tests.CScreenIPA
 {
     /// <summary>
-    /// Bond analytics as the add-in asks the publisher's provider for them (051 over 091/040/041), answered by the IPA
-    /// stand-in that 086 signed in to with the SSO token (the account is granted BNDNLYTCS and CONNECTFLEX): each value
+    /// Bond analytics as the add-in asks the publisher's provider for them (the IPA provider over IPAConnectionManager, DORLABEX.IPA and DORLABEX.IPA.Data), answered by the IPA
+    /// stand-in that the connection manager signed in to with the SSO token (the account is granted BNDNLYTCS and CONNECTFLEX): each value
     /// comes from the data file's "ipa" section written here or from the row's own inputs.
     /// </summary>
     [Collection(PublisherCollection.Name)]

@@ -114,7 +114,7 @@ namespace BackEnd.Tests.CUReg
             }
         }
 
-        // TCmdLine's parse rules (004), which every verb rests on.
+        // TCmdLine's parse rules (CU.Core), which every verb rests on.
         [Fact]
         public void BadLinesRunNoActionAndGoodOnesIgnoreCase()
         {

@@ -16,7 +16,7 @@ using Xunit;
 namespace BackEnd.Tests.Clients
 {
     /// <summary>
-    /// 017's time series field list, which the kit provider answers the field pickers with: flex
+    /// DORLABEX.Clients.Kit's time series field list, which the kit provider answers the field pickers with: flex
     /// parents leave the list, flex infos give captions, parents and exchange suffixes.
     /// </summary>
     public class KitFieldListTests

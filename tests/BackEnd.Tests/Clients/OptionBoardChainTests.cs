@@ -7,7 +7,7 @@ using Xunit;
 namespace BackEnd.Tests.Clients
 {
     /// <summary>
-    /// 017's choice of the expiry an option board shows: by month and year (the month code), by the
+    /// FilteredOptionChainHandler's choice of the expiry an option board shows: by month and year (the month code), by the
     /// Nth listed expiry, by the earliest one, or by an expiry date.
     /// </summary>
     public class OptionBoardChainTests

@@ -11,7 +11,7 @@ using Xunit;
 namespace BackEnd.Tests.Clients
 {
     /// <summary>
-    /// 017's time-and-sales request as the kit provider builds it from the T&amp;S parameters, read
+    /// DORLABEX.Clients.Kit's time-and-sales request as the kit provider builds it from the T&amp;S parameters, read
     /// back by its response before any record is made: a request without symbols, and a Python
     /// client without the Python enablement, are refused.
     /// </summary>

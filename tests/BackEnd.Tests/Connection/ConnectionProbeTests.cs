@@ -8,7 +8,7 @@ using Xunit;
 
 namespace BackEnd.Tests.Connection
 {
-    /// <summary>085's connection diagnostics probes against a listener on this machine.</summary>
+    /// <summary>DradaVo.ConnectionDiagnostics' probes against a listener on this machine.</summary>
     public class ConnectionProbeTests
     {
         [Fact]

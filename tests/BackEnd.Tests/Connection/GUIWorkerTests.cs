@@ -3,7 +3,7 @@ using Xunit;
 
 namespace BackEnd.Tests.Connection
 {
-    /// <summary>086's GUIWorker, which runs queued actions on the thread that created it.</summary>
+    /// <summary>DradaVo.ConnectionManager's GUIWorker, which runs queued actions on the thread that created it.</summary>
     public class GUIWorkerTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace BackEnd.Tests.Connection
 {
-    /// <summary>The connection monitor (094) listing a manager's settings, as MonitorForm fills its Input box.</summary>
+    /// <summary>The connection monitor (DradaVo.ConnectionManager.Monitor) listing a manager's settings, as MonitorForm fills its Input box.</summary>
     public class MonitorTests
     {
         [Fact]

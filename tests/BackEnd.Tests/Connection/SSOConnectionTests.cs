@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BackEnd.Tests.Connection
 {
-    /// <summary>The publisher's SSO sign-in (095) as its connection manager steps it.</summary>
+    /// <summary>The publisher's SSO sign-in (SSOConnectionManager) as its connection manager steps it.</summary>
     public class SSOConnectionTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.Connection
 {
     /// <summary>
-    /// The one status the publisher shows (tray icon, status tab) combined from its sources' statuses (086).
+    /// The one status the publisher shows (tray icon, status tab) combined from its sources' statuses (ConnectionStatusCombiner).
     /// </summary>
     public class StatusCombinerTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BackEnd.Tests.Connection
 {
-    /// <summary>The publisher's Zephyr (market-data login) connection manager (097) as its Step drives it.</summary>
+    /// <summary>The publisher's Zephyr (market-data login) connection manager (ZephyrConnectionManager) as its Step drives it.</summary>
     public class ZephyrConnectionTests
     {
         private static List<Status> Watch(ZephyrConnectionManager zephyr)
@@ -94,7 +94,7 @@ namespace BackEnd.Tests.Connection
             Directory.Delete(root, true);
         }
 
-        /// <summary>Heartbeats (031's, and 063's that 097 sends) for a user name with a plus sign are accepted.</summary>
+        /// <summary>Heartbeats (DORLABEX.ConnectionManager.Zephyr's, and LanriLia's that ZephyrConnectionManager sends) for a user name with a plus sign are accepted.</summary>
         [Fact]
         public void HeartbeatOfUserNameWithPlusSignIsAccepted()
         {
@@ -123,7 +123,7 @@ namespace BackEnd.Tests.Connection
             Directory.Delete(root, true);
         }
 
-        /// <summary>087's ProxyLogger, which the manager puts in front of the login handler's logger.</summary>
+        /// <summary>DradaVo.ConnectionManager.Common's ProxyLogger, which the manager puts in front of the login handler's logger.</summary>
         [Fact]
         public void TraceOfAJsonBodyReachesTheLogListeners()
         {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BackEnd.Tests.Core
 {
-    /// <summary>078's hierarchical XML formatter, which saves the publisher's tab and chart settings.</summary>
+    /// <summary>DalleZo.Utility.Serialization's hierarchical XML formatter, which saves the publisher's tab and chart settings.</summary>
     public class HierarchicalXmlTests
     {
         [Serializable]

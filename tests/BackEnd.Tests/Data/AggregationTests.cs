@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.Data
 {
     /// <summary>
-    /// 001's aggregation codes and bar boundaries, which the time-series requests of the historic and
+    /// DalleZo.Avalanche.TimeSeriesSuite's aggregation codes and bar boundaries, which the time-series requests of the historic and
     /// formula cells are built and merged on.
     /// </summary>
     public class AggregationTests
@@ -51,7 +51,7 @@ namespace BackEnd.Tests.Data
         }
 
         /// <summary>
-        /// 004's aggregation code of the expression cells: the intraday time range keeps its local or UTC
+        /// CUAggregation, the aggregation code of the expression cells: the intraday time range keeps its local or UTC
         /// mark, which the request's range text then carries to the provider.
         /// </summary>
         [Fact]
@@ -74,13 +74,13 @@ namespace BackEnd.Tests.Data
         }
 
         /// <summary>
-        /// 063's weekly bars of the market center: the Friday a date's bar is stamped with, and
+        /// LanriLia's DateUtils: the weekly bars of the market center: the Friday a date's bar is stamped with, and
         /// whether two dates fall in one week.
         /// </summary>
         [Fact]
         public void WeeklyBarsOf063KeepSaturdayAndNewYearInTheirWeek()
         {
-            // As in 001, a Saturday belongs to the bar of the Friday after it.
+            // As in Aggregation.Weekly, a Saturday belongs to the bar of the Friday after it.
             Assert.Equal(new DateTime(2024, 3, 15), LanriLia.CommonUtils.DateUtils.GetNextFriday(new DateTime(2024, 3, 9)));
             Assert.Equal(new DateTime(2024, 3, 8), LanriLia.CommonUtils.DateUtils.GetNextFriday(new DateTime(2024, 3, 8)));
 

@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.Data
 {
     /// <summary>
-    /// 063's chart bars and intervals: the interval text a chart keeps ("5T", "1Y/D") and the bars its
+    /// com.dallezo.jmaf.charts' chart bars and intervals: the interval text a chart keeps ("5T", "1Y/D") and the bars its
     /// aggregators merge ticks into.
     /// </summary>
     public class ChartBarTests

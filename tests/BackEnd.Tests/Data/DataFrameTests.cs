@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.Data
 {
     /// <summary>
-    /// 083's data-frame reader, which the Liberator dataset loader and push notifier (063) turn Arrow record
+    /// GarnoZo's data-frame reader, which the Liberator dataset loader and push notifier (com.dallezo) turn Arrow record
     /// batches into cell grids and field values with.
     /// </summary>
     public class DataFrameTests

@@ -6,7 +6,7 @@ using ServerAggregation = com.dallezo.jmaf.charts.Aggregation;
 namespace BackEnd.Tests.Data
 {
     /// <summary>
-    /// 062's ELJ kit history rules: which server bar kind a kit aggregation is requested as, which fields are
+    /// EvbeRix's ELJ kit history rules: which server bar kind a kit aggregation is requested as, which fields are
     /// stored for it, and where unadjusted and end-of-day bid/ask fields are read from.
     /// </summary>
     public class ELJHistoryTests

@@ -5,7 +5,7 @@ using Xunit;
 namespace BackEnd.Tests.Data
 {
     /// <summary>
-    /// 063's field-override map, which the market-center session loads from its properties and its live
+    /// FieldOverrideMapper, the field-override map, which the market-center session loads from its properties and its live
     /// records (the quote cells' fields) ask for the field to read in place of the one requested.
     /// </summary>
     public class FieldOverrideTests

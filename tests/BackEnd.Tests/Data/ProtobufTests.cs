@@ -5,7 +5,7 @@ using Xunit;
 namespace BackEnd.Tests.Data
 {
     /// <summary>
-    /// 082's messages as 042's WELSALIO connection writes its requests and reads the server's replies.
+    /// EvdaTia's messages as WELSALIOConnection writes its requests and reads the server's replies.
     /// </summary>
     public class ProtobufTests
     {

@@ -11,7 +11,7 @@ namespace BackEnd.Tests.Data
     public class RecognitionStoreCollection { }
 
     /// <summary>
-    /// 056's DBProvider on 106's SQLite glue: the chat-quote (recognition) store that VallariaContext saves
+    /// DBProvider on the SQLite.NET glue: the chat-quote (recognition) store that VallariaContext saves
     /// and reloads per owner. It runs in an application domain of its own whose local application data (and
     /// the data-protection key store) point at a temporary folder, with the Data folder the installation has,
     /// and whose local time zone is not UTC.

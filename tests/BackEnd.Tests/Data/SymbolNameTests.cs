@@ -4,7 +4,7 @@ using Xunit;
 namespace BackEnd.Tests.Data
 {
     /// <summary>
-    /// 001's symbol-name segmenter and kit-name parser, which the futures chains, forward curves and
+    /// DalleZo.Avalanche's symbol-name segmenter and kit-name parser, which the futures chains, forward curves and
     /// unit-of-measure conversions split every symbol with.
     /// </summary>
     public class SymbolNameTests
@@ -63,7 +63,7 @@ namespace BackEnd.Tests.Data
             Assert.False(KitSymbolNameParser.Parse("'IBM'").hasUnitsOfMeasure);
         }
 
-        /// <summary>078's check for symbols that may end in one bracketed analytic suffix.</summary>
+        /// <summary>DalleZo.Utility's check for symbols that may end in one bracketed analytic suffix.</summary>
         [Fact]
         public void ClosedAnalyticSuffixMakesAWholeSymbol()
         {
@@ -75,7 +75,7 @@ namespace BackEnd.Tests.Data
             Assert.True(checker.IsValidSymbolBeginning("IBM[RSI"));
         }
 
-        /// <summary>039's identifier check knows an RTS ticker in its source,ticker:symbol form.</summary>
+        /// <summary>IDAPIIdentifierTypeCalculator's identifier check knows an RTS ticker in its source,ticker:symbol form.</summary>
         [Fact]
         public void RtsTickerIsTypedAsSuch() =>
             Assert.Equal(DORLABEX.Base.Enums.EIdentifierType.RTSTICKER,

@@ -12,7 +12,7 @@ using Xunit;
 namespace BackEnd.Tests.Data
 {
     /// <summary>
-    /// 110's character set, the number parameter a study file describes, the field folder tree text (FieldsTreeNode)
+    /// UI.Common's character set, the number parameter a study file describes, the field folder tree text (FieldsTreeNode)
     /// and the unit tree (UnitOfMeasureItem) as they are read back.
     /// </summary>
     public class UICommonDataTests

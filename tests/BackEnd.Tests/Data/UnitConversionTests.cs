@@ -9,7 +9,7 @@ namespace BackEnd.Tests.Data
     public class UnitConversionCollection { }
 
     /// <summary>
-    /// 062's unit manager on the units table it keeps in the Data folder (Units.xml), as the kit's field and
+    /// EvbeRix's unit manager on the units table it keeps in the Data folder (Units.xml), as the kit's field and
     /// formula conversions use it. It runs alone, since a kit started meanwhile would load the table written here.
     /// </summary>
     [Collection(nameof(UnitConversionTests))]

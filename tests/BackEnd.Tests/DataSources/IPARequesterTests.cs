@@ -8,7 +8,7 @@ using Xunit;
 namespace BackEnd.Tests.DataSources
 {
     /// <summary>
-    /// 041: a bond analytics block asked of IPA while the service is not connected comes back at once:
+    /// DORLABEX.IPA.Data: a bond analytics block asked of IPA while the service is not connected comes back at once:
     /// each bond row marked "Not Connected", each row input (a "." symbol) filled from its own inputs.
     /// </summary>
     public class IPARequesterTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace BackEnd.Tests.DataSources
 {
     /// <summary>
-    /// 043: the notification service's JSON reply ("adminMessageRecords") becomes notification records
+    /// DORLABEX.Notifications: the notification service's JSON reply ("adminMessageRecords") becomes notification records
     /// the way NotificationRecordSet reads it: each entry a NotificationMsg, turned into a record.
     /// </summary>
     public class NotificationMsgTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace BackEnd.Tests.DataSources
 {
     /// <summary>
-    /// 057: a chat quote lands in its symbol's record the way RecognitionRecordFacet files it (the message's
+    /// DORLABEX.Recognition.Data: a chat quote lands in its symbol's record the way RecognitionRecordFacet files it (the message's
     /// fields paired with its values, then the best bid or ask updated), and the record's best bid is the
     /// highest live bid, its best ask the lowest, one quote per sender.
     /// </summary>
@@ -71,7 +71,7 @@ namespace BackEnd.Tests.DataSources
             }
         }
 
-        /// <summary>056: a '*' before or after the dash of a chat symbol filter matches any text there.</summary>
+        /// <summary>DORLABEX.Recognition.Context: a '*' before or after the dash of a chat symbol filter matches any text there.</summary>
         [Fact]
         public void WildcardSymbolFiltersMatchAroundTheDash()
         {

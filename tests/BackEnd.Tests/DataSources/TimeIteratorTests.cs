@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.DataSources
 {
     /// <summary>
-    /// 059: a recognition time series walks its bars with the timeline's iterator; minute bars count from the
+    /// DORLABEX.Recognition.TimeSeries: a recognition time series walks its bars with the timeline's iterator; minute bars count from the
     /// day's open, stepping back past the open lands on the previous day's last bar, and stepping forward
     /// stops at the day's close.
     /// </summary>

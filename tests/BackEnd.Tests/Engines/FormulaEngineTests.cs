@@ -13,7 +13,7 @@ using FormulaEngine = DORTANEX.FormulaValue.ExpressionEngine;
 namespace BackEnd.Tests.Engines
 {
     /// <summary>
-    /// The study provider's formula engine (060 on 065's parser and evaluator), which the publisher's formula,
+    /// The study provider's formula engine (DORTANEX.FormulaValue on ExpressionEngine's parser and evaluator), which the publisher's formula,
     /// formula-cell and snapshot services build once and feed the RTD server's formula cells through.
     /// </summary>
     public class FormulaEngineTests

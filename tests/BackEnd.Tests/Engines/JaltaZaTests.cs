@@ -7,8 +7,8 @@ using Xunit;
 namespace BackEnd.Tests.Engines
 {
     /// <summary>
-    /// 074's expression engine and forward-curve analyser, as the kit provider's expression, formula-builder and
-    /// forward-curve services (053) build their values on them.
+    /// JaltaZa's expression engine and forward-curve analyser, as the kit provider's expression, formula-builder and
+    /// forward-curve services (DORLABEX.Providers.KitProvider) build their values on them.
     /// </summary>
     public class JaltaZaTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace BackEnd.Tests.Engines
 {
     /// <summary>
-    /// 110's formula nodes (UI.Common.Data): the shared node cache, recalculation of a tree's root, and
+    /// UI.Common's formula nodes (UI.Common.Data): the shared node cache, recalculation of a tree's root, and
     /// parsing and evaluating conditions.
     /// </summary>
     public class UICommonFormulaTests

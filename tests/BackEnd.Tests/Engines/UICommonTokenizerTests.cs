@@ -4,7 +4,7 @@ using Xunit;
 namespace BackEnd.Tests.Engines
 {
     /// <summary>
-    /// 110's tokenizer (UI.Common.Data), as 072's study data-source control decides whether a symbol picked in the
+    /// UI.Common's tokenizer (UI.Common.Data), as FormulasAndCurves' study data-source control decides whether a symbol picked in the
     /// symbol search is written into the formula as typed (one token) or in single quotes.
     /// </summary>
     public class UICommonTokenizerTests

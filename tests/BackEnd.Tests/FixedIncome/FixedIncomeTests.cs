@@ -17,7 +17,7 @@ namespace BackEnd.Tests.FixedIncome
 {
     /// <summary>
     /// The add-in's fixed-income, bond-curve and WebICE requests to the publisher (PublisherFixture): from a client
-    /// node through the provider node to 050's and 052's links, the publisher's IDAPI (090) and WELSALIO (092)
+    /// node through the provider node to the FixedIncomeProvider's and WELSALIOProvider's links, the publisher's IDAPI and WELSALIO
     /// managers and the stand-ins, answering from the data file's "idapi" and "welsalio" sections below.
     /// </summary>
     [Collection(PublisherCollection.Name)]

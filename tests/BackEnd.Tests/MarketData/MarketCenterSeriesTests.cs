@@ -11,7 +11,7 @@ using Xunit;
 namespace BackEnd.Tests.MarketData
 {
     /// <summary>
-    /// 063's series plumbing behind the market-centre charts: ticks folded into stored bars, the
+    /// com.dallezo.jmafkit.marketcenter's series plumbing behind the market-centre charts: ticks folded into stored bars, the
     /// per-field request book and the batch that sends the collected requests.
     /// </summary>
     public class MarketCenterSeriesTests

@@ -14,7 +14,7 @@ using Xunit;
 namespace BackEnd.Tests.MarketData
 {
     /// <summary>
-    /// 063's market-centre session against the market-centre stand-in, on a data file written here: the
+    /// McSession, the market-centre session, against the market-centre stand-in, on a data file written here: the
     /// session logs in at the address its session string names and its records fill from the file.
     /// </summary>
     public sealed class MarketCenterTests : IDisposable

@@ -14,7 +14,7 @@ namespace BackEnd.Tests.MarketData
 {
     /// <summary>
     /// The market-data jobs as the add-in asks the publisher's provider for them (a client node's request, the
-    /// CompositeProvider's 053 link or service answering from the kit), on the fixture's symbols (CAT, ZC) served by the
+    /// CompositeProvider's kit-provider link or service answering from the kit), on the fixture's symbols (CAT, ZC) served by the
     /// market-centre stand-in.
     /// </summary>
     [Collection(PublisherCollection.Name)]
@@ -82,7 +82,7 @@ namespace BackEnd.Tests.MarketData
             Assert.Equal(new[] { 305.25, 306.75 }, Closes(EAggregation.Minute, new DateTime(2024, 2, 2, 15, 0, 0, DateTimeKind.Utc), new DateTime(2024, 2, 2, 15, 1, 0, DateTimeKind.Utc)));
         }
 
-        /// <summary>CAT's daily time-series field list as the add-in asks it (053's TimeSeriesSymbolFieldsSvcLink): the bar fields of the
+        /// <summary>CAT's daily time-series field list as the add-in asks it (TimeSeriesSymbolFieldsSvcLink): the bar fields of the
         /// fixture's flex dictionary's NYSE exchange, named as the record's fields.</summary>
         [Fact]
         public void TimeSeriesFieldListHoldsTheBarFields()
@@ -149,7 +149,7 @@ namespace BackEnd.Tests.MarketData
         }
     
 
-        /// <summary>A quote table of two symbols (the quote-table builder's QuoteTableSvc, 053's QuoteTableDirectSvcLink): each symbol's fields.</summary>
+        /// <summary>A quote table of two symbols (the quote-table builder's QuoteTableSvc, QuoteTableDirectSvcLink): each symbol's fields.</summary>
         [Fact]
         public void QuoteTable()
         {
@@ -171,7 +171,7 @@ namespace BackEnd.Tests.MarketData
         }
     
 
-        /// <summary>A quote table refreshed after its first reply (053's QuoteTableDirectSvcLink.Refresh) answers again.</summary>
+        /// <summary>A quote table refreshed after its first reply (QuoteTableDirectSvcLink.Refresh) answers again.</summary>
         [Fact]
         public void QuoteTableAnswersAgainAfterRefresh()
         {
@@ -196,7 +196,7 @@ namespace BackEnd.Tests.MarketData
             finally { svc.Dispose(); }
         }
 
-        /// <summary>A symbol list of an options expression with only the futures keyword and no root (053's SymbolListSvcLink,
+        /// <summary>A symbol list of an options expression with only the futures keyword and no root (SymbolListSvcLink,
         /// OptionsHandler): the text comes back as given.</summary>
         [Fact]
         public void SymbolListOfAnOptionsKeywordAlone()
@@ -209,7 +209,7 @@ namespace BackEnd.Tests.MarketData
             }
         }
 
-        /// <summary>Waterfall cells (service 142, 017's WaterfallCellResponse over the kit's time and sales): the newest trades, newest first.</summary>
+        /// <summary>Waterfall cells (service 142, WaterfallCellResponse over the kit's time and sales): the newest trades, newest first.</summary>
         [Fact]
         public void WaterfallCells()
         {
@@ -224,7 +224,7 @@ namespace BackEnd.Tests.MarketData
         }
     
 
-        /// <summary>A futures chain as the futures-chain generator asks it (service 64, 047's ELJ provider): the root's live contracts (the
+        /// <summary>A futures chain as the futures-chain generator asks it (service 64, the ELJ provider): the root's live contracts (the
         /// market centre's list) or all (with the expired ones the Zephyr web server lists).</summary>
         [Fact]
         public void FuturesChain()
@@ -236,7 +236,7 @@ namespace BackEnd.Tests.MarketData
         }
 
         /// <summary>Black-Scholes values on a served option as the RTD server's option cell (*QBS: symbol, field, interest and dividend rates,
-        /// option and underlying price fields) asks them: 075 on the option's strike, expiry, type and underlying from the market centre.
+        /// option and underlying price fields) asks them: BlackScholesRecord on the option's strike, expiry, type and underlying from the market centre.
         /// The implied volatility prices the option at its file premium and delta is N(d1), by the formula at (DTE + 1) / 365 years.</summary>
         [Fact]
         public void BlackScholesOnServedOption()
@@ -263,7 +263,7 @@ namespace BackEnd.Tests.MarketData
             Assert.Equal(N(d1), delta, 3);
         }
 
-        /// <summary>The symbol cross-reference as the RTD server's XRef cell asks it (service 285, 053's SymbolXRefSvcLink posting to the
+        /// <summary>The symbol cross-reference as the RTD server's XRef cell asks it (service 285, SymbolXRefSvcLink posting to the
         /// "XRef" address): the symbol the file lists the text under; an unknown text the lookup's empty list; a failed lookup "#Error:".</summary>
         [Fact]
         public void SymbolXRef()

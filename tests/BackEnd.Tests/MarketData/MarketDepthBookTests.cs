@@ -7,7 +7,7 @@ using Xunit;
 namespace BackEnd.Tests.MarketData
 {
     /// <summary>
-    /// 063's market-by-book view (MarketDepthMBBProvider) as a depth window asks for it with no symbol: the
+    /// com.dallezo.jmaf.marketdepth's market-by-book view (MarketDepthMBBProvider) as a depth window asks for it with no symbol: the
     /// orders a participant holds at one price are kept as one row, and an order that goes leaves the others.
     /// </summary>
     public class MarketDepthBookTests

@@ -12,7 +12,7 @@ namespace BackEnd.Tests.MarketData
 {
     /// <summary>
     /// The add-in's market-data requests to the publisher (PublisherFixture), sent from a client node as the
-    /// add-in's services send them: the CompositeProvider's 053 link, the kit and 063's McSession reach the
+    /// add-in's services send them: the CompositeProvider's kit-provider link, the kit and McSession reach the
     /// market-centre stand-in, and the values of the fixture's data file come back.
     /// </summary>
     [Collection(PublisherCollection.Name)]

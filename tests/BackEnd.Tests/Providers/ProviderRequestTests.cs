@@ -14,8 +14,8 @@ namespace BackEnd.Tests.Providers
 {
     /// <summary>
     /// Requests as the add-in's windows and cells send them to the publisher, answered by the
-    /// CompositeProvider's providers without a data server: the file stores (049), the
-    /// configuration files (045) and the request checks of the quote and WebICE cells (053, 052).
+    /// CompositeProvider's providers without a data server: the file stores (FileProvider), the
+    /// configuration files (ConfigurationProvider) and the request checks of the quote and WebICE cells (KitProvider, WELSALIOProvider).
     /// </summary>
     [Collection(Publisher.PublisherCollection.Name)]
     public class ProviderRequestTests : IDisposable

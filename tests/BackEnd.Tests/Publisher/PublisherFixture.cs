@@ -58,7 +58,7 @@ namespace BackEnd.Tests.Publisher
                 ["symsrch.exch0.exch0.name"] = "NYSE", ["symsrch.exch0.exch0.code"] = "NYSE",
                 ["symsrch.exch0.exch1.name"] = "NASDAQ", ["symsrch.exch0.exch1.code"] = "NASDAQ",
                 ["lrt.fields"] = "Strike,Strike,X,200,java.lang.Double,200,0;OptionType,OptionType,Opt,5051,,5051,0", // the market centre's option fields
-                // The flex data dictionary (063's FlexDictionaryParser): one exchange for the NYSE stocks (the quote's exchange code; InitializeFlex
+                // The flex data dictionary (FlexDictionaryParser): one exchange for the NYSE stocks (the quote's exchange code; InitializeFlex
                 // lists only exchanges with a "-" symbol suffix) with the stand-in's daily bar fields.
                 ["flex.dictionary"] = JObject.Parse(@"{ header: { version: '1' }, payload: { status: 'ok', timeframeset: [ { id: '1', ischartable: true, name: 'DAILY', value: 'D', range: [ '1' ] } ],
                     fieldsdictionary: [ { id: '1', fields: [ { id: '1', name: 'open', aggregationtype: 'lastvalue', datatype: 'double', fieldtype: 'bar', ischartable: true },

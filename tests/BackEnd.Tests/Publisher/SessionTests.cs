@@ -16,7 +16,7 @@ namespace BackEnd.Tests.Publisher
     {
         private static global::WeldeFen.ConnectionManager Publisher => global::WeldeFen.ConnectionManager.Instance;
 
-        /// <summary>Zephyr's heartbeat (sent by its Step while connected) brings a new session key: the Zephyr output and the kit (089) take it.</summary>
+        /// <summary>Zephyr's heartbeat (sent by its Step while connected) brings a new session key: the Zephyr output and the kit (ELJConnectionManager) take it.</summary>
         [Fact]
         public void ZephyrHeartbeatRefreshesTheSessionKey()
         {
@@ -30,7 +30,7 @@ namespace BackEnd.Tests.Publisher
         }
 
         /// <summary>
-        /// SSO's heartbeat, on an SSO session opened as 086 opens it with the launcher's account: it keeps the session;
+        /// SSO's heartbeat, on an SSO session opened as the connection manager opens it with the launcher's account: it keeps the session;
         /// once SSO has ended the session, the heartbeat reports the token expired (FPMainForm then asks to reauthenticate).
         /// </summary>
         [Fact]

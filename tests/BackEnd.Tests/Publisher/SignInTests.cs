@@ -24,7 +24,7 @@ namespace BackEnd.Tests.Publisher
         /// <summary>
         /// The launcher's account signs in to SSO, whose granted permission starts Zephyr with the SSO token; the
         /// session string and init parameters come from the account; a permission not granted keeps its service off.
-        /// The providers get the publisher's connection manager from 026's factory, so the kit they see has the
+        /// The providers get the publisher's connection manager from DORLABEX.ConnectionManager.Factory, so the kit they see has the
         /// publisher's kit as parent.
         /// </summary>
         [Fact]
@@ -80,7 +80,7 @@ namespace BackEnd.Tests.Publisher
             Assert.Equal("Connected", service.CaptureCurrentState().Statuses["SSO"]);
         }
 
-        /// <summary>The connection monitor (094's window) showing the SSO manager's status when its button is chosen.</summary>
+        /// <summary>The connection monitor (MonitorForm) showing the SSO manager's status when its button is chosen.</summary>
         [Fact]
         public void MonitorShowsEachServicesStatus()
         {

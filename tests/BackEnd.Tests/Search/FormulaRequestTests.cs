@@ -7,8 +7,8 @@ using Xunit;
 namespace BackEnd.Tests.Search
 {
     /// <summary>
-    /// The formula builder's and formula cells' requests to the publisher's study provider (055 on 060's
-    /// engine; expression cells to 053's): function suggestions, studies on the market centre's bars, a formula that does
+    /// The formula builder's and formula cells' requests to the publisher's study provider (StudyProvider on DORTANEX.FormulaValue's
+    /// engine; expression cells to the kit provider's): function suggestions, studies on the market centre's bars, a formula that does
     /// not parse.
     /// </summary>
     [Collection(PublisherCollection.Name)]
@@ -65,7 +65,7 @@ namespace BackEnd.Tests.Search
         }
 
         /// <summary>
-        /// An expression cell's historic volatility study over 3 daily bars of IBM on 5 Jan (053's expression engine,
+        /// An expression cell's historic volatility study over 3 daily bars of IBM on 5 Jan (the kit provider's expression engine,
         /// Study("HV", ...)): the annualized sample deviation, in percent, of the log returns of the served closes.
         /// </summary>
         [Fact]

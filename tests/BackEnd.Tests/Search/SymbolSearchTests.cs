@@ -10,7 +10,7 @@ namespace BackEnd.Tests.Search
 {
     /// <summary>
     /// Symbol search and auto-suggest as the add-in's windows ask the publisher's provider for them: the
-    /// search (053's link, 064's lookup handler, once the kit is connected) and the server's suggestions go to
+    /// search (the kit provider's link, BasicSymbolLookupHandler, once the kit is connected) and the server's suggestions go to
     /// the symbol search stand-in that the Zephyr init parameters name (the fixture's symbols).
     /// </summary>
     [Collection(PublisherCollection.Name)]

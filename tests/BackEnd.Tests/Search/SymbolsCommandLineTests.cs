@@ -6,7 +6,7 @@ using Xunit;
 namespace BackEnd.Tests.Search
 {
     /// <summary>
-    /// 110's symbols command line, which expands "*root" and "**root" entries into numbered symbols.
+    /// UI.Common's symbols command line, which expands "*root" and "**root" entries into numbered symbols.
     /// </summary>
     public class SymbolsCommandLineTests
     {

@@ -12,9 +12,9 @@ using Xunit;
 namespace BackEnd.Tests.Services
 {
     /// <summary>
-    /// 043 as FPMainForm.OnConnected joins it (initNotificationSvc): the admin-messages list the signed-in publisher
+    /// DORLABEX.Notifications as FPMainForm.OnConnected joins it (initNotificationSvc): the admin-messages list the signed-in publisher
     /// posts to the Zephyr stand-in becomes the records (kept in Data/Notifications.json), and the popup shows only
-    /// what was not seen yet. FPMainForm registers 120's WPF popup and history window; here a list takes the popups.
+    /// what was not seen yet. FPMainForm registers UI.Notifications' WPF popup and history window; here a list takes the popups.
     /// </summary>
     [Collection(PublisherCollection.Name)]
     public class NotificationsTests

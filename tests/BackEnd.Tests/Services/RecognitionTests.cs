@@ -15,8 +15,8 @@ namespace BackEnd.Tests.Services
 {
     /// <summary>
     /// Chat recognition in the signed-in publisher: the launcher stand-in's chat answered the markets subscription
-    /// (093 connects the recognition context), and the quotes it delivers are stored in Data/ICEChat.sqlite and
-    /// served by the publisher's recognition provider (054) to the add-in's =ICEChatCell (*ICERCGCELL) cells and its
+    /// (LauncherConnectionManager connects the recognition context), and the quotes it delivers are stored in Data/ICEChat.sqlite and
+    /// served by the publisher's recognition provider to the add-in's =ICEChatCell (*ICERCGCELL) cells and its
     /// recognition time series.
     /// </summary>
     [Collection(PublisherCollection.Name)]
@@ -58,7 +58,7 @@ namespace BackEnd.Tests.Services
         }
 
         /// <summary>
-        /// The add-in's recognition time-series cell (020's VallariaTimeSeriesCellService, 054's service 107): the day's
+        /// The add-in's recognition time-series cell (VallariaTimeSeriesCellService, the recognition provider's service 107): the day's
         /// bar of the chat's bids ending at the cell's time, with the bar's time (the cell's time field) and its close.
         /// </summary>
         [Fact]

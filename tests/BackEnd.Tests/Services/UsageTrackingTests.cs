@@ -14,7 +14,7 @@ using Xunit;
 namespace BackEnd.Tests.Services
 {
     /// <summary>
-    /// 101 as the publisher's start joins it: the session entry FPMainForm adds goes to the activity log, which rolls
+    /// DradaVo.UsageTracking as the publisher's start joins it: the session entry FPMainForm adds goes to the activity log, which rolls
     /// over once full, and UsageTrackingSender's first run posts the rolled-over file to the "UsageTracking" address.
     /// The log folder is shared with other runs (their rolled-over files may wait there), so the test follows its own file.
     /// </summary>

@@ -7,8 +7,8 @@ using Xunit;
 namespace BackEnd.Tests.Services
 {
     /// <summary>
-    /// ZE (096 → 133) from the publisher's start (PublisherFixture): the ZE tab's saved "Use ZE" settings and the
-    /// PERMISSION_ZE_DATA permission start 086's ZE manager, whose kit signs in to the ZE stand-in with the aliases of
+    /// ZE (DradaVo.ConnectionManager.ZE → ValraTix) from the publisher's start (PublisherFixture): the ZE tab's saved "Use ZE" settings and the
+    /// PERMISSION_ZE_DATA permission start the connection manager's ZE manager, whose kit signs in to the ZE stand-in with the aliases of
     /// the user's Zephyr workspace; a quote cell on an alias shows the newest value of its report. The tab's test
     /// refuses a wrong password.
     /// </summary>

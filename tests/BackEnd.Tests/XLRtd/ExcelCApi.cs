@@ -12,14 +12,14 @@ using Xunit;
 namespace BackEnd.Tests.XLRtd
 {
     /// <summary>
-    /// Excel's part for the worksheet functions (081): while it lives it answers the Excel-DNA stand-in's
+    /// Excel's part for the worksheet functions (RENNEZA): while it lives it answers the Excel-DNA stand-in's
     /// C API calls (XlCall.Host). =RTD goes to the RTD server its prog id names, driven as Excel drives it
     /// (ServerStart once, ConnectData once per topic list, RefreshData after UpdateNotify); the caller and
     /// sheet calls go to the one sheet of XLRibbon's in-memory Excel.
     /// </summary>
     internal class ExcelCApi : IDisposable
     {
-        /// <summary>The RTD servers by prog id, as CUReg registers them (005's IXL target).</summary>
+        /// <summary>The RTD servers by prog id, as CUReg registers them (CU.RegUtil's IXL target).</summary>
         private static readonly Dictionary<string, Func<IRtdServer>> Registered = new Dictionary<string, Func<IRtdServer>>
         {
             ["IXL"] = () => new RtdServer(),

@@ -5,7 +5,7 @@ using System.Text;
 namespace DORLABEX.Common.Algorithms
 {
     /// <summary>
-    /// AES with a 256-bit key (CBC, PKCS7 padding), as 056's DBProvider reads the rows of the legacy
+    /// AES with a 256-bit key (CBC, PKCS7 padding), as the recognition context's DBProvider reads the rows of the legacy
     /// recognition database: a cipher block is taken as the 16-byte IV followed by the encrypted UTF-8 text.
     /// </summary>
     public static class AES256

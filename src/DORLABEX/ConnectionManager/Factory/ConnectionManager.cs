@@ -51,8 +51,8 @@ namespace DORLABEX.ConnectionManager.Factory
         private void Initialize(string connector)
         {
             // Empty or whitespace setting falls back to the default module, DL.ConnectionManager.dll
-            // (DORLABEX.ConnectionManager, part 021), which is built into this assembly: its hub is
-            // the connector. In the publisher, whose connection manager (010 over 086, also built
+            // (DORLABEX.ConnectionManager.ConnectionManager), which is built into this assembly: its hub is
+            // the connector. In the publisher, whose connection manager (WeldeFen's over DradaVo's, also built
             // in) is started before its providers ask, that connection manager is the connector.
             if (string.IsNullOrWhiteSpace(connector))
             {

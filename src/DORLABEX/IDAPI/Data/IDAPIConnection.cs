@@ -166,7 +166,7 @@ namespace DORLABEX.IDAPI.Data
                 }
 
                 var results = query(message);
-                // Kept by curve name, without the asked tenors: 050's links read a curve's results by its name.
+                // Kept by curve name, without the asked tenors: the fixed-income provider's links read a curve's results by its name.
                 keys = keys.Select(key => key.Split(' ')[0]).ToArray();
                 var points = new Dictionary<string, List<Dictionary<IIDAPIField, object>>>();
                 var headers = new Dictionary<string, Dictionary<IIDAPIField, object>>();

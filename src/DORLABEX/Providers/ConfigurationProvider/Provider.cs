@@ -40,7 +40,7 @@ namespace DORLABEX.Providers.ConfigurationProvider
     {
       var asm = Assembly.GetExecutingAssembly();
       var configType = typeof(DefaultParameters);
-      // GetTypesOf (065) skips the one back-end assembly's types that do not load (its WPF types under Mono).
+      // GetTypesOf (ExpressionEngine.Extensions) skips the one back-end assembly's types that do not load (its WPF types under Mono).
       return ExpressionEngine.Extensions.GetTypesOf(asm, configType)
                 .Where(type => !type.IsAbstract)
                 .Select(type => type.GetConstructor(Type.EmptyTypes))

@@ -1,7 +1,7 @@
 namespace UI.Common.Properties
 {
     /// <summary>
-    /// The part's text resources: TxtTSFields lists the default time-series fields, one a line
+    /// UI.Common's text resources: TxtTSFields lists the default time-series fields, one a line
     /// (the standard fields of DalleZo.Avalanche.TimeSeriesSuite.StandardFields).
     /// </summary>
     internal static class Resources
