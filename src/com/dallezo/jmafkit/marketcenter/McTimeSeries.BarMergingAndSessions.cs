@@ -432,7 +432,7 @@ namespace com.dallezo.jmafkit.marketcenter {
 		{
 			CanonicalSession[] result = CanonicalSession.BreakDown(tradingSessions);
 
-			//1. Fixing overlapped sessions resulting from NT14038:
+			//1. Fixing overlapped sessions:
 			//Session separators should not belong to any sessions
 			for (Int32 i = 0; i < result.Length-1; i++) {
 				// When one session ends exactly where the next starts, the earlier one loses its
