@@ -17,9 +17,9 @@ namespace CU.ShMem
 			myEnd = (byte*)FlatArray.PtrEnd(arr);
 			myCur = (byte*)myBegin;
 			myItemSize = (byte)(arr == null? 0: (*arr).ItemSize);
-			// Item type is taken from the array block's own storage id, and Link leaves it
+			// Item type is taken from the array's item storage id, and Link leaves it
 			// unchanged.
-			myItemType = (arr != null? (FlatType)(*arr).FlatHeader.StorageID: FlatType.None);
+			myItemType = (arr != null? (*arr).ItemType: FlatType.None);
 		}
 		
 		public void Link(FlatArray* arr)

@@ -99,6 +99,14 @@ namespace BackEnd.Tests.Core
         }
 
         [Fact]
+        public unsafe void ArrayReaderGivesTheItemType()
+        {
+            var arr = FlatArray.Alloc(new[] { 4, 7 });
+            Assert.Equal(FlatType.Int, new FlatArrayReader(arr).ItemType);
+            FlatArray.Release(arr);
+        }
+
+        [Fact]
         public void InProcArrayGivesItsItemsThroughTheVarArrayInterface()
         {
             // A typed in-process array read as a var array, e.g. a reply's array value by item type.
