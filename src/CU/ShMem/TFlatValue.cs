@@ -5,12 +5,6 @@ namespace CU.ShMem
 {
     internal abstract class FlatValueInfoBase<T, TView> : IFlatValueInfo<T, TView> where TView : unmanaged
     {
-        /// <summary>
-        /// One counter per closed generic type, so IDs are unique only among infos with the same T
-        /// and TView. The registry rejects a clashing ID.
-        /// </summary>
-        private static byte LastID = 0;
-
         public FlatValueInfoBase(FlatType flatType)
         {
             this.ValueType = typeof(T);
@@ -158,7 +152,7 @@ namespace CU.ShMem
         /// </summary>
         private static byte getNextID()
         {
-            return ++FlatValueInfoBase<T, TView>.LastID;
+            return ++FlatValueInfo.LastID;
         }
 
         #endregion
@@ -214,6 +208,12 @@ namespace CU.ShMem
 
     public class FlatValueInfo
     {
+        /// <summary>
+        /// One counter shared by all infos, whatever their T and TView, so each gets its own ID.
+        /// The registry rejects a clashing ID.
+        /// </summary>
+        internal static byte LastID = 0;
+
         public static IFlatValueInfo FindByID(byte id)
         {
             IFlatValueInfo result;
@@ -291,8 +291,7 @@ namespace CU.ShMem
         }
 
         /// <summary>
-        /// Registration order sets the IDs only within each closed generic type. String and Blob
-        /// each use their own counter.
+        /// Registration order sets the IDs, 1 for Bool up to 11 for Blob.
         /// </summary>
         static FlatValueInfo()
         {

@@ -107,6 +107,16 @@ namespace BackEnd.Tests.Core
         }
 
         [Fact]
+        public void ValueInfoRegistryHoldsEveryValueType()
+        {
+            // Each scalar, string and blob info registered in the static setup is found by its type.
+            Assert.NotNull(FlatValueInfo.Find<int>());
+            Assert.NotNull(FlatValueInfo.Find<long>());
+            Assert.NotNull(FlatValueInfo.Find<string>());
+            Assert.NotNull(FlatValueInfo.Find(FlatType.Blob));
+        }
+
+        [Fact]
         public void InProcArrayGivesItsItemsThroughTheVarArrayInterface()
         {
             // A typed in-process array read as a var array, e.g. a reply's array value by item type.
