@@ -337,11 +337,11 @@ namespace CU.ShMem
 
         public void ReindexMasterKey_Intersection()
         {
-            // This body runs the same Union loop as ReindexMasterKey_Union.
+            // Starts from the first table's keys and narrows them to each other table's keys.
             ReindexMasterKey_Leftmost();
 
             for (uint i = 1; i < myTables.Count; i++)
-                Keys.Union(myTables[i].Keys);
+                Keys.Intersection(myTables[i].Keys);
 
         }
 

@@ -117,6 +117,18 @@ namespace BackEnd.Tests.Core
         }
 
         [Fact]
+        public void IntersectionKeyMergeKeepsOnlyKeysOfEveryTable()
+        {
+            var set = new TDataTableSet<int, int, int>();
+            Assert.True(set.GetOrCreateTable("A").Keys.SetX(new[] { 1, 2, 3 }));
+            Assert.True(set.GetOrCreateTable("B").Keys.SetX(new[] { 2, 3, 4 }));
+            set.ReindexMasterKey(EKeyMerge.Intersection);
+            Assert.Equal(new[] { 2, 3 }, new[] { set.Keys.GetAt(0), set.Keys.GetAt(1) });
+            Assert.Equal(2u, set.Keys.Count);
+            set.Dispose();
+        }
+
+        [Fact]
         public void InProcArrayGivesItsItemsThroughTheVarArrayInterface()
         {
             // A typed in-process array read as a var array, e.g. a reply's array value by item type.
