@@ -16,13 +16,13 @@ namespace CU.ShMem {
     public bool Init(INodeSvc inner
         , System.Action<INodeSvc> onChanged = null, System.Action<INodeSvc> onInfo = null
       ) {
-      myID = NodeSvcProxyManager.Instance.GetNextID();
-      NodeSvcProxyManager.Instance.Add(this);
       // The new inner is referenced before Deinit releases the old one. Re-initialising with the
       // same inner therefore never drops its count to zero in between.
       if(inner != null)inner.AddRef();
       // Deinit clears the callbacks, so they are assigned only after it.
       Deinit();
+      myID = NodeSvcProxyManager.Instance.GetNextID();
+      NodeSvcProxyManager.Instance.Add(this);
       myInner = inner; myOnChanged = onChanged; myOnInfo = onInfo;
       // Each Init starts a fresh listener set, so listeners of the previous set are not carried
       // over.

@@ -70,6 +70,16 @@ namespace BackEnd.Tests.Core
         }
 
         [Fact]
+        public void ProxyIsRegisteredUnderItsID()
+        {
+            var proxy = new NodeSvcProxy();
+            Assert.Same(proxy, NodeSvcProxyManager.Instance.Find(proxy.ID));
+            proxy.Init(null);
+            Assert.Same(proxy, NodeSvcProxyManager.Instance.Find(proxy.ID));
+            proxy.Deinit();
+        }
+
+        [Fact]
         public void ErrorReplyRejectsTheRequest()
         {
             WithProviderAndClient(DemoProvider_Error.Construct, provider =>
