@@ -17,24 +17,20 @@ namespace DalleZo.Avalanche.PlugIn
 	/// symbol-validity calls to the manager and everything else to the base kit.
 	/// </summary>
 	public class RecordAnalyticsKitFactory {
-		/// <summary>
-		/// Static, so only the most recently created proxy's base kit is reachable; every proxy
-		/// forwards to it.
-		/// </summary>
-		private static Kit ourBaseKit;
-
 		internal static Kit Create(Kit baseKit) {
-			ourBaseKit = baseKit;
-			return CreateDynamicProxy() as Kit;
+			return CreateDynamicProxy(baseKit) as Kit;
 		}
 
-		static private object CreateDynamicProxy() {
-			Type[] interfaces = GetDynamicProxyInterfaces();
-			return DynamicProxy.Create(new DynamicProxyTarget(MyDynamicProxyMethodCall), interfaces);
+		/// <summary>
+		/// Each proxy's target keeps its own base kit, so earlier proxies still forward to theirs.
+		/// </summary>
+		static private object CreateDynamicProxy(Kit baseKit) {
+			Type[] interfaces = GetDynamicProxyInterfaces(baseKit);
+			return DynamicProxy.Create((proxy, method, parameters) => MyDynamicProxyMethodCall(baseKit, proxy, method, parameters), interfaces);
 		}
 
-		static private Type[] GetDynamicProxyInterfaces() {
-			Type[] kitInterfaces = ourBaseKit.GetType().GetInterfaces();
+		static private Type[] GetDynamicProxyInterfaces(Kit baseKit) {
+			Type[] kitInterfaces = baseKit.GetType().GetInterfaces();
 			ArrayList interfaces = new ArrayList(kitInterfaces);
 
 			if (!interfaces.Contains(typeof(DomObject)))
@@ -131,7 +127,7 @@ namespace DalleZo.Avalanche.PlugIn
 		/// Calls matching these four signatures go to the manager singleton so analytics symbols
 		/// and combined fields are honored.
 		/// </summary>
-		static private object MyDynamicProxyMethodCall(object proxy, MethodInfo method, object[] parameters) {
+		static private object MyDynamicProxyMethodCall(Kit baseKit, object proxy, MethodInfo method, object[] parameters) {
 			if (IsGetRecordForMethod(method)) {
 				return method.Invoke(RecordAnalyticsManager.Instance, parameters);
 			} else if (IsGetFieldsMethod(method)) {
@@ -142,7 +138,7 @@ namespace DalleZo.Avalanche.PlugIn
 				return method.Invoke(RecordAnalyticsManager.Instance, parameters);
 			} else {
 				ModifySymbolNames(parameters);
-				return method.Invoke(ourBaseKit, parameters);
+				return method.Invoke(baseKit, parameters);
 			}
 		}
 	}
