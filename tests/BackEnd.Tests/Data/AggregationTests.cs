@@ -88,5 +88,21 @@ namespace BackEnd.Tests.Data
             Assert.True(LanriLia.CommonUtils.DateUtils.AreInSameWeek(new DateTime(2024, 12, 31), new DateTime(2025, 1, 2)));
             Assert.False(LanriLia.CommonUtils.DateUtils.AreInSameWeek(new DateTime(2021, 1, 6), new DateTime(2027, 1, 6)));
         }
+
+        /// <summary>
+        /// Fixed-session bar alignment: a value after midnight belongs to the session that began the evening
+        /// before, so its floor lies on the previous day, never after the value.
+        /// </summary>
+        [Fact]
+        public void SessionAlignmentAfterMidnightFallsOnThePreviousEvening()
+        {
+            var value = new DateTime(2024, 3, 6, 1, 0, 0);
+            var overnight = new FixedSessionsIntradayAlignment(new[] { new TimeOfDayRange(22 * 60, 6 * 60) });
+            Assert.Equal(new DateTime(2024, 3, 5, 22, 0, 0), overnight.GetAligmentFloor(value));
+
+            var evening = new FixedSessionsIntradayAlignment(new[] { new TimeOfDayRange(570, 960), new TimeOfDayRange(18 * 60, 30) });
+            Assert.Equal(new DateTime(2024, 3, 5, 18, 0, 0), evening.GetAligmentFloor(value));
+            Assert.Equal(new DateTime(2024, 3, 6, 9, 30, 0), evening.GetAligmentFloor(new DateTime(2024, 3, 6, 17, 0, 0)));
+        }
     }
 }

@@ -15,7 +15,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
         /// <summary>
         /// Returns the start of the session containing the value. Otherwise it returns the start of
         /// the nearest session at or before it, and if none exists, the earliest-starting session.
-        /// The result is always on the value's own date.
+        /// The result is on the value's own date, or on the day before for a session that began the
+        /// previous evening.
         /// </summary>
         public DateTime GetAligmentFloor(DateTime value)
         {
@@ -24,7 +25,7 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 			
 			foreach (var iSes in myTodRanges)
 				if (iSes.Contains(value))
-					return value.Date.AddMinutes(iSes.Floor.TotalMinutes);
+					return value.Date.AddMinutes(iSes.Floor.TotalMinutes).AddDays(iSes.Floor.TotalMinutes > value.TimeOfDay.TotalMinutes ? -1 : 0);
 				
 			double valueMinutes = value.TimeOfDay.TotalMinutes;
 			// A range counts as earlier if either end is before the value, which includes ranges
@@ -55,6 +56,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 						selDist = tmpDist;
 					}
 				}
+				// A floor later than the value is the previous day's session, so it goes on the day before.
+				return value.Date.AddMinutes(nearestLowerSession.Floor.TotalMinutes).AddDays(nearestLowerSession.Floor.TotalMinutes > valueMinutes ? -1 : 0);
 			}
 			else
 			{
@@ -73,8 +76,8 @@ namespace DalleZo.Avalanche.TimeSeriesSuite
 				}
 			}	
 			
-			// Adding the floor minutes to value.Date keeps the result on the value's date even
-			// when the distance was measured across midnight.
+			// The value precedes every session, so the earliest session's start is returned on the
+			// value's own date.
 			return value.Date.AddMinutes(nearestLowerSession.Floor.TotalMinutes);
 		}
     }
