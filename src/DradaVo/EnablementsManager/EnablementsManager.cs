@@ -10,7 +10,7 @@ namespace DradaVo.EnablementsManager
 {
     /// <summary>
     /// Mirrors connection and subscription state into Enablements flags and pushes each new value
-    /// to subscribed observers. It also observes itself through Subscribe.
+    /// to subscribed observers. Disposing the handle from Subscribe removes only that observer.
     /// </summary>
     public class EnablementsManager : IEnablementsManager, IObservable<Enablements>, IDisposable
     {
@@ -315,7 +315,27 @@ namespace DradaVo.EnablementsManager
             this._observers.AddOrUpdate(observer, observer, (_, value) => value);
             observer.OnNext(Enablements);
 
-            return this;
+            return new Unsubscriber(this, observer);
+        }
+
+        /// <summary>
+        /// Disposing it removes only its own observer, leaving the manager and the others alone.
+        /// </summary>
+        private sealed class Unsubscriber : IDisposable
+        {
+            private readonly EnablementsManager _manager;
+            private readonly IObserver<Enablements> _observer;
+
+            public Unsubscriber(EnablementsManager manager, IObserver<Enablements> observer)
+            {
+                _manager = manager;
+                _observer = observer;
+            }
+
+            public void Dispose()
+            {
+                _manager.Unsubscribe(_observer);
+            }
         }
 
         public void Unsubscribe(IObserver<Enablements> observer)
