@@ -19,6 +19,11 @@ namespace WeldeFen
     {
       return new FavouriteFormulaLeaf(formulaText, formulaName, parentCategory);
     }
+
+    public static FavouriteLeaf CreateFavouriteLeaf(FavouriteFormulaLeaf rhs, FavouritesCategory parentCategory)
+    {
+      return new FavouriteFormulaLeaf(rhs, parentCategory);
+    }
     #endregion
 
     #region Private Constructors

@@ -33,8 +33,8 @@ namespace WeldeFen
     }
 
     /// <summary>
-    /// Every known type copies through the plain leaf copy constructor, so a formula copied here
-    /// loses its formula fields; unknown types return null.
+    /// Every known type copies through the plain leaf copy constructor, except that a formula leaf
+    /// copies through its own, keeping its formula fields; unknown types return null.
     /// </summary>
     public static FavouriteLeaf CreateFavouriteLeaf(ESidebarType sidebarType, FavouriteLeaf rhs, FavouritesCategory parentCategory)
     {
@@ -45,7 +45,7 @@ namespace WeldeFen
         case ESidebarType.eSymbolsSidebarType:
           return CreateFavouriteLeaf(rhs, parentCategory);
         case ESidebarType.eFormulasSidebarType:
-          return CreateFavouriteLeaf(rhs, parentCategory);
+          return (rhs as FavouriteFormulaLeaf != null) ? FavouriteFormulaLeaf.CreateFavouriteLeaf(rhs as FavouriteFormulaLeaf, parentCategory) : CreateFavouriteLeaf(rhs, parentCategory);
         case ESidebarType.eCscreenSidebarType:
           return CreateFavouriteLeaf(rhs, parentCategory);
         case ESidebarType.eIPASidebarType:

@@ -59,7 +59,7 @@ namespace WeldeFen
             foreach (FavouriteLeaf leaf in prev.FavItems)
             {
                 FavouriteLeaf cloneLeaf = (leaf as FavouriteFormulaLeaf != null) ?
-                    FavouriteLeaf.CreateFavouriteLeaf(leaf as FavouriteFormulaLeaf, this) :
+                    FavouriteFormulaLeaf.CreateFavouriteLeaf(leaf as FavouriteFormulaLeaf, this) :
                     FavouriteLeaf.CreateFavouriteLeaf(leaf.GetLeafType(), leaf, this);
 
                 FavItems.Add(cloneLeaf);
