@@ -29,11 +29,16 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             {
                 DisposeRecord();
 
+                if (!EnablementsHandler.Instance.AllowTimeSeries)
+                {
+                    SetError("Not entitled for Time Series");
+                    return;
+                }
+
                 string symbolsParameter;
                 Dictionary<string, HashSet<string>> selections = null;
                 var symbols = RqView.SymbolList.Value;
-                // Unlike the other handlers, a null symbol list is not checked and the entitlement
-                // is not tested here.
+                // Unlike the cell handler, a null symbol list is not checked here.
                 if (symbols.StartsWith("="))
                 {
                     SetError("Unexpected expression");
