@@ -34,10 +34,7 @@ namespace DORLABEX.Base {
     }
   }
 
-  /// <summary>
-  /// Derives from XLDeleteFile while using the exists struct code.
-  /// </summary>
-  public class XLExistsDefault : XLDeleteFile {
+  public class XLExistsDefault : XLExistsFile {
     public XLExistsDefault() : base((ushort)EUserType.XLExistsDefault) {
     }
   }
