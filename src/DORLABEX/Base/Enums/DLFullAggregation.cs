@@ -120,6 +120,8 @@ public struct DLFullAggregation {
     /// </summary>
     public CU.CUAggregation ToCUAggregation() {
         return new CU.CUAggregation {
+            AggType         = Aggregation.ToCUAggregationType(),
+            AggCount        = new CU.CUAggregationBarCount(Aggregation.SvcCount),
             TimeOfDayRange  = TodRange.ToCUTimeOfDayRange(),
             Fill            = Fill.ToCUFill(),
             TimelineMerge   = Merge.ToCUTimelineMerge(),

@@ -339,6 +339,29 @@ namespace DORLABEX.Base.Enums {
 		/// </summary>
 		int getSvcCount() => Type == EDLAggregationType.Hours ? Count * EAggregationUtil.MinutesInHour : Count;
 
+		/// <summary>
+		/// Like the service form, Minutes and Hours become Intraday, counted in minutes by SvcCount.
+		/// BATE, Values and None have no CU type and give Undefined.
+		/// </summary>
+		public CUAggregationType ToCUAggregationType() {
+			switch (Type) {
+			case EDLAggregationType.Tick:			return CUAggregationType.Tick;
+			case EDLAggregationType.Seconds:		return CUAggregationType.Seconds;
+			case EDLAggregationType.Minutes:
+			case EDLAggregationType.Hours:			return CUAggregationType.Intraday;
+			case EDLAggregationType.Daily:			return CUAggregationType.Daily;
+			case EDLAggregationType.Weekly:			return CUAggregationType.Weekly;
+			case EDLAggregationType.WeeklyAvg:		return CUAggregationType.WeeklyAverage;
+			case EDLAggregationType.Monthly:		return CUAggregationType.Monthly;
+			case EDLAggregationType.MonthlyAvg:		return CUAggregationType.MonthlyAverage;
+			case EDLAggregationType.Quarterly:		return CUAggregationType.Quarterly;
+			case EDLAggregationType.Semiannually:	return CUAggregationType.Semiannually;
+			case EDLAggregationType.Annualy:		return CUAggregationType.Annually;
+
+			default:								return CUAggregationType.Undefined;
+			}
+		}
+
 		EAggregation getGuiType() {
 			switch (Type) {
 			case EDLAggregationType.Seconds:		return EAggregation.Second;
