@@ -14,7 +14,7 @@ public class PythonDeltasSvc :
 
   public static PythonDeltasSvc Construct(int processID, bool reset, TStringArray fieldNames,
       Action<PythonDeltasSvc> onChanged = null, Action<PythonDeltasSvc> onInfo = null) {
-    using (var rq = new PythonDeltasParams()) {
+    using (var rq = PythonDeltasParams.Construct(processID, reset, fieldNames.GetView().GetStringArray() ?? Array.Empty<string>())) {
       return new PythonDeltasSvc(rq, onChanged, onInfo);
     }
   }
