@@ -1,7 +1,9 @@
 using System;
 using CU;
+using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.Base.Enums;
+using DORLABEX.Base.Quotes;
 using Xunit;
 
 namespace BackEnd.Tests.Base
@@ -123,6 +125,48 @@ namespace BackEnd.Tests.Base
             rd = new StrReader("Z5");
             Assert.False(EAggregationEnum.TryRead(rd, out _));
             Assert.Equal("Z5", rd.ReadToEnd().ToString());
+        }
+
+        [Fact]
+        public void FullAggregationCarriesItsAggregationToCU()
+        {
+            var cu = new DLFullAggregation { Aggregation = DLAggregation.Minutes(5) }.ToCUAggregation();
+            Assert.Equal(CUAggregationType.EID.Intraday, cu.AggType.ID);
+            Assert.Equal(5, cu.AggCount.Value);
+            Assert.Equal(EAggregation.Minute, EAggregationEnum.Decode(cu));
+
+            // Hours go over as minutes, as the service counts them.
+            cu = new DLFullAggregation { Aggregation = DLAggregation.Hours(2) }.ToCUAggregation();
+            Assert.Equal(120, cu.AggCount.Value);
+            cu = new DLFullAggregation { Aggregation = DLAggregation.Weekly }.ToCUAggregation();
+            Assert.Equal(CUAggregationType.EID.Weekly, cu.AggType.ID);
+        }
+
+        [Fact]
+        public void DefaultExistsRequestHasTheExistsLayout()
+        {
+            // ExistsDefaultService sends it and the file provider reads it as XLExistsFileView.
+            var rq = new XLExistsDefault();
+            Assert.Equal(new XLExistsFile().FieldCount, rq.FieldCount);
+            rq.Dispose();
+        }
+
+        [Fact]
+        public void PythonDeltasRequestCarriesItsArguments()
+        {
+            var fields = new TStringArray();
+            fields.AppendRange("Last", "Bid");
+            var svc = PythonDeltasSvc.Construct(4242, true, fields);
+            try
+            {
+                Assert.Equal(4242, svc.ProcessID);
+                Assert.True(svc.Reset);
+                Assert.Equal(new[] { "Last", "Bid" }, svc.FieldNames);
+            }
+            finally { svc.Deinit(); }
+            svc = PythonDeltasSvc.Construct(1, false, new TStringArray());
+            try { Assert.Equal(0, svc.FieldCount); }
+            finally { svc.Deinit(); }
         }
     }
 }
