@@ -47,8 +47,7 @@ namespace CU.Core.Test {
 
     public bool Load(string?  fileNamePattern = null) {
       try {
-        load(fileNamePattern);
-        return true;
+        return load(fileNamePattern);
       } catch {
         return false;
       }
@@ -70,14 +69,18 @@ namespace CU.Core.Test {
     }
 
     /// <summary>
-    /// The pattern is not used: every request file is added without being read.
+    /// With no pattern every request file is read. Records that fail to read are left out, but the
+    /// failure still makes the result false.
     /// </summary>
-    private void load(string? fileNamePattern = null) {
-      foreach (var name in TestFile.GetRqFileNames()) {
-        var tcRecord = new TestCaseRecord(name);        
-        Replace(tcRecord);
+    private bool load(string? fileNamePattern = null) {
+      var allOk = true;
+      foreach (var filePath in FileUtil.GetFilePaths(TestFile.DirName, fileNamePattern ?? TestFile.GetFileNamePattern(null, TestRecordType.Rq))) {
+        var tcRecord = new TestCaseRecord(FileUtil.GetFileName(filePath));
+        var ok = tcRecord.ReadFromFile();
+        if (ok) { Replace(tcRecord); }
+        allOk &= ok;
       }
-
+      return allOk;
     }
 
 
