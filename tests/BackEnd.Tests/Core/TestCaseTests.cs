@@ -1,4 +1,5 @@
 using System.IO;
+using CU.Core.Exp;
 using CU.Core.Test;
 using Xunit;
 
@@ -33,6 +34,13 @@ namespace BackEnd.Tests.Core
                 TestFile.DirName = oldDir;
                 Directory.Delete(dir, true);
             }
+        }
+
+        [Fact]
+        public void RuleReadsAScalarResultAsItsValue()
+        {
+            var result = new ExpFunctionFactory_SvcResult(null) { ResultScalar = 42.5 };
+            Assert.Equal(42.5, result.Value());
         }
     }
 }

@@ -79,11 +79,11 @@ namespace CU.Core.Exp
         }
 
         /// <summary>
-        /// Reads cell (0,0) even when a scalar has been set, so a scalar result yields null here.
+        /// Returns the scalar when one has been set, otherwise cell (0,0).
         /// </summary>
         public object Value()
         {
-            return Cell(0, 0);
+            return myScalar ?? Cell(0, 0);
         }
 
         /// <summary>
