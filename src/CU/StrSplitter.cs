@@ -98,6 +98,7 @@ namespace CU {
 			myItems.Add(item);
 			myIsOptional.Add(isOptional);
 			myIsResult.Add(isResult);
+			if (isOptional) { myRecognizer.AddOptional(item.Recognizer); } else { myRecognizer.Add(item.Recognizer); }
 
 			// Skipped parts add no slots, which is why Fraction yields one slot and Number yields
 			// five.
