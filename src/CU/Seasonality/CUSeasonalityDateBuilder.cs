@@ -89,7 +89,7 @@ namespace CU.Seasonality
 
         /// <summary>
         /// Resets TopTimeOfDay to the maximum so values stay on their own date. Items before
-        /// myMinTLimit, or outside the time filter, are skipped.
+        /// myMinTLimit, or outside the time or month filter, are skipped.
         /// </summary>
         public void SetTimeline(ICoreArrayViewT<DateTime> tList)
         {
@@ -102,6 +102,7 @@ namespace CU.Seasonality
             {
                 var t = tList.GetAt(i);
                 if (myTimelineFilter != null && !myTimelineFilter.Value.Accept((CUTimeOfDay)t)) continue;
+                if (myTimelineMonthFilter != null && !myTimelineMonthFilter.Value.Accept(t)) continue;
                 if (t < myMinTLimit) continue;
                 myMasters.Add(t); // Exact...
                 myDetails.Add(t);

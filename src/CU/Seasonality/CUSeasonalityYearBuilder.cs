@@ -188,8 +188,12 @@ namespace CU.Seasonality
 			for (int i = 0; i <tList.Count; i++)
 			{
 				DateTime t = tList.GetAt(i);
-				// Entries outside the season limit window are left out of headers.
+				// Entries outside the season limit window or the month filter are left out of headers.
 				if (t < myMinTLimit)
+				{
+					continue;
+				}
+				if (myTimelineMonthFilter.HasValue && !myTimelineMonthFilter.Value.Accept(t))
 				{
 					continue;
 				}
