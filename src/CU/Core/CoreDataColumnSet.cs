@@ -136,9 +136,12 @@ namespace CU.Core {
 			if (Contains(name)) {
 				return null;
 			}
-			// Construct returns null for a value type it does not handle; the next line reads
-			// col.Name, so only supported types may reach here.
+			// Construct returns null for a value type it does not handle; that too returns null
+			// and leaves the set unchanged.
 			ICoreDataColumnT<TKey> col = Construct(name, itemType);
+			if (col == null) {
+				return null;
+			}
 			myIndexer.Append(col.Name);
 			myList.Add(col);
 			return col;
