@@ -21,15 +21,14 @@ namespace CU.Core {
 		public bool Find(
 			T value,
 			ECoreCompare cc = ECoreCompare.EQ) {
-			// The comparer is not passed here, so the search relies on the default ordering
-			// matching the sort.
-			int index = CoreArrayView.SortedIndexOf(myView, value, cc);
+			// The search uses the comparer the view was sorted with.
+			int index = CoreArrayView.SortedIndexOf(myView, value, cc, myComparer);
 			return MoveTo(index);
 		}
 
 		public bool Find(Object objValue, ECoreCompare cc = ECoreCompare.EQ) {
 			int index = CoreArrayView.SortedIndexOf(
-				myView as ICoreArrayView, objValue, cc);
+				myView as ICoreArrayView, objValue, cc, myComparer as IComparer<Object>);
 			return MoveTo(index);
 		}
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using CU.Core;
 using Xunit;
 
@@ -13,6 +14,15 @@ namespace BackEnd.Tests.Core
             Assert.Null(set.Append("price", typeof(decimal)));
             Assert.Null(set.GetOrAppendT<float>("size"));
             Assert.Equal(0, set.Count);
+        }
+
+        [Fact]
+        public void SortedIteratorFindsWithItsOwnComparer()
+        {
+            var descending = Comparer<int>.Create((a, b) => b.CompareTo(a));
+            var it = new CoreArray<int>(new[] { 1, 2, 3, 4, 5 }).GetSortedIterator(-1, descending);
+            Assert.True(it.Find(2));
+            Assert.Equal(2, it.Current);
         }
     }
 }
