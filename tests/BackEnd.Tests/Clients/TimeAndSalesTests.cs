@@ -55,5 +55,27 @@ namespace BackEnd.Tests.Clients
             builder.Dispose();
             rq.Dispose();
         }
+
+        [Fact]
+        public void SnapshotMatrixKeepsTheRowOrderAskedFor()
+        {
+            // Two trades, oldest first in the reply: the matrix reverses them only when asked to.
+            var builder = new TTimeAndSalesReplyBuilder();
+            Assert.True(builder.MergeCell("CL 1!", "Last", new DateTime(2021, 3, 2, 9, 5, 7, DateTimeKind.Utc), 1.5));
+            Assert.True(builder.MergeCell("CL 1!", "Last", new DateTime(2021, 3, 2, 9, 5, 8, DateTimeKind.Utc), 2.5));
+            var rq = new XLTimeAndSalesParams();
+            rq.SymbolList.Append("CL 1!");
+            var fields = new TStringArray();
+            fields.Append("Last");
+            rq.SymbolFieldsList.Append(fields);
+            var svc = new TimeAndSalesTableSvc(rq);
+            svc.InnerNodeSvc.OnLinkUpdate(builder.GetHandle(true));
+
+            Assert.Equal(1.5, svc.GetSnapshotMatrix(false)[0, 1]);
+            Assert.Equal(2.5, svc.GetSnapshotMatrix(true)[0, 1]);
+            svc.Dispose();
+            builder.Dispose();
+            rq.Dispose();
+        }
     }
 }

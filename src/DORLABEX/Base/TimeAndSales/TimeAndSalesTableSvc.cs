@@ -77,8 +77,8 @@ namespace DORLABEX.Base.TimeAndSales
         }
 
         /// <summary>
-        /// The matrix is always built in reverse row order, with empty strings for missing cells,
-        /// whatever reverseOrder is set to.
+        /// The matrix is built in reverse row order when reverseOrder is set, with empty strings for
+        /// missing cells.
         /// </summary>
         public object[,] GetSnapshotMatrix(bool reverseOrder)
         {
@@ -87,7 +87,7 @@ namespace DORLABEX.Base.TimeAndSales
             return rpView.GetDataMatrix(
                 new TTimeAndSalesReplyView.TOptions()
                 {
-                    ReverseOrder = true,
+                    ReverseOrder = reverseOrder,
                     NullValue = String.Empty,
                     TimeOption = RpTimeOption
                 },
