@@ -108,10 +108,9 @@ namespace DORLABEX.ConnectionManager.Kit
 
 			switch (status)
 			{
-				// Disconnected and Failed leave the status untouched; every other non-connected
-				// status triggers a disconnect.
-				case EConnectionStatus.NotConnected:
-				case EConnectionStatus.Error:
+				// Connecting leaves the status untouched; every other non-connected status, Disconnected
+				// and Failed included, triggers a disconnect, so Step builds a new kit.
+				case EConnectionStatus.Connecting:
 					break;
 
 				default:
