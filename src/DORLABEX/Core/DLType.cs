@@ -40,7 +40,7 @@ namespace DORLABEX.Core
 		public static readonly DLType Byte          = new DLType(DLTypeID.Byte    , "B", "Byte");
 		public static readonly DLType Int           = new DLType(DLTypeID.Int     , "I", "Int");
 		public static readonly DLType Long          = new DLType(DLTypeID.Long    , "L", "Long");
-		public static readonly DLType Double        = new DLType(DLTypeID.Double  , "N", "Null");
+		public static readonly DLType Double        = new DLType(DLTypeID.Double  , "N", "Double");
 		public static readonly DLType String        = new DLType(DLTypeID.String  , "T", "Text");
 		public static readonly DLType Date          = new DLType(DLTypeID.Date    , "DO", "DateOnly");
 		public static readonly DLType DateTime      = new DLType(DLTypeID.DateTime, "DT", "DateTime");
@@ -71,9 +71,8 @@ namespace DORLABEX.Core
 		public static readonly DLType RecordSetArray= new DLType(DLTypeID.RecordSetArray, RecordSet);
 
 		/// <summary>
-		/// Order matters: when two types share a name, ByName keeps the first one listed. Long name
-		/// "Null" is used by both Null and Double, and resolves to Null. Unsupported is not listed,
-		/// so "?" is not found by name.
+		/// Order matters: when two types share a name, ByName keeps the first one listed.
+		/// Unsupported is not listed, so "?" is not found by name.
 		/// </summary>
 		static readonly DLType[] All = new DLType[]
 		{ Null, Bool, Byte, Int, Long, Double, String, Date, DateTime, Error, Type, Field, Record, RecordSet,

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using CU.Core;
+using DORLABEX.Core;
 using Xunit;
 
 namespace BackEnd.Tests.Core
@@ -23,6 +24,13 @@ namespace BackEnd.Tests.Core
             var it = new CoreArray<int>(new[] { 1, 2, 3, 4, 5 }).GetSortedIterator(-1, descending);
             Assert.True(it.Find(2));
             Assert.Equal(2, it.Current);
+        }
+
+        [Fact]
+        public void DoubleIsFoundByItsLongName()
+        {
+            Assert.Same(DLType.Double, DLType.FromName("Double"));
+            Assert.Same(DLType.DoubleArray, DLType.FromName("DoubleArray"));
         }
     }
 }
