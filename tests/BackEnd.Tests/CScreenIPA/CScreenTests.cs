@@ -159,4 +159,24 @@ namespace BackEnd.Tests.CScreenIPA
             finally { System.IO.File.WriteAllText(_fixture.Data.Path, text); }
         }
     }
+
+    /// <summary>DORLABEX.CScreen.Data's CSApiConnection's connect attempts, on an address that cannot be reached.</summary>
+    public class CSApiConnectionTests
+    {
+        [Fact]
+        public void AnotherConnectionTriesAfterOneGaveUp()
+        {
+            var first = new DORLABEX.CScreen.Data.CSApiConnection("no address", "user", "password");
+            for (int i = 0; i < 6; i++)
+                first.Connect();
+            first.Disconnect();
+
+            var second = new DORLABEX.CScreen.Data.CSApiConnection("no address", "user", "password");
+            var connecting = false;
+            second.ConnectionStatusChanged += (source, status) => connecting |= status == CommonUtility.EConnectionStatus.Connecting;
+            second.Connect();
+            second.Disconnect();
+            Assert.True(connecting);
+        }
+    }
 }

@@ -133,12 +133,12 @@ namespace DORLABEX.CScreen.Data
         }
 
         private static RenviRio.Logger logger = RenviRio.LoggerFactory.GetLogger(typeof(CSApiConnection));
-        private static int _numOfReconnection = 0;
+        private int _numOfReconnection = 0;
         private void ConnectInternal()
         {
-            // The counter is static, so it counts calls across all instances; after
-            // MAX_NUM_OF_RECONNECTION calls (five), every later call returns at once, including
-            // the timer-driven retries.
+            // The counter belongs to this connection and restarts once it is connected; after
+            // MAX_NUM_OF_RECONNECTION calls (five) without a connection, every later call returns
+            // at once, including the timer-driven retries.
             _numOfReconnection++;
             if (_numOfReconnection > MAX_NUM_OF_RECONNECTION)
                 return;
@@ -869,6 +869,7 @@ namespace DORLABEX.CScreen.Data
             if (ConnectionStatus == EConnectionStatus.Connected)
                 return;
 
+            _numOfReconnection = 0;
             SetConnectionStatus(EConnectionStatus.Connected, "Connected");
 
             SupportUserSet?.Invoke(myAmISupportUser);
