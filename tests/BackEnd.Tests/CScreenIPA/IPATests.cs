@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using CU.ShMem;
 using DORLABEX.Base;
+using DORLABEX.IPA.Data;
 using BackEnd.Tests.Publisher;
 using Xunit;
 using static BackEnd.Tests.CScreenIPA.CScreenTests;
@@ -64,6 +65,16 @@ namespace BackEnd.Tests.CScreenIPA
             Assert.Contains(fields.AsEnumerable(), f => f.Name.Value == "YTM");
             var date = Send(new XLIPAMinDateParams(), (int)EUserType.XLIPAMinDateParams);
             Assert.True(Wait(() => Equals(date.RpVarView.ToValueObject(), new DateTime(2026, 2, 28))), date.RpVarView.ToString());
+        }
+
+        /// <summary>A minimum-date requester made without a connection status to watch (its constructor allows null) asks for the date at once.</summary>
+        [Fact]
+        public void MinimumDateRequesterWithoutConnectionStatus()
+        {
+            var source = (IPADataSource)DORLABEX.IPA.SessionManager.Instance.DataSource;
+            var requester = new IPAMinimumDateRequester(source.Address, source.Token, null, null);
+            try { Assert.True(Wait(() => requester.MinDate == new DateTime(2026, 2, 28)), requester.MinDate.ToString()); }
+            finally { requester.Dispose(); }
         }
     }
 }

@@ -357,10 +357,10 @@ public class IPADataRequester : IDisposable
 
     private void SendRequest(IPASymbolRequestInfo reqInfo)
     {
-        // This dereferences ConnectionStatus without a null check, unlike ProcessMoreSymbols. When
+        // As in ProcessMoreSymbols, a null ConnectionStatus does not stop the request. When
         // not connected, the row gets "Not Connected" cells and is counted as finished, with no
         // retry.
-        if (ConnectionStatus.ConnectionStatus != CommonUtility.EConnectionStatus.Connected)
+        if (ConnectionStatus != null && ConnectionStatus.ConnectionStatus != CommonUtility.EConnectionStatus.Connected)
         {
             CreateNotConnectedResponse(reqInfo);
             HandleRequestError(reqInfo);

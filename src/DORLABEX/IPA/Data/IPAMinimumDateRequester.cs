@@ -70,8 +70,8 @@ namespace DORLABEX.IPA.Data
             if (string.IsNullOrWhiteSpace(this.Token))
                 return;
 
-            // ConnectionStatus is dereferenced with no null check.
-            if(ConnectionStatus.ConnectionStatus != CommonUtility.EConnectionStatus.Connected)
+            // Without a status to watch the request is sent, as IPADataRequester does.
+            if(ConnectionStatus != null && ConnectionStatus.ConnectionStatus != CommonUtility.EConnectionStatus.Connected)
                 return;
 
             // A fresh client replaces the field on every call. When the timer and a Connected
