@@ -156,9 +156,11 @@ namespace DORLABEX.WELSALIO.Data
 
           await ws.SendAsync(new ArraySegment<Byte>(createLoginMessage().ToByteArray()), WebSocketMessageType.Binary, true, loginTokenSource.Token);
           // The first binary message after login must be the login response. If the budget runs
-          // out, an empty array comes back, and parsing that gives a message whose content is not
-          // LoginResponse.
+          // out or the server closes the socket, an empty array comes back; that is a transport
+          // failure, handled below.
           var ldata = await HandleMessages(ws, messageBuffer, loginTokenSource.Token);
+          if (ldata.Length == 0)
+            throw new WebSocketException("No login response");
 
           smlogin = ServerMessage.Parser.ParseFrom(ldata);
         }
