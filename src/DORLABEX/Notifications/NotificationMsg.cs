@@ -55,9 +55,8 @@ namespace DORLABEX.Notifications
         }
         static NotificationType parseTypeChar(string typeChar)
         {
-            // typeChar must not be null: ToUpper on a missing "type" would throw when XLType is
-            // read.
-            switch (typeChar.ToUpper())
+            // A null typeChar (a "type" that is null or not a string) gives Undefined.
+            switch (typeChar?.ToUpper())
             {
                 case "A": return NotificationType.Admin;
                 case "M": return NotificationType.Marketing;

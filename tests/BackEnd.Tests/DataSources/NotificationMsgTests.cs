@@ -45,5 +45,16 @@ namespace BackEnd.Tests.DataSources
             Assert.False(second.IsDismissable);
             Assert.Null(second.Expiry.ExpiryDate);
         }
+
+        [Fact]
+        public void NamedTypeWinsWhenTheTypeLetterIsNotAString()
+        {
+            var recs = Records(@"{""adminMessageRecords"":[
+                {""id"":""1"",""title"":""A"",""type"":null,""content"":""{XLType=Marketing;}Hello""},
+                {""id"":""2"",""title"":""B"",""type"":5,""content"":""{XLType=Admin;}Hi""}]}");
+
+            Assert.Equal(NotificationType.Marketing.ID, recs[0].Type.ID);
+            Assert.Equal(NotificationType.Admin.ID, recs[1].Type.ID);
+        }
     }
 }
