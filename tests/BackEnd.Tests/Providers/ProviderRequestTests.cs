@@ -189,5 +189,31 @@ namespace BackEnd.Tests.Providers
                 finally { svc.Deinit(); }
             }
         }
+
+        /// <summary>A snapshot time series cell is one-shot: it replies once its response is done, and is finished.</summary>
+        [Fact]
+        public void SnapshotTimeSeriesCellIsDoneAfterItsReply()
+        {
+            var request = new DORLABEX.Clients.MELVORIX.Requests.TimeSeriesColumnRequest("IBM", new[] { "Close" }, new DateTime(2024, 1, 2), new DateTime(2024, 1, 5), -1, com.dallezo.jmaf.charts.Aggregation.DAILY);
+            var svc = new DORLABEX.Providers.ELJProvider.Services.SnapshotTimeSeriesCellSvc(request, null, new DoneClient<DORLABEX.ConnectionManager.Factory.ELJ.IELJConnector>());
+            Assert.True(svc.IsDisposed);
+        }
+
+        /// <summary>A client whose every response is already done (OK), as a data server answers a snapshot.</summary>
+        sealed class DoneClient<T> : DORLABEX.Clients.Common.Interfaces.IClient<T> where T : DORLABEX.ConnectionManager.Factory.Common.IConnector
+        {
+            public T Connector => default(T);
+
+            public DORLABEX.Clients.Common.Interfaces.IResponse Retrieve(DORLABEX.Clients.Common.Interfaces.IRequest<DORLABEX.ConnectionManager.Factory.Common.IConnector> request) => new DoneResponse();
+
+            sealed class DoneResponse : DORLABEX.Clients.Common.Interfaces.IResponse
+            {
+                public IFlatObject Value => null;
+                public DORLABEX.Core.IDLStatus Status => DORLABEX.Clients.Common.Statuses.OKStatus.Instance;
+                public event EventHandler<DORLABEX.Core.IDLStatus> StatusChanged { add { value(this, Status); } remove { } }
+                public void Initialize() { }
+                public void Dispose() { }
+            }
+        }
     }
 }

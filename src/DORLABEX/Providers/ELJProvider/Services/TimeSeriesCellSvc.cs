@@ -9,10 +9,10 @@ namespace DORLABEX.Providers.ELJProvider.Services
 	/// <summary>
 	/// SnapshotTimeSeriesCellSvc - Snapshot implementation of TimeSeriesCellSvc.
 	/// </summary>
-	internal class SnapshotTimeSeriesCellSvc : Service
+	internal class SnapshotTimeSeriesCellSvc : SnapshotService
 	{
 		/// <summary>
-		/// All behaviour comes from the base Service; this type only fixes the request to a time
+		/// All behaviour comes from the base SnapshotService; this type only fixes the request to a time
 		/// series column request.
 		/// </summary>
 		internal SnapshotTimeSeriesCellSvc(TimeSeriesColumnRequest request, NodeSvcLink service, IClient<IELJConnector> provider) : base(
