@@ -31,9 +31,9 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     }
                     ReplyBuilder.Set((kitObj as DalleZo.Avalanche.SystemManagementFacet).GetHibernationState());
                 }
-                // With no kit, nothing is flushed.
-                FlushReply();
             }
+            // With no kit, the false reply is flushed.
+            FlushReply();
         }
     }
 }
