@@ -316,11 +316,12 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             bool hasFactSetFields = false;
             List<ITimeSeriesFieldInfo> lst = cachedFields ?? myKit.GetTimeSeriesFieldsForSymbol(myESignalSymbol ?? mySymbol, myExchange, myIsStock,
                 myIsStkFutOrOpt, AggregationType.Tick, myShouldAddBidAskFields, myIsCEPSymbol, out hasFactSetFields);
-            // CQ dataset fields are appended to the list. When that list was taken from the cache,
-            // the cached root entry is changed as well.
+            // CQ dataset fields are added to this reply's own copy of the list, so the list that is
+            // cached per root and handed to waiters stays without them.
+            List<ITimeSeriesFieldInfo> replyFields = lst;
             if(myCQDatasets != null && myCQDatasets.Length > 0)
-                lst.AddRange(myKit.GetCQTimeSeriesFieldsForDatasets(myCQDatasets));
-            foreach (ITimeSeriesFieldInfo info in lst)
+                replyFields = lst.Concat(myKit.GetCQTimeSeriesFieldsForDatasets(myCQDatasets)).ToList();
+            foreach (ITimeSeriesFieldInfo info in replyFields)
             {
                 ReplyBuilder.AddNew();
                 ReplyBuilder.SetName(info.Name);
