@@ -454,8 +454,8 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             List<FilledTimeSeriesAdapter> tsTimesAdapterList = myTimeRecord.SecurityTimeSeriesList;
 
-            // Series are subscribed only the first time; later timeline changes reuse the same
-            // subscriptions.
+            // Series are subscribed the first time after each connect; later timeline changes reuse
+            // the same subscriptions.
             if (myTimeSeriesList == null)
             {
                 myTimeSeriesList = new List<TimeSeries>();
@@ -820,14 +820,14 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
         private void DisposeTimeSeries()
         {
-            if (myTimeSeriesList == null || myTimeSeriesList.Count == 0)
+            if (myTimeSeriesList == null)
                 return;
 
             foreach (TimeSeries timeSeries in myTimeSeriesList)
             {
                 timeSeries.BarsInRangeChanged -= OnTimeSeries_BarsInRangeChanged;
             }
-            myTimeSeriesList.Clear();
+            myTimeSeriesList = null;
         }
 
         public void KitDisconnected()
