@@ -25,9 +25,10 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             if (connectionStatus.ConnectionStatus != EConnectionStatus.Connected) return;
 
             
-            // Fetched once per connection; a reconnect appends the list again to the same reply.
+            // Fetched once per connection; a reconnect clears the earlier list before filling the reply again.
             string str = (connectionStatus as TimeSeriesFacet).GetMultiTimeRefList();
 
+            ReplyBuilder.RemoveAll();
             ReplyBuilder.AppendRange(str.Split(new[] {'|'}, System.StringSplitOptions.RemoveEmptyEntries));
             FlushReply();
         }
