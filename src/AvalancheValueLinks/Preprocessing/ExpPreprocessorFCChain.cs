@@ -434,9 +434,10 @@ namespace AvalancheValueLinks.Preprocessing
             }
 
             // Pairs its lists by position with the ones built above from the node dictionary, so
-            // both orders must agree, and every curve must have at least one indexed contract.
+            // both orders must agree; a curve with no indexed contract can match nothing, so the
+            // walk does not start.
             List<List<int>> lists = futuresIndices.Values.ToList();
-            bool stopwhile = false;
+            bool stopwhile = Counterslists.Count < lists.Count;
             while (!stopwhile)
             {
                 List<int> currentValues = new List<int>();
