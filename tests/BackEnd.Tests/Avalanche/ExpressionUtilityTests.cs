@@ -72,5 +72,17 @@ namespace BackEnd.Tests.Avalanche
             Assert.NotNull(result);
             Assert.Empty(result.ChainExpressions);
         }
+
+        [Fact]
+        public void UnaryPlusReturnsANumberUnchanged()
+        {
+            var child = new ExpNodeConst(2.5);
+            child.CalculateValue();
+            var plus = new ExpNodeUnaryPlusCDS(child);
+
+            plus.CalculateValue();
+
+            Assert.Equal(2.5, plus.Value.AsDouble);
+        }
     }
 }

@@ -5,10 +5,10 @@ using JaltaZa.Interfaces;
 namespace DalleZo.Avalanche.Utility
 {
     /// <summary>
-    /// Unary plus for chart data sources. It derives from the minus node only to reuse its child
-    /// handling; the plus logic is all here.
+    /// Unary plus that also passes a whole chart data source through; any other value type falls
+    /// through to the base unary plus.
     /// </summary>
-    public class ExpNodeUnaryPlusCDS : ExpNodeUnaryMinus
+    public class ExpNodeUnaryPlusCDS : ExpNodeUnaryPlus
     {
         public ExpNodeUnaryPlusCDS(IExpNode childNode) : base(childNode)
         {
