@@ -84,5 +84,44 @@ namespace BackEnd.Tests.Avalanche
 
             Assert.Equal(2.5, plus.Value.AsDouble);
         }
+
+        /// <summary>
+        /// An iterator that cannot step to a newer bar while the series' data is outstanding: it moves to
+        /// the head instead, as RangedTimeSeriesIterator does.
+        /// </summary>
+        private sealed class WaitingIterator : TimeSeriesIterator
+        {
+            private DateTime myTime;
+            public WaitingIterator(DateTime time) { myTime = time; }
+            public bool Increment() { myTime = DateTime.MinValue; return false; }
+            public bool Decrement() { myTime = DateTime.MinValue; return false; }
+            public bool IsAtHead() => myTime == DateTime.MinValue;
+            public DateTime Time => myTime;
+            public object ReadField(TimeSeriesField field) => 1.0;
+            public int ReadIntField(TimeSeriesField field) => 1;
+            public long ReadLongField(TimeSeriesField field) => 1;
+            public double ReadDoubleField(TimeSeriesField field) => 1.0;
+            public TimeSeriesIterator MakeCopy() => new WaitingIterator(myTime);
+        }
+
+        /// <summary>The last bar before a wanted date is the day before it.</summary>
+        private sealed class WaitingSeries : TimeSeriesProxy
+        {
+            public WaitingSeries(TimeSeries inner) : base(inner) { }
+            public override TimeSeriesIterator GetSmallerOrEqualIterator(DateTime d) => new WaitingIterator(d.Date.AddDays(-1));
+        }
+
+        [Fact]
+        public void SnapshotWithNextFillReturnsWhenTheNextBarIsNotThere()
+        {
+            var source = new ConstDoubleChartDataSource(null, 1.0, new SimpleTimeSeriesProperties(Aggregation.Daily));
+            source.SetTimeSeries(new WaitingSeries(source.GetInnerTimeSeries()));
+            var dates = new ExpValue(new IExpValue[] { new ExpValue("2024-01-10") });
+            var snapshot = new SnapshotCalculator();
+
+            var run = Task.Run(() => snapshot.CalculateValue(new ExpValueChartDataSource(source), dates, new ExpValue("Backwards")));
+
+            Assert.True(run.Wait(5000), "Snapshot never returned");
+        }
     }
 }

@@ -205,9 +205,10 @@ namespace DalleZo.Avalanche.Utility
             IExpValue linxValue;
             Aggregation aggregation = myTimeSeries.GetAggregation();
             DateTime myendofweek = aggregation.TruncateDateTime(DateTime.Now, DayOfWeek.Friday);
+            bool waitForData = false;
             // With a fill other than NoFill, the loop stops when the iterator reaches the head of
             // the data.
-            while (currentDateIndex < myDateTimes.Length && (!iterator.IsAtHead() || myFill == EFillOption.Backwards))
+            while (!waitForData && currentDateIndex < myDateTimes.Length && (!iterator.IsAtHead() || myFill == EFillOption.Backwards))
             {
                 date = myDateTimes[currentDateIndex];
                 // Intraday bars match on the same date, hour and minute, so seconds are ignored.
@@ -327,9 +328,11 @@ namespace DalleZo.Avalanche.Utility
                         else
                         {
                             // After stepping forward, a date that reaches the head is left
-                            // unfilled and keeps its index, so the next call tries it again.
+                            // unfilled and keeps its index, and the walk stops, so the next call
+                            // tries it again.
                             iterator.Increment();
-                            if (!iterator.IsAtHead())
+                            waitForData = iterator.IsAtHead();
+                            if (!waitForData)
                             {
                                 linxValue = ReadValue(iterator);
                                 values[currentDateIndex++] = linxValue;
