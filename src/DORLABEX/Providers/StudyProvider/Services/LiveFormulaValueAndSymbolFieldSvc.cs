@@ -83,11 +83,11 @@ namespace DORLABEX.Providers.StudyProvider.Services
 			_response?.Dispose();
 		}
 
-		public new class Proxy : LiveFormulaValueSvc.Proxy
+		public new class Proxy : Common.Services.ProxyService
 		{
 			private readonly LiveFormulaValueAndSymbolFieldSvc _fvs;
 
-			public Proxy(NodeSvcLink svc, XLFormulaValueParamsView rq, ExpressionEngine engine, Provider provider) : base(svc, rq, engine, provider)
+			public Proxy(NodeSvcLink svc, XLFormulaValueParamsView rq, ExpressionEngine engine, Provider provider) : base(svc)
 			{
 				var cacheKey = Cache.CreateCacheKey(rq.Key.Value, rq.Formulas.GetStringArray());
 
@@ -103,6 +103,12 @@ namespace DORLABEX.Providers.StudyProvider.Services
 				{
 					_fvs = new LiveFormulaValueAndSymbolFieldSvc(svc, rq, engine, provider);
 				}
+			}
+
+			protected override void Dispose(bool disposing)
+			{
+				// Only detaches; the shared service outlives its proxies.
+				_fvs?.Detach(SvcLink);
 			}
 		}
 	}
