@@ -76,7 +76,9 @@ namespace BackEnd.Tests.Engines
             var engine = Engine.Value;
             IValue Ma(IParameter ts) => engine.Get(engine.GetFunction("MA"), new[] { (IValue)Constant.Invoke(ts), (IValue)Constant.Invoke(new Integer(3)) });
 
-            Assert.Equal(new object[] { 4.0, 3.0, 2.0 }, Values(Ma(Column(new double[] { 5, 4, 3 }, new double[] { 3, 2, 1 })).GetValue()));
+            // Released after reading: the engine shares nodes by creation string, and every column constant has the same one.
+            using (var ma = Ma(Column(new double[] { 5, 4, 3 }, new double[] { 3, 2, 1 })))
+                Assert.Equal(new object[] { 4.0, 3.0, 2.0 }, Values(ma.GetValue()));
             // Less history than the period: every bar is empty rather than a partial average.
             Assert.All(Values(engine.GetFunction("MA").Invoke(new[] { Column(new double[] { 5, 4, 3 }, new double[] { 3, 2 }), new Integer(3) }).Value), Assert.Null);
             Assert.Contains("NULL", Assert.Throws<ArgumentEEException>(() => engine.GetFunction("MA").Invoke(new IParameter[] { NULL.Instance, new Integer(3) })).Message);

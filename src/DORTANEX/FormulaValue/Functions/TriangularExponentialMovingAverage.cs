@@ -102,8 +102,7 @@ namespace DORTANEX.FormulaValue.Functions
             INode periodParameter = null;
 
             // Scans from the end, so the type is only recognised when it is last or just before
-            // the period. Finding the period stops the scan, so a string before the period is
-            // never taken as the type.
+            // the period.
             foreach (INode item in parameters.Reverse().Take(2))
             {
                 IParameter param = item.GetValue();
@@ -116,7 +115,6 @@ namespace DORTANEX.FormulaValue.Functions
                 {
                     periodParameter = item;
                     count++;
-                    break;
                 }
             }
 
