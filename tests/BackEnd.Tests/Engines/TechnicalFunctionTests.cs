@@ -46,5 +46,11 @@ namespace BackEnd.Tests.Engines
             Assert.Equal(new object[] { 6.0, 4.0, 2.0 }, tma);
         }
 
+        [Fact]
+        public void UltimateOscillatorDefaultsToShortMediumAndLongPeriods()
+        {
+            using (var node = (INode)Call("ULTOSC", new String("SYM")))
+                Assert.Equal(new object[] { 7L, 14L, 28L }, node.Children.Skip(node.Children.Count() - 3).Select(it => it.GetValue().Value).ToArray());
+        }
     }
 }

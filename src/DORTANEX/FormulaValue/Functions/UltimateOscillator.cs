@@ -192,17 +192,17 @@ namespace DORTANEX.FormulaValue.Functions
             }
             if (period1 == null)
             {
-                period1 = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)9);
+                period1 = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)7);
             }
 
             if (period2 == null)
             {
-                period2 = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)9);
+                period2 = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)14);
             }
 
             if (period3 == null)
             {
-                period3 = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)9);
+                period3 = Constant.Invoke((global::ExpressionEngine.Parameters.Integer)28);
             }
 
             // param holds the longest period seen so far. If period1 does not cast to Integer,
