@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using BackEnd.Tests.Publisher;
 using CommonUtility;
 using CU.ShMem;
+using DORLABEX.Base;
 using DalleZo.Avalanche.ProxyKitSupport;
 using DORLABEX.Common.Processors;
 using DORLABEX.Providers.KitProvider;
@@ -23,6 +25,18 @@ namespace BackEnd.Tests.Providers
         {
             public TwoExchangeKit() : base(null) { }
             public override string GetMultiTimeRefList() => "CME|EUREX|";
+            public EConnectionStatus ConnectionStatus => EConnectionStatus.Connected;
+            public string ConnectionStatusString => "";
+            public string ConnectionStatusDescription => "";
+            public event ConnectionStatusChangedEvent ConnectionStatusChanged { add { } remove { } }
+        }
+
+        /// <summary>A connected kit that answers each alias request at once, with ES aliased to ES#.</summary>
+        sealed class AliasKit : ProxyKit, IConnectionStatus
+        {
+            public AliasKit() : base(null) { }
+            public override void RequestAliasesFor(IEnumerable<string> symbols, bool forRoots, Action<Dictionary<string, string>> callback)
+                => callback(new Dictionary<string, string> { { "ES", "ES#" } });
             public EConnectionStatus ConnectionStatus => EConnectionStatus.Connected;
             public string ConnectionStatusString => "";
             public string ConnectionStatusDescription => "";
@@ -68,6 +82,25 @@ namespace BackEnd.Tests.Providers
                     link.Release();
                 });
                 Assert.Equal(new[] { "CME", "EUREX" }, new TStringArrayView(nodeLink.RpData).GetStringArray());
+            }
+            finally { nodeLink.Deinit(); }
+        }
+
+        [Fact]
+        public void AliasQueryReplyIsNotRepeatedOnReconnect()
+        {
+            var request = XLAliasQueryParams.Construct(new[] { "es" });
+            var nodeLink = new NodeSvcLink(null, request.GetHandle(), 0);
+            try
+            {
+                OnProviderNode(new AliasKit(), () =>
+                {
+                    var link = new AliasQuerySvcLink(nodeLink);
+                    link.KitConnected();
+                    link.KitConnected(); // the kit connected again
+                    link.Release();
+                });
+                Assert.Equal(new[] { "ES#" }, new TStringArrayView(nodeLink.RpData).GetStringArray());
             }
             finally { nodeLink.Deinit(); }
         }

@@ -63,6 +63,15 @@ public class TCurrencyList : TFlatObjectProxyT<TCurrencyListView> {
   #region Public Methods
 
   /// <summary>
+  /// Empties the table and the name index, and restarts the IDs from 0.
+  /// </summary>
+  public void RemoveAll() {
+    Table.RemoveAll();
+    NameIndexer.RemoveAll();
+    myCurrentID = -1;
+  }
+
+  /// <summary>
   /// IDs are consecutive from 0. Returns null if the key could not be inserted, although the ID
   /// counter has already advanced.
   /// </summary>

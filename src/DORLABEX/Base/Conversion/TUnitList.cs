@@ -66,6 +66,15 @@ public class TUnitList : TFlatObjectProxyT<TUnitListView> {
   #region Public Methods
 
   /// <summary>
+  /// Empties the table and the name index, and restarts the IDs from 0.
+  /// </summary>
+  public void RemoveAll() {
+    Table.RemoveAll();
+    NameIndexer.RemoveAll();
+    myCurrentID = -1;
+  }
+
+  /// <summary>
   /// IDs are consecutive from 0. On failure this returns null, but the counter stays advanced.
   /// </summary>
   public TUnitList AddNew() {

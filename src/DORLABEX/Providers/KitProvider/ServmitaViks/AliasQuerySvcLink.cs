@@ -60,6 +60,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 }
             }
 
+            ReplyBuilder.RemoveAll();
             ReplyBuilder.AppendRange(outputAliases);
 
             FlushReply();

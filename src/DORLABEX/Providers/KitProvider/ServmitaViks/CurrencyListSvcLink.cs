@@ -44,6 +44,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             IConnectionStatus kit = KitProvider.Instance.Kit;
             if (kit.ConnectionStatus != EConnectionStatus.Connected) { return; } 
             
+            ReplyBuilder.RemoveAll();
             GenerateReply(kit as Kit);
             FlushReply();
         }

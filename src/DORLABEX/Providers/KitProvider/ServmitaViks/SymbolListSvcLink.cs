@@ -39,6 +39,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             var value = RqView;
             string[] list = value.Value.Split(new char[]{ ',' }, StringSplitOptions.RemoveEmptyEntries);
 
+            ReplyBuilder.RemoveAll();
             myHandlers = new List<ListHandler>();
             foreach (var item in list)
             {

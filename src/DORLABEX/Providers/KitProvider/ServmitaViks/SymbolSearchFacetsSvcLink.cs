@@ -54,6 +54,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
         {
             if(SymbolLookupQuery.Facets != null)
             {
+                ReplyBuilder.RemoveAll();
                 // The "path" facet is left out, and the other names are converted to their display
                 // form.
                 ReplyBuilder.AppendRange( SymbolLookupQuery.Facets.Where(x => x != "path").Select(x => DalleZo.Avalanche.SymbolSearch.FilterItemInfo.DisplayNameForFacet(x)) );

@@ -70,6 +70,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 						checkLevelOne = true;
 						}
 					}
+				ReplyBuilder.RemoveAll();
 				foreach (FilterItemInfo filter in myHand.Filters)
 					{
 					if(checkLevelOne && levelOneFilters.Where(x => filter.Key.StartsWith(x)).Any() == false)

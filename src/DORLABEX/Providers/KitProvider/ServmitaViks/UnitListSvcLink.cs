@@ -57,6 +57,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
             // An OK status produces the unit list; any other settled status flushes an empty reply.
             if (uomManager.StatusCode == StatusCode.Ok)
             {
+                ReplyBuilder.RemoveAll();
                 foreach (var item in uomManager.AllConversionUnits())
                 {
                     ReplyBuilder.AddNew();
