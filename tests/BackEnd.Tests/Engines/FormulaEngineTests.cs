@@ -127,5 +127,23 @@ namespace BackEnd.Tests.Engines
             Assert.Equal(new object[] { 4.0, 2.0, 0.0 }, Values(engine.GetFunction("-").Invoke(new[] { close, other }).Value));
             Assert.Equal(new object[] { 10.0, 8.0, 6.0 }, Values(engine.GetFunction("*").Invoke(new[] { close, new Integer(2) }).Value));
         }
+
+        [Fact]
+        public void TriangularAverageTakesTheTypeBeforeThePeriod()
+        {
+            var engine = Engine.Value;
+            // Down halves period 4 to 2: averages 7, 5, 3, 1 of the bars, then 6, 4, 2 of those.
+            var arguments = new IParameter[] { Column(new double[] { 8, 6, 4 }, new double[] { 4, 2, 0, 0 }), new ExpressionEngine.Parameters.String("Down"), new Integer(4) };
+            using (var tma = engine.Get(engine.GetFunction("TMA"), arguments.Select(it => (IValue)Constant.Invoke(it)).ToArray()))
+                Assert.Equal(new object[] { 6.0, 4.0, 2.0 }, Values(tma.GetValue()));
+        }
+
+        [Fact]
+        public void UltimateOscillatorDefaultsToShortMediumAndLongPeriods()
+        {
+            var engine = Engine.Value;
+            using (var node = (INode)engine.Get(engine.GetFunction("ULTOSC"), new[] { (IValue)Constant.Invoke(new ExpressionEngine.Parameters.String("SYM")) }))
+                Assert.Equal(new object[] { 7L, 14L, 28L }, node.Children.Skip(node.Children.Count() - 3).Select(it => it.GetValue().Value).ToArray());
+        }
     }
 }
