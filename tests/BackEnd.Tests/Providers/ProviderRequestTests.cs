@@ -15,7 +15,7 @@ namespace BackEnd.Tests.Providers
     /// <summary>
     /// Requests as the add-in's windows and cells send them to the publisher, answered by the
     /// CompositeProvider's providers without a data server: the file stores (FileProvider), the
-    /// configuration files (ConfigurationProvider) and the request checks of the quote and WebICE cells (KitProvider, WELSALIOProvider).
+    /// configuration files (ConfigurationProvider) and the request checks of the quote and WebICE cells (KitProvider, WELSALIOProvider), and the kit provider's hibernation request.
     /// </summary>
     [Collection(Publisher.PublisherCollection.Name)]
     public class ProviderRequestTests : IDisposable
@@ -187,6 +187,35 @@ namespace BackEnd.Tests.Providers
                     Assert.Equal(error, svc.RpVarView.GetErrorString());
                 }
                 finally { svc.Deinit(); }
+            }
+        }
+
+        /// <summary>
+        /// The Python facade's hibernation request, made while the provider has no kit (before the kit connects), is
+        /// answered false.
+        /// </summary>
+        [Fact]
+        public void HibernationWithoutKitRepliesFalse()
+        {
+            // The publisher's kit, once connected, is set aside for the request: the provider then has none loaded.
+            for (int i = 0; i < 300 && DORLABEX.Providers.KitProvider.KitProvider.Instance.Kit == null; i++) System.Threading.Thread.Sleep(100);
+            var provider = DORLABEX.Providers.KitProvider.KitProvider.Instance;
+            var kit = provider.GetType().GetProperty(nameof(provider.Kit));
+            var loaded = kit.GetValue(provider);
+            kit.SetValue(provider, null);
+            var rq = new TVarRecord();
+            var svc = new DORLABEX.Base.Connection.HibernationSvc(rq);
+            rq.Dispose();
+            try
+            {
+                Assert.True(svc.WaitForReply_TotalTimeOut(10000), "no reply");
+                Assert.False(svc.IsError, svc.IsError ? svc.ErrorView.ToString() : null);
+                Assert.False(svc.RpView.Value);
+            }
+            finally
+            {
+                svc.Deinit();
+                kit.SetValue(provider, loaded);
             }
         }
 

@@ -206,8 +206,8 @@ namespace DalleZo.Avalanche.Utility
             Aggregation aggregation = myTimeSeries.GetAggregation();
             DateTime myendofweek = aggregation.TruncateDateTime(DateTime.Now, DayOfWeek.Friday);
             bool waitForData = false;
-            // With a fill other than NoFill, the loop stops when the iterator reaches the head of
-            // the data.
+            // With a fill other than Backwards, the loop stops when the iterator reaches the head of
+            // the data; with Backwards, when a step forward reaches it (waitForData).
             while (!waitForData && currentDateIndex < myDateTimes.Length && (!iterator.IsAtHead() || myFill == EFillOption.Backwards))
             {
                 date = myDateTimes[currentDateIndex];
