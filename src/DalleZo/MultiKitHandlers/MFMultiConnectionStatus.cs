@@ -89,6 +89,11 @@ namespace DalleZo.MultiKitHandlers
                     }
                 }
 
+                if (foundBad)
+                {
+                    return EConnectionStatus.Connecting;
+                }
+
                 // With no kits, neither loop runs and the result is Connected.
                 EConnectionStatus   ret = EConnectionStatus.Connected;
                 foreach(IConnectionStatus kit in myKits)
@@ -97,8 +102,6 @@ namespace DalleZo.MultiKitHandlers
                     {
                         if (foundGood)
                         {
-                            // This early return comes before the foundBad check, so a disconnected
-                            // kit hides a downloading kit listed after it.
                             return EConnectionStatus.PartiallyConnected;
                         }
                         else
@@ -112,11 +115,6 @@ namespace DalleZo.MultiKitHandlers
                     {
                         ret = EConnectionStatus.NotConnectedStandingBy;
                     }
-                }
-
-                if (foundBad)
-                {
-                    return EConnectionStatus.Connecting;
                 }
 
                 if (foundGood && (ret != EConnectionStatus.Connected))

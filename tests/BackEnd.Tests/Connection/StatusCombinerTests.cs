@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using CommonUtility;
+using DalleZo.Avalanche.KitSupport;
+using DalleZo.MultiKitHandlers;
 using DradaVo.ConnectionManager;
 using Xunit;
 
@@ -10,9 +13,11 @@ namespace BackEnd.Tests.Connection
     /// </summary>
     public class StatusCombinerTests
     {
-        private sealed class Source : IConnectionStatus
+        private sealed class Source : IConnectionStatus, Kit
         {
             public Source(EConnectionStatus status, string text) { ConnectionStatus = status; ConnectionStatusString = ConnectionStatusDescription = text; }
+            public string KitPrefix => ConnectionStatusString;
+            public void Dispose() { }
             public EConnectionStatus ConnectionStatus { get; }
             public string ConnectionStatusString { get; }
             public string ConnectionStatusDescription { get; }
@@ -58,6 +63,16 @@ namespace BackEnd.Tests.Connection
             two.SetTokenExpiredState(false);
             two.DisconectAll();
             Assert.Equal(EConnectionStatus.NotConnected, two.ConnectionStatus);
+        }
+
+        [Fact]
+        public void AConnectingKitOutranksADisconnectedOne()
+        {
+            // The kits' merged status as MultiConnectionStatus builds it (MFMultiConnectionStatus is internal).
+            var type = typeof(MultiConnectionStatus).Assembly.GetType("DalleZo.MultiKitHandlers.MFMultiConnectionStatus");
+            Kit[] kits = { new Source(EConnectionStatus.Connected, "a"), new Source(EConnectionStatus.NotConnected, "b"), new Source(EConnectionStatus.Connecting, "c") };
+            var merged = (IConnectionStatus)Activator.CreateInstance(type, new object[] { kits });
+            Assert.Equal(EConnectionStatus.Connecting, merged.ConnectionStatus);
         }
     }
 }
