@@ -8,8 +8,7 @@ using CU.ShMem;
 namespace DradaVo.ConnectionManager {
 	/// <summary>
 	/// Merges the status of every registered source into one status and text. Reads of the status
-	/// and text, and changes to the source list, run under a lock on this instance; DisconectAll
-	/// does not take it.
+	/// and text, and changes to the source list, run under a lock on this instance.
 	/// </summary>
 	public class ConnectionStatusCombiner : IConnectionStatus {
 		public const string DUMMY_KIT_STATUS_PREFIX = "Others: ";
@@ -239,10 +238,12 @@ namespace DradaVo.ConnectionManager {
 		public void DisconectAll() {
 			// Each source is unhooked before the list is cleared, so later changes no longer reach
 			// this combiner.
-			foreach (var cs in mySources) {
-				cs.ConnectionStatusChanged -= OnKitConnectionStatusChanged;
+			lock (this) {
+				foreach (var cs in mySources) {
+					cs.ConnectionStatusChanged -= OnKitConnectionStatusChanged;
+				}
+				mySources.Clear();
 			}
-			mySources.Clear();
 		}
 	}
 }

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using CommonUtility;
 using DalleZo.Avalanche.KitSupport;
 using DalleZo.MultiKitHandlers;
+using DalleZo.Utility;
 using DradaVo.ConnectionManager;
 using Xunit;
 
@@ -73,6 +75,24 @@ namespace BackEnd.Tests.Connection
             Kit[] kits = { new Source(EConnectionStatus.Connected, "a"), new Source(EConnectionStatus.NotConnected, "b"), new Source(EConnectionStatus.Connecting, "c") };
             var merged = (IConnectionStatus)Activator.CreateInstance(type, new object[] { kits });
             Assert.Equal(EConnectionStatus.Connecting, merged.ConnectionStatus);
+        }
+
+        [Fact]
+        public void DisconnectingAllWaitsForAReadOfTheSources()
+        {
+            var combiner = new ConnectionStatusCombiner();
+            bool? disconnectedDuringRead = null;
+            // A source whose status read starts DisconectAll on another thread and gives it half a second.
+            var source = (IConnectionStatus)DynamicProxy.Create((proxy, method, parameters) =>
+            {
+                if (method.Name != "get_ConnectionStatus") return null;
+                if (disconnectedDuringRead == null) disconnectedDuringRead = Task.Run(combiner.DisconectAll).Wait(500);
+                return EConnectionStatus.Connected;
+            }, new[] { typeof(IConnectionStatus) });
+            combiner.AddConnectionStatus(source);
+
+            Assert.Equal(EConnectionStatus.Connected, combiner.ConnectionStatus);
+            Assert.False(disconnectedDuringRead);
         }
     }
 }
