@@ -216,7 +216,7 @@ namespace DradaVo.ConnectionManager
     /// <summary>
     /// With force set to false, this refuses to sleep while any ref-counted object is alive, while
     /// already asleep, when not connected, or when hibernation is disallowed. With force set to
-    /// true, only SuspendConnection's own guards apply.
+    /// true, it sleeps unless already asleep, even when hibernation is disallowed.
     /// </summary>
     public bool SuspendConnectionAndNotify(bool force)
     {
@@ -235,22 +235,22 @@ namespace DradaVo.ConnectionManager
         }
       }
 
-      SuspendConnection(true);
+      SuspendConnection(true, force);
       return true;
     }
     /// <summary>
     /// Puts the connection to sleep. The real kit is replaced with a DummyKit and then disposed,
     /// and the kit references are cleared. Nothing happens if already asleep or if hibernation is
-    /// not allowed. Handlers are detached before disposal, so the old kit cannot call back into
-    /// this wrapper. Clearing ELJKit or JalriVia through their setters asks the connection manager to
-    /// fall asleep as well.
+    /// not allowed and force is not set. Handlers are detached before disposal, so the old kit
+    /// cannot call back into this wrapper. Clearing ELJKit or JalriVia through their setters asks
+    /// the connection manager to fall asleep as well.
     /// </summary>
-    public void SuspendConnection(bool fireStatusChanged)
+    public void SuspendConnection(bool fireStatusChanged, bool force = false)
     {
       if (BaseKit is DummyKit)
         return;
 
-      if (!myAllowHibernation)
+      if (!myAllowHibernation && !force)
         return;
 
       OnDisconnected?.Invoke("Standing by");
