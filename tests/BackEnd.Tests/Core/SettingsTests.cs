@@ -50,5 +50,22 @@ namespace BackEnd.Tests.Core
             Assert.True(UI.ConnectionSettings.Common.Helpers.IsValidTimeFormat("HH:mm"));
             Assert.True(UI.ConnectionSettings.Common.Helpers.IsValidDateTimeFormat("MM/dd/yyyy HH:mm"));
         }
+
+        /// <summary>A settings model whose save's reply never comes (ZephyrSettingsModel returns 1 then).</summary>
+        private sealed class TimedOutModel : UI.ConnectionSettings.Models.UpdateModel
+        {
+            public TimedOutModel() : base(new CU.ShMem.TVarRecord()) { }
+            public string User { get => GetValue<string>(); set => SetValue(value); }
+            protected override int SaveModel() => 1;
+        }
+
+        [Fact]
+        public void AFailedSaveKeepsTheEditsToSend()
+        {
+            var model = new TimedOutModel { User = "anna" };
+            Assert.Equal(1, model.Save());
+            Assert.True(model.IsChanged);
+            Assert.Equal(1, model.Save());
+        }
     }
 }

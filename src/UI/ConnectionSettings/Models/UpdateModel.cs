@@ -92,15 +92,17 @@ namespace UI.ConnectionSettings.Models
         }
 
         /// <summary>
-        /// IsChanged is cleared before SaveModel runs, so a failing save still leaves the model
-        /// marked unchanged.
+        /// IsChanged is cleared only when SaveModel returns ERR_OK, so a failed or timed-out save
+        /// can be sent again.
         /// </summary>
         public int Save()
         {
             if (IsChanged)
             {
-                IsChanged = false;
-                return SaveModel();
+                var result = SaveModel();
+                if (result == ERR_OK)
+                    IsChanged = false;
+                return result;
             }
 
             return ERR_NOTHING_TO_SEND;
