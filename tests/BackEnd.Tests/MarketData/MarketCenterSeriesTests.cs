@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.dallezo.jmaf.charts;
+using com.dallezo.jmaf.charts.util;
 using com.dallezo.jmafkit.marketcenter.defaultseriesiterator;
 using com.dallezo.jmafkit.marketcenter.defaultseriesiterator.aggregators;
+using com.dallezo.jmafkit.marketcenter.flexdatadictionary.session;
 using com.dallezo.jmafkit.marketcenter.liberator.data;
 using com.dallezo.jmafkit.marketcenter.requestscheduler;
 using Xunit;
@@ -74,6 +76,13 @@ namespace BackEnd.Tests.MarketData
             scheduler.Run();
             Assert.Equal("trades", sent.Last());
             Assert.Equal(3, sent.Count);
+        }
+
+        [Fact]
+        public void AFlexSessionWithNoTradingDayTakesTheWholeDay()
+        {
+            var session = new FlexSession("X", "", TimeZoneInfo.Utc, new TradingSession[0]);
+            Assert.Equal(Tuple.Create(new DateTime(2024, 3, 6), new DateTime(2024, 3, 7)), session.GetMinMaxTradingSessionTimeFor(new DateTime(2024, 3, 6, 15, 0, 0), false));
         }
     }
 }

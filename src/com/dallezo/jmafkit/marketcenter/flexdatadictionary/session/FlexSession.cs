@@ -367,8 +367,8 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.session
         /// <returns>Tuple&lt;DateTime, DateTime&gt;.</returns>
         public virtual Tuple<DateTime, DateTime> GetMinMaxTradingSessionTimeFor(DateTime lastBarTimeUTC, bool startingFromNextSession)
         {
-            // ses is never cleared, so sessions are only ever added. If no session exists on any
-            // day, this loop never ends.
+            // ses is never cleared, so sessions are only ever added. With no trading day at all the
+            // loop runs once and the whole day counts as trading, as in GetDayMap.
             List<TradingSession> ses = new List<TradingSession>();
             DateTime min = DateTime.MinValue;
             DateTime max = DateTime.MinValue;
@@ -394,12 +394,17 @@ namespace com.dallezo.jmafkit.marketcenter.flexdatadictionary.session
                 // After the first pass every retry moves one more day forward, until some session
                 // covers the weekday.
                 startingFromNextSession = true; // to get from the next day is there is no trading today - after assigning min and max we have to increase counter anyway - for data requests for the given time period
-            } while (ses.Count == 0);
+            } while (ses.Count == 0 && myTradingDays.Count > 0);
 
             // 1440 is the number of minutes in a day. The maximum is start plus length, so it can
             // exceed one day.
             int maximumMinutes = 1440, minStartingMinutes = int.MaxValue, maxStartingMinutes = int.MinValue;
-            if (ses.Count == 1)
+            if (ses.Count == 0)
+            {
+                minStartingMinutes = 0;
+                maxStartingMinutes = maximumMinutes;
+            }
+            else if (ses.Count == 1)
             {
                 minStartingMinutes = ses[0].StartingMinute;
                 maxStartingMinutes = ses[0].StartingMinute + ses[0].LengthInMinutes;
