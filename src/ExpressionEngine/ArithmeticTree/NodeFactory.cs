@@ -19,6 +19,11 @@ namespace ExpressionEngine.ArithmeticTree
 		/// </summary>
 		private static readonly IList<INode> _emptyList = new System.Collections.Generic.List<INode>().AsReadOnly();
 
+		/// <summary>
+		/// Guards the lookup and registration of a node, so threads building the same formula at once share one node.
+		/// </summary>
+		private static readonly object _syncObj = new object();
+
 		#endregion
 
 		#region CreateProxyNode
@@ -217,15 +222,18 @@ namespace ExpressionEngine.ArithmeticTree
 
 		private static INode GetOrCreateNode(string creationString, IFunction function, IList<INode> arguments)
 		{
-			var node = NodeContainer.Instance.TryGetNode(creationString);
-			if (node == null)
+			lock (_syncObj)
 			{
-				// A new node is registered at once so later identical subformulas can reuse it.
-				node = function.CreateNode(creationString, arguments);
-				NodeContainer.Instance.Register(node);
-			}
+				var node = NodeContainer.Instance.TryGetNode(creationString);
+				if (node == null)
+				{
+					// A new node is registered at once so later identical subformulas can reuse it.
+					node = function.CreateNode(creationString, arguments);
+					NodeContainer.Instance.Register(node);
+				}
 
-			return node;
+				return node;
+			}
 		}
 
 		#endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using DORTANEX.FormulaValue;
 using ExpressionEngine.Exceptions;
 using ExpressionEngine.Functions;
@@ -59,6 +60,31 @@ namespace BackEnd.Tests.Engines
             // Released as the study provider releases them: a series node holds the engine's argument stack (IsReady,
             // process-wide) until its request is answered, and this thread's next Node.Deinit drops the request.
             foreach (var value in values) value.Dispose();
+        }
+
+        [Fact]
+        public void ThreadsBuildingTheSameFormulaAtOnceShareItsNode()
+        {
+            // Each round every thread builds the same new constant at once, so their cache lookups miss together.
+            const int threads = 4, rounds = 2000;
+            var nodes = new INode[threads, rounds];
+            var errors = new System.Collections.Concurrent.ConcurrentQueue<Exception>();
+            using (var start = new Barrier(threads))
+            {
+                var workers = Enumerable.Range(0, threads).Select(t => new Thread(() =>
+                {
+                    for (var r = 0; r < rounds; r++)
+                    {
+                        start.SignalAndWait();
+                        try { nodes[t, r] = Constant.Invoke(new Integer(9000000 + r)); }
+                        catch (Exception e) { errors.Enqueue(e); }
+                    }
+                })).ToArray();
+                foreach (var worker in workers) worker.Start();
+                foreach (var worker in workers) worker.Join();
+            }
+            foreach (var node in nodes) node?.Dispose();
+            Assert.Empty(errors);
         }
 
         [Fact]
