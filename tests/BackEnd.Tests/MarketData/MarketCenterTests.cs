@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.charts.util;
+using com.dallezo.jmaf.dataaggregator.dictionary;
 using com.dallezo.jmaf.options;
 using com.dallezo.jmaf.timesales;
 using com.dallezo.jmaf.tuple;
@@ -202,6 +205,17 @@ namespace BackEnd.Tests.MarketData
             Assert.Equal((101.25, 300), (book.GetMarketDepthData(0, true).Price, book.GetMarketDepthData(0, true).Size));
             Assert.Equal((101.75, 200), (book.GetMarketDepthData(0, false).Price, book.GetMarketDepthData(0, false).Size));
             Assert.Equal(1, book.GetCount(false));
+        }
+
+        [Fact]
+        public void ASourceDefinitionFromSetupDataJoinsItsCategory()
+        {
+            var input = new Dictionary<string, object> { { "name", "Sector" }, { "fields", new ArrayList { new Dictionary<string, object> { { "name", "sector" }, { "datatype", "string" } } } },
+                { "controlattrib", new Dictionary<string, object> { { "type", "ListBox" }, { "rowID", 0 }, { "order", 0 } } } };
+            var source = new DataAggregatorSourceDefinition(new Dictionary<string, object> { { "category", "Equities" }, { "name", "Stocks" }, { "inputFields", new ArrayList { input } },
+                { "outputfields", new ArrayList { new Dictionary<string, object> { { "name", "Price" } } } }, { "outputsummary", new ArrayList { new Dictionary<string, object> { { "name", "Count" } } } } });
+            Assert.Equal("Equities", source.category.name);
+            Assert.Contains(source, source.category.Sources);
         }
     }
 }

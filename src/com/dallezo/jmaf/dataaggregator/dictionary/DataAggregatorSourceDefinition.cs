@@ -32,6 +32,7 @@ namespace com.dallezo.jmaf.dataaggregator.dictionary
             // Any exception thrown here propagates to the caller, because the body has no catch at
             // this level.
             string categoryName = DataAggregatorDictionaryUtils.GetValue(json, true, "category");
+            category = new DataAggregatorCategory(categoryName);
             if (category == null)
             {
                 throw new System.ArgumentException("Unsupported value '" + categoryName + "' for field 'category' in json");
