@@ -7,6 +7,7 @@ using com.dallezo.jmaf;
 using com.dallezo.jmaf.charts;
 using com.dallezo.jmaf.charts.util;
 using com.dallezo.jmaf.dataaggregator.dictionary;
+using com.dallezo.jmaf.marketdepth;
 using com.dallezo.jmaf.options;
 using com.dallezo.jmaf.timesales;
 using com.dallezo.jmaf.tuple;
@@ -216,6 +217,13 @@ namespace BackEnd.Tests.MarketData
                 { "outputfields", new ArrayList { new Dictionary<string, object> { { "name", "Price" } } } }, { "outputsummary", new ArrayList { new Dictionary<string, object> { { "name", "Count" } } } } });
             Assert.Equal("Equities", source.category.name);
             Assert.Contains(source, source.category.Sources);
+        }
+
+        [Fact]
+        public void AServerDepthTypeShowsItsOwnDescription()
+        {
+            var type = new MarketDepthType(new MarketDepthTypeInfo(new MarketDepthSourceInfo(7, "Nasdaq"), 2, "Level 2", false));
+            Assert.Equal("Nasdaq - Level 2", type.DisplayValue);
         }
     }
 }

@@ -124,9 +124,9 @@ namespace com.dallezo.jmaf.marketdepth
             {
                 if (typeInfo != null)
                 {
-                    // When no mapping matched, customTypeName is null and the text ends with " -
-                    // ".
-                    return SourceDesc + " - " + customTypeName;
+                    // When no mapping matched, customTypeName is null and the type info's own
+                    // description is shown.
+                    return SourceDesc + " - " + (customTypeName ?? typeInfo.Desc);
                 }
                 if (myDisplayKey == null)
                 {
