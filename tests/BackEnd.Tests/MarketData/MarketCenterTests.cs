@@ -11,6 +11,7 @@ using com.dallezo.jmaf.marketdepth;
 using com.dallezo.jmaf.options;
 using com.dallezo.jmaf.timesales;
 using com.dallezo.jmaf.tuple;
+using com.dallezo.jmaf.util;
 using com.dallezo.jmafkit.marketcenter;
 using StandIns;
 using Xunit;
@@ -224,6 +225,12 @@ namespace BackEnd.Tests.MarketData
         {
             var type = new MarketDepthType(new MarketDepthTypeInfo(new MarketDepthSourceInfo(7, "Nasdaq"), 2, "Level 2", false));
             Assert.Equal("Nasdaq - Level 2", type.DisplayValue);
+        }
+
+        [Fact]
+        public void ADisconnectedTimeZoneOffsetReportsItsStatus()
+        {
+            Assert.Equal(LiveObject_Fields.NOT_CONNECTED, new SimpleTimeZoneOffset(60, LiveObject_Fields.NOT_CONNECTED).Status);
         }
     }
 }

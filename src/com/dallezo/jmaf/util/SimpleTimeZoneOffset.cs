@@ -32,10 +32,7 @@ namespace com.dallezo.jmaf.util
 		{
 		}
 		
-		/// <summary>
-		/// The base status is always OK. The status argument only chooses the description text.
-		/// </summary>
-		public SimpleTimeZoneOffset(int minutes, int status) : base(LiveObject_Fields.OK, GetDescriptionFor(status))
+		public SimpleTimeZoneOffset(int minutes, int status) : base(status, GetDescriptionFor(status))
 		{
 			myOffset = minutes;
 		}
