@@ -255,14 +255,13 @@ namespace SeltaNia {
 			// Aggregation spec on platform differs slightly from TSLib. Munge the
 			// aggregation spec if needed.
 			var aggSpec = rq.AggregationSpec;
-			if (aggSpec.StartsWith("I")) {
+			if (aggSpec.StartsWith("I") && aggSpec.Length > 1) {
 				// IXXF means intraday with end time anchoring.
 				// XXI for TSLib.
 				if (aggSpec.EndsWith("F") || aggSpec.EndsWith("B") || aggSpec.EndsWith("E") || aggSpec.EndsWith("I")) {
 					var suffix = aggSpec.Last();
 					// This takes everything between the leading "I" and the trailing letter. For
-					// "I15F" that is "15". For the bare spec "I" this is Substring(1, -1), which
-					// throws.
+					// "I15F" that is "15". The bare spec "I" is left as is.
 					var num = aggSpec.Substring(1, aggSpec.Length - 2);
 					aggSpec = $"I{suffix}{num}";
 				}

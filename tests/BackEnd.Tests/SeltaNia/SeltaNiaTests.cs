@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
 using DORLABEX.Common.Processors;
 using DORLABEX.Common.Services;
 using Xunit;
@@ -30,6 +33,33 @@ namespace BackEnd.Tests.SeltaNia
             finally
             {
                 py.Dispose();
+            }
+        }
+
+        [Fact]
+        public void BareIntradaySpecIsSentWithoutThrowing()
+        {
+            var exec = new global::SeltaNia.PythonExecutive();
+            Exception thrown = null;
+            var done = new ManualResetEventSlim();
+            try
+            {
+                // The deltas reply runs on the executive's node thread, where GetTimeSeries builds
+                // its request at once instead of posting it.
+                exec.GetDeltas(new global::SeltaNia.PyDeltasRequest(new List<string> { "Last" }, false), rp =>
+                {
+                    var rq = new global::SeltaNia.PyTimeSeriesRequest(new[] { "CL 1!" }, new[] { "Close" }, "I",
+                        DateTime.MinValue, DateTime.MinValue, 10, "UNION", -1, "");
+                    try { exec.GetTimeSeries(rq, r => { }); exec.CancelTimeSeries(rq); }
+                    catch (Exception e) { thrown = e; }
+                    done.Set();
+                });
+                Assert.True(done.Wait(30000));
+                Assert.Null(thrown);
+            }
+            finally
+            {
+                exec.Deinit();
             }
         }
     }
