@@ -1181,7 +1181,8 @@ internal unsafe partial class Module1
         else
         {
             // Any marker other than 255 is used as the write offset into the struct itself. With
-            // size 3, the first new byte lands at byte 3.
+            // size 3, the first new byte lands at byte 3, and the marker then moves past the new
+            // bytes.
             byte* _Dest = (byte*)c + _Src_cap;
             if (dataLen > 0u)
             {
@@ -1193,6 +1194,7 @@ internal unsafe partial class Module1
                     _Src = _Src + 1;
                 } while (dataLen > 0u);
             }
+            *(byte*)((byte*)c + 7) = (byte)(_Dest - (byte*)c);
         }
     }
 
