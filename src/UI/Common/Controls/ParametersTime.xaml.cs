@@ -820,12 +820,12 @@ namespace UI.Common.Controls
             }
 
             // Only one end can be relative to the other; if From is, To keeps its value even when
-            // To is also marked relative.
-            if (FromRangeType == ETimeRangeType.RelativeToOther)
+            // To is also marked relative. A now end is never relative to the other.
+            if (!IsFromNow && FromRangeType == ETimeRangeType.RelativeToOther)
             {
                 fromClear = CalculateDateTime(toClear, FromUnit != "B" ? FromUnit : TTimeRangePeriodUtils.PeriodFromAggregation(Aggregation), FromUnit != "B" ? -1 * FromDelta : -1 * FromBars * Math.Max(OutputGranularity, 1));
             }
-            else if (ToRangeType == ETimeRangeType.RelativeToOther)
+            else if (!IsToNow && ToRangeType == ETimeRangeType.RelativeToOther)
             {
                 toClear = CalculateDateTime(fromClear, ToUnit != "B" ? ToUnit : TTimeRangePeriodUtils.PeriodFromAggregation(Aggregation), ToUnit != "B" ? ToDelta : ToBars * Math.Max(OutputGranularity, 1));
             }
