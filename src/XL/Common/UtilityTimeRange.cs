@@ -124,9 +124,8 @@ namespace XL.Common
             // so "FSTODAY()+5D" leaves "+5D".
             if (lastTS.ToUpper().StartsWith("TODAY") || lastTS.ToUpper().StartsWith("FSTODAY"))
             {
-                // If "TODAY()" is not present as written, IndexOf returns -1. The cut then starts
-                // at index 6, which is wrong.
-                int len = lastTS.IndexOf("TODAY()") + "TODAY()".Length;
+                // "TODAY()" is searched in any case, as the prefix check above is.
+                int len = lastTS.ToUpper().IndexOf("TODAY()") + "TODAY()".Length;
                 lastTS = lastTS.Substring(len).Trim();
 
                 if (lastTS.Length > 0)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DORLABEX.Base;
 using XL.Common;
 using Xunit;
 
@@ -40,6 +41,19 @@ namespace BackEnd.Tests.XLRibbon
             // Two equal lists that each wrap one list are equal; a list against a single string is not.
             Assert.True(list(list(s("A1"), s("+"), s("1"))).IsEqual(list(list(s("A1"), s("+"), s("1")))));
             Assert.False(list(s("A1"), s("B1")).IsEqual(list(s("A1"))));
+        }
+
+        [Fact]
+        public void AnAutomaticRangeEndWrittenInLowerCaseKeepsItsOffset()
+        {
+            ListNode list(params IBaseNode[] nodes) => new ListNode(new List<IBaseNode>(nodes));
+            StringNode s(string text) => new StringNode(text);
+
+            var start = new XLTimeSeriesPeriod();
+            var end = new XLTimeSeriesPeriod();
+            var def = list(s("ICERANGEDEF"), s(""), s("TODAY()-3D"), s(""), s("today()+5D"), s(""), s(""));
+            UtilityTimeRange.ParseTimeRange(new List<IBaseNode> { def }, start, end, true);
+            Assert.Equal((5, "D"), (end.Delta.Value, end.Unit.Value));
         }
     }
 }
