@@ -418,8 +418,9 @@ namespace XL.Common
 
         public bool Set(StrReader rd, int relativeToCol = 0)
         {
-            if (SetA1(rd)) return true;
+            // R1C1 is tried first, as A1 would read the leading "C" of "C5" as column 3.
             if (SetR1C1(rd, relativeToCol)) return true;
+            if (SetA1(rd)) return true;
             return false;
         }
 

@@ -55,5 +55,17 @@ namespace BackEnd.Tests.XLRibbon
             UtilityTimeRange.ParseTimeRange(new List<IBaseNode> { def }, start, end, true);
             Assert.Equal((5, "D"), (end.Delta.Value, end.Unit.Value));
         }
+
+        [Fact]
+        public void AColumnWrittenInR1C1ReadsItsNumber()
+        {
+            var col = new XLEasyColumn();
+            Assert.True(col.Set("C[1]", 5));
+            Assert.Equal((6, true), (col.Index, col.IsR1C1));
+            Assert.True(col.Set("C7"));
+            Assert.Equal(7, col.Index);
+            Assert.True(col.Set("CD"));
+            Assert.Equal(82, col.Index);
+        }
     }
 }
