@@ -100,9 +100,9 @@ namespace XL.Services
         {
             if (@params.Base.ShowZero.Value)
             {
-                // The column index is used directly against the flattened field list with no
-                // timestamp offset; ElementAt throws when column is at or past the field total.
-                var field = _symbolsWithFields.SelectMany(x => x.Value).ElementAt(column);
+                // Column 0 is the timestamp column, so the field is looked up as the column name,
+                // which is null there.
+                var field = GetColumnName(column, @params);
                 // Volume fields keep ZeroTime even when ShowNA is also set, because this return
                 // comes first.
                 if (ZeroFields.VolumeFields.Contains(field)) return Enums.ECellFormatType.Zero;

@@ -89,9 +89,9 @@ namespace XL.Services
         {
             if (@params.Base.ShowZero.Value)
             {
-                // column indexes the flat field list across all symbols. It must be below the
-                // total field count, or ElementAt throws.
-                var fieldName = _symbolsWithFields.SelectMany(x => x.Value).ElementAt(column);
+                // Column 0 is the timestamp column, so the field is looked up as the column name,
+                // which is null there.
+                var fieldName = GetColumnName(column, @params);
 
                 if (VolumeFields.Contains(fieldName))
                 {

@@ -89,5 +89,26 @@ namespace BackEnd.Tests.XLRibbon
             Assert.Equal("Spread", excel["C2"]);
             Assert.Equal("CL1-CL2", excel["C3"]);
         }
+
+        [Fact]
+        public void TimeAndSalesShowingZeroFormatsEachFieldColumnByItsOwnField()
+        {
+            // Columns: time (B), Price (C), Volume (D); the header rows are 2 to 4.
+            var rq = new XLTimeAndSalesParams();
+            rq.SymbolList.Append("IBM");
+            var fields = new TStringArray();
+            fields.AppendRange(new[] { "Price", "Volume" });
+            rq.SymbolFieldsList.Append(fields);
+            rq.Base.ShowZero.Set(true);
+            var values = new List<IList<object>> { new List<object> { "10:30:00", null, null } };
+
+            foreach (var service in new Func<IXLContextFactory, BaseXlUsingDlParams<XLTimeAndSalesParams, XLTimeAndSalesParamsView>>[]
+                { f => new TimeAndSalesXL_V1(f), f => new TimeAndSalesXL(f) })
+            {
+                var excel = write(service, rq.GetView(), values);
+                Assert.Equal("=ICEFormat(\"\",\"none\")", excel["C5"]);
+                Assert.Equal("=ICEFormat(\"\",\"zero\")", excel["D5"]);
+            }
+        }
     }
 }
