@@ -751,6 +751,9 @@ namespace ValraTix
 		/// <returns> requestID for reports information associated with this alias. </returns>
 		public virtual long RequestReportInformation()
 		{
+			// The id-list lock is taken first, in the same order as the response handler, and held
+			// until every id is listed, so a response cannot be checked before its id is added.
+			lock (mylistOfReportInfoRequestIDs)
 			lock (this)
 			{
 				// check if previous request has been completed
@@ -801,8 +804,9 @@ namespace ValraTix
 
 			public virtual void OnResponse(SelvaLix<reportInformation> response)
 			{
-				// This lock is also held by CancelReportInformationRequests. Responses whose id is
-				// no longer listed are ignored.
+				// This lock is also held by CancelReportInformationRequests and, while ids are
+				// added, by RequestReportInformation. Responses whose id is no longer listed are
+				// ignored.
 				lock (outerInstance.mylistOfReportInfoRequestIDs)
 				{
 					// if the list has been cleared return because the method has
