@@ -53,6 +53,7 @@ namespace CU.ShMem
         /// </summary>
         protected override void OnReleased()
         {
+            NodeSvcArrayManager.Instance.Remove(this);
             this.Deinit();
             if (myResultArray != null)
             {

@@ -80,6 +80,15 @@ namespace BackEnd.Tests.Core
         }
 
         [Fact]
+        public void ReleasedArrayIsNoLongerRegistered()
+        {
+            var array = new NodeSvcArraySvc();
+            Assert.Same(array, NodeSvcArrayManager.Instance.Find(array.ID));
+            array.Release();
+            Assert.Null(NodeSvcArrayManager.Instance.Find(array.ID));
+        }
+
+        [Fact]
         public void ErrorReplyRejectsTheRequest()
         {
             WithProviderAndClient(DemoProvider_Error.Construct, provider =>
