@@ -527,13 +527,15 @@ namespace CU.ShMem
 						return -1;
 					return (int)Count - 1;
 				}
-				// Even an equal item is kept in place; only its index is returned.
+				// An equal item is overwritten in place by the new one.
 				var foundItem = this.GetAt((uint)indexLE);
 				if ((compareItem(item, foundItem) != 0))
 				{
 					if (!Insert((uint)indexLE, item))
 						return -1;
 				}
+				else if (!Replace((uint)indexLE, item))
+					return -1;
 				return indexLE;
 			}
 		}

@@ -89,6 +89,19 @@ namespace BackEnd.Tests.Core
         }
 
         [Fact]
+        public void SortedReplaceOverwritesAnItemThatComparesEqual()
+        {
+            using (var tens = new TFlatArray<int>())
+            {
+                tens.Append(10);
+                tens.Append(20);
+                Assert.Equal(1, tens.SortedReplace(25, (x, y) => (x / 10).CompareTo(y / 10)));
+                Assert.Equal(2u, tens.Count);
+                Assert.Equal(25, tens.GetAt(1));
+            }
+        }
+
+        [Fact]
         public void ErrorReplyRejectsTheRequest()
         {
             WithProviderAndClient(DemoProvider_Error.Construct, provider =>
