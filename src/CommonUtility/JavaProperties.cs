@@ -199,7 +199,8 @@ namespace CommonUtility
             while (off < encoded.Length)
             {
                 aChar = encoded[off++];
-                if (aChar == '\\')
+                // A lone backslash at the end has nothing to escape and is kept as it is.
+                if (aChar == '\\' && off < encoded.Length)
                 {
                     aChar = encoded[off++];
                     if (aChar == 't')
@@ -225,6 +226,10 @@ namespace CommonUtility
                     if (aChar == 'u')
                     {
                         int value = 0;
+                        if (off + 4 > encoded.Length)
+                        {
+                            throw new Exception("Invalid Unicode character.");
+                        }
                         for (int uix = 0; uix < 4; uix++)
                         {
                             aChar = encoded[off++];

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using CommonUtility;
 using Xunit;
@@ -25,6 +27,16 @@ namespace BackEnd.Tests.Core
             var back = new JavaProperties();
             back.Load(stored);
             Assert.Equal(p, back);
+        }
+
+        [Fact]
+        public void SortedPropertiesKeepATrailingBackslashAndRejectAShortUnicodeEscape()
+        {
+            // FSPKit loads the ZE workspace in the tab-indented form, which has no line continuation.
+            var p = new Dictionary<string, string>().Load("share=a\\\nuser=b\n".ToStream(), true);
+            Assert.Equal("a\\", p["share"]);
+            Assert.Equal("b", p["user"]);
+            Assert.Throws<Exception>(() => new JavaProperties().LoadFromSorted("k=\\u41\n".ToStream()));
         }
 
         [Fact]
