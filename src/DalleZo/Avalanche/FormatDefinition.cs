@@ -442,7 +442,16 @@ namespace DalleZo.Avalanche
         public bool UseTreasuryNoteFormatting
         {
             get { return myUseTreasuryNoteFormatting; }
-            set { myUseTreasuryNoteFormatting = value; }
+            set
+            {
+                myUseTreasuryNoteFormatting = value;
+                // Only the two-fraction formatter uses the flag, so it is rebuilt to take it.
+                if (myPriceFormatter is PriceFormatter_TwoFractions)
+                {
+                    myPriceFormatter = new PriceFormatter_TwoFractions(myPrimaryDenominator, mySecondaryDenominator,
+                                                                       myPriceFormatter.IsTruncated, value);
+                }
+            }
         }
 
         public int MinimumMove

@@ -21,5 +21,15 @@ namespace BackEnd.Tests.Avalanche
             string meal = new SymbolName("ZM H5").Encoded;
             Assert.Equal(meal + " * 2.2 + " + oil + " * 11 - " + beans, generator.Expression);
         }
+
+        [Fact]
+        public void TurningOnTreasuryNoteFormattingChangesHowPricesAreShown()
+        {
+            // 108 and 16.5/32: treasury-note style shows the half 32nd as '+'.
+            FormatDefinition format = FormatDefinition.Create(0, 32, 2);
+            format.UseTreasuryNoteFormatting = true;
+
+            Assert.Equal("108 16+", format.Format(108.515625, ValueDisplayFormat.Pretty));
+        }
     }
 }
