@@ -1,5 +1,6 @@
 using DalleZo.Avalanche;
 using DalleZo.Avalanche.ExtendedFunctionsCommon;
+using DalleZo.Avalanche.RecordSuite;
 using Xunit;
 
 namespace BackEnd.Tests.Avalanche
@@ -30,6 +31,13 @@ namespace BackEnd.Tests.Avalanche
             format.UseTreasuryNoteFormatting = true;
 
             Assert.Equal("108 16+", format.Format(108.515625, ValueDisplayFormat.Pretty));
+        }
+
+        [Fact]
+        public void MidpointCalculatorWritesTheMidpointFieldNotTheRange()
+        {
+            Assert.Same(StandardRecordFields.MIDPOINT, new CalcMidpoint().CalculatedField);
+            Assert.NotSame(new CalcRange().CalculatedField, new CalcMidpoint().CalculatedField);
         }
     }
 }

@@ -160,11 +160,10 @@ namespace DalleZo.Avalanche.RecordSuite
 	internal class CalcMidpoint : RecordFieldCalculator
 	{
 		/// <summary>
-		/// Declares RANGE as its calculated field, the same as CalcRange, while computing the
-		/// midpoint.
+		/// Declares MIDPOINT as its calculated field, so it does not collide with CalcRange.
 		/// </summary>
 		public CalcMidpoint() : 
-			base(StandardRecordFields.RANGE, 
+			base(StandardRecordFields.MIDPOINT, 
                 StandardRecordFields.HIGH, 
 				StandardRecordFields.LOW)
 		{
