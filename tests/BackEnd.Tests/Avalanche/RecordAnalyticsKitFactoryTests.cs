@@ -10,11 +10,17 @@ namespace BackEnd.Tests.Avalanche
     /// </summary>
     public class RecordAnalyticsKitFactoryTests
     {
-        private sealed class NamedKit : Kit
+        public interface IEchoFacet
+        {
+            string Echo(string text);
+        }
+
+        private sealed class NamedKit : Kit, IEchoFacet
         {
             public NamedKit(string prefix) { KitPrefix = prefix; }
             public string KitPrefix { get; }
             public void Dispose() { }
+            public string Echo(string text) { return text ?? "null"; }
         }
 
         [Fact]
@@ -24,6 +30,14 @@ namespace BackEnd.Tests.Avalanche
             Kit second = RecordAnalyticsKitFactory.Create(new NamedKit("B"));
             Assert.Equal("A", first.KitPrefix);
             Assert.Equal("B", second.KitPrefix);
+        }
+
+        [Fact]
+        public void ANullArgumentIsPassedOnToTheKit()
+        {
+            var proxy = (IEchoFacet)RecordAnalyticsKitFactory.Create(new NamedKit("A"));
+            Assert.Equal("null", proxy.Echo(null));
+            Assert.Equal("x", proxy.Echo("x"));
         }
     }
 }

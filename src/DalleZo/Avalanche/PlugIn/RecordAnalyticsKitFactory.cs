@@ -113,9 +113,8 @@ namespace DalleZo.Avalanche.PlugIn
 		static private void ModifySymbolNames(object[] parameters) {
 			// convert all SymbolNames into a record SymbolName, to remove any analytics
 			for ( int i = 0; i < parameters.Length; i++ ) {
-				// Comparing exact types means a null argument throws here and subclasses of
-				// SymbolName are passed through unchanged.
-				if (parameters[i].GetType() == typeof(SymbolName)) {
+				// A null argument is not a SymbolName and is passed through unchanged.
+				if (parameters[i] is SymbolName) {
 					SymbolName symName = (SymbolName)parameters[i];
 					string noanalyticsVersion = AnalyticsSignatureParser.StripAnalyticsFromSymbolName(symName.Value);
 					parameters[i] = new SymbolName(noanalyticsVersion);
