@@ -69,8 +69,8 @@ namespace AvalancheValueLinks.Preprocessing
 
             foreach (string fc in myForwardCurveNodes.Select(f => f.Root))
             {
-                // A root whose chain comes back null gets no entry, and PreprocessChains then
-                // throws a KeyNotFoundException when it looks up that root.
+                // A root whose chain comes back null gets no entry; PreprocessChains treats it as
+                // a chain with no contracts.
                 IFuturesChain chain = chainFacet.GetFuturesChainFor(fc, true);
                 if (chain != null)
                 {
@@ -155,7 +155,7 @@ namespace AvalancheValueLinks.Preprocessing
                 {
                     // Contracts available after the offset, e.g. a chain of 12 with offset 2
                     // allows 10 months.
-                    minLength = Math.Min(myChainsByRoot[fcNode.Root].Count - fcNode.Offset, minLength);
+                    minLength = Math.Min((myChainsByRoot.ContainsKey(fcNode.Root) ? myChainsByRoot[fcNode.Root].Count : 0) - fcNode.Offset, minLength);
                 }
 
                 int numberOfMonths = Math.Min(myNumberOfMonth, minLength);
@@ -207,7 +207,8 @@ namespace AvalancheValueLinks.Preprocessing
                         {
                             List<int> indexes = new List<int>();
                             futuresIndexesByFCName.Add(fc.Name, indexes);
-                            IFuturesChain chain = myChainsByRoot[fc.Root];
+                            IFuturesChain chain;
+                            if (!myChainsByRoot.TryGetValue(fc.Root, out chain)) continue;
 
                             for (int i = 0; i < chain.Count; i++)
                             {

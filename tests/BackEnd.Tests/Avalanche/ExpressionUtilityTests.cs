@@ -53,6 +53,7 @@ namespace BackEnd.Tests.Avalanche
             public IFuturesChain GetFuturesChainFor(string root, bool liveOnly)
             {
                 Requested.Add(root);
+                if (root == "NG") return null;
                 return root == "CL" ? new Chain(root, "CL H24", "CL M24") : new Chain(root);
             }
             public IFuturesChain GetWeatherListFor(string root) => null;
@@ -69,6 +70,19 @@ namespace BackEnd.Tests.Avalanche
             preprocessor.Preprocess();
 
             Assert.Equal(new[] { "CL", "HO" }, kit.Requested);
+            Assert.NotNull(result);
+            Assert.Empty(result.ChainExpressions);
+        }
+
+        [Fact]
+        public void ACurveWhoseKitGivesNoChainExpandsToNoMonth()
+        {
+            var preprocessor = new ExpPreprocessorFCChain(new ChainKit(), "CL 1! - NG 1!", "FGHJKMNQUVXZ", 0, false);
+            ChainPreprocessorResult result = null;
+            preprocessor.PreprocessingFinished += (code, r) => result = r;
+
+            preprocessor.Preprocess();
+
             Assert.NotNull(result);
             Assert.Empty(result.ChainExpressions);
         }
