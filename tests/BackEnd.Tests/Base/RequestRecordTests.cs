@@ -143,6 +143,17 @@ namespace BackEnd.Tests.Base
         }
 
         [Fact]
+        public void FullAggregationCarriesARangeEndingAtMidnightToCU()
+        {
+            var cu = new DLFullAggregation { Aggregation = DLAggregation.Minute, TodRange = DLTodRange.Complete }.ToCUAggregation();
+            Assert.True(cu.TimeOfDayRange.IsComplete);
+
+            var evening = new DLTodRange(new DLTod(22, 0), DLTod.MaxValue);
+            cu = new DLFullAggregation { Aggregation = DLAggregation.Minute, TodRange = evening }.ToCUAggregation();
+            Assert.Equal(2 * 3600 * 1000, cu.TimeOfDayRange.TotalMS);
+        }
+
+        [Fact]
         public void DefaultExistsRequestHasTheExistsLayout()
         {
             // ExistsDefaultService sends it and the file provider reads it as XLExistsFileView.

@@ -168,7 +168,7 @@ namespace DORLABEX.Base.Enums
     /// <summary>
     /// Converter.
     /// </summary>
-    public CUTimeOfDay ToCUTimeOfDay() { return new CUTimeOfDay(ToDateTime(1900, 1, 1)); }
+    public CUTimeOfDay ToCUTimeOfDay() { return new CUTimeOfDay(myTotalMS); }
 
     private static string leftPaddedDigits(int value, int nDigits)
     {

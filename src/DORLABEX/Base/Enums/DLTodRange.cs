@@ -124,7 +124,6 @@ namespace DORLABEX.Base.Enums
     public CUTimeOfDayRange ToCUTimeOfDayRange()
     {
       var cuTodB = Begin.ToCUTimeOfDay();
-      // Converting an End of 24:00 throws because ToCUTimeOfDay builds a DateTime.
       var cuTodE = End.ToCUTimeOfDay();
       return new CUTimeOfDayRange(cuTodB, cuTodE);
     }
