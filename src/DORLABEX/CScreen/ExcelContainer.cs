@@ -104,6 +104,8 @@ namespace DORLABEX.CScreen
         }
 
         private readonly ConcurrentDictionary<ExcelCell, object> _excels = new ConcurrentDictionary<ExcelCell, object>();
+        private readonly ConcurrentDictionary<ExcelCell, long> _registrationOrder = new ConcurrentDictionary<ExcelCell, long>();
+        private long _registrations;
 
         private ExcelContainer() { }
 
@@ -121,6 +123,7 @@ namespace DORLABEX.CScreen
             // Registering the same cell again replaces its parameter. With no parameter, the cell
             // itself is stored, so TryGetParameter<ExcelCell> still finds it.
             _excels[excel] = parameter ?? excel;
+            _registrationOrder[excel] = System.Threading.Interlocked.Increment(ref _registrations);
             return excel;
         }
 
@@ -134,6 +137,8 @@ namespace DORLABEX.CScreen
             {
                 object obj;
                 _excels.TryRemove(excel, out obj);
+                long order;
+                _registrationOrder.TryRemove(excel, out order);
             }
         }
 
@@ -145,9 +150,9 @@ namespace DORLABEX.CScreen
         /// </returns>
         public ExcelCell Peek()
         {
-            // ConcurrentDictionary does not keep insertion order, so "last" is only the last key
-            // in the dictionary's current enumeration, not the most recently registered cell.
-            return _excels.Keys.LastOrDefault();
+            // ConcurrentDictionary does not keep insertion order, so each cell's registration
+            // number is kept and the highest one is the most recently registered cell.
+            return _registrationOrder.OrderBy(x => x.Value).LastOrDefault().Key;
         }
 
         /// <summary>

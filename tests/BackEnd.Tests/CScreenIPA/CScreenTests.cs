@@ -179,4 +179,23 @@ namespace BackEnd.Tests.CScreenIPA
             Assert.True(connecting);
         }
     }
+
+    /// <summary>DORLABEX.CScreen's ExcelContainer, which keeps the cells the quote board's sessions were asked from.</summary>
+    [Collection(PublisherCollection.Name)]
+    public class ExcelContainerTests
+    {
+        [Fact]
+        public void PeekGivesTheMostRecentlyRegisteredCell()
+        {
+            var container = DORLABEX.CScreen.ExcelContainer.Instance;
+            var cells = Enumerable.Range(1, 8).Select(i => container.Register("Book1", "PeekSheet", "$A$" + i)).ToList();
+            try
+            {
+                Assert.Equal(cells[7], container.Peek());
+                container.Unegister(cells[7]);
+                Assert.Equal(cells[6], container.Peek());
+            }
+            finally { cells.ForEach(container.Unegister); }
+        }
+    }
 }
