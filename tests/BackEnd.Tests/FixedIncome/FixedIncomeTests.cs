@@ -143,6 +143,18 @@ namespace BackEnd.Tests.FixedIncome
             }
         }
 
+        /// <summary>The New York 3PM benchmark identifier is listed as text, as the benchmark name beside it is.</summary>
+        [Fact]
+        public void TheUS3PMBenchmarkIDIsListedAsText()
+        {
+            using (var rq = new XLFIFieldListParams())
+            using (var list = Answered(new FIFieldListSvc(rq)))
+            {
+                var view = list.RpView;
+                Assert.Equal(FlatType.FromSystemType(typeof(string)), view.GetFieldType(view.IndexOfName("Benchmark ID US 3PM")));
+            }
+        }
+
         /// <summary>
         /// A bond's time-series field list, as the Python facade and the time-series window ask it: the resolver finds
         /// the bond's asset type on the server, so the list holds IDAPI's history fields (the publisher's kit is the

@@ -432,7 +432,7 @@ namespace DORLABEX.IDAPI.Data
         }
 
         {
-          var field = new IDAPIField("Benchmark ID US 3PM", typeof(double));
+          var field = new IDAPIField("Benchmark ID US 3PM", typeof(string));
           var calculator = new IDAPIMappingFieldCalculator(GetFieldByName("Benchmark ID - 1500 New York"), field);
           fields.Add((IDAPIField)calculator.GetOutputField(), calculator);
         }
