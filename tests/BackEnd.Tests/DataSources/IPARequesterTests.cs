@@ -1,5 +1,8 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using CommonUtility;
 using DORLABEX.IPA.Data;
 using DORLABEX.IPA.Interfaces;
@@ -15,7 +18,7 @@ namespace BackEnd.Tests.DataSources
     {
         class Status : IIPAConnectionStatus
         {
-            public EConnectionStatus ConnectionStatus => EConnectionStatus.NotConnected;
+            public EConnectionStatus ConnectionStatus { get; set; } = EConnectionStatus.NotConnected;
             public string ConnectionStatusString => "Not Connected";
             public string ConnectionStatusDescription => "";
             public event ConnectionStatusChangedEvent ConnectionStatusChanged { add { } remove { } }
@@ -64,6 +67,33 @@ namespace BackEnd.Tests.DataSources
             Assert.Equal("Not Connected", grid[0, 3]);
             Assert.Equal("Token Expired, Please Re-Authenticate", grid[0, 4]);
             Assert.Equal(new[] { ".row", "98.25", "2026-03-31" }, new[] { grid[1, 0], grid[1, 1], grid[1, 2] });
+        }
+
+        /// <summary>A block removed while its row is still out with the service is answered without sending the row again.</summary>
+        [Fact]
+        public void RemovingABlockCancelsItsRowInsteadOfSendingItAgain()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            var answered = new ManualResetEventSlim();
+            var block = new Block
+            {
+                Symbols = new IIPASymbol[] { new Bond { Symbol = "US912828XX1", SettlementDate = new DateTime(2026, 3, 31) } },
+                Fields = new[] { IPADataSource.GetFieldByName("Price") },
+                Callback = (code, msg, output) => answered.Set(),
+            };
+            var address = "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port;
+            using (var requester = new IPADataRequester(address, "token", new Status { ConnectionStatus = EConnectionStatus.Connected }, null))
+            {
+                requester.AddRequest(block);
+                using (server.AcceptTcpClient())
+                {
+                    requester.RemoveRequest(block);
+                    Assert.True(answered.Wait(5000), "the removed block was not answered");
+                    Assert.False(server.Pending(), "the removed row was sent again");
+                }
+            }
+            server.Stop();
         }
     }
 }

@@ -467,6 +467,8 @@ public class IPADataRequester : IDisposable
             if (e.Error is WebException)
             {
                 WebException webException = e.Error as WebException;
+                // A cancelled row was removed by RemoveRequest and must not be sent again.
+                doNotRetry = webException.Status == WebExceptionStatus.RequestCanceled;
                 if (webException.Status == WebExceptionStatus.ProtocolError)
                 {
                     // An HTTP error status is never retried. The reply body is still read, because
