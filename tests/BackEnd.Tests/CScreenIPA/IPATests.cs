@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using CU.ShMem;
 using DORLABEX.Base;
 using DORLABEX.IPA.Data;
@@ -75,6 +79,30 @@ namespace BackEnd.Tests.CScreenIPA
             var requester = new IPAMinimumDateRequester(source.Address, source.Token, null, null);
             try { Assert.True(Wait(() => requester.MinDate == new DateTime(2026, 2, 28)), requester.MinDate.ToString()); }
             finally { requester.Dispose(); }
+        }
+
+        /// <summary>A date from the server that does not parse leaves the minimum date as it was, with no change notice.</summary>
+        [Fact]
+        public void MinimumDateIsKeptWhenTheServersDateDoesNotParse()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            var requester = new IPAMinimumDateRequester("http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port, "token", null, null);
+            var before = requester.MinDate;
+            var changes = 0;
+            requester.MinDateChanged += () => changes++;
+            using (var client = server.AcceptTcpClient())
+            {
+                var stream = client.GetStream();
+                stream.Read(new byte[4096], 0, 4096);
+                var reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 21\r\nConnection: close\r\n\r\n{\"date\":\"not a date\"}");
+                stream.Write(reply, 0, reply.Length);
+            }
+            Thread.Sleep(1000);
+            requester.Dispose();
+            server.Stop();
+            Assert.Equal(0, changes);
+            Assert.Equal(before, requester.MinDate);
         }
     }
 }

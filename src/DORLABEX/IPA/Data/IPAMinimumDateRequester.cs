@@ -97,8 +97,8 @@ namespace DORLABEX.IPA.Data
 
         private void WebClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
-            // Starting from the current value means a failed request, a missing "date" key or bad
-            // JSON leaves MinDate and its event untouched.
+            // Starting from the current value means a failed request, a missing "date" key, a date
+            // that fails to parse or bad JSON leaves MinDate and its event untouched.
             DateTime newDate = MinDate;
 
             if (e.Error == null)
@@ -109,9 +109,9 @@ namespace DORLABEX.IPA.Data
                     var reply = fastJSON.JSON.Instance.Parse(e.Result) as Dictionary<string, object>;
                     if (reply.TryGetValue("date", out val))
                     {
-                        // If the parse fails, TryParse sets newDate to DateTime.MinValue, and that
-                        // value is then stored as MinDate.
-                        DateTime.TryParse((string)val, out newDate);
+                        DateTime parsedDate;
+                        if (DateTime.TryParse((string)val, out parsedDate))
+                            newDate = parsedDate;
                     }
                 }
                 catch
