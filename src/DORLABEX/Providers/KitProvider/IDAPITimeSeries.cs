@@ -870,10 +870,11 @@ namespace DORLABEX.Providers.KitProvider
                     }
                 }
             }
-            // Inserts one clone per missing calendar day, weekends included. For example, bars on
-            // the 1st and 4th gain clones for the 2nd and 3rd. ix is advanced before each insert
-            // so the new bar lands between bar1 and bar2, and the next clone is made from it.
-            if (myTimeSeriesProperties.Fill[0] == 'F' || myTimeSeriesProperties.Fill[0] == 'E')
+            // The calendar codes FC and EC insert one clone per missing calendar day, weekends
+            // included. For example, bars on the 1st and 4th gain clones for the 2nd and 3rd. ix is
+            // advanced before each insert so the new bar lands between bar1 and bar2, and the next
+            // clone is made from it.
+            if (myTimeSeriesProperties.Fill == "FC" || myTimeSeriesProperties.Fill == "EC")
             {
                 //Add missing dates
                 for (Int32 ix = 0; ix + 1 < myBars.Count; ix++)
