@@ -704,6 +704,14 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                                         }
                                         else
                                         {
+                                            // Price, long and int values are read as doubles
+                                            // first; MinValue counts as missing and becomes NaN.
+                                            if (val is Price)
+                                                val = (double)(Price)val;
+                                            else if (val is long)
+                                                val = (long)val == long.MinValue ? double.NaN : (long)val;
+                                            else if (val is int)
+                                                val = (int)val == int.MinValue ? double.NaN : (int)val;
                                             val = unitManager.ConvertUnit(fieldInfo.IntrinsicUnit, requestedFieldUnit,
                                                 fieldInfo.IsRelativeUnit, (double)val, intrinsicCurrency);
                                         }
