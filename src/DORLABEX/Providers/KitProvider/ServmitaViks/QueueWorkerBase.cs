@@ -31,17 +31,20 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
       // drain sets it again and is not lost.
       this.myWaitHandle = new EventWaitHandle (false, EventResetMode.ManualReset);
       this.myThread = new Thread (workerEntryPoint);
-      this.myIsRunning = false;
+      // Counted as running from the start, so a Stop before the worker thread gets going still
+      // signals it and waits for it to exit.
+      this.myIsRunning = true;
       this.myIsStopping = false;
       this.myThread.Start();
     }
 
     public virtual void Dispose()
     {
-      // Waits up to 2 s for the worker to exit before the wait handle is disposed.
-      Stop (2000);
+      // Waits up to 2 s for the worker to exit; the wait handle is disposed only if it did, as a
+      // worker still running waits on it again.
+      bool stopped = Stop (2000);
       this.myThread = null;
-      if (this.myWaitHandle != null)
+      if (stopped && this.myWaitHandle != null)
       {
         this.myWaitHandle.Dispose();
         this.myWaitHandle = null;
@@ -50,7 +53,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
 
     public bool Stop (int toutMs = 0)
     {
-      // Returns true at once if the worker has not started running yet or has already exited.
+      // Returns true at once if the worker has already exited.
       if (!this.myIsRunning)
         return true;
 
