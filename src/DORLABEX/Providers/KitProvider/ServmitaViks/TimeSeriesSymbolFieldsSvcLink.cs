@@ -141,8 +141,9 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     }
                     // Registering an empty waiting list marks this root as in flight. Later
                     // requests for the same root wait on this one instead of fetching the record
-                    // again. The list is drained and removed in GenerateFieldListReply only when a
-                    // non-empty field list comes back.
+                    // again. The list is drained and removed in GenerateFieldListReply when a
+                    // field list comes back, or in ReplyToRootWaitersOnFailure when the record
+                    // fails with IDAPI fields.
                     ourPendingRoots[segments.Root] = new List<TimeSeriesSymbolFieldsSvcLink>();
                     // Any forward contract is swapped for the root's " 1!" form, so every contract
                     // that shares the root asks for one record. For example "CL 3!-NYM" becomes
@@ -174,6 +175,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                     {
                         GenerateIDAPIFieldListReply();
                         FlushReply();
+                        ReplyToRootWaitersOnFailure();
                         return;
                     }
                     myExchange = myRecord.ReadField(StandardRecordFields.EXCHANGE) as string;
@@ -246,6 +248,7 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 {
                     GenerateIDAPIFieldListReply();
                     FlushReply();
+                    ReplyToRootWaitersOnFailure();
                     return;
                 }
                 myExchange = myRecord.ReadField(StandardRecordFields.EXCHANGE) as string;
@@ -301,6 +304,30 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 else 
                     GenerateFieldListReply();
                 FlushReply();
+                ReplyToRootWaitersOnFailure();
+            }
+        }
+
+        /// <summary>
+        /// Answers the requests waiting on this request's forward root as a failed record is
+        /// answered, and removes the root's waiting list.
+        /// </summary>
+        private void ReplyToRootWaitersOnFailure()
+        {
+            if (!ourForwardRegex.IsMatch(mySymbol))
+                return;
+            ESignalSymbolNameSegmenter segments = new ESignalSymbolNameSegmenter(mySymbol.ToUpperInvariant(), false);
+            List<TimeSeriesSymbolFieldsSvcLink> waiters;
+            if (String.IsNullOrEmpty(segments.Root) || !ourPendingRoots.TryGetValue(segments.Root, out waiters))
+                return;
+            ourPendingRoots.Remove(segments.Root);
+            foreach (TimeSeriesSymbolFieldsSvcLink link in waiters)
+            {
+                if (link.myShouldAddIDAPIFields)
+                    link.GenerateIDAPIFieldListReply();
+                else
+                    link.GenerateFieldListReply();
+                link.FlushReply();
             }
         }
 
@@ -341,14 +368,15 @@ namespace DORLABEX.Providers.KitProvider.ServmitaViks
                 ReplyBuilder.SetEvalFlavor(info.EvalFlavor);
                 ReplyBuilder.SetTreePath(info.TreePath);
             }
-            // Only a freshly fetched, non-empty list is cached and handed to waiters. An empty
-            // result leaves the waiting list in place, so those requests get no reply from here.
-            if (ourForwardRegex.IsMatch(mySymbol) && cachedFields == null && lst.Count > 0)
+            // A freshly fetched list is handed to waiters and the root's waiting list removed;
+            // only a non-empty one is cached.
+            if (ourForwardRegex.IsMatch(mySymbol) && cachedFields == null)
             {
                 ESignalSymbolNameSegmenter segments = new ESignalSymbolNameSegmenter(mySymbol.ToUpperInvariant(), false);
                 if (!String.IsNullOrEmpty(segments.Root))
                 {
-                    ourFieldsByRootCache[segments.Root] = lst;
+                    if (lst.Count > 0)
+                        ourFieldsByRootCache[segments.Root] = lst;
                     if (ourPendingRoots.ContainsKey(segments.Root))
                     {
                         foreach (TimeSeriesSymbolFieldsSvcLink link in ourPendingRoots[segments.Root])
